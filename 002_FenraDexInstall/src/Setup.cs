@@ -1,0 +1,9 @@
+using System.Windows.Forms;
+
+
+namespace FenraDex.Install
+{
+    public partial class Setup : Form
+    {
+    }
+}

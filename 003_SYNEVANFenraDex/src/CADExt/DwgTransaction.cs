@@ -1,0 +1,153 @@
+using System;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Runtime;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.EditorInput;
+using Autodesk.AutoCAD.Geometry;
+
+namespace SYNEVAN.FenraDex.CADExt
+{
+    /// <summary>
+    /// This transaction wrapper prevents a transaction to span accross multiple
+    /// AutoCAD commands
+    /// </summary>
+    public class DwgTransaction : IDisposable
+    {
+        private Database db = null;
+        private Transaction tran = null;
+        private bool _bTranCommited = false;
+        private bool _bTranPendDisposed = false;
+        DwgLocker _docLocker = null;
+
+        public Database Database
+        {
+            get { return db; }
+        }
+
+        public DwgLocker DwgLocker
+        {
+            get { return _docLocker; }
+        }
+
+        private static Object objDLock = new object();
+
+        #region IDisposable Members
+
+        public void Dispose()
+        {
+            Dispose(true);
+        }
+
+        /// <summary>
+        /// Disposing with autoCommit set to true, which is the default, commits any work that has
+        /// not been committed yet; call Abort first to throw the changes away.
+        /// </summary>
+        public void Dispose(bool autoCommit)
+        {
+            // The flag is checked outside the lock, so two threads calling Dispose at the same
+            // moment can both get past this check.
+            if (tran == null || _bTranPendDisposed)
+            {
+                return; // prevents the tran being disposed twice
+            }
+
+            lock (objDLock)
+            {
+                // The flag is set before Commit so a failure inside Commit can never lead to a
+                // second dispose attempt.
+                _bTranPendDisposed = true; // allow transaction being disposed once and only once
+
+                if (autoCommit)
+                {
+                    if (!_bTranCommited)
+                    {
+                        Commit();
+                    }
+                }
+
+                tran.Dispose();
+            }
+        }
+
+        public void Commit()
+        {
+            if (tran == null || _bTranCommited)
+            {
+                return; // prevents the transaction being commited twice
+            }
+
+            lock (objDLock)
+            {
+                // The flag is set before the call, so if the commit throws it is not attempted
+                // again.
+                _bTranCommited = true;
+                tran.Commit();
+            }
+        }
+
+        public void Abort()
+        {
+            // Only a committed transaction is skipped here, so calling Abort twice still calls the
+            // underlying Abort twice.
+            if (tran == null || _bTranCommited)
+            {
+                return; // prevents the transaction being aborted twice
+            }
+
+            tran.Abort();
+        }
+
+        public void AddNewlyCreatedDBObject(DBObject obj, bool add)
+        {
+            // With no transaction the object is not added, and no error is raised.
+            if (tran == null)
+            {
+                return;
+            }
+
+            tran.AddNewlyCreatedDBObject(obj, add);
+        }
+
+        public DBObjectCollection GetAllObjects()
+        {
+            if (tran == null)
+            {
+                return new DBObjectCollection();
+            }
+
+            return tran.GetAllObjects();
+        }
+
+        public DBObject GetObject(ObjectId id, OpenMode mode)
+        {
+            if (tran == null)
+            {
+                return null;
+            }
+
+            return tran.GetObject(id, mode);
+        }
+
+        public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased)
+        {
+            if (tran == null)
+            {
+                return null;
+            }
+
+            return tran.GetObject(id, mode, openErased);
+        }
+
+        public DBObject GetObject(ObjectId id, OpenMode mode, bool openErased, bool forceOpenOnLockedLayer)
+        {
+            if (tran == null)
+            {
+                return null;
+            }
+
+            return tran.GetObject(id, mode, openErased, forceOpenOnLockedLayer);
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,28 @@
+using System.Windows.Forms;
+using SYNEVAN.FenraDex.CADExt;
+using SYNEVAN.FenraDex.Forms;
+
+namespace SYNEVAN.FenraDex.Commands
+{
+    public class DownloadPlotSrcFiles : BaseCommand
+    {
+
+        /// <summary>
+        /// Same as the full download, but limited to source files; needs SelectedNode2 and a
+        /// ToolStripItem sender for the title.
+        /// </summary>
+        public override void Run(object sender)
+        {
+            if (SelectedNode2 == null)
+            {
+                return;
+            }
+
+            ToolStripItem btn = sender as ToolStripItem;
+            FrmDownloadPlotFiles f = new FrmDownloadPlotFiles(SelectedNode2, FrmDownloadPlotFiles.DownloadFileType.SrcFile);
+            f.Text = btn.Text;
+            f.Show();
+            return;
+        }
+    }
+}

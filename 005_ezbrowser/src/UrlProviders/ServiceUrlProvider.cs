@@ -1,0 +1,15 @@
+using ezbrowser.Service;
+
+namespace UrlProviders
+{
+    internal class ServiceUrlProvider
+    {
+        internal static string ServiceUrl
+        {
+            get
+            {
+                return WebService.GetWebSiteAddress() + "";
+            }
+        }
+    }
+}

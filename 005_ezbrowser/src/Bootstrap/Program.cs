@@ -21,6 +21,11 @@ namespace Bootstrap
         {
             if (args == null) return 0;
             if (args.Length == 0) return 0;
+            // 插件(BIMHelper.ShowEZBrowser)以 url="…" chrome.title="…" parent.hwnd=<进程ID> 启动，其 CADService 的IPC端口为 DC_Proxy<进程ID>
+            if (args[0].StartsWith("url="))
+            {
+                args = Array.ConvertAll(args, a => a.StartsWith("parent.hwnd=") ? "DC_Proxy" + a.Substring("parent.hwnd=".Length) : a.Substring(a.IndexOf('=') + 1));
+            }
             var url = args[0];
             if (string.IsNullOrEmpty(url)) return 0; 
             #region CefRuntime

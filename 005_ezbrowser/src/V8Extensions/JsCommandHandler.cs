@@ -31,7 +31,7 @@ namespace V8Extensions
 					{
 						continue;
 					}
-					if (m.Namespace.StartsWith(commandNamespace, StringComparison.OrdinalIgnoreCase) && m.BaseType == typeof(BaseParser))
+					if (m.Namespace.StartsWith(commandNamespace, StringComparison.OrdinalIgnoreCase) && m.BaseType == typeof(BaseCommand))
 					{
 						CommandNames.Add(m.Name);
 					}

@@ -92,8 +92,8 @@ namespace ezbrowser
             {
                 if (m.Msg == WM_ExecuteJavaScript)
                 {
-                    var basedir = Path.GetDirectoryName(Application.StartupPath);                 
-                    var filepath = Path.Combine(basedir, string.Concat("Cache\\JS_", m.LParam.ToInt32(), ".txt"));
+                    var basedir = Application.StartupPath;                 
+                    var filepath = Path.Combine(basedir, string.Concat("temp\\exe_", m.LParam.ToInt32(), ".temp"));
                     if (File.Exists(filepath))
                     {
                         try

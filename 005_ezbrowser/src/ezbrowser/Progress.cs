@@ -1,8 +1,17 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+#if FENRADEX
+using SYNEVAN.FenraDex.Forms;
+#endif
 
+// The plug-in (SYNEVAN.FenraDex) compiles this same file with FENRADEX defined; there it is shown
+// through the plug-in's own Forms.FrmProgress, which adds the cancel link and the step counter.
+#if FENRADEX
+namespace SYNEVAN.FenraDex
+#else
 namespace ezbrowser
+#endif
 {
 	/// <summary>
 	/// Shows a topmost "please wait" dialog on its own thread so it keeps painting while the
@@ -37,6 +46,20 @@ namespace ezbrowser
 			get{return userClosed;}
 		}
 
+		/// <summary>
+		/// Set when the user confirms the cancel link; the running job polls it and stops.
+		/// </summary>
+		public bool IsCancel { get; set; }
+
+		/// <summary>
+		/// false keeps the dialog from staying above other windows; Active() brings it forward instead.
+		/// </summary>
+		bool topMost = true;
+		/// <summary>
+		/// true shows the cancel link, for jobs that poll IsCancel.
+		/// </summary>
+		bool canCancel;
+
 
 
 		/// <summary>
@@ -49,15 +72,33 @@ namespace ezbrowser
 		{
         }
 
+		public Progress(string displayText, bool topMost) : this(-1, displayText, topMost, false)
+		{
+		}
+
+		public Progress(string displayText, bool topMost, bool canCancel) : this(-1, displayText, topMost, canCancel)
+		{
+		}
+
+		public Progress(int maxStep, string displayText, bool topMost) : this(maxStep, displayText, topMost, false)
+		{
+		}
+
 
 		/// <summary>
 		/// Blocks until the UI thread has built the form (or seen isDisposed), so the caller can
 		/// use frmProcess as soon as this returns. When s_Disable is set, no thread or form is
 		/// created and every later call does nothing.
 		/// </summary>
-		public Progress(int maxStep,string displayText)
+		public Progress(int maxStep,string displayText) : this(maxStep, displayText, true, false)
+		{
+		}
+
+		public Progress(int maxStep, string displayText, bool topMost, bool canCancel)
 		{
 			if(s_Disable) return;
+			this.topMost = topMost;
+			this.canCancel = canCancel;
 			System.Threading.Monitor.Enter(this);
 			this.displayText = displayText;
 			this.maxStep = maxStep;
@@ -81,7 +122,15 @@ namespace ezbrowser
                 System.Threading.Monitor.Enter(this);
                 if (!isDisposed)
                 {
+#if FENRADEX
+                    frmProcess = new FrmProgress(this);
+                    frmProcess.TopMost = topMost;
+                    frmProcess.linkCancel.Visible = canCancel;
+                    frmProcess.labPercentage.Visible = !canCancel && maxStep > 0;
+                    frmProcess.labPercentage.Text = step + "/" + maxStep;
+#else
                     frmProcess = new FrmProgress();
+#endif
                     frmProcess.BackColor = this.BackColor;
                     frmProcess.StartPosition = FormStartPosition.CenterScreen;
                     if (!string.IsNullOrEmpty(displayText))
@@ -184,12 +233,100 @@ namespace ezbrowser
 		}
 
 
-		public void Show()
+		/// <summary>
+		/// Sets the bar to value out of maxStep, e.g. a transfer's percentage out of 100.
+		/// </summary>
+		public void SetStepValue(int maxStep, int value)
 		{
+			try
+			{
+				this.maxStep = maxStep;
+				step = value;
+				if(frmProcess != null && !frmProcess.IsDisposed && frmProcess.IsHandleCreated)
+				{
+					frmProcess.BeginInvoke(new MethodInvoker(delegate
+					{
+						frmProcess.ProgressControl.Style = ProgressBarStyle.Blocks;
+						frmProcess.ProgressControl.Maximum = maxStep;
+						ProcessNext();
+					}));
+				}
+			}
+			catch(Exception ex)
+			{
+			}
 		}
 
+		/// <summary>
+		/// Brings the open dialog in front again, e.g. when one of the plug-in's forms is activated.
+		/// </summary>
+		public static void Active()
+		{
+			Progress p = Instance;
+			try
+			{
+				if(p != null && !p.isDisposed && p.frmProcess != null && !p.frmProcess.IsDisposed && p.frmProcess.IsHandleCreated)
+				{
+					p.frmProcess.BeginInvoke(new MethodInvoker(p.frmProcess.BringToFront));
+				}
+			}
+			catch(Exception ex)
+			{
+			}
+		}
+
+		/// <summary>
+		/// Where the dialog stood before Hide moved it away.
+		/// </summary>
+		Point shownLocation;
+		bool hidden;
+
+		/// <summary>
+		/// Puts the dialog back where it stood before Hide.
+		/// </summary>
+		public void Show()
+		{
+			try
+			{
+				if(frmProcess != null && !frmProcess.IsDisposed && frmProcess.IsHandleCreated)
+				{
+					frmProcess.BeginInvoke(new MethodInvoker(delegate
+					{
+						if(!hidden) return;
+						hidden = false;
+						frmProcess.Location = shownLocation;
+						frmProcess.TopMost = topMost;
+					}));
+				}
+			}
+			catch(Exception ex)
+			{
+			}
+		}
+
+		/// <summary>
+		/// Takes the dialog out of sight while the job asks the user something. Form.Hide would end
+		/// the dialog's ShowDialog loop, so the window is moved off the screen instead.
+		/// </summary>
 		public void Hide()
 		{
+			try
+			{
+				if(frmProcess != null && !frmProcess.IsDisposed && frmProcess.IsHandleCreated)
+				{
+					frmProcess.BeginInvoke(new MethodInvoker(delegate
+					{
+						if(hidden) return;
+						hidden = true;
+						shownLocation = frmProcess.Location;
+						frmProcess.TopMost = false;
+						frmProcess.Location = new Point(-32000, -32000);
+					}));
+				}
+			}
+			catch(Exception ex)
+			{
+			}
 		}
 
 		private void ProcessClose()
@@ -216,6 +353,9 @@ namespace ezbrowser
 			if(step <= maxStep)
 			{
 				frmProcess.ProgressControl.Value = step;
+#if FENRADEX
+				frmProcess.labPercentage.Text = step + "/" + maxStep;
+#endif
 			}
 			frmProcess.Refresh();
 		}

@@ -16,7 +16,7 @@ namespace ezbrowser.JsExt
             string openerid = arguments[1].GetStringValue();
             if (!string.IsNullOrEmpty(openerid))
             {
-                CefV8Context openerContext = ContextLocator.GetContext(Convert.ToInt64(openerid));
+                CefV8Context openerContext = ContextLocator.GetContextById(Convert.ToInt64(openerid));
                 if (openerContext != null)
                 {
                     openerContext.TryEval(code, null, 0, out returnValue, out exception);

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
+using AxHost = CompareDWGX.AxHost;
 namespace AxCompareDWGXLib
 {
 

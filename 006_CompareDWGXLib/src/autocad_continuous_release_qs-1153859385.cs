@@ -54,7 +54,7 @@ namespace CompareDWGXLib
         {
             // Cleanup runs here and finalization is then suppressed, so the same work does not run
             // a second time from the finalizer.
-            Finalize();
+            ReleaseConnectionPoint();
             System.GC.SuppressFinalize(this);
         }
     }
@@ -88,6 +88,21 @@ namespace CompareDWGXLib
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(5)]
         public virtual extern void AddFontPath([In, MarshalAs(UnmanagedType.BStr)] string szFontPath);
+
+        [DispId(1)]
+        public virtual extern string FirstDWGFile { [return: MarshalAs(UnmanagedType.BStr)] get; [param: In, MarshalAs(UnmanagedType.BStr)] set; }
+
+        [DispId(2)]
+        public virtual extern string SecondDWGFile { [return: MarshalAs(UnmanagedType.BStr)] get; [param: In, MarshalAs(UnmanagedType.BStr)] set; }
+
+        [DispId(4)]
+        public virtual extern short ShowToolbar { get; set; }
+
+        [DispId(6)]
+        public virtual extern int Width { get; set; }
+
+        [DispId(7)]
+        public virtual extern int Hight { get; set; }
     }
 
     [ComImport]
@@ -107,5 +122,20 @@ namespace CompareDWGXLib
         [MethodImpl(MethodImplOptions.PreserveSig | MethodImplOptions.InternalCall, MethodCodeType=MethodCodeType.Runtime)]
         [DispId(5)]
         void AddFontPath([In, MarshalAs(UnmanagedType.BStr)] string szFontPath);
+
+        [DispId(1)]
+        string FirstDWGFile { [return: MarshalAs(UnmanagedType.BStr)] get; [param: In, MarshalAs(UnmanagedType.BStr)] set; }
+
+        [DispId(2)]
+        string SecondDWGFile { [return: MarshalAs(UnmanagedType.BStr)] get; [param: In, MarshalAs(UnmanagedType.BStr)] set; }
+
+        [DispId(4)]
+        short ShowToolbar { get; set; }
+
+        [DispId(6)]
+        int Width { get; set; }
+
+        [DispId(7)]
+        int Hight { get; set; }
     }
 }

@@ -91,7 +91,7 @@ namespace ParameterModels
         }
 
         /// <summary>
-        /// No type is recorded here, so the value type stays null.
+        /// No type is given here; the five-argument constructor takes it from the value.
         /// </summary>
         public Parameter2(string name, object value)
             : this(name, DefaultSize, null, Direction.Input, value)

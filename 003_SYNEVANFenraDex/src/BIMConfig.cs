@@ -838,5 +838,110 @@ namespace SYNEVAN.FenraDex
             }
         }
         #endregion
+
+        #region 配置项名称
+        internal const string STRING_YES = "yes";
+        internal const string ConfigName_DefValue_Editor = "ConfigName_DefValue_Editor";
+        internal const string ConfigName_DefValue_EditDate = "ConfigName_DefValue_EditDate";
+        internal const string BIM_CONFIG_TITLE_CZZT_KEY = "BIM_CONFIG_TITLE_CZZT";
+        internal const string BIM_CONFIG_TITLE_CZZT_VALUE = "yes";
+        internal const string DISABLE_OUTPUT_SEALRECORD_NOISSUE = "DISABLE_OUTPUT_SEALRECORD_NOISSUE";
+        internal const string DISABLE_OUTPUT_SEALRECORD_NOISSUE_YES = "yes";
+        internal const string INT_EnabledUpdateSpecTree = "INT_EnabledUpdateSpecTree";
+        internal const string ITEM_DRAWING_LEGEND_FORM = "ITEM_DRAWING_LEGEND_FORM";
+        internal const string Hide_WF_KEY = "Hide_WF";
+        internal const string Hide_WF_TRUE = "true";
+        internal const string PlotSettings_RememberLastExpand = "PlotSettings_RememberLastExpand";
+        internal const string PlotSettings_RememberLastExpand_True = "true";
+        internal const string BIM_Project_View_CommonProjects_SpecOwner_Condition = "'";
+        internal const string SHARE_DISK_CODE = @"\\";
+        internal const string WModify_State_Exist = "1";
+        internal const string DiskPostFix = "abk";
+        internal const string DwgExtname = ".dwg";
+        internal const string RarZipExtname = ".zip";
+        internal const string s_MoboPanel = "MoboPanel";
+
+        /// <summary>
+        /// 用户界面配置项
+        /// </summary>
+        internal static class ConfigKeyName
+        {
+            internal const string DefModule = "DefModule";
+            internal const string SelTheme = "SelTheme";
+            internal const string BimFileView = "BimFileView";
+        }
+
+        /// <summary>
+        /// 成果提交流程配置项
+        /// </summary>
+        internal static class ProjectBIMWorkFlowSetting
+        {
+            internal const string AllowPrintStamp = "AllowPrintStamp";
+            internal const string AllowSetFrameType = "AllowSetFrameType";
+            internal const string CreatePrintFile = "CreatePrintFile";
+            internal const string FileNameHandlerFlag = "FileNameHandlerFlag";
+            internal const string KeyProcFc = "KeyProcFc";
+            internal const string PrintStampIsFrmPrint = "PrintStampIsFrmPrint";
+            internal const string SOPBaseDataDescription = "SOPBaseDataDescription";
+        }
+
+        /// <summary>
+        /// 成果批量提交流程配置项
+        /// </summary>
+        internal static class ProjectBIMBatchWorkFlowSetting
+        {
+            internal const string DWGProcessCategory = "DWGProcessCategory";
+            internal const string ProcessType = "ProcessType";
+        }
+        #endregion
+
+        #region 配置开关
+        //常用工程视图
+        public static String BIM_Project_View_CommonProjects {
+            get {
+                return GetBIMValue("BIM_Project_View_CommonProjects");
+            }
+        }
+        //提交前校验修改
+        public static bool EnableModifyVerification {
+            get {
+                return GetBIMValue("ENABLE_MODIFY_VERIFICATION") == "yes";
+            }
+        }
+        //界面按旧版CAD显示
+        public static bool IsUIDisplayAsOldCAD {
+            get {
+                return GetBIMValue("UI_DISPLAY_AS_OLDCAD") == "yes";
+            }
+        }
+        //禁止创建网盘目录
+        public static bool DisabledDiskDirectoryCreation {
+            get {
+                return GetBIMValue("DISABLED_DISK_DIRECTORY_CREATION") == "yes";
+            }
+        }
+        //禁止图纸比对
+        public static bool DisabledCompareFile {
+            get {
+                return GetBIMValue("DISABLED_COMPARE_FILE") == "yes";
+            }
+        }
+
+        /// <summary>
+        /// 当前用户的模块中是否有指定模块
+        /// </summary>
+        public static bool CanDoCommand(string moduleGuid) {
+            DataSet ds = DataService.GetCadModules();
+            if (ds == null || ds.Tables.Count == 0 || !ds.Tables[0].Columns.Contains("ModuleID")) {
+                return false;
+            }
+            foreach (DataRow dr in ds.Tables[0].Rows) {
+                if (String.Equals(dr["ModuleID"].ToString(), moduleGuid, StringComparison.OrdinalIgnoreCase)) {
+                    return true;
+                }
+            }
+            return false;
+        }
+        #endregion
     }
 }

@@ -5,13 +5,11 @@ using System.Data;
 using System.Windows.Forms;
 using SYNEVAN.FenraDex.CADExt;
 using SYNEVAN.FenraDex.Forms;
-using SYNEVAN.FenraDex.DataEntity;
 using System.Collections.Generic;
 
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.Core;
 
-using SYNEVAN.FenraDex.Services;
 namespace SYNEVAN.FenraDex
 {   
     //根据施工图工程文档目录结构的特点，做了一些优化

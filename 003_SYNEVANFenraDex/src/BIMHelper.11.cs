@@ -15,9 +15,7 @@ using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.ApplicationServices;
 
 using SYNEVAN.FenraDex.CADExt;
-using SYNEVAN.FenraDex.CADExt.Convert;
 using SYNEVAN.FenraDex.Forms;
-using SYNEVAN.FenraDex.Data;
 using Newtonsoft.Json.Linq;
 
 namespace SYNEVAN.FenraDex

@@ -14,6 +14,8 @@ namespace SYNEVAN.FenraDex
     #region Class BIMHelper
     public partial class BIMHelper
     {
+        static object _locker_callback = new object();
+
         #region Function CompareDWG
         public static void CompareDWG(string baseVersionFile, string compareVersionFile)
         {

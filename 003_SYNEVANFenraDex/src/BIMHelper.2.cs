@@ -92,7 +92,7 @@ namespace SYNEVAN.FenraDex
             if (nodeTag.IsEmptyCatalogRow)
             {
                 //创建目录，已经包含在数据库里如果存在则创建失败
-                string ftp=BIMConfig.IsShareDiskMode2||isLocal==(int)SYNEVAN.FenraDex.Commands.AddCatalog.CatalogType.Local?System.IO.Path.Combine(SYNEVAN.FenraDex.Forms.BIMDesignPanel.Instance.GetFtpPath(parentCatalog),catalogName):catalogName;
+                string ftp=BIMHelper.IsShareDiskMode2||isLocal==(int)SYNEVAN.FenraDex.Commands.AddCatalog.CatalogType.Local?System.IO.Path.Combine(SYNEVAN.FenraDex.Forms.BIMDesignPanel.Instance.GetFtpPath(parentCatalog),catalogName):catalogName;
                 string physical = System.IO.Path.Combine(SYNEVAN.FenraDex.Forms.BIMDesignPanel.Instance.GetDirectoryPath(parentCatalog), catalogName);
                 CheckAndCreateDwgCatalog(physical, ftp,false,false,out catalogid);
                 return success;

@@ -24,11 +24,6 @@ using SYNEVAN.FenraDex.CADExt;
 using SYNEVAN.FenraDex.Helper;
 using SYNEVAN.FenraDex.Forms;
 using DevExpress.XtraEditors;
-using ColTaskCenter.Helper;
-using ColTaskCenter.ServiceUtils.Project;
-using ColTaskCenter.ServiceUtils.Model;
-using ColTaskCenter.ServiceUtils.Styles.Model;
-using wholeDownload;
 
 namespace SYNEVAN.FenraDex
 {

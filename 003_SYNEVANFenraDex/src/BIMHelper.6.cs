@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using Autodesk.AutoCAD.Interop.Common;
 using DevExpress.Utils;
 using DevExpress.XtraGrid.Views.Grid;
-using SYNEVAN.FenraDex.Business;
 using SYNEVAN.FenraDex.CADExt;
 using SYNEVAN.FenraDex.Commands;
 using SYNEVAN.FenraDex.Forms;
@@ -76,8 +75,8 @@ namespace SYNEVAN.FenraDex {
                 // and form receive that id.
                 if (currDwgFileid < 1) {
                     //没有指定文件,则认为当前文件尚未加入进度管理.需要首先查找parent
-                    int parentCatalogID;
-                    BIMHelper.GetCatalogAndFileID(currDwgFilePath, out bimCatalogID, out parentCatalogID);
+                    int parentCatalogID = -1;
+                    BIMHelper.GetCatalogAndFileID(currDwgFilePath, ref bimCatalogID, ref parentCatalogID);
                     currDwgFileid = parentCatalogID;
                 }
 
@@ -182,7 +181,7 @@ namespace SYNEVAN.FenraDex {
                             }
                         }
                         else {
-                            rowsv = BIMHelper.GetCatalogAndFileID(fullpath, true, out fileid, out catalogid, out currVersion);
+                            rowsv = BIMHelper.GetCatalogAndFileID(fullpath, true, ref fileid, ref catalogid, ref currVersion);
 
                             if (rowsv != null) {
                                 rowcheckIn = (rowsv["checkIn"].ToString() == "1");
@@ -415,12 +414,12 @@ namespace SYNEVAN.FenraDex {
 
 
         /// <summary>
-        /// Loads the local file-version map under the lock on mn. If the main XML cannot be read,
+        /// Loads the local file-version map under the lock on s_syncObject. If the main XML cannot be read,
         /// it falls back to the .backup copy. If that also fails, it returns an empty
         /// fileid/version table, so Tables[0] always exists when the result is not null.
         /// </summary>
         public static DataSet GetFileLocalVersion(string localPrjNameDirectory, out string fileVersionPath) {
-            lock (mn) {
+            lock (s_syncObject) {
                 fileVersionPath = null;
 
                 if (IsShareDiskMode2) {
@@ -473,13 +472,13 @@ namespace SYNEVAN.FenraDex {
         }
 
         /// <summary>
-        /// Returns -1 when the map is unavailable or has no entry for the file. mn is locked again
+        /// Returns -1 when the map is unavailable or has no entry for the file. s_syncObject is locked again
         /// inside the nested call; this works because Monitor locks are reentrant on the same
         /// thread.
         /// </summary>
         public static int GetFileLocalVersion(int fileID) {
             int val = -1;
-            lock (mn) {
+            lock (s_syncObject) {
                 string str;
 
                 using (DataSet ds = BIMHelper.GetFileLocalVersion(out str)) {
@@ -503,7 +502,7 @@ namespace SYNEVAN.FenraDex {
                 if (version < 0) {
                     return;
                 }
-                lock (mn) {
+                lock (s_syncObject) {
                     DataRow row = null;
                     string fileVersionPath;
 
@@ -601,7 +600,7 @@ namespace SYNEVAN.FenraDex {
 
                 using (var p = new Progress(bimFile.DownloadStep, BIMHelper.EditorResource.CommunicationWithServer))
                 {
-                    b = bimFile.DownloadCADProjectFile(p, fileID, versionNo, filepath, 1, out message);
+                    b = bimFile.DownloadCADProjectFile(p, fileID, versionNo, filepath, 1, ref message);
                 }
 
 
@@ -614,7 +613,7 @@ namespace SYNEVAN.FenraDex {
                 if (ext.Equals(".zip", StringComparison.OrdinalIgnoreCase)) {
                     // The path is replaced with the extracted drawing, so the preview opens the
                     // unzipped file and not the archive.
-                    UnZip(filepath, out filepath);
+                    UnZip(filepath, ref filepath);
                 }
 
                 PreviewDwgFile(filepath);
@@ -699,7 +698,7 @@ namespace SYNEVAN.FenraDex {
                     bimFile2 = new BIMFile(null);
                 }
 
-                bimFile2.Upload(p, zipPath, basefullpath_dir, out message, out versionGuid);
+                bimFile2.Upload(p, zipPath, basefullpath_dir, ref message, ref versionGuid);
 
             }
 

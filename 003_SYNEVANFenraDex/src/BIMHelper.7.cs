@@ -8,7 +8,6 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using SYNEVAN.FenraDex.CADExt;
-using SYNEVAN.FenraDex.ExecuteResults;
 using SYNEVAN.FenraDex.Forms;
 
 namespace SYNEVAN.FenraDex

@@ -549,7 +549,7 @@ namespace SYNEVAN.FenraDex {
                 // The loop repeats until a file literally named chrome.exe is chosen or the dialog
                 // is cancelled. Only a valid choice is saved to settings. Cancel returns null.
                 while (true) {
-                    using (OpenFileDialog file = new OpenFileDialog()) {
+                    using (System.Windows.Forms.OpenFileDialog file = new System.Windows.Forms.OpenFileDialog()) {
                         file.Filter = "谷歌浏览器|chrome.exe";
                         file.Title = "选择浏览器chrome.exe";
                         if (file.ShowDialog() == DialogResult.OK) {

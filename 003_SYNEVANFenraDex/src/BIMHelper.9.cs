@@ -8,13 +8,10 @@ using DevExpress.XtraGrid.Views.Grid;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraEditors;
 using SYNEVAN.FenraDex.Forms;
-using DevExpress.XtraRichEdit;
 using Newtonsoft.Json;
 
-using SYNEVAN.Archives;
 using SYNEVAN.FenraDex.Commands;
 using SYNEVAN.FenraDex.CADExt;
-using SYNEVAN.FenraDex.Utility.CADUtility.AutoCadExtension;
 
 using DesignNodeTag = SYNEVAN.FenraDex.Forms.BIMDesignPanel.DesignNodeTag;
 

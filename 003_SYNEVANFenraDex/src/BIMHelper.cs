@@ -42,7 +42,8 @@ namespace SYNEVAN.FenraDex
         public static object s_ezbrowser_wm_lock = new object();
         const string c_MessageCaption = "协同提示";
         public static Dictionary<int, string> s_BarCodeList = new Dictionary<int, string>();
-        static object s_syncObject;
+        static object s_syncObject = new object();
+        static bool mm;
         const string c_CompareDwgTitle = "图纸比对";
         const string c_CompareDwgPrompt = "选择要比对的DWG文件";
         internal static string s_cadAppFolder;
@@ -56,6 +57,123 @@ namespace SYNEVAN.FenraDex
         internal const string s_FenraDexServiceName = "FenraDex.Service.exe";
         internal static string s_fileTypes;
         private static string s_dataDictionaryDirectory;
+        internal const string BIM_LAST_PROJECT_GUID = "BIM_LAST_PROJECT_GUID";
+        internal const string BIM_LAST_PROJECT_NAME = "BIM_LAST_PROJECT_NAME";
+        internal const string BIM_LAST_PROJECT_CODE = "BIM_LAST_PROJECT_CODE";
+        internal const string ColumnName_LayerFilePath = DataUtility.PropertySignName_Col;
+        internal const string ColumnName_DataSource = "DataSource";
+        internal const string REF_PATH_OLD_PREFIX = "REF_PATH_OLD_PREFIX";
+        internal const string RemarkStr = "备注";
+        internal const string SignDrawerBlockName = "SignDrawerBlockName";
+        internal const string SignFontName = "宋体";
+        internal const string LB_KEY = "LB_KEY";
+        internal const string ShouDongXingExtName = ".sdx";
+        internal const string FileExtension_zip = ".zip";
+        internal const string fieldname_id = "FileID";
+        /// <summary>
+        /// CAD宿主进程名
+        /// </summary>
+        internal const string hostSoft = "acad";
+        /// <summary>
+        /// 为真时不切换项目
+        /// </summary>
+        internal static bool IsParsell;
+
+        /// <summary>
+        /// 提示文字
+        /// </summary>
+        internal static class EditorResource
+        {
+            internal const string CommunicationWithServer = "正在与服务器通讯...";
+            internal const string TryToGetXrefRows = "正在获取外部引用...";
+            internal const string DbXrefHiddenByOther = "此外部引用已被{0}隐藏，{1}";
+            internal const string ImActor = "请与其联系";
+            internal const string ThisExtRefIsInEditedWorkFlow = "此外部引用正在编辑流程中";
+            internal const string ThisExtRefIsInCurrentEdited = "此外部引用正在被编辑";
+            internal const string YouCanNotModifyIt = "不能修改";
+            internal const string ItIsOldFileVersion = "本地文件不是最新版本";
+            internal const string Click2Update = "点击更新";
+            internal const string ThisExtRefIsNewest = "此外部引用已是最新版本";
+            internal const string LocalFileLost = "本地文件丢失";
+            internal const string ItIsNotInProject = "此文件不在项目中";
+            internal const string ServerFileLost = "服务器文件丢失";
+            internal const string ItIsNotLinkedToLocalMachine = "此文件未关联到本机";
+            internal const string Recommend2UploadToFolder = "建议上传到目录：{0}";
+            internal const string NeedUploadNewFile = "需要上传新文件";
+            internal const string NeedUploadNewFile2 = "请先上传此文件";
+            internal const string LocalFileIsMissing = "本地文件缺失";
+            internal const string LocalFileIsOkButNeedUpdateParentRef = "本地文件正常，需要更新主图的引用";
+            internal const string UnLinkTheXRef = "解除此外部引用";
+            internal const string GetRefFilesFailMessageBox = "获取外部引用文件失败：";
+            internal const string FileHistoryButMaybeNotAllFileName = "文件历史版本（可能不包含全部文件名）";
+            internal const string DownloadingFail = "下载失败：";
+        }
+
+        /// <summary>
+        /// 文件附加信息表的列名
+        /// </summary>
+        internal static class FileAdditional
+        {
+            internal const string ConfigFilePath = "ConfigFilePath";
+            internal const string ProjectFilePath = "ProjectFilePath";
+        }
+
+        /// <summary>
+        /// 文件表的列名
+        /// </summary>
+        internal static class FileTable
+        {
+            internal const string FilePath = "FilePath";
+        }
+
+        /// <summary>
+        /// 是否在窗体设计器中
+        /// </summary>
+        public static bool IsDesignMode
+        {
+            get { return System.ComponentModel.LicenseManager.UsageMode == System.ComponentModel.LicenseUsageMode.Designtime; }
+        }
+
+        /// <summary>
+        /// 当前用户ID
+        /// </summary>
+        public static string USER_ID
+        {
+            get { return WebService.s_UserID; }
+        }
+
+        /// <summary>
+        /// 当前项目ID
+        /// </summary>
+        public static string PROJECT_ID
+        {
+            get { return WebService.s_Proj_id; }
+        }
+
+        /// <summary>
+        /// 当前项目GUID
+        /// </summary>
+        public static string GetCurrentProjectGuid()
+        {
+            return SYNEVAN.FenraDex.Forms.BIMProjectPanel.Instance != null && SYNEVAN.FenraDex.Forms.BIMProjectPanel.Instance.PrjInitInfo != null ? SYNEVAN.FenraDex.Forms.BIMProjectPanel.Instance.PrjInitInfo.PrjGuid : null;
+        }
+
+        public static void Sleep(int millisecondsTimeout)
+        {
+            System.Threading.Thread.Sleep(millisecondsTimeout);
+        }
+
+        /// <summary>
+        /// 图纸是只有模型空间还是带有布局
+        /// </summary>
+        public static CADExt.SaveType GetModelAndPaperSpaceType(string dwgFilePath)
+        {
+            List<string> layouts = CADExt.DwgHelper.GetLayoutSpaces(dwgFilePath);
+            return layouts.Count > 1 ? CADExt.SaveType.ModelSpaceAndLayouts : CADExt.SaveType.ModelOnly;
+        }
+
+        [DllImport("user32.dll", EntryPoint = "EnableWindow")]
+        public static extern bool EnableWindow(IntPtr hWnd, bool bEnable);
 
         [DllImport("user32.dll", EntryPoint = "ShowWindow")]
         public static extern bool ShowWindow(IntPtr hWnd, uint nCmdShow);
@@ -74,6 +192,8 @@ namespace SYNEVAN.FenraDex
 
         [DllImport("user32.dll", EntryPoint = "SendMessage")]
         public static extern int SendMessage(IntPtr hWnd, int Msg, int wParam, StringBuilder lParam);
+        [DllImport("user32.dll", EntryPoint = "SendMessage")]
+        public static extern int SendMessage(IntPtr hWnd, uint Msg, int wParam, StringBuilder lParam);
 
         [DllImport("user32.dll", EntryPoint = "PostMessage")]
         public static extern int PostMessage(IntPtr hWnd, int Msg, int wParam, int lParam);

@@ -184,6 +184,12 @@ namespace SYNEVAN.FenraDex
             : this(fileID, fileFullName, 0)
         {
         }
+        public BIMOperator(int fileID, string fileFullName, int workTaskType)
+        {
+            m_FileID = fileID;
+            m_FileFullName = fileFullName;
+            m_WorkTaskType = workTaskType;
+        }
 
         #endregion
 

@@ -21,6 +21,11 @@ namespace SYNEVAN.FenraDex
     /// </summary>
     public abstract class BIMSession
     {
+        /// <summary>
+        /// 终止更新时抛出的异常信息
+        /// </summary>
+        internal const string ErrorCancelUpdate = "ErrorCancelUpdate";
+
         // SQL命令分隔符
 
         #region 常量

@@ -7,6 +7,24 @@ namespace SYNEVAN.FenraDex
 {
     public class BIMSetting
     {
+        internal const string PROP_PRINTER = "PROP_PRINTER";
+
+        /// <summary>
+        /// 上次提交成果时的打印设置
+        /// </summary>
+        internal static class CustomSettingEntity
+        {
+            internal const string LastUploadSetting_CbResetIdName = "LastUploadSetting_CbResetIdName";
+            internal const string LastUploadSetting_CbPrintRanges = "LastUploadSetting_CbPrintRanges";
+            internal const string LastUploadSetting_CbStyleSheets = "LastUploadSetting_CbStyleSheets";
+            internal const string LastUploadSetting_CbEndCate = "LastUploadSetting_CbEndCate";
+            internal const string LastUploadSetting_CbIsZhaoTu = "LastUploadSetting_CbIsZhaoTu";
+            internal const string LastUploadSetting_CbXuanZhuan = "LastUploadSetting_CbXuanZhuan";
+            internal const string LastUploadSetting_CbPreviewPrinterName = "LastUploadSetting_CbPreviewPrinterName";
+            internal const string LastUploadSetting_CbPreviewPrintRanges = "LastUploadSetting_CbPreviewPrintRanges";
+            internal const string LastUploadSetting_CbPreviewStyleSheets = "LastUploadSetting_CbPreviewStyleSheets";
+        }
+
         static string path;
         static string path2;
         static DataTable dt;

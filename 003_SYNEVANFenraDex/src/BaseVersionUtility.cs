@@ -4,8 +4,6 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 
-using AutocadHelper;
-using BimCl;
 using DevExpress.XtraTreeList;
 using DevExpress.XtraTreeList.Nodes;
 using DevExpress.XtraTreeList.Columns;
@@ -14,8 +12,6 @@ using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraEditors.Controls;
 
 using SYNEVAN.FenraDex.Forms;
-using SYNEVAN.FenraDex.Model;
-using SYNEVAN.FenraDex.Model.Entity;
 
 namespace SYNEVAN.FenraDex
 {

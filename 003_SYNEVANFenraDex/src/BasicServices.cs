@@ -14,10 +14,6 @@ using System.Runtime.Remoting.Channels.Ipc;
 using System.Windows.Forms;
 using SYNEVAN.FenraDex;
 using SYNEVAN.FenraDex.CADExt;
-using SYNEVAN.FenraDex.BIZBll;
-using SYNEVAN.FenraDex.BIZDal;
-using SYNEVAN.Sign;
-using SYNEVAN.FenraDex.BIZService;
 
 namespace SYNEVAN.FenraDex
 {

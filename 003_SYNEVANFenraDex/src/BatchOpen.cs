@@ -11,7 +11,8 @@ using acd = Autodesk.AutoCAD.DatabaseServices;
 using acdb = Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;
-using BIMOperator;
+using static SYNEVAN.FenraDex.BIMOperator;
+using Exception = System.Exception;
 
 namespace SYNEVAN.FenraDex
 {
@@ -80,7 +81,7 @@ namespace SYNEVAN.FenraDex
                         // Names are stored in lower case so later comparisons ignore case; this
                         // list holds only files this batch opened itself.
                         _openList.Add(fileName.ToLower());
-                        BIMOperator.BIMOperator op = new BIMOperator.BIMOperator(index, fileName);
+                        BIMOperator op = new BIMOperator(index, fileName);
                         op.BeforeOpen += new EventHandler<CallBackEventArgs>(op_BeforeOpen);
                         op.AfterOpen += new EventHandler<CallBackEventArgs>(op_AfterOpen);
                         op.Open();
@@ -161,7 +162,7 @@ namespace SYNEVAN.FenraDex
         {
             // Only files opened by this batch are closed; ones the user already had open stay
             // open.
-            BIMOperator.BIMOperator.Close(_openList);
+            BIMOperator.Close(_openList);
         }
 
         /// <summary>

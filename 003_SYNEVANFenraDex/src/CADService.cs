@@ -14,6 +14,10 @@ namespace SYNEVAN.FenraDex
 {
     public class CADService : MarshalByRefObject
     {
+        internal const string ALIAS_D_COL_TER_CAD_VIEW = "ALIAS_D_COL_TER_CAD_VIEW";
+        internal const string ALIAS_D_COL_TER_CAD_VIEW_SPEC = "ALIAS_D_COL_TER_CAD_VIEW_SPEC";
+        internal const string ALIAS_D_COL_TER_CAD_VIEW_SPEC_TZML = "ALIAS_D_COL_TER_CAD_VIEW_SPEC_TZML";
+
         private static IpcServerChannel channel;
 
         public static void RegisterChannel(string orguid)

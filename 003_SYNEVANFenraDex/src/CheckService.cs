@@ -22,7 +22,7 @@ namespace SYNEVAN.FenraDex
         /// <summary>
         /// The service path is rebuilt on each access, so it follows later changes to the base URL.
         /// </summary>
-        internal static string CheckServiceUrl { get { return WebService.Url + "Check/CheckService.asmx"; } }
+        internal static string CheckServiceUrl { get { return WebService.Url + "/Check/CheckService.asmx"; } }
 
         private static DataSet DownloadDicList(string dicName, string methodName)
         {

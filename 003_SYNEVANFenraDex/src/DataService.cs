@@ -10,6 +10,22 @@ namespace SYNEVAN.FenraDex
 {
     internal class DataService
     {
+        #region 服务名与方法名
+        internal const string ServiceTitle = "/Service/PluginService.asmx";
+        internal const string SignServiceTitle = "/Service/SignService.asmx";
+        internal const string FUNCODE_CADMENU_CADJTWORKFLOWDIC_SEL = "FUNCODE_CADMENU_CADJTWORKFLOWDIC_SEL";
+        internal const string FUNCODE_CADMENU_CADJTTEMPLATE_SEL = "FUNCODE_CADMENU_CADJTTEMPLATE_SEL";
+        internal const string FUNCODE_CADMENU_CADJTTEMPLATEDETAIL_SEL = "FUNCODE_CADMENU_CADJTTEMPLATEDETAIL_SEL";
+        internal const string FUNCODE_CADMENU_CADJTTEMPLATEDETAILDEFAULTVALUE_SEL = "FUNCODE_CADMENU_CADJTTEMPLATEDETAILDEFAULTVALUE_SEL";
+        internal const string Svr_SelectTemplateList = "SelectTemplateList";
+        /// <summary>
+        /// 字典列显示值的列名后缀
+        /// </summary>
+        internal const string DicSuffix = "_TextDICitem";
+        internal const string IsCheckedFiled = "IsChecked";
+        internal const string UploadFile_RichText_ID_Prex = "UploadFile_RichText_ID_";
+        #endregion
+
         /// <summary>
         /// These ids identify fixed data models on the server. The spec and phase ids are static
         /// fields that can be changed, while the user and department ids are constants.
@@ -24,20 +40,20 @@ namespace SYNEVAN.FenraDex
 
         internal static string DataServiceUrl
         {
-            get { return WebService.Url + "bimsystem/DataModelHandler.ashx"; }
+            get { return WebService.Url + "/bimsystem/DataModelHandler.ashx"; }
         }
         internal static string UserAPIServiceUrl
         {
-            get { return WebService.Url + "bimsystem/UserAPI.ashx"; }
+            get { return WebService.Url + "/bimsystem/UserAPI.ashx"; }
         }
         internal static string DataFormServiceUrl
         {
-            get { return WebService.Url + "bimsystem/DataFormHandler.ashx"; }
+            get { return WebService.Url + "/bimsystem/DataFormHandler.ashx"; }
         }
 
         internal static string GanttServiceUrl
         {
-            get { return WebService.Url + "bimsystem/GanttService.ashx"; }
+            get { return WebService.Url + "/bimsystem/GanttService.ashx"; }
         }
 
         public static DatabaseType DatabaseType
@@ -171,7 +187,7 @@ namespace SYNEVAN.FenraDex
             formData["dataId"] = dataID;
             formData["workitemid"] = workitemid;
             formData["getRoles"] = getPermRoles ? 1 : 0;
-            WebService.Call(WebService.Url + "bimsystem/DataModelHandler.ashx",
+            WebService.Call(WebService.Url + "/bimsystem/DataModelHandler.ashx",
                     "GetDataModel", formData, typeof(string), out b, out msg, out o);
             // The reply is expected to be a dictionary. Each part is parsed only when it is
             // present and not empty. Any part that is missing keeps its default: a null model or
@@ -922,7 +938,7 @@ namespace SYNEVAN.FenraDex
         {
             try
             {
-                string url = string.Format("{0}bimsystem/dataform.aspx?dataid={1}&userid={2}&mode=add&fkfld={3}&fkval={4}&token={5}&root_guid={6}&proj_id={7}&plugin_id={8}",
+                string url = string.Format("{0}/bimsystem/dataform.aspx?dataid={1}&userid={2}&mode=add&fkfld={3}&fkval={4}&token={5}&root_guid={6}&proj_id={7}&plugin_id={8}",
                     WebService.Url, dataid, WebService.s_UserID, fkfield, pkeyvalue,
                     WebService.s_Token, WebService.s_Orguid, WebService.s_Proj_id, WebService.s_Plugin_id);
                 // Workflow parameters are added only when the model's first workflow row has a
@@ -955,7 +971,7 @@ namespace SYNEVAN.FenraDex
             try
             {
                 int iview = isview ? 1 : 0;
-                string url = string.Format("{0}bimsystem/dataform.aspx?dataid={1}&userid={2}&mode=edit&keyval={3}&isview={4}&token={5}&root_guid={6}&proj_id={7}&plugin_id={8}",
+                string url = string.Format("{0}/bimsystem/dataform.aspx?dataid={1}&userid={2}&mode=edit&keyval={3}&isview={4}&token={5}&root_guid={6}&proj_id={7}&plugin_id={8}",
                     WebService.Url, dataid, WebService.s_UserID,
                     keyvalue, iview, WebService.s_Token, WebService.s_Orguid,
                     WebService.s_Proj_id, WebService.s_Plugin_id);
@@ -988,7 +1004,7 @@ namespace SYNEVAN.FenraDex
             try
             {
                 int iview = isview ? 1 : 0;
-                string url = string.Format("{0}bimsystem/dataform.aspx?dataid={1}&userid={2}&mode=edit&keyguid={3}&isview={4}&token={5}&root_guid={6}&proj_id={7}&plugin_id={8}",
+                string url = string.Format("{0}/bimsystem/dataform.aspx?dataid={1}&userid={2}&mode=edit&keyguid={3}&isview={4}&token={5}&root_guid={6}&proj_id={7}&plugin_id={8}",
                     WebService.Url, dataid, WebService.s_UserID,
                     row_guid, iview, WebService.s_Token, WebService.s_Orguid,
                     WebService.s_Proj_id, WebService.s_Plugin_id);
@@ -1016,7 +1032,7 @@ namespace SYNEVAN.FenraDex
         {
             try
             {
-                string url = string.Format("{0}bimsystem/dataform.aspx?dataid={1}&userid={2}&mode=add&token={3}&root_guid={4}&proj_id={5}&plugin_id={6}",
+                string url = string.Format("{0}/bimsystem/dataform.aspx?dataid={1}&userid={2}&mode=add&token={3}&root_guid={4}&proj_id={5}&plugin_id={6}",
                     WebService.Url, dataid, WebService.s_UserID, WebService.s_Token, WebService.s_Orguid,
                     WebService.s_Proj_id, WebService.s_Plugin_id);
                 DataSet ds = GetDataWorkflow(dataid);

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using SYNEVAN.FenraDex;
-using SYNEVAN.FenraDex.Framework;
-using SYNEVAN.FenraDex.Framework.Cad;
 using DevExpress.XtraEditors;
 using DevExpress.Data;
 using System.Data;
@@ -296,22 +294,22 @@ namespace SYNEVAN.FenraDex
         //获取用户专业
         internal static string GetUserMainSpec(string userid)
         {
-            // Every read and fill of the per-user discipline cache happens under the lock on tg,
+            // Every read and fill of the per-user discipline cache happens under the lock on s_CacheLock2,
             // so concurrent callers for the same user trigger at most one remote call. Whatever
             // the service returns, including null or empty, is stored, and that user is not
             // queried again until ClearCache runs.
-            lock (tg)
+            lock (s_CacheLock2)
             {
-                if (!th.ContainsKey(userid))
+                if (!s_StringMap3.ContainsKey(userid))
                 {
                     Dictionary<string, object> dic = new Dictionary<string, object>();
                     dic["userid"] = userid;
-                    th[userid] = WebService.CallString(DataService.DataServiceUrl, "DataService.GetUserMainSpec", dic);
+                    s_StringMap3[userid] = WebService.CallString(DataService.DataServiceUrl, "DataService.GetUserMainSpec", dic);
                 }
 
                 // The key was added just above if it was missing, so this returns the cached
                 // value. A cached null comes back as null.
-                return th.ContainsKey(userid) ? th[userid] : null;
+                return s_StringMap3.ContainsKey(userid) ? s_StringMap3[userid] : null;
             }
         }
         //获取当前用户专业
@@ -325,7 +323,7 @@ namespace SYNEVAN.FenraDex
         {
             // This empties the discipline cache only. The cached reviewer flag in
             // s_CurrUserIsChecker is left as it is.
-            th.Clear();
+            s_StringMap3.Clear();
         }
 
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using SYNEVAN.FenraDex.Forms.BIMDesignPanel;
+using static SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 using System.Data;
 using SYNEVAN.FenraDex.CADExt;
 using Newtonsoft.Json.Linq;

@@ -8,12 +8,6 @@ using System.Windows.Forms;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-using SYNEVAN.Com.Data;
-using SYNEVAN.Com.SpecDesign;
-using SYNEVAN.Com.Services;
-using SYNEVAN.Com.YJB;
-using SYNEVAN.Entity.XML;
-using SYNEVAN.Utility;
 
 
 namespace SYNEVAN.FenraDex

@@ -277,9 +277,9 @@ namespace SYNEVAN.FenraDex {
         /// call queries the server again.
         /// </summary>
         internal static void GetToComponentSetFlow(out string dataid, out string flowid, out string flowname) {
-            dataid = sj;
-            flowid = sk;
-            flowname = sl;
+            dataid = s_CachedValue1;
+            flowid = s_CachedValue2;
+            flowname = s_CachedValue3;
             if (!string.IsNullOrEmpty(flowname))
                 return;
             ParameterBuilder param = new ParameterBuilder();
@@ -287,15 +287,15 @@ namespace SYNEVAN.FenraDex {
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0) {
                     DataRow drow = ds.Tables[0].Rows[0];
                     if (drow.Table.Columns.Contains("DataID"))
-                        dataid = sj = drow["DataID"].ToString();
+                        dataid = s_CachedValue1 = drow["DataID"].ToString();
                     if (drow.Table.Columns.Contains("FlowID"))
-                        flowid = sk = drow["FlowID"].ToString();
+                        flowid = s_CachedValue2 = drow["FlowID"].ToString();
                     // Skipped for lists like "a,b". In that case flowid stays empty and no flow
                     // name is stored, so the early return never fires.
                     if (string.IsNullOrEmpty(flowid) && !string.IsNullOrEmpty(dataid) && !dataid.Contains(",")) {
                         // Fills both the stored flow name and the stored flow id. After this,
                         // later calls return at the early exit above.
-                        flowid = sk = DataService.GetWorkFlowID(dataid, out sl);
+                        flowid = s_CachedValue2 = DataService.GetWorkFlowID(dataid, out s_CachedValue3);
                     }
                 }
             }
@@ -368,9 +368,9 @@ namespace SYNEVAN.FenraDex {
         /// calls.
         /// </summary>
         internal static void GetToMatchPlotFlow(out string dataid, out string flowid, out string flowname) {
-            dataid = sm;
-            flowid = sn;
-            flowname = so;
+            dataid = s_CachedValue4;
+            flowid = s_CachedValue5;
+            flowname = s_CachedValue6;
             if (!string.IsNullOrEmpty(flowname))
                 return;
             ParameterBuilder param = new ParameterBuilder();
@@ -378,13 +378,13 @@ namespace SYNEVAN.FenraDex {
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0) {
                     DataRow drow = ds.Tables[0].Rows[0];
                     if (drow.Table.Columns.Contains("DataID"))
-                        dataid = sm = drow["DataID"].ToString();
+                        dataid = s_CachedValue4 = drow["DataID"].ToString();
                     if (drow.Table.Columns.Contains("FlowID"))
-                        flowid = sn = drow["FlowID"].ToString();
+                        flowid = s_CachedValue5 = drow["FlowID"].ToString();
                     if (string.IsNullOrEmpty(flowid) && !string.IsNullOrEmpty(dataid) && !dataid.Contains(",")) {
                         // An exception from the lookup is not caught here. It propagates to the
                         // caller, and through GetMatchPlotDataIds to the match-plot checks.
-                        flowid = sn = DataService.GetWorkFlowID(dataid, out so);
+                        flowid = s_CachedValue5 = DataService.GetWorkFlowID(dataid, out s_CachedValue6);
                     }
                 }
             }
@@ -446,9 +446,9 @@ namespace SYNEVAN.FenraDex {
         /// calls.
         /// </summary>
         internal static void GetToSignSheetFileFlow(out string dataid, out string flowid, out string flowname) {
-            dataid = sp;
-            flowid = sq;
-            flowname = sr;
+            dataid = s_CachedValue7;
+            flowid = s_CachedValue8;
+            flowname = s_CachedValue9;
             if (!string.IsNullOrEmpty(flowname))
                 return;
             ParameterBuilder param = new ParameterBuilder();
@@ -456,13 +456,13 @@ namespace SYNEVAN.FenraDex {
                 if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Rows.Count > 0) {
                     DataRow drow = ds.Tables[0].Rows[0];
                     if (drow.Table.Columns.Contains("DataID"))
-                        dataid = sp = drow["DataID"].ToString();
+                        dataid = s_CachedValue7 = drow["DataID"].ToString();
                     if (drow.Table.Columns.Contains("FlowID"))
-                        flowid = sq = drow["FlowID"].ToString();
+                        flowid = s_CachedValue8 = drow["FlowID"].ToString();
                     if (string.IsNullOrEmpty(flowid) && !string.IsNullOrEmpty(dataid) && !dataid.Contains(",")) {
                         // An exception from the lookup is not caught here and reaches every
                         // sign-sheet check.
-                        flowid = sq = DataService.GetWorkFlowID(dataid, out sr);
+                        flowid = s_CachedValue8 = DataService.GetWorkFlowID(dataid, out s_CachedValue9);
                     }
                 }
             }

@@ -124,12 +124,12 @@ namespace SYNEVAN.FenraDex
         /// <param name="flowname"></param>
         internal static void GetToOrtherSetWorkFlow(out string dataid, out string flowid, out string flowname)
         {
-            // The three static fields st, su and sv act as a process-wide cache. The cache counts
+            // The three static fields s_CachedValue10, s_CachedValue11 and s_CachedValue12 act as a process-wide cache. The cache counts
             // as filled only when the flow name is non-empty, so a result whose name stayed empty
             // triggers another service call on every request.
-            dataid = DataUtility.st;
-            flowid = DataUtility.su;
-            flowname = DataUtility.sv;
+            dataid = DataUtility.s_CachedValue10;
+            flowid = DataUtility.s_CachedValue11;
+            flowname = DataUtility.s_CachedValue12;
             if (!string.IsNullOrEmpty(flowname))
             {
                 return;
@@ -144,20 +144,20 @@ namespace SYNEVAN.FenraDex
                     DataRow dr = ds.Tables[0].Rows[0];
                     if (dr.Table.Columns.Contains(OtherSetWorkFlowField.DATAID))
                     {
-                        dataid = DataUtility.st = dr[OtherSetWorkFlowField.DATAID].ToString();
+                        dataid = DataUtility.s_CachedValue10 = dr[OtherSetWorkFlowField.DATAID].ToString();
                     }
                     if (dr.Table.Columns.Contains(OtherSetWorkFlowField.FLOW_ID))
                     {
-                        flowid = DataUtility.su = dr[OtherSetWorkFlowField.FLOW_ID].ToString();
+                        flowid = DataUtility.s_CachedValue11 = dr[OtherSetWorkFlowField.FLOW_ID].ToString();
                     }
                     // Unlike the other lookups, this fallback has no try/catch, so a failure in
-                    // GetWorkFlowID reaches the caller. Any dataid and flowid already stored in st
-                    // and su stay cached.
+                    // GetWorkFlowID reaches the caller. Any dataid and flowid already stored in s_CachedValue10
+                    // and s_CachedValue11 stay cached.
                     if (string.IsNullOrEmpty(flowid) && !String.IsNullOrEmpty(dataid) && !dataid.Contains(","))
                     {
-                        // Passing sv as the out argument writes the flow name straight into the
+                        // Passing s_CachedValue12 as the out argument writes the flow name straight into the
                         // cache, which makes the guard at the top return early on later calls.
-                        flowid = DataUtility.su = DataService.GetWorkFlowID(dataid, out DataUtility.sv);
+                        flowid = DataUtility.s_CachedValue11 = DataService.GetWorkFlowID(dataid, out DataUtility.s_CachedValue12);
                     }
                 }
             }
@@ -304,16 +304,16 @@ namespace SYNEVAN.FenraDex
         }
 
         /// <summary>
-        /// This parameterless overload caches in sw, sx and sy, separate from the
+        /// This parameterless overload caches in s_CachedValue13, s_CachedValue14 and s_CachedValue15, separate from the
         /// menu/file-specific overload below, which caches nothing.
         /// </summary>
         internal static void GetToLastVersionSetFlow(out string dataid, out string flowid, out string flowname)
         {
             // Here the cache key is dataid, not the flow name as in GetToOrtherSetWorkFlow. Once
-            // sw is non-empty, the cached values are returned even if sx or sy are still null.
-            dataid = sw;
-            flowid = sx;
-            flowname = sy;
+            // s_CachedValue13 is non-empty, the cached values are returned even if s_CachedValue14 or s_CachedValue15 are still null.
+            dataid = s_CachedValue13;
+            flowid = s_CachedValue14;
+            flowname = s_CachedValue15;
             if (!string.IsNullOrEmpty(dataid))
             {
                 return;
@@ -327,18 +327,18 @@ namespace SYNEVAN.FenraDex
                     DataRow dr = ds.Tables[0].Rows[0];
                     if (dr.Table.Columns.Contains(LastVersionField.DATAID))
                     {
-                        dataid = sw = dr[LastVersionField.DATAID].ToString();
+                        dataid = s_CachedValue13 = dr[LastVersionField.DATAID].ToString();
                     }
                     if (dr.Table.Columns.Contains(LastVersionField.FLOW_ID))
                     {
-                        flowid = sx = dr[LastVersionField.FLOW_ID].ToString();
+                        flowid = s_CachedValue14 = dr[LastVersionField.FLOW_ID].ToString();
                     }
                     if (string.IsNullOrEmpty(flowid) && !String.IsNullOrEmpty(dataid) && !dataid.Contains(","))
                     {
                         // This fallback is also unguarded, so an exception from GetWorkFlowID
-                        // propagates after sw has already been cached. Later calls will then
+                        // propagates after s_CachedValue13 has already been cached. Later calls will then
                         // return that dataid without a flow ID.
-                        flowid = sx = DataService.GetWorkFlowID(dataid, out sy);
+                        flowid = s_CachedValue14 = DataService.GetWorkFlowID(dataid, out s_CachedValue15);
                     }
                 }
             }
@@ -505,10 +505,10 @@ namespace SYNEVAN.FenraDex
         /// <param name="flowname">流程名称</param>
         internal static void GetToSketchPrintSetFlow(out string dataid, out string flowid, out string flowname, ref string errorMessage)
         {
-            // The cache key is dataid held in sz. On a failed fallback sz is cleared so the next
+            // The cache key is dataid held in s_CachedValue16. On a failed fallback s_CachedValue16 is cleared so the next
             // call queries the service again instead of returning a dataid with no flow.
-            dataid = sz;
-            flowid = ta;
+            dataid = s_CachedValue16;
+            flowid = s_CachedValue17;
             flowname = tb;
             if (!string.IsNullOrEmpty(dataid))
             {
@@ -523,25 +523,25 @@ namespace SYNEVAN.FenraDex
                     DataRow dr = ds.Tables[0].Rows[0];
                     if (dr.Table.Columns.Contains(SketchPrintField.DATAID))
                     {
-                        dataid = sz = dr[SketchPrintField.DATAID].ToString();
+                        dataid = s_CachedValue16 = dr[SketchPrintField.DATAID].ToString();
                     }
                     if (dr.Table.Columns.Contains(SketchPrintField.FLOW_ID))
                     {
-                        flowid = ta = dr[SketchPrintField.FLOW_ID].ToString();
+                        flowid = s_CachedValue17 = dr[SketchPrintField.FLOW_ID].ToString();
                     }
                     if (string.IsNullOrEmpty(flowid) && !String.IsNullOrEmpty(dataid) && !dataid.Contains(","))
                     {
                         try
                         {
-                            flowid = ta = DataService.GetWorkFlowID(dataid, out tb);
+                            flowid = s_CachedValue17 = DataService.GetWorkFlowID(dataid, out tb);
                         }catch(Exception ex)
                         {
                             Log.Write(ex);
                             errorMessage = "获取dataid为" + dataid + "的支线流失败，请查看链接地址是否正确！";
-                            // Only sz is reset here; ta keeps whatever the service row supplied,
-                            // which may be empty. Clearing sz alone is enough to defeat the early
+                            // Only s_CachedValue16 is reset here; s_CachedValue17 keeps whatever the service row supplied,
+                            // which may be empty. Clearing s_CachedValue16 alone is enough to defeat the early
                             // return at the top.
-                            sz = null;
+                            s_CachedValue16 = null;
                         }
                     }
                 }

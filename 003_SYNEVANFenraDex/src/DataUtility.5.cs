@@ -230,11 +230,11 @@ namespace SYNEVAN.FenraDex
                 // The cache lookup and the remote call both run inside the lock. Concurrent
                 // callers therefore queue behind a slow service call, but the same ID is never
                 // fetched twice at the same time.
-                lock (tc)
+                lock (s_CacheLock1)
                 {
-                    if (td.ContainsKey(userID))
+                    if (s_StringMap1.ContainsKey(userID))
                     {
-                        return td[userID];
+                        return s_StringMap1[userID];
                     }
 
                     ParameterBuilder parameters = new ParameterBuilder();
@@ -247,7 +247,7 @@ namespace SYNEVAN.FenraDex
                     if (!string.IsNullOrEmpty(userName))
                     {
                         userName = userName.Trim();
-                        td[userID] = userName;
+                        s_StringMap1[userID] = userName;
                     }
                     return userName;
                 }

@@ -39,7 +39,7 @@ namespace SYNEVAN.FenraDex
         {
             // Cached per project id for the life of the process; a null result is cached too, so a
             // failed lookup is not retried until the cache is cleared.
-            if (te.ContainsKey(proj_id)) return te[proj_id];
+            if (s_StringMap2.ContainsKey(proj_id)) return s_StringMap2[proj_id];
 
             ParameterBuilder pb = new ParameterBuilder();
 
@@ -52,7 +52,7 @@ namespace SYNEVAN.FenraDex
 
             string projCode = obj_result == null ? null : obj_result.ToString();//项目编号
 
-            te[proj_id] = projCode;
+            s_StringMap2[proj_id] = projCode;
             return projCode;
         }
 
@@ -64,7 +64,7 @@ namespace SYNEVAN.FenraDex
         {
             // Only found rows are cached, so a project with no row is queried again on each call
             // and returns null.
-            if (tf.ContainsKey(proj_id)) return tf[proj_id];
+            if (s_RowMap.ContainsKey(proj_id)) return s_RowMap[proj_id];
 
             ParameterBuilder pb = new ParameterBuilder();
             pb.AddParameter("proj_id", proj_id);
@@ -78,10 +78,10 @@ namespace SYNEVAN.FenraDex
             // that one.
             if (ds != null && ds.Tables[0].Rows.Count > 0)
             {
-                tf[proj_id] = ds.Tables[0].Rows[0];
+                s_RowMap[proj_id] = ds.Tables[0].Rows[0];
             }
 
-            return tf.ContainsKey(proj_id) ? tf[proj_id] : null;
+            return s_RowMap.ContainsKey(proj_id) ? s_RowMap[proj_id] : null;
         }
 
         /// <summary>获取文件当前版本

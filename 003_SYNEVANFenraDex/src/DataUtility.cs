@@ -46,11 +46,12 @@ namespace SYNEVAN.FenraDex
         private static string s_CachedValue15;
         private static string s_CachedValue16;
         private static string s_CachedValue17;
-        private static object s_CacheLock1;
-        private static Dictionary<string, string> s_StringMap1;
+        private static string tb;
+        private static object s_CacheLock1 = new object();
+        private static Dictionary<string, string> s_StringMap1 = new Dictionary<string, string>();
         internal static DataSet s_BlockPrintSettings;
-        private static Dictionary<string, string> s_StringMap2;
-        private static Dictionary<string, DataRow> s_RowMap;
+        private static Dictionary<string, string> s_StringMap2 = new Dictionary<string, string>();
+        private static Dictionary<string, DataRow> s_RowMap = new Dictionary<string, DataRow>();
         /// <summary>
         /// These are drawing state codes from 0 to 6. They are compared as plain ints, so changing
         /// a value changes its meaning wherever it is stored.
@@ -62,12 +63,85 @@ namespace SYNEVAN.FenraDex
         internal const int c_drawType_Built = 4;
         internal const int c_drawType_Match = 5;
         internal const int c_drawType_Modified2 = 6;
-        private static object s_CacheLock2;
-        private static Dictionary<string, string> s_StringMap3;
+        private static object s_CacheLock2 = new object();
+        private static Dictionary<string, string> s_StringMap3 = new Dictionary<string, string>();
         /// <summary>
         /// This holds the checker flag for the current user as an int, shared by all callers.
         /// </summary>
-        internal static int s_CurrUserIsChecker;
+        internal static int s_CurrUserIsChecker = -1;
+
+        #region 列名
+        internal const string FW_ColumnName_ID = "FileID";
+        internal const string FW_ColumnName_MAINFILEID = "MainFileID";
+        internal const string FW_StateImageKey_CheckOutByMe = "CheckOutByMe";
+        internal const string ColumnName_FileState = "File_State";
+        internal const string ColumnName_FileChecker = "File_Checker";
+        internal const string ColumnName_FileLocalVersion = "LocalVersion";
+        internal const string FieldName_ID = "ID";
+        internal const string FieldName_IsDeleted = "IsDeleted";
+        internal const string FieldName_RealName = "RealName";
+        internal const string FieldName_FileType = "FileType";
+        internal const string FieldName_FatherID = "FatherID";
+        internal const string s_WFPreID = "PreID";
+        internal const string s_WFNextID = "NextID";
+        internal const string col_task_id = "task_id";
+        internal const string col_workflow_id = "workflow_id";
+        internal const string col_file_ext = "file_ext";
+        /// <summary>
+        /// 图块属性表的列名
+        /// </summary>
+        internal const string PropertyText = "PropertyText";
+        internal const string PropertyFieldName = "PropertyFieldName";
+        internal const string PropertyFontSize = "PropertyFontSize";
+        internal const string PropertyTextStyle = "PropertyTextStyle";
+        internal const string PropertyFangkuai = "PropertyFangkuai";
+        internal const string PropertySignName_Col = "PropertySignName";
+        internal const string PropertyGarrayValue = "PropertyGarrayValue";
+        internal const string PropertyGarrayBlock = "PropertyGarrayBlock";
+        internal const string Define30 = "Define30";
+        internal const string Define40 = "Define40";
+        internal const string Define50 = "Define50";
+        internal const string ValueField30 = "ValueField30";
+        internal const string ValueField40 = "ValueField40";
+        internal const string ValueField50 = "ValueField50";
+        internal const string Proerty30Width = "Proerty30Width";
+        internal const string Proerty40Width = "Proerty40Width";
+        #endregion
+
+        /// <summary>
+        /// 本地缓存的项目名称
+        /// </summary>
+        internal static string PrjGuid2Name(string prjGuid)
+        {
+            return BIMSetting.GetSetting("PrjName", prjGuid);
+        }
+
+        /// <summary>
+        /// 是否DWG文件名
+        /// </summary>
+        internal static bool IsDwgFileName(string fileName)
+        {
+            return !string.IsNullOrEmpty(fileName) && fileName.EndsWith(".dwg", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// 工作项的校审提资记录中的文件ID
+        /// </summary>
+        internal static List<int> GetECheckSubmitDocumentids(string workitemid)
+        {
+            List<int> ids = new List<int>();
+            using (DataSet ds = CheckService.GetECheckSubmits(-1, Convert.ToInt32(workitemid), -1, -1))
+            {
+                if (ds != null && ds.Tables.Count > 0 && ds.Tables[0].Columns.Contains("CheckFileID"))
+                {
+                    foreach (DataRow dr in ds.Tables[0].Rows)
+                    {
+                        ids.Add(Convert.ToInt32(dr["CheckFileID"]));
+                    }
+                }
+            }
+            return ids;
+        }
 
         #region 插入节点数据
         /// <summary>

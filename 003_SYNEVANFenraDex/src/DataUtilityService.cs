@@ -254,6 +254,15 @@ namespace SYNEVAN.FenraDex
 
             return WebService.CallBool(DataService.DataServiceUrl, "InsertFldr", pb);
         }
+        internal static bool AddShortcut(string shortcutName, System.Windows.Forms.TreeNode node, ref string errorMessage)
+        {
+            SYNEVAN.FenraDex.Forms.BIMDesignPanel.DesignNodeTag tag = node.Tag as SYNEVAN.FenraDex.Forms.BIMDesignPanel.DesignNodeTag;
+            if (tag == null)
+            {
+                return false;
+            }
+            return AddToShortcut(WebService.s_UserID, tag.GetCatalogID(), shortcutName, ref errorMessage);
+        }
         internal static bool DeleteShortcut(string userID, int catalogid, ref string errorMessage)
         {
             ParameterBuilder pb = new ParameterBuilder();

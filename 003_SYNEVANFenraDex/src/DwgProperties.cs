@@ -30,6 +30,11 @@ namespace SYNEVAN.FenraDex
 
         private readonly int m_catalogid;
 
+        public DwgProperties(int catalogid)
+        {
+            m_catalogid = catalogid;
+        }
+
         public int CatalogID
         {
             get { return m_catalogid; }
@@ -582,6 +587,27 @@ namespace SYNEVAN.FenraDex
         public int SubmitCount { get { return m_UploadCheckDwgCount; } }
 
         private List<string> m_ObjectIds = null;
+
+        /// <summary>
+        /// 工作项节点为空时是实时审查，只处理给定的图纸节点
+        /// </summary>
+        public OnlineCheck(TreeNode taskNode, TreeNode fileNode)
+        {
+            m_TaskNode = taskNode;
+            BIMDesignPanel.DesignNodeTag taskTag = taskNode == null ? null : taskNode.Tag as BIMDesignPanel.DesignNodeTag;
+            m_TaskRow = taskTag == null ? null : taskTag.WFTaskDataRow;
+            m_allFileNodes = new List<TreeNode>();
+            m_CadFileList = new List<string>();
+            if (taskNode != null)
+            {
+                GetInclude(taskNode, fileNode);
+            }
+            else if (fileNode != null)
+            {
+                m_allFileNodes.Add(fileNode);
+            }
+            m_CurrentNode = m_allFileNodes.Count > 0 ? m_allFileNodes[0] : null;
+        }
 
         /// <summary>
         /// 开始保存当前节点或下级节点中关联的图纸审核数据，当全部执行完毕后将调用OnSaveCompleted方法

@@ -23,6 +23,26 @@ namespace SYNEVAN.FenraDex
 	/// </summary>
 	internal abstract class FileService
 	{
+		internal const string ActionCopy = "复制";
+
+		/// <summary>
+		/// 校审提资记录是否都属于同一工作项，以及是否都由当前用户提交
+		/// </summary>
+		internal static void GetECheckFileConditionForWfCheckRecreate(List<string> submitIds, out bool equalsWf, out bool equalsWfCurrentUser)
+		{
+			equalsWf = false;
+			equalsWfCurrentUser = false;
+			List<int> ids = submitIds.ConvertAll(id => Convert.ToInt32(id));
+			DataSet ds = CheckService.GetECheckSubmits2("workitemId,Check_UserName", ids);
+			if (ds == null || ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0)
+			{
+				return;
+			}
+			DataTable dt = ds.Tables[0];
+			equalsWf = dt.Columns.Contains("workitemId") && dt.DefaultView.ToTable(true, "workitemId").Rows.Count == 1;
+			equalsWfCurrentUser = dt.Columns.Contains("Check_UserName") && dt.Select("Check_UserName <> '" + WebService.s_UserName.Replace("'", "''") + "'").Length == 0;
+		}
+
 		/// <summary>
 		/// CAD文件后缀
 		/// </summary>

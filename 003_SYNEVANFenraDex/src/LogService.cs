@@ -165,7 +165,7 @@ namespace SYNEVAN.FenraDex
         /// Optional fields are skipped when null, empty or negative, so field positions vary
         /// between lines.
         /// </summary>
-        public static void WriteSubmitLog(string logtext, int fileid, string filepath, string affixid, int version, string md5, string exttext)
+        public static void WriteSubmitLog(string logtext, int fileid, string filepath, string affixid, int version, string md5, string exttext = null)
         {
             if("1".Equals("0"))
                 return;

@@ -39,6 +39,14 @@ namespace SYNEVAN.FenraDex
         private static bool isShowRelogin = false;
         internal static bool s_hideDiskArch = false;
         internal static bool s_isBaseVersion = false;
+        /// <summary>
+        /// 为真时在定时器下次触发前不刷新
+        /// </summary>
+        internal static bool s_NotFreshUtilTimerTicked = false;
+        /// <summary>
+        /// 最近使用的图框模板
+        /// </summary>
+        internal static object s_Latest_TemplateID = null;
 
         internal static string s_sub_proj_id = null;
         static string ez_corpid = null;
@@ -106,6 +114,14 @@ namespace SYNEVAN.FenraDex
                 }
                 return s_Url;
             }
+        }
+
+        /// <summary>
+        /// 服务地址
+        /// </summary>
+        internal static string s_APIUrl
+        {
+            get { return Url; }
         }
 
         internal static void clearEZCorpList()

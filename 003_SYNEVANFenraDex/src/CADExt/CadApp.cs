@@ -115,6 +115,23 @@ namespace SYNEVAN.FenraDex.CADExt
         private static Dictionary<string, DataRow> m_MenuRows = new Dictionary<string, DataRow>();
         private const string c_TabId = "MY_TAB_ID";
 
+        /// <summary>
+        /// 图块数据表名
+        /// </summary>
+        internal const string c_BlockTableName = "BlockTable";
+        /// <summary>
+        /// 压缩包扩展名
+        /// </summary>
+        internal const string s_Ext_Zip = ".zip";
+        /// <summary>
+        /// CAD正在退出
+        /// </summary>
+        internal static bool s_isExitApplication = false;
+        /// <summary>
+        /// 命令执行中逐个对象回调
+        /// </summary>
+        internal static DwgHelper.AfterGetEntityRecord EventHandler = null;
+
         #endregion
 
         #region this method
@@ -182,6 +199,42 @@ namespace SYNEVAN.FenraDex.CADExt
         }
 
         /// <summary>
+        /// 本地工作目录
+        /// </summary>
+        internal static string BusTrl_LocalPath
+        {
+            get { return BIMHelper.DesignDirectory; }
+        }
+
+        /// <summary>
+        /// CAD主窗口
+        /// </summary>
+        internal static IWin32Window AcadMainWindow
+        {
+            get { return Control.FromHandle(CadUtility.GetMainWindowHandle()); }
+        }
+
+        /// <summary>
+        /// 插件已加载且未卸载
+        /// </summary>
+        internal bool IsValid
+        {
+            get { return s_CadApp != null && !m_IsTerminated; }
+        }
+
+        /// <summary>
+        /// 当前文档的属性值
+        /// </summary>
+        internal static string GetProperty(string name)
+        {
+            AcadDocument doc = s_CadApp != null ? s_CadApp.ActiveDocument : null;
+            if(doc != null && name == "FilePath") {
+                return doc.FullName;
+            }
+            return null;
+        }
+
+        /// <summary>
         /// Deletes the add-in's temp folder under the CAD working directory. Any failure, such as a
         /// file still in use, is ignored.
         /// </summary>
@@ -201,6 +254,7 @@ namespace SYNEVAN.FenraDex.CADExt
 
         private void OnQuit(object sender, EventArgs e)
         {
+            s_isExitApplication = true;
             Terminate();
         }
 
@@ -2337,6 +2391,38 @@ namespace SYNEVAN.FenraDex.CADExt
             m_ChangedFiles = new List<string>();
             m_Watchers = new List<FileSystemWatcher>();
             m_CopiedECheckPoints = null;
+        }
+
+        /// <summary>
+        /// CAD加载插件时执行
+        /// </summary>
+        public void Initialize()
+        {
+            s_Instance = this;
+            s_CadApp = Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication as AcadApp;
+            if(s_CadApp != null) {
+                m_CadPath = s_CadApp.Path;
+                s_EXEPath = s_CadApp.FullName;
+                m_CadCaption = s_CadApp.Caption;
+                s_CadApp.BeginQuit += delegate(ref bool cancel) {
+                    // 上传队列未结束时询问用户，checkResult为false时取消退出
+                    bool checkResult = true;
+                    CheckUploadQueue(ref checkResult);
+                    cancel = !checkResult;
+                };
+            }
+            ClearTempDirectory();
+            DocumentCollection docs = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager;
+            docs.DocumentCreated += Document_Created;
+            docs.DocumentDestroyed += Document_Destroyed;
+            docs.DocumentLockModeChanged += Document_LockModeChanged;
+            Autodesk.AutoCAD.ApplicationServices.Application.SystemVariableChanged += Application_SystemVariableChanged;
+            Autodesk.AutoCAD.ApplicationServices.Application.BeginQuit += OnQuit;
+            m_MonitorTimer = new System.Windows.Forms.Timer();
+            m_MonitorTimer.Interval = 10000;//10秒
+            m_MonitorTimer.Tick += new EventHandler(MonitorTimer_Tick);
+            m_MonitorTimer.Start();
+            OnInitialized();
         }
 
         /// <summary>

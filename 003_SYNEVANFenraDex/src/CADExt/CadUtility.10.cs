@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
-using SYNEVAN.FenraDex.BLL;
 
 namespace SYNEVAN.FenraDex.CADExt
 {
@@ -190,7 +189,7 @@ namespace SYNEVAN.FenraDex.CADExt
                 Document arxDoc = DwgHelper.GetArxDocument(dwgFilePath);
                 // Only one saved view is kept, shared across all documents. Saving again
                 // overwrites it, and Restore clears it whether or not it succeeds.
-                hus = GetCurrentView(arxDoc);
+                s_savedView = GetCurrentView(arxDoc);
             }
             catch
             {
@@ -205,12 +204,12 @@ namespace SYNEVAN.FenraDex.CADExt
         {
             try
             {
-                if (hus != null)
+                if (s_savedView != null)
                 {
                     Document arxDoc = DwgHelper.GetArxDocument(dwgFilePath);
                     // The view is applied to whichever path is passed here, which need not be the
                     // document it was saved from.
-                    SetCurrentView(arxDoc, hus);
+                    SetCurrentView(arxDoc, s_savedView);
                 }
             }
             catch
@@ -218,7 +217,7 @@ namespace SYNEVAN.FenraDex.CADExt
             }
             finally
             {
-                hus = null;
+                s_savedView = null;
             }
         }
 
@@ -789,11 +788,11 @@ namespace SYNEVAN.FenraDex.CADExt
                                     DwgHelper.CreateMText(arxDoc, doc, block, dwg, t, dwgFilePath, dirPropertyDef, cadLayerFlag, defaultScale,
                                         false);
                                     //创建目录
-                                    CreateDwgDirectory(block, dwg, t, drow0, dirPropertyDef, dirPageList, fieldDefs,
+                                    DrawNewMText(block, dwg, t, drow0, dirPropertyDef, dirPageList, fieldDefs,
                                         dirPageName, defaultScale,
                                         true);
                                     //创建目录
-                                    CreateDwgDirectory(block, dwg, t, drow0, dirPropertyDef, dirDataList, fieldDefs,
+                                    DrawNewMText(block, dwg, t, drow0, dirPropertyDef, dirDataList, fieldDefs,
                                         dirPageName, defaultScale,
                                         false);
                                     #endregion

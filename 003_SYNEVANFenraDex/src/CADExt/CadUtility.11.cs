@@ -10,16 +10,11 @@ using Autodesk.AutoCAD.PlottingServices;
 using Autodesk.AutoCAD.Windows;
 using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.Runtime;
-using SYNEVAN.FenraDex.CADExt.ObjectARX;
-using SYNEVAN.Util;
-using SYNEVAN.FenraDex.DBUtility;
 using SYNEVAN.FenraDex.CADExt.Forms.Plots;
 using SYNEVAN.FenraDex.CADExt.Forms;
-using SYNEVAN.FenraDex.CADExt.Classify;
 using Exception = System.Exception;
 using Autodesk.AutoCAD.DatabaseServices;
 using DataTable = System.Data.DataTable;
-using SYNEVAN.Common;
 
 namespace SYNEVAN.FenraDex.CADExt
 {
@@ -243,7 +238,7 @@ namespace SYNEVAN.FenraDex.CADExt
         
         public static void Print(string dwgFilePath,string prjNameDir,bool usePrintForm, ref Hashtable myPrintParams,string unplotlayer, string print_title)
         {
-            Data data = new Data();
+            jp data = new jp();
             data.prjNameDir = prjNameDir;
             data.print_title = print_title;
             data.dwgFilePath = dwgFilePath;
@@ -270,22 +265,22 @@ namespace SYNEVAN.FenraDex.CADExt
                     OpenDocument(data.dwgFilePath);
                     if (usePrintForm)
                     {
-                        PrintData pData = new PrintData();
-                        pData.data = data;
+                        jq pData = new jq();
+                        pData.hwv = data;
                         pData.blockRefHandles = null;
                         pData.printParams = myPrintParams;
                         pData.currentNode = pData.printParams["currentNode"] as TreeNode;
 
                         //如果都没有值则不进行打印
-                        if (string.IsNullOrEmpty(pData.data.dwgFilePath) && (pData.currentNode == null)) return;
-                        pData.do_show_print_form_multifiles = new MethodInvoker(pData.method_do_show_print_form_multifiles);
+                        if (string.IsNullOrEmpty(pData.hwv.dwgFilePath) && (pData.currentNode == null)) return;
+                        pData.do_show_print_form_multifiles = new MethodInvoker(pData.hww);
 
 
                         //如果是多图批量打印，则不需要进行弹窗提示
                         if (BIMHelper.ShowDwgPrintDialog)
                         {
-                            MethodInvoker mi = new MethodInvoker(pData.method_do_show_print_form);
-                            if (string.IsNullOrEmpty(pData.data.dwgFilePath))
+                            MethodInvoker mi = new MethodInvoker(pData.hwx);
+                            if (string.IsNullOrEmpty(pData.hwv.dwgFilePath))
                             {
                                 //如果是多图纸打印，则直接开始打印
                                 pData.do_show_print_form_multifiles.Invoke();
@@ -293,7 +288,7 @@ namespace SYNEVAN.FenraDex.CADExt
                             else
                             {
                                 //如果是在CAD中打开，则判定DWGFile的存在性
-                                if (BIMHelper.IsDWGFile(pData.data.dwgFilePath))
+                                if (BIMHelper.IsDWGFile(pData.hwv.dwgFilePath))
                                 {
                                     //提示是否继续打印？
                                     if (s_PrintMsg_Ignore)
@@ -617,7 +612,7 @@ namespace SYNEVAN.FenraDex.CADExt
                                                 // Mode 1 is for vertical frames and mode 2 for all
                                                 // others. The extra handles below always use mode 3
                                                 // with the plain corners.
-                                                bool res1 = DoPrintSignPoint(acadDoc, db, tran, dic, dr, printSignLayer, minPoint, maxPoint, blockRefHandles, (isVertical ? 1 : 2), rotateValue, dsDrawingInfo);
+                                                bool res1 = InsertSeal(acadDoc, db, tran, dic, dr, printSignLayer, minPoint, maxPoint, blockRefHandles, (isVertical ? 1 : 2), rotateValue, dsDrawingInfo);
 
                                                 hasError = res1 || hasError;
                                             }
@@ -630,7 +625,7 @@ namespace SYNEVAN.FenraDex.CADExt
 
                                                 double[] extMinPoint = dr[DrawingInfoFields.MINPOINT] as double[];
                                                 double[] extMaxPoint = dr[DrawingInfoFields.MAXPOINT] as double[];
-                                                bool res2 = DoPrintSignPoint(acadDoc, db, tran, dic, dr, printSignLayer, extMinPoint, extMaxPoint, blockRefOtherHandles, 3, rotateValue, dsDrawingInfo);
+                                                bool res2 = InsertSeal(acadDoc, db, tran, dic, dr, printSignLayer, extMinPoint, extMaxPoint, blockRefOtherHandles, 3, rotateValue, dsDrawingInfo);
                                                 hasError = res2 || hasError;
                                             }
                                         }

@@ -10,9 +10,7 @@ using SYNEVAN.FenraDex.Forms;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using System.Threading;
-using SYNEVAN.FenraDex.FormBuilder;
 using System.Data;
-using SYNEVAN.FenraDex.CADExt.ext;
 
 namespace SYNEVAN.FenraDex.CADExt
 {

@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
-using SYNEVAN.FenraDex.CADDrawing;
 using SYNEVAN.FenraDex.Forms;
 
 namespace SYNEVAN.FenraDex.CADExt
@@ -263,7 +262,7 @@ namespace SYNEVAN.FenraDex.CADExt
                             // a rotated signature text can be rebuilt from the row.
                             Double rotation = DwgHelper.GetTextRotation(entity);
 
-                            ResetEntityBox(entity, rotation, resultMinPoint, resultMaxPoint);
+                            ComputeTitlePosition(entity, rotation, resultMinPoint, resultMaxPoint);
 
                             dsPropertyRow["PreviousPrjContents"] = signPerValue;
                             dsPropertyRow["PreviousPrjResultPoint"] = resultMinPoint;
@@ -364,7 +363,7 @@ namespace SYNEVAN.FenraDex.CADExt
                             resultMinPoint = DwgHelper.LocatePoint(blockRefObj, point3Ds);
                             resultMaxPoint = DwgHelper.LocatePoint(blockRefObj, minMaxPoints);
                             Double rotation = DwgHelper.GetTextRotation(resultBlockEntity);
-                            ResetEntityBox(resultBlockEntity, rotation, resultMinPoint, resultMaxPoint);
+                            ComputeTitlePosition(resultBlockEntity, rotation, resultMinPoint, resultMaxPoint);
 
                             dsPropertyRow["PreviousPrjContents"] = DwgHelper.GetTextString(resultBlockEntity);
                             dsPropertyRow["PreviousPrjResultPoint"] = resultMinPoint;
@@ -821,7 +820,7 @@ namespace SYNEVAN.FenraDex.CADExt
                                 //  加载 DWG 外部参照文件
                                 ObjectId xrefObjectId = DwgHelper.GetObjectId(database, xrefHandle, true);
 
-                                ReloadXref(prjNameDirectory, thisDrawing.Database, trans, xrefObjectId);
+                                ReloadXrefFilesEx(prjNameDirectory, thisDrawing.Database, trans, xrefObjectId);
                                 ret = true;
 
                                 #endregion

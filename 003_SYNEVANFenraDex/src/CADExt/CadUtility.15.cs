@@ -308,7 +308,7 @@ namespace SYNEVAN.FenraDex.CADExt
 					}
 				});
 				string text3;
-				if (CadUtility.hva)
+				if (CadUtility.s_stateFlag)
 				{
 					text3 = "tElevation";
 				}
@@ -317,7 +317,7 @@ namespace SYNEVAN.FenraDex.CADExt
 					text3 = "Elevation";
 				}
 				// The command is sent only after the worker is queued, so the polling is already
-				// running when the save dialog opens. The command name depends on hva, which the
+				// running when the save dialog opens. The command name depends on s_stateFlag, which the
 				// registry checks set.
 				SendCommand(text3 + "\n");
 			}
@@ -330,11 +330,11 @@ namespace SYNEVAN.FenraDex.CADExt
 
 		private static bool CheckProfiles()
 		{
-			// hvb is a tri-state cache: -1 means not checked yet, 0 means not found and 1 means
+			// s_stateCount is a tri-state cache: -1 means not checked yet, 0 means not found and 1 means
 			// found. Once it leaves -1 the registry is not read again.
-			if (CadUtility.hvb < 0)
+			if (CadUtility.s_stateCount < 0)
 			{
-				CadUtility.hvb = 0;
+				CadUtility.s_stateCount = 0;
 				RegistryKey profilesRegistryKey = DwgHelper.GetProfilesRegistryKey();
 				object value = profilesRegistryKey.GetValue(null);
 				if (value != null)
@@ -344,22 +344,22 @@ namespace SYNEVAN.FenraDex.CADExt
 						text.StartsWith("xFit-Current-P", StringComparison.OrdinalIgnoreCase) ||
 						text.StartsWith("xFit-2014-G", StringComparison.OrdinalIgnoreCase))
 					{
-						CadUtility.hvb = 1;
-						CadUtility.hvc = text;
-						// hva is true only for the exact profile name "xFit-Current-G". It selects
+						CadUtility.s_stateCount = 1;
+						CadUtility.s_stateText = text;
+						// s_stateFlag is true only for the exact profile name "xFit-Current-G". It selects
 						// the "tElevation" command over "Elevation".
-						CadUtility.hva = string.Equals(CadUtility.hvc, "xFit-Current-G", StringComparison.OrdinalIgnoreCase);
+						CadUtility.s_stateFlag = string.Equals(CadUtility.s_stateText, "xFit-Current-G", StringComparison.OrdinalIgnoreCase);
 					}
 				}
 			}
-			return CadUtility.hvb == 1;
+			return CadUtility.s_stateCount == 1;
 		}
 
 		public static bool CheckIsInTangent()
 		{
-			if (CadUtility.hvb < 0)
+			if (CadUtility.s_stateCount < 0)
 			{
-				CadUtility.hvb = 0;
+				CadUtility.s_stateCount = 0;
 				RegistryKey generalSettingRegistryKey = DwgHelper.GetGeneralSettingRegistryKey();
 				object value = generalSettingRegistryKey.GetValue("LastProduct");
 				if (value != null)
@@ -382,24 +382,24 @@ namespace SYNEVAN.FenraDex.CADExt
 					}
 					if (num > 0)
 					{
-						CadUtility.hvb = 1;
-						// The text after the product name up to the next backslash becomes hvc.
-						// hva is set when it equals s_LastProductFirstKey.
+						CadUtility.s_stateCount = 1;
+						// The text after the product name up to the next backslash becomes s_stateText.
+						// s_stateFlag is set when it equals s_LastProductFirstKey.
 						string needCheckKey = text.Substring(num + other.Length);
-						CadUtility.hvc = needCheckKey.Split(new char[]
+						CadUtility.s_stateText = needCheckKey.Split(new char[]
 						{
 							'\\'
 						})[0];
-						CadUtility.hva = string.Equals(CadUtility.hvc, CadUtility.s_LastProductFirstKey, StringComparison.OrdinalIgnoreCase);
+						CadUtility.s_stateFlag = string.Equals(CadUtility.s_stateText, CadUtility.s_LastProductFirstKey, StringComparison.OrdinalIgnoreCase);
 					}
 				}
 			}
 			// When the last-product value gives no match, the profile name check is tried next.
-			if (CadUtility.hvb < 1)
+			if (CadUtility.s_stateCount < 1)
 			{
 				CadUtility.CheckProfiles();
 			}
-			return CadUtility.hvb == 1;
+			return CadUtility.s_stateCount == 1;
 		}
 
 		public static int GetImageFrame()
@@ -453,7 +453,7 @@ namespace SYNEVAN.FenraDex.CADExt
 		{
 			get
 			{
-				return CadUtility.hvd;
+				return CadUtility.s_stateFlag2;
 			}
 		}
 
@@ -478,9 +478,9 @@ namespace SYNEVAN.FenraDex.CADExt
 					{
 						return;
 					}
-					// hvd is raised only while the call is in progress and cleared in finally, so
+					// s_stateFlag2 is raised only while the call is in progress and cleared in finally, so
 					// IsModalDialogVisible stays true only during the show call.
-					CadUtility.hvd = true;
+					CadUtility.s_stateFlag2 = true;
 					BaseForm.CheckSetIcon(frm);
 					// When another form of the add-in is visible, the new form is owned by it
 					// rather than by the host window.
@@ -498,7 +498,7 @@ namespace SYNEVAN.FenraDex.CADExt
 			}
 			finally
 			{
-				CadUtility.hvd = false;
+				CadUtility.s_stateFlag2 = false;
 			}
 		}
 
@@ -512,7 +512,7 @@ namespace SYNEVAN.FenraDex.CADExt
 				}
 				else
 				{
-					CadUtility.hvd = true;
+					CadUtility.s_stateFlag2 = true;
 					BaseForm.CheckSetIcon(frm);
 					System.Windows.Forms.Form visibleForm = BaseForm.GetVisibleForm(frm);
 					if (visibleForm == null)
@@ -528,7 +528,7 @@ namespace SYNEVAN.FenraDex.CADExt
 			}
 			finally
 			{
-				CadUtility.hvd = false;
+				CadUtility.s_stateFlag2 = false;
 			}
 		}
 
@@ -537,7 +537,7 @@ namespace SYNEVAN.FenraDex.CADExt
 			System.Windows.Forms.DialogResult result;
 			try
 			{
-				CadUtility.hvd = true;
+				CadUtility.s_stateFlag2 = true;
 				BaseForm.CheckSetIcon(frm);
 				System.Windows.Forms.Form visibleForm = BaseForm.GetVisibleForm(frm);
 				if (visibleForm == null)
@@ -552,7 +552,7 @@ namespace SYNEVAN.FenraDex.CADExt
 			}
 			finally
 			{
-				CadUtility.hvd = false;
+				CadUtility.s_stateFlag2 = false;
 			}
 			return result;
 		}
@@ -562,7 +562,7 @@ namespace SYNEVAN.FenraDex.CADExt
 			System.Windows.Forms.DialogResult result;
 			try
 			{
-				CadUtility.hvd = true;
+				CadUtility.s_stateFlag2 = true;
 				BaseForm.CheckSetIcon(frm);
 				System.Windows.Forms.Form visibleForm = BaseForm.GetVisibleForm(frm);
 				if (visibleForm == null)
@@ -577,7 +577,7 @@ namespace SYNEVAN.FenraDex.CADExt
 			}
 			finally
 			{
-				CadUtility.hvd = false;
+				CadUtility.s_stateFlag2 = false;
 			}
 			return result;
 		}
@@ -760,12 +760,12 @@ namespace SYNEVAN.FenraDex.CADExt
 							textString = DwgHelper.GetTextString(entity);
 							if (!string.IsNullOrEmpty(textString))
 							{
-								CadUtility.hvq(this.hwt.dtData, textString, text, entity, true);
+								CadUtility.GetRow(this.hwt.dtData, textString, text, entity, true);
 							}
 						}
 						else if (DwgHelper.CheckIsNFLayer(entity.Layer))
 						{
-							CadUtility.hvq(this.hwt.dtData, null, text, entity, true);
+							CadUtility.GetRow(this.hwt.dtData, null, text, entity, true);
 						}
 						else
 						{
@@ -781,7 +781,7 @@ namespace SYNEVAN.FenraDex.CADExt
 								if (!string.IsNullOrEmpty(textString))
 								{
 									bool flag = string.Equals(entity.Layer, ECheckPoint.GetCurrentCheckLayer(), StringComparison.OrdinalIgnoreCase);
-									DataRow dataRow = CadUtility.hvq(this.hwt.dtData, textString, text, entity, flag);
+									DataRow dataRow = CadUtility.GetRow(this.hwt.dtData, textString, text, entity, flag);
 									if (dataRow != null)
 									{
 										dataRow["key"] = list;
@@ -882,34 +882,74 @@ namespace SYNEVAN.FenraDex.CADExt
 		private sealed partial class jr
 		{
 			public SYNEVAN.FenraDex.CADExt.Forms.FrmPrint frmPrint;
+			internal void hwy(object sender, System.Windows.Forms.FormClosingEventArgs e)
+			{
+				try
+				{
+					// Extra drawings opened for a multi-drawing print are closed with the form.
+					if (this.frmPrint.DwgFilePaths != null && this.frmPrint.DwgFilePaths.Length > 1)
+					{
+						foreach (string fn in this.frmPrint.NeedCloseFiles)
+						{
+							CadUtility.Close(fn);
+						}
+					}
+				}
+				catch (Exception ex)
+				{
+					Log.Write(ex);
+				}
+			}
+			internal void hwz(object sender, EventArgs e)
+			{
+				try
+				{
+					if (this.frmPrint.PrintParams != null)
+					{
+						this.frmPrint.PrintParams[Model.Constants.Keys.PrintFileName] = this.frmPrint.Text;
+						BIMSession.Create().DoAfterPrint(this.frmPrint.PrintParams);
+					}
+				}
+				catch (Exception ex)
+				{
+					Log.Write(ex);
+					BIMHelper.ShowMessage("更新打印流程失败：" + ex.Message);
+				}
+			}
 		}
 		static CadUtility()
 		{
-			CadUtility.htu = new Dictionary<int, IntPtr>();
+			CadUtility.s_currentThread = new Dictionary<int, IntPtr>();
 			CadUtility.htv = false;
 			CadUtility.htw = new object();
 			CadUtility.htx = new List<string>();
 			CadUtility.hty = null;
 			CadUtility.huk = new object();
 			CadUtility.hul = new List<string>();
-			CadUtility.hun = null;
-			CadUtility.huo = null;
-			CadUtility.hup = null;
-			CadUtility.huq = null;
-			CadUtility.hur = new object();
+			CadUtility.s_cacheSet = null;
+			CadUtility.s_cacheTable1 = null;
+			CadUtility.s_cacheTable2 = null;
+			CadUtility.s_cacheTable3 = null;
+			CadUtility.s_cacheLocker = new object();
 			CadUtility.s_AllBlockList = null;
 			CadUtility.s_file_refs = new Dictionary<string, DataSet>();
 			CadUtility.s_NonPlottablePropertys = null;
-			CadUtility.hus = null;
+			CadUtility.s_savedView = null;
 			// s_PrintMsg_Flag starts at 1, so printing begins with block selection.
 			CadUtility.s_PrintMsg_Flag = 1;
 			CadUtility.s_PrintMsg_Ignore = false;
-			CadUtility.hva = false;
-			// hvb starts at -1, so the first product check reads the registry.
-			CadUtility.hvb = -1;
-			CadUtility.hvc = null;
+			CadUtility.s_stateFlag = false;
+			// s_stateCount starts at -1, so the first product check reads the registry.
+			CadUtility.s_stateCount = -1;
+			CadUtility.s_stateText = null;
 			CadUtility.c_ArxDialogLock = new object();
-			CadUtility.hvd = false;
+			CadUtility.s_stateFlag2 = false;
 		}
+		private static bool htv;
+		private static object htw;
+		private static List<string> htx;
+		private static object hty;
+		private static object huk;
+		private static List<string> hul;
 	}
 }

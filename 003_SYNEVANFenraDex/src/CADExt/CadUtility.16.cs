@@ -12,6 +12,7 @@ using System.Threading;
 using System.IO;
 using Newtonsoft.Json;
 using System.ComponentModel;
+using CommandEndTransactionHandler = SYNEVAN.FenraDex.CADExt.DwgHelper.AfterGetEntityRecord;
 
 namespace SYNEVAN.FenraDex.CADExt
 {
@@ -260,6 +261,14 @@ namespace SYNEVAN.FenraDex.CADExt
                     BIMHelper.ShowMessage(ex.Message);
                 }
             }));
+        }
+
+        /// <summary>
+        /// 另存的文件是否已写到磁盘
+        /// </summary>
+        private static bool hwi(string filePath)
+        {
+            return File.Exists(filePath);
         }
     }
 }

@@ -10,6 +10,7 @@ namespace SYNEVAN.FenraDex.CADExt
     using System.Data;
     using System.Text;
     using System.Threading;
+    using Exception = System.Exception;
 
     public static partial class CadUtility
     {
@@ -273,16 +274,16 @@ namespace SYNEVAN.FenraDex.CADExt
                 // Every cached table uses this same lock, so ClearBlockCache can reset them all
                 // without racing a lazy load. Monitor is reentrant, so a getter that reads another
                 // cached property under the same lock does not block itself.
-                object lockObj = hur;
+                object lockObj = s_cacheLocker;
                 Monitor.Enter(lockObj);
                 try
                 {
-                    if (hup == null)
+                    if (s_cacheTable2 == null)
                     {
                         // Fetched once on first access and kept until ClearBlockCache runs.
-                        hup = WebService.CallDataTable(DataService.DataServiceUrl, "com.bim.cad.render", null, null);
+                        s_cacheTable2 = WebService.CallDataTable(DataService.DataServiceUrl, "com.bim.cad.render", null, null);
                     }
-                    return hup;
+                    return s_cacheTable2;
                 }
                 finally
                 {
@@ -297,7 +298,7 @@ namespace SYNEVAN.FenraDex.CADExt
         {
             get
             {
-                object lockObj = hur;
+                object lockObj = s_cacheLocker;
                 Monitor.Enter(lockObj);
                 try
                 {
@@ -326,15 +327,15 @@ namespace SYNEVAN.FenraDex.CADExt
         {
             get
             {
-                object lockObj = hur;
+                object lockObj = s_cacheLocker;
                 Monitor.Enter(lockObj);
                 try
                 {
-                    if (huo == null)
+                    if (s_cacheTable1 == null)
                     {
-                        huo = WebService.CallDataTable(DataService.DataServiceUrl, "com.bim.cad.getblocks", null, null);
+                        s_cacheTable1 = WebService.CallDataTable(DataService.DataServiceUrl, "com.bim.cad.getblocks", null, null);
                     }
-                    return huo;
+                    return s_cacheTable1;
                 }
                 finally
                 {
@@ -349,15 +350,15 @@ namespace SYNEVAN.FenraDex.CADExt
         {
             get
             {
-                object lockObj = hur;
+                object lockObj = s_cacheLocker;
                 Monitor.Enter(lockObj);
                 try
                 {
-                    if (huq == null)
+                    if (s_cacheTable3 == null)
                     {
-                        huq = WebService.CallDataTable(DataService.DataServiceUrl, "com.bim.cad.propertyDic", null, null);
+                        s_cacheTable3 = WebService.CallDataTable(DataService.DataServiceUrl, "com.bim.cad.propertyDic", null, null);
                     }
-                    return huq;
+                    return s_cacheTable3;
                 }
                 finally
                 {
@@ -369,15 +370,15 @@ namespace SYNEVAN.FenraDex.CADExt
         {
             get
             {
-                object lockObj = hur;
+                object lockObj = s_cacheLocker;
                 Monitor.Enter(lockObj);
                 try
                 {
-                    if (hun == null)
+                    if (s_cacheSet == null)
                     {
-                        hun = DataUtility.GetSealsDic();
+                        s_cacheSet = DataUtility.GetSealsDic();
                     }
-                    return hun;
+                    return s_cacheSet;
                 }
                 finally
                 {
@@ -393,24 +394,24 @@ namespace SYNEVAN.FenraDex.CADExt
         internal static void ClearBlockCache()
         {
 
-            object lockObj = hur;
+            object lockObj = s_cacheLocker;
             Monitor.Enter(lockObj);
             try
             {
-                if (huo != null)
+                if (s_cacheTable1 != null)
                 {
-                    huo.Dispose();
-                    huo = null;
+                    s_cacheTable1.Dispose();
+                    s_cacheTable1 = null;
                 }
-                if (hup != null)
+                if (s_cacheTable2 != null)
                 {
-                    hup.Dispose();
-                    hup = null;
+                    s_cacheTable2.Dispose();
+                    s_cacheTable2 = null;
                 }
-                if (huq != null)
+                if (s_cacheTable3 != null)
                 {
-                    huq.Dispose();
-                    huq = null;
+                    s_cacheTable3.Dispose();
+                    s_cacheTable3 = null;
                 }
                 if (s_AllBlockList != null)
                 {
@@ -418,10 +419,10 @@ namespace SYNEVAN.FenraDex.CADExt
                     s_AllBlockList = null;
                 }
 
-                if (hun != null)
+                if (s_cacheSet != null)
                 {
-                    hun.Dispose();
-                    hun = null;
+                    s_cacheSet.Dispose();
+                    s_cacheSet = null;
                 }
                 // The block list and block properties are reloaded at once, still under the lock.
                 // The property dictionary and the seals are reloaded lazily on their next access.
@@ -707,7 +708,7 @@ namespace SYNEVAN.FenraDex.CADExt
             dsPropertys = null;
             // Passes null for the space name, loading text, block handles and layers, and true for
             // the extract rule.
-            GetDwgProperty(isGetFromOpenDwg, dwgFilePath, prjNameDir, getSignValue, signLayer, null, null, null, null, true, blockContainPoints, out dsDrawingInfo, out dsPropertys);
+            ExtractDrawingBlocks(isGetFromOpenDwg, dwgFilePath, prjNameDir, getSignValue, signLayer, null, null, null, null, true, blockContainPoints, out dsDrawingInfo, out dsPropertys);
         }
 
         /// <summary>
@@ -719,7 +720,7 @@ namespace SYNEVAN.FenraDex.CADExt
         }
         public static void GetDwgProperty(bool isGetFromOpenDwg, string dwgFilePath, string prjNameDir, bool getSignValue, string signLayer, string spacename, string loadingText, List<long> blockRefHandles, List<string> blockLayers, bool useExtractRule, out DataSet dsDrawingInfo, out DataSet dsPropertys)
         {
-            GetDwgProperty(isGetFromOpenDwg, dwgFilePath, prjNameDir, getSignValue, signLayer, spacename, loadingText, blockRefHandles, blockLayers, useExtractRule, null, out dsDrawingInfo, out dsPropertys);
+            ExtractDrawingBlocks(isGetFromOpenDwg, dwgFilePath, prjNameDir, getSignValue, signLayer, spacename, loadingText, blockRefHandles, blockLayers, useExtractRule, null, out dsDrawingInfo, out dsPropertys);
         }
 
         /// <summary>

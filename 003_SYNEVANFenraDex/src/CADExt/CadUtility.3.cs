@@ -13,7 +13,7 @@ namespace SYNEVAN.FenraDex.CADExt
     /// <summary>
     /// CADЙЄОпРр
     /// </summary>
-    public static class CadUtility
+    public static partial class CadUtility
     {
         /// <summary>
         /// ДДНЈЭМаЮМЏКЯЃЌЭМЛяМЏКЯ

@@ -10,7 +10,6 @@ using Autodesk.AutoCAD.ApplicationServices;
 using DBTransactionManager = Autodesk.AutoCAD.DatabaseServices.TransactionManager;
 using Autodesk.AutoCAD.Interop;
 using Autodesk.AutoCAD.Interop.Common;
-using SYNEVAN.FenraDex.CADApp;
 
 namespace SYNEVAN.FenraDex.CADExt
 {
@@ -152,7 +151,7 @@ namespace SYNEVAN.FenraDex.CADExt
                                 // stop short of its total.
                                 using (Progress progress = new Progress(blockReferenceTable.Rows.Count, string.IsNullOrEmpty(message) ? "str373112" : message))
                                 {
-                                    TextEntityCollector textCollector = new TextEntityCollector();
+                                    jh textCollector = new jh();
                                     List<DataRow> drawingBlockRows = new List<DataRow>();
                                     textCollector.allTextEntitys = new List<Entity>();
                                     textCollector.allTextSpaces = new List<string>();
@@ -194,7 +193,7 @@ namespace SYNEVAN.FenraDex.CADExt
                                     if (drawingBlockRows.Count > 0)
                                     {
                                         DwgHelper.GetEntityRecords(drawingFilePath, drawingDataBase, transactionManager, OpenMode.ForRead,
-                                            allSpaceNames, false, new DwgHelper.AfterGetEntityRecord(textCollector.OnEntityRecord));
+                                            allSpaceNames, false, new DwgHelper.AfterGetEntityRecord(textCollector.hwn));
                                     }
 
                                     foreach (DataRow blockRow in drawingBlockRows)

@@ -425,7 +425,7 @@ namespace SYNEVAN.FenraDex.CADExt
                         return ds == null ? null : ds.Copy();
                     }
 
-                    ds = GetXrefReferencesCore(fileid, prjNameDirectory, dwgFilePath);
+                    ds = getXrefReferenceInfo(fileid, prjNameDirectory, dwgFilePath);
 
                     if (ds != null)
                         s_file_refs[dwgFilePath.ToLower()] = ds;
@@ -445,7 +445,7 @@ namespace SYNEVAN.FenraDex.CADExt
             if (!refPath.Contains(zgjzTagName))
                 return false;
 
-            var nodes = Forms.BIMDesignPanel.Instance.GetRootNodes();
+            var nodes = FenraDex.Forms.BIMDesignPanel.Instance.GetRootNodes();
             foreach (var node in nodes)
             {
                 if (refPath.Contains(node.Text))
@@ -506,7 +506,7 @@ namespace SYNEVAN.FenraDex.CADExt
                 #endregion
             }
             //2019-01-24 为解决双10米，而采取的方案：把drawings部分设置为__inner__type，并在显示的时候把__inner__type文件夹替换为drawings。
-            var nodes = Forms.BIMDesignPanel.Instance == null ? null : Forms.BIMDesignPanel.Instance.GetRootNodes();
+            var nodes = FenraDex.Forms.BIMDesignPanel.Instance == null ? null : FenraDex.Forms.BIMDesignPanel.Instance.GetRootNodes();
             if (nodes != null)
             {
                 foreach (var node in nodes)
@@ -520,7 +520,7 @@ namespace SYNEVAN.FenraDex.CADExt
                 }
             }
 
-            return CADExt.BIMHelper.GetRelativePath(prjPath, refPath0);
+            return BIMHelper.GetRelativePath(prjPath, refPath0);
         }
         public static string GetXrefName2(DataSet dsEF, string pid, string name2, int level)
         {

@@ -7,13 +7,14 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using SYNEVAN.FenraDex.Forms;
+using Exception = System.Exception;
 
 namespace SYNEVAN.FenraDex.CADExt
 {
     /// <summary>
     /// 对CAD文件进行编辑更新操作
     /// </summary>
-    public static class CadUtility
+    public static partial class CadUtility
     {
         /// <summary>
         /// 检查并更新文件
@@ -772,5 +773,52 @@ namespace SYNEVAN.FenraDex.CADExt
 
 
 
+    
+
+        /// <summary>
+        /// 调试模式下不检查外部引用路径
+        /// </summary>
+        private static bool IsDebugMode
+        {
+            get { return Globals.Debug; }
+        }
+
+        /// <summary>
+        /// 删除保存图纸时CAD生成的备份文件(.bak)，删除失败时忽略
+        /// </summary>
+        private static void TryDeleteBakFiles(string dwgFilePath)
+        {
+            try
+            {
+                string bakFile = Path.ChangeExtension(dwgFilePath, ".bak");
+                if (File.Exists(bakFile))
+                {
+                    File.Delete(bakFile);
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// 外部引用图层名("参照名|图层名")中的图层名
+        /// </summary>
+        internal static string GetLayerName(string layerName)
+        {
+            if (string.IsNullOrEmpty(layerName))
+            {
+                return layerName;
+            }
+            return layerName.Substring(layerName.LastIndexOf('|') + 1);
+        }
+
+        /// <summary>
+        /// 实体所在区域(块表记录)的句柄
+        /// </summary>
+        internal static long GetRegionId(Entity entity)
+        {
+            return entity.BlockId.Handle.Value;
+        }
     }
 }

@@ -593,14 +593,14 @@ namespace SYNEVAN.FenraDex.CADExt
         #region
         static DataSet GetRefFilesInfo(string dwgFilePath, string checkLayerName)
         {
-            GetLayerForCheckNames getLayerForCheckNames = new GetLayerForCheckNames();
-            getLayerForCheckNames.checkLayerName = checkLayerName;
+            jm getLayerForCheckNames = new jm();
+            getLayerForCheckNames.eCheckLayer = checkLayerName;
             object lockObj = DwgLocker.GetGlobalLocker(dwgFilePath);
             Monitor.Enter(lockObj);
             try
             {
-                GetXrefsUpdateInfo getXrefsUpdateInfo = new GetXrefsUpdateInfo();
-                getXrefsUpdateInfo.getLayerForCheckNames = getLayerForCheckNames;
+                jn getXrefsUpdateInfo = new jn();
+                getXrefsUpdateInfo.hws = getLayerForCheckNames;
 
                 DataSet dsData = GetXrefFilesSet();
                 getXrefsUpdateInfo.dtData = dsData.Tables[0];
@@ -619,8 +619,8 @@ namespace SYNEVAN.FenraDex.CADExt
                         #region
                         using (DwgLocker locker = new DwgLocker(dwgFilePath))
                         {
-                            GetXrefsUpdateInfoWithTrans getXrefsUpdateInfoWithTrans = new GetXrefsUpdateInfoWithTrans();
-                            getXrefsUpdateInfoWithTrans.getXrefsUpdateInfo = getXrefsUpdateInfo;
+                            jo getXrefsUpdateInfoWithTrans = new jo();
+                            getXrefsUpdateInfoWithTrans.hwt = getXrefsUpdateInfo;
                             using (getXrefsUpdateInfoWithTrans.trans = new DwgTransaction(dbWork, locker))
                             {
                                 try
@@ -628,7 +628,7 @@ namespace SYNEVAN.FenraDex.CADExt
                                     // Rows are filled through the callback while the read
                                     // transaction is open. An exception stops the scan, and
                                     // whatever rows were already added are returned.
-                                    DwgHelper.GetEntityRecords(dwgFilePath, dbWork, getXrefsUpdateInfoWithTrans.trans, OpenMode.ForRead, false, true, getXrefsUpdateInfoWithTrans.OnGetEntityRecord);
+                                    DwgHelper.GetEntityRecords(dwgFilePath, dbWork, getXrefsUpdateInfoWithTrans.trans, OpenMode.ForRead, false, true, getXrefsUpdateInfoWithTrans.hwu);
                                 }
                                 finally
                                 {

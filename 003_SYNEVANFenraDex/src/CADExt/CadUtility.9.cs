@@ -49,7 +49,7 @@ namespace SYNEVAN.FenraDex.CADExt
                 if (existsECheckPoint || BIMValue == "true")
                 {
                     Log.Write2("\t读取文件中的文字:ok");
-                    ds2 = GetCadCheckText();
+                    ds2 = GetRefFilesInfo(dwgFilePath, null);
                     RefreshCheckText(ds2);
 
                     return ds2;
@@ -61,10 +61,10 @@ namespace SYNEVAN.FenraDex.CADExt
                 {
                     OpenDocument(dwgFilePath, false);
                     string layer = ECheckPoint.GetCurrentCheckLayer();
-                    ds2 = GetCadCheckText(dwgFilePath, layer);
+                    ds2 = GetRefFilesInfo(dwgFilePath, layer);
                     if (File.Exists(text))
                     {
-                        oldDs1 = GetCadCheckText(text, layer);
+                        oldDs1 = GetRefFilesInfo(text, layer);
                     }
                 }
 
@@ -762,8 +762,8 @@ namespace SYNEVAN.FenraDex.CADExt
         {
             if (Caller.IsUnified)
             {
-                List<string> blockPropertys = SYNEVAN.FenraDex.CADExt.DataUtility.Split(BIMConfig.AutoIncrementBlockPropertys);
-                string filter = "Name='DrawingNo' or " + SYNEVAN.FenraDex.CADExt.DataUtility.Join(blockPropertys, " or ") + " ";
+                List<string> blockPropertys = SYNEVAN.FenraDex.DataUtility.Split(BIMConfig.AutoIncrementBlockPropertys);
+                string filter = "Name='DrawingNo' or " + SYNEVAN.FenraDex.DataUtility.Join(blockPropertys, " or ") + " ";
                 DataRow[] drs = propertys.Tables[0].Select(filter);
                 foreach (DataRow dr in drs)
                 {

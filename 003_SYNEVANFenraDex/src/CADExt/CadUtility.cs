@@ -65,6 +65,44 @@ namespace SYNEVAN.FenraDex.CADExt
         private static string s_stateText;
         internal static object c_ArxDialogLock = new object();
         private static bool s_stateFlag2;
+        internal const string c_UserCodeAttriTag = "UserCodeAttriTag";
+        internal const string s_LastProductFirstKey = "xTangent-Current-G";
+
+        /// <summary>
+        /// 命令行提示文字
+        /// </summary>
+        internal static class wToolBar
+        {
+            internal const string BUTTON_TEXT_SEL = "选择";
+            internal const string BUTTON_TEXT_REGION_FIRST_POINT = "区域的第一个角点";
+            internal const string BUTTON_TEXT_REGION_SECOND_POINT = "指定区域的第二个角点:";
+            internal const string BUTTON_TEXT_FINISH = "(回车结束)";
+            internal const string BUTTON_TEXT_REGION_END = ":";
+        }
+
+        /// <summary>
+        /// 外部引用表的列
+        /// </summary>
+        internal enum xrefTableFields
+        {
+            xref_guid,
+            parent_xref_name,
+            xref_level,
+            xref_name,
+            filename,
+            fullpath,
+            relativepath,
+            loaded_status,
+            xref_blockrecord_handle,
+            xref_blockrecord_objectid,
+            refblock_object_id,
+            HostDwg_XrefBlockReference_Handle,
+            XYOffsetChanged,
+            ZOffsetChanged,
+            side_id,
+            col_designstate_id,
+            col_docstate_id
+        }
 
         /// <summary>
         /// 取消命令调用

@@ -23,6 +23,20 @@ namespace SYNEVAN.FenraDex.CADExt
         {
         }
 
+        /// <summary>
+        /// Reads one entry written by ToString(List): "x1, y1 : x2, y2".
+        /// </summary>
+        public DwgExtents(string str)
+            : base()
+        {
+            string[] points = str.Split(new char[] { ':' });
+            if (points.Length == 2)
+            {
+                StartPoint = Array.ConvertAll(points[0].Split(new char[] { ',' }), v => Convert.ToDouble(v.Trim()));
+                EndPoint = Array.ConvertAll(points[1].Split(new char[] { ',' }), v => Convert.ToDouble(v.Trim()));
+            }
+        }
+
         public override string ToString()
         {
             // Writes "x1, y1 x2, y2" with a space between the points, while the list form below

@@ -643,7 +643,7 @@ namespace SYNEVAN.FenraDex.CADExt
                                 }
                                 catch (System.Exception ex)
                                 {
-                                    DwgHelper.Log.Write(ex);
+                                    Log.Write(ex);
                                 }
                             }
                         }
@@ -738,14 +738,14 @@ namespace SYNEVAN.FenraDex.CADExt
                             }
                             catch (System.Exception ex)
                             {
-                                DwgHelper.Log.Write(ex);
+                                Log.Write(ex);
                             }
                         }
                     }
                 }
                 catch (System.Exception ex)
                 {
-                    DwgHelper.Log.Write(ex);
+                    Log.Write(ex);
                 }
             }
         }

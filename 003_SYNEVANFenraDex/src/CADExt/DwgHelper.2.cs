@@ -143,7 +143,7 @@ namespace SYNEVAN.FenraDex.CADExt
                                 {
                                     redrawSet = true;
                                     valueField30 = DataUtility.ValueField30;
-                                    SetLuochaDataColumnValue(dr, tag, valueField30);
+                                    ClearRepeatedBlockPropertyValue(dr, tag, valueField30);
 
                                     // The search is made inside the block definition for text
                                     // lying between the two defined points, and the text is opened
@@ -189,7 +189,7 @@ namespace SYNEVAN.FenraDex.CADExt
                                 if (result)
                                 {
                                     valueField = DataUtility.ValueField40;
-                                    SetLuochaDataColumnValue(dr, tag, valueField);
+                                    ClearRepeatedBlockPropertyValue(dr, tag, valueField);
 
                                     endText = GetBlockPropertyMText(blockRefObj, trans, beginPoint, endPoint, OpenMode.ForWrite);
                                     if (null != endText && !string.IsNullOrEmpty(tag))
@@ -221,7 +221,7 @@ namespace SYNEVAN.FenraDex.CADExt
                                 if (result)
                                 {
                                     valueField = DataUtility.ValueField50;
-                                    SetLuochaDataColumnValue(dr, tag, valueField);
+                                    ClearRepeatedBlockPropertyValue(dr, tag, valueField);
 
                                     // Define50 text is always reused when found, even when the row
                                     // has a tag. It is also never added to a positioning group.
@@ -253,7 +253,7 @@ namespace SYNEVAN.FenraDex.CADExt
                                     if (result)
                                     {
                                         valueField = DataUtility.ValueField30;
-                                        SetLuochaDataColumnValue(dr, tag, valueField);
+                                        ClearRepeatedBlockPropertyValue(dr, tag, valueField);
 
                                         //判断属性对象在CAD文件中是否存在
                                         AcCore.AcadEntity mText = GetAcadMText(arxDoc, blockRefObj, db, beginPoint, endPoint, sset_all, fangkuai, tag, angle, isDimension, false, signLayer, out p30beginPoint, out p30endPoint);
@@ -309,7 +309,7 @@ namespace SYNEVAN.FenraDex.CADExt
                                         if (result)
                                         {
                                             valueField = DataUtility.ValueField40;
-                                            SetLuochaDataColumnValue(dr, tag, valueField);
+                                            ClearRepeatedBlockPropertyValue(dr, tag, valueField);
 
                                             //判断属性对象在CAD文件中是否存在
                                             AcCore.AcadEntity mText = GetAcadMText(arxDoc, blockRefObj, db, beginPoint, endPoint, sset_all, fangkuai, tag, angle, true, true, tableLayer, out p30beginPoint, out p30endPoint);
@@ -358,7 +358,7 @@ namespace SYNEVAN.FenraDex.CADExt
                                         if (result)
                                         {
                                             valueField = DataUtility.ValueField50;
-                                            SetLuochaDataColumnValue(dr, tag, valueField);
+                                            ClearRepeatedBlockPropertyValue(dr, tag, valueField);
 
                                             //判断属性对象在CAD文件中是否存在
                                             AcCore.AcadEntity mText = GetAcadMText(arxDoc, blockRefObj, db, beginPoint, endPoint, sset_all, fangkuai, null, angle, true, true, tableLayer, out p30beginPoint, out p30endPoint);
@@ -465,6 +465,22 @@ namespace SYNEVAN.FenraDex.CADExt
             }
 
             return textEntity;
+        }
+
+        /// <summary>
+        /// 获取文字对象的文字
+        /// </summary>
+        public static string GetTextString(Entity ent)
+        {
+            if (ent is MText)
+            {
+                return GetMTextText(ent as MText);
+            }
+            else if (ent is DBText)
+            {
+                return (ent as DBText).TextString;
+            }
+            return null;
         }
 
         /// <summary>

@@ -525,7 +525,7 @@ namespace SYNEVAN.FenraDex.CADExt
         /// <param name="objectID"></param>
         /// <param name="openMode"></param>
         /// <returns></returns>
-        public static DBObject GetDBObject(Database db, ObjectId objectID, OpenMode openMode)
+        public static DBObject GetDBObject(Database db, ObjectId objectID, OpenMode openMode = OpenMode.ForRead)
         {
             using (DwgTransaction trans = new DwgTransaction(db))
             {
@@ -743,7 +743,7 @@ namespace SYNEVAN.FenraDex.CADExt
         /// <param name="layername"></param>
         /// <param name="openMode"></param>
         /// <returns></returns>
-        public static LayerTableRecord GetLayer(Database db, DwgTransaction trans, string layername, OpenMode openMode)
+        public static LayerTableRecord GetLayer(Database db, DwgTransaction trans, string layername, OpenMode openMode = OpenMode.ForRead)
         {
             lock (DwgLocker.GetGlobalLocker(db))
             {
@@ -778,7 +778,7 @@ namespace SYNEVAN.FenraDex.CADExt
         /// </summary>
         /// <param name="filePath"></param>
         /// <returns></returns>
-        public static List<string> GetLayerNames(string filePath, string layerPrefix)
+        public static List<string> GetLayerNames(string filePath, string layerPrefix = null)
         {
             return GetLayerNames(filePath, layerPrefix, true);
         }

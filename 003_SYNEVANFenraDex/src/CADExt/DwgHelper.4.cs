@@ -17,8 +17,6 @@ using AcGe = Autodesk.AutoCAD.Geometry;
 using AcadInterop = Autodesk.AutoCAD.Interop;
 using Autodesk.AutoCAD.Windows;
 using ed = Autodesk.AutoCAD.EditorInput;
-using SYNEVAN.ADMOS;
-using SYNEVAN.BeamDesign;
 using SYNEVAN.FenraDex;
 namespace SYNEVAN.FenraDex.CADExt {
     public static partial class DwgHelper {
@@ -366,7 +364,7 @@ namespace SYNEVAN.FenraDex.CADExt {
             }
         }
 
-        public static Database GetDatabase(string dwgFilePath, out bool isNew, bool allowDBSave) {
+        public static Database GetDatabase(string dwgFilePath, out bool isNew, bool allowDBSave = false) {
             bool isFileSharingViolation = false;
             return GetDatabase(dwgFilePath, out isNew, allowDBSave, out isFileSharingViolation);
         }
@@ -394,7 +392,7 @@ namespace SYNEVAN.FenraDex.CADExt {
                                 }
                             }
 
-                            lock (hsd) {
+                            lock (s_Locker) {
                                 isNew = true;
                                 {
                                     // The database is built empty and without a document, then
@@ -510,7 +508,7 @@ namespace SYNEVAN.FenraDex.CADExt {
                         if (spaces.Count == 0 || spaces.Contains(entry.Key.ToUpper())) {
                             Layout l = (Layout)trans.GetObject(entry.Value, openMode);
                             BlockTableRecord btr = (BlockTableRecord)trans.GetObject(l.BlockTableRecordId, openMode);
-                            GetEntityRecords(dwgFilePath, db, trans, openMode, bt, btr.ObjectId, entry.Key, searchSubBlock, afterGetEntityRecord);
+                            GetBlockEntityRecords(dwgFilePath, db, trans, openMode, bt, btr.ObjectId, entry.Key, searchSubBlock, afterGetEntityRecord);
                         }
                     }
                 } finally {

@@ -927,7 +927,7 @@ namespace SYNEVAN.FenraDex.CADExt
                         {
                             return;
                         }
-                        var curLayerName = CadUtility.GetLayerName(p.Layer);
+                        var curLayerName = CadUtility.GetLayerName(((Entity)p).Layer);
                         if (!string.Equals(curLayerName, layerName, StringComparison.OrdinalIgnoreCase))
                         {
                             return;

@@ -5,10 +5,8 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
-using SYNEVAN.FenraDex.Base;
 using SYNEVAN.FenraDex.CADExt;
 using Autodesk.AutoCAD.Interop;
-using DevExpress.XtraSplashScreen;
 using System.Data;
 using Autodesk.AutoCAD.Interop.Common;
 using System.Linq.Expressions;
@@ -364,7 +362,7 @@ namespace SYNEVAN.FenraDex.CADExt
             }
         }
 
-        public static void SetTextEntityAutoSize(Database db, BlockReference blockRefObj, Entity textEntity, DataRow defRow, string pointField, bool isBlockProperty)
+        public static void SetTextEntityAutoSize(Database db, BlockReference blockRefObj, Entity textEntity, DataRow defRow, string pointField, bool isBlockProperty = false)
         {
                 object lockObj = DwgLocker.GetGlobalLocker(db);
                 lock (lockObj)

@@ -38,6 +38,28 @@ namespace SYNEVAN.FenraDex.CADExt
         /// </summary>
         private static List<string> s_BuiltInProxyEntityNames = null;
         private static object s_MTextLocker = new object();
+        private static List<string> hse = new List<string>();
+        /// <summary>
+        /// 运行环境有效（为假时不保存图纸）
+        /// </summary>
+        private const bool IsEnvironmentValid = true;
+        internal const string ModelSpace = "Model";
+        internal const string PaperSpace = "Layout1";
+        internal const string PDFEXT = ".pdf";
+        internal const string ECHECK_STYLE = "ECHECK_STYLE";
+        internal const string c_ColumnName_BlockHandleId = "BlockHandleId";
+        internal const string c_ColumnName_BlockGraphAngle = "BlockGraphAngle";
+        internal const string c_ColumnName_BlockLayerName = "BlockLayerName";
+        internal const string c_LayerName_SPGS_BlockModify = "SPGS_BlockModify";
+        internal const string c_LayerName_SPGS_BlockLingjian = "SPGS_BlockLingjian";
+
+        /// <summary>
+        /// 外部引用比对的操作状态
+        /// </summary>
+        internal static class DwgCpmareXrefStatus
+        {
+            internal const string COMPARE_UPDATE = "COMPARE_UPDATE";
+        }
         private const string c_Ext_Dwg = ".dwg";
         private const string c_Ext_Dwt = ".dwt";
         private const string c_Ext_Dws = ".dws";

@@ -31,6 +31,21 @@ namespace SYNEVAN.FenraDex.CADExt
 
         private static Object objDLock = new object();
 
+        public DwgTransaction(Database database, DwgLocker docLocker)
+        {
+            db = database;
+            _docLocker = docLocker;
+            if (db != null)
+            {
+                tran = db.TransactionManager.StartTransaction();
+            }
+        }
+
+        public DwgTransaction(Database database)
+            : this(database, null)
+        {
+        }
+
         #region IDisposable Members
 
         public void Dispose()
@@ -149,5 +164,65 @@ namespace SYNEVAN.FenraDex.CADExt
         }
 
         #endregion
+
+        /// <summary>
+        /// 实体是否在文档当前视图的可见范围内（没有打开的文档时视为可见）
+        /// </summary>
+        public bool TestEntityIsInView(Document doc, SYNEVAN.FenraDex.CADExt.EntityService.EntityRecord record)
+        {
+            if (doc == null)
+            {
+                return true;
+            }
+            Entity ent = GetObject(record.Id, OpenMode.ForRead) as Entity;
+            if (ent == null)
+            {
+                return false;
+            }
+            ViewTableRecord view = doc.Editor.GetCurrentView();
+            Extents3d ext = DwgHelper.GetExtents3d(ent);
+            double minX = view.CenterPoint.X - view.Width / 2, maxX = view.CenterPoint.X + view.Width / 2;
+            double minY = view.CenterPoint.Y - view.Height / 2, maxY = view.CenterPoint.Y + view.Height / 2;
+            return ext.MaxPoint.X >= minX && ext.MinPoint.X <= maxX && ext.MaxPoint.Y >= minY && ext.MinPoint.Y <= maxY;
+        }
+
+        /// <summary>
+        /// 删除对象（以写方式打开后删除）
+        /// </summary>
+        public void RemoveObjects(System.Collections.Generic.List<ObjectId> ids)
+        {
+            foreach (ObjectId id in ids)
+            {
+                DBObject obj = GetObject(id, OpenMode.ForWrite, false);
+                if (obj != null && !obj.IsErased)
+                {
+                    obj.Erase();
+                }
+            }
+        }
+
+        /// <summary>
+        /// 按列名建立数据表：重复的列名只建一次，SqlDbType给出其后一列的类型
+        /// </summary>
+        public System.Data.DataTable CreateDataTable(string tableName, params object[] columns)
+        {
+            System.Data.DataTable dt = new System.Data.DataTable(tableName);
+            Type nextType = typeof(object);
+            foreach (object col in columns)
+            {
+                if (col is System.Data.SqlDbType)
+                {
+                    nextType = (System.Data.SqlDbType)col == System.Data.SqlDbType.NVarChar ? typeof(string) : typeof(object);
+                    continue;
+                }
+                string name = col as string;
+                if (!dt.Columns.Contains(name))
+                {
+                    dt.Columns.Add(name, nextType);
+                }
+                nextType = typeof(object);
+            }
+            return dt;
+        }
     }
 }

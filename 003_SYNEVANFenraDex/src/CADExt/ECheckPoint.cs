@@ -24,6 +24,12 @@ namespace SYNEVAN.FenraDex.CADExt
     /// </remarks>
     internal class ECheckPoint
     {
+        /// <summary>
+        /// 校审文字中代表当前图块名的占位符
+        /// </summary>
+        internal const string CurrBlockNameTag = "CurrBlockName";
+        internal const string POINT_FLAG = "POINT_FLAG";
+
         #region 属性
 
         /// <summary>

@@ -13,6 +13,15 @@ namespace SYNEVAN.FenraDex.Commands
     /// </summary>
     public class AddCatalog : BaseCommand
     {
+        /// <summary>
+        /// 根目录类型
+        /// </summary>
+        internal static class CatalogType
+        {
+            internal const int Local = 5;
+            internal const int ShareDisk2 = 6;
+        }
+
         public override void Run(object sender)
         {
             ToolStripItem btn = sender as ToolStripItem;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.ApplicationServices;
-using Base;
-using Base.DataBase;
 using Autodesk.AutoCAD.DatabaseServices;
 using SYNEVAN.FenraDex.Forms;
 using Autodesk.AutoCAD.Geometry;

@@ -1,6 +1,5 @@
 using System.Data;
 using System.Windows.Forms;
-using SYNEVAN.FenraDex.Forms.Dialog;
 using SYNEVAN.FenraDex.CADExt;
 
 

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using SYNEVAN.FenraDex.CADExt;
 using SYNEVAN.FenraDex.Commands;
 using SYNEVAN.FenraDex.Forms;
-using SYNEVAN.FenraDex.Widgets;
 using DesignNodeTag = SYNEVAN.FenraDex.Forms.BIMDesignPanel.DesignNodeTag;
 
 namespace SYNEVAN.FenraDex.Commands

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Data;
 
-using SYNEVAN.Client.Share;
 using SYNEVAN.FenraDex.Forms;
 
 namespace SYNEVAN.FenraDex.Commands

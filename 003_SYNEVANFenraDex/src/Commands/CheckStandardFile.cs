@@ -2,7 +2,6 @@ using System.Windows.Forms;
 
 
 using SYNEVAN.FenraDex.CADExt;
-using SYNEVAN.FenraDex.KTDYNA;
 using SYNEVAN.FenraDex.Forms;
 
 namespace SYNEVAN.FenraDex.Commands

@@ -7,7 +7,6 @@ using System.Text;
 using System.Windows.Forms;
 using SYNEVAN.FenraDex.CADExt;
 using SYNEVAN.FenraDex.Forms;
-using SYNEVAN.FenraDex.Widgets;
 using DesignNodeTag = SYNEVAN.FenraDex.Forms.BIMDesignPanel.DesignNodeTag;
 
 namespace SYNEVAN.FenraDex.Commands

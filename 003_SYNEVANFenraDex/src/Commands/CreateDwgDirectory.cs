@@ -1,8 +1,5 @@
 using System.Windows.Forms;
 
-using SYNEVAN.Client.Forms;
-using SYNEVAN.Client.Share;
-using SYNEVAN.Client.Share.Interface.CommandHandler;
 using SYNEVAN.FenraDex.Forms;
 
 namespace SYNEVAN.FenraDex.Commands

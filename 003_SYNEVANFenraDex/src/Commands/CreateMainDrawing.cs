@@ -4,7 +4,6 @@ using Autodesk.AutoCAD.Runtime;
 using System.Windows.Forms;
 using SYNEVAN.FenraDex.CADExt;
 using SYNEVAN.FenraDex.Forms;
-using SYNEVAN.FenraDex.Widgets;
 using DesignNodeTag = SYNEVAN.FenraDex.Forms.BIMDesignPanel.DesignNodeTag;
 
 namespace SYNEVAN.FenraDex.Commands

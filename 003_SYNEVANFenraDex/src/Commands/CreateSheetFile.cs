@@ -6,7 +6,6 @@ using SYNEVAN.FenraDex.Commands;
 using SYNEVAN.FenraDex.CADExt;
 using SYNEVAN.FenraDex.Forms;
 using SYNEVAN.FenraDex.Model;
-using SYNEVAN.FenraDex.Widgets;
 using DesignNodeTag = SYNEVAN.FenraDex.Forms.BIMDesignPanel.DesignNodeTag;
 
 

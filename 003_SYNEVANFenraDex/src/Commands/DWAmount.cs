@@ -127,7 +127,7 @@ namespace SYNEVAN.FenraDex.Commands
                                         string newFile = GetFileName(catalogNode, tn.Text);
                                         string newPath = Path.Combine(Path.GetDirectoryName(filepath), newFile);
 
-                                        SYNEVAN.FenraDex.CADExt.FileService.CopyFile(filepath, newPath, true);
+                                        SYNEVAN.FenraDex.FileService.CopyFile(filepath, newPath, true);
                                         double[] dwgScale = new double[] { 1, 1, 1 };
                                         dwgScale = SYNEVAN.FenraDex.CADExt.BlockHelper.GetBlockScaleFactors(newPath);
                                         Extents3d dwgExtents3d = SYNEVAN.FenraDex.CADExt.DwgHelper.GetDwgExtents3d(newPath);

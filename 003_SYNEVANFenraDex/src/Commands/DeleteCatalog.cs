@@ -1,14 +1,11 @@
 using System;
 using System.Windows.Forms;
 using System.IO;
-using SYNEVAN.Client.Share;
-using SYNEVAN.Client.Share.Interface.CommandHandler;
 using SYNEVAN.FenraDex.Forms;
 using System.Collections.Generic;
 using System.Data.OleDb;
 
 using SYNEVAN.FenraDex.CADExt;
-using SYNEVAN.Client.Forms;
 
 namespace SYNEVAN.FenraDex.Commands
 {
@@ -106,7 +103,7 @@ namespace SYNEVAN.FenraDex.Commands
 
                 // Deletion stops if any drawing open in CAD lies under this folder. The prefix
                 // test is case-insensitive, so "C:\A\B" also matches "C:\a\b\x.dwg".
-                string[] currentDwgPaths = CadUtility.GetCurrentDwgPaths();
+                string[] currentDwgPaths = CadUtility.GetCurrentDwgPaths().ToArray();
                 foreach (var path in currentDwgPaths)
                 {
                     if (path.ToLower().StartsWith(directoryPath.ToLower()))

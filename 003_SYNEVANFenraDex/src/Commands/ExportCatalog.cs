@@ -1,10 +1,8 @@
 using System;
 using System.Windows.Forms;
 using SYNEVAN.FenraDex.Forms;
-using SYNEVAN.Client.Share;
 using System.Collections.Generic;
 using System.IO;
-using SYNEVAN.Client.Forms;
 
 namespace SYNEVAN.FenraDex.Commands
 {

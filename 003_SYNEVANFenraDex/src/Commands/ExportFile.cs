@@ -47,7 +47,7 @@ namespace SYNEVAN.FenraDex.Commands
 				{
 					// Strips check layers before export; the file is saved only when the call
 					// reports that layers were actually found and removed.
-					noECheckLayers = ECheckPoint.RemoveECheckLayers(filePath, silent:true);
+					noECheckLayers = ECheckPoint.RemoveECheckLayers(filePath, true);
 					if (noECheckLayers == false)
 					{
 						CadUtility.Save(filePath);

@@ -2,8 +2,6 @@ using System;
 using System.Data;
 using System.IO;
 using System.Windows.Forms;
-using SYNEVAN.Client.Share;
-using SYNEVAN.Client.Share.Interface.CommandHandler;
 using SYNEVAN.FenraDex.Forms;
 
 namespace SYNEVAN.FenraDex.Commands

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 
-using SYNEVAN.Client.Share;
 using SYNEVAN.FenraDex.Forms;
 
 namespace SYNEVAN.FenraDex.Commands

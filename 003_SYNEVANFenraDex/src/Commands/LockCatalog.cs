@@ -1,7 +1,5 @@
 using System;
 using System.Windows.Forms;
-using SYNEVAN.Client.Share;
-using SYNEVAN.Client.Share.Interface.CommandHandler;
 using SYNEVAN.FenraDex.Forms;
 using System.Collections.Generic;
 

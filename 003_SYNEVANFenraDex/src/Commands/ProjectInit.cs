@@ -62,7 +62,7 @@ namespace SYNEVAN.FenraDex.Commands
             return isLocalDisk;
         }
 
-        internal void DoInit(string prjGuid, string prjdirectory, bool autoDownload, string btnText)
+        internal void DoInit(string prjGuid, string prjdirectory, bool autoDownload = false, string btnText = null)
         {
             if (BIMConfig.CanDoCommand(ModuleGuid.ProjectInitializeDesign) == false)
             {

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using SYNEVAN.FenraDex.CADExt;
 using SYNEVAN.FenraDex.Forms;
-using SYNEVAN.FenraDex.Win7;
 
 namespace SYNEVAN.FenraDex.Commands
 {

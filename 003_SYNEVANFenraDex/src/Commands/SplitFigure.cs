@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using SYNEVAN.FenraDex.Forms;
-using SYNEVAN.FenraDex.CAD;
 
 namespace SYNEVAN.FenraDex.Commands
 {

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using SYNEVAN.FenraDex.CAD;
 using SYNEVAN.FenraDex.Forms;
 
 namespace SYNEVAN.FenraDex.Commands

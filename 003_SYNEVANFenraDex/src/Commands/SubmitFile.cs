@@ -1,6 +1,5 @@
 using System.IO;
 using System.Windows.Forms;
-using SYNEVAN.FenraDex.CAD;
 using SYNEVAN.FenraDex.Forms;
 
 namespace SYNEVAN.FenraDex.Commands

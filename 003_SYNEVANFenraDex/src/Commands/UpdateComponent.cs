@@ -10,6 +10,25 @@ namespace SYNEVAN.FenraDex.Commands
 {
     public class UpdateComponent : BaseCommand
     {
+        /// <summary>
+        /// 构件图层表的列名
+        /// </summary>
+        private static class comp_layers
+        {
+            internal const string gc_layers = "gc_layers";
+            internal const string gc_dwg_file = "gc_dwg_file";
+            internal const string gc_version = "gc_version";
+            internal const string gc_blk_borders = "gc_blk_borders";
+        }
+
+        /// <summary>
+        /// 构件文件表的列名
+        /// </summary>
+        private static class comp_files
+        {
+            internal const string gc_user_id = "gc_user_id";
+        }
+
         public override string GroupMenuText
         {
             get { return "文件"; }

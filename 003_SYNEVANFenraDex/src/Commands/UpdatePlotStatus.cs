@@ -7,7 +7,7 @@ using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using SYNEVAN.FenraDex.CADExt;
 using SYNEVAN.FenraDex.Forms;
-using SYNEVAN.FenraDex.Forms.BIMDesignPanel;
+using static SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 
 namespace SYNEVAN.FenraDex.Commands
 {

@@ -3,7 +3,7 @@ using System.Data;
 using System.Windows.Forms;
 using SYNEVAN.FenraDex.CADExt;
 using SYNEVAN.FenraDex.Forms;
-using SYNEVAN.FenraDex.Forms.BIMDesignPanel;
+using static SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 
 namespace SYNEVAN.FenraDex.Commands
 {

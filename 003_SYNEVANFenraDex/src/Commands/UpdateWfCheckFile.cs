@@ -5,7 +5,8 @@ using System.Windows.Forms;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using SYNEVAN.FenraDex.CADExt;
-using SYNEVAN.FenraDex.Forms.BIMDesignPanel;
+using SYNEVAN.FenraDex.Forms;
+using static SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 
 namespace SYNEVAN.FenraDex.Commands
 {

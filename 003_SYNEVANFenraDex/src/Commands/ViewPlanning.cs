@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.Runtime;
 using Autodesk.AutoCAD.ApplicationServices;
-using Base;
-using Base.DataBase;
 using Autodesk.AutoCAD.DatabaseServices;
 using SYNEVAN.FenraDex.Forms;
 using SYNEVAN.FenraDex.CADExt;
@@ -40,7 +38,7 @@ namespace SYNEVAN.FenraDex.Commands
                 {
                     // The session token and organisation id travel in the query string so the page
                     // can identify the user.
-                    string surl = string.Format("{0}htmv1/Checks/apb.aspx?proj_id={1}&task_id={2}&guid={3}&oguid={4}", WebService.Url, proj_id, taskId, WebService.s_Token, WebService.s_Orguid);
+                    string surl = string.Format("{0}/htmv1/Checks/apb.aspx?proj_id={1}&task_id={2}&guid={3}&oguid={4}", WebService.Url, proj_id, taskId, WebService.s_Token, WebService.s_Orguid);
 
                     BIMHelper.ShowWebBrowser(tsi.Text, surl);
                 }

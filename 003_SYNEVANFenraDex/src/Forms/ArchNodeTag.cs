@@ -1,8 +1,6 @@
-using SYNEVAN.FenraDex.SDK;
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using SYNEVAN.GCKJ.Utility;
 using System.Data;
 using System.IO;
 

@@ -47,8 +47,8 @@ namespace SYNEVAN.FenraDex.Forms
 							   // trailing backslashes. For example, "Beams" with "A\B\" is shown
 							   // as "Beams  [A\B]".
 							   result.Text = frm.Input.Text + "  [" + tag.CatalogDataRow["Catalog_FullCode"].ToString().TrimEnd('\\') + "]";
-							   MyLinkTreeView.Nodes.Add(result);
-							   MyLinkTreeView.Expand();
+							   CatalogTreeView.Nodes.Add(result);
+							   CatalogTreeView.Expand();
 						   }
 
 					   }
@@ -109,17 +109,17 @@ namespace SYNEVAN.FenraDex.Forms
 				//文件节点转为目录节点，,“我的任务”中将文件转为目录
 				TreeNode childNode = CreateWorkNodeImage(parentDirectoryNode, BIMHelper.GetDirectoryRow(), NodeTags.DirectoryNodeName);
 				RecursiveCopyTreeNode(waNode, childNode);
-				DesTreeView.BeginUpdate();
+				CatalogTreeView.BeginUpdate();
 				// The new directory node is added under the parent of the current selection, not
 				// under parentDirectoryNode.
-				DesTreeView.SelectedNode.Parent.Nodes.Add(childNode);
+				CatalogTreeView.SelectedNode.Parent.Nodes.Add(childNode);
 				waNode = childNode;
 
 				string selectDirectoryPath = GetDirectoryPath(parentDirectoryNode);
 				TreeNode pWaNode = FindWaTargetNode(rootNode, BIMProjectPanel.Instance.PrjInitInfo, childNode.Tag as DesignNodeTag, DesignType.Wa);
 				waTag.SelectDirectoryPath = pWaNode == null ? "" : GetDirectoryPath(pWaNode);
 
-				DesTreeView.SelectedNode = parentDirectoryNode;   //把图纸目录展开，并设置为选中节点
+				CatalogTreeView.SelectedNode = parentDirectoryNode;   //把图纸目录展开，并设置为选中节点
 
 				RefreshChildDirectoryLocate(parentDirectoryNode, waTag.SelectDirectoryPath);    //修改子目录定位
 
@@ -130,7 +130,7 @@ namespace SYNEVAN.FenraDex.Forms
 
 				// EndUpdate must pair with the BeginUpdate above on every path. The early return
 				// below calls it before returning.
-				DesTreeView.EndUpdate();
+				CatalogTreeView.EndUpdate();
 				SelectCatalogTreeNode(waNode);
 				wfFileNode = waNode;
 
@@ -148,12 +148,12 @@ namespace SYNEVAN.FenraDex.Forms
 				return childNode;
 
 			}
-			DesTreeView.BeginUpdate();
+			CatalogTreeView.BeginUpdate();
 			TreeNode parentDirectoryNode2 = wfFileNode.Parent;
 			DesignNodeTag parentDirectoryTag = parentDirectoryNode2.Tag as DesignNodeTag;
 			if (parentDirectoryTag.GetNodeType() != NodeTags.DirectoryNodeName)
 			{
-				DesTreeView.EndUpdate();
+				CatalogTreeView.EndUpdate();
 				BIMHelper.ShowMessage("向上定位时，$" + parentDirectoryTag.GetFileName() + "$不是目录节点");
 				return null;
 			}
@@ -161,14 +161,14 @@ namespace SYNEVAN.FenraDex.Forms
 			string selectDirectoryPath2 = GetDirectoryPath(parentDirectoryNode2);
 			waTag.SelectDirectoryPath = selectDirectoryPath2;
 
-			DesTreeView.SelectedNode = parentDirectoryNode2;   //把图纸目录展开，并设置为选中节点
+			CatalogTreeView.SelectedNode = parentDirectoryNode2;   //把图纸目录展开，并设置为选中节点
 
 			RefreshChildDirectoryLocate(parentDirectoryNode2, selectDirectoryPath2);
 
 			DesignFullView.SetFocusedRowHandle(DesignFullView.LocateByValue("GotoNodeFullPath", selectDirectoryPath2));
 			BIMHelper.Sleep(50);
 
-			DesTreeView.EndUpdate();
+			CatalogTreeView.EndUpdate();
 			SelectCatalogTreeNode(waNode);
 			wfFileNode = waNode;
 
@@ -240,7 +240,7 @@ namespace SYNEVAN.FenraDex.Forms
 		#region 上下文菜单处理程序
 		void 打开文件所在文件夹(object ss, EventArgs ee)
 		{
-			TreeNode node = GetDesignTreeView(ss).SelectedNode;
+			TreeNode node = GetSourceTreeView(ss).SelectedNode;
 			string designDirectroyPath = GetDirectoryPath(node);   //设计文件夹路径
 			// The folder opened is the parent of the path that GetDirectoryPath returns, and it is
 			// created first if it does not exist.
@@ -252,7 +252,7 @@ namespace SYNEVAN.FenraDex.Forms
 		}
 		void 文件存放目录(object ss, EventArgs ee)
 		{
-			TreeNode node = GetDesignTreeView(ss).SelectedNode;
+			TreeNode node = GetSourceTreeView(ss).SelectedNode;
 			string directoryPath = GetDirectoryPath(node);
 			BIMHelper.CreateDirectory(directoryPath);       //如果设计中心的文件夹路径不存在，先创建
 			System.Diagnostics.Process.Start(directoryPath);
@@ -261,7 +261,7 @@ namespace SYNEVAN.FenraDex.Forms
 
 		void 作业文件存放目录(object ss, EventArgs ee)
 		{
-			TreeNode node = GetDesignTreeView(ss).SelectedNode;
+			TreeNode node = GetSourceTreeView(ss).SelectedNode;
 			string workDirectroyPath = GetWfTaskFilePath(node);   //设计文件夹路径       
 			// This opens the folder that contains the task file. The folder is created first so
 			// that Process.Start has something to open.
@@ -273,6 +273,7 @@ namespace SYNEVAN.FenraDex.Forms
 		#endregion;
 
 		#region 打开文件操作
+#if false // built once, in BIMDesignPanel.6.cs
 		//判断node节点的父节点的Parent节点是否为此Catalog_Guid，确定打开的是作业文件还是图纸文件
 		private void ShowWfDesignFile(TreeNode waNode, TreeNode wfFileNode, bool isOpenFileWhileNoESubmits)
 		{
@@ -367,6 +368,7 @@ namespace SYNEVAN.FenraDex.Forms
 
 
 		}
+#endif
 
 		#endregion;
 	}

@@ -162,8 +162,8 @@ namespace SYNEVAN.FenraDex.Forms
                             {
                                 TreeNode rootnode = GetRootNode(node);
                                 // No message is shown when the query fails for a node under the
-                                // dde root; the load just stops.
-                                if (!(rootnode == dde))
+                                // m_ShortcutNode root; the load just stops.
+                                if (!(rootnode == m_ShortcutNode))
                                 {
                                     BIMHelper.ShowMessage("查询子目录失败，空指针。错误信息:" + errorMsg);
                                 }
@@ -223,7 +223,7 @@ namespace SYNEVAN.FenraDex.Forms
                                 DataSet dsFile = null;
                                 // With the "ownfile" filter, files are queried for the current
                                 // user; any other filter loads every file in the catalog.
-                                if (ddf == "ownfile")
+                                if (ddt == "ownfile")
                                 {
                                     dsFile = DataUtility.GetFileData2(projectGuid, userID, iCatlogID, userID, BizGuid, ref errorMsg);
                                 }
@@ -627,7 +627,7 @@ namespace SYNEVAN.FenraDex.Forms
             }
             viewNode.ImageKey = "Pg";
             viewNode.SelectedImageKey = viewNode.ImageKey;
-            viewNode.ContextMenuStrip = ded;
+            viewNode.ContextMenuStrip = contextMenuStrip1;
             DesignNodeTag tag = new DesignNodeTag(viewNode);
             tag.PrjDataViewRow = dr;
             tag.IsViewDataRow = true;
@@ -717,10 +717,134 @@ namespace SYNEVAN.FenraDex.Forms
                 }
                 if (!filenames.Contains(file))
                 {
-                    CreateWFBoxFileTreeNode(node, drv.Row);
+                    AddWfFileNode(node, drv.Row);
                     filenames.Add(file);
                 }
             }
         }
+            #region 共享盘模式：本地目录与目录树
+        /// <summary>
+        /// 共享盘模式下，把本地存在而目录树中还没有的子目录和图纸加到节点下。
+        /// 新节点的数据行没有服务器记录（ID 为 0），需要时由 CheckAndCreateShareDiskEmptyRowCatalogs 建立。
+        /// </summary>
+        public void LoadShareDiskCatalogAndFiles(TreeNode node)
+        {
+            LoadShareDiskCatalogAndFiles(node, true, true, true);
+        }
+
+        public void LoadShareDiskCatalogAndFiles(TreeNode node, bool loadCatalogs, bool loadFiles, bool createEmptyChild)
+        {
+            if (!BIMHelper.IsShareDiskMode2 || node == null)
+            {
+                return;
+            }
+            DesignNodeTag tag = node.Tag as DesignNodeTag;
+            if (tag == null || tag.CatalogDataRow == null)
+            {
+                return;
+            }
+            string dir = GetDirectoryPath(node);
+            if (!Directory.Exists(dir))
+            {
+                return;
+            }
+            if (loadCatalogs)
+            {
+                foreach (string subDir in Directory.GetDirectories(dir))
+                {
+                    string name = Path.GetFileName(subDir);
+                    if (GetChildTreeNode(node, name) != null)
+                    {
+                        continue;
+                    }
+                    DataRow row = tag.CatalogDataRow.Table.NewRow();
+                    row.ItemArray = tag.CatalogDataRow.ItemArray;
+                    SetShareDiskRowValue(row, "ID", 0);
+                    SetShareDiskRowValue(row, "FileCount", 0);
+                    SetShareDiskRowValue(row, "Title", name);
+                    SetShareDiskRowValue(row, "CatlogTitle", name);
+                    SetShareDiskRowValue(row, "Catalog_Name", name);
+                    TreeNode catalogNode;
+                    CreateCatalogTreeNode(node, row, out catalogNode, createEmptyChild);
+                }
+            }
+            if (loadFiles && tag.SubFiles != null)
+            {
+                foreach (string file in Directory.GetFiles(dir))
+                {
+                    string name = Path.GetFileName(file);
+                    if (GetChildTreeNode(node, name) != null)
+                    {
+                        continue;
+                    }
+                    DataRow row = tag.SubFiles.NewRow();
+                    SetShareDiskRowValue(row, "ID", 0);
+                    SetShareDiskRowValue(row, "CatalogID", tag.GetCatalogID());
+                    SetShareDiskRowValue(row, "FileName", name);
+                    SetShareDiskRowValue(row, "FileAttName", name);
+                    SetShareDiskRowValue(row, "FileCountInPage", 0);
+                    SetShareDiskRowValue(row, "CreatedBy", WebService.s_UserID);
+                    CreateFileTreeNode(node, row);
+                }
+            }
+        }
+
+        private static void SetShareDiskRowValue(DataRow row, string column, object value)
+        {
+            if (row.Table.Columns.Contains(column))
+            {
+                row[column] = value;
+            }
+        }
+
+        /// <summary>
+        /// 共享盘模式下，移除本地已不存在的子目录和图纸节点
+        /// </summary>
+        internal void CheckShareDiskNodeEmptyRows(TreeNode node, bool showMsg)
+        {
+            if (!BIMHelper.IsShareDiskMode2 || node == null)
+            {
+                return;
+            }
+            List<TreeNode> children = new List<TreeNode>();
+            foreach (TreeNode child in node.Nodes)
+            {
+                children.Add(child);
+            }
+            foreach (TreeNode child in children)
+            {
+                ExistsShareDiskNode(child, showMsg, true);
+            }
+        }
+
+        /// <summary>
+        /// 共享盘模式下，为节点及其上级中还没有服务器记录的目录建立目录记录
+        /// </summary>
+        public void CheckAndCreateShareDiskEmptyRowCatalogs(TreeNode node)
+        {
+            if (!BIMHelper.IsShareDiskMode2 || node == null)
+            {
+                return;
+            }
+            List<TreeNode> nodes = new List<TreeNode>();
+            for (TreeNode n = node; n != null; n = n.Parent)
+            {
+                nodes.Insert(0, n);
+            }
+            foreach (TreeNode n in nodes)
+            {
+                DesignNodeTag tag = n.Tag as DesignNodeTag;
+                if (tag == null || tag.CatalogDataRow == null || tag.GetCatalogID(true) > 0)
+                {
+                    continue;
+                }
+                int catalogID;
+                if (BIMHelper.CheckAndCreateDwgCatalog(GetDirectoryPath(n), GetFtpPath(n), false, true, out catalogID) && catalogID > 0)
+                {
+                    tag.CatalogDataRow["ID"] = catalogID;
+                }
+            }
+        }
+        #endregion
     }
 }

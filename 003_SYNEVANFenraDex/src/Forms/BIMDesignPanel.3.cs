@@ -4,7 +4,6 @@ using System.Data;
 using System.Text;
 using System.Windows.Forms;
 using System.IO;
-using SYNEVAN.FenraDex.Forms.Utilities;
 
 namespace SYNEVAN.FenraDex.Forms
 {
@@ -112,14 +111,14 @@ namespace SYNEVAN.FenraDex.Forms
 
 		private void AppendCatalogExtraMenuItems(TreeNode catalogNode)
 		{
-			if (dde == null)
+			if (m_ShortcutNode == null)
 			{
 				return;
 			}
-			// The "keep latest" item goes on the dde root or on nodes where dib returns non-null;
+			// The "keep latest" item goes on the m_ShortcutNode root or on nodes where dib returns non-null;
 			// every other catalog node gets "delete all" instead.
 			TreeNode rootNode = GetRootNode(catalogNode, false);
-			if (rootNode == dde || dib(catalogNode) != null)
+			if (rootNode == m_ShortcutNode || dib(catalogNode) != null)
 			{
 				const string key = "KeepLatestVersion";
 				// dea is shared across nodes, so the item is keyed by name and added only once;
@@ -129,7 +128,7 @@ namespace SYNEVAN.FenraDex.Forms
 					dea.Items.Add(new ToolStripSeparator());
 					ddh = new ToolStripMenuItem();
 					ddh.Name = key;
-					ddh.Text = rootNode == dde ? "保留所有最新版本图纸(&K)" : "保留所有更新的图纸(&K)";
+					ddh.Text = rootNode == m_ShortcutNode ? "保留所有最新版本图纸(&K)" : "保留所有更新的图纸(&K)";
 					ddh.Click += die;
 					dea.Items.Add(ddh);
 					// A root catalog (no parent) gets the item disabled.
@@ -156,7 +155,7 @@ namespace SYNEVAN.FenraDex.Forms
 						ddg.Text = "删除所有图纸(&A)";
 						ddg.Click += did;
 						dea.Items.Add(ddg);
-						ddg.Enabled = catalogNode.Parent != null && !(rootNode == dde);
+						ddg.Enabled = catalogNode.Parent != null && !(rootNode == m_ShortcutNode);
 					}
 				}
 			}
@@ -546,7 +545,7 @@ namespace SYNEVAN.FenraDex.Forms
 				return;
 			}
 
-			dhv(node);
+			SelectedParentNodes(node);
 			node.TreeView.SelectedNode = node;
 			node.TreeView.Focus();
 		}
@@ -879,6 +878,36 @@ namespace SYNEVAN.FenraDex.Forms
 			var designNodeTag = selectedNode.Tag as DesignNodeTag;
 			PermissionInfo viewPermission = designNodeTag.ViewPermission;
 			dee.Enabled = viewPermission.AddEnabled;
+		}
+			//“保留所有最新图纸”“删除所有图纸”
+		private void die(object sender, EventArgs e)
+		{
+			ProjectMenu.ExecuteCmd(sender as ToolStripItem, "CatalogGetLatest", GetSourceTreeView(sender).SelectedNode);
+		}
+
+		private void did(object sender, EventArgs e)
+		{
+			ProjectMenu.ExecuteCmd(sender as ToolStripItem, "BatchDeleteFile", GetSourceTreeView(sender).SelectedNode);
+		}
+
+		/// <summary>
+		/// 作业文件夹节点的菜单：把图纸文件追加/更新到该文件夹
+		/// </summary>
+		private class dj
+		{
+			public TreeNode folderNode;
+			public string appendText;
+			public string updateWfFileText;
+
+			public void dki(object sender, EventArgs e)
+			{
+				BIMHelper.UpdateWfTaskFiles(new BIMFile(appendText), appendText, folderNode, true);
+			}
+
+			public void dkj(object sender, EventArgs e)
+			{
+				BIMHelper.UpdateWfTaskFiles(new BIMFile(updateWfFileText), updateWfFileText, folderNode, false);
+			}
 		}
 	}
 }

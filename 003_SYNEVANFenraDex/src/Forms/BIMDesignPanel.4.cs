@@ -15,15 +15,15 @@ namespace SYNEVAN.FenraDex.Forms
             TreeNode selectedNode = CatalogTreeView.SelectedNode;
             if (selectedNode == null) return;
             ContextMenuStrip nodeMenu = selectedNode.ContextMenuStrip;
-            // Only the menu held in ded is prepared here. A node carrying any other menu returns
+            // Only the menu held in contextMenuStrip1 is prepared here. A node carrying any other menu returns
             // without changes.
-            if (nodeMenu != ded) return;
+            if (nodeMenu != contextMenuStrip1) return;
             // Workflow items from an earlier opening are removed before new ones are added, so
             // reopening the menu never stacks duplicate entries.
             RemoveWorkflowMenuItems();
             // Items are reset to visible and enabled because an earlier opening may have disabled
             // some of them for another row.
-            foreach (ToolStripItem item in ded.Items)
+            foreach (ToolStripItem item in contextMenuStrip1.Items)
             {
                 item.Visible = true;
                 item.Enabled = true;
@@ -71,7 +71,7 @@ namespace SYNEVAN.FenraDex.Forms
             {
                 ToolStripSeparator separator = new ToolStripSeparator();
                 separator.Name = "WorkflowMenu_Separator";
-                ded.Items.Add(separator);
+                contextMenuStrip1.Items.Add(separator);
                 foreach (DataRow row in workflows.Tables[0].Rows)
                 {
                     ToolStripMenuItem menuItem = new ToolStripMenuItem();
@@ -84,7 +84,7 @@ namespace SYNEVAN.FenraDex.Forms
                     menuItem.Tag = Convert.ToString(row["WorkflowID"]);
                     menuItem.Click += new EventHandler(WorkflowMenuItem_Click);
                     menuItem.Enabled = enabled;
-                    ded.Items.Add(menuItem);
+                    contextMenuStrip1.Items.Add(menuItem);
                 }
             }
         }
@@ -114,10 +114,10 @@ namespace SYNEVAN.FenraDex.Forms
 
         private void RemoveWorkflowMenuItems()
         {
-            // Matches are collected first and removed afterwards, because removing from ded.Items
+            // Matches are collected first and removed afterwards, because removing from contextMenuStrip1.Items
             // while enumerating it would break the foreach.
             List<ToolStripItem> workflowItems = new List<ToolStripItem>();
-            foreach (ToolStripItem item in ded.Items)
+            foreach (ToolStripItem item in contextMenuStrip1.Items)
             {
                 if (item.Name.StartsWith("WorkflowMenu_", StringComparison.OrdinalIgnoreCase))
                 {
@@ -126,7 +126,7 @@ namespace SYNEVAN.FenraDex.Forms
             }
             foreach (ToolStripItem item in workflowItems)
             {
-                ded.Items.Remove(item);
+                contextMenuStrip1.Items.Remove(item);
             }
         }
 
@@ -349,7 +349,7 @@ namespace SYNEVAN.FenraDex.Forms
                 {
                     dds = new BaseForm();
                     dds.Text = pageNode.Text;
-                    dds.FormClosed += new FormClosedEventHandler(PageForm_FormClosed);
+                    dds.FormClosed += new FormClosedEventHandler(_vbForm_FormClosed);
                 }
             }
             if (dds == null)
@@ -747,17 +747,17 @@ namespace SYNEVAN.FenraDex.Forms
             }
             dex.Visible = designVisible;
             det.Visible = designLockVisible;
-            // dey is hidden when neither design item shows. It is never made visible again here.
+            // toolStripSeparator1 is hidden when neither design item shows. It is never made visible again here.
             if (!designVisible && !designLockVisible)
             {
-                dey.Visible = false;
+                toolStripSeparator1.Visible = false;
             }
             deq.Visible = checkVisible;
             dew.Visible = submitVisible;
-            // dez is hidden when neither check nor submit shows, following the same one-way rule.
+            // toolStripSeparator2 is hidden when neither check nor submit shows, following the same one-way rule.
             if (!checkVisible && !submitVisible)
             {
-                dez.Visible = false;
+                toolStripSeparator2.Visible = false;
             }
             UpdateWfFileMenuItems(sender);
         }
@@ -793,5 +793,72 @@ namespace SYNEVAN.FenraDex.Forms
             }
             return filePath;
         }
+            #region 数据页与校审的回调
+        /// <summary>
+        /// 新增数据后刷新页节点
+        /// </summary>
+        private void OnPageDataAdded(TreeNode pageNode)
+        {
+            ReflashNode(pageNode);
+        }
+
+        /// <summary>
+        /// 数据窗口关闭后刷新所在的页节点
+        /// </summary>
+        private void OnDataFormClosed(TreeNode dataNode)
+        {
+            if (dataNode.Parent != null)
+            {
+                ReflashNode(dataNode.Parent);
+            }
+        }
+
+        /// <summary>
+        /// 校审意见提交后：需要时打开流程任务，任务完成后移除任务节点
+        /// </summary>
+        private void OnWorkflowCheckSubmitted(object sender, TreeNode taskNode, bool isOpenForm, int direction, MethodInvoker wfCompleted)
+        {
+            OnlineCheck onlineCheck = sender as OnlineCheck;
+            DesignNodeTag taskTag = taskNode.Tag as DesignNodeTag;
+            int wfTaskID = taskTag.GetWorkItemID();
+            if (isOpenForm)
+            {
+                FlowService.OpenWorkflowItem(taskNode.Text, wfTaskID, false, false, (s, e) => RemoveCompletedWfTask(taskNode, wfTaskID, onlineCheck, wfCompleted));
+            }
+            else
+            {
+                RemoveCompletedWfTask(taskNode, wfTaskID, onlineCheck, wfCompleted);
+            }
+        }
+
+        /// <summary>
+        /// 在线校审信息保存后继续
+        /// </summary>
+        private void OnOnlineCheckSaved(OnlineCheck onlineCheck, EventHandler callback)
+        {
+            if (callback != null)
+            {
+                callback(onlineCheck, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// 校审点提交后，按需保存图纸
+        /// </summary>
+        private void OnFileCheckItemsSubmitted(object sender, string wfFilePath, bool saveAfterSubmit)
+        {
+            if (saveAfterSubmit && !string.IsNullOrEmpty(wfFilePath))
+            {
+                CADExt.CadUtility.Save(wfFilePath);
+            }
+        }
+        /// <summary>
+        /// 流程文件打开后显示其校审点
+        /// </summary>
+        private void OnWorkflowFileShown(TreeNode fileNode, DesignNodeTag taskTag)
+        {
+            ShowWfCheckItems(fileNode, taskTag.GetWorkItemID(), false);
+        }
+        #endregion
     }
 }

@@ -4,18 +4,14 @@ using System.Windows.Forms;
 using System.Data;
 using System.IO;
 using System.Reflection;
-using AxCompareDWG;
 using SYNEVAN.FenraDex.CADExt;
 using SYNEVAN.FenraDex.CADExt.Forms;
 using SYNEVAN.FenraDex.Commands;
-using SYNEVAN.FenraDex.Entities;
 using SYNEVAN.FenraDex.Properties;
-using SYNEVAN.FenraDex.Services;
 using ACDB = Autodesk.AutoCAD.Interop.Common;
 using ACAD = Autodesk.AutoCAD.Interop;
 using acSysServ = Autodesk.AutoCAD.ApplicationServices;
 using ICSharpCode.SharpZipLib.Zip;
-using SYNEVAN.DataAccessUtility;
 
 namespace SYNEVAN.FenraDex.Forms
 {
@@ -54,7 +50,7 @@ namespace SYNEVAN.FenraDex.Forms
             try
             {
                 ToolStripItem toolstripItem = sender as ToolStripItem;
-                TreeView fileTree = this.GetFileTree(sender);
+                TreeView fileTree = this.GetSourceTreeView(sender);
                 TreeNode fileNode = fileTree.SelectedNode;
                 DesignNodeTag designTag = fileNode.Tag as DesignNodeTag;
 
@@ -67,7 +63,7 @@ namespace SYNEVAN.FenraDex.Forms
 
                 //获取鉴定图文件路径
                 bool isFirstOpen = false;
-                string checkfile = GetCheckFilePath(fileNode, out isFirstOpen);
+                string checkfile = DownloadWfTaskFile(fileNode, out isFirstOpen);
                 if (string.IsNullOrEmpty(checkfile))
                 {
                     return;
@@ -113,7 +109,7 @@ namespace SYNEVAN.FenraDex.Forms
 
         private void WfFileNode_SetNode_Click(object sender, EventArgs e)
         {
-            TreeNode fileNode = this.GetFileTree(sender).SelectedNode;
+            TreeNode fileNode = this.GetSourceTreeView(sender).SelectedNode;
             BIMFile currentBimFile = new BIMFile(det.Text);
             BIMHelper.UpdateWfTaskFiles(currentBimFile, det.Text, fileNode);
         }
@@ -267,7 +263,7 @@ namespace SYNEVAN.FenraDex.Forms
             // The path is recorded under the same lock as every other path lookup. A zip is also
             // recorded under its inner drawing path, so a lookup by either path finds this tree
             // node.
-            lock (ddj)
+            lock (m_dtFiles_Lock)
             {
                 SetWfFileInfo(retfilePath, fileNode);
                 if (Path.GetExtension(retfilePath).Equals(BIMHelper.FileExtension_zip, StringComparison.OrdinalIgnoreCase))
@@ -284,7 +280,7 @@ namespace SYNEVAN.FenraDex.Forms
 
         public void SetWfFileChanged(string filePath, bool eChecked)
         {
-            lock (ddj)
+            lock (m_dtFiles_Lock)
             {
                 if (string.IsNullOrEmpty(filePath))
                 {
@@ -293,39 +289,39 @@ namespace SYNEVAN.FenraDex.Forms
                 // All path keys are stored in lower case, so lookups ignore case, as Windows paths
                 // do.
                 string wffilepath = filePath.ToLower();
-                ddo[wffilepath] = eChecked;
+                m_NodeCanOpenDict[wffilepath] = eChecked;
             }
         }
         public void SetWfFileInfo(string filePath, TreeNode fileNode)
         {
-            lock (ddj)
+            lock (m_dtFiles_Lock)
             {
                 if (string.IsNullOrEmpty(filePath))
                 {
                     return;
                 }
                 string wffilepath = filePath.ToLower();
-                ddn[wffilepath] = fileNode;
+                m_dtTreeNodes[wffilepath] = fileNode;
             }
         }
 
         public void SetWfFileInfo(string filePath, DataRow fileRow, DataRow taskRow)
         {
-            lock (ddj)
+            lock (m_dtFiles_Lock)
             {
                 if (string.IsNullOrEmpty(filePath))
                 {
                     return;
                 }
                 string wffilepath = filePath.ToLower();
-                ddk[wffilepath] = fileRow;
-                ddl[wffilepath] = taskRow;
+                m_dtProcessFields[wffilepath] = fileRow;
+                m_dtFilesPermission[wffilepath] = taskRow;
             }
         }
 
         public bool GetWfFileChanged(string wffilepath)
         {
-            lock (ddj)
+            lock (m_dtFiles_Lock)
             {
                 if (string.IsNullOrEmpty(wffilepath))
                 {
@@ -335,13 +331,13 @@ namespace SYNEVAN.FenraDex.Forms
                 // entry keyed by a directory cover every file inside it.
                 string wffpnew = wffilepath.ToLower();
                 string wffpold = Path.GetDirectoryName(wffpnew) + "\\";
-                if (ddo.ContainsKey(wffpnew))
+                if (m_NodeCanOpenDict.ContainsKey(wffpnew))
                 {
-                    return ddo[wffpnew];
+                    return m_NodeCanOpenDict[wffpnew];
                 }
-                if (ddo.ContainsKey(wffpold))
+                if (m_NodeCanOpenDict.ContainsKey(wffpold))
                 {
-                    return ddo[wffpold];
+                    return m_NodeCanOpenDict[wffpold];
                 }
                 return false;
             }
@@ -349,7 +345,7 @@ namespace SYNEVAN.FenraDex.Forms
 
         public TreeNode GetWfFileNode(string wffilepath)
         {
-            lock (ddj)
+            lock (m_dtFiles_Lock)
             {
                 TreeNode wffilenode = null;
                 if (string.IsNullOrEmpty(wffilepath))
@@ -358,20 +354,20 @@ namespace SYNEVAN.FenraDex.Forms
                 }
                 string wffpnew = wffilepath.ToLower();
                 string wffpold = Path.GetDirectoryName(wffpnew) + "\\";
-                if (ddn.ContainsKey(wffpnew))
+                if (m_dtTreeNodes.ContainsKey(wffpnew))
                 {
-                    wffilenode = ddn[wffpnew];
+                    wffilenode = m_dtTreeNodes[wffpnew];
                 }
-                else if (ddn.ContainsKey(wffpold))
+                else if (m_dtTreeNodes.ContainsKey(wffpold))
                 {
-                    wffilenode = ddn[wffpold];
+                    wffilenode = m_dtTreeNodes[wffpold];
                 }
                 return wffilenode;
             }
         }
         public TreeNode GetWfTaskNode(string wffilepath)
         {
-            lock (ddj)
+            lock (m_dtFiles_Lock)
             {
                 TreeNode wffilenode = GetWfFileNode(wffilepath);
                 return wffilenode == null ? null : BIMHelper.GetWfTaskNode(wffilenode); ;
@@ -382,26 +378,26 @@ namespace SYNEVAN.FenraDex.Forms
         {
             // When the file has no tree node, the rows stored by SetWfFileInfo(filePath, fileRow,
             // taskRow) are used instead. The path must not be null here, or ToLower throws.
-            lock (ddj)
+            lock (m_dtFiles_Lock)
             {
                 TreeNode wffilenode = GetWfFileNode(wffilepath);
                 if (wffilenode == null)
                 {
                     wffilepath = wffilepath.ToLower();
-                    return ddk.ContainsKey(wffilepath) ? ddk[wffilepath] : null;
+                    return m_dtProcessFields.ContainsKey(wffilepath) ? m_dtProcessFields[wffilepath] : null;
                 }
                 return (wffilenode.Tag as DesignNodeTag).WFFileDataRow;
             }
         }
         public DataRow GetWfTaskRow(string wffilepath)
         {
-            lock (ddj)
+            lock (m_dtFiles_Lock)
             {
                 TreeNode wftasknode = GetWfTaskNode(wffilepath);
                 if (wftasknode == null)
                 {
                     wffilepath = wffilepath.ToLower();
-                    return ddl.ContainsKey(wffilepath) ? ddl[wffilepath] : null;
+                    return m_dtFilesPermission.ContainsKey(wffilepath) ? m_dtFilesPermission[wffilepath] : null;
                 }
                 return (wftasknode.Tag as DesignNodeTag).WFTaskDataRow;
             }
@@ -463,7 +459,7 @@ namespace SYNEVAN.FenraDex.Forms
 
         public DataSet GetWfDataEntity(DataRow taskRow)
         {
-            lock (ddj)
+            lock (m_dtFiles_Lock)
             {
                 if (taskRow != null)
                 {
@@ -471,17 +467,17 @@ namespace SYNEVAN.FenraDex.Forms
                     string wfEntityKey = taskRow[YjhData_Workitem.PrimaryKeyName].ToString();
                     // Entities are cached by the work-item key for the panel's lifetime. A result
                     // with no rows is never cached, so it is fetched again on the next call.
-                    if (!ddm.ContainsKey(wfEntityKey))
+                    if (!m_dtFilesAll.ContainsKey(wfEntityKey))
                     {
                         DataSet fileDetail = DataService.OpenDataEntity2(wfEntityName, wfEntityKey);
                         if (fileDetail!=null && fileDetail.Tables[0].Rows.Count > 0)
                         {
-                            ddm[wfEntityKey] = fileDetail;
+                            m_dtFilesAll[wfEntityKey] = fileDetail;
                         }
                     }
-                    if(ddm.ContainsKey(wfEntityKey))
+                    if(m_dtFilesAll.ContainsKey(wfEntityKey))
                     {
-                        return ddm[wfEntityKey];
+                        return m_dtFilesAll[wfEntityKey];
                     }
                 }
                 return null;
@@ -610,7 +606,7 @@ namespace SYNEVAN.FenraDex.Forms
 
                 string extName = Path.GetExtension(fileNode.Text);
                 //获取鉴定图文件路径
-                string checkfile = GetCheckFilePath(fileNode, out isFirstOpen);
+                string checkfile = DownloadWfTaskFile(fileNode, out isFirstOpen);
                 if (string.IsNullOrEmpty(checkfile))
                 {
                     return;
@@ -679,11 +675,11 @@ namespace SYNEVAN.FenraDex.Forms
         {
             if (!string.IsNullOrEmpty(filepath))
             {
-                // The project map is guarded by this, not ddj, so its lock is separate from the
+                // The project map is guarded by this, not m_dtFiles_Lock, so its lock is separate from the
                 // path maps.
                 lock (this)
                 {
-                    ddi[filepath.ToLower()] = WebService.s_Proj_id;
+                    m_dtFiles[filepath.ToLower()] = WebService.s_Proj_id;
                 }
             }
         }
@@ -697,7 +693,7 @@ namespace SYNEVAN.FenraDex.Forms
             lock (this)
             {
                 string path = filepath.ToLower();
-                return ddi.ContainsKey(path) ? ddi[path] : null;
+                return m_dtFiles.ContainsKey(path) ? m_dtFiles[path] : null;
             }
         }
         public static void SetOpenFile(string fileFullName)
@@ -787,7 +783,7 @@ namespace SYNEVAN.FenraDex.Forms
         }
         public void ReflashProjectTree()
         {
-            RefClickNode(null, null);
+            UpdateRootNode(null, EventArgs.Empty);
         }
         
         public void CreateDirectory(string dirPath)

@@ -11,7 +11,6 @@ using System.Data;
 using ICSharpCode.SharpZipLib.Zip;
 using SYNEVAN.FenraDex.CADExt.Forms;
 using Autodesk.AutoCAD.Interop.Common;
-using ICSharpCode.SharpZipLib.Checksums;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.ApplicationServices;
 using Exception = System.Exception;
@@ -445,7 +444,7 @@ namespace SYNEVAN.FenraDex.Forms
         /// <param name="fileid"></param>
         internal void DeleteShortcutFile(int fileid)
         {
-            TreeNode node = GetTreeNodeByFileID(dde, fileid);
+            TreeNode node = GetTreeNodeByFileID(m_ShortcutNode, fileid);
             if (node != null)
             {
                 node.Remove();
@@ -457,7 +456,7 @@ namespace SYNEVAN.FenraDex.Forms
         /// </summary>
         private void ReflashShortcutNode()
         {
-            ReflashShortcutNode(dde, -1);
+            ReflashShortcutNode(m_ShortcutNode, -1);
         }
 
         /// <summary>
@@ -482,7 +481,7 @@ namespace SYNEVAN.FenraDex.Forms
                 parentNode.Nodes.Clear();
                 foreach (DataRow dr in ds.Tables[0].Rows)
                 {
-                    TreeNode tn = AddNewNode(dr);
+                    TreeNode tn = CreateCatalogTreeNode(dr);
                     if (tn != null)
                     {
                         parentNode.Nodes.Add(tn);
@@ -551,10 +550,10 @@ namespace SYNEVAN.FenraDex.Forms
         /// <param name="treeNode">目录</param>
         private TreeNode GetWfShortcutNode1(TreeNode treeNode)
         {
-            if (dde == null)
+            if (m_ShortcutNode == null)
                 return null;
             DesignNodeTag tag = (DesignNodeTag)treeNode.Tag;
-            foreach (TreeNode tnWfShortcut in dde.Nodes)
+            foreach (TreeNode tnWfShortcut in m_ShortcutNode.Nodes)
             {
                 DesignNodeTag itemTag = tnWfShortcut.Tag as DesignNodeTag;
                 // A shortcut node maps the same catalog as its target, so equal catalog ids
@@ -573,7 +572,7 @@ namespace SYNEVAN.FenraDex.Forms
         private void mmiAddShortcut_Click(object sender, EventArgs e)
         {
             if (WebService.s_NotFreshUtilTimerTicked) return;
-            if (dde == null)
+            if (m_ShortcutNode == null)
                 return;
             TreeNode node = CatalogTreeView.SelectedNode;
             FrmInput fmNew = new FrmInput();
@@ -596,15 +595,15 @@ namespace SYNEVAN.FenraDex.Forms
                 if (ok)
                 {
                     //从XML中获取Image索引时不能使用目录结构，容易出错
-                    TreeNode tn = AddNewNode(node, null);
+                    TreeNode tn = CreateCatalogTreeNode(((DesignNodeTag)node.Tag).CatalogDataRow);
                     if (tn != null)
                     {
-                        dde.Nodes.Add(tn);
+                        m_ShortcutNode.Nodes.Add(tn);
                     }
                 }
                 else
                 {
-                    ShowError(resultMsg);
+                    BIMHelper.ShowMessage(resultMsg);
                 }
             };
             fmNew.Show();
@@ -660,7 +659,7 @@ namespace SYNEVAN.FenraDex.Forms
         public TreeNode GetShortcutNode(int catalogid)
         {
             TreeNode node = null;
-            foreach (TreeNode tempnode in dde.Nodes)
+            foreach (TreeNode tempnode in m_ShortcutNode.Nodes)
             {
                 // Nodes without a DesignNodeTag or without a catalog row are skipped, not treated
                 // as a match.
@@ -690,7 +689,7 @@ namespace SYNEVAN.FenraDex.Forms
             if (ret)
             {
                 //删除本节点
-                TreeNode node = GetTreeNodeByCatalogID(dde, catalogid);
+                TreeNode node = GetTreeNodeByCatalogID(m_ShortcutNode, catalogid);
                 if (node != null)
                 {
                     node.Remove();
@@ -913,13 +912,13 @@ namespace SYNEVAN.FenraDex.Forms
         private void TreeViewMenu_Opening(object sender, System.ComponentModel.CancelEventArgs e)
         {
             ContextMenuStrip contextMenuStrip = sender as ContextMenuStrip;
-            TreeNode workAreaFileSelectedNode = GetWorkAreaTreeView(FileContextMenu).SelectedNode;
+            TreeNode workAreaFileSelectedNode = GetSourceTreeView(FileContextMenu).SelectedNode;
             // The default menu visibility is applied only when the selection is not a deleted
             // node.
             TreeNode deletedNodes = GetDeletedNodes(workAreaFileSelectedNode, false, true);
             if (deletedNodes == null)
             {
-                SetContextMenuVisible(sender);
+                CheckCatalogAndFileMenuPermision();
             }
 
             ProjectMenu.RemoveFirstSeparator(contextMenuStrip);
@@ -947,7 +946,7 @@ namespace SYNEVAN.FenraDex.Forms
         {
             if (WebService.s_NotFreshUtilTimerTicked) return;
             ContextMenuStrip contextMenuStrip = sender as ContextMenuStrip;
-            TreeNode selectedNode = GetWorkAreaTreeView(dea).SelectedNode;
+            TreeNode selectedNode = GetSourceTreeView(dea).SelectedNode;
             if (selectedNode != null)
             {
                 CheckDelShortcutMenuVisible(selectedNode);
@@ -955,7 +954,7 @@ namespace SYNEVAN.FenraDex.Forms
                 TreeNode deletedNodes = GetDeletedNodes(selectedNode, true, true);
                 if (deletedNodes == null)
                 {
-                    SetContextMenuVisible(sender);
+                    CheckCatalogAndFileMenuPermision();
                 }
             }
 

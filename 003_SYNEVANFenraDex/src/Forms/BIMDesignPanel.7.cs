@@ -37,7 +37,7 @@ namespace SYNEVAN.FenraDex.Forms
                 string newProjectid = BIMHelper.GetProjectID(tag.WFFileDataRow);
                 if (!this.CheckAndShowProject(newProjectid)) return;
 
-                string path = GetWfFilePath(wfFileNode);
+                string path = GetWfFileSourcePath(wfFileNode);
                 TreeNode waNode = this.GetTreeNodeByPath(path, true);
                 if (waNode == null)
                 {
@@ -73,7 +73,7 @@ namespace SYNEVAN.FenraDex.Forms
                                 // the mismatch handling.
                                 if (submitIds_.Count == 0 && sumbmitCount == 1 && submitNames.Count == 1 && waTag.GetFileName().Contains(submitNames[0]))
                                 {
-                                    this.ShowWfFile(waNode, isShowQuestion, isOpenFileWhileNoESubmits);
+                                    this.ShowWfDesignFile(waNode, wfFileNode, isOpenFileWhileNoESubmits);
                                 }
                                 else
                                 {
@@ -175,12 +175,12 @@ namespace SYNEVAN.FenraDex.Forms
                                                 }
                                                 else if (confirm == DialogResult.No || confirm == DialogResult.Cancel)
                                                 {
-                                                    this.ShowWfFile(waNode, isShowQuestion, isOpenFileWhileNoESubmits);
+                                                    this.ShowWfDesignFile(waNode, wfFileNode, isOpenFileWhileNoESubmits);
                                                 }
                                             }
                                             else
                                             {
-                                                this.ShowWfFile(waNode, isShowQuestion, isOpenFileWhileNoESubmits);
+                                                this.ShowWfDesignFile(waNode, wfFileNode, isOpenFileWhileNoESubmits);
                                             }
                                         }
                                         else
@@ -237,12 +237,12 @@ namespace SYNEVAN.FenraDex.Forms
                                                 }
                                                 else if (confirm == DialogResult.No || confirm == DialogResult.Cancel)
                                                 {
-                                                    this.ShowWfFile(waNode, isShowQuestion, isOpenFileWhileNoESubmits);
+                                                    this.ShowWfDesignFile(waNode, wfFileNode, isOpenFileWhileNoESubmits);
                                                 }
                                             }
                                             else
                                             {
-                                                this.ShowWfFile(waNode, isShowQuestion, isOpenFileWhileNoESubmits);
+                                                this.ShowWfDesignFile(waNode, wfFileNode, isOpenFileWhileNoESubmits);
                                             }
                                         }
                                     }
@@ -251,7 +251,7 @@ namespace SYNEVAN.FenraDex.Forms
                         }
                         else
                         {
-                            this.ShowWfFile(waNode, isShowQuestion, isOpenFileWhileNoESubmits);
+                            this.ShowWfDesignFile(waNode, wfFileNode, isOpenFileWhileNoESubmits);
                         }
                     });
                 }
@@ -311,7 +311,7 @@ namespace SYNEVAN.FenraDex.Forms
 
             bool addSeparator = true;
             ToolStripMenuItem menuItem = null;
-            TreeNode selectedNode = GetTreeView(cms).SelectedNode;
+            TreeNode selectedNode = GetSourceTreeView(cms).SelectedNode;
             if (selectedNode == null) return;
 
             DesignNodeTag tag = selectedNode.Tag as DesignNodeTag;
@@ -320,12 +320,12 @@ namespace SYNEVAN.FenraDex.Forms
             if (tag.FileDataRow != null)
             {
                 List<ToolStripMenuItem> items = new List<ToolStripMenuItem>();
-                AppendOpenMenuItems(selectedNode, items);
-                AppendECheckMenuItems(selectedNode, items);
+                AddUpdateToWorkAreaMenuItem(selectedNode, items);
+                AddUpdateFromSourceAreaMenuItems(selectedNode, items);
 
                 menuItem = new ToolStripMenuItem();
                 menuItem.Text = "定位到校审条目";
-                menuItem.Click += delegate { LocateFileNode(cms); };
+                menuItem.Click += delegate { LocateWorkAreaFile(GetSourceTreeView(cms).SelectedNode); };
                 items.Add(menuItem);
 
                 // With more than one option, the options are grouped under a "定位" submenu. A lone
@@ -346,13 +346,13 @@ namespace SYNEVAN.FenraDex.Forms
             {
                 menuItem = new ToolStripMenuItem();
                 menuItem.Text = "定位到目录";
-                menuItem.Click += delegate { LocateCatalogNode(cms); };
+                menuItem.Click += delegate { LocateWorkAreaFile(GetSourceTreeView(cms).SelectedNode); };
             }
             else if (tag.WFFileDataRow != null)
             {
                 menuItem = new ToolStripMenuItem();
                 menuItem.Text = "定位到设计";
-                menuItem.Click += delegate { LocateWfFileNode(cms); };
+                menuItem.Click += delegate { LocateWorkAreaFile(GetSourceTreeView(cms).SelectedNode); };
             }
 
             if (menuItem != null && cms.Items.IndexOf(menuItem) < 0)
@@ -733,9 +733,9 @@ namespace SYNEVAN.FenraDex.Forms
         {
             #region 校审区
 
-            dev.Height = 30;
-            dev.Visible = true;
-            dfj.Height = 10;
+            panel1.Height = 30;
+            panel1.Visible = true;
+            progressBar1.Height = 10;
             // Handlers are detached first, so the re-attachment below never registers them twice
             // when this method runs again.
             this.dfd.CheckedChanged -= new EventHandler(tsm_ShareDisk_CheckedChanged);
@@ -753,13 +753,13 @@ namespace SYNEVAN.FenraDex.Forms
                     // when the project panel hides its my-files button.
                     if (tag.GetCatalogType() == 1)
                     {
-                        ddw = true;
+                        m_bFlag2 = true;
                         dfd.Text = "完成图 " + node.Text;
                         dfd.CheckedChanged += new EventHandler(tsm_ShareDisk_CheckedChanged);
                     }
                     else if (tag.GetCatalogType() == 4)
                     {
-                        ddx = true;
+                        m_bFlag3 = true;
                         dfe.Text = "校审 " + node.Text;
                         dfe.CheckedChanged += new EventHandler(tsm_ECheckCatalog_CheckedChanged);
                     }
@@ -767,7 +767,7 @@ namespace SYNEVAN.FenraDex.Forms
                     {
                         if (bp != null && !bp.MyFilesBtnVisible)
                         {
-                            ddv = true;
+                            m_bFlag1 = true;
                             dfc.CheckedChanged += new EventHandler(tsm_Collab_CheckedChanged);
                         }
                     }
@@ -956,7 +956,7 @@ namespace SYNEVAN.FenraDex.Forms
 
         private void withScheduledFlowToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            TreeNode selectedNode = GetTreeView(dem).SelectedNode;
+            TreeNode selectedNode = GetSourceTreeView(dem).SelectedNode;
 
             ShowWfDesignFile(selectedNode, false, false);
         }
@@ -973,11 +973,11 @@ namespace SYNEVAN.FenraDex.Forms
 
             // The file data schema is loaded once and cached. Each call works on a clone, so the
             // cached set never receives rows.
-            if (ddy == null)
+            if (m_CatalogDataSet == null)
             {
-                ddy = DataUtility.GetFileData4(-1);
+                m_CatalogDataSet = DataUtility.GetFileData4(-1);
             }
-            DataSet ds = ddy.Clone();
+            DataSet ds = m_CatalogDataSet.Clone();
             DataRow fDr = ds.Tables[0].NewRow();
             // An ID of -1 for the record and the catalog marks a node built from a disk path
             // rather than from a database record.

@@ -17,7 +17,6 @@ using System.Web.UI;
 
 using ErrorStatus = Autodesk.AutoCAD.Runtime.ErrorStatus;
 using DevExpress.XtraEditors;
-using SYNEVAN.Core;
 using System.Drawing.Drawing2D;
 using SYNEVAN.FenraDex.Forms;
 
@@ -25,17 +24,105 @@ namespace SYNEVAN.FenraDex.Forms
 {
     public partial class BIMDesignPanel : System.Windows.Forms.UserControl
     {
+        #region 控件与字段（设计器部分使用的名称）
+        private System.Windows.Forms.ImageList deb;
+        private System.Windows.Forms.ImageList den;
+        private System.Windows.Forms.ImageList dep;
+        private System.Windows.Forms.ContextMenuStrip dea;
+        private System.Windows.Forms.ContextMenuStrip dec;
+        private System.Windows.Forms.ContextMenuStrip dek;
+        private System.Windows.Forms.ContextMenuStrip dem;
+        private System.Windows.Forms.ToolStripMenuItem dee;
+        private System.Windows.Forms.ToolStripMenuItem def;
+        private System.Windows.Forms.ToolStripMenuItem deg;
+        private System.Windows.Forms.ToolStripMenuItem deh;
+        private System.Windows.Forms.ToolStripMenuItem dei;
+        private System.Windows.Forms.ToolStripMenuItem del;
+        private System.Windows.Forms.ToolStripMenuItem dex;
+        private System.Windows.Forms.ToolStripMenuItem det;
+        private System.Windows.Forms.ToolStripMenuItem deq;
+        private System.Windows.Forms.ToolStripMenuItem dew;
+        private System.Windows.Forms.ToolStripMenuItem des;
+        private System.Windows.Forms.ToolStripMenuItem dfc;
+        private System.Windows.Forms.ToolStripMenuItem dfd;
+        private System.Windows.Forms.ToolStripMenuItem dfe;
+        private System.Windows.Forms.ToolStripSeparator der;
+        private System.Windows.Forms.ToolStripSeparator dej;
+        private System.Windows.Forms.ToolTip deo;
+        private System.Windows.Forms.ToolTip deu;
+        private System.Windows.Forms.ToolTip dfi;
+        private System.Windows.Forms.Panel dfh;
+        private System.Windows.Forms.LinkLabel dfa;
+        /// <summary>
+        /// 目录树是否已初始化
+        /// </summary>
+        private bool dcx;
+        /// <summary>
+        /// 隐藏时移出目录树的校审、出图、竣工和作业根节点
+        /// </summary>
+        private TreeNode dda, ddb, ddc, ddd;
+        /// <summary>
+        /// 目录右键菜单中“删除所有图纸”“保留所有最新图纸”项
+        /// </summary>
+        private ToolStripMenuItem ddg, ddh;
+        /// <summary>
+        /// 流程标题字段名（缓存）
+        /// </summary>
+        private static string ddr;
+        /// <summary>
+        /// 数据页窗口
+        /// </summary>
+        private BaseForm dds;
+        /// <summary>
+        /// 目录刷新类型（ownfile/othersfile）
+        /// </summary>
+        private string ddt;
+        /// <summary>
+        /// 触发点击事件的节点
+        /// </summary>
+        private TreeNode ddu;
+        #endregion
+
         static BIMDesignPanel()
         {
             s_Instance = null;
-            ddj = new object();
-            ddp = new object();
+            m_dtFiles_Lock = new object();
+            m_dtNewFiles_lock = new object();
             ddr = null;
         }
 
+        #region 菜单项（设计器部分中的处理程序）
+        //上传队列进度：点击打开上传队列
+        private void djt(object sender, EventArgs e)
+        {
+            FrmUploadQueue.ShowQueueForm();
+        }
+
+        private void djr(object sender, LinkLabelLinkClickedEventArgs e)
+        {
+            FrmUploadQueue.ShowQueueForm();
+        }
+
+        private void djv(object sender, EventArgs e)
+        {
+            dfi.SetToolTip(linkLabel3, linkLabel1.Text);
+        }
+
+        //“···”：显示区域菜单
+        private void djm(object sender, LinkLabelLinkClickedEventArgs e)
+        {
+            contextMenuStrip2.Show(dfa, 0, dfa.Height);
+        }
+
+        private void djn(object sender, System.ComponentModel.CancelEventArgs e)
+        {
+            PanelVisiableChanged();
+        }
+        #endregion
+
         private void OnRefreshRequested(object sender, EventArgs e)
         {
-            dhz();
+            UpdateRootNode(sender, e);
         }
         private void _vbForm_FormClosed(object sender, FormClosedEventArgs e)
         {
@@ -44,6 +131,7 @@ namespace SYNEVAN.FenraDex.Forms
             // again.
             dds = null;
         }
+#if false // built once, in BIMDesignPanel.cs
         /// <summary>
         /// Child nodes are built only when a node is about to expand, so large catalogues need not
         /// be loaded up front. Exceptions are logged rather than rethrown, so a failing load leaves
@@ -60,6 +148,21 @@ namespace SYNEVAN.FenraDex.Forms
                 Log.Write(ex);
             }
         }
+#endif
+        public BIMDesignPanel()
+        {
+            m_dtFiles = new System.Collections.Generic.Dictionary<string, string>();
+            m_dtProcessFields = new System.Collections.Generic.Dictionary<string, System.Data.DataRow>();
+            m_dtFilesPermission = new System.Collections.Generic.Dictionary<string, System.Data.DataRow>();
+            m_dtFilesAll = new System.Collections.Generic.Dictionary<string, System.Data.DataSet>();
+            m_dtTreeNodes = new System.Collections.Generic.Dictionary<string, TreeNode>();
+            m_NodeCanOpenDict = new System.Collections.Generic.Dictionary<string, bool>();
+            m_dtNewFiles = new System.Collections.Generic.Dictionary<string, DateTime>();
+            InitializeComponent();
+            s_Instance = this;
+            ReflashTreeNodeImageKey();
+        }
+
         #region 自动生成代码
         /// <summary>
         /// Image keys and indexes set here are referenced by tree nodes, so reordering them changes
@@ -67,57 +170,57 @@ namespace SYNEVAN.FenraDex.Forms
         /// </summary>
         private void InitializeComponent()
         {
-            this.ddz = new System.ComponentModel.Container();
+            this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(BIMDesignPanel));
             this.CatalogTreeView = new System.Windows.Forms.TreeView();
-            this.deb = new System.Windows.Forms.ImageList(this.ddz);
-            this.den = new System.Windows.Forms.ImageList(this.ddz);
-            this.dea = new System.Windows.Forms.ContextMenuStrip(this.ddz);
-            this.FileContextMenu = new System.Windows.Forms.ContextMenuStrip(this.ddz);
-            this.dec = new System.Windows.Forms.ContextMenuStrip(this.ddz);
+            this.deb = new System.Windows.Forms.ImageList(this.components);
+            this.den = new System.Windows.Forms.ImageList(this.components);
+            this.dea = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.FileContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.dec = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.dee = new System.Windows.Forms.ToolStripMenuItem();
             this.der = new System.Windows.Forms.ToolStripSeparator();
             this.def = new System.Windows.Forms.ToolStripMenuItem();
-            this.ded = new System.Windows.Forms.ContextMenuStrip(this.ddz);
+            this.contextMenuStrip1 = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.deg = new System.Windows.Forms.ToolStripMenuItem();
             this.deh = new System.Windows.Forms.ToolStripMenuItem();
             this.dej = new System.Windows.Forms.ToolStripSeparator();
             this.dei = new System.Windows.Forms.ToolStripMenuItem();
-            this.dek = new System.Windows.Forms.ContextMenuStrip(this.ddz);
+            this.dek = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.del = new System.Windows.Forms.ToolStripMenuItem();
-            this.dem = new System.Windows.Forms.ContextMenuStrip(this.ddz);
+            this.dem = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.dex = new System.Windows.Forms.ToolStripMenuItem();
             this.det = new System.Windows.Forms.ToolStripMenuItem();
-            this.dey = new System.Windows.Forms.ToolStripSeparator();
+            this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
             this.deq = new System.Windows.Forms.ToolStripMenuItem();
             this.dew = new System.Windows.Forms.ToolStripMenuItem();
-            this.dez = new System.Windows.Forms.ToolStripSeparator();
+            this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
             this.des = new System.Windows.Forms.ToolStripMenuItem();
-            this.deo = new System.Windows.Forms.ToolTip(this.ddz);
-            this.dep = new System.Windows.Forms.ImageList(this.ddz);
-            this.deu = new System.Windows.Forms.ToolTip(this.ddz);
+            this.deo = new System.Windows.Forms.ToolTip(this.components);
+            this.dep = new System.Windows.Forms.ImageList(this.components);
+            this.deu = new System.Windows.Forms.ToolTip(this.components);
             this.PrjName = new DevExpress.XtraEditors.ButtonEdit();
-            this.dev = new System.Windows.Forms.Panel();
-            this.dff = new System.Windows.Forms.Panel();
+            this.panel1 = new System.Windows.Forms.Panel();
+            this.panel3 = new System.Windows.Forms.Panel();
             this.dfh = new System.Windows.Forms.Panel();
-            this.dfk = new System.Windows.Forms.LinkLabel();
-            this.dfj = new System.Windows.Forms.ProgressBar();
-            this.dfg = new System.Windows.Forms.LinkLabel();
+            this.linkLabel1 = new System.Windows.Forms.LinkLabel();
+            this.progressBar1 = new System.Windows.Forms.ProgressBar();
+            this.linkLabel3 = new System.Windows.Forms.LinkLabel();
             this.dfa = new System.Windows.Forms.LinkLabel();
-            this.dfb = new System.Windows.Forms.ContextMenuStrip(this.ddz);
+            this.contextMenuStrip2 = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.dfc = new System.Windows.Forms.ToolStripMenuItem();
             this.dfd = new System.Windows.Forms.ToolStripMenuItem();
             this.dfe = new System.Windows.Forms.ToolStripMenuItem();
-            this.dfi = new System.Windows.Forms.ToolTip(this.ddz);
+            this.dfi = new System.Windows.Forms.ToolTip(this.components);
             this.dec.SuspendLayout();
-            this.ded.SuspendLayout();
+            this.contextMenuStrip1.SuspendLayout();
             this.dek.SuspendLayout();
             this.dem.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.PrjName.Properties)).BeginInit();
-            this.dev.SuspendLayout();
-            this.dff.SuspendLayout();
+            this.panel1.SuspendLayout();
+            this.panel3.SuspendLayout();
             this.dfh.SuspendLayout();
-            this.dfb.SuspendLayout();
+            this.contextMenuStrip2.SuspendLayout();
             this.SuspendLayout();
             // 
             // CatalogTreeView
@@ -133,6 +236,12 @@ namespace SYNEVAN.FenraDex.Forms
             this.CatalogTreeView.Size = new System.Drawing.Size(450, 448);
             this.CatalogTreeView.StateImageList = this.den;
             this.CatalogTreeView.TabIndex = 0;
+            this.CatalogTreeView.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.CatalogTreeView_AfterSelect);
+            this.CatalogTreeView.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.CatalogTreeView_NodeMouseClick);
+            this.CatalogTreeView.NodeMouseDoubleClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.treeView_NodeMouseClick);
+            this.CatalogTreeView.ItemDrag += new System.Windows.Forms.ItemDragEventHandler(this.CatalogTreeView_ItemDrag);
+            this.CatalogTreeView.DragEnter += new System.Windows.Forms.DragEventHandler(this.CatalogTreeView_DragEnter);
+            this.CatalogTreeView.DragDrop += new System.Windows.Forms.DragEventHandler(this.CatalogTreeView_QueryContinueDrag);
             // 
             // deb
             // 
@@ -161,7 +270,7 @@ namespace SYNEVAN.FenraDex.Forms
             this.dea.ImageScalingSize = new System.Drawing.Size(24, 24);
             this.dea.Name = "CreateTreeContextMenu";
             this.dea.Size = new System.Drawing.Size(61, 4);
-            this.dea.Opening += new System.ComponentModel.CancelEventHandler(this.dil);
+            this.dea.Opening += new System.ComponentModel.CancelEventHandler(this.WorkAreaContextMenu_Opening);
             // 
             // FileContextMenu
             // 
@@ -171,7 +280,7 @@ namespace SYNEVAN.FenraDex.Forms
             this.FileContextMenu.ShowImageMargin = false;
             this.FileContextMenu.ShowItemToolTips = false;
             this.FileContextMenu.Size = new System.Drawing.Size(61, 4);
-            this.FileContextMenu.Opening += new System.ComponentModel.CancelEventHandler(this.dij);
+            this.FileContextMenu.Opening += new System.ComponentModel.CancelEventHandler(this.TreeViewMenu_Opening);
             // 
             // dec
             // 
@@ -188,8 +297,8 @@ namespace SYNEVAN.FenraDex.Forms
             // 
             this.dee.Name = "RefreshDirectoryMenuItem";
             this.dee.Size = new System.Drawing.Size(116, 30);
-            this.dee.Text = "刷新";
-            this.dee.Click += new System.EventHandler(this.dha);
+            this.dee.Text = "新增";
+            this.dee.Click += new System.EventHandler(this.AddDataMenuItem_Click);
             // 
             // der
             // 
@@ -200,36 +309,36 @@ namespace SYNEVAN.FenraDex.Forms
             // 
             this.def.Name = "DeleteDirectoryMenuItem";
             this.def.Size = new System.Drawing.Size(116, 30);
-            this.def.Text = "删除";
-            this.def.Click += new System.EventHandler(this.dhe);
+            this.def.Text = "刷新";
+            this.def.Click += new System.EventHandler(this.RefreshMenuItem_Click);
             // 
-            // ded
+            // contextMenuStrip1
             // 
-            this.ded.ImageScalingSize = new System.Drawing.Size(24, 24);
-            this.ded.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.contextMenuStrip1.ImageScalingSize = new System.Drawing.Size(24, 24);
+            this.contextMenuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.deg,
             this.deh,
             this.dej,
             this.dei});
-            this.ded.Name = "contextMenuStrip1";
-            this.ded.ShowCheckMargin = true;
-            this.ded.ShowImageMargin = false;
-            this.ded.ShowItemToolTips = false;
-            this.ded.Size = new System.Drawing.Size(117, 100);
+            this.contextMenuStrip1.Name = "contextMenuStrip1";
+            this.contextMenuStrip1.ShowCheckMargin = true;
+            this.contextMenuStrip1.ShowImageMargin = false;
+            this.contextMenuStrip1.ShowItemToolTips = false;
+            this.contextMenuStrip1.Size = new System.Drawing.Size(117, 100);
             // 
             // deg
             // 
             this.deg.Name = "NewDirectoryMenuItem";
             this.deg.Size = new System.Drawing.Size(116, 30);
-            this.deg.Text = "新建";
-            this.deg.Click += new System.EventHandler(this.dhc);
+            this.deg.Text = "修改";
+            this.deg.Click += new System.EventHandler(this.ModifyDataMenuItem_Click);
             // 
             // deh
             // 
             this.deh.Name = "RenameDirectoryMenuItem";
             this.deh.Size = new System.Drawing.Size(116, 30);
-            this.deh.Text = "重命名";
-            this.deh.Click += new System.EventHandler(this.dhf);
+            this.deh.Text = "删除";
+            this.deh.Click += new System.EventHandler(this.DeleteDataMenuItem_Click);
             // 
             // dej
             // 
@@ -240,8 +349,8 @@ namespace SYNEVAN.FenraDex.Forms
             // 
             this.dei.Name = "DirectoryPropertyMenuItem";
             this.dei.Size = new System.Drawing.Size(116, 30);
-            this.dei.Text = "属性";
-            this.dei.Click += new System.EventHandler(this.dhd);
+            this.dei.Text = "打开";
+            this.dei.Click += new System.EventHandler(this.OpenDataMenuItem_Click);
             // 
             // dek
             // 
@@ -256,8 +365,8 @@ namespace SYNEVAN.FenraDex.Forms
             // 
             this.del.Name = "DelteFileMenuItem";
             this.del.Size = new System.Drawing.Size(116, 30);
-            this.del.Text = "删除";
-            this.del.Click += new System.EventHandler(this.dgz);
+            this.del.Text = "查看";
+            this.del.Click += new System.EventHandler(this.ViewPageMenuItem_Click);
             // 
             // dem
             // 
@@ -265,59 +374,59 @@ namespace SYNEVAN.FenraDex.Forms
             this.dem.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.dex,
             this.det,
-            this.dey,
+            this.toolStripSeparator1,
             this.deq,
             this.dew,
-            this.dez,
+            this.toolStripSeparator2,
             this.des});
             this.dem.Name = "contextMenuStrip1";
             this.dem.Size = new System.Drawing.Size(207, 166);
-            this.dem.Opening += new System.ComponentModel.CancelEventHandler(this.dhl);
+            this.dem.Opening += new System.ComponentModel.CancelEventHandler(this.WfFileMenu_Opening);
             // 
             // dex
             // 
             this.dex.Name = "ExportFileMenuItem";
             this.dex.Size = new System.Drawing.Size(206, 30);
             this.dex.Text = "导出所选";
-            this.dex.Click += new System.EventHandler(this.djc);
+            this.dex.Click += new System.EventHandler(this.ShowWorkflowFileMenuItem_Click);
             // 
             // det
             // 
             this.det.Name = "DeleteSelectionsMenuItem";
             this.det.Size = new System.Drawing.Size(206, 30);
             this.det.Text = "删除所选";
-            this.det.Click += new System.EventHandler(this.dho);
+            this.det.Click += new System.EventHandler(this.WfFileNode_SetNode_Click);
             // 
-            // dey
+            // toolStripSeparator1
             // 
-            this.dey.Name = "toolStripSeparator1";
-            this.dey.Size = new System.Drawing.Size(203, 6);
+            this.toolStripSeparator1.Name = "toolStripSeparator1";
+            this.toolStripSeparator1.Size = new System.Drawing.Size(203, 6);
             // 
             // deq
             // 
             this.deq.Name = "PasteDirectoryMenuItem";
             this.deq.Size = new System.Drawing.Size(206, 30);
             this.deq.Text = "粘贴";
-            this.deq.Click += new System.EventHandler(this.dhi);
+            this.deq.Click += new System.EventHandler(this.WfFileNode_RevCheck_Click);
             // 
             // dew
             // 
             this.dew.Name = "MergeFileMenuItem";
             this.dew.Size = new System.Drawing.Size(206, 30);
             this.dew.Text = "合并文件";
-            this.dew.Click += new System.EventHandler(this.dhk);
+            this.dew.Click += new System.EventHandler(this.SubmitCheckItemsMenuItem_Click);
             // 
-            // dez
+            // toolStripSeparator2
             // 
-            this.dez.Name = "toolStripSeparator2";
-            this.dez.Size = new System.Drawing.Size(203, 6);
+            this.toolStripSeparator2.Name = "toolStripSeparator2";
+            this.toolStripSeparator2.Size = new System.Drawing.Size(203, 6);
             // 
             // des
             // 
             this.des.Name = "CopyDirectoryMenuItem";
             this.des.Size = new System.Drawing.Size(206, 30);
             this.des.Text = "复制";
-            this.des.Click += new System.EventHandler(this.dhn);
+            this.des.Click += new System.EventHandler(this.withScheduledFlowToolStripMenuItem_Click);
             // 
             // deo
             // 
@@ -373,37 +482,38 @@ namespace SYNEVAN.FenraDex.Forms
             this.PrjName.Properties.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.HideTextEditor;
             this.PrjName.Size = new System.Drawing.Size(450, 31);
             this.PrjName.TabIndex = 7;
-            this.PrjName.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(this.diq);
-            this.PrjName.TextChanged += new System.EventHandler(this.dip);
+            this.PrjName.ButtonClick += new DevExpress.XtraEditors.Controls.ButtonPressedEventHandler(this.PrjName_ButtonPressed);
+            this.PrjName.TextChanged += new System.EventHandler(this.UpdateRootNode);
+            this.PrjName.MouseEnter += new System.EventHandler(this.PrjName_MouseEnter);
             // 
-            // dev
+            // panel1
             // 
-            this.dev.Controls.Add(this.dff);
-            this.dev.Controls.Add(this.dfa);
-            this.dev.Dock = System.Windows.Forms.DockStyle.Bottom;
-            this.dev.Location = new System.Drawing.Point(0, 479);
-            this.dev.Margin = new System.Windows.Forms.Padding(4);
-            this.dev.Name = "panel1";
-            this.dev.Padding = new System.Windows.Forms.Padding(2);
-            this.dev.Size = new System.Drawing.Size(450, 45);
-            this.dev.TabIndex = 8;
+            this.panel1.Controls.Add(this.panel3);
+            this.panel1.Controls.Add(this.dfa);
+            this.panel1.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.panel1.Location = new System.Drawing.Point(0, 479);
+            this.panel1.Margin = new System.Windows.Forms.Padding(4);
+            this.panel1.Name = "panel1";
+            this.panel1.Padding = new System.Windows.Forms.Padding(2);
+            this.panel1.Size = new System.Drawing.Size(450, 45);
+            this.panel1.TabIndex = 8;
             // 
-            // dff
+            // panel3
             // 
-            this.dff.Controls.Add(this.dfh);
-            this.dff.Controls.Add(this.dfg);
-            this.dff.Dock = System.Windows.Forms.DockStyle.Left;
-            this.dff.Location = new System.Drawing.Point(2, 2);
-            this.dff.Margin = new System.Windows.Forms.Padding(4);
-            this.dff.Name = "panel3";
-            this.dff.Padding = new System.Windows.Forms.Padding(2);
-            this.dff.Size = new System.Drawing.Size(195, 41);
-            this.dff.TabIndex = 4;
+            this.panel3.Controls.Add(this.dfh);
+            this.panel3.Controls.Add(this.linkLabel3);
+            this.panel3.Dock = System.Windows.Forms.DockStyle.Left;
+            this.panel3.Location = new System.Drawing.Point(2, 2);
+            this.panel3.Margin = new System.Windows.Forms.Padding(4);
+            this.panel3.Name = "panel3";
+            this.panel3.Padding = new System.Windows.Forms.Padding(2);
+            this.panel3.Size = new System.Drawing.Size(195, 41);
+            this.panel3.TabIndex = 4;
             // 
             // dfh
             // 
-            this.dfh.Controls.Add(this.dfk);
-            this.dfh.Controls.Add(this.dfj);
+            this.dfh.Controls.Add(this.linkLabel1);
+            this.dfh.Controls.Add(this.progressBar1);
             this.dfh.Dock = System.Windows.Forms.DockStyle.Fill;
             this.dfh.Location = new System.Drawing.Point(86, 2);
             this.dfh.Margin = new System.Windows.Forms.Padding(4);
@@ -413,56 +523,56 @@ namespace SYNEVAN.FenraDex.Forms
             this.dfh.TabIndex = 3;
             this.dfh.Visible = false;
             // 
-            // dfk
+            // linkLabel1
             // 
-            this.dfk.Cursor = System.Windows.Forms.Cursors.Hand;
-            this.dfk.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.dfk.Font = new System.Drawing.Font("宋体", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
-            this.dfk.LinkBehavior = System.Windows.Forms.LinkBehavior.NeverUnderline;
-            this.dfk.LinkColor = System.Drawing.SystemColors.WindowText;
-            this.dfk.Location = new System.Drawing.Point(0, 12);
-            this.dfk.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
-            this.dfk.Name = "linkLabel1";
-            this.dfk.Size = new System.Drawing.Size(107, 25);
-            this.dfk.TabIndex = 3;
-            this.dfk.TabStop = true;
-            this.dfk.Tag = "";
-            this.dfk.Text = "正在计算...";
-            this.dfk.TextAlign = System.Drawing.ContentAlignment.TopCenter;
+            this.linkLabel1.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.linkLabel1.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.linkLabel1.Font = new System.Drawing.Font("宋体", 9F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(134)));
+            this.linkLabel1.LinkBehavior = System.Windows.Forms.LinkBehavior.NeverUnderline;
+            this.linkLabel1.LinkColor = System.Drawing.SystemColors.WindowText;
+            this.linkLabel1.Location = new System.Drawing.Point(0, 12);
+            this.linkLabel1.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
+            this.linkLabel1.Name = "linkLabel1";
+            this.linkLabel1.Size = new System.Drawing.Size(107, 25);
+            this.linkLabel1.TabIndex = 3;
+            this.linkLabel1.TabStop = true;
+            this.linkLabel1.Tag = "";
+            this.linkLabel1.Text = "正在计算...";
+            this.linkLabel1.TextAlign = System.Drawing.ContentAlignment.TopCenter;
             // 
-            // dfj
+            // progressBar1
             // 
-            this.dfj.Cursor = System.Windows.Forms.Cursors.Hand;
-            this.dfj.Dock = System.Windows.Forms.DockStyle.Top;
-            this.dfj.Location = new System.Drawing.Point(0, 3);
-            this.dfj.Margin = new System.Windows.Forms.Padding(0);
-            this.dfj.MarqueeAnimationSpeed = 20;
-            this.dfj.MaximumSize = new System.Drawing.Size(150, 15);
-            this.dfj.Name = "progressBar";
-            this.dfj.Size = new System.Drawing.Size(107, 9);
-            this.dfj.Style = System.Windows.Forms.ProgressBarStyle.Marquee;
-            this.dfj.TabIndex = 0;
-            this.dfj.Click += new System.EventHandler(this.djt);
+            this.progressBar1.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.progressBar1.Dock = System.Windows.Forms.DockStyle.Top;
+            this.progressBar1.Location = new System.Drawing.Point(0, 3);
+            this.progressBar1.Margin = new System.Windows.Forms.Padding(0);
+            this.progressBar1.MarqueeAnimationSpeed = 20;
+            this.progressBar1.MaximumSize = new System.Drawing.Size(150, 15);
+            this.progressBar1.Name = "progressBar";
+            this.progressBar1.Size = new System.Drawing.Size(107, 9);
+            this.progressBar1.Style = System.Windows.Forms.ProgressBarStyle.Marquee;
+            this.progressBar1.TabIndex = 0;
+            this.progressBar1.Click += new System.EventHandler(this.djt);
             // 
-            // dfg
+            // linkLabel3
             // 
-            this.dfg.Cursor = System.Windows.Forms.Cursors.Hand;
-            this.dfg.Dock = System.Windows.Forms.DockStyle.Left;
-            this.dfg.LinkBehavior = System.Windows.Forms.LinkBehavior.NeverUnderline;
-            this.dfg.Location = new System.Drawing.Point(2, 2);
-            this.dfg.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
-            this.dfg.Name = "linkLabel3";
-            this.dfg.Size = new System.Drawing.Size(84, 37);
-            this.dfg.TabIndex = 2;
-            this.dfg.TabStop = true;
-            this.dfg.Text = "进度条";
-            this.dfg.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-            this.dfg.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.djr);
-            this.dfg.MouseEnter += new System.EventHandler(this.djv);
+            this.linkLabel3.Cursor = System.Windows.Forms.Cursors.Hand;
+            this.linkLabel3.Dock = System.Windows.Forms.DockStyle.Left;
+            this.linkLabel3.LinkBehavior = System.Windows.Forms.LinkBehavior.NeverUnderline;
+            this.linkLabel3.Location = new System.Drawing.Point(2, 2);
+            this.linkLabel3.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
+            this.linkLabel3.Name = "linkLabel3";
+            this.linkLabel3.Size = new System.Drawing.Size(84, 37);
+            this.linkLabel3.TabIndex = 2;
+            this.linkLabel3.TabStop = true;
+            this.linkLabel3.Text = "进度条";
+            this.linkLabel3.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
+            this.linkLabel3.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.djr);
+            this.linkLabel3.MouseEnter += new System.EventHandler(this.djv);
             // 
             // dfa
             // 
-            this.dfa.ContextMenuStrip = this.dfb;
+            this.dfa.ContextMenuStrip = this.contextMenuStrip2;
             this.dfa.Dock = System.Windows.Forms.DockStyle.Right;
             this.dfa.LinkBehavior = System.Windows.Forms.LinkBehavior.NeverUnderline;
             this.dfa.LinkColor = System.Drawing.Color.Blue;
@@ -476,39 +586,39 @@ namespace SYNEVAN.FenraDex.Forms
             this.dfa.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             this.dfa.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.djm);
             // 
-            // dfb
+            // contextMenuStrip2
             // 
-            this.dfb.ImageScalingSize = new System.Drawing.Size(24, 24);
-            this.dfb.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.contextMenuStrip2.ImageScalingSize = new System.Drawing.Size(24, 24);
+            this.contextMenuStrip2.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.dfc,
             this.dfd,
             this.dfe});
-            this.dfb.Name = "contextMenuStrip2";
-            this.dfb.ShowCheckMargin = true;
-            this.dfb.ShowImageMargin = false;
-            this.dfb.Size = new System.Drawing.Size(171, 94);
-            this.dfb.Opening += new System.ComponentModel.CancelEventHandler(this.djn);
+            this.contextMenuStrip2.Name = "contextMenuStrip2";
+            this.contextMenuStrip2.ShowCheckMargin = true;
+            this.contextMenuStrip2.ShowImageMargin = false;
+            this.contextMenuStrip2.Size = new System.Drawing.Size(171, 94);
+            this.contextMenuStrip2.Opening += new System.ComponentModel.CancelEventHandler(this.djn);
             // 
             // dfc
             // 
             this.dfc.Name = "RefreshCatalogMenuItem";
             this.dfc.Size = new System.Drawing.Size(170, 30);
             this.dfc.Text = "刷新";
-            this.dfc.Click += new System.EventHandler(this.djo);
+            this.dfc.CheckOnClick = true;
             // 
             // dfd
             // 
             this.dfd.Name = "NewDirMenuItem";
             this.dfd.Size = new System.Drawing.Size(170, 30);
             this.dfd.Text = "新建文件夹";
-            this.dfd.Click += new System.EventHandler(this.djp);
+            this.dfd.CheckOnClick = true;
             // 
             // dfe
             // 
             this.dfe.Name = "NewFileMenuItem";
             this.dfe.Size = new System.Drawing.Size(170, 30);
             this.dfe.Text = "新建图纸";
-            this.dfe.Click += new System.EventHandler(this.djq);
+            this.dfe.CheckOnClick = true;
             // 
             // BIMDesignPanel
             // 
@@ -516,19 +626,20 @@ namespace SYNEVAN.FenraDex.Forms
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.CatalogTreeView);
             this.Controls.Add(this.PrjName);
-            this.Controls.Add(this.dev);
+            this.Controls.Add(this.panel1);
             this.Margin = new System.Windows.Forms.Padding(4);
             this.Name = "BIMDesignPanel";
             this.Size = new System.Drawing.Size(450, 524);
+            this.ParentChanged += new System.EventHandler(this.BIMDesignPanel_ParentChanged);
             this.dec.ResumeLayout(false);
-            this.ded.ResumeLayout(false);
+            this.contextMenuStrip1.ResumeLayout(false);
             this.dek.ResumeLayout(false);
             this.dem.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.PrjName.Properties)).EndInit();
-            this.dev.ResumeLayout(false);
-            this.dff.ResumeLayout(false);
+            this.panel1.ResumeLayout(false);
+            this.panel3.ResumeLayout(false);
             this.dfh.ResumeLayout(false);
-            this.dfb.ResumeLayout(false);
+            this.contextMenuStrip2.ResumeLayout(false);
             this.ResumeLayout(false);
             this.PerformLayout();
 

@@ -18,7 +18,6 @@ using SYNEVAN.FenraDex.CADExt;
 using SYNEVAN.FenraDex.Commands;
 using SYNEVAN.FenraDex.Properties;
 using System.Windows.Forms.VisualStyles;
-using SYNEVAN.FenraDex.SoapService;
 using Newtonsoft.Json.Serialization;
 
 namespace SYNEVAN.FenraDex.Forms
@@ -319,6 +318,60 @@ namespace SYNEVAN.FenraDex.Forms
                 }
                 // Returns -1 when there is neither a catalog row nor a file row.
                 return nodeType;
+            }
+
+            /// <summary>
+            /// 图纸文件的扩展名过滤
+            /// </summary>
+            public const string TAG_DWG = ".dwg";
+
+            /// <summary>
+            /// 发起校审时关联的文件ID和名称（未关联时为 null）
+            /// </summary>
+            public System.Collections.Generic.List<string> SubmitIds = null;
+            public System.Collections.Generic.List<string> SubmitNames = null;
+
+            public System.Collections.Generic.List<string> GetSubmitNames()
+            {
+                return SubmitNames ?? new System.Collections.Generic.List<string>();
+            }
+
+            /// <summary>
+            /// 节点所在的根节点
+            /// </summary>
+            public System.Windows.Forms.TreeNode RootNode
+            {
+                get
+                {
+                    System.Windows.Forms.TreeNode node = TreeNode;
+                    while (node != null && node.Parent != null)
+                        node = node.Parent;
+                    return node;
+                }
+            }
+
+            /// <summary>
+            /// 节点所在目录的标记
+            /// </summary>
+            public DesignNodeTag GetCatalogTag()
+            {
+                System.Windows.Forms.TreeNode node = TreeNode == null ? null : TreeNode.Parent;
+                while (node != null)
+                {
+                    DesignNodeTag tag = node.Tag as DesignNodeTag;
+                    if (tag != null && tag.CatalogDataRow != null)
+                        return tag;
+                    node = node.Parent;
+                }
+                return null;
+            }
+
+            /// <summary>
+            /// 文件名
+            /// </summary>
+            public string GetFileName()
+            {
+                return TreeNode == null ? null : TreeNode.Text;
             }
 
             public int GetFileID()

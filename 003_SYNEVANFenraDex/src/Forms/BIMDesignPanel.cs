@@ -540,7 +540,7 @@ namespace SYNEVAN.FenraDex.Forms
                 {
                     CreateChildCatalogTreeView(e.Node, e, rightButton, false, false, true, TreeViewAction.Expand);
                 }
-                RefreshFileView(false, e.Node);
+                RefreshDesignView();
                 // Clicking a work-area root re-checks the server for new root catalogs.
                 if (e.Node.Parent == null && tag != null && tag.IsWorkArea)
                 {
@@ -739,7 +739,7 @@ namespace SYNEVAN.FenraDex.Forms
                 CatalogTreeView.BeginUpdate();
                 //获取图纸目录的根节点
                 string szSubject = null;
-                string szPrjCode = GetSubjectAndPrjCode(out szSubject);
+                string szPrjCode = LoadExpandInfos(out szSubject);
                 DataSet dataSet = DataUtility.GetProjectDwgCatalog(prjGuid, userID,
                     m_CatalogType, StageType, szSubject, szPrjCode, ref description);
                 if (dataSet == null)
@@ -783,7 +783,7 @@ namespace SYNEVAN.FenraDex.Forms
                     CatalogTreeView.AfterExpand += CatalogTreeView_AfterExpand;
                     CatalogTreeView.AfterCollapse += CatalogTreeView_AfterCollapse;
                     CatalogTreeView.DrawNode += CatalogTreeView_DrawNode;
-                    SetShow();
+                    PanelVisiableChanged();
                     HGridView_Pre2_Click(BIMButtons_PreFile, EventArgs.Empty);
                     HGridView_Next2_Click(BIMButtons_NextFile, EventArgs.Empty);
                     // Pairs with BeginUpdate. On the early returns before BeginUpdate, this call
@@ -821,7 +821,7 @@ namespace SYNEVAN.FenraDex.Forms
             {
                 CatalogTreeView.Nodes.Add(m_ShortcutNode);
             }
-            CreateSortCutter();
+            ReflashShortcutNode();
         }
         #region 创建 多页签网格
         /// <summary>
@@ -976,5 +976,119 @@ namespace SYNEVAN.FenraDex.Forms
 
         #endregion
 
+            #region 树节点查找与快捷区
+        /// <summary>
+        /// 按名称（目录取标题）查找节点
+        /// </summary>
+        TreeNode GetTrueNodeByText(TreeNodeCollection nodes, string text)
+        {
+            foreach (TreeNode node in nodes)
+            {
+                DesignNodeTag tag = node.Tag as DesignNodeTag;
+                string title = tag != null && tag.CatalogDataRow != null ? tag.Title : node.Text;
+                if (string.Equals(title, text, StringComparison.OrdinalIgnoreCase) || string.Equals(node.Text, text, StringComparison.OrdinalIgnoreCase))
+                {
+                    return node;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// 父节点下名称为 text 的子节点
+        /// </summary>
+        TreeNode GetChildTreeNode(TreeNode parentNode, string text)
+        {
+            return GetTrueNodeByText(parentNode == null ? CatalogTreeView.Nodes : parentNode.Nodes, text);
+        }
+
+        /// <summary>
+        /// 文件是否在当前项目目录下
+        /// </summary>
+        public bool IsCurrProjectFile(string filePath)
+        {
+            string dir = PrjNameDirectory;
+            if (string.IsNullOrEmpty(filePath) || string.IsNullOrEmpty(dir))
+            {
+                return false;
+            }
+            return Path.GetFullPath(filePath).StartsWith(Path.GetFullPath(dir).TrimEnd('\\') + "\\", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// 共享盘模式下，节点对应的目录或文件在本地是否存在；不存在时按参数提示并移除节点
+        /// </summary>
+        bool ExistsShareDiskNode(TreeNode node, bool showMsg, bool autoRemove)
+        {
+            if (!BIMHelper.IsShareDiskMode2)
+            {
+                return true;
+            }
+            DesignNodeTag tag = node.Tag as DesignNodeTag;
+            if (tag == null)
+            {
+                return true;
+            }
+            string path = tag.FileDataRow != null ? GetFilePath(node) : GetDirectoryPath(node);
+            bool exists = tag.FileDataRow != null ? File.Exists(path) : Directory.Exists(path);
+            if (!exists)
+            {
+                if (showMsg)
+                {
+                    BIMHelper.ShowMessage("“" + path + "”在共享盘中已不存在。");
+                }
+                if (autoRemove)
+                {
+                    node.Remove();
+                }
+            }
+            return exists;
+        }
+
+        /// <summary>
+        /// 右键：按当前节点准备并显示节点菜单
+        /// </summary>
+        void ShowNodeContextMenu(TreeNode node)
+        {
+            RefreshCatalogViewMenu();
+            PrepareDataNodeMenu();
+            if (node.ContextMenuStrip != null)
+            {
+                node.ContextMenuStrip.Show(CatalogTreeView, CatalogTreeView.PointToClient(Cursor.Position));
+            }
+        }
+
+        /// <summary>
+        /// 图纸备份文件的扩展名
+        /// </summary>
+        public const string ExBackup = ".bak";
+
+        /// <summary>
+        /// 转换为T3后的保存路径
+        /// </summary>
+        public string SaveConvertT3Path { get; set; }
+
+        #region 上传队列进度（面板底部）
+        public Panel GetQueuePanel2()
+        {
+            return dfh;
+        }
+
+        public LinkLabel GetQueueLabel2()
+        {
+            return linkLabel1;
+        }
+
+        public ProgressBar GetQueueProgress()
+        {
+            return progressBar1;
+        }
+        #endregion
+
+        private void OnReflashShortcut(object sender, EventArgs e)
+        {
+            ReflashShortcutNode();
+        }
+        #endregion
     }//class
 }

@@ -15,6 +15,10 @@ namespace SYNEVAN.FenraDex.Forms
         static Icon s_DefaultIcon = null;
         static Icon s_LogoIcon = null;
         static object s_IconLock = new object();
+        /// <summary>
+        /// 打印机列表中表示“无”的项
+        /// </summary>
+        public const string DefaultID = "None";
         public static Form s_LatestForm = null; //最近一个显示的窗口
         static int s_DefaultRowHeight = -1;
         static Form s_OwnerOnReactivate = null;

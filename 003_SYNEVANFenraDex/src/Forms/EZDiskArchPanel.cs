@@ -2212,6 +2212,11 @@ namespace SYNEVAN.FenraDex.Forms
             base.Dispose(disposing);
         }
 
+        public EZDiskArchPanel()
+        {
+            InitializeComponent();
+        }
+
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();

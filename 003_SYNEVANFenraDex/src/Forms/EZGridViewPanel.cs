@@ -2209,6 +2209,11 @@ namespace SYNEVAN.FenraDex.Forms
 
         #region Designer Methods
 
+        public EZGridViewPanel()
+        {
+            InitializeComponent();
+        }
+
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(EZGridViewPanel));

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Views.Layout;
 using SYNEVAN.FenraDex.CADExt;
-using SYNEVAN.FenraDex.Reports;
 using SYNEVAN.FenraDex.Forms;
 using SYNEVAN.FenraDex.CAD;
 

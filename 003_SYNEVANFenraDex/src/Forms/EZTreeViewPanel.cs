@@ -1778,6 +1778,11 @@ namespace SYNEVAN.FenraDex.Forms
 
         #region Windows Form Designer generated code
 
+        public EZTreeViewPanel()
+        {
+            InitializeComponent();
+        }
+
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();

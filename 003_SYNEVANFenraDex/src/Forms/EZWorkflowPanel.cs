@@ -18,6 +18,12 @@ namespace SYNEVAN.FenraDex.Forms
     /// </summary>
     public partial class EZWorkflowPanel : UserControl
     {
+        public EZWorkflowPanel()
+        {
+            InitializeComponent();
+            s_Instance = this;
+        }
+
         #region 字段
 
         /// <summary>

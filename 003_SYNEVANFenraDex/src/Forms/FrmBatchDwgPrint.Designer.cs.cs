@@ -6,7 +6,6 @@ using System.Drawing;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using SYNEVAN.FenraDex.Design;
 
 namespace SYNEVAN.FenraDex.Forms
 {
@@ -1006,6 +1005,19 @@ namespace SYNEVAN.FenraDex.Forms
                 components.Dispose();
             }
             base.Dispose(disposing);
+        }
+
+        public FrmBatchDwgPrint(AutoCADKit kit, string myMenuID, bool wfUpdate, bool isFileToArch)
+        {
+            InitializeComponent();
+            fAutoCADKit = kit;
+            MyMenuID = myMenuID;
+            isFlowCheckArea = wfUpdate;
+            isArchiveSet = isFileToArch;
+            fCurrentDwgNode = kit.CurrentNode;
+            TreeNode newSelectedNode;
+            BIMHelper.CreateBySelectedNode(dgvDwgs, kit.CurrentNode, false, true, false, ".dwg", out newSelectedNode);
+            InitPrint();
         }
 
         private void InitializeComponent()

@@ -7,10 +7,8 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using SYNEVAN.FenraDex.CADExt;
-using SYNEVAN.CAD;
 using SYNEVAN.FenraDex.Forms;
 using System.Linq;
-using static SYNEVAN.FenraDex.BIMWebAccessApi;
 using System.Xml.Serialization;
 #endregion
 
@@ -599,6 +597,16 @@ namespace SYNEVAN.FenraDex.Forms
                 components.Dispose();
             }
             base.Dispose(disposing);
+        }
+
+        public FrmBatchUpdateDwg(AutoCADKit kit, TreeNode selectedNode)
+        {
+            InitializeComponent();
+            _cadKit = kit;
+            _session = kit;
+            _selectedNode = selectedNode;
+            TreeNode newSelectedNode;
+            BIMHelper.CreateBySelectedNode(tvFiles, selectedNode, false, true, false, ".dwg", out newSelectedNode);
         }
 
         private void InitializeComponent()

@@ -87,21 +87,21 @@ namespace SYNEVAN.FenraDex.Forms
 
             string ret_msg = null;
             int wf_pid = Convert.ToInt32(_FileInfo[Consts.WORKFLOW_ID]);
-            _ProcessInfo = this.DataUtility.GetWorkflowProcessInfo(wf_pid, ref ret_msg);
+            _ProcessInfo = DataUtility.GetWorkflowProcessInfo(wf_pid, ref ret_msg);
 
             // Only the first process-info row is used. An empty result throws here.
             string table = _ProcessInfo.Tables[0].Rows[0]["table_name"].ToString();
             string dbName = _ProcessInfo.Tables[0].Rows[0]["db_name"].ToString();
 
-            string tableName = this.DataService.GetTableName(table);   //图形文件记录表名
-            string parKey = this.DataService.GetPrimaryKey(table);    //图形文件记录主键字段名
-            DataSet rootDs = this.DataService.OpenDataEntity2(table, dbName);
+            string tableName = DataService.GetTableName(table);   //图形文件记录表名
+            string parKey = DataService.GetPrimaryKey(table);    //图形文件记录主键字段名
+            DataSet rootDs = DataService.OpenDataEntity2(table, dbName);
             // The drawing record's key is taken from the first row of the opened entity. It
             // filters the opinions and is stamped on new ones.
             _HandleID = rootDs.Tables[0].Rows[0][parKey];    //图形文件记录主键ID
 
             string sql = string.Format("{0}={1} AND {2}={3}", _MasterKeyColumn, _HandleID, Consts.STEP_ID, _StepID);
-            _OpinionTableDS = this.DataService.OpenDataView(_OpinionTable, sql);
+            _OpinionTableDS = DataService.OpenDataView(_OpinionTable, sql);
 
             // The opinion-group column is added here when the table lacks it, because the
             // selection handler and new rows both read it. A column added by this guard also gets
@@ -223,7 +223,7 @@ namespace SYNEVAN.FenraDex.Forms
         private void AddOpinionButton_Click(object sender, EventArgs e)
         {
             string ret_msg = null;
-            DataSet dsRow = this.DataService.CreateDataViewRow(_OpinionTable, false, out ret_msg);
+            DataSet dsRow = DataService.CreateDataViewRow(_OpinionTable, false, out ret_msg);
             DataRow drRow = dsRow.Tables[0].Rows[0];
 
             if (!drRow.Table.Columns.Contains(Consts.OPINION_GROUP))
@@ -270,7 +270,7 @@ namespace SYNEVAN.FenraDex.Forms
                 bs.EndEdit();
                 this.ViewOfOpinion.EndEdit();
 
-                bool ret = this.DataService.UpdateDataView(_OpinionTable, _OpinionTableDS, out ret_msg);
+                bool ret = DataService.UpdateDataView(_OpinionTable, _OpinionTableDS, out ret_msg);
                 if (ret)
                 {
                     // Changes are accepted only on success. After a failure the rows keep their
@@ -299,6 +299,11 @@ namespace SYNEVAN.FenraDex.Forms
             }
 
             base.Dispose(disposing);
+        }
+
+        public FrmCheckWfFile()
+        {
+            InitializeComponent();
         }
 
         private void InitializeComponent()

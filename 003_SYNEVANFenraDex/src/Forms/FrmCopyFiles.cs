@@ -2,21 +2,14 @@ using System;
 using System.Windows.Forms;
 
 using autodesk = Autodesk.AutoCAD;
-using DotNetARX;
 using SYNEVAN.FenraDex.CADExt;
 using Newtonsoft.Json;
 using System.IO;
 using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraTreeList;
-using DevExpress.XtraTreeList.StyleFormatConditions;
 using DevExpress.XtraEditors.Controls;
-using SYNEVAN.FenraDex.ADO.DAO;
-using DevExpress.XtraTreeList.Menu;
 using DevExpress.XtraEditors;
-using SYNEVAN.FenraDex.CtrlKit;
-using HelperKit;
 using System.Collections.Generic;
-using BIMDesignPanel;
 
 namespace SYNEVAN.FenraDex.Forms
 {
@@ -101,10 +94,10 @@ namespace SYNEVAN.FenraDex.Forms
             BIMHelper.ShowMessage("复制完成。");
             // Refreshes the main design tree node that matches the target's server path, since the
             // target here lives in this dialog's own tree.
-            string ftppath = BIMDesignPanel.BIMDesignPanel.Instance.GetFtpPath(toNode);
-            var designRootNode = BIMDesignPanel.BIMDesignPanel.Instance.GetTreeNodeByPath(ftppath);
+            string ftppath = BIMDesignPanel.Instance.GetFtpPath(toNode);
+            var designRootNode = BIMDesignPanel.Instance.GetTreeNodeByPath(ftppath);
             if (designRootNode != null)
-                BIMDesignPanel.BIMDesignPanel.Instance.ReflashNode(designRootNode);
+                BIMDesignPanel.Instance.ReflashNode(designRootNode);
             DialogResult = DialogResult.OK;
             Close();
         }
@@ -118,7 +111,7 @@ namespace SYNEVAN.FenraDex.Forms
             string fileExt = Path.GetExtension(fileNode.Text);
             var fileTag = fileNode.Tag as BIMDesignPanel.DesignNodeTag;
             int fileID = fileTag.GetFileID();
-            var bimDesign = BIMDesignPanel.BIMDesignPanel.Instance;
+            var bimDesign = BIMDesignPanel.Instance;
 
             string projectNameDir = bimDesign.PrjNameDirectory;
             string fromPhysicalDir = bimDesign.GetFilePath(toCatalog);
@@ -238,6 +231,20 @@ namespace SYNEVAN.FenraDex.Forms
         }
 
         #region Windows 窗体设计器生成的代码
+
+        public FrmCopyFiles(AutoCADKit kit)
+        {
+            InitializeComponent();
+            cadKit = kit;
+            fromNodes = new List<TreeNode>();
+            TreeNode newSelectedNode;
+            BIMHelper.CreateBySelectedNode(treeFromProject, kit.CurrentNode, false, true, false, null, out newSelectedNode);
+            rootNode = BIMDesignPanel.Instance.GetWorkAreaRootNode(kit.CurrentNode);
+            if (rootNode != null)
+            {
+                BIMHelper.CreateCatalogBySelectedNode(treeToProject, rootNode, out curProjectNode);
+            }
+        }
 
         /// <summary>
         /// 设计器支持所需的方法

@@ -1,5 +1,4 @@
 using DevExpress.XtraGrid.Columns;
-using SharedCode.Signature;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -86,6 +85,11 @@ namespace SYNEVAN.FenraDex.Forms
         {
             InitializeComponent();
 
+        }
+
+        public FrmCreateBlock(AutoCADKit kit) : this()
+        {
+            autoCadKit = kit;
         }
         #endregion
 

@@ -978,6 +978,14 @@ namespace SYNEVAN.FenraDex.Forms
 
         #region Windows 窗体设计器生成的代码
 
+        public FrmCreateComponent(AutoCADKit kit, string filePath)
+        {
+            InitializeComponent();
+            _autoCADKit = kit;
+            _oldFilePath = filePath;
+            Init();
+        }
+
         /// <summary>
         /// 设计器支持所需的方法 - 不要
         /// 使用代码编辑器修改此方法的内容。

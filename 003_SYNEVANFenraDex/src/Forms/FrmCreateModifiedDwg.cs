@@ -1,10 +1,9 @@
-using BIMDesignPanel;
+using static SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using Tools.Utils;
 using SYNEVAN.FenraDex.CADExt;
 using SYNEVAN.FenraDex.Commands;
 

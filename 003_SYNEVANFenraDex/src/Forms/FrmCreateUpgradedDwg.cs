@@ -1,11 +1,10 @@
-using BIMDesignPanel;
+using static SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using Tools.Utils;
 using SYNEVAN.FenraDex.CADExt;
 using SYNEVAN.FenraDex.Commands;
 
@@ -78,7 +77,7 @@ namespace SYNEVAN.FenraDex.Forms
 					}
 					else
 					{
-						BIMDesignPanel.BIMDesignPanel instance = BIMDesignPanel.BIMDesignPanel.Instance;
+						BIMDesignPanel instance = BIMDesignPanel.Instance;
 						BIMFile bimfile = new BIMFile(this.Text);
 						string localPrjNameDirectory = instance.LocalPrjNameDirectory;
 						using (Progress progress = new Progress(this.m_selNodes.Count, "正在生成【" + this.Text + "】文件，请稍候..."))

@@ -311,7 +311,7 @@ namespace SYNEVAN.FenraDex.Forms
             {
                 caption = EZGridView.DevGridView.VisibleColumns[0].Caption;
             }
-            else if (EZGridView.DevGridView.VisibleColumns.Count == 2 && (EZGridView.DevGridView.VisibleColumns[0].FieldName == EZGridViewPanel.KEY_Index))
+            else if (EZGridView.DevGridView.VisibleColumns.Count == 2 && (EZGridView.DevGridView.VisibleColumns[0].FieldName == EZGridViewPanel.c_indexcolumnfield))
             {
                 caption = EZGridView.DevGridView.VisibleColumns[1].Caption;
             }

@@ -261,6 +261,34 @@ namespace SYNEVAN.FenraDex.Forms
 
         #region 组件设计器的代码
 
+        /// <param name="rows">字典数据</param>
+        /// <param name="treeListColumnFieldName">显示的字段</param>
+        /// <param name="parentFieldName">父节点字段</param>
+        /// <param name="keyFieldName">主键字段</param>
+        /// <param name="dictionaryId">数据字典ID</param>
+        /// <param name="isMultiCheck">是否可以多选</param>
+        /// <param name="checkedIds">已选的主键，逗号分隔</param>
+        public FrmDicTreeView(DataTable rows, string treeListColumnFieldName, string parentFieldName, string keyFieldName, string dictionaryId, bool isMultiCheck, string checkedIds)
+        {
+            InitializeComponent();
+            _rows = rows;
+            _treeListColumnFieldName = treeListColumnFieldName;
+            _parentFieldName = parentFieldName;
+            _keyFieldName = keyFieldName;
+            _dictionaryId = dictionaryId;
+            _isMultiCheck = isMultiCheck;
+            InitTreeListView();
+            if (!string.IsNullOrEmpty(checkedIds))
+            {
+                System.Collections.Generic.List<string> ids = new System.Collections.Generic.List<string>(checkedIds.Split(','));
+                foreach (DataRow row in _rows.Rows)
+                {
+                    if (ids.Contains(row[_keyFieldName].ToString()))
+                        row["IsChecked"] = true;
+                }
+            }
+        }
+
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();

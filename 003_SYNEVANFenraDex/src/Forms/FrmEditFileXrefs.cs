@@ -6,9 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Windows.Forms;
-using CommonException;
 using SYNEVAN.FenraDex.CADExt;
-using SYNEVAN.FenraDex.Gemo;
 
 namespace SYNEVAN.FenraDex.Forms
 {

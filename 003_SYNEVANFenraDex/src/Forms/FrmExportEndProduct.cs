@@ -613,6 +613,14 @@ namespace SYNEVAN.FenraDex.Forms
         }
 
 
+        public FrmExportEndProduct(TreeNode selectedNode)
+        {
+            InitializeComponent();
+            currentNode = selectedNode;
+            BIMHelper.CreateBySelectedNode(treeView, selectedNode, false, true, false, null, out rootNode);
+            PopulateNodes();
+        }
+
         private void InitializeComponent()
         {
             ComponentResourceManager resources = new ComponentResourceManager(typeof(FrmExportEndProduct));

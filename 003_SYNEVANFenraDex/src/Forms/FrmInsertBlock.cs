@@ -13,7 +13,6 @@ using DevExpress.XtraEditors.Controls;
 using SYNEVAN.FenraDex;
 using SYNEVAN.FenraDex.CADExt;
 using SYNEVAN.FenraDex.Forms;
-using SYNEVAN.FenraDex.Common;
 using SYNEVAN.FenraDex.Model;
 
 namespace SYNEVAN.FenraDex.Forms
@@ -2877,6 +2876,13 @@ namespace SYNEVAN.FenraDex.Forms
                 components.Dispose();
             }
             base.Dispose(disposing);
+        }
+
+        public FrmInsertBlock(AutoCADKit kit, string dwgFilePath)
+        {
+            InitializeComponent();
+            mAutoCADKit = kit;
+            mCurrDwgName = dwgFilePath;
         }
 
         private void InitializeComponent()

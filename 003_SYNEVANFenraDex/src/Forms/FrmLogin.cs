@@ -65,8 +65,8 @@ namespace SYNEVAN.FenraDex.Forms
             // If GetNetTypes returned null, this line throws. The exception is not caught here; it
             // is caught by the caller's handler.
             cbx_netTypes.DataSource = dt.DefaultView;
-            cbx_netTypes.ValueMember = "Rate_ID";
-            cbx_netTypes.DisplayMember = "Rate_NAME"; 
+            cbx_netTypes.ValueMember = "城市";
+            cbx_netTypes.DisplayMember = "简称"; 
 
             try
             {
@@ -184,7 +184,7 @@ namespace SYNEVAN.FenraDex.Forms
                     cbx_netTypes.Focus();
                     return;
                 }
-                WebService.s_Url = drvNetType["Rate_URL"].ToString();
+                WebService.s_Url = drvNetType["服务器个数"].ToString();
 
                 bool blfalg = false;
                 string msg = null;
@@ -231,9 +231,9 @@ namespace SYNEVAN.FenraDex.Forms
                     loginInfo.Pwd = cbx_Remember.Checked ? tbx_Pwd.Text : "";
                     loginInfo.RememberPwd = cbx_Remember.Checked ? "1" : "0";
 
-                    // The channel id read here from Rate_ID is the value SetORGUIDDesc selects
+                    // The channel id read here from the 城市 column is the value SetORGUIDDesc selects
                     // again on the next load.
-                    loginInfo.NetType = Convert.ToInt32(drvNetType["Rate_ID"]);
+                    loginInfo.NetType = Convert.ToInt32(drvNetType["城市"]);
                     WebService.s_NetType = loginInfo.NetType;
                     // The settings are saved before the repeat-login and upgrade checks, so they
                     // are kept even if those checks throw.

@@ -770,6 +770,15 @@ namespace SYNEVAN.FenraDex.Forms {
 			base.Dispose(disposing);
 		}
 
+        public FrmMatchPlotFiles(AutoCADKit kit, string linkFilePath)
+        {
+            InitializeComponent();
+            this.kit = kit;
+            this._linkFilePath = linkFilePath;
+            InitFormData();
+            InitFileTree();
+        }
+
 		#region 自动生成代码
 		/// <summary>
 		/// 设计器支持所需的方法 - 不要

@@ -2089,6 +2089,15 @@ namespace SYNEVAN.FenraDex.Forms
             base.Dispose(disposing);
         }
 
+        public FrmOneKeyBringup(AutoCADKit kit, string dwgFilePath)
+        {
+            InitializeComponent();
+            autoCADKit = kit;
+            fromFilePath = dwgFilePath;
+            fromDesignerData = dwgFilePath == null;
+            selectedNode = kit.CurrentNode;
+        }
+
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();

@@ -65,6 +65,12 @@ namespace SYNEVAN.FenraDex.Forms
         /// </summary>
         public Progress Progress { get { return _progress; } }
 
+        /// <summary>
+        /// 提示文字与进度条：Progress 通过这两个名称更新窗体
+        /// </summary>
+        public Label LabelProcess { get { return labMessage; } }
+        public ProgressBar ProgressControl { get { return progressControl; } }
+
         #region Event Handle Methods
 
         //取消进度条操作

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using SYNEVAN.Design.Interface;
 
 namespace SYNEVAN.FenraDex.Forms
 {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Data;
 using System.Text;
 using System.Windows.Forms;
-using SYNEVAN.FenraDex.DataStructure;
  
 namespace SYNEVAN.FenraDex.Forms
 {

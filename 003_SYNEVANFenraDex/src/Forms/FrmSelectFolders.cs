@@ -1,4 +1,3 @@
-using BIMDesignPanel;
 using DevExpress.XtraEditors;
 using DevExpress.XtraEditors.Controls;
 using DevExpress.XtraEditors.Repository;
@@ -8,8 +7,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
-using SYNEVAN.FenraDex.Dialog;
-using SYNEVAN.FenraDex.Models;
 using SYNEVAN.ColleagueUI.GeneratePlanFrame;
 
 namespace SYNEVAN.FenraDex.Forms
@@ -340,6 +337,17 @@ namespace SYNEVAN.FenraDex.Forms
         }
 
         #region Windows 窗体设计器生成的代码
+
+        /// <param name="projectPath">项目目录（不能选择其中的子目录）</param>
+        /// <param name="selectSubFolderErrMsg">选择了项目子目录时的提示</param>
+        /// <param name="currentPath">初始定位的目录</param>
+        public FrmSelectFolders(string projectPath, string selectSubFolderErrMsg, string currentPath)
+        {
+            InitializeComponent();
+            _PROJECTPATH = projectPath;
+            _SELECTSUBFOLDERERRMSG = selectSubFolderErrMsg;
+            _CURRENTPATH = currentPath;
+        }
 
         /// <summary>
         /// 设计器支持所需的方法 - 不要

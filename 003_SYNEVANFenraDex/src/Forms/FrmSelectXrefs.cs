@@ -7,11 +7,6 @@ using System.IO;
 using System.Collections.Generic;
 using System.Text;
 
-using AcHelper;
-using AcHelper.Commands;
-using SYNEVAN.FenraDex.Common;
-using Common.Utility.Collection;
-using SYNEVAN.FenraDex.UserControls;
 namespace SYNEVAN.FenraDex.Forms
 {
     public class FrmSelectXrefs : BaseForm

@@ -657,6 +657,15 @@ namespace SYNEVAN.FenraDex.Forms
         }
         #region Windows Form Designer generated code
 
+        public FrmSplitDrawing(AutoCADKit kit, string fileName, DataSet drawings, DataSet allDrawings)
+        {
+            InitializeComponent();
+            m_AcadKit = kit;
+            m_FileName = fileName;
+            m_Drawings = drawings;
+            m_AllDrawings = allDrawings;
+        }
+
         /// <summary>
         /// Required method for Designer support - do not modify
         /// the contents of this method with the code editor.

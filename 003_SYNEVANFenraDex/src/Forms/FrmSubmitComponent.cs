@@ -5,8 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 
 using SYNEVAN.FenraDex.Model;
-using SYNEVAN.FenraDex.Controls;
-using SYNEVAN.FenraDex.DBUtility;
 using SYNEVAN.FenraDex.Forms;
 
 using System.IO;
@@ -1027,6 +1025,14 @@ namespace SYNEVAN.FenraDex.Forms
                 components.Dispose();
             }
             base.Dispose(disposing);
+        }
+
+        public FrmSubmitComponent(AutoCADKit kit)
+        {
+            InitializeComponent();
+            cadKit = kit;
+            bimFile = new BIMFile(this.Text);
+            selectedNode = kit.CurrentNode;
         }
 
         /// <summary>

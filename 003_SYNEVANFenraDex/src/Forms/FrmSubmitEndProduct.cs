@@ -6,14 +6,18 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 using SYNEVAN.FenraDex.CADExt;
-using SYNEVAN.FenraDex.CADExt.CheckMethod;
 using System.IO;
-using SYNEVAN.FenraDex.Entitys;
 
 namespace SYNEVAN.FenraDex.Forms
 {
     public partial class FrmSubmitEndProduct : BaseForm
     {
+        public FrmSubmitEndProduct(AutoCADKit kit)
+        {
+            InitializeComponent();
+            autocad = kit;
+        }
+
         private DataSet dsFlow;
         private const string s_WfCheckFileGuid = "WfCheckFile_ShowAllFile";
         private string fileStatus;

@@ -13,6 +13,16 @@ namespace SYNEVAN.FenraDex.Forms
 {
 	public partial class FrmSubmitFile : BaseForm
 	{
+        public FrmSubmitFile(AutoCADKit kit)
+        {
+            InitializeComponent();
+            this.cad = kit;
+            this._Node_XRef = kit.CurrentNode;
+            InitializeStyle();
+            InitialLayer();
+            InitializeTree();
+        }
+
         private TreeNode _Node_XRef;
 
         public string _PrintOptsVisible;

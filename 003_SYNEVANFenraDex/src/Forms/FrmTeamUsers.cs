@@ -563,6 +563,13 @@ namespace SYNEVAN.FenraDex.Forms
             }
             base.Dispose(disposing);
         }
+        public FrmTeamUsers(System.Windows.Forms.TreeNode workitemNode)
+        {
+            InitializeComponent();
+            tnWorkitem = workitemNode;
+            nWorkitemID = BIMHelper.GetTaskId(workitemNode);
+        }
+
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FrmTeamUsers));

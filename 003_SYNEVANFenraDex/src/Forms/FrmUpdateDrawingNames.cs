@@ -8,6 +8,33 @@ namespace SYNEVAN.FenraDex.Forms
 {
     public partial class FrmUpdateDrawingNames : BaseForm
     {
+        /// <summary>
+        /// 选择图纸后发送图纸名称（修改后保存图纸）
+        /// </summary>
+        public FrmUpdateDrawingNames(AutoCADKit kit)
+        {
+            InitializeComponent();
+            _autoCADKit = kit;
+            _searchNode = kit.CurrentNode;
+            _isUsingLegacyApi = true;
+            _isExecuteSave = true;
+            TreeNode newSelectedNode;
+            BIMHelper.CreateBySelectedNode(_treeView, _searchNode, false, true, false, ".dwg", out newSelectedNode);
+            EnableSelectDwg(false);
+        }
+
+        /// <summary>
+        /// 修改已读取的图纸（提交时，不另存）
+        /// </summary>
+        public FrmUpdateDrawingNames(AutoCADKit kit, DataSet dataSetAttribute, DataSet dataSetDrawings)
+        {
+            InitializeComponent();
+            _autoCADKit = kit;
+            _dataSetAttribute = dataSetAttribute;
+            _dataSetDrawings = dataSetDrawings;
+            Init();
+        }
+
         private bool _isUsingLegacyApi;
         private bool _isExecuteSave;
         private DataSet _dataSetAttribute;

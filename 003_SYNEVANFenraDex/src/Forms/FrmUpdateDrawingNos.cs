@@ -27,6 +27,21 @@ namespace SYNEVAN.FenraDex.Forms
         /// the file, or whose file number is empty or null.
         /// </summary>
         const string FILTER = "TZMLDrawingNo<>DrawingNo or DrawingNo='' or DrawingNo is null";
+        /// <summary>
+        /// 先选择图纸，再取图号
+        /// </summary>
+        public FrmUpdateDrawingNos(AutoCADKit kit)
+        {
+            InitializeComponent();
+            cad = kit;
+            rootFile = kit.CurrentNode;
+            IsSaveCad = true;
+            BIMHelper.InitDataGridView(dgvList);
+            TreeNode newSelectedNode;
+            BIMHelper.CreateBySelectedNode(treeView1, rootFile, false, true, false, ".dwg", out newSelectedNode);
+            ShowFileTree(false);
+        }
+
         public FrmUpdateDrawingNos(DataSet dsDrawing)
         {
             InitializeComponent();

@@ -351,6 +351,25 @@ namespace SYNEVAN.FenraDex.Forms
             base.Dispose(disposing);
         }
 
+        public FrmUserSelectFiles(TreeNode selectedNode, bool lockByCurrentUser, bool defaultChecked)
+            : this(selectedNode, lockByCurrentUser, defaultChecked, null)
+        {
+        }
+
+        /// <param name="catalogNodeOnly">只列出目录</param>
+        /// <param name="showCheckBoxes">显示勾选框</param>
+        public FrmUserSelectFiles(TreeNode selectedNode, bool lockByCurrentUser, bool defaultChecked, string fileExts, bool catalogNodeOnly, bool showCheckBoxes)
+        {
+            InitializeComponent();
+            _seletedNode = selectedNode;
+            _bFileSingle = lockByCurrentUser;
+            _defaultChecked = defaultChecked;
+            _strFileExts = fileExts;
+            _prjNameDir = fileExts;
+            _lockByCurrentUser = catalogNodeOnly;
+            _showCheckBoxes = showCheckBoxes;
+        }
+
         void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FrmUserSelectFiles));

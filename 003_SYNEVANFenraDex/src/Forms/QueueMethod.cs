@@ -7,20 +7,14 @@ using AcGe = Autodesk.AutoCAD.Geometry;
 using AcDb = Autodesk.AutoCAD.DatabaseServices;
 using AcGi = Autodesk.AutoCAD.GraphicsInterface;
 using System.Windows.Forms;
-using DotNetARX;
 using SYNEVAN.FenraDex;
 using System.Xml.Serialization;
-using AutoCAD;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.Interop.Common;
 using Autodesk.AutoCAD.Interop;
-using SYNEVAN.FenraDex.Public;
 using SYNEVAN.FenraDex.Model;
 using Newtonsoft.Json;
-using SYNEVAN.FenraDex.Model.TagUtils;
-using SYNEVAN.FenraDex.CurvePlate;
 using Newtonsoft.Json.Linq;
-using SYNEVAN.FenraDex.NonCurvePlate;
 
 namespace SYNEVAN.FenraDex.Forms {
     /// <summary>

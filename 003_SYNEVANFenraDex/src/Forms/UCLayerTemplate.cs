@@ -4,8 +4,6 @@ using System.Data;
 using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
-using melreren.Winform.Bim.Common;
-using SYNEVAN.CADControl;
 
 namespace SYNEVAN.FenraDex.Forms
 {

@@ -88,7 +88,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             }
             if (DataSet2 != null)
             {
-                DoPrintTypeSort(DataSet2);
+                ProcessSOPData(DataSet2);
                 cbxPrintMedia.ValueMember = eRZaCXgxlW5rtmzd6Q.exnQp0R5l(21253);
                 cbxPrintMedia.DisplayMember = eRZaCXgxlW5rtmzd6Q.exnQp0R5l(21265);
                 cbxPrintMedia.DataSource = DataSet2.Tables[0].DefaultView;
@@ -99,7 +99,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             {
                 // Under the split-catalog rule, area-checked project files may not change the send
                 // folder; only the first path is checked.
-                if (m_areaFile.IsCheckAreaFile(DwgFilePaths[0]) && BIMConfig.SplitCatalogNotAllModify)
+                if (bimPanel.IsCheckAreaFile(DwgFilePaths[0]) && BIMConfig.SplitCatalogNotAllModify)
                 {
                     cbSendFolder.Enabled = false;
                 }
@@ -245,7 +245,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 int num = -1;
                 int num2 = -1;
                 int num3 = -1;
-                GetModelInfoID(text, ref num2, ref num, ref num3);
+                ResolveFileIds(text, ref num2, ref num, ref num3);
                 DataSet dataSet = null;
                 DataSet dataSet2 = null;
                 bool flag = CadUtility.IsDocumentOpen(text);
@@ -285,7 +285,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 {
                     dataRow[eRZaCXgxlW5rtmzd6Q.exnQp0R5l(21787)] = 1;
                 }
-                if (BIMHelper.IsCurrProjectFile && m_areaFile.IsCheckAreaFile(text))
+                if (BIMHelper.IsCurrProjectFile && bimPanel.IsCheckAreaFile(text))
                 {
                     List<DataRow> plotStatusList = new List<DataRow>();
                     DataSet plotStatus = DataUtility.GetPlotStatus(num);
@@ -417,7 +417,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 stringBuilder.Append("([CADFilePath] IN (NULL))");
             }
             m_currMaxData.Tables[0].DefaultView.RowFilter = stringBuilder.ToString();
-            gridView2.Refresh();
+            dgvDwgs.Refresh();
         }
 
         private List<string> GetTopLayouts()
@@ -481,7 +481,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                     gbMedia.Visible = false;
                 }
                 AddPrintColumns(m_currMaxData);
-                UpdateCheckStatus(m_currMaxData);
+                SetDefaultFilterRowFilter(m_currMaxData);
                 // The views and settings are built only on the first load, when the frame info
                 // table is still null, after the print data exists.
                 if (m_maxInfoDrTable == null)
@@ -492,16 +492,16 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 }
                 MaxStatusColumn();
                 LayoutListColumn();
-                gridView2.AutoGenerateColumns = false;
+                dgvDwgs.AutoGenerateColumns = false;
                 // The default filter is restored on reload, which drops any layout filter from the
                 // earlier checkbox state.
                 m_currMaxData.Tables[0].DefaultView.RowFilter = m_defaultViewRowFilter;
-                gridView2.DataSource = m_currMaxData.Tables[0].DefaultView;
-                if (gridView2.Rows.Count > 0)
+                dgvDwgs.DataSource = m_currMaxData.Tables[0].DefaultView;
+                if (dgvDwgs.Rows.Count > 0)
                 {
-                    BindingPageSize(gridView2.Rows[0], true);
+                    ValidRecordPrint(dgvDwgs.Rows[0], true);
                 }
-                ChangeQuantity();
+                UpdateStatistic();
                 Activate();
             }
             catch (Exception ex)

@@ -13,7 +13,6 @@ using Autodesk.AutoCAD.PlottingServices;
 
 using SYNEVAN.FenraDex.Forms;
 using SYNEVAN.FenraDex.CADExt.Forms.Plots;
-using mess = SYNEVAN.FenraDex.Forms.BIMHelper.CustomMessage;
 
 namespace SYNEVAN.FenraDex.CADExt.Forms
 {
@@ -30,7 +29,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             // The key must match the name used in PrintParams.Keys. An empty value falls back
             // first to the stored spooler folder and then to the temp directory, so the output
             // path is never empty.
-            string sDevice = ilq("DefaultDevice"); //<=这个名字要与PrintParams.Keys的取名一致
+            string sDevice = GetPrintParamValue("DefaultDevice"); //<=这个名字要与PrintParams.Keys的取名一致
             if (string.IsNullOrEmpty(sDevice))
             {
                 sDevice = BIMSetting.GetSetting("BatchDwgPrintSpoolerDirectory");
@@ -43,7 +42,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             // 创建打印输出目录.
             BIMHelper.CreateDirectory(sDevice);
 
-            iip.Text = sDevice;
+            tbBrowsePath.Text = sDevice;
 
             // A missing or null entry leaves the defaults in place: centred on, extent off.
             if (PrintParams.ContainsKey("CenterDrawing") && PrintParams["CenterDrawing"] != null)
@@ -60,12 +59,12 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             {
                 // Any exception while the plot options are being set is swallowed, so the rows
                 // below are still filled with the values read above.
-                iml();
-                iga.PlotExtent = bExtent;
-                iga.PlotCentered = bCenter;
+                GetCurrentLayout();
+                plotSettings.PlotExtent = bExtent;
+                plotSettings.PlotCentered = bCenter;
 
                 //2013-03-08,根据已有项目的惯例,打印单位强制改为"毫米(mm)"
-                iga.PlotPaperUnits = Autodesk.AutoCAD.DatabaseServices.PlotPaperUnit.Millimeters;
+                plotSettings.PlotPaperUnits = Autodesk.AutoCAD.DatabaseServices.PlotPaperUnit.Millimeters;
             }
             catch { }
 
@@ -73,7 +72,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             // from the current settings and not from a cache filled by an earlier run.
             DataUtility.s_BlockPrintSettings = null;
 
-            DataTable dt = igb.Tables[0];
+            DataTable dt = m_currMaxData.Tables[0];
             // Every row is checked and given the same extent, centring and sign option before its
             // block settings are applied; the first failing row stops the loop, so rows after it
             // keep their earlier values.
@@ -86,7 +85,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 row["SignValueType"] = "DefaultSignValueOption";
 
                 // 查看块属性设置
-                imk(row);
+                SetTitle(row);
 
                 // 应用打印设置
                 result = ApplyBlockPrintSettings(row, null, true);
@@ -150,14 +149,14 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                     // the device already chosen in the combo box.
                     if (showMessageBox && !string.IsNullOrEmpty(layoutName))
                     {
-                        if (imb(iga.DeviceList, layoutName))
+                        if (ContainsLayout(plotSettings.DeviceList, layoutName))
                         {
                             row["LayoutName"] = layoutName;
-                            iga.PlotConfigurationName = layoutName;
+                            plotSettings.PlotConfigurationName = layoutName;
 
-                            if (iir.Text != layoutName)
+                            if (comboBoxDeviceName.Text != layoutName)
                             {
-                                iir.SelectedIndex = iga.DeviceList.IndexOf(layoutName);
+                                comboBoxDeviceName.SelectedIndex = plotSettings.DeviceList.IndexOf(layoutName);
                             }
                         }
                         else
@@ -187,22 +186,22 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                     {
                         // Once an earlier step has failed, result is false and every later step
                         // goes to its else branch instead of applying more settings.
-                        if (result && imb(iga.MediaList, mediaName))
+                        if (result && ContainsLayout(plotSettings.MediaList, mediaName))
                         {
                             row["MediaName"] = mediaName;
-                            iga.LocalMediaName = mediaName;
+                            plotSettings.LocalMediaName = mediaName;
 
                             // The spec name and the plot-to-file flag are both taken from the same
                             // PDF-mode check, so they always agree.
-                            bool fPrinterPDFMode = ima(row);
-                            row["MediaSpecName"] = fPrinterPDFMode ? ihy.Text : ihz.Text;
+                            bool fPrinterPDFMode = CheckIsHorizontal(row);
+                            row["MediaSpecName"] = fPrinterPDFMode ? rbLandscape.Text : rbPortrait.Text;
                             row["PrintToPlot"] = fPrinterPDFMode;
 
                             // The SelectedIndex is set only when the text differs, so the
                             // selection event is not raised when the text already matches.
-                            if (iiu.Text != mediaName)
+                            if (comboBoxMedia.Text != mediaName)
                             {
-                                iiu.SelectedIndex = iga.MediaList.IndexOf(mediaName);
+                                comboBoxMedia.SelectedIndex = plotSettings.MediaList.IndexOf(mediaName);
                             }
                         }
                         else
@@ -225,14 +224,14 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                     // 打印列印样式表
                     if (!string.IsNullOrEmpty(layoutText))
                     {
-                        if (result && imb(iga.ColorDependentPlotStyles, layoutText))
+                        if (result && ContainsLayout(plotSettings.ColorDependentPlotStyles, layoutText))
                         {
                             row["PlotStyleTable"] = layoutText;
-                            iga.CurrentStyleSheet = layoutText;
+                            plotSettings.CurrentStyleSheet = layoutText;
 
-                            if (iiv.Text != layoutText)
+                            if (comboBoxPlotStyleTable.Text != layoutText)
                             {
-                                iiv.SelectedIndex = iga.ColorDependentPlotStyles.IndexOf(layoutText);
+                                comboBoxPlotStyleTable.SelectedIndex = plotSettings.ColorDependentPlotStyles.IndexOf(layoutText);
                             }
                         }
                         else
@@ -263,7 +262,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         void ProcessTotalPlotLayout(DataRow row)
         {
             // Index 0 or no selection in the device box leaves IsMediaDefined untouched.
-            if (iir.SelectedIndex <= 0)
+            if (comboBoxDeviceName.SelectedIndex <= 0)
                 return;
 
             if (!BIMHelper.IsPdfSignType)
@@ -304,13 +303,13 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
 
             try
             {
-                iiu.DataSource = iga.MediaList;
+                comboBoxMedia.DataSource = plotSettings.MediaList;
             }
             catch (Exception) { }
 
             try
             {
-                ijf.DataSource = iga.PlotUnitList;
+                ijf.DataSource = plotSettings.PlotUnitList;
             }
             catch (Exception) { }
 
@@ -320,11 +319,11 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 // checked or not, gets its IsMediaDefined flag worked out again.
                 if (ifs)
                 {
-                    foreach (DataRow row in igb.Tables[0].Rows)
+                    foreach (DataRow row in m_currMaxData.Tables[0].Rows)
                     {
                         if (Convert.ToBoolean(row["IsChecked"]))
                         {
-                            ApplyBlockPrintSettings(row, iir.Text, false);
+                            ApplyBlockPrintSettings(row, comboBoxDeviceName.Text, false);
                         }
 
                         ProcessTotalPlotLayout(row);
@@ -339,10 +338,10 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             {
                 // The media list is written to a text file named after the selected device, one
                 // name per line, and replaces any earlier file for the same device.
-                string config_path = Path.Combine(BIMHelper.TempDirectory, iir.Text + ".txt");
+                string config_path = Path.Combine(BIMHelper.TempDirectory, comboBoxDeviceName.Text + ".txt");
                 StringBuilder sbb = new StringBuilder();
                 // 最后打印配纸
-                foreach (string s in iga.MediaList)
+                foreach (string s in plotSettings.MediaList)
                 {
                     sbb.AppendLine(s);
                 }
@@ -389,17 +388,17 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
 
             string folderPath = Preferences.Files.PrinterConfigPath;
 
-            string param_path = Path.Combine(folderPath, iir.Text);
+            string param_path = Path.Combine(folderPath, comboBoxDeviceName.Text);
             // The parameter and style edit buttons are enabled only when the matching file exists
             // in the CAD preference folders.
-            iis.Enabled = File.Exists(param_path);
+            btnDeviceProperties.Enabled = File.Exists(param_path);
 
             string fileStylePath = Preferences.Files.PrinterStyleSheetPath;
 
-            string fileStyle_col_path = Path.Combine(fileStylePath, iiv.Text);
-            iix.Enabled = File.Exists(fileStyle_col_path);
+            string fileStyle_col_path = Path.Combine(fileStylePath, comboBoxPlotStyleTable.Text);
+            btnEditPlotStyle.Enabled = File.Exists(fileStyle_col_path);
 
-            if (cbo == iiu)
+            if (cbo == comboBoxMedia)
             {
                 // Only a paper-size change updates the PDF and plain spec radio buttons.
                 UpdatePaperSpecOption();
@@ -411,20 +410,20 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         /// </summary>
         void UpdatePaperSpecOption()
         {
-            if (ihg.CurrentRow == null)
+            if (dgvDwgs.CurrentRow == null)
                 return;
 
-            DataRowView rowView = ihg.CurrentRow.DataBoundItem as DataRowView;
+            DataRowView rowView = dgvDwgs.CurrentRow.DataBoundItem as DataRowView;
             // The cast result is not checked, so the current grid row must be bound to a
             // DataRowView.
-            bool toPlot = ima(rowView.Row);
+            bool toPlot = CheckIsHorizontal(rowView.Row);
             if (toPlot)
             {
-                ihy.Checked = true;
+                rbLandscape.Checked = true;
             }
             else
             {
-                ihz.Checked = true;
+                rbPortrait.Checked = true;
             }
         }
 
@@ -451,11 +450,11 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         {
             using (FolderBrowserDialog dlg = new FolderBrowserDialog())
             {
-                dlg.SelectedPath = iip.Text.Trim();
+                dlg.SelectedPath = tbBrowsePath.Text.Trim();
                 dlg.Description = "图纸打印输出目录";
                 if (DialogResult.OK == dlg.ShowDialog())
                 {
-                    iip.Text = dlg.SelectedPath;
+                    tbBrowsePath.Text = dlg.SelectedPath;
                     BIMSetting.SetSetting(@"BatchDwgPrintSpoolerDirectory", dlg.SelectedPath);
                 }
             }
@@ -466,20 +465,20 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         /// </summary>
         void UpdateStatistic()
         {
-            if (igb == null) return;
+            if (m_currMaxData == null) return;
 
-            DataTable dt = igb.Tables[0];
-            iim.Text = string.Format("总共{0}套图"
+            DataTable dt = m_currMaxData.Tables[0];
+            lbStatus.Text = string.Format("总共{0}套图"
                 , dt.DefaultView.Count);
         }
 
         void cbxShowDwgOnly_CheckedChanged(object sender, EventArgs e)
         {
-            if (igb == null) return;
+            if (m_currMaxData == null) return;
 
-            if (iil.Checked && ijq.Visible)
+            if (cbxAlignOfEng.Checked && ijq.Visible)
             {
-                imi(null, null, null);
+                AddData(null, null, null);
             }
 
             UpdateStatistic();
@@ -507,22 +506,22 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         /// </summary>
         void chkSelectAll_CheckedChanged(object sender, EventArgs e)
         {
-            if (igb == null)
+            if (m_currMaxData == null)
             {
                 return;
             }
 
-            DataTable dt = igb.Tables[0];
+            DataTable dt = m_currMaxData.Tables[0];
             // The IsChecked column is added on demand, so selecting all works on a table loaded
             // without it.
             if (!dt.Columns.Contains("IsChecked"))
             {
-                igb.Tables[0].Columns.Add("IsChecked", typeof(bool));
+                m_currMaxData.Tables[0].Columns.Add("IsChecked", typeof(bool));
             }
 
             // Only rows visible in the default view are changed; rows hidden by a filter keep
             // their flags.
-            foreach (DataRowView v in igb.Tables[0].DefaultView)
+            foreach (DataRowView v in m_currMaxData.Tables[0].DefaultView)
             {
                 v.Row["IsChecked"] = true;
             }
@@ -530,12 +529,12 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
 
         private void miInvertSelected_Click(object sender, EventArgs e)
         {
-            if (igb == null)
+            if (m_currMaxData == null)
             {
                 return;
             }
 
-            DataTable dt = igb.Tables[0];
+            DataTable dt = m_currMaxData.Tables[0];
             foreach (DataRowView v in dt.DefaultView)
             {
                 // Convert.ToBoolean treats DBNull as false, so an unset row becomes checked.
@@ -560,24 +559,24 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
 
             // A null sender is the "apply all" case from the apply-to-current button, so every
             // field is copied; a specific sender copies only the field tied to that control.
-            if (sender == iir || sender == null)
+            if (sender == comboBoxDeviceName || sender == null)
             {
-                row["LayoutName"] = iir.Text;
+                row["LayoutName"] = comboBoxDeviceName.Text;
             }
 
-            if (sender == iiu || sender == null)
+            if (sender == comboBoxMedia || sender == null)
             {
-                row["MediaName"] = iiu.Text;
+                row["MediaName"] = comboBoxMedia.Text;
             }
 
-            if (sender == iiv || sender == null)
+            if (sender == comboBoxPlotStyleTable || sender == null)
             {
-                row["PlotStyleTable"] = iiv.Text;
+                row["PlotStyleTable"] = comboBoxPlotStyleTable.Text;
             }
 
-            if (sender == ihz || sender == null)
+            if (sender == rbPortrait || sender == null)
             {
-                row["MediaSpecName"] = ihz.Checked ? ihz.Text : ihy.Text;
+                row["MediaSpecName"] = rbPortrait.Checked ? rbPortrait.Text : rbLandscape.Text;
             }
 
             if (sender == cbxPrintMedia || sender == null)
@@ -585,14 +584,14 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 row["<unreadable>"] = cbxPrintMedia.Text;
             }
 
-            if (sender == ije || sender == null)
+            if (sender == nudCopies || sender == null)
             {
-                row["LayerCurrentValue"] = Convert.ToInt32(ije.Value);
+                row["LayerCurrentValue"] = Convert.ToInt32(nudCopies.Value);
             }
 
-            if (sender == ihy || sender == null)
+            if (sender == rbLandscape || sender == null)
             {
-                row["ShowSignValue"] = ihy.Checked;
+                row["ShowSignValue"] = rbLandscape.Checked;
             }
 
             if (sender == ihx || sender == null)
@@ -637,20 +636,20 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             // settings rather than keeping the values typed by hand.
             if (sender == iib && !iib.Checked)
             {
-                imk(row);
+                SetTitle(row);
             }
 
             // 刷新绑定数据源
-            ihg.RefreshEdit();
+            dgvDwgs.RefreshEdit();
         }
 
         private void PrintOption_Changed(object sender, EventArgs e)
         {
             // Changes apply only while the form's own flag is set, and only to checked rows, so
             // unchecked drawings keep their own settings.
-            if (ifs && igb != null)
+            if (ifs && m_currMaxData != null)
             {
-                foreach (DataRow row in igb.Tables[0].Rows)
+                foreach (DataRow row in m_currMaxData.Tables[0].Rows)
                 {
                     if (Convert.ToBoolean(row["IsChecked"]))
                     {
@@ -662,12 +661,12 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
 
         private void ApplyToCurrentRow_Clicked(object sender, EventArgs e)
         {
-            if (igb == null)
+            if (m_currMaxData == null)
             {
                 return;
             }
 
-            var selRows = ihg.SelectedRows;
+            var selRows = dgvDwgs.SelectedRows;
             foreach (DataGridViewRow dataRow in selRows)
             {
                 DataRowView dataRowView = dataRow.DataBoundItem as DataRowView;
@@ -706,7 +705,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             {
                 try
                 {
-                    var selRows = ihg.SelectedRows;
+                    var selRows = dgvDwgs.SelectedRows;
                     if (selRows.Count > 0)
                     {
                         // Only the first selected row is previewed and plotted; its grid index is
@@ -738,8 +737,8 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                             }
 
                             // 验证打印选项的有效性
-                            ils(sDwgFileName, out lt, out mPlotSettings);
-                            if (ioa(doc, rowV.Row, lt, mPlotSettings))
+                            GetLayoutPlotSettings(sDwgFileName, out lt, out mPlotSettings);
+                            if (ValidInitPlotSetting(doc, rowV.Row, lt, mPlotSettings))
                             {
                                 string fileName = null;
                                 // A null copy count means one copy.
@@ -758,7 +757,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                                 {
                                     DataRowView item = cbxPrintMedia.SelectedItem as DataRowView;
                                     bool flag = (item == null || item["MediaSpecName"].ToString() == "<unreadable>");
-                                    iny(flag, rowV.Row, row, true, null, doc, lt, mPlotSettings);
+                                    PlotAndSaveDwgPdf(flag, rowV.Row, row, true, null, doc, lt, mPlotSettings);
                                 }
                             }
                         }
@@ -821,7 +820,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
 
         void SelectGridRow(int index)
         {
-            foreach (DataGridViewRow row in ihg.Rows)
+            foreach (DataGridViewRow row in dgvDwgs.Rows)
             {
                 // Setting every row selects only the matching row; an index of -1 clears the whole
                 // selection.
@@ -836,7 +835,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             barCodeFile = null;
             List<string> signNames1 = new List<string>();
             List<string> signNames2 = new List<string>();
-            DataSet printSet = igc.Clone();
+            DataSet printSet = m_currDefinitionData.Clone();
             bool isPdfSign;
 
             // Sign names are gathered from each file's print rows without repeats or empty
@@ -844,7 +843,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             foreach (DataRow fileRow in fileSet.Tables[0].Rows)
             {
                 long id = Convert.ToInt64(fileRow["<unreadable>"]);
-                DataRow[] rows = igc.Tables[0].Select(string.Format("<unreadable>", id));
+                DataRow[] rows = m_currDefinitionData.Tables[0].Select(string.Format("<unreadable>", id));
                 foreach (DataRow printRow in rows)
                 {
                     printSet.Tables[0].ImportRow(printRow);
@@ -908,7 +907,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 }
             }
 
-            isPdfSign = BIMHelper.CheckIsPdfSignType(iir.Text);
+            isPdfSign = BIMHelper.CheckIsPdfSignType(comboBoxDeviceName.Text);
             return BIMHelper.GetSignAndBarCodeFiles(isPdfSign, withSign, catalogId, fileId, versionText,
                 fileSet, printSet, sheetNames, ihb, out signFile, out barCodeFile);
         }
@@ -921,7 +920,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             string message = null;
             // Ids come first from the tree node cache, then from the project catalogue; both
             // lookups are skipped when neither applies, so the ref values come back as passed in.
-            TreeNode node = igj.ContainsKey(dwgFile) ? igj[dwgFile] : null;
+            TreeNode node = nameNodes.ContainsKey(dwgFile) ? nameNodes[dwgFile] : null;
             if (node != null)
             {
                 BIMDesignPanel.DesignNodeTag tag = node.Tag as BIMDesignPanel.DesignNodeTag;

@@ -10,19 +10,10 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Publishing;
 using Autodesk.AutoCAD.Runtime;
 using DevExpress.XtraEditors;
-using SYNEVAN.FenraDex.AutoCAD;
-using SYNEVAN.FenraDex.AutoCAD.Configuration;
-using SYNEVAN.FenraDex.AutoCAD.Models;
-using SYNEVAN.FenraDex.Core.Cryptography;
-using SYNEVAN.FenraDex.Core.Data;
-using SYNEVAN.FenraDex.Core.Diagnostics;
-using SYNEVAN.FenraDex.Extend;
 using SYNEVAN.FenraDex.Forms;
 using SYNEVAN.FenraDex.Model;
 using Exception = System.Exception;
 using Path = System.IO.Path;
-using SYNEVAN.FenraDex.Core;
-using SYNEVAN.FenraDex.Utils;
 
 namespace SYNEVAN.FenraDex.CADExt.Forms
 {
@@ -46,16 +37,16 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             if (bimInteractiveForceWholeProject == "true")
             {
                 // 获取文件树节点
-                var fileNode = igj.ContainsKey(fileName) ? igj[fileName] : null;
+                var fileNode = nameNodes.ContainsKey(fileName) ? nameNodes[fileName] : null;
 
                 if (fileNode == null && BIMHelper.IsCurrProjectFile)
                 {
-                    fileNode = igi.GetTreeNodeByFileID(fileId);
+                    fileNode = bimPanel.GetTreeNodeByFileID(fileId);
                 }
 
                 if (fileNode != null)
                 {               
-                    var prop = GetDwgProperties(modifySignatureUser, change_Log, isSignType, pSet);
+                    var prop = CreateDwgProperties(modifySignatureUser, change_Log, isSignType, pSet);
 
                     // signatureMethod 0 runs the full update and stores its batch properties in
                     // igk. Other methods reuse whatever igk holds, so a method-0 call has to come
@@ -82,7 +73,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                     // routes below.
                     if (IsDigitalPlot)
                     {
-                        var propD = GetDwgProperties(modifySignatureUser, change_Log, isSignType, pSet);
+                        var propD = CreateDwgProperties(modifySignatureUser, change_Log, isSignType, pSet);
 
                         propD.StartUpdate(iha, ModuleID, fileName);
                         igk = propD.BatchUpdateDwgBlock_Properties;
@@ -97,9 +88,9 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                     // 顶部菜单（签名）、自由工程文件发布
                     if (IsTopSignatureMenu && bimInteractiveToType == "signAndCad")
                     {
-                        var propS = GetDwgProperties(modifySignatureUser, change_Log, isSignType, pSet);
+                        var propS = CreateDwgProperties(modifySignatureUser, change_Log, isSignType, pSet);
 
-                        propS.StartUpdate(igc, fileName);
+                        propS.StartUpdate(m_currDefinitionData, fileName);
                         igk = propS.BatchUpdateDwgBlock_Properties;
 
                         isUserCancel = propS.IsUserCancelPrint;
@@ -144,7 +135,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
 
                         if (string.IsNullOrEmpty(proj_id) == false)
                         {
-                            var prop = GetDwgProperties(modifySignatureUser, change_Log, isSignType, pSet);
+                            var prop = CreateDwgProperties(modifySignatureUser, change_Log, isSignType, pSet);
 
                             if (signatureMethod == 0)
                             {
@@ -183,8 +174,8 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             }
 
             // When dataSet has no rows the filter is empty, and DataTable.Select with an empty
-            // filter returns every row of igc.
-            return igc.Tables[0].Select(builder.ToString());
+            // filter returns every row of m_currDefinitionData.
+            return m_currDefinitionData.Tables[0].Select(builder.ToString());
         }
 
         private void GetPaperInfo(string cMatId, DataSet dataSet, out int paperId, out int plotter_id)
@@ -212,7 +203,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 int is_custom = 0;
                 // Otherwise the values come from ini and are written into every row, so all rows
                 // share one paper, plotter and is_custom setting.
-                ini(cMatId, ref plotter_id, ref paperId, ref is_custom);
+                ResolveFileIds(cMatId, ref plotter_id, ref paperId, ref is_custom);
                 foreach (DataRow row in dataSet.Tables[0].Rows)
                 {
                     row["Paper_id"] = paperId;
@@ -231,18 +222,18 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             var verNumber = row["VerNumber"].ToString();
             var sheetCode = row["SheetCode"].ToString();
 
-            // The base file name is stored on the igc row whose IPlotName equals VerNumber. This
-            // happens before igc is passed to CreatePLTFileName.
+            // The base file name is stored on the m_currDefinitionData row whose IPlotName equals VerNumber. This
+            // happens before m_currDefinitionData is passed to CreatePLTFileName.
             if (string.IsNullOrEmpty(baseFileName) == false)
             {
-                DataRow[] rows_ = igc.Tables[0].Select(String.Format("IPlotName='{0}'", verNumber));
+                DataRow[] rows_ = m_currDefinitionData.Tables[0].Select(String.Format("IPlotName='{0}'", verNumber));
                 if (rows_.Length > 0)
                 {
                     rows_[0]["fileName"] = baseFileName;
                 }
             }
 
-            string fileName = BIMHelper.CreatePLTFileName(igc, cMatCode, fileNumber, verNumber, sheetCode);
+            string fileName = BIMHelper.CreatePLTFileName(m_currDefinitionData, cMatCode, fileNumber, verNumber, sheetCode);
             return fileName;
         }
 
@@ -282,11 +273,11 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             List<string> ext_list = new List<string>();
             List<string> dwgVer_list = new List<string>();
 
-            // Each row is matched to igc by IPlotName. Only non-empty hz, code, ext and dwg_type
+            // Each row is matched to m_currDefinitionData by IPlotName. Only non-empty hz, code, ext and dwg_type
             // values are collected, each list keeping distinct values only.
             foreach (DataRow row in dataSet.Tables[0].Rows)
             {
-                DataRow[] plotArgs = igc.Tables[0].Select(string.Format("IPlotName='{0}'", row["IPlotName"]));
+                DataRow[] plotArgs = m_currDefinitionData.Tables[0].Select(string.Format("IPlotName='{0}'", row["IPlotName"]));
                 if (plotArgs.Length > 0)
                 {
                     if (plotArgs[0]["hz"].ToString().Length > 0)
@@ -298,7 +289,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                     }
                 }
 
-                plotArgs = igc.Tables[0].Select(string.Format("IPlotName='{0}'", row["IPlotName"]));
+                plotArgs = m_currDefinitionData.Tables[0].Select(string.Format("IPlotName='{0}'", row["IPlotName"]));
                 if (plotArgs.Length > 0)
                 {
                     if (plotArgs[0]["code"].ToString().Length > 0)
@@ -310,7 +301,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                     }
                 }
 
-                plotArgs = igc.Tables[0].Select(string.Format("IPlotName='{0}'", row["IPlotName"]));
+                plotArgs = m_currDefinitionData.Tables[0].Select(string.Format("IPlotName='{0}'", row["IPlotName"]));
                 if (plotArgs.Length > 0)
                 {
                     if (plotArgs[0]["ext"].ToString().Length > 0)
@@ -322,7 +313,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                     }
                 }
 
-                plotArgs = igc.Tables[0].Select(string.Format("IPlotName='{0}'", row["IPlotName"]));
+                plotArgs = m_currDefinitionData.Tables[0].Select(string.Format("IPlotName='{0}'", row["IPlotName"]));
                 if (plotArgs.Length > 0)
                 {
                     if (plotArgs[0]["dwg_type"].ToString().Length > 0)
@@ -365,9 +356,9 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         private int GetValidItems()
         {
             var total = 0;
-            // Every control in ikf must be a CheckBox, because the loop's cast throws on any other
+            // Every control in gbMedia must be a CheckBox, because the loop's cast throws on any other
             // control type.
-            foreach (CheckBox checkBox in ikf.Controls)
+            foreach (CheckBox checkBox in gbMedia.Controls)
             {
                 if (checkBox.Visible && checkBox.Enabled)
                 {

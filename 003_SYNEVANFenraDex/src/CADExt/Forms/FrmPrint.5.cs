@@ -23,9 +23,9 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         {
             try
             {
-                this.ihk.Enabled = false;
-                if (this.igi != null && DwgFilePaths != null && DwgFilePaths.Length > 0
-                    && igi.IsCheckAreaFile(DwgFilePaths[0])) //图框图例
+                this.btnPrint.Enabled = false;
+                if (this.bimPanel != null && DwgFilePaths != null && DwgFilePaths.Length > 0
+                    && bimPanel.IsCheckAreaFile(DwgFilePaths[0])) //图框图例
                 {
                     //图框图例必须有优先级
                     if (ijk.Visible && ijk.Text.Trim().Length == 0)
@@ -35,7 +35,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                     }
                 }
 
-                List<string> layoutNames = this.GetSelectedLayoutNames();// 获取选中的布局名列表
+                List<string> layoutNames = this.GetTopLayouts();// 获取选中的布局名列表
                 if (layoutNames.Count == 0)
                 {
                     BIMHelper.ShowMessage("请选择布局!");
@@ -43,17 +43,17 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 }
                 this.igp = this.GetValue(null, layoutNames);// 获取打印项目上下文数据集
                 //获取失败则返回
-                if (this.IsDigitalPlot && !this.GetRowPreProcessStamp(igp, out iha)) return;
+                if (this.IsDigitalPlot && !this.ValidateDigitalPlotArgs(igp, out iha)) return;
 
                 var drMedia = this.cbxPrintMedia.SelectedItem as DataRowView;
                 // With no media row, or a media LENGTH of "0", the run counts as having no drawing
                 // area. Only then are seals drawn into the drawing before each layout is printed.
                 bool isZero = (drMedia == null || drMedia["LENGTH"].ToString() == "0");//无图面积
-                string[] selectSealIDs = CadUtility.GetCheckedSealids(ikf);// 需要打印的图章ID集合
+                string[] selectSealIDs = CadUtility.GetCheckedSealids(gbMedia);// 需要打印的图章ID集合
                 // A missing seal selection blocks the run only when seal choices are shown and
                 // items are selected. A configuration value of
                 // DISABLE_OUTPUT_SEALRECORD_NOISSUE_YES lets the run continue without a seal.
-                if (ikf.Visible && ikf.Controls.Count > 0 && ifr != null && GetSelectItemCount() > 0 && selectSealIDs.Length == 0)
+                if (gbMedia.Visible && gbMedia.Controls.Count > 0 && IsSealExisted != null && GetValidItems() > 0 && selectSealIDs.Length == 0)
                 {
                     //根据配置决定是否提示
                     string sealNoIssueConfig = BIMConfig.GetBIMValue(BIMConfig.DISABLE_OUTPUT_SEALRECORD_NOISSUE);
@@ -69,7 +69,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 //要打印的数据为空但是为PDF签章方式时仍然显示打印结果
                 if (igp.Tables[0].Rows.Count == 0 && BIMHelper.IsPdfSignType)
                 {
-                    this.ShowPrintResult(selectSealIDs, igb.Clone(), igc.Clone(), isZero);
+                    this.ShowPrintResult(selectSealIDs, m_currMaxData.Clone(), m_currDefinitionData.Clone(), isZero);
                     return;
                 }
                 if (igp.Tables[0].Rows.Count == 0)
@@ -82,27 +82,27 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 int index = -1;
                 // Each specialty column is checked in turn. On the first empty or unmatched value,
                 // focus moves to the matching picker and the offending row is selected.
-                if (this.FindZy(igp, "specialtyname", out index))
+                if (this.FindFirstEmptyRow(igp, "specialtyname", out index))
                 {
                     BIMHelper.ShowMessage(Resources.Strings.SpecialtyNameIsEmpty);
-                    this.iir.Focus();
-                    this.SetRowSelect(index);
+                    this.comboBoxDeviceName.Focus();
+                    this.SelectGridRow(index);
                     return;
                 }
 
-                if (this.FindZy(igp, "specialtyname2", out index))
+                if (this.FindFirstEmptyRow(igp, "specialtyname2", out index))
                 {
                     BIMHelper.ShowMessage(Resources.Strings.SpecialtyName2IsEmpty);
-                    this.iiu.Focus();
-                    this.SetRowSelect(index);
+                    this.comboBoxMedia.Focus();
+                    this.SelectGridRow(index);
                     return;
                 }
 
-                if (this.FindZy(igp, "specialtyname3", out index))
+                if (this.FindFirstEmptyRow(igp, "specialtyname3", out index))
                 {
                     BIMHelper.ShowMessage(Resources.Strings.SpecialtyName3IsEmpty);
-                    this.iiv.Focus();
-                    this.SetRowSelect(index);
+                    this.comboBoxPlotStyleTable.Focus();
+                    this.SelectGridRow(index);
                     return;
                 }
 
@@ -119,7 +119,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 }
 
                 //不允许重复的右下角的名称如果有重复的则提示出来不进行打印处理
-                this.igq.Clear();
+                this.dwgPrintCounts.Clear();
                 List<string> notRepeatPlotNames = new List<string>();
                 List<string> notRepeatFileNos = new List<string>();
                 List<string> repeatFileNos = new List<string>();
@@ -144,7 +144,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                     // first and report them together.
                     if (!BIMConfig.CreateDwgDirCheckRepetition)
                     {
-                        string plotName = this.MakeFilePlotName(r, null);
+                        string plotName = this.GeneratePltFileName(r, null);
                         if (notRepeatPlotNames.Contains(plotName))
                         {
                             BIMHelper.ShowMessage("力诺项目图面名称配置后重复！" + plotName + "！请先删除后再重新打印！");
@@ -216,13 +216,13 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                         string zyName = r["zhuanYeName"].ToString().ToLower().Trim();
                         if (!string.IsNullOrEmpty(zyName))
                         {
-                            if (this.igq.ContainsKey(zyName))
+                            if (this.dwgPrintCounts.ContainsKey(zyName))
                             {
-                                this.igq[zyName] += 1;
+                                this.dwgPrintCounts[zyName] += 1;
                             }
                             else
                             {
-                                this.igq[zyName] = 1;
+                                this.dwgPrintCounts[zyName] = 1;
                             }
                         }
                     }
@@ -260,7 +260,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 // above, because every row produces a print file name.
                 foreach (System.Data.DataRow r in igp.Tables[0].Rows)
                 {
-                    string plotName = this.MakeFilePlotName(r, null);
+                    string plotName = this.GeneratePltFileName(r, null);
                     if (givenPlotNames.Contains(plotName))
                     {
                         BIMHelper.ShowMessage("重复的打印图名,请使用迪威科技-批量自动编号或者核查队-重新编号指令,对重复的图纸图名/图号重新编号!<br/>" + plotName + "！");
@@ -269,12 +269,12 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                     givenPlotNames.Add(plotName);
                 }
 
-                if (!this.CheckWWGL()) return;
+                if (!this.Check_PrintRight()) return;
 
-                if (this.ijg.Checked && string.IsNullOrEmpty(this.iip.Text))
+                if (this.ijg.Checked && string.IsNullOrEmpty(this.tbBrowsePath.Text))
                 {
                     BIMHelper.ShowMessage("请先选择要生成的TXT文件路径。");
-                    this.iip.Focus();
+                    this.tbBrowsePath.Focus();
                     return;
                 }
 
@@ -314,7 +314,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                         DataSet sealValues = null;
                         this.igk = null;
                         this.igl = false;
-                        DataSet printedSet = this.igb.Clone();
+                        DataSet printedSet = this.m_currMaxData.Clone();
                         List<string> printFiles = new List<string>();
                         int fileIndex = -1;
                         bool sealFramesCreated = false;
@@ -357,11 +357,11 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                             DwgHelper.SetLayersLocked(file, lockedLayers[file], false);
                             int startIndex = 0;
                             int frameCount = 0;
-                            this.GetFrameRange(file, fileSet, out startIndex, out frameCount);
+                            this.GetPaperInfo(file, fileSet, out startIndex, out frameCount);
                             // The file index only grows for files that have rows. Skipped files do
                             // not take an index in seal-frame creation.
                             fileIndex++;
-                            System.Data.DataRow[] frameRows = this.GetSealFrameRows(fileSet);
+                            System.Data.DataRow[] frameRows = this.GetCheckedItems(fileSet);
                             if (frameRows == null || frameRows.Length == 0)
                             {
                                 printFiles.Add(file);
@@ -369,7 +369,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                             else
                             {
                                 bool cancelled = false;
-                                bool overwrite = this.IsOverwriteSeals();
+                                bool overwrite = this.LoadLayoutIsNeed();
                                 System.Data.DataRow[] fileSealRows = this.GetFileSealRows(file);
                                 // The layer comes from the first matching file seal row. When
                                 // there is none, or its layer is blank, the form's default stamp
@@ -380,7 +380,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                                     stampLayer = this.ihb;
                                 }
                                 string firstLayoutName = fileSet.Tables[0].Rows[0]["LayoutName"].ToString();
-                                bool created = this.CreateSealFrames(file, fileSet, firstLayoutName, fileIndex, startIndex, frameCount, overwrite, stampLayer, ref cancelled);
+                                bool created = this.OpenOneLayerDwg(file, fileSet, firstLayoutName, fileIndex, startIndex, frameCount, overwrite, stampLayer, ref cancelled);
                                 // When the user cancels seal-frame creation, the whole run stops
                                 // before anything is printed. Files that were already opened keep
                                 // their unlocked layers.
@@ -401,9 +401,9 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                         {
                             DataSet reloadedSet = null;
                             Log.Write2(this.Text + "：重新读取印章数据");
-                            this.ige = this.igc == null ? null : this.igc.Copy();
-                            this.igd = this.igb == null ? null : this.igb.Copy();
-                            this.ReloadSealPoints(fileDataSets, null, null, null, "Print", ref reloadedSet, ref this.igc);
+                            this.ige = this.m_currDefinitionData == null ? null : this.m_currDefinitionData.Copy();
+                            this.igd = this.m_currMaxData == null ? null : this.m_currMaxData.Copy();
+                            this.GetMaxAndDefinitionStatus(fileDataSets, null, null, null, "Print", ref reloadedSet, ref this.m_currDefinitionData);
                         }
                         //逐个图纸打印
                         foreach (string file in printFiles)
@@ -423,7 +423,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                                     {
                                         int startIndex = 0;
                                         int frameCount = 0;
-                                        this.GetFrameRange(file, fileSet, out startIndex, out frameCount);
+                                        this.GetPaperInfo(file, fileSet, out startIndex, out frameCount);
                                         int layoutIndex = -1;
                                         foreach (string layoutName in layoutNames)
                                         {
@@ -445,7 +445,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                                                     Log.Write2(this.Text + "：保存当前视图");
                                                     CadUtility.SaveCurrentView(file);
                                                     Log.Write2(this.Text + "：开始分解图块,共" + rows.Length.ToString() + "张");
-                                                    string blockDir = this.iip.Text;
+                                                    string blockDir = this.tbBrowsePath.Text;
                                                     using (Progress progress = new Progress(rows.Length, "正在分解图块..."))
                                                     {
                                                         for (int i = 0; i < rows.Length; i++)
@@ -454,7 +454,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                                                             string blockFile = null;
                                                             System.Data.DataRow row = rows[i];
                                                             Log.Write2(this.Text + "：分解第" + (i + 1).ToString() + "张,图号：" + row["drawingno"].ToString() + ",图名：" + row["oldPlotName"].ToString());
-                                                            BIMHelper.SplitBlock(file, blockDir, row, this.igc, out blockFile);
+                                                            BIMHelper.SplitBlock(file, blockDir, row, this.m_currDefinitionData, out blockFile);
                                                             // The output file of each block is written back onto
                                                             // its row, so the merged result set carries it.
                                                             row["BlockFile"] = blockFile;
@@ -477,7 +477,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                                                 {
                                                     Log.Write2(this.Text + "：生成印章数据");
                                                     string error = null;
-                                                    sealValues = this.CreateSealValues(file, isZero, startIndex, frameCount, skipPlotLayerName, fileSet, selectSealIDs, out sealLayer, out error);
+                                                    sealValues = this.BuildSignedPrintSet(file, isZero, startIndex, frameCount, skipPlotLayerName, fileSet, selectSealIDs, out sealLayer, out error);
                                                     if (!string.IsNullOrEmpty(error))
                                                     {
                                                         BIMHelper.ShowMessage(error);
@@ -491,7 +491,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                                                 {
                                                     return;
                                                 }
-                                                DataSet layoutSeals = this.FilterSealValues(rows, sealValues);
+                                                DataSet layoutSeals = this.GetSaveAsDataSet(rows, sealValues);
                                                 CadUtility.DoBeforePrint(file, signLayer, layoutSeals, fileSet);
                                             }
                                             if (BIMHelper.ShowSignValueLayerAlways)
@@ -508,19 +508,19 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                                                 // Progress is updated before the checks, so rows
                                                 // that CanPrintRow rejects still advance the
                                                 // progress display.
-                                                this.CheckProess(rows.Length, i);
+                                                this.SetPercent(rows.Length, i);
                                                 ArxAcDbLayout layout = null;
                                                 PlotSettingsEx plotSettings = null;
                                                 Log.Write2(this.Text + "：读取打印设置");
                                                 // Settings are read again for each row, because
                                                 // printing the previous row may have changed the
                                                 // current layout settings.
-                                                this.GetCurrentLayoutSettings(file, out layout, out plotSettings);
+                                                this.GetLayoutPlotSettings(file, out layout, out plotSettings);
                                                 Log.Write2(this.Text + "：检查打印项");
-                                                if (this.CanPrintRow(doc, row, layout, plotSettings))
+                                                if (this.ValidInitPlotSetting(doc, row, layout, plotSettings))
                                                 {
                                                     Log.Write2(this.Text + "：打印第" + (i + 1).ToString() + "张,图号：" + row["drawingno"].ToString() + ",图名：" + row["oldPlotName"].ToString());
-                                                    this.PrintRow(isZero, row, i, false, sealLayer, doc, layout, plotSettings);
+                                                    this.PlotAndSaveDwgPdf(isZero, row, i, false, sealLayer, doc, layout, plotSettings);
                                                 }
                                             }
                                         }
@@ -588,7 +588,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             }
             finally
             {
-                this.ihk.Enabled = true;
+                this.btnPrint.Enabled = true;
             }
         }
 
@@ -603,7 +603,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             string fileName = System.IO.Path.GetFileName(file);
             // Only rows of kind "File" for the same file name are matched, ignoring case, and only
             // rows with a non-empty layer are returned. The result may be empty but is never null.
-            foreach (System.Data.DataRow dr in this.igc.Tables[0].Rows)
+            foreach (System.Data.DataRow dr in this.m_currDefinitionData.Tables[0].Rows)
             {
                 if (dr["DataKind"].ToString().Equals("File", StringComparison.OrdinalIgnoreCase)
                     && dr["FileName"].ToString().Equals(fileName, StringComparison.OrdinalIgnoreCase)
@@ -627,10 +627,10 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             this.PrintParams[PrintDoc.PRINT] = true;
             this.PrintParams[PrintDoc.PRINTINFO] = null;
             this.PrintParams["SealIds"] = sealIds;
-            this.PrintParams["PrintSpecialty"] = this.iir.Text;
+            this.PrintParams["PrintSpecialty"] = this.comboBoxDeviceName.Text;
             this.PrintParams["ValueLog"] = valueLog;
             this.PrintParams["SealPoints"] = sealds;
-            this.PrintParams["AllSealPoints"] = this.igc;
+            this.PrintParams["AllSealPoints"] = this.m_currDefinitionData;
             // WBlock is recorded as on only when its box is checked and is either visible or the
             // DWG print dialog is not used, so a hidden checked box does not count.
             this.PrintParams["WBlock"] = (this.cbWBlock.Visible || !BIMHelper.ShowDwgPrintDialog) && this.cbWBlock.Checked;
@@ -655,9 +655,9 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             // Empty value-log and seal-point sets are created and stored as the form's current
             // data before the result is shown, so later reads see empty sets rather than old ones.
             CadUtility.CreateEmptyDrawingSet(true, ref dsValueLog, ref dsSealds);
-            this.ShowCheckAreas(dsValueLog);
-            this.igc = dsSealds;
-            this.igb = dsValueLog;
+            this.SetDefaultFilterRowFilter(dsValueLog);
+            this.m_currDefinitionData = dsSealds;
+            this.m_currMaxData = dsValueLog;
             this.ShowPrintResult(null, dsValueLog, dsSealds, false);
         }
     }

@@ -32,7 +32,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         {
             // Clone copies only the schema, so the returned set starts empty and receives just the
             // rows that pass the filter below.
-            DataSet dsClone = igb.Clone();
+            DataSet dsClone = m_currMaxData.Clone();
             try
             {
                 // While igo is set, dgvWaitPrintDwg_CurrentCellChanged returns at once; changing
@@ -40,18 +40,18 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 // the flag each move would reload plot settings.
                 igo = true;
                 //按照Order
-                igb.Tables[0].DefaultView.Sort = "Order";
+                m_currMaxData.Tables[0].DefaultView.Sort = "Order";
                 //如果有InnerOrder字段，则加到排序中
-                if (igb.Tables[0].Columns.Contains("InnerOrder"))
+                if (m_currMaxData.Tables[0].Columns.Contains("InnerOrder"))
                 {
                     // InnerOrder only breaks ties within the same Order value, so rows that share
                     // an Order keep a stable sub-order.
-                    igb.Tables[0].DefaultView.Sort = igb.Tables[0].DefaultView.Sort + ",InnerOrder";
+                    m_currMaxData.Tables[0].DefaultView.Sort = m_currMaxData.Tables[0].DefaultView.Sort + ",InnerOrder";
                 }
 
                 // Iterating the DefaultView rather than Rows makes the imported rows follow the
                 // sort order set above.
-                foreach (DataRowView drv in igb.Tables[0].DefaultView)
+                foreach (DataRowView drv in m_currMaxData.Tables[0].DefaultView)
                 {
                     //如果是打印项，并且图纸页属于当前布局下的图纸页
                     if (Convert.ToBoolean(drv["Print"]) && printSpaces.Contains(drv["LayoutName"].ToString()))
@@ -62,7 +62,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                         if (string.IsNullOrEmpty(layoutName))
                         {
                             // ImportRow copies the row's values and state into the clone, so later
-                            // edits to the returned rows do not touch igb.
+                            // edits to the returned rows do not touch m_currMaxData.
                             dsClone.Tables[0].ImportRow(drv.Row);
                         }
                         else if (drv["LayoutName"].ToString().Equals(layoutName, StringComparison.OrdinalIgnoreCase))
@@ -88,13 +88,13 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         /// <param name="value"></param>
         private void SetPercent(int max, int value)
         {
-            ihi.Maximum = max;
+            progressBar.Maximum = max;
             // value is a zero-based index shown one-based. For max 10 and value 0 the bar shows 1
             // and the label says sheet 1 of 10. value must be below max, or setting Value throws
             // because it exceeds Maximum.
-            ihi.Value = value + 1;
-            ihi.Refresh();
-            ihj.Text = string.Format("正在打印共{0}张图纸中的第{1}张图纸...", max, value + 1);
+            progressBar.Value = value + 1;
+            progressBar.Refresh();
+            lbProgress.Text = string.Format("正在打印共{0}张图纸中的第{1}张图纸...", max, value + 1);
         }
 
         /// <summary>
@@ -112,16 +112,16 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             PlotEngine engine = null;
             try
             {
-                string printPath = iip.Text;
+                string printPath = tbBrowsePath.Text;
                 // Background plotting is switched off so the plot finishes before Plot returns,
                 // and savePath and the file are final when they are read afterwards.
                 Autodesk.AutoCAD.ApplicationServices.Application.SetSystemVariable("BACKGROUNDPLOT", 0);
                 //打印引擎
                 engine = PlotFactory.CreatePublishEngine();
-                string savePath = Path.Combine(printPath, GetPlotFileName(drv, selectedLayoutName));
+                string savePath = Path.Combine(printPath, GeneratePltFileName(drv, selectedLayoutName));
                 // savePath is passed by ref and may come back changed, so the path stored below is
                 // the one PlotTools actually reports.
-                PlotTools.Plot(doc, engine, layout, plotSettings, ref savePath, (int)ije.Value, false, true, plotSettings.IsPlotToFile);
+                PlotTools.Plot(doc, engine, layout, plotSettings, ref savePath, (int)nudCopies.Value, false, true, plotSettings.IsPlotToFile);
                 if (!isUseTempFile)
                 {
                     // With a temporary file the row keeps its earlier PrintPdfPath, so the results
@@ -345,7 +345,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             try
             {
                 string printConfigPath = Preferences.Files.PrinterConfigPath;
-                string filePath = Path.Combine(printConfigPath, iir.Text);
+                string filePath = Path.Combine(printConfigPath, comboBoxDeviceName.Text);
                 string exePath = Path.Combine(CadApp.CadPath, "PrintsFileConvertor");
                 Process.Start(exePath, filePath);
             }
@@ -365,7 +365,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             try
             {
                 string printStyleSheetPath = Preferences.Files.PrinterStyleSheetPath;
-                string filePath = Path.Combine(printStyleSheetPath, iiv.Text);
+                string filePath = Path.Combine(printStyleSheetPath, comboBoxPlotStyleTable.Text);
                 string exePath = Path.Combine(CadApp.CadPath, "PrintsFileConvertor");
                 Process.Start(exePath, filePath);
             }
@@ -410,7 +410,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 CadUtility.SelectBlockRefsContinuity(null, ref blockId);
                 if (blockId != null)
                 {
-                    DwgFilesSelected(blockId, null, CadUtility.GetCurrentDwgPath());
+                    AddData(blockId, null, CadUtility.GetCurrentDwgPath());
                 }
             }
             catch { }
@@ -418,7 +418,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             {
                 // The finally block always resets the mode and shows the form again, even when
                 // selection throws. The exception itself is swallowed.
-                iil.Checked = false;
+                cbxAlignOfEng.Checked = false;
                 ResetPrintMode();
                 this.Show();
                 this.Activate();
@@ -432,11 +432,11 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         /// <param name="e"></param>
         private void chkOnlyPrintCheckedLayerEntity_Click(object sender, System.EventArgs e)
         {
-            if (igb == null)
+            if (m_currMaxData == null)
             {
                 return;
             }
-            System.Data.DataTable dt = igb.Tables[0];
+            System.Data.DataTable dt = m_currMaxData.Tables[0];
             if (dt.Rows.Count == 0)
             {
                 return;//页面为空
@@ -457,7 +457,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 }
                 catch { return; }
                 blockIds.Add(blkId);
-                DwgFilesSelected(blockIds, null, CadUtility.GetCurrentDwgPath());
+                AddData(blockIds, null, CadUtility.GetCurrentDwgPath());
                 ResetPrintMode();
             }
             finally
@@ -487,7 +487,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 if (form.DialogResult == DialogResult.OK)//仅打印图层
                 {
                     List<string> checkedLayerNames = form.CheckedLayers;
-                    DwgFilesSelected(null, checkedLayerNames, dwgPath);
+                    AddData(null, checkedLayerNames, dwgPath);
                     ResetPrintMode();
                 }
             }
@@ -503,12 +503,12 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             ija.Enabled = iii.Checked;
             iiz.Enabled = iih.Checked;
             // The server-model options can be used only while iij is checked. Choosing either
-            // local output mode also clears iil.
+            // local output mode also clears cbxAlignOfEng.
             iik.Enabled = iij.Checked;
-            iil.Enabled = iij.Checked;
+            cbxAlignOfEng.Enabled = iij.Checked;
             if (iii.Checked || iih.Checked)
             {
-                iil.Checked = false;
+                cbxAlignOfEng.Checked = false;
             }
         }
 
@@ -543,9 +543,9 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         /// <param name="e"></param>
         private void dgvWaitPrintDwg_SelectionChanged(object sender, EventArgs e)
         {
-            if (ihg.SelectedRows.Count > 0)
+            if (dgvDwgs.SelectedRows.Count > 0)
             {
-                DataRowView drv = ihg.SelectedRows[0].DataBoundItem as DataRowView;
+                DataRowView drv = dgvDwgs.SelectedRows[0].DataBoundItem as DataRowView;
                 Point3d minPos = new Point3d(drv["PlotWindowAreaMin"] as double[]);
                 Point3d maxPos = new Point3d(drv["PlotWindowAreaMax"] as double[]);
                 CadUtility.ZoomWindow(minPos, maxPos);
@@ -565,17 +565,17 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             {
                 return;
             }
-            ValidRecordPrint(ihg.CurrentRow, false);
+            ValidRecordPrint(dgvDwgs.CurrentRow, false);
             // With several rows selected, every selected row is marked for printing, not only the
             // current one.
-            if (ihg.SelectedRows.Count > 1)
+            if (dgvDwgs.SelectedRows.Count > 1)
             {
-                foreach (DataGridViewRow dgvRow in ihg.SelectedRows)
+                foreach (DataGridViewRow dgvRow in dgvDwgs.SelectedRows)
                 {
                     DataRowView drv = dgvRow.DataBoundItem as DataRowView;
                     drv.Row["Print"] = true;
                 }
-                ihg.RefreshEdit();
+                dgvDwgs.RefreshEdit();
             }
         }
 
@@ -599,7 +599,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 {
                     try
                     {
-                        // ifs is cleared while the controls are filled from iga, so their change
+                        // ifs is cleared while the controls are filled from plotSettings, so their change
                         // handlers can tell that the change was not made by the user. It is
                         // restored in finally only if it was set on entry.
                         if (oldValue)
@@ -607,12 +607,12 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                             ifs = false;
                         }
                         //赋值输入框
-                        InitPlotSetting(drv.Row, iga, isShowPageSet);
-                        iir.SelectedItem = iga.PlotConfigurationName;
-                        iiu.SelectedItem = iga.LocalMediaName;
-                        iiv.SelectedItem = iga.CurrentStyleSheet;
-                        ihy.Checked = iga.PlotHorizontal;
-                        ihz.Checked = !iga.PlotHorizontal;
+                        InitPlotSetting(drv.Row, plotSettings, isShowPageSet);
+                        comboBoxDeviceName.SelectedItem = plotSettings.PlotConfigurationName;
+                        comboBoxMedia.SelectedItem = plotSettings.LocalMediaName;
+                        comboBoxPlotStyleTable.SelectedItem = plotSettings.CurrentStyleSheet;
+                        rbLandscape.Checked = plotSettings.PlotHorizontal;
+                        rbPortrait.Checked = !plotSettings.PlotHorizontal;
                     }
                     finally
                     {
@@ -649,7 +649,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             {
                 // DwgFilePaths must hold at least one entry, because index 0 is read whenever the
                 // title check fails.
-                return this.Text.Contains("获取施工图纸并打印") || igi.IsWorkAreaFile(DwgFilePaths[0]);
+                return this.Text.Contains("获取施工图纸并打印") || bimPanel.IsWorkAreaFile(DwgFilePaths[0]);
             }
         }
 
@@ -662,7 +662,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             try
             {
                 InitDesignTask();
-                ike.Visible = false;
+                panControlSettingSOP.Visible = false;
                 ikd.Visible = false;
                 if (ifp == "PrintFromServerModel")
                 {
@@ -673,8 +673,8 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                     {
                         if (!string.IsNullOrEmpty(BatchDwgPrint_SOPDataID) && DataService.ExistsOtherTaskModel)
                         {
-                            BIMHelper.InitSOPVGrid(BatchDwgPrint_SOPDataID, RootCatalogID, ike, taskId, false, BatchDwgPrint_NodeType, BatchDwgPrint_SopChecked == "true", BatchDwgPrint_DataID);
-                            ikd.Visible = ike.Visible;
+                            BIMHelper.InitSOPVGrid(BatchDwgPrint_SOPDataID, RootCatalogID, panControlSettingSOP, taskId, false, BatchDwgPrint_NodeType, BatchDwgPrint_SopChecked == "true", BatchDwgPrint_DataID);
+                            ikd.Visible = panControlSettingSOP.Visible;
                         }
                     }
                 }
@@ -709,7 +709,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             //初始化组件显示
             ijr.Dock = DockStyle.Fill;
             ijr.Show();
-            ijx.Focus();
+            treeView.Focus();
         }
 
         /// <summary>
@@ -722,7 +722,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             //初始化组件显示
             ijq.Dock = DockStyle.Fill;
             ijq.Show();
-            ihk.Focus();
+            btnPrint.Focus();
         }
 
         /// <summary>
@@ -754,8 +754,8 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             this.Refresh();
             //执行逻辑
             AssemblyPanels();
-            ilb.Hide();
-            ike.Height = 280;
+            btnCreateWFInstance.Hide();
+            panControlSettingSOP.Height = 280;
             //初始化组件显示
             ijp.Dock = DockStyle.Fill;
             ijp.Show();
@@ -807,14 +807,14 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 }
             }
 
-            // Nodes in igw become extra rows with TaskID -1 and Order 0, so they sort ahead of the
+            // Nodes in m_listDWG become extra rows with TaskID -1 and Order 0, so they sort ahead of the
             // plotted sheets.
-            if (igw != null)
+            if (m_listDWG != null)
             {
-                foreach (TreeNode node in igw)
+                foreach (TreeNode node in m_listDWG)
                 {
                     BIMDesignPanel.DesignNodeTag tag = node.Tag as BIMDesignPanel.DesignNodeTag;
-                    string filePath = igi.GetFilePath(node);
+                    string filePath = bimPanel.GetFilePath(node);
                     FileInfo dwg = new FileInfo(filePath);
                     DataRow dr = dsClone.Tables[0].NewRow();
                     dr["TaskID"] = -1;
@@ -855,19 +855,19 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 register["PrintStatus"] = string.Empty;
             }
             dsClone.Tables[0].DefaultView.Sort = "Order";
-            iju.AutoGenerateColumns = false;
-            iju.DataSource = dsClone.Tables[0].DefaultView;
+            gvFiles.AutoGenerateColumns = false;
+            gvFiles.DataSource = dsClone.Tables[0].DefaultView;
             Refresh();
             string registerDataID = BIMConfig.GetBIMValue("PrintDataID");
             // Follow-up work items are looked up only for server-model printing with at least one
-            // row, and only when the PrintDataID setting is not "Hide". The ilb panel is shown
+            // row, and only when the PrintDataID setting is not "Hide". The btnCreateWFInstance panel is shown
             // only if any are returned.
             if (ifp == "PrintFromServerModel" && dsClone.Tables[0].DefaultView.Count > 0 && !string.Equals(registerDataID, "Hide"))
             {
                 igs = DataUtility.GetStartWorkItemFlows(GetDataID());
                 if (igs != null && igs.Tables[0].Rows.Count > 0)
                 {
-                    ilb.Show();
+                    btnCreateWFInstance.Show();
                 }
             }
             ijy.Focus();

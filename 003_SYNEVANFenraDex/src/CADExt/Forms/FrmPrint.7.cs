@@ -23,11 +23,11 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         /// </summary>
         private void btnShowPrintSetting_Click(object sender, EventArgs e)
         {
-            BIMHelper.GetCheckedFiles(tvFiles, null, ref m_Nodes);
+            BIMHelper.GetCheckedFiles(treeView, null, ref m_Nodes);
             if (m_Nodes.Count == 0)
             {
                 BIMHelper.ShowMessage("您还没有选择要打印的文件！");
-                tvFiles.Focus();
+                treeView.Focus();
                 return;
             }
 
@@ -41,7 +41,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                     foreach (TreeNode node in m_Nodes)
                     {
                         progress.Next();
-                        string fp = m_DesignPanel.GetFilePath(node);
+                        string fp = bimPanel.GetFilePath(node);
                         // Runs for each selected file in local disk mode, before the version check
                         // and before the path is queued.
                         CadUtility.CheckAndCloseEPFile(fp);
@@ -53,7 +53,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                         {
                             if (BIMHelper.IsDWGFile(node.Text))
                             {
-                                m_LoadedFiles[fp] = node;
+                                nameNodes[fp] = node;
                                 dwgfilepaths.Add(fp);
                             }
                             else
@@ -68,10 +68,10 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             {
                 foreach (TreeNode node in m_Nodes)
                 {
-                    string fp = m_DesignPanel.GetFilePath(node);
+                    string fp = bimPanel.GetFilePath(node);
                     if (BIMHelper.IsDWGFile(node.Text))
                     {
-                        m_LoadedFiles[fp] = node;
+                        nameNodes[fp] = node;
                         dwgfilepaths.Add(fp);
                     }
                     else
@@ -89,10 +89,10 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 {
                     foreach (var node in nodes)
                     {
-                        string fp = m_DesignPanel.GetFilePath(node);
+                        string fp = bimPanel.GetFilePath(node);
                         if (BIMHelper.IsDWGFile(node.Text))
                         {
-                            m_LoadedFiles[fp] = node;
+                            nameNodes[fp] = node;
                             dwgfilepaths.Add(fp);
                         }
                         else
@@ -185,7 +185,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
 
 
 
-                BatchPrint(continuityBlock, null, null);
+                AddData(continuityBlock, null, null);
                 ShowPrintSetting(true);
             }
             finally
@@ -308,11 +308,11 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 //加入图号分类码
                 PrintParams["SheetClassCode"] = BIMHelper.GetSheetClassCode(panControlSettingSOP);
                 PrintParams["Text"] = Text;
-                if (OnBatchDwgPrint != null)
+                if (AfterPrint != null)
                 {
                     // The subscriber reads PrintParams during this call, so every entry must be
                     // filled in beforehand.
-                    OnBatchDwgPrint(this, EventArgs.Empty); //执行赋值给事件处理程序的方法
+                    AfterPrint(this, EventArgs.Empty); //执行赋值给事件处理程序的方法
                 }
                 DialogResult = DialogResult.OK;
                 Close();
@@ -329,6 +329,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         {
             Close();
         }
+#if false // 与 FrmPrint.6.cs 的 ShowSelectFiles() 重复，保留 .6 的公开版本
         /// <summary>
         /// 显示选择文件界面
         /// </summary>
@@ -341,6 +342,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             gbPreview.Height = panPrintSetting.Height + gbPreview.Height + 6;
             rbSelectFile.Checked = true;
         }
+#endif
 
         private void ProcessSOPData(DataSet ds)
         {
@@ -376,11 +378,11 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             // Index 0 and any other index show the latest revisions. Index 1 shows all catalog
             // types except '2' and '3'. Index 2 shows older revisions of catalog type '4'.
             m_Filter = "LATEST_R=1";
-            if (cbo.SelectedIndex == 1)
+            if (cbxFilter.SelectedIndex == 1)
             {
                 m_Filter = "CATALOG_TYPE NOT IN('2','3')";
             }
-            else if (cbo.SelectedIndex == 2)
+            else if (cbxFilter.SelectedIndex == 2)
             {
                 m_Filter = "CATALOG_TYPE='4' and LATEST_R <> 1";
             }

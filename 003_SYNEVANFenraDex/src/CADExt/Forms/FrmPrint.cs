@@ -10,7 +10,6 @@ using SYNEVAN.FenraDex.Forms;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Runtime;
 using SYNEVAN.FenraDex.CADExt.Forms.Plots;
-using SYNEVAN.FenraDex.CADExt.BIM;
 using Brushes = System.Drawing.Brushes;
 using Point = System.Drawing.Point;
 using Pens = System.Drawing.Pens;
@@ -55,6 +54,38 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         List<TreeNode> treeNodeStack = new List<TreeNode>();
         DataRow signatureMenuDataRow = null;
         string catalogSpecName;
+
+        // 打印数据：图框记录（表格数据源）与印章定义
+        DataSet m_currMaxData;
+        DataSet m_currDefinitionData;
+        SYNEVAN.FenraDex.CADExt.Forms.Plots.PlotSettingsEx m_maxInfoDrTable;
+        DataSet IsSealExisted;
+        DataSet igp;
+        DataSet igs;
+        DataSet igd;
+        DataSet ige;
+        DataRow iha;
+        string ihb;
+        string igk;
+        string ifp;
+        bool ifs = true;
+        bool igl;
+        bool ign;
+        bool igo;
+        bool igr;
+        string m_defaultViewRowFilter;
+        string m_isPrintToSketch;
+
+        // 选择文件
+        List<TreeNode> m_Nodes = new List<TreeNode>();
+        List<TreeNode> m_listDWG;
+        bool m_Printed;
+        string m_Filter;
+        DataSet m_dsVersions;
+        DataSet m_dsWfInstance;
+        DataSet m_dsFileOwners;
+        DataSet m_dsAudit;
+        Dictionary<string, int> m_dicFileOwners = new Dictionary<string, int>();
 
         private System.ComponentModel.IContainer components;
         private Panel panelMain;
@@ -177,6 +208,23 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         private DataGridViewTextBoxColumn colSelPath;
         private DataGridViewTextBoxColumn colSelDataID;
         private DataGridViewTextBoxColumn colSelID;
+
+        #endregion
+
+        #region Constructors
+
+        public FrmPrint()
+        {
+            InitializeComponent();
+            frmPrint = this;
+            bimPanel = BIMDesignPanel.Instance;
+            dwgPrintCounts = new Dictionary<string, int>();
+        }
+
+        public FrmPrint(CadApp cadApp)
+            : this()
+        {
+        }
 
         #endregion
 
@@ -489,7 +537,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                         // A node with a file row starts printing straight away during load, and
                         // preview is then hidden.
                         if (tag.FileDataRow != null) {
-                            btnPrint_Click(this.btnPrint, e);
+                            btOk_Click(this.btnPrint, e);
                             this.btnPreview.Hide();
                         }
                     }
@@ -513,10 +561,10 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
 
                     // The handler is attached here rather than at design time, so it does not fire
                     // while settings load. It is not removed in UnregEvents.
-                    this.cbxAlignOfEng.CheckedChanged += new EventHandler(cbxAlignOfEng_CheckedChanged);
+                    this.cbxAlignOfEng.CheckedChanged += new EventHandler(cbxShowDwgOnly_CheckedChanged);
 
                     // Handles are passed through, and both filter arguments are null.
-                    LoadPrintDesigns(this.BlockRefHandles, null, null);
+                    AddData(this.BlockRefHandles, null, null);
                     
                     // Preset file paths mark the batch as already printed.
                     if (hasDwgFilePaths)
@@ -550,8 +598,8 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 // plotSettings, and before the options and designs load.
                 GetCurrentLayout();
                 LoadLayout();
-                InitPrintOptions();
-                bool loaded = LoadPrintDesigns(null, null, null);
+                LoadPrefenverens();
+                bool loaded = AddData(null, null, null);
                 hasPrinted = true;
                 if (loaded)
                 {
@@ -572,28 +620,28 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         /// </summary>
         void UnregEvents()
         {
-            this.comboBoxDeviceName.SelectedIndexChanged -= this.comboBoxSomeSetting_SelectedIndexChanged;
-            this.comboBoxMedia.SelectedIndexChanged -= this.comboBoxSomeSetting_SelectedIndexChanged;
-            this.comboBoxPlotStyleTable.SelectedIndexChanged -= this.comboBoxSomeSetting_SelectedIndexChanged;
-            this.cbxPrintScale.SelectedIndexChanged -= this.comboBoxSomeSetting_SelectedIndexChanged;
+            this.comboBoxDeviceName.SelectedIndexChanged -= this.PrintOption_Changed;
+            this.comboBoxMedia.SelectedIndexChanged -= this.PrintOption_Changed;
+            this.comboBoxPlotStyleTable.SelectedIndexChanged -= this.PrintOption_Changed;
+            this.cbxPrintScale.SelectedIndexChanged -= this.PrintOption_Changed;
 
 
-            this.tbUserScale.TextChanged -= this.comboBoxSomeSetting_SelectedIndexChanged;
-            this.tbPageScale.TextChanged -= this.comboBoxSomeSetting_SelectedIndexChanged;
-            this.cbIsFixRegenLines.CheckedChanged -= this.comboBoxSomeSetting_SelectedIndexChanged;
+            this.tbUserScale.TextChanged -= this.PrintOption_Changed;
+            this.tbPageScale.TextChanged -= this.PrintOption_Changed;
+            this.cbIsFixRegenLines.CheckedChanged -= this.PrintOption_Changed;
 
 
-            this.cbPlotWithLwt.CheckedChanged -= this.comboBoxSomeSetting_SelectedIndexChanged;
-            this.cbIsPlotObjAdd.CheckedChanged -= this.comboBoxSomeSetting_SelectedIndexChanged;
+            this.cbPlotWithLwt.CheckedChanged -= this.PrintOption_Changed;
+            this.cbIsPlotObjAdd.CheckedChanged -= this.PrintOption_Changed;
 
-            this.rbPlotCanPageSize.CheckedChanged -= this.comboBoxSomeSetting_SelectedIndexChanged;
-            this.rbPlotPaperTrim.CheckedChanged -= this.comboBoxSomeSetting_SelectedIndexChanged;
-            this.cbCanFit.CheckedChanged -= this.comboBoxSomeSetting_SelectedIndexChanged;
+            this.rbPlotCanPageSize.CheckedChanged -= this.PrintOption_Changed;
+            this.rbPlotPaperTrim.CheckedChanged -= this.PrintOption_Changed;
+            this.cbCanFit.CheckedChanged -= this.PrintOption_Changed;
 
 
-            this.cbPlotRotation.SelectedIndexChanged -= this.comboBoxSomeSetting_SelectedIndexChanged;
+            this.cbPlotRotation.SelectedIndexChanged -= this.PrintOption_Changed;
 
-            this.dgvDwgs.SelectionChanged -= this.dgvDwgs_SelectionChanged;
+            this.dgvDwgs.SelectionChanged -= this.dgvWaitPrintDwg_SelectionChanged;
         }
 
         void DelayRefreshDwgs()
@@ -714,6 +762,160 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             {
                 designs.Tables[0].DefaultView.RowFilter = sb.ToString();
             }
+        }
+
+        /// <summary>
+        /// CAD 选项（AcadPreferences），打印机配置与打印样式目录取自其 Files
+        /// </summary>
+        static dynamic Preferences
+        {
+            get { return ((dynamic)Autodesk.AutoCAD.ApplicationServices.Application.AcadApplication).Preferences; }
+        }
+
+        /// <summary>
+        /// 自动打印：应用打印参数后开始打印
+        /// </summary>
+        void StartAutoPrint()
+        {
+            if (ApplyPrintSettings())
+            {
+                btOk_Click(btnPrint, EventArgs.Empty);
+            }
+        }
+
+        /// <summary>
+        /// 取选中布局下的打印记录；给出图纸路径时只取该图纸的记录
+        /// </summary>
+        DataSet GetValue(string dwgFile, List<string> layoutNames)
+        {
+            DataSet ds = GetCurrentPrintDataSet(null, layoutNames);
+            if (!string.IsNullOrEmpty(dwgFile))
+            {
+                foreach (DataRow row in ds.Tables[0].Select())
+                {
+                    if (!string.Equals(row["DwgPath"].ToString(), dwgFile, StringComparison.OrdinalIgnoreCase))
+                    {
+                        ds.Tables[0].Rows.Remove(row);
+                    }
+                }
+            }
+            return ds;
+        }
+
+        void RefreshDwgs()
+        {
+            AddData(BlockRefHandles, null, null);
+        }
+
+        /// <summary>
+        /// 解除打印设置控件的绑定，以便 LoadLayout 重新绑定
+        /// </summary>
+        void CloseView()
+        {
+            Control[] controls = new Control[] { comboBoxDeviceName, comboBoxMedia, comboBoxPlotStyleTable,
+                cbIsFixRegenLines, cbPlotWithLwt, cbxPrintScale, tbPageScale, tbUserScale };
+            foreach (Control control in controls)
+            {
+                control.DataBindings.Clear();
+            }
+        }
+
+        /// <summary>
+        /// 读取当前布局的打印设置并绑定到控件
+        /// </summary>
+        void ShowView()
+        {
+            GetCurrentLayout();
+            LoadLayout();
+            m_maxInfoDrTable = plotSettings;
+        }
+
+        void ResetData()
+        {
+            dgvDwgs.DataSource = null;
+        }
+
+        void HideProgress()
+        {
+            progressBar.Value = 0;
+            lbProgress.Text = string.Empty;
+        }
+
+        /// <summary>
+        /// 打印状态列
+        /// </summary>
+        void MaxStatusColumn()
+        {
+            if (!m_currMaxData.Tables[0].Columns.Contains("PrintStatus"))
+            {
+                m_currMaxData.Tables[0].Columns.Add("PrintStatus");
+            }
+        }
+
+        /// <summary>
+        /// 过滤校审区的图纸，不参与打印
+        /// </summary>
+        void FilterAreaFile()
+        {
+            if (bimPanel == null || DwgFilePaths == null)
+            {
+                return;
+            }
+            List<string> files = new List<string>();
+            foreach (string file in DwgFilePaths)
+            {
+                if (!bimPanel.IsCheckAreaFile(file))
+                {
+                    files.Add(file);
+                }
+            }
+            if (files.Count > 0)
+            {
+                DwgFilePaths = files.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// 显示当前记录的页面设置
+        /// </summary>
+        void ShowPageSetupInfo(DataRow drv)
+        {
+            lbPaperSize.Text = "图纸尺寸：" + drv["LocalMediaName"].ToString();
+        }
+
+        /// <summary>
+        /// 设计任务：按输出方式确定打印模式
+        /// </summary>
+        void InitDesignTask()
+        {
+            ifp = iij.Checked ? "PrintFromServerModel" : null;
+        }
+
+        /// <summary>
+        /// 按当前输出方式刷新控件状态
+        /// </summary>
+        void ResetPrintMode()
+        {
+            rdbLocalPdfModel_Click(this, EventArgs.Empty);
+        }
+
+        /// <summary>
+        /// 图纸属性更新被取消：不再继续盖章
+        /// </summary>
+        void ipf(object sender, EventArgs e)
+        {
+            igl = true;
+        }
+
+        void ipg(object sender, EventArgs e)
+        {
+            lbProgress.Text = "正在更新图纸属性...";
+            lbProgress.Refresh();
+        }
+
+        void iph(object sender, EventArgs e)
+        {
+            lbProgress.Text = string.Empty;
         }
     }
 }

@@ -13,101 +13,101 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
     {
 
         /// <summary>
-        /// Checking irz clears iry. Unchecking leaves iry alone, so both may end up unchecked.
+        /// Checking checkBox2 clears checkBox1. Unchecking leaves checkBox1 alone, so both may end up unchecked.
         /// </summary>
         private void chkShowTimes_CheckedChanged(object sender, EventArgs e)
         {
-            if (this.irz.Checked)
+            if (this.checkBox2.Checked)
             {
-                this.iry.Checked = false;
+                this.checkBox1.Checked = false;
             }
         }
 
         private void chkCompareClick_CheckedChanged(object sender, EventArgs e)
         {
-            if (this.iry.Checked)
+            if (this.checkBox1.Checked)
             {
-                this.irz.Checked = false;
+                this.checkBox2.Checked = false;
             }
         }
 
         /// <summary>
-        /// isc and isg follow the same rule: at most one of the two is checked.
+        /// checkBox3 and checkBox4 follow the same rule: at most one of the two is checked.
         /// </summary>
         private void chkDoubleCompareTrial_CheckedChanged(object sender, EventArgs e)
         {
-            if (this.isc.Checked)
+            if (this.checkBox3.Checked)
             {
-                this.isg.Checked = false;
+                this.checkBox4.Checked = false;
             }
         }
 
         private void chkComparelayerDouble_CheckedChanged(object sender, EventArgs e)
         {
-            if (this.isg.Checked)
+            if (this.checkBox4.Checked)
             {
-                this.isc.Checked = false;
+                this.checkBox3.Checked = false;
             }
         }
 
         private void chkBlackWhite_CheckedChanged(object sender, EventArgs e)
         {
-            if (this.itx.Checked)
+            if (this.checkBox6.Checked)
             {
-                this.itw.Checked = false;
+                this.checkBox5.Checked = false;
             }
         }
 
         private void chkColorClick_CheckedChanged(object sender, EventArgs e)
         {
-            if (this.itw.Checked)
+            if (this.checkBox5.Checked)
             {
-                this.itx.Checked = false;
+                this.checkBox6.Checked = false;
             }
         }
 
         private void chkDiffBeforeCompare_CheckedChanged(object sender, EventArgs e)
         {
-            // iud and iue are kept as exact opposites. Setting one fires the other's handler,
+            // checkBox7 and checkBox8 are kept as exact opposites. Setting one fires the other's handler,
             // which then assigns the value it already has, so the pair settles after one round.
-            this.iue.Checked = !this.iud.Checked;
+            this.checkBox8.Checked = !this.checkBox7.Checked;
         }
 
         private void chkDiffAfterMove_CheckedChanged(object sender, EventArgs e)
         {
-            this.iud.Checked = !this.iue.Checked;
-            // iug and ixd apply only while iue is checked.
-            this.iug.Enabled = this.iue.Checked;
-            this.ixd.Enabled = this.iue.Checked;
+            this.checkBox7.Checked = !this.checkBox8.Checked;
+            // numericUpDown1 and numericUpDown2 apply only while checkBox8 is checked.
+            this.numericUpDown1.Enabled = this.checkBox8.Checked;
+            this.numericUpDown2.Enabled = this.checkBox8.Checked;
         }
 
         private void chkDiffAfterMove_Click(object sender, EventArgs e)
         {
-            // This runs on a user click only. If the user cancels the warning, unchecking iue
-            // fires its CheckedChanged handler, which rechecks iud.
-            if (this.iue.Checked)
+            // This runs on a user click only. If the user cancels the warning, unchecking checkBox8
+            // fires its CheckedChanged handler, which rechecks checkBox7.
+            if (this.checkBox8.Checked)
             {
                 DialogResult dr = BIMHelper.ShowQuestion("移动对比可能会导致不可预料的坐标转移错误。如需启用?", MessageBoxButtons.OKCancel);
                 if (dr == DialogResult.Cancel)
                 {
-                    this.iue.Checked = false;
+                    this.checkBox8.Checked = false;
                 }
             }
         }
 
         private void chkSimilarityDegree_CheckedChanged(object sender, EventArgs e)
         {
-            if (this.iyk.Checked)
+            if (this.checkBox10.Checked)
             {
-                this.iyj.Checked = false;
+                this.checkBox9.Checked = false;
             }
         }
 
         private void chkSimilarityNum_CheckedChanged(object sender, EventArgs e)
         {
-            if (this.iyj.Checked)
+            if (this.checkBox9.Checked)
             {
-                this.iyk.Checked = false;
+                this.checkBox10.Checked = false;
             }
         }
 
@@ -131,12 +131,12 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             if (!dt.Columns.Contains("ParamType")) dt.Columns.Add("ParamType", typeof(System.String));
             // The grid is bound to the DefaultView, and saving reads the underlying Table back
             // through that view.
-            this.iuo.DataSource = dt.DefaultView;
+            this.dataGridView1.DataSource = dt.DefaultView;
         }
 
         private void SaveSearchConfig(DataSet configSet)
         {
-            DataView dv = this.iuo.DataSource as DataView;
+            DataView dv = this.dataGridView1.DataSource as DataView;
             // The whole table, including any column order changes made with the move buttons, is
             // stored as JSON under UneditableConfig/table.
             DataUtility.SaveBIMConfigValue(configSet, "UneditableConfig", "table", JsonUtil.SerializeObject(dv.Table));
@@ -149,7 +149,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             {
                 if (frm.ShowDialog() == DialogResult.OK)
                 {
-                    DataView dv = this.iuo.DataSource as DataView;
+                    DataView dv = this.dataGridView1.DataSource as DataView;
                     DataRow row = dv.Table.NewRow();
                     row["ParamLabel"] = frm.ParamLabel;
                     row["ParamName"] = frm.ParamName;
@@ -164,8 +164,8 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         {
             // Only the first selected row is acted on. With nothing selected, the method does
             // nothing.
-            if (this.iuo.SelectedRows.Count == 0) return;
-            DataRowView drv = this.iuo.SelectedRows[0].DataBoundItem as System.Data.DataRowView;
+            if (this.dataGridView1.SelectedRows.Count == 0) return;
+            DataRowView drv = this.dataGridView1.SelectedRows[0].DataBoundItem as System.Data.DataRowView;
             DialogResult dr = BIMHelper.ShowQuestion("确认删除选择的字段?", MessageBoxButtons.OKCancel);
             if (dr == DialogResult.OK)
             {
@@ -183,8 +183,8 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         private void dataGridView1_CellContentDoubleClick(object sender, EventArgs e)
         {
             if (this.DesignMode) return;
-            if (this.iuo.SelectedRows.Count == 0) return;
-            DataRowView drv = this.iuo.SelectedRows[0].DataBoundItem as System.Data.DataRowView;
+            if (this.dataGridView1.SelectedRows.Count == 0) return;
+            DataRowView drv = this.dataGridView1.SelectedRows[0].DataBoundItem as System.Data.DataRowView;
             using (var frm = new FrmProjSearchItem())
             {
                 frm.ParamLabel = drv["ParamLabel"].ToString();
@@ -195,7 +195,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                     drv["ParamLabel"] = frm.ParamLabel;
                     drv["ParamName"] = frm.ParamName;
                     drv["ParamType"] = frm.ParamType;
-                    this.iuo.Refresh();
+                    this.dataGridView1.Refresh();
                 }
             }
         }
@@ -203,8 +203,8 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
 
         private void btnMoveUp_Click(object sender, EventArgs e)
         {
-            if (this.iuo.SelectedRows.Count == 0) return;
-            DataRowView drv = this.iuo.SelectedRows[0].DataBoundItem as System.Data.DataRowView;
+            if (this.dataGridView1.SelectedRows.Count == 0) return;
+            DataRowView drv = this.dataGridView1.SelectedRows[0].DataBoundItem as System.Data.DataRowView;
             // The position is read from the table's Rows collection, not from the grid. The first
             // row cannot move up and the last cannot move down.
             int index = drv.Row.Table.Rows.IndexOf(drv.Row);
@@ -216,8 +216,8 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
 
         private void btnMoveDown_Click(object sender, EventArgs e)
         {
-            if (this.iuo.SelectedRows.Count == 0) return;
-            DataRowView drv = this.iuo.SelectedRows[0].DataBoundItem as System.Data.DataRowView;
+            if (this.dataGridView1.SelectedRows.Count == 0) return;
+            DataRowView drv = this.dataGridView1.SelectedRows[0].DataBoundItem as System.Data.DataRowView;
             int index = drv.Row.Table.Rows.IndexOf(drv.Row);
             if (index < drv.Row.Table.Rows.Count - 1)
             {
@@ -240,7 +240,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             }
             // Selection is cleared before the table changes so that only the moved row ends up
             // selected.
-            foreach (DataGridViewRow item in this.iuo.SelectedRows)
+            foreach (DataGridViewRow item in this.dataGridView1.SelectedRows)
             {
                 item.Selected = false;
             }
@@ -248,39 +248,39 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             drv.Row.Table.Rows.InsertAt(newRow, newIndex);
             // The grid row at newIndex is taken to be the inserted copy, which assumes grid order
             // follows table order.
-            this.iuo.Rows[newIndex].Selected = true;
+            this.dataGridView1.Rows[newIndex].Selected = true;
         }
 
         /// <summary>
-        /// Checking ixf clears izm and disables it, so the user cannot recheck izm until ixf is
+        /// Checking checkBox11 clears checkBox12 and disables it, so the user cannot recheck checkBox12 until checkBox11 is
         /// cleared.
         /// </summary>
         private void chkCompare_Click(object sender, EventArgs e)
         {
-            if (ixf.Checked)
+            if (checkBox11.Checked)
             {
-                izm.Checked = false;
+                checkBox12.Checked = false;
             }
-            izm.Enabled = !ixf.Checked;
+            checkBox12.Enabled = !checkBox11.Checked;
         }
 
         /// <summary>
-        /// This mirrors the ixf handler: checking izm clears ixf and disables it.
+        /// This mirrors the checkBox11 handler: checking checkBox12 clears checkBox11 and disables it.
         /// </summary>
         private void chkCurrentCompare_Click(object sender, EventArgs e)
         {
-            if (izm.Checked)
+            if (checkBox12.Checked)
             {
-                ixf.Checked = false;
+                checkBox11.Checked = false;
             }
-            ixf.Enabled = !izm.Checked;
+            checkBox11.Enabled = !checkBox12.Checked;
         }
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (irn != null))
+            if (disposing && (components != null))
             {
-                irn.Dispose();
+                components.Dispose();
             }
             base.Dispose(disposing);
         }

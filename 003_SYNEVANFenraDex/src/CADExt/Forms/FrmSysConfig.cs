@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Windows.Forms;
 using Newtonsoft.Json;
 using SYNEVAN.FenraDex.Forms;
@@ -223,6 +225,47 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         private CheckBox checkBox92;
         private CheckBox checkBox93;
         private CheckBox checkBox94;
+
+        /// <summary>
+        /// 系统配置数据（保存时写回）
+        /// </summary>
+        private DataSet m_configSet;
+
+        public FrmSysConfig()
+        {
+            InitializeComponent();
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            try
+            {
+                DisktypeInit();
+                m_configSet = DataUtility.GetBIMConfigs();
+                LoadSearchConfig(m_configSet);
+            }
+            catch (Exception ex)
+            {
+                Log.Write(ex);
+                BIMHelper.ShowMessage(ex.Message);
+            }
+        }
+
+        private void btnOK_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                SaveSearchConfig(m_configSet);
+                DialogResult = DialogResult.OK;
+                Close();
+            }
+            catch (Exception ex)
+            {
+                Log.Write(ex);
+                BIMHelper.ShowMessage(ex.Message);
+            }
+        }
 
         /// <summary>
         /// Fills cbbhappendtype with the road-use choices. Each row's value matches its position in

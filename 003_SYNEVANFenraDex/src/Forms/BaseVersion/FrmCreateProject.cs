@@ -1,5 +1,4 @@
 using DevExpress.XtraEditors;
-using DevExpress.XtraEditors.DXErrorProvider;
 using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json;
 using System;
@@ -9,7 +8,6 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using YZStandardTools;
 
 namespace SYNEVAN.FenraDex.Forms.BaseVersion
 {
@@ -102,6 +100,11 @@ namespace SYNEVAN.FenraDex.Forms.BaseVersion
         private Panel btnPanel;
         private Label lblDefaultUser;
 
+
+        public FrmCreateProject()
+        {
+            InitializeComponent();
+        }
 
         private void InitializeComponent()
         {

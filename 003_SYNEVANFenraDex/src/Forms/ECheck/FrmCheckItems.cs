@@ -4,7 +4,6 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using SYNEVAN.FenraDex.CADExt;
-using SYNEVAN.FenraDex.Utilities;
 
 namespace SYNEVAN.FenraDex.Forms.ECheck
 {
@@ -753,6 +752,11 @@ namespace SYNEVAN.FenraDex.Forms.ECheck
         private System.Windows.Forms.Panel pnl_text;
         private System.Windows.Forms.Panel pnl_top;
         private System.Windows.Forms.TextBox txt_problemdesc;
+
+        public FrmCheckItems()
+        {
+            InitializeComponent();
+        }
 
         private void InitializeComponent()
         {

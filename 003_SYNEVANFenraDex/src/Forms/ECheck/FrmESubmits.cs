@@ -5,13 +5,10 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using SYNEVAN.FenraDex.Code;
-using SYNEVAN.FenraDex.Utils;
-using SYNEVAN.FenraDex.Sys;
 
 namespace SYNEVAN.FenraDex.Forms.ECheck
 {
-    public partial class FrmESubmits : SYNEVAN.FenraDex.Base.BaseForm
+    public partial class FrmESubmits : SYNEVAN.FenraDex.Forms.BaseForm
     {
         private DataSet dsData;
         private const string rootNode = "Folder";
@@ -543,6 +540,14 @@ namespace SYNEVAN.FenraDex.Forms.ECheck
         }
 
         #region Windows Form Designer generated code
+
+        public FrmESubmits(int workFileId, int workItemId, bool isDesign)
+        {
+            InitializeComponent();
+            _WorkFileId = workFileId;
+            _WorkItemId = workItemId;
+            _IsDesign = isDesign;
+        }
 
         /// <summary>
         /// Required method for Designer support - do not modify

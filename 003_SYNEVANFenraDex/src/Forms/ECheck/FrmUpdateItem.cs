@@ -827,6 +827,20 @@ namespace SYNEVAN.FenraDex.Forms.ECheck
             base.Dispose(disposing);
         }
 
+        public FrmUpdateItem(bool isInFlow, DataRow recordRow, string blockName, string layerName, string wfFilePath, bool isCanEdit)
+        {
+            InitializeComponent();
+            this.recordRow = recordRow;
+            this.shorthand = wfFilePath;
+            this.nodeId = blockName;
+            this.yusheid = layerName;
+            this.UpPoint = recordRow["oper_wftaskid"].ToString();
+            lock (m_SyncObj)
+            {
+                m_pFrms[UpPoint] = this;
+            }
+        }
+
         private void InitializeComponent()
         {
             this.Root = new System.ComponentModel.Container();

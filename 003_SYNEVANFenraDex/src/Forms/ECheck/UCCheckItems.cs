@@ -398,7 +398,7 @@ namespace SYNEVAN.FenraDex.Forms.ECheck
             catch (Exception ex)
             {
                 BIMHelper.ShowMessage("移动失败：" + ex.Message);
-                SYNEVAN.FenraDex.Forms.Log.Write(ex);
+                SYNEVAN.FenraDex.Log.Write(ex);
             }
         }
 

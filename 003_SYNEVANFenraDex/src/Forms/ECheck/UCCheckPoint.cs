@@ -2511,6 +2511,11 @@ namespace SYNEVAN.FenraDex.Forms.ECheck
         }
         #endregion
 
+        public UCCheckPoint()
+        {
+            InitializeComponent();
+        }
+
         #region designer
         private void InitializeComponent()
         {

@@ -1,0 +1,7 @@
+namespace SYNEVAN.FenraDex
+{
+    public static class BIMStateManager
+    {
+        public const string S_CheckOuted = "S_CheckOuted";
+    }
+}

@@ -1,0 +1,7 @@
+namespace SYNEVAN.FenraDex.CADExt
+{
+    public enum BIMDwgType
+    {
+        wall_js
+    }
+}

@@ -1,0 +1,10 @@
+namespace SYNEVAN.FenraDex.CADExt
+{
+    public static class CommonLib
+    {
+        public static class CommonAPI
+        {
+            public const string TxtEntityPropertyFieldName = "TxtEntityPropertyFieldName";
+        }
+    }
+}

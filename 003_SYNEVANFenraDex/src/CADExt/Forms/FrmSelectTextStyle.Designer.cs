@@ -1,0 +1,83 @@
+namespace SYNEVAN.FenraDex.CADExt.Forms
+{
+    partial class FrmSelectTextStyle
+    {
+        private System.ComponentModel.IContainer components = null;
+        private System.Windows.Forms.Label labTip;
+        private System.Windows.Forms.ListBox lstFonts;
+        private System.Windows.Forms.Button btnOK;
+        private System.Windows.Forms.Button btnCancel;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null)
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.labTip = new System.Windows.Forms.Label();
+            this.lstFonts = new System.Windows.Forms.ListBox();
+            this.btnOK = new System.Windows.Forms.Button();
+            this.btnCancel = new System.Windows.Forms.Button();
+            this.SuspendLayout();
+            // 
+            // labTip
+            // 
+            this.labTip.Location = new System.Drawing.Point(12, 15);
+            this.labTip.Name = "labTip";
+            this.labTip.Size = new System.Drawing.Size(396, 36);
+            this.labTip.TabIndex = 0;
+            this.labTip.Text = "";
+            // 
+            // lstFonts
+            // 
+            this.lstFonts.Anchor = (System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
+            this.lstFonts.Location = new System.Drawing.Point(12, 56);
+            this.lstFonts.Name = "lstFonts";
+            this.lstFonts.Size = new System.Drawing.Size(396, 240);
+            this.lstFonts.TabIndex = 1;
+            // 
+            // btnOK
+            // 
+            this.btnOK.Anchor = (System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
+            this.btnOK.Location = new System.Drawing.Point(242, 308);
+            this.btnOK.Name = "btnOK";
+            this.btnOK.Size = new System.Drawing.Size(80, 27);
+            this.btnOK.TabIndex = 2;
+            this.btnOK.Text = "确定";
+            this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
+            // 
+            // btnCancel
+            // 
+            this.btnCancel.Anchor = (System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
+            this.btnCancel.Location = new System.Drawing.Point(328, 308);
+            this.btnCancel.Name = "btnCancel";
+            this.btnCancel.Size = new System.Drawing.Size(80, 27);
+            this.btnCancel.TabIndex = 3;
+            this.btnCancel.Text = "取消";
+            this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
+            // 
+            // FrmSelectTextStyle
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(420, 348);
+            this.Controls.Add(this.btnCancel);
+            this.Controls.Add(this.btnOK);
+            this.Controls.Add(this.lstFonts);
+            this.Controls.Add(this.labTip);
+            this.AcceptButton = this.btnOK;
+            this.CancelButton = this.btnCancel;
+            this.MinimizeBox = false;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+            this.Text = "选择字体";
+            this.Name = "FrmSelectTextStyle";
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+    }
+}

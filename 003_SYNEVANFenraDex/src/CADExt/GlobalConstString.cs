@@ -1,0 +1,8 @@
+namespace SYNEVAN.FenraDex.CADExt
+{
+    public static class GlobalConstString
+    {
+        public const string SignBlockHandles = "SignBlockHandles";
+        public const string SignBlockOtherHandles = "SignBlockOtherHandles";
+    }
+}

@@ -1,0 +1,10 @@
+namespace SYNEVAN.FenraDex.CADExt
+{
+    public static class SysEnums
+    {
+        public enum DataSourceType
+        {
+            LayerDefault
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SYNEVAN.FenraDex
+{
+    public static class CD
+    {
+        public const bool CancelExport = false;
+    }
+}

@@ -1,0 +1,8 @@
+namespace SYNEVAN.FenraDex
+{
+    public static class ClsGlobal
+    {
+        public const string FILEEXT_ABK = ".abk";
+        public const string FILEEXT_DWG = ".dwg";
+    }
+}

@@ -1,0 +1,7 @@
+namespace SYNEVAN.FenraDex.Commands
+{
+    public enum DwFormat
+    {
+        Pdf
+    }
+}

@@ -1,0 +1,10 @@
+namespace SYNEVAN.FenraDex
+{
+    public static class DataDictionary
+    {
+        public static class FileFields
+        {
+            public const string FileAbstract = "FileAbstract";
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SYNEVAN.FenraDex
+{
+    public static class DsnConfig
+    {
+        public const bool DSNBIMConfig = false;
+    }
+}

@@ -1,0 +1,9 @@
+namespace SYNEVAN.FenraDex.Forms
+{
+    public static class BIMProjectHelper
+    {
+        public const string AffixFilePath = "AffixFilePath";
+        public const string DataFileSuffix = "DataFileSuffix";
+        public const string ShopDrawColumn = "ShopDrawColumn";
+    }
+}

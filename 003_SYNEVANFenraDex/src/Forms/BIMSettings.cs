@@ -1,0 +1,7 @@
+namespace SYNEVAN.FenraDex.Forms
+{
+    public static class BIMSettings
+    {
+        public const string PrjMultiTabTag = "PrjMultiTabTag";
+    }
+}

@@ -1,0 +1,7 @@
+namespace SYNEVAN.FenraDex.Forms
+{
+    public static class BaseResult
+    {
+        public const string ATTR_ID = "ATTR_ID";
+    }
+}

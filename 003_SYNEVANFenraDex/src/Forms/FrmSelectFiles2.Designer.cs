@@ -1,0 +1,91 @@
+namespace SYNEVAN.FenraDex.Forms
+{
+    partial class FrmSelectFiles2
+    {
+        private System.ComponentModel.IContainer components = null;
+        private System.Windows.Forms.Label labMessage;
+        private System.Windows.Forms.DataGridView dgvFiles;
+        private System.Windows.Forms.Button btnOK;
+        private System.Windows.Forms.Button btnCancel;
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && components != null)
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            this.labMessage = new System.Windows.Forms.Label();
+            this.dgvFiles = new System.Windows.Forms.DataGridView();
+            this.btnOK = new System.Windows.Forms.Button();
+            this.btnCancel = new System.Windows.Forms.Button();
+            this.SuspendLayout();
+            // 
+            // labMessage
+            // 
+            this.labMessage.Location = new System.Drawing.Point(12, 15);
+            this.labMessage.Name = "labMessage";
+            this.labMessage.Size = new System.Drawing.Size(496, 23);
+            this.labMessage.TabIndex = 0;
+            this.labMessage.Text = "请选择一个文件：";
+            // 
+            // dgvFiles
+            // 
+            this.dgvFiles.Anchor = (System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
+            this.dgvFiles.Location = new System.Drawing.Point(12, 43);
+            this.dgvFiles.Name = "dgvFiles";
+            this.dgvFiles.Size = new System.Drawing.Size(496, 240);
+            this.dgvFiles.TabIndex = 1;
+            this.dgvFiles.AllowUserToAddRows = false;
+            this.dgvFiles.AllowUserToDeleteRows = false;
+            this.dgvFiles.ReadOnly = true;
+            this.dgvFiles.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
+            this.dgvFiles.MultiSelect = false;
+            this.dgvFiles.RowHeadersVisible = false;
+            this.dgvFiles.AutoSizeColumnsMode = System.Windows.Forms.DataGridViewAutoSizeColumnsMode.Fill;
+            this.dgvFiles.CellDoubleClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgvFiles_CellDoubleClick);
+            // 
+            // btnOK
+            // 
+            this.btnOK.Anchor = (System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
+            this.btnOK.Location = new System.Drawing.Point(342, 295);
+            this.btnOK.Name = "btnOK";
+            this.btnOK.Size = new System.Drawing.Size(80, 27);
+            this.btnOK.TabIndex = 2;
+            this.btnOK.Text = "确定";
+            this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
+            // 
+            // btnCancel
+            // 
+            this.btnCancel.Anchor = (System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
+            this.btnCancel.Location = new System.Drawing.Point(428, 295);
+            this.btnCancel.Name = "btnCancel";
+            this.btnCancel.Size = new System.Drawing.Size(80, 27);
+            this.btnCancel.TabIndex = 3;
+            this.btnCancel.Text = "取消";
+            this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
+            // 
+            // FrmSelectFiles2
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.ClientSize = new System.Drawing.Size(520, 335);
+            this.Controls.Add(this.btnCancel);
+            this.Controls.Add(this.btnOK);
+            this.Controls.Add(this.dgvFiles);
+            this.Controls.Add(this.labMessage);
+            this.AcceptButton = this.btnOK;
+            this.CancelButton = this.btnCancel;
+            this.MinimizeBox = false;
+            this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+            this.Text = "选择文件";
+            this.Name = "FrmSelectFiles2";
+            this.ResumeLayout(false);
+            this.PerformLayout();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SYNEVAN.FenraDex.Forms
+{
+    public static class ParameterKeys
+    {
+        public const string TASKID = "TASKID";
+    }
+}

@@ -1,0 +1,10 @@
+namespace SYNEVAN.FenraDex
+{
+    public static class HSMessageBox
+    {
+        public static void ShowMessage(string message)
+        {
+            BIMHelper.ShowMessage(message);
+        }
+    }
+}

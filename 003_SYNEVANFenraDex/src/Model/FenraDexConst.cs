@@ -1,0 +1,10 @@
+namespace SYNEVAN.FenraDex.Model
+{
+    public static class FenraDexConst
+    {
+        public enum RowInDBType
+        {
+            Save
+        }
+    }
+}

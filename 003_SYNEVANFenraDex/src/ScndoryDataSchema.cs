@@ -1,0 +1,7 @@
+namespace SYNEVAN.FenraDex
+{
+    public static class ScndoryDataSchema
+    {
+        public const string compType = "compType";
+    }
+}

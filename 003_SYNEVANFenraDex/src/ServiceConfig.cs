@@ -1,0 +1,7 @@
+namespace SYNEVAN.FenraDex
+{
+    public static class ServiceConfig
+    {
+        public const bool FenraDexClient = true;
+    }
+}

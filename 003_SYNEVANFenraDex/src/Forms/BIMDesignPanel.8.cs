@@ -247,23 +247,11 @@ namespace SYNEVAN.FenraDex.Forms
             // 
             this.deb.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("ImageList.ImageStream")));
             this.deb.TransparentColor = System.Drawing.Color.Empty;
-            this.deb.Images.SetKeyName(0, "Closed.ico");
-            this.deb.Images.SetKeyName(1, "Open.ico");
-            this.deb.Images.SetKeyName(2, "Folder2.ico");
-            this.deb.Images.SetKeyName(3, "File.ico");
-            this.deb.Images.SetKeyName(4, "CatalogTree2.ico");
             // 
             // den
             // 
             this.den.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("FileStateImageList.ImageStream")));
             this.den.TransparentColor = System.Drawing.Color.Transparent;
-            this.den.Images.SetKeyName(0, "");
-            this.den.Images.SetKeyName(1, "cache.ico");
-            this.den.Images.SetKeyName(2, "closeCache.ico");
-            this.den.Images.SetKeyName(3, "NewCache.ico");
-            this.den.Images.SetKeyName(4, "NewFile.ico");
-            this.den.Images.SetKeyName(5, "choosedFile.ico");
-            this.den.Images.SetKeyName(6, "opened.ico");
             // 
             // dea
             // 
@@ -437,27 +425,6 @@ namespace SYNEVAN.FenraDex.Forms
             // 
             this.dep.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("CheckBoxImageList.ImageStream")));
             this.dep.TransparentColor = System.Drawing.Color.Transparent;
-            this.dep.Images.SetKeyName(0, "checknull.ICO");
-            this.dep.Images.SetKeyName(1, "notcheckdged1.ico");
-            this.dep.Images.SetKeyName(2, "notcheckdged2.ico");
-            this.dep.Images.SetKeyName(3, "notcheckdged3.ico");
-            this.dep.Images.SetKeyName(4, "checUpdated.ico");
-            this.dep.Images.SetKeyName(5, "not0checkdged.ico");
-            this.dep.Images.SetKeyName(6, "not1checkdged.ico");
-            this.dep.Images.SetKeyName(7, "not2checkdged.ico");
-            this.dep.Images.SetKeyName(8, "not3checkdged.ico");
-            this.dep.Images.SetKeyName(9, "not4checkdged.ico");
-            this.dep.Images.SetKeyName(10, "not5checkdged.ico");
-            this.dep.Images.SetKeyName(11, "not6checkdged.ico");
-            this.dep.Images.SetKeyName(12, "not7checkdged.ico");
-            this.dep.Images.SetKeyName(13, "not8checkdged.ico");
-            this.dep.Images.SetKeyName(14, "not9checkdged.ico");
-            this.dep.Images.SetKeyName(15, "checked0.ico");
-            this.dep.Images.SetKeyName(16, "checked1.ico");
-            this.dep.Images.SetKeyName(17, "checked2.ico");
-            this.dep.Images.SetKeyName(18, "checked3.ico");
-            this.dep.Images.SetKeyName(19, "checked4.ico");
-            this.dep.Images.SetKeyName(20, "checked5.ico");
             // 
             // PrjName
             // 

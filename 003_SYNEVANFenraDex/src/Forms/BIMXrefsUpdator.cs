@@ -885,29 +885,16 @@ namespace SYNEVAN.FenraDex.Forms
             // 
             this.imgListIconTV.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imgListIconTV.ImageStream")));
             this.imgListIconTV.TransparentColor = System.Drawing.Color.Empty;
-            this.imgListIconTV.Images.SetKeyName(0, IMAGE_KEY_OK);
-            this.imgListIconTV.Images.SetKeyName(1, IMAGE_KEY_WAIT);
-            this.imgListIconTV.Images.SetKeyName(2, IMAGE_KEY_NO_EXIST);
-            this.imgListIconTV.Images.SetKeyName(3, IMAGE_KEY_CHECK_IN);
-            this.imgListIconTV.Images.SetKeyName(4, IMAGE_KEY_CHECK_OUT2);
             // 
             // imgListImageTV
             // 
             this.imgListImageTV.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imgListImageTV.ImageStream")));
             this.imgListImageTV.TransparentColor = System.Drawing.Color.Transparent;
-            this.imgListImageTV.Images.SetKeyName(0, IMAGE_KEY_OK);
-            this.imgListImageTV.Images.SetKeyName(1, IMAGE_KEY_WAIT);
-            this.imgListImageTV.Images.SetKeyName(2, IMAGE_KEY_NO_EXIST);
             // 
             // imglImages
             // 
             this.imglImages.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imglImages.ImageStream")));
             this.imglImages.TransparentColor = System.Drawing.Color.Transparent;
-            this.imglImages.Images.SetKeyName(0, IMAGE_KEY_OK);
-            this.imglImages.Images.SetKeyName(1, IMAGE_KEY_WAIT);
-            this.imglImages.Images.SetKeyName(2, IMAGE_KEY_NO_EXIST);
-            this.imglImages.Images.SetKeyName(3, IMAGE_KEY_CHECK_IN);
-            this.imglImages.Images.SetKeyName(4, IMAGE_KEY_CHECK_OUT2);
             // 
             // BIMXrefsUpdator
             // 

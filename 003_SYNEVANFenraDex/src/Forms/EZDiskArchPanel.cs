@@ -2299,8 +2299,6 @@ namespace SYNEVAN.FenraDex.Forms
             // 
             this.imgList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imgList.ImageStream")));
             this.imgList.TransparentColor = System.Drawing.Color.Empty;
-            this.imgList.Images.SetKeyName(0, "folder");
-            this.imgList.Images.SetKeyName(1, "Image08");
             // 
             // tvFolder
             // 

@@ -2057,8 +2057,6 @@ namespace SYNEVAN.FenraDex.Forms
             // 
             this.ilsImages.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("ilsImages.ImageStream")));
             this.ilsImages.TransparentColor = System.Drawing.Color.Empty;
-            this.ilsImages.Images.SetKeyName(0, "_CAD_");
-            this.ilsImages.Images.SetKeyName(1, "_FOLDER_");
             // 
             // EZTreeViewPanel
             // 

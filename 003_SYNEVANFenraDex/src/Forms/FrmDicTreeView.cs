@@ -348,12 +348,6 @@ namespace SYNEVAN.FenraDex.Forms
             this.buttonOK.Click += new System.EventHandler(this.frmDicTreeView_ButtonOk_Click);
             this.imageCollection1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageCollection1.ImageStream")));
             this.imageCollection1.TransparentColor = System.Drawing.Color.Empty;
-            this.imageCollection1.Images.SetKeyName(0, "upnode_16x16.png");
-            this.imageCollection1.Images.SetKeyName(1, "insertnode_16x16.png");
-            this.imageCollection1.Images.SetKeyName(2, "node_16x16.png");
-            this.imageCollection1.Images.SetKeyName(3, "groupsum_16x16.png");
-            this.imageCollection1.Images.SetKeyName(4, "navigation-group_16x16.png");
-            this.imageCollection1.Images.SetKeyName(5, "protectionchanges_16x16.png");
             this.panelPositions.Controls.Add(this.lblPositionName);
             this.panelPositions.Controls.Add(this.buttonSearchPosition);
             this.panelPositions.Controls.Add(this.txtPositionKeyword);

@@ -1123,9 +1123,6 @@ namespace SYNEVAN.FenraDex.Forms
             // 
             this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
             this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
-            this.imageList1.Images.SetKeyName(0, "DWG");
-            this.imageList1.Images.SetKeyName(1, "SOURCE");
-            this.imageList1.Images.SetKeyName(2, "FOLDER");
             // 
             // panel2
             // 

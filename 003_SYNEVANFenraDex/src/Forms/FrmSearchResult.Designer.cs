@@ -135,10 +135,6 @@ namespace SYNEVAN.FenraDex.Forms
             this._imageList.ImageStream =
                 ((System.Windows.Forms.ImageListStreamer) (resources.GetObject("_imageList.ImageStream")));
             this._imageList.TransparentColor = System.Drawing.Color.Transparent;
-            this._imageList.Images.SetKeyName(0, "close.png");
-            this._imageList.Images.SetKeyName(1, "reload.png");
-            this._imageList.Images.SetKeyName(2, "new.png");
-            this._imageList.Images.SetKeyName(3, "new root.png");
             // 
             // _pnlButton
             // 

@@ -440,7 +440,6 @@ namespace SYNEVAN.FenraDex.Forms
             // 
             this.iml_pic.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("iml_pic.ImageStream")));
             this.iml_pic.TransparentColor = System.Drawing.Color.Empty;
-            this.iml_pic.Images.SetKeyName(0, "folder");
             // 
             // txtSearch
             // 

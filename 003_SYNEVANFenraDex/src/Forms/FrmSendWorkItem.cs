@@ -1160,8 +1160,6 @@ namespace SYNEVAN.FenraDex.Forms
             //
             this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
             this.imageList1.TransparentColor = System.Drawing.Color.Empty;
-            this.imageList1.Images.SetKeyName(0, "user");
-            this.imageList1.Images.SetKeyName(1, "folder");
             //
             // btnOk
             //

@@ -52,8 +52,6 @@ namespace SYNEVAN.FenraDex.Forms
             // 
             this.imageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList.ImageStream")));
             this.imageList.TransparentColor = System.Drawing.Color.Transparent;
-            this.imageList.Images.SetKeyName(0, "folder_Closed");
-            this.imageList.Images.SetKeyName(1, "openFolder");
             // 
             // pnlSearch
             // 

@@ -51,8 +51,6 @@ namespace SYNEVAN.FenraDex.Forms
             // 
             this.imageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList.ImageStream")));
             this.imageList.TransparentColor = System.Drawing.Color.Transparent;
-            this.imageList.Images.SetKeyName(0, "user");
-            this.imageList.Images.SetKeyName(1, "41x48-user_organization");
             // 
             // pnlSearch
             // 

@@ -669,9 +669,6 @@ namespace SYNEVAN.FenraDex.Forms.ECheck
             // 
             this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
             this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
-            this.imageList1.Images.SetKeyName(0, "Folder");
-            this.imageList1.Images.SetKeyName(1, "User");
-            this.imageList1.Images.SetKeyName(2, "Check");
             // 
             // FrmESubmits
             // 

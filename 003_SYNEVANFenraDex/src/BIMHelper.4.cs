@@ -451,6 +451,15 @@ namespace SYNEVAN.FenraDex
             }
             return tag.Title;
         }
+
+        /// <summary>
+        /// 值的文本；值为 null、DBNull 或空文本时返回 defaultValue
+        /// </summary>
+        public static string ToString(object value, string defaultValue)
+        {
+            string text = (value == null || value == DBNull.Value) ? null : value.ToString();
+            return string.IsNullOrEmpty(text) ? defaultValue : text;
+        }
         public static TreeNode CreateCatalogTreeNode(TreeNode parentNode, DataRow dr)
         {
             TreeNode catalogNode = new TreeNode();

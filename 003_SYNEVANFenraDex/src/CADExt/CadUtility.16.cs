@@ -54,9 +54,9 @@ namespace SYNEVAN.FenraDex.CADExt
                         }
                     });
 
-                    // Completed is separate from closing, so the session is updated only for a
+                    // AfterPrint is separate from closing, so the session is updated only for a
                     // finished print that produced PrintParams.
-                    frmPrint.Completed += new EventHandler((ss, ee) =>
+                    frmPrint.AfterPrint += new EventHandler((ss, ee) =>
                     {
                         try
                         {

@@ -203,6 +203,19 @@ namespace SYNEVAN.FenraDex.CADExt
                 System.Threading.Monitor.Exit(obj);
             }
         }
+
+        /// <summary>
+        /// 去掉只供移图层和选择窗口用的记录（TagCode 17003），返回的文字中不再含有它们
+        /// </summary>
+        static void RefreshCheckText(DataSet ds)
+        {
+            if (ds == null || ds.Tables.Count == 0 || !ds.Tables[0].Columns.Contains("TagCode")) return;
+            foreach (DataRow row in ds.Tables[0].Select("TagCode = '17003'"))
+            {
+                row.Delete();
+            }
+            ds.AcceptChanges();
+        }
         
         #endregion
 

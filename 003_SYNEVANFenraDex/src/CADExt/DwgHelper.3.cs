@@ -649,8 +649,12 @@ namespace SYNEVAN.FenraDex.CADExt
                 // only those found inside a base block. Without a block, the set depends on the
                 // current space: in model space all MText is kept, in paper space only paper-space
                 // items, and otherwise only block-space items.
-                DwgHelper.GetEntityRecords(db.Filename, db, OpenMode.ForRead, (item, baseBlock) =>
+                DwgHelper.GetEntityRecords(db.Filename, db, null, OpenMode.ForRead, false, true, (t, bt, br, dbObj, spn, e) =>
                 {
+                    // The walk goes into block definitions: there the owning record is the base block.
+                    Entity item = dbObj as Entity;
+                    BlockTableRecord baseBlock = br.IsLayout ? null : br;
+                    string itemSpace = baseBlock != null ? SpaceType.BlockSpace : (string.Compare(spn, DwgHelper.ModelSpace, true) == 0 ? DwgHelper.ModelSpace : SpaceType.PaperSpace);
                     if (item is MText)
                     {
                         if (blockRefObj != null)
@@ -676,12 +680,12 @@ namespace SYNEVAN.FenraDex.CADExt
                             else if (string.Compare(currSpace, DwgHelper.PaperSpace, true) == 0)
                             {
                                 //在布局空间下
-                                if (item.Space == SpaceType.PaperSpace)
+                                if (itemSpace == SpaceType.PaperSpace)
                                     txtEntitys.Add(item);
                             }
                             else
                             {
-                                if (item.Space == SpaceType.BlockSpace)
+                                if (itemSpace == SpaceType.BlockSpace)
                                 {
                                     txtEntitys.Add(item);
                                 }

@@ -341,6 +341,39 @@ namespace SYNEVAN.FenraDex.Forms
 
             CheckCatalogAndFileMenuPermision();
         }
+
+        /// <summary>
+        /// 区域菜单（“···”）的筛选项只在树中有对应根目录时可用
+        /// </summary>
+        private void CheckPrjMenuPermision()
+        {
+            dfc.Enabled = m_bFlag1;
+            dfd.Enabled = m_bFlag2;
+            dfe.Enabled = m_bFlag3;
+        }
+
+        /// <summary>
+        /// 记录文件所属项目：选中文件时记录该文件，选中目录时记录其下所有文件
+        /// </summary>
+        private void LoadSelectedOrAllFileData()
+        {
+            TreeNode selectedNode = CatalogTreeView.SelectedNode;
+            if (selectedNode == null) return;
+            DesignNodeTag tag = selectedNode.Tag as DesignNodeTag;
+            if (tag != null && tag.FileDataRow != null)
+            {
+                SetFileProjID(GetDirectoryPath(selectedNode));
+                return;
+            }
+            foreach (TreeNode fileNode in selectedNode.Nodes)
+            {
+                DesignNodeTag fileTag = fileNode.Tag as DesignNodeTag;
+                if (fileTag != null && fileTag.FileDataRow != null)
+                {
+                    SetFileProjID(GetDirectoryPath(fileNode));
+                }
+            }
+        }
         public void CreateCatalogTreeNode(TreeNode parentNode, DataRow dr)
         {
             TreeNode node = null;

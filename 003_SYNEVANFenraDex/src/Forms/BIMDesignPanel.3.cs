@@ -115,10 +115,10 @@ namespace SYNEVAN.FenraDex.Forms
 			{
 				return;
 			}
-			// The "keep latest" item goes on the m_ShortcutNode root or on nodes where dib returns non-null;
+			// The "keep latest" item goes on the m_ShortcutNode root or on catalogs that have a shortcut;
 			// every other catalog node gets "delete all" instead.
 			TreeNode rootNode = GetRootNode(catalogNode, false);
-			if (rootNode == m_ShortcutNode || dib(catalogNode) != null)
+			if (rootNode == m_ShortcutNode || GetWfShortcutNode1(catalogNode) != null)
 			{
 				const string key = "KeepLatestVersion";
 				// dea is shared across nodes, so the item is keyed by name and added only once;
@@ -495,21 +495,18 @@ namespace SYNEVAN.FenraDex.Forms
 
 		private bool AddUpdateToWorkAreaMenuItem(TreeNode node, List<ToolStripMenuItem> items)
 		{
-			var context = new dk();
-			context.node = node;
-			context.dkk = this;
 			// In share-disk mode no cross-area update items are offered.
 			if (BIMHelper.IsShareDiskMode2)
 			{
 				return false;
 			}
 
-			TreeNode rootNode = GetRootNode(context.node);
+			TreeNode rootNode = GetRootNode(node);
 			var designNodeTag = rootNode.Tag as DesignNodeTag;
 			bool isSourceArea;
 			// Only non-root nodes under a reference (1) or check (4) root get the item that
 			// updates the work-area drawing.
-			if (context.node.Parent == null || designNodeTag == null)
+			if (node.Parent == null || designNodeTag == null)
 			{
 				isSourceArea = false;
 			}
@@ -529,7 +526,7 @@ namespace SYNEVAN.FenraDex.Forms
 				{
 					var toolStripMenuItem = new ToolStripMenuItem();
 					toolStripMenuItem.Text = "更新为当前项目设计图纸(CAD底图替换) - " + workAreaRootNode.Text;
-					toolStripMenuItem.Click += context.dkl;
+					toolStripMenuItem.Click += delegate { LocateWorkAreaFile(node); };
 					items.Add(toolStripMenuItem);
 					return true;
 				}
@@ -646,20 +643,17 @@ namespace SYNEVAN.FenraDex.Forms
 
 		private bool AddUpdateFromSourceAreaMenuItems(TreeNode node, List<ToolStripMenuItem> items)
 		{
-			var context = new dl();
-			context.node = node;
-			context.dkm = this;
 			if (BIMHelper.IsShareDiskMode2)
 			{
 				return false;
 			}
 
-			TreeNode rootNode = GetRootNode(context.node);
-			var designNodeTag = context.node.Tag as DesignNodeTag;
+			TreeNode rootNode = GetRootNode(node);
+			var designNodeTag = node.Tag as DesignNodeTag;
 			var designNodeTag2 = rootNode.Tag as DesignNodeTag;
 			// Only non-root nodes under the work area (type 2) get the "update from" items. It
 			// returns true even when neither a reference root nor a check root exists.
-			if (context.node.Parent != null && designNodeTag2 != null && designNodeTag2.GetCatalogType() == 2)
+			if (node.Parent != null && designNodeTag2 != null && designNodeTag2.GetCatalogType() == 2)
 			{
 				List<TreeNode> list = GetRootNode(1);
 				List<TreeNode> rootNode2 = GetRootNode(4);
@@ -667,7 +661,7 @@ namespace SYNEVAN.FenraDex.Forms
 				{
 					var toolStripMenuItem = new ToolStripMenuItem();
 					toolStripMenuItem.Text = "更新为" + list[0].Text;
-					toolStripMenuItem.Click += context.dkn;
+					toolStripMenuItem.Click += delegate { LocateCheckOrXrefAreaFile(node, 1); };
 					items.Add(toolStripMenuItem);
 				}
 
@@ -675,7 +669,7 @@ namespace SYNEVAN.FenraDex.Forms
 				{
 					var toolStripMenuItem2 = new ToolStripMenuItem();
 					toolStripMenuItem2.Text = "更新为" + rootNode2[0].Text;
-					toolStripMenuItem2.Click += context.dko;
+					toolStripMenuItem2.Click += delegate { LocateCheckOrXrefAreaFile(node, 4); };
 					items.Add(toolStripMenuItem2);
 				}
 

@@ -34,7 +34,7 @@ namespace SYNEVAN.FenraDex.Forms
             DesignNodeTag pageTag = selectedNode.Parent.Tag as DesignNodeTag;
             string tableName = pageTag.PageDataRow["TableName"].ToString();
             deg.Enabled = pageTag.ViewPermission.ModifyEnabled;
-            deg.Enabled = pageTag.ViewPermission.DeleteEnabled;
+            deh.Enabled = pageTag.ViewPermission.DeleteEnabled;
             // Row permission is checked after the page permissions and can only switch items off,
             // never back on. A row without permission keeps its workflow entries visible but
             // disabled.
@@ -759,7 +759,7 @@ namespace SYNEVAN.FenraDex.Forms
             {
                 toolStripSeparator2.Visible = false;
             }
-            UpdateWfFileMenuItems(sender);
+            AddLocateMenuItem(sender);
         }
 
         private string DownloadWfTaskFile(TreeNode fileNode, out bool downloaded)

@@ -107,6 +107,24 @@ namespace SYNEVAN.FenraDex.Forms
             }
         }
 
+        /// <summary>
+        /// 取文件在工作项中最近一次校审的附件记录，附件ID收入 affixIds；caseID 为这些记录所属的工作项，没有记录时为0。
+        /// </summary>
+        private List<DataRow> GetAffixRows(int fileId, string fileName, bool isDesignTask, List<string> affixIds, int workItemId, out int caseID)
+        {
+            caseID = 0;
+            List<DataRow> rows = new List<DataRow>();
+            DataSet ds = DataUtility.GetLastCheckWfAffixIds1(workItemId, fileId, fileName);
+            if (ds == null || ds.Tables.Count == 0) return rows;
+            foreach (DataRow row in ds.Tables[0].Rows)
+            {
+                rows.Add(row);
+                affixIds.Add(DataTableUtility.GetColumnStringValue(row, "affixid"));
+            }
+            if (rows.Count > 0) caseID = workItemId;
+            return rows;
+        }
+
         private void WfFileNode_SetNode_Click(object sender, EventArgs e)
         {
             TreeNode fileNode = this.GetSourceTreeView(sender).SelectedNode;

@@ -296,6 +296,36 @@ namespace SYNEVAN.FenraDex.Forms
         }
 
         /// <summary>
+        /// 文件名是否与发起校审时关联的某个文件相符；matchedIds、matchedNames 不为 null 时收集相符的项。
+        /// </summary>
+        private bool isMatchSubmit(List<string> submitIds, List<string> submitNames, string fileName, List<string> matchedIds, List<string> matchedNames)
+        {
+            bool matched = false;
+            if (submitIds == null || submitNames == null || string.IsNullOrEmpty(fileName)) return false;
+            for (int i = 0; i < submitIds.Count && i < submitNames.Count; i++)
+            {
+                if (fileName.Contains(submitNames[i]))
+                {
+                    matched = true;
+                    if (matchedIds != null) matchedIds.Add(submitIds[i]);
+                    if (matchedNames != null) matchedNames.Add(submitNames[i]);
+                }
+            }
+            return matched;
+        }
+
+        /// <summary>
+        /// 校审条目从原关联文件转到新文件时，生成写入条目内容的转移说明。
+        /// </summary>
+        private void TransferEChecksToOtherFiles(List<string> fromFileIds, List<string> toFileIds, DataRow check, out string msg)
+        {
+            msg = null;
+            if (fromFileIds.Count == 0 || toFileIds.Count == 0) return;
+            msg = "校审条目“" + DataTableUtility.GetColumnStringValue(check, TblDesignCheckRecord.CHECK_TITLE) + "”由文件(ID:" + string.Join(",", fromFileIds.ToArray())
+                + ")转至文件(ID:" + string.Join(",", toFileIds.ToArray()) + ")";
+        }
+
+        /// <summary>
         /// 在右键菜单中添加定位菜单项。
         /// </summary>
         /// <param name="sender">右键菜单。</param>
@@ -710,6 +740,30 @@ namespace SYNEVAN.FenraDex.Forms
         private void CatalogTreeView_AfterCollapse(object sender, TreeViewEventArgs e)
         {
             RecordExpandInfos();
+        }
+
+        /// <summary>
+        /// 树还在初始化（载入根目录）时的展开属于初始化，返回当前时间；否则返回 DateTime.MinValue。
+        /// </summary>
+        private DateTime InitAllTreeNodes(TreeNode node)
+        {
+            return m_bTreeViewInited ? DateTime.MinValue : DateTime.Now;
+        }
+
+        /// <summary>
+        /// 递归载入节点下已展开、但还只有占位节点的子目录。
+        /// </summary>
+        private void RecurTree(TreeNode node)
+        {
+            foreach (TreeNode tn in node.Nodes)
+            {
+                if (!tn.IsExpanded) continue;
+                if (!WasBeenExpand(tn))
+                {
+                    CreateChildCatalogTreeView(tn, EventArgs.Empty, false, false, false, false, TreeViewAction.Expand);
+                }
+                RecurTree(tn);
+            }
         }
 
         private void CatalogTreeView_AfterExpand(object sender, TreeViewEventArgs e)

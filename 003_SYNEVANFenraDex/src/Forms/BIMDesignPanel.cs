@@ -40,6 +40,29 @@ namespace SYNEVAN.FenraDex.Forms
         internal const string c_FileChangedMsg_close = "本地文件<{0}>与服务器上的版本不一致，是否关闭并下载覆盖？";
         internal const string c_nullFullPathMsg = "FileID={0}的记录FullPath为空，请联系管理员修正！";
         internal const string s_GPUCache = "GPUCache";
+        /// <summary>
+        /// 设置专业激活（项目底层）菜单的 Fun_ID，基础版本里总是保留
+        /// </summary>
+        public const string SPEC_ACTIVE_MENU_ID = "SPEC_ACTIVE_MENU_ID";
+        /// <summary>
+        /// 协同工作区的目录类型（设计工作区）
+        /// </summary>
+        public const int COLLAB_WORK_CATALOG_TYPE = 2;
+        /// <summary>
+        /// 文件管理的顶层目录名、当前任务目录名（按路径匹配节点）
+        /// </summary>
+        public const string FileTopCatalogName = "FileTopCatalogName";
+        public const string CurrentTaskCatalog = "CurrentTaskCatalog";
+        /// <summary>
+        /// 目录面板类型
+        /// </summary>
+        public static class CatalogPanelType
+        {
+            /// <summary>
+            /// 受控文档（设计工作区，有版本）
+            /// </summary>
+            public const int Ctrldoc = 2;
+        }
         #endregion
 
         #region 快捷区
@@ -480,6 +503,25 @@ namespace SYNEVAN.FenraDex.Forms
                 // nothing was new or the dataset was null.
                 CatalogTreeView.EndUpdate();
             }
+        }
+
+        /// <summary>
+        /// 上一个/下一个：按选中节点前后是否还有节点设置按钮可用
+        /// </summary>
+        private void HGridView_Pre2_Click(object sender, EventArgs e)
+        {
+            ToolStripMenuItem item = sender as ToolStripMenuItem;
+            if (item == null) return;
+            TreeNode node = CatalogTreeView.SelectedNode;
+            item.Enabled = node != null && node.PrevNode != null;
+        }
+
+        private void HGridView_Next2_Click(object sender, EventArgs e)
+        {
+            ToolStripMenuItem item = sender as ToolStripMenuItem;
+            if (item == null) return;
+            TreeNode node = CatalogTreeView.SelectedNode;
+            item.Enabled = node != null && node.NextNode != null;
         }
 
         private void SelectNodeByMouse(object sender, TreeNodeMouseClickEventArgs e)

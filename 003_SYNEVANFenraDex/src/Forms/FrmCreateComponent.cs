@@ -153,14 +153,14 @@ namespace SYNEVAN.FenraDex.Forms
                 {
                     return;
                 }
-                if (!SYNEVAN.FenraDex.CADExt.DwgHelper.CheckReadDwgFile(_oldFilePath, isShowError:true))
+                if (!SYNEVAN.FenraDex.CADExt.DwgHelper.CheckReadDwgFile(_oldFilePath, showMsg:true))
                 {
                     return;
                 }
                 _autoCADKit.OpenDocument(_oldFilePath);
                 using (Progress progress = new Progress("正在扫描图形文件图层..."))
                 {
-                    using (DataSet layers = CadUtility.GetLayers(_oldFilePath, isCheckWblockName: true, showError: false))
+                    using (DataSet layers = CadUtility.GetLayers(_oldFilePath, layer0: true, layerExtRef: false))
                     {
                         ShowLayers(layers);
                     }

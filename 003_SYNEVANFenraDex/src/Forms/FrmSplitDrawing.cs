@@ -49,7 +49,7 @@ namespace SYNEVAN.FenraDex.Forms
         /// </summary>
         private void LoadDrawings()
         {
-            if (WebService.Login())
+            if (CadApp.CheckIsLogined(true))
             {
                 DataTable dataTable = m_Drawings.Tables[0];
                 BIMHelper.SortByDrawingNo(dataTable, "图纸编号");
@@ -98,7 +98,7 @@ namespace SYNEVAN.FenraDex.Forms
         /// </summary>
         private void CreateProjectTab()
         {
-            if (WebService.Login())
+            if (CadApp.CheckIsLogined(true))
             {
                 if (BIMHelper.ShowProjectTab)
                 {
@@ -236,7 +236,7 @@ namespace SYNEVAN.FenraDex.Forms
         /// </summary>
         private void OnCreateChildNo(object sender, EventArgs e)
         {
-            if (WebService.Login())
+            if (CadApp.CheckIsLogined(true))
             {
                 try
                 {

@@ -4,9 +4,9 @@ namespace SYNEVAN.FenraDex.Commands
     {
         public static class Project
         {
-            public const string Name_CODE = "Name_CODE";
-            public const string Name_GUID = "Name_GUID";
-            public const string Name_PrjName = "Name_PrjName";
+            public const string Name_CODE = "PrjCode";
+            public const string Name_GUID = "PrjGuid";
+            public const string Name_PrjName = "PrjName";
         }
     }
 }

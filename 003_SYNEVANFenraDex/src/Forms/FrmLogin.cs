@@ -184,7 +184,7 @@ namespace SYNEVAN.FenraDex.Forms
                     cbx_netTypes.Focus();
                     return;
                 }
-                WebService.s_Url = drvNetType["服务器个数"].ToString();
+                WebService.s_Url = drvNetType["简称"].ToString();
 
                 bool blfalg = false;
                 string msg = null;

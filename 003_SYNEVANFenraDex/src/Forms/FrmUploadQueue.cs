@@ -348,7 +348,9 @@ namespace SYNEVAN.FenraDex.Forms
         "handoverusername=交付用户=70=near",
         "proj_id=项目ID=70=near",
         "tendering_id=标段ID=70=near",
-        "tendering_name=标段名称=150=near"
+        "tendering_name=标段名称=150=near",
+        //不显示的字段
+        "uploadtype", "filepath", "fullpath", "downloadpath", "params", "queueMethod", "retry", "errorcode", "local_userid", "local_username"
         };
 
         /// <summary>

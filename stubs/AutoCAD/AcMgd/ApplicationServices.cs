@@ -138,7 +138,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public event DocumentBeginCloseEventHandler BeginDocumentClose;
         public event CommandEventHandler CommandWillStart;
         public event CommandEventHandler CommandEnded;
-        public event CommandEventHandler CommandCancelled;
 
         public DocumentLock LockDocument() { return new DocumentLock(this); }
 
@@ -158,9 +157,10 @@ namespace Autodesk.AutoCAD.ApplicationServices
             return !e.Vetoed;
         }
 
-        internal void RaiseCommand(string name, int which)
+        /// <summary>Raises CommandWillStart (starting) or CommandEnded.</summary>
+        internal void RaiseCommand(string name, bool starting)
         {
-            var h = which == 0 ? CommandWillStart : which == 1 ? CommandEnded : CommandCancelled;
+            var h = starting ? CommandWillStart : CommandEnded;
             if (h != null) h(this, new CommandEventArgs(name));
         }
 
@@ -194,14 +194,11 @@ namespace Autodesk.AutoCAD.ApplicationServices
             {
                 if (value == null || !m_docs.Contains(value) || m_active == value) return;
                 m_active = value;
-                var h = DocumentActivated;
-                if (h != null) h(this, new DocumentCollectionEventArgs(value));
                 OnChanged();
             }
         }
 
         public event DocumentCollectionEventHandler DocumentCreated;
-        public event DocumentCollectionEventHandler DocumentActivated;
         public event DocumentDestroyedEventHandler DocumentDestroyed;
         public event DocumentLockModeChangedEventHandler DocumentLockModeChanged;
 

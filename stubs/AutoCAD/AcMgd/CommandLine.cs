@@ -2,7 +2,7 @@
 // host window sets (Autodesk.AutoCAD.Internal.HostServices). Input (typed, sent by SendCommand /
 // SendStringToExecute, or from a menu macro) is split at spaces and line ends; the first word names a command,
 // the following words answer its prompts. A command runs with the document events around it: lock mode changed
-// (a handler may veto), command will start, command ended / cancelled.
+// (a handler may veto), command will start, command ended (not raised when the command failed).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -118,7 +118,7 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             bool cancelled = false;
             try
             {
-                if (doc != null) doc.RaiseCommand(name, 0);
+                if (doc != null) doc.RaiseCommand(name, true);
                 action();
             }
             catch (System.Exception ex)
@@ -131,7 +131,7 @@ namespace Autodesk.AutoCAD.ApplicationServices.Core
             {
                 s_Running = false;
             }
-            if (doc != null && Application.DocumentManager.Documents.Contains(doc)) doc.RaiseCommand(name, cancelled ? 2 : 1);
+            if (!cancelled && doc != null && Application.DocumentManager.Documents.Contains(doc)) doc.RaiseCommand(name, false);
             Application.UpdateScreen();
         }
 

@@ -49,19 +49,6 @@ namespace Autodesk.AutoCAD
             return f.FieldType == typeof(long) && f.Name.EndsWith("Id", StringComparison.Ordinal);
         }
 
-        /// <summary>True when the file was written by the stand-in.</summary>
-        public static bool IsStandInDrawing(string fileName)
-        {
-            try
-            {
-                using (var r = new StreamReader(fileName, Encoding.UTF8))
-                {
-                    return r.ReadLine() == Magic;
-                }
-            }
-            catch (IOException) { return false; }
-        }
-
         internal static void Write(Database db, string fileName)
         {
             Func<long, long> handleOf = id =>

@@ -233,7 +233,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             m_vertices.InsertRange(Math.Min(index, NumberOfVertices) * 5, new[] { pt.X, pt.Y, bulge, startWidth, endWidth });
         }
 
-        public Point2d GetPoint2dAt(int index) { return new Point2d(m_vertices[index * 5], m_vertices[index * 5 + 1]); }
         public Point3d GetPoint3dAt(int index) { return new Point3d(m_vertices[index * 5], m_vertices[index * 5 + 1], m_elevation); }
         public double GetBulgeAt(int index) { return m_vertices[index * 5 + 2]; }
         public double GetStartWidthAt(int index) { return m_vertices[index * 5 + 3]; }

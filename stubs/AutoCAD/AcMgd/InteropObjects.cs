@@ -502,7 +502,7 @@ namespace Autodesk.AutoCAD.Interop
 
         public string Caption { get { return HostServices.MainForm == null ? string.Empty : HostServices.MainForm.Text; } }
 
-        public string FullName { get { return System.Reflection.Assembly.GetEntryAssembly() == null ? string.Empty : System.Reflection.Assembly.GetEntryAssembly().Location; } }
+        public string FullName { get { return System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "acad.exe"); } }
 
         public string Path { get { return System.IO.Path.GetDirectoryName(FullName) ?? string.Empty; } }
 

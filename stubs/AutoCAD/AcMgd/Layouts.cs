@@ -76,7 +76,16 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public bool ModelType { get { return m_modelType; } }
 
-        public string PlotSettingsName { get { return m_name; } set { m_name = value ?? string.Empty; } }
+        /// <summary>The page setup's name: given when added to the page setups, else its dictionary key.</summary>
+        internal string SettingsName
+        {
+            get
+            {
+                if (!string.IsNullOrEmpty(m_name)) return m_name;
+                var dict = DBObject.Lookup(m_ownerId) as DBDictionary;
+                return dict == null ? string.Empty : dict.KeyOf(m_id) ?? string.Empty;
+            }
+        }
 
         public string PlotConfigurationName { get { return m_configName; } }
         public string CanonicalMediaName { get { return m_mediaName; } }
@@ -97,7 +106,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         {
             var o = other as PlotSettings;
             if (o == null) throw new Runtime.Exception(ErrorStatus.InvalidInput, "not a page setup");
-            m_name = o.m_name;
+            m_name = o.SettingsName;
             m_configName = o.m_configName;
             m_mediaName = o.m_mediaName;
             m_plotType = o.m_plotType;
@@ -118,6 +127,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public ObjectId AddToPlotSettingsDictionary(Database db)
         {
             string key = string.IsNullOrEmpty(m_name) ? "PageSetup" + (db.SubDictionary(Database.PlotSettingsDictName).Count + 1) : m_name;
+            m_name = key;
             return db.SubDictionary(Database.PlotSettingsDictName).SetAt(key, this);
         }
 
@@ -128,7 +138,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
                 m_standardScale ? m_stdScaleType.ToString() : m_scaleNumerator + ":" + m_scaleDenominator);
         }
 
-        internal override string Describe() { return "PlotSettings \"" + m_name + "\" " + DescribeSettings(); }
+        internal override string Describe() { return "PlotSettings \"" + SettingsName + "\" " + DescribeSettings(); }
     }
 
     public class Layout : PlotSettings

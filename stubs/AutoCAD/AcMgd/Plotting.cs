@@ -82,7 +82,6 @@ namespace Autodesk.AutoCAD.PlottingServices
         public ObjectId Layout { get; set; }
         public PlotSettings OverrideSettings { get; set; }
         public PlotConfig ValidatedConfig { get; internal set; }
-        public bool IsValidated { get { return ValidatedConfig != null; } }
 
         /// <summary>The settings the plot uses: the override, else the layout's own.</summary>
         internal PlotSettings Settings
@@ -133,8 +132,6 @@ namespace Autodesk.AutoCAD.PlottingServices
         private readonly StringBuilder m_output = new StringBuilder();
 
         internal PlotEngine(bool preview) { m_preview = preview; }
-
-        public bool IsPreview { get { return m_preview; } }
 
         /// <summary>The file the last document went to.</summary>
         internal string LastFile { get; private set; }

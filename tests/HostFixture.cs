@@ -1,0 +1,113 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// Runs the CAD host stand-in (acad.exe) in this process on its own UI thread, with the plug-in
+    /// bin/SYNEVAN.FenraDex.dll loaded as the host loads it, against the server replacement on the port that the
+    /// plug-in's settings name (8765). Closing the host calls the plug-in's Terminate.
+    /// </summary>
+    public sealed class HostFixture : IDisposable
+    {
+        private readonly StringWriter errors = new StringWriter();
+        private readonly Thread thread;
+
+        public HostFixture()
+        {
+            Server = new ServerFixture(8765);
+            string dll = Path.Combine(ServerFixture.RepoRoot, "bin", "SYNEVAN.FenraDex.dll");
+            MethodInfo main = Assembly.Load("acad").EntryPoint;
+            thread = new Thread(() =>
+            {
+                try { main.Invoke(null, new object[] { new[] { dll } }); }
+                catch (Exception ex) { errors.WriteLine(ex); }
+            }) { IsBackground = true };
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            MainForm = WaitFor(() => OpenForm(f => f.GetType().FullName == "AcadHost.MainForm"), "the host's window");
+            // Initialize says in a message box that the Xdelta3 helper program is missing (not in the tree).
+            CloseMessageBox();
+            WaitFor(() => Output.Contains(".Initialize done"), "Initialize");
+        }
+
+        public ServerFixture Server { get; private set; }
+
+        public Form MainForm { get; private set; }
+
+        /// <summary>What the host wrote to its command line so far.</summary>
+        public string Output
+        {
+            get
+            {
+                var history = (TextBox)MainForm.GetType().GetField("m_history", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MainForm);
+                return OnUi(() => history.Text) + errors;
+            }
+        }
+
+        /// <summary>Types a command on the host's command line; it runs on the host's UI thread.</summary>
+        public void Command(string text)
+        {
+            MethodInfo run = MainForm.GetType().GetMethod("RunCommand", BindingFlags.NonPublic | BindingFlags.Instance);
+            MainForm.BeginInvoke((Action)(() => run.Invoke(MainForm, new object[] { text })));
+        }
+
+        /// <summary>Runs an action on the host's UI thread.</summary>
+        public T OnUi<T>(Func<T> action)
+        {
+            return (T)MainForm.Invoke(action);
+        }
+
+        public static Form OpenForm(Func<Form, bool> match)
+        {
+            return Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(match);
+        }
+
+        /// <summary>Closes the next message box and returns its text.</summary>
+        public string CloseMessageBox()
+        {
+            Form box = WaitFor(() => OpenForm(f => f.GetType().Name == "MessageBoxForm"), "a message box; the host wrote: " + Output + "; forms: " + string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + ":" + f.Visible)) + "; thread " + thread.ThreadState);
+            return OnUi(() =>
+            {
+                string text = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+                box.Close();
+                return text;
+            });
+        }
+
+        public static T WaitFor<T>(Func<T> probe, string what) where T : class
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            T found;
+            while ((found = probe()) == null)
+            {
+                if (watch.Elapsed > TimeSpan.FromSeconds(30))
+                {
+                    throw new TimeoutException("waited in vain for " + what);
+                }
+                Thread.Sleep(50);
+            }
+            return found;
+        }
+
+        public static void WaitFor(Func<bool> probe, string what)
+        {
+            WaitFor(() => probe() ? "" : null, what);
+        }
+
+        public void Dispose()
+        {
+            if (MainForm.IsHandleCreated)
+            {
+                MainForm.BeginInvoke((Action)MainForm.Close);
+                thread.Join(TimeSpan.FromSeconds(20));
+            }
+            Server.Dispose();
+        }
+    }
+}

@@ -95,7 +95,7 @@ namespace SYNEVAN.FenraDex.Commands
                                          System.Data.DataTable dt = DwgHelper.GetDWGAllText(filepath);
                                         foreach (System.Data.DataRow dr in dt.Rows)
                                         {
-                                            string text = dr["text"].ToString();
+                                            string text = dr["words"].ToString();
                                             if (IsExistsElementPrefix(text, ds_EpsBimElementPrefixs))
                                             {
                                                 // Texts are counted verbatim, so "A1" and "a1" are

@@ -160,6 +160,7 @@ namespace SYNEVAN.FenraDex.Forms
             m_dtNewFiles = new System.Collections.Generic.Dictionary<string, DateTime>();
             InitializeComponent();
             s_Instance = this;
+            SYNEVAN.FenraDex.Commands.ProjectSelect.AfterSeletedProject += OnRefreshRequested;
             ReflashTreeNodeImageKey();
         }
 

@@ -5,9 +5,25 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using Xunit;
+using Xunit.Abstractions;
+
+[assembly: TestCollectionOrderer("FenraDex.Tests.HostCollectionLast", "FenraDex.Tests")]
 
 namespace FenraDex.Tests
 {
+    /// <summary>
+    /// The plug-in's sign-in registers its IPC service (CADService) in this process for good, as well-known service
+    /// types can't be unregistered: the host's tests run after the browser's, which serves its own CADService.
+    /// </summary>
+    public class HostCollectionLast : ITestCollectionOrderer
+    {
+        public System.Collections.Generic.IEnumerable<ITestCollection> OrderTestCollections(System.Collections.Generic.IEnumerable<ITestCollection> collections)
+        {
+            return collections.OrderBy(c => c.DisplayName == "host" ? 1 : 0);
+        }
+    }
+
     /// <summary>
     /// Runs the CAD host stand-in (acad.exe) in this process on its own UI thread, with the plug-in
     /// bin/SYNEVAN.FenraDex.dll loaded as the host loads it, against the server replacement on the port that the
@@ -55,6 +71,12 @@ namespace FenraDex.Tests
         {
             MethodInfo run = MainForm.GetType().GetMethod("RunCommand", BindingFlags.NonPublic | BindingFlags.Instance);
             MainForm.BeginInvoke((Action)(() => run.Invoke(MainForm, new object[] { text })));
+        }
+
+        /// <summary>Starts an action on the host's UI thread without waiting (it may open a modal window).</summary>
+        public void Post(Action action)
+        {
+            MainForm.BeginInvoke(action);
         }
 
         /// <summary>Runs an action on the host's UI thread.</summary>

@@ -1,12 +1,14 @@
 extern alias plugin;
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using AxCompareDWGXLib;
 using Xunit;
 using BIMHelper = plugin::SYNEVAN.FenraDex.BIMHelper;
 using FrmDwgCompare = plugin::SYNEVAN.FenraDex.Forms.FrmDwgCompare;
+using FrmLogin = plugin::SYNEVAN.FenraDex.Forms.FrmLogin;
 
 namespace FenraDex.Tests
 {
@@ -21,6 +23,52 @@ namespace FenraDex.Tests
         public PluginTests(HostFixture host)
         {
             this.host = host;
+        }
+
+        [Fact]
+        public void ElgSignsInTheSeededAccountAfterRefusingAnEmptyAccountAndAWrongPassword()
+        {
+            host.Command("ELG");
+            var login = (FrmLogin)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmLogin), "the sign-in form");
+
+            SignIn(login, "", "");
+            Assert.Equal("用户名不可以为空，请输入用户名。", host.CloseMessageBox());
+            SignIn(login, "admin", "wrong");
+            Assert.Equal("用户名或密码错误！", host.CloseMessageBox());
+            SignIn(login, "admin", "admin123");
+            HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmLogin) == null, "the sign-in form to close");
+
+            Assert.Equal(host.Server.BaseUrl, Field("WebService", "s_Url"));
+            Assert.False(string.IsNullOrEmpty((string)Field("WebService", "s_Token")));
+            // The modules that the palette is built from, read with the session's token.
+            var modules = (System.Data.DataSet)host.OnUi(() => PlugIn("DataService").GetMethod("GetCadModules", new[] { typeof(bool) }).Invoke(null, new object[] { true }));
+            Assert.Contains(modules.Tables[0].Rows.Cast<System.Data.DataRow>(), r => (string)r["ModuleType"] == "pro_design");
+        }
+
+        private void SignIn(FrmLogin login, string account, string pwd)
+        {
+            host.Post(() =>
+            {
+                Control<TextBox>(login, "tbx_Account").Text = account;
+                Control<TextBox>(login, "tbx_Pwd").Text = pwd;
+                Control<ComboBox>(login, "cbx_netTypes").SelectedIndex = 0;
+                Control<Button>(login, "btn_OK").PerformClick();
+            });
+        }
+
+        private static T Control<T>(Form form, string name)
+        {
+            return (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+        }
+
+        private static Type PlugIn(string name)
+        {
+            return typeof(FrmLogin).Assembly.GetType("SYNEVAN.FenraDex." + name, true);
+        }
+
+        private static object Field(string type, string name)
+        {
+            return PlugIn(type).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         }
 
         [Fact]

@@ -45,6 +45,23 @@ namespace FenraDex.Tests
             Assert.Contains(modules.Tables[0].Rows.Cast<System.Data.DataRow>(), r => (string)r["ModuleType"] == "pro_design");
         }
 
+        [Fact]
+        public void APageOpensInTheBrowserProgramWithItsAddress()
+        {
+            var p = (System.Diagnostics.Process)host.OnUi(() => BIMHelper.ShowWebBrowser("项目主页", host.Server.BaseUrl + "/page.html"));
+            try
+            {
+                Assert.NotNull(p);
+                Assert.StartsWith("url=\"" + host.Server.BaseUrl + "/page.html?access_token=", p.StartInfo.Arguments);
+                Assert.Contains("chrome.title=\"项目主页\"", p.StartInfo.Arguments);
+                Assert.False(p.WaitForExit(3000), "the browser program ended at once");
+            }
+            finally
+            {
+                if (p != null && !p.HasExited) p.Kill();
+            }
+        }
+
         private void SignIn(FrmLogin login, string account, string pwd)
         {
             host.Post(() =>

@@ -24,6 +24,9 @@ namespace FenraDexServer
         static readonly string[] VerCols = { "id", "UID_FILE", "FileID", "versionno", "VersionNo", "archversion", "affixid", "AffixID", "c_norName",
             "FileName", "FILENAME", "fileExt", "sys_filepath", "filehashId", "FileAbstract", "FileSize", "IsAdd", "svBackFlag", "FileStatus",
             "src_archinfoid", "src_versionno", "snapshotNo", "UserID", "UpdateTime", "Description", "_ID", "FILEPATH", "_STATE", "_pid" };
+        // The history window (GetFileHistoryVersion) shows the Chinese-named columns, sorts and downloads by 主版本号, shows the
+        // focused version's 备注 and reads UID_FILE for the spool compare.
+        static readonly string[] HistCols = { "UID_FILE", "主版本号", "文件名称", "修改日期", "上传人", "备注" };
 
         public static void Register()
         {
@@ -72,7 +75,7 @@ namespace FenraDexServer
             Api.On("GetFileAbstractByFileIDNew", r => ByFile(r["fileid"], new[] { "VersionNo", "CatalogID", "RollBackFlag", "FileID", "FileAbstract" }));
             Api.On("GetRoleBackFlag", r => { JObject f = Find(r["fileid"]); return Api.Ok(f == null ? -1 : Store.Int(f["RollBackFlag"])); });
             Api.On("CheckLatestIsUploading", r => Api.Ok(0));
-            Api.On("GetFileHistoryVersion", r => Api.Rows(AllVersions(Find(r["fileid"])).OrderByDescending(v => Store.Int(v["versionno"])), VerCols));
+            Api.On("GetFileHistoryVersion", r => Api.Rows(AllVersions(Find(r["fileid"])).OrderByDescending(v => Store.Int(v["versionno"])), HistCols));
             Api.On("GetFileHistoryVersion2", r => Api.Rows(AllVersions(Find(r["fileid"])).OrderByDescending(v => Store.Int(v["versionno"])), VerCols));
             // archinfoid is the file, archversion a version number.
             Api.On("GetFileInfos", r => Api.Rows(AllVersions(Find(r["archinfoid"])).Where(v => Store.Same(v["filehashId"], r["fileabstract"]))
@@ -171,8 +174,8 @@ namespace FenraDexServer
         static JObject VersionRow(JObject f, JObject v)
         {
             int ver = Store.Int(v["VersionNo"]);
-            string affix = Store.Str(v["AffixID"]) ?? "", name = Store.Str(v["FileName"]) ?? Store.Str(f["FileName"]);
-            JObject sys = TransferApi.SysFile(affix);
+            string affix = Store.Str(v["AffixID"]) ?? "", name = Store.Str(v["FileName"]) ?? Store.Str(f["FileName"]), user = Store.Str(v["UploadUser"] ?? v["UserID"]) ?? "";
+            JObject sys = TransferApi.SysFile(affix), uploader = Store.T("users").Find("UserID", user);
             string md5 = sys != null ? Store.Str(sys["filehashId"]) : Store.Str(v["FileAbstract"]) ?? "";
             return new JObject
             {
@@ -181,8 +184,10 @@ namespace FenraDexServer
                 ["fileExt"] = Path.GetExtension(name ?? ""), ["sys_filepath"] = sys != null ? Store.Str(sys["filepath"]) : "",
                 ["filehashId"] = md5, ["FileAbstract"] = md5, ["FileSize"] = Store.Str(v["FileSize"]) ?? "",
                 ["IsAdd"] = false, ["svBackFlag"] = "0", ["FileStatus"] = "0", ["src_archinfoid"] = "", ["src_versionno"] = "", ["snapshotNo"] = 0,
-                ["UserID"] = Store.Str(v["UploadUser"] ?? v["UserID"]) ?? "", ["UpdateTime"] = v["UpdateTime"], ["Description"] = Store.Str(v["Description"]) ?? "",
-                ["_ID"] = ver, ["FILEPATH"] = PathOf(f), ["_STATE"] = 0, ["_pid"] = Store.Int(f["ID"])
+                ["UserID"] = user, ["UpdateTime"] = v["UpdateTime"], ["Description"] = Store.Str(v["Description"]) ?? "",
+                ["_ID"] = ver, ["FILEPATH"] = PathOf(f), ["_STATE"] = 0, ["_pid"] = Store.Int(f["ID"]),
+                ["主版本号"] = ver, ["文件名称"] = name, ["修改日期"] = v["UpdateTime"], ["备注"] = Store.Str(v["Description"]) ?? "",
+                ["上传人"] = uploader != null ? Store.Str(uploader["UserName"]) : user
             };
         }
 

@@ -162,7 +162,7 @@ namespace SYNEVAN.FenraDex {
                         bool rowcheckIn = false;
                         bool isInWf = false;
 
-                        string fullpath = row["ExtRefFullPath"].ToString();
+                        string fullpath = row["fullpath"].ToString();
 
                         // The cached table is keyed by this server-side path, not by the local
                         // full path.

@@ -28,14 +28,23 @@ namespace SYNEVAN.FenraDex.Forms.ECheck
             IsLoaded = true;
         }
 
+        #region 字典（审查类别由 UCCheckTypes 重写）
+        protected virtual string DicCaption { get { return "审查专业"; } }
+        protected virtual DataSet GetList() { return CheckService.CheckAndGetPlateList(true); }
+        protected virtual bool AddItem(string name) { return CheckService.AddPlateItem(name); }
+        protected virtual bool UpdateItem(int id, string name) { return CheckService.UpdatePlateItem(id, name); }
+        protected virtual bool DeleteItem(int id) { return CheckService.DeletePlateItem(id); }
+        protected virtual void SortItems(List<int> ids) { CheckService.SortPlateItems(ids); }
+        #endregion
+
         private void Reload()
         {
-            DataTable dt = CheckService.CheckAndGetPlateList(true).Tables[0];
+            DataTable dt = GetList().Tables[0];
             dgvItems.DataSource = dt;
             if (dt.Columns.Contains("DicID"))
                 dgvItems.Columns["DicID"].Visible = false;
             if (dt.Columns.Contains("DicName"))
-                dgvItems.Columns["DicName"].HeaderText = "审查专业";
+                dgvItems.Columns["DicName"].HeaderText = DicCaption;
         }
 
         private DataRow CurrentRow
@@ -63,8 +72,8 @@ namespace SYNEVAN.FenraDex.Forms.ECheck
 
         private void btnAdd_Click(object sender, EventArgs e)
         {
-            string name = InputName("新增" + "审查专业", null);
-            if (name != null && CheckService.AddPlateItem(name))
+            string name = InputName("新增" + DicCaption, null);
+            if (name != null && AddItem(name))
                 Reload();
         }
 
@@ -73,8 +82,8 @@ namespace SYNEVAN.FenraDex.Forms.ECheck
             DataRow row = CurrentRow;
             if (row == null)
                 return;
-            string name = InputName("修改" + "审查专业", row["DicName"].ToString());
-            if (name != null && CheckService.UpdatePlateItem(Convert.ToInt32(row["DicID"]), name))
+            string name = InputName("修改" + DicCaption, row["DicName"].ToString());
+            if (name != null && UpdateItem(Convert.ToInt32(row["DicID"]), name))
                 Reload();
         }
 
@@ -83,7 +92,7 @@ namespace SYNEVAN.FenraDex.Forms.ECheck
             DataRow row = CurrentRow;
             if (row == null || BIMHelper.ShowQuestion(this, "确认删除“" + row["DicName"] + "”?") != DialogResult.Yes)
                 return;
-            if (CheckService.DeletePlateItem(Convert.ToInt32(row["DicID"])))
+            if (DeleteItem(Convert.ToInt32(row["DicID"])))
                 Reload();
         }
 
@@ -112,7 +121,7 @@ namespace SYNEVAN.FenraDex.Forms.ECheck
             int id = ids[index];
             ids.RemoveAt(index);
             ids.Insert(target, id);
-            CheckService.SortPlateItems(ids);
+            SortItems(ids);
             Reload();
             dgvItems.CurrentCell = dgvItems.Rows[target].Cells["DicName"];
         }

@@ -1,120 +1,18 @@
-using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Windows.Forms;
 
 namespace SYNEVAN.FenraDex.Forms.ECheck
 {
     /// <summary>
-    /// 审查类别字典的维护
+    /// 审查类别字典的维护：与审查专业字典相同，只是字典不同
     /// </summary>
-    public partial class UCCheckTypes : UserControl
+    public class UCCheckTypes : UCCheckPlates
     {
-        /// <summary>
-        /// 是否已加载
-        /// </summary>
-        public bool IsLoaded { get; private set; }
-
-        public UCCheckTypes()
-        {
-            InitializeComponent();
-        }
-
-        /// <param name="hideModBtn">只读，隐藏修改按钮</param>
-        public void LoadData(bool hideModBtn)
-        {
-            btnAdd.Visible = btnModify.Visible = btnDelete.Visible = btnUp.Visible = btnDown.Visible = !hideModBtn;
-            Reload();
-            IsLoaded = true;
-        }
-
-        private void Reload()
-        {
-            DataTable dt = CheckService.CheckAndGetTypeList(true).Tables[0];
-            dgvItems.DataSource = dt;
-            if (dt.Columns.Contains("DicID"))
-                dgvItems.Columns["DicID"].Visible = false;
-            if (dt.Columns.Contains("DicName"))
-                dgvItems.Columns["DicName"].HeaderText = "审查类别";
-        }
-
-        private DataRow CurrentRow
-        {
-            get
-            {
-                if (dgvItems.CurrentRow == null)
-                    return null;
-                DataRowView view = dgvItems.CurrentRow.DataBoundItem as DataRowView;
-                return view == null ? null : view.Row;
-            }
-        }
-
-        private string InputName(string title, string name)
-        {
-            using (FrmInput frm = new FrmInput())
-            {
-                frm.Text = title;
-                frm.labText.Text = "名称：";
-                frm.Input.Text = name;
-                frm.IsRequired = true;
-                return frm.ShowDialog() == DialogResult.OK ? frm.Input.Text.Trim() : null;
-            }
-        }
-
-        private void btnAdd_Click(object sender, EventArgs e)
-        {
-            string name = InputName("新增" + "审查类别", null);
-            if (name != null && CheckService.AddTypeItem(name))
-                Reload();
-        }
-
-        private void btnModify_Click(object sender, EventArgs e)
-        {
-            DataRow row = CurrentRow;
-            if (row == null)
-                return;
-            string name = InputName("修改" + "审查类别", row["DicName"].ToString());
-            if (name != null && CheckService.UpdateTypeItem(Convert.ToInt32(row["DicID"]), name))
-                Reload();
-        }
-
-        private void btnDelete_Click(object sender, EventArgs e)
-        {
-            DataRow row = CurrentRow;
-            if (row == null || BIMHelper.ShowQuestion(this, "确认删除“" + row["DicName"] + "”?") != DialogResult.Yes)
-                return;
-            if (CheckService.DeleteTypeItem(Convert.ToInt32(row["DicID"])))
-                Reload();
-        }
-
-        private void btnUp_Click(object sender, EventArgs e)
-        {
-            Move(-1);
-        }
-
-        private void btnDown_Click(object sender, EventArgs e)
-        {
-            Move(1);
-        }
-
-        private void Move(int step)
-        {
-            if (dgvItems.CurrentRow == null)
-                return;
-            DataTable dt = (DataTable)dgvItems.DataSource;
-            int index = dgvItems.CurrentRow.Index;
-            int target = index + step;
-            if (target < 0 || target >= dt.Rows.Count)
-                return;
-            List<int> ids = new List<int>();
-            foreach (DataRow row in dt.Rows)
-                ids.Add(Convert.ToInt32(row["DicID"]));
-            int id = ids[index];
-            ids.RemoveAt(index);
-            ids.Insert(target, id);
-            CheckService.SortTypeItems(ids);
-            Reload();
-            dgvItems.CurrentCell = dgvItems.Rows[target].Cells["DicName"];
-        }
+        protected override string DicCaption { get { return "审查类别"; } }
+        protected override DataSet GetList() { return CheckService.CheckAndGetTypeList(true); }
+        protected override bool AddItem(string name) { return CheckService.AddTypeItem(name); }
+        protected override bool UpdateItem(int id, string name) { return CheckService.UpdateTypeItem(id, name); }
+        protected override bool DeleteItem(int id) { return CheckService.DeleteTypeItem(id); }
+        protected override void SortItems(List<int> ids) { CheckService.SortTypeItems(ids); }
     }
 }

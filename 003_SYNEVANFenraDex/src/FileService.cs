@@ -335,7 +335,7 @@ namespace SYNEVAN.FenraDex
 				//不处理直接进行创建目录操作
 			}
 
-			string[] directorysName = strDirectory.Split('\\');
+			string[] directorysName = strDirectory.Split('\\', '/');
 			string directoryName = null;
 			string dir = null;
 			foreach (string directorynamepart in directorysName)
@@ -347,7 +347,7 @@ namespace SYNEVAN.FenraDex
 				}
 				if (dir == null)
 				{
-					dir = directoryName + @"\";
+					dir = (strDirectory.StartsWith("/") ? "/" : "") + directoryName + @"\";
 
 					if (BIMHelper.IsShareDiskMode2 && !strDirectory.Contains(@"\\192.168.0.10\"))
 					{
@@ -1182,10 +1182,11 @@ namespace SYNEVAN.FenraDex
 				arch_id = GetInt(ps2, "prjfiletype");
 				string basefullpath_dir = GetString(ps2, "basefullpath_dir");
 				string dataId = GetString(ps2, "dataId");
-				string srcFilePath = GetString(ps2, "srcFilePath");
+				string affixid = GetString(ps2, "affixid");
+				string srcFilePath = GetString(ps2, "filepath");
 				srcFilePath = Path.Combine(FrmUploadQueue.QueueDirectory, srcFilePath);
-				bool ok = Upload(srcFilePath, GetString(ps2, "fkField"), GetString(ps2, "fkValue"), GetObject(ps2, "pkeyValue"), GetString(ps2, "pdataId"), GetObject(ps2, "fkValue"),
-					GetString(ps2, "sys_ftppath"), dataId, ref basefullpath_dir);
+				bool ok = Upload(srcFilePath, dataId, GetString(ps2, "pdataId"), GetObject(ps2, "pkeyValue"), GetString(ps2, "fkField"), GetObject(ps2, "fkValue"),
+					basefullpath_dir, GetString(ps2, "sys_filepath"), ref affixid);
 				return ok;
 			}
 			finally

@@ -27,8 +27,8 @@ namespace FenraDexServer
             Api.On("GetFileName", r => Api.Ok(Field(r["affixid"], "c_norName")));
             Api.On("GetFileType", r => Api.Ok(Field(r["affixid"], "c_fileExt")));
             Api.On("GetFileTime", r => Api.Ok(Field(r["affixid"], "CreateTime")));
-            Api.On("data_file_id_get", r => Api.Ok(SysFiles.Where(s => Store.Same(s["filehashId"], r["fileabstract"]) && Store.Same(s["c_norName"], r["filename"])
-                && File.Exists(Store.BlobPath(Store.Str(s["affixid"])))).Select(s => s["affixid"]).FirstOrDefault()));
+            Api.On("data_file_id_get", r => Api.Ok(SysFiles.Where(s => Store.Same(s["filehashId"], r["fileabstract"]) && Store.Same(s["c_norName"], r["filename"]))
+                .Select(s => s["affixid"]).FirstOrDefault()));
             Api.On("post_file", PostFile);
             Api.On("GetFileServerID", r =>
             {

@@ -1,0 +1,88 @@
+extern alias plugin;
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
+using FrmUploadQueue = plugin::SYNEVAN.FenraDex.Forms.FrmUploadQueue;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// The plug-in's background upload queue (FrmUploadQueue), run in the CAD host stand-in against the server replacement.
+    /// </summary>
+    [Collection("host")]
+    public class QueueTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        private readonly HostFixture host;
+
+        public QueueTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        [Fact]
+        public void AFileQueuedForBackgroundUploadIsUploadedByTheQueueTimer()
+        {
+            Type ws = PlugIn("WebService");
+            ws.GetField("s_Url", Any).SetValue(null, host.Server.BaseUrl);
+            var login = new object[] { "admin", "admin123", "5a1f3c2e-7d44-4b0a-9e61-2c8d0f4b7a10", null };
+            Assert.True(host.OnUi(() => (bool)ws.GetMethod("CheckAccount", Any).Invoke(null, login)), (string)login[3]);
+            string src = Path.Combine(Path.GetTempPath(), "Q-" + Guid.NewGuid().ToString("N") + ".dwg");
+            File.WriteAllText(src, "queued drawing " + src);
+
+            // An attachment upload as EZGridViewPanel makes it: a BIMFile uploads in the background, i.e. queues the file.
+            var args = new object[] { null, src, "dataid-1", "fkField", "7", null, null };
+            Assert.True(host.OnUi(() =>
+            {
+                new BIMDesignPanel(); // the palette's panel, whose progress bar the queue timer updates
+                object file = Activator.CreateInstance(PlugIn("BIMFile"), "正在上传文件");
+                return (bool)file.GetType().GetMethods().First(m => m.Name == "Upload1" && m.GetParameters().Length == 7).Invoke(file, args);
+            }), (string)args[6]);
+            string affixid = (string)args[5];
+            DataRow row = host.OnUi(() => FrmUploadQueue.GetFileSet().Rows.Cast<DataRow>().Single(r => ((string)r["params"]).Contains(affixid)));
+            Assert.Equal("等待", row["state"]);
+            Assert.False(File.Exists(Path.Combine(host.Server.DataDir, "files", affixid)));
+            string queued = Directory.GetFiles(FrmUploadQueue.QueueDirectory, Path.GetFileName(src), SearchOption.AllDirectories).Single();
+
+            // The queue timer's tick (started by StartQueue from the palette) takes the row and uploads it on a worker.
+            MethodInfo tick = typeof(FrmUploadQueue).GetMethod("s_Timer_Tick", Any);
+            FieldInfo workers = typeof(FrmUploadQueue).GetField("s_WorkerCount", Any);
+            try
+            {
+                HostFixture.WaitFor(() => host.OnUi(() =>
+                {
+                    if ((string)row["state"] == "等待")
+                    {
+                        tick.Invoke(null, new object[] { null, EventArgs.Empty });
+                    }
+                    return (string)row["state"] != "上传中" && (int)workers.GetValue(null) == 0;
+                }), "the queued upload; the host wrote: " + host.Output);
+                Assert.True("成功" == (string)row["state"], row["error"] + " " + host.Server.Output);
+
+                Assert.Equal(File.ReadAllBytes(src), File.ReadAllBytes(Path.Combine(host.Server.DataDir, "files", affixid)));
+                // Both the queueing and the queued upload post the file for the data row it was uploaded for.
+                JToken[] posted = JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "postedfiles.json")))["rows"].Where(p => (string)p["affixid"] == affixid).ToArray();
+                Assert.Equal(2, posted.Length);
+                Assert.All(posted, p => Assert.Equal("dataid-1 fkField 7", p["dataId"] + " " + p["fkField"] + " " + p["fkValue"]));
+                Assert.False(File.Exists(queued));
+                Assert.Empty(host.OnUi(() => FrmUploadQueue.GetFileSet().Select("state <> '成功'")));
+            }
+            finally
+            {
+                // The done row stays listed (for three days) in the saved queue: it leaves, so that other tests find the queue empty.
+                host.OnUi(() => { row.Table.Rows.Remove(row); FrmUploadQueue.SaveFileSet(); return 0; });
+                File.Delete(src);
+            }
+        }
+
+        private static Type PlugIn(string name)
+        {
+            return typeof(FrmUploadQueue).Assembly.GetType("SYNEVAN.FenraDex." + name, true);
+        }
+    }
+}

@@ -109,9 +109,9 @@ namespace SYNEVAN.FenraDex
             int ALLWIDTH = 0;
             foreach (TreeListColumn col in userTreeList.Columns)
             {
-                // Only the CHECKED column can be edited or focused, is narrower, and cannot be
+                // Only the IsChecked column can be edited or focused, is narrower, and cannot be
                 // resized. Every other column is read-only.
-                bool isCheck = string.Equals(col.FieldName, "CHECKED");
+                bool isCheck = string.Equals(col.FieldName, DataService.IsCheckedFiled);
                 col.Visible = true;
                 col.Width = isCheck ? 50 : 150;
                 col.OptionsColumn.AllowEdit = isCheck;
@@ -138,11 +138,11 @@ namespace SYNEVAN.FenraDex
         public static void SetTreeListNodeChecked(TreeListNode treeListNode)
         {
             // Only nodes backed by a DataRowView are marked. Other record types are left
-            // unchanged, because they have no CHECKED column to write to.
+            // unchanged, because they have no IsChecked column to write to.
             if (treeListNode.TreeList.GetDataRecordByNode(treeListNode) is DataRowView)
             {
                 DataRowView rowView = treeListNode.TreeList.GetDataRecordByNode(treeListNode) as DataRowView;
-                rowView.Row["CHECKED"] = true;
+                rowView.Row[DataService.IsCheckedFiled] = true;
             }
         }
 

@@ -1224,7 +1224,7 @@ namespace SYNEVAN.FenraDex
             DataTable dt;
             dt = GetDeptsAndUsers();
             using (SYNEVAN.FenraDex.Forms.FrmDicTreeView frm = new Forms.FrmDicTreeView(
-                dt, "usershname", "parent_id", "row_guid", "row_guid",
+                dt, "usershname", "parent_id", "row_guid", c_user_dataid,
                 multiSelect, checkedIds))
             {
                 frm.Text = formTitle;

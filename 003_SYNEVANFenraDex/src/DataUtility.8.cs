@@ -71,7 +71,7 @@ namespace SYNEVAN.FenraDex
 
             DataSet ds = WebService.CallDataSet(
                 DataService.DataServiceUrl,//GetProjectRow
-                "GetWorkItem",
+                "GetProjectRow",
                 pb);
 
             // Only the first row of the first table is used; a reply with several rows keeps just

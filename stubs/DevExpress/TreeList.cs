@@ -198,6 +198,8 @@ namespace DevExpress.XtraTreeList
             tree.AfterSelect += (s, e) => SetFocused(e.Node == null ? null : e.Node.Tag as TreeListNode);
             tree.AfterCheck += Tree_AfterCheck;
             tree.NodeMouseClick += (s, e) => { if (e.Button == MouseButtons.Left && e.Node != null) tree.SelectedNode = e.Node; };
+            // A press focuses the node under the mouse before the click events run (which read FocusedNode).
+            tree.MouseDown += (s, e) => { TreeNode hit = tree.GetNodeAt(e.Location); if (e.Button == MouseButtons.Left && hit != null) tree.SelectedNode = hit; };
             tree.KeyDown += (s, e) => OnKeyDown(e);
             tree.KeyUp += (s, e) => OnKeyUp(e);
             tree.KeyPress += (s, e) => OnKeyPress(e);

@@ -25,6 +25,7 @@ namespace FenraDexServer
             CatalogApi.Register();
             FileApi.Register();
             TransferApi.Register();
+            DataModelApi.Register();
         }
 
         public static Reply Dispatch(Req r)

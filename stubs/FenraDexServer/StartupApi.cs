@@ -159,7 +159,7 @@ namespace FenraDexServer
         }
 
         /// <summary>The table as a DataTable, each column typed by its first value.</summary>
-        static DataTable ToDataTable(Tbl t)
+        internal static DataTable ToDataTable(Tbl t)
         {
             DataTable dt = new DataTable();
             foreach (string c in t.Columns)

@@ -46,7 +46,7 @@ namespace SYNEVAN.FenraDex.Forms
         /// </summary>
         private const String c_datefilter2 = "@[A-Z0-9_]*";
 
-        private List<DataColumnModel> requiredColumns;
+        private List<DataColumnModel> requiredColumns = new List<DataColumnModel>();
 
         private Dictionary<String, Object> replaceValues;
         private Int32 modelColumnWidth;
@@ -1061,9 +1061,6 @@ namespace SYNEVAN.FenraDex.Forms
 
                 if (this.Editable && dcm.Required == "true")
                 {
-                    // The requiredColumns list is not created in the code shown here. Any Add or
-                    // ValidateData call needs it to have been initialised elsewhere before it is
-                    // used.
                     requiredColumns.Add(dcm);
                     gc.AppearanceHeader.ForeColor = Color.Red;
                     gc.AppearanceHeader.Options.UseForeColor = true;
@@ -1274,7 +1271,7 @@ namespace SYNEVAN.FenraDex.Forms
         private void AddInplaceDicEditor(GridColumn gc, DataColumnModel dcm, BaseEdit ownedEdit)
         {
             DataRow selectedRow = this.GetSelectedRow();
-            String columnValueField = gc.FieldName.Replace(".Text", "");
+            String columnValueField = gc.FieldName.Replace(".text", "");
             PopupDicGridViewSetValue(selectedRow, columnValueField, dcm, ownedEdit);
         }
 

@@ -325,7 +325,7 @@ namespace SYNEVAN.FenraDex.Forms
             this.buttonLocation.TabIndex = 2;
             this.buttonLocation.Text = "返回顶部";
             this.buttonLocation.UseVisualStyleBackColor = true;
-            this.buttonLocation.Click += new System.EventHandler(this.frmDicTreeView_buttonClear_Click);
+            this.buttonLocation.Click += new System.EventHandler(this.btnLocation_Click);
             this.buttonCancel.Anchor = System.Windows.Forms.AnchorStyles.None;
             this.buttonCancel.ImeMode = System.Windows.Forms.ImeMode.On;
             this.buttonCancel.Location = new System.Drawing.Point(680, 14);

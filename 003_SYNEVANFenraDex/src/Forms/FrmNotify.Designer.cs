@@ -38,7 +38,6 @@ namespace SYNEVAN.FenraDex.Forms
             this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "消息提醒";
             this.Name = "FrmNotify";
-            this.ShowInTaskbar = false;
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
             this.ResumeLayout(false);
             this.PerformLayout();

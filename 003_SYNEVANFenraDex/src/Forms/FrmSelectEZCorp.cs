@@ -17,14 +17,14 @@ namespace SYNEVAN.FenraDex.Forms
         }
 
         /// <summary>
-        /// 选中单位的ID（第一列）
+        /// 选中单位的ID
         /// </summary>
         public string GetEZCrpID()
         {
             if (dgvCorps.CurrentRow == null)
                 return null;
             DataRowView view = dgvCorps.CurrentRow.DataBoundItem as DataRowView;
-            return view == null ? null : view.Row[0].ToString();
+            return view == null ? null : view.Row["ezcorpid"].ToString();
         }
 
         private void btnOK_Click(object sender, EventArgs e)

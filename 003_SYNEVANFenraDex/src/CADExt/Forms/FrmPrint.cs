@@ -756,6 +756,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 sb.Append(")");
             }
 
+            m_defaultViewRowFilter = sb.ToString();
             // When neither column exists, the existing RowFilter is left unchanged rather than
             // cleared.
             if (sb.Length > 0)

@@ -16,8 +16,8 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         /// </summary>
         public enum PrintMsgType
         {
-            Single = 1,
-            Continuity = 2
+            Continuity = 1,
+            Single = 2
         }
 
         /// <summary>
@@ -34,8 +34,8 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         private void btnOK_Click(object sender, EventArgs e)
         {
             PrintFlag = (int)(rbContinuity.Checked ? PrintMsgType.Continuity : PrintMsgType.Single);
-            if (cbRemember.Checked)
-                CadUtility.s_PrintMsg_Flag = PrintFlag;
+            CadUtility.s_PrintMsg_Flag = PrintFlag;
+            CadUtility.s_PrintMsg_Ignore = cbRemember.Checked;
             this.DialogResult = DialogResult.OK;
             this.Close();
         }

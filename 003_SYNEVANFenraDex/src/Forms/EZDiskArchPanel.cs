@@ -2215,6 +2215,7 @@ namespace SYNEVAN.FenraDex.Forms
         public EZDiskArchPanel()
         {
             InitializeComponent();
+            _archPermDict = new Dictionary<int, DataTable>();
         }
 
         private void InitializeComponent()

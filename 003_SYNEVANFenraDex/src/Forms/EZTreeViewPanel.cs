@@ -1781,6 +1781,7 @@ namespace SYNEVAN.FenraDex.Forms
         public EZTreeViewPanel()
         {
             InitializeComponent();
+            m_Session = new AutoCADKit();
         }
 
         private void InitializeComponent()

@@ -1014,6 +1014,8 @@ namespace SYNEVAN.FenraDex.Forms
             MyMenuID = myMenuID;
             isFlowCheckArea = wfUpdate;
             isArchiveSet = isFileToArch;
+            dt_ReplaceDwgRemark = DataUtility.CreateReplaceDwgRemark();
+            sopDataEntities = new Dictionary<string, string>();
             fCurrentDwgNode = kit.CurrentNode;
             TreeNode newSelectedNode;
             BIMHelper.CreateBySelectedNode(dgvDwgs, kit.CurrentNode, false, true, false, ".dwg", out newSelectedNode);

@@ -2883,6 +2883,7 @@ namespace SYNEVAN.FenraDex.Forms
             InitializeComponent();
             mAutoCADKit = kit;
             mCurrDwgName = dwgFilePath;
+            mBlockinfoPath = Path.Combine(BIMHelper.TempDirectory, "MarkTemplates");
         }
 
         private void InitializeComponent()

@@ -775,6 +775,16 @@ namespace SYNEVAN.FenraDex.Forms {
             InitializeComponent();
             this.kit = kit;
             this._linkFilePath = linkFilePath;
+            this._dtmatch = new DataTable();
+            this._dtmatch.Columns.Add("catalogFile", typeof(TreeNode));
+            this._dtmatch.Columns.Add("linkedFile", typeof(TreeNode));
+            this._dtmatch.Columns.Add("catalogFilePath", typeof(string));
+            this._dtmatch.Columns.Add("linkedFilePath", typeof(string));
+            this._dtmatch.Columns.Add("matchrelation", typeof(string));
+            this._dtmatch.Columns.Add("SOPDataID", typeof(string));
+            this._dicDataIDs = new Dictionary<string, string>();
+            this.dataGridView1.AutoGenerateColumns = false;
+            this.dataGridView1.DataSource = this._dtmatch;
             InitFormData();
             InitFileTree();
         }

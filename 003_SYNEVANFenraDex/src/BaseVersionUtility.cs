@@ -189,7 +189,7 @@ namespace SYNEVAN.FenraDex
                     {
                         // Only the check column and the name column stay visible, and every other
                         // dictionary column is hidden.
-                        if (string.Equals(col.FieldName, DataService.IsCheckedFiled)){col.Visible = true;}
+                        if (string.Equals(col.FieldName, EZGridViewPanel.c_checkcolumnfield)){col.Visible = true;}
                         else if (string.Equals(col.FieldName, name_field)) 
                         { 
                             col.Visible = true;

@@ -26,6 +26,7 @@ namespace FenraDexServer
             FileApi.Register();
             TransferApi.Register();
             DataModelApi.Register();
+            BaseVersionApi.Register();
         }
 
         public static Reply Dispatch(Req r)

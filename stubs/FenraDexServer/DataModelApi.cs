@@ -1,5 +1,5 @@
 // Small working replacement of the product's document server: the data-model layer that the plug-in's grids call on
-// DataModelHandler.ashx (GetDataModel, OpenDataView2, UpdateDataView, DeleteDataView) over the models of table
+// DataModelHandler.ashx (GetDataModel, OpenDataView2, CreateDataViewRow, UpdateDataView, DeleteDataView) over the models of table
 // datamodels (each names its stored table, its query with @params, its sort and the display texts of its dictionary
 // columns), the team-users job (DataService.GetTaskAndTeamUserRow, DataService.PublishTeamUsers, GetProjectRow) and
 // UserAPI.ashx's oftenContact (the departments with their users under them).
@@ -30,6 +30,7 @@ namespace FenraDexServer
                 return Reply.Json(new JObject { ["ok"] = true, ["dataModel"] = m["Model"].ToString(Formatting.None), ["pageSize"] = 50 });
             });
             Api.On("OpenDataView2", r => Query(r, r["fkField"], r["fkValue"]));
+            Api.On("CreateDataViewRow", Create);
             Api.On("UpdateDataView", Update);
             Api.On("DeleteDataView", Delete);
 
@@ -144,7 +145,7 @@ namespace FenraDexServer
 
         /// <summary>
         /// Saves the rows of the first table of updateXML by their datarowstate (4 added, 16 modified, 8 deleted, 2 unchanged):
-        /// only the stored table's columns are written; an added row without a key gets the next one.
+        /// only the stored table's columns are written; an added or modified row not yet stored is added, without a key with the next one.
         /// </summary>
         static Reply Update(Req r)
         {
@@ -166,7 +167,7 @@ namespace FenraDexServer
                 }
                 else if (state == 4 || state == 16)
                 {
-                    if (state == 16 && stored == null) return Api.Fail("记录不存在: " + key);
+                    // The rows of CreateDataViewRow reach the client unchanged, so a new row comes back modified.
                     if (stored == null)
                     {
                         stored = t.Add(new JObject { [pk] = string.IsNullOrEmpty(key) ? t.NextId(pk) : row[pk] });
@@ -182,6 +183,38 @@ namespace FenraDexServer
             }
             t.Save();
             return Api.Ok(n);
+        }
+
+        /// <summary>
+        /// newcount new rows of the model's table with their keys (the next numbers, or new GUIDs for a text key) and fkfld = fkval,
+        /// other columns 0 or ""; autoSave=1 stores them, else the client saves them with UpdateDataView.
+        /// </summary>
+        static Reply Create(Req r)
+        {
+            JObject m = Model(r["dataId"]);
+            if (m == null) return Api.Fail("数据模型不存在: " + r["dataId"]);
+            Tbl t = Store.T(Store.Str(m["Table"]));
+            string pk = Key(m);
+            bool intKey = t.Rows.Any(x => x[pk] != null && x[pk].Type == JTokenType.Integer);
+            List<JObject> rows = new List<JObject>();
+            for (int i = 0, next = t.NextId(pk); i < Math.Max(1, r.Int("newcount", 1)); i++)
+            {
+                JObject row = new JObject();
+                foreach (string c in t.Columns)
+                {
+                    JObject sample = t.Rows.FirstOrDefault(x => x[c] != null && x[c].Type != JTokenType.Null);
+                    row[c] = sample != null && sample[c].Type == JTokenType.Integer ? (JToken)0 : "";
+                }
+                row[pk] = intKey ? (JToken)(next + i) : Guid.NewGuid().ToString();
+                if (!string.IsNullOrEmpty(r["fkfld"]) && t.Columns.Contains(r["fkfld"])) row[r["fkfld"]] = r["fkval"] ?? "";
+                rows.Add(row);
+            }
+            if (r.Flag("autoSave"))
+            {
+                foreach (JObject row in rows) t.Add((JObject)row.DeepClone());
+                t.Save();
+            }
+            return Api.Rows(rows, Api.Cols(t));
         }
 
         static Reply Delete(Req r)

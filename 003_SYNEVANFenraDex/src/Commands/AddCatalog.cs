@@ -198,10 +198,10 @@ namespace SYNEVAN.FenraDex.Commands
         {
             try
             {
-                int level_star_phase = Convert.ToInt32(pRow["LEVEL_STAR_PHASE"]);
+                int pcatalogid = Convert.ToInt32(pRow["CATALOG_ID"]);
                 // Local folders are created only when the server call returns at least one new
                 // directory.
-                List<string> newDirs = BaseVersionUtility.CreateBIMCatalogs(level_star_phase, pTaskID, nodeType, catalogNames);
+                List<string> newDirs = BaseVersionUtility.CreateBIMCatalogs(pcatalogid, pTaskID, nodeType, catalogNames);
                 if (newDirs.Count > 0)
                 {
                     ////创建专业的本地目录

@@ -1369,9 +1369,9 @@ namespace SYNEVAN.FenraDex.Forms
             if (!this.showEditor && (dcm.ColumnName != "attachment" && dcm.ColumnName != "file_url")) return;
 
             #region 添加列编辑器
-            // Link and attachment columns must stay focusable and editable even in read-only
-            // grids, because the in-place editor click is what opens the link.
-            if (gc.FieldName == "attachment" || gc.FieldName == "file_url" ||dcm.IsLinkUrlColumn())
+            // Link, attachment and check columns must stay focusable and editable even in read-only
+            // grids, because the in-place editor click is what opens the link or ticks the row.
+            if (gc.FieldName == "attachment" || gc.FieldName == "file_url" ||dcm.IsLinkUrlColumn() || gc.FieldName == c_checkcolumnfield)
             {
                 gc.OptionsColumn.AllowEdit = true;
                 gc.OptionsColumn.AllowFocus = true;

@@ -232,13 +232,11 @@ namespace SYNEVAN.FenraDex.Forms
         {
             if (this.MultiSelect)
             {
-                // This uses the row stored by this form (from SetCheckedRows or an earlier
-                // confirm), not the grid's focused row. When that is null, nothing is checked
-                // before MainEvent runs.
-                DataRow sltRow = this.GetSelectedRow();
+                // The double-clicked (focused) row is ticked as well before MainEvent runs.
+                DataRow sltRow = GridView.GetSelectedRow();
                 if (sltRow != null)
                 {
-                    sltRow["Checked"] = true;
+                    sltRow[EZGridViewPanel.c_checkcolumnfield] = "true";
                 }
             }
             this.MainEvent(null, null);

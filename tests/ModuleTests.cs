@@ -1,0 +1,110 @@
+extern alias plugin;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.Windows;
+using DevExpress.XtraEditors;
+using Xunit;
+using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+using EZGridViewPanel = plugin::SYNEVAN.FenraDex.Forms.EZGridViewPanel;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// The palette's data-module tab (规范): built as ShowBimPanel builds the palette, it shows the module's rows from the
+    /// server, and a cell edited in the grid and saved with the panel's 编辑 button is stored on the server.
+    /// </summary>
+    [Collection("host")]
+    public class ModuleTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        private const string StandardsDataID = "6e2c9a41-3b7d-4f05-8a1e-5d9c0b7f2a63";
+        private readonly HostFixture host;
+
+        public ModuleTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        [Fact]
+        public void TheModuleTabShowsTheServersRowsAndAnEditSavedWithThePanelsButtonReachesTheServer()
+        {
+            // Signed in as FrmLogin does.
+            Type ws = PlugIn("WebService");
+            ws.GetField("s_Url", Any).SetValue(null, host.Server.BaseUrl);
+            var args = new object[] { "admin", "admin123", "5a1f3c2e-7d44-4b0a-9e61-2c8d0f4b7a10", null };
+            Assert.True(host.OnUi(() => (bool)ws.GetMethod("CheckAccount", Any).Invoke(null, args)), (string)args[3]);
+
+            // The palette as ShowBimPanel joins it: the server's modules, the panel docked in a palette set, its tabs.
+            PaletteSet palette = null;
+            BIMProjectPanel panel = null;
+            try
+            {
+                host.OnUi(() =>
+                {
+                    var modules = (DataSet)PlugIn("DataService").GetMethod("GetCadModules", new[] { typeof(bool) }).Invoke(null, new object[] { true });
+                    panel = new BIMProjectPanel();
+                    palette = new PaletteSet("FenraDex") { Visible = true, Dock = DockSides.Right };
+                    palette.Add("FenraDex", panel);
+                    panel.InitMultiTabs(modules);
+                    return 0;
+                });
+                Assert.Contains("规范", host.OnUi(() => panel.TabCtr.TabPages.Cast<TabPage>().Select(p => p.Text).ToArray()));
+
+                // The user picks the 规范 tab: its grid shows the model's rows.
+                TabPage page = host.OnUi(() => panel.TabCtr.TabPages.Cast<TabPage>().First(p => p.Text == "规范"));
+                host.Post(() => panel.TabCtr.SelectedTab = page);
+                var grid = HostFixture.WaitFor(() => host.OnUi(() => All(page).OfType<EZGridViewPanel>().FirstOrDefault()), "the module's grid");
+                var view = (DataGridView)All(grid.DevGridControl).First(c => c is DataGridView);
+                HostFixture.WaitFor(() => host.OnUi(() => view.RowCount == 2), "the rows in the grid");
+                Assert.Equal(new[] { "建筑设计防火规范", "混凝土结构设计规范" }, Column(view, "名称"));
+
+                // The user types a new 名称 into the first row and saves with 编辑.
+                int col = host.OnUi(() => view.Columns.Cast<DataGridViewColumn>().First(c => c.HeaderText == "名称").Index);
+                host.OnUi(() =>
+                {
+                    view.CurrentCell = view.Rows[0].Cells[col];
+                    typeof(DataGridView).GetMethod("OnCellMouseClick", Any).Invoke(view, new object[]
+                        { new DataGridViewCellMouseEventArgs(col, 0, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+                    var edit = view.Controls.OfType<TextEdit>().First();
+                    edit.Text = "建筑设计防火规范(2018年版)";
+                    typeof(Control).GetMethod("OnKeyDown", Any).Invoke(edit.Controls[0], new object[] { new KeyEventArgs(Keys.Enter) });
+                    return 0;
+                });
+                host.Post(() => All(grid).OfType<ToolStrip>().First().Items.Cast<ToolStripItem>().First(i => i.Text.Trim() == "编  辑").PerformClick());
+                Assert.Equal("数据修改保存成功！", host.CloseMessageBox());
+
+                // The server holds the new name.
+                var stored = host.OnUi(() => (DataSet)PlugIn("DataService").GetMethod("OpenDataView2", new[] { typeof(string), typeof(string), typeof(object) })
+                    .Invoke(null, new object[] { StandardsDataID, null, null }));
+                Assert.Equal("建筑设计防火规范(2018年版)", stored.Tables[0].Select("id=1")[0]["title"]);
+            }
+            finally
+            {
+                host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+            }
+        }
+
+        private string[] Column(DataGridView grid, string header)
+        {
+            return host.OnUi(() =>
+            {
+                int i = grid.Columns.Cast<DataGridViewColumn>().First(c => c.Visible && c.HeaderText == header).Index;
+                return grid.Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[i].FormattedValue)).ToArray();
+            });
+        }
+
+        private static IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+        }
+
+        private static Type PlugIn(string name)
+        {
+            return typeof(BIMProjectPanel).Assembly.GetType("SYNEVAN.FenraDex." + name, true);
+        }
+    }
+}

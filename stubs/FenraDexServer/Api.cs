@@ -27,6 +27,7 @@ namespace FenraDexServer
             TransferApi.Register();
             DataModelApi.Register();
             BaseVersionApi.Register();
+            CheckApi.Register();
         }
 
         public static Reply Dispatch(Req r)

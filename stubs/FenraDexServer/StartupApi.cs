@@ -71,21 +71,6 @@ namespace FenraDexServer
                 return Reply.Json(new JObject { ["ok"] = true, ["results"] = JValue.CreateNull(), ["DataResult"] = cfg.ToString(Formatting.None) });
             });
 
-            // The e-check dictionaries and items that the notify timer caches (Check/CheckService.asmx).
-            Api.On("GetSpecList", r => Api.Rows(Store.T("echeck_specs").Rows, Api.Cols(Store.T("echeck_specs"))));
-            Api.On("GetPlateList", r => Api.Rows(Store.T("echeck_plates").Rows.OrderBy(d => Store.Int(d["SortNum"])), Api.Cols(Store.T("echeck_plates"))));
-            Api.On("GetTypeList", r => Api.Rows(Store.T("echeck_types").Rows.OrderBy(d => Store.Int(d["SortNum"])), Api.Cols(Store.T("echeck_types"))));
-            Api.On("GetECheckItems", r =>
-            {
-                int spec = r.Int("_specid"), plate = r.Int("_plateid");
-                string key = r["_searchkey"], user = r["_userid"];
-                Tbl t = Store.T("echeck_items");
-                return Api.Rows(t.Where(i => (spec <= 0 || Store.Int(i["SpecID"]) == spec)
-                    && (plate <= 0 || Store.Int(i["PlateID"]) == 0 || Store.Int(i["PlateID"]) == plate)
-                    && (string.IsNullOrEmpty(key) || (Store.Str(i["ErrorText"]) + " " + Store.Str(i["ECheckCode"])).IndexOf(key.Trim(), StringComparison.OrdinalIgnoreCase) >= 0)
-                    && Store.Same(i["UserID"], user ?? "")).OrderBy(i => Store.Int(i["SortNum"])), Api.Cols(t));
-            });
-
             Api.On("OpenDataView", r => View(r, (rows, cols) => Api.Rows(rows, cols)));
             Api.On("GetDataCount", r => View(r, (rows, cols) => Api.Ok(rows.Count())));
         }

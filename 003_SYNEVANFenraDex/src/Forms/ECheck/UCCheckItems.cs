@@ -73,7 +73,7 @@ namespace SYNEVAN.FenraDex.Forms.ECheck
             _cbSpec.DataSource = ds.Tables[0].DefaultView;
             _cbSpec.ValueMember = "SpecID";
             _cbSpec.DisplayMember = "SpecName";
-            SetLastSel(_cbSpec, ds, "SpecID", "SpecID", currSpec);
+            SetLastSel(_cbSpec, ds, "SpecName", "SpecID", currSpec);
 
             // 板块
             DataSet dsPlate = CheckService.GetPlateList();
@@ -89,7 +89,7 @@ namespace SYNEVAN.FenraDex.Forms.ECheck
             _cbPlate.DisplayMember = "Name";
             // A null source value makes SetLastSel fall back to the saved setting for this combo
             // box.
-            SetLastSel(_cbPlate, dsPlate, "PlateID", "PlateID", null);
+            SetLastSel(_cbPlate, dsPlate, "Name", "PlateID", null);
 
             LoadData(loadLocal, false);
 

@@ -41,8 +41,9 @@ namespace SYNEVAN.FenraDex.Forms.ECheck
         {
             DataTable dt = GetList().Tables[0];
             dgvItems.DataSource = dt;
-            if (dt.Columns.Contains("DicID"))
-                dgvItems.Columns["DicID"].Visible = false;
+            // The list carries each name under several columns (its other readers'); the name alone is shown.
+            foreach (DataGridViewColumn column in dgvItems.Columns)
+                column.Visible = column.Name == "DicName";
             if (dt.Columns.Contains("DicName"))
                 dgvItems.Columns["DicName"].HeaderText = DicCaption;
         }

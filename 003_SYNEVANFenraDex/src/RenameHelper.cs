@@ -79,7 +79,7 @@ namespace SYNEVAN.FenraDex
             if (string.IsNullOrEmpty(ruleJSON) || ruleJSON == "null")
                 return fileName;
 
-            var renameRule = ConvertRenameRuleItems(ruleJSON);
+            var renameRule = JsonUtil.DeserializeObject<DataTable>(ruleJSON);
             if (renameRule == null || renameRule.Rows.Count == 0)
                 return fileName;
 

@@ -28,6 +28,7 @@ namespace FenraDexServer
             DataModelApi.Register();
             BaseVersionApi.Register();
             CheckApi.Register();
+            FormsApi.Register();
         }
 
         public static Reply Dispatch(Req r)

@@ -121,7 +121,7 @@ namespace FenraDexServer
         static bool Locked(JObject f) { string u = Store.Str(f["LockUser"]); return !string.IsNullOrEmpty(u) && u != "0"; }
 
         /// <summary>The file's path below the project: its catalog's path and its name.</summary>
-        static string PathOf(JObject f)
+        public static string PathOf(JObject f)
         {
             JObject c = CatalogApi.Catalogs.Find("ID", Store.Int(f["CatalogID"]));
             return (c == null ? "" : CatalogApi.PathOf(c) + "\\") + Store.Str(f["FileName"]);
@@ -134,7 +134,7 @@ namespace FenraDexServer
         }
 
         /// <summary>One file row with every name the client reads it under.</summary>
-        static JObject View(JObject f)
+        public static JObject View(JObject f)
         {
             int id = Store.Int(f["ID"]), cat = Store.Int(f["CatalogID"]), ver = Store.Int(f["VersionNo"]);
             string name = Store.Str(f["FileName"]), affix = Store.Str(f["AffixID"]) ?? "", lockUser = Locked(f) ? Store.Str(f["LockUser"]) : "";

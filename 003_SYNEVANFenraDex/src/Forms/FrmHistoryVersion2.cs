@@ -18,8 +18,8 @@ namespace SYNEVAN.FenraDex.Forms
             m_DataSource = dataSource;
             string errorMessage = null;
             DataSet ds = DataUtility.GetDwgAllSubCatalogAndFile(catalogID, ref errorMessage);
-            if (ds != null && ds.Tables.Count > 0)
-                dgvFiles.DataSource = ds.Tables[0];
+            if (ds != null && ds.Tables.Count > 1)
+                dgvFiles.DataSource = ds.Tables[1];
             else if (!string.IsNullOrEmpty(errorMessage))
                 labTip.Text = errorMessage;
         }
@@ -32,7 +32,7 @@ namespace SYNEVAN.FenraDex.Forms
             if (view == null)
                 return;
             int fileID = Convert.ToInt32(view["ObjectId"]);
-            FrmHistoryVersion frm = new FrmHistoryVersion(m_DataSource, fileID, view["LocalPath"].ToString());
+            FrmHistoryVersion frm = new FrmHistoryVersion(m_DataSource, fileID, System.IO.Path.Combine(BIMDesignPanel.Instance.ProjectDirectoryPath, view["FileRelativePath"].ToString()));
             frm.Text = System.IO.Path.GetFileName(view["FileRelativePath"].ToString());
             frm.Show();
         }

@@ -16,7 +16,7 @@ namespace FenraDexServer
             "CatalogName", "CATALOG_NAME", "Catalog_Name", "目录名", "CatlogTitle", "Title", "CatalogType", "CATALOG_TYPE", "TYPE_ID",
             "NodeType", "KeyValue", "Virtual", "FileCount", "Creator", "Owner", "UpdateTime", "DataId", "FullSeqNo", "SeqNo", "Catalog_FullCode",
             "Catalog_WUsers", "CategoryID", "FolderTypeID", "SERVER_DIR", "LOCAL_FILE", "SCHEME", "ORGNAME", "PERIODNAME", "DEP", "CHECK_STATUS",
-            "RowGuid", "proj_id", "TaskId", "Gtt_TskID", "CatalogGuid", "ParentGuid", "FullPath", "IsPrjDir", "CadFileType" };
+            "RowGuid", "proj_id", "TaskId", "Gtt_TskID", "LEVEL_STAR_PHASE", "CatalogGuid", "ParentGuid", "FullPath", "IsPrjDir", "CadFileType" };
         /// <summary>Multi-tab roots carry CatalogType1 as well; its presence is what marks such a row.</summary>
         static readonly string[] MultiTabCols = CatCols.Concat(new[] { "CatalogType1" }).ToArray();
 
@@ -158,6 +158,8 @@ namespace FenraDexServer
                 ["SCHEME"] = Store.Str(c["SCHEME"]) ?? "", ["ORGNAME"] = Store.Str(c["ORGNAME"]) ?? "", ["PERIODNAME"] = Store.Str(c["PERIODNAME"]) ?? "",
                 ["DEP"] = path.Split('\\').Length - 1, ["CHECK_STATUS"] = "", ["RowGuid"] = Store.Str(c["RowGuid"]) ?? "",
                 ["proj_id"] = Store.Str(c["proj_id"]), ["TaskId"] = Store.Str(c["TaskId"]) ?? "", ["Gtt_TskID"] = Store.Str(c["TaskId"]) ?? "",
+                // The level (area type) that a folder made under the catalog takes as its type.
+                ["LEVEL_STAR_PHASE"] = Store.Int(c["CatalogType"]),
                 ["CatalogGuid"] = id, ["ParentGuid"] = pid.ToString(), ["FullPath"] = path, ["IsPrjDir"] = "0", ["CadFileType"] = "0"
             };
             return v;

@@ -173,15 +173,13 @@ namespace SYNEVAN.FenraDex.Commands
         /// <returns></returns>
         public bool CreateCatalogData(string owner, DataRow pRow, string catalogName, bool isVirtual, int isLocal, out int catalogID, ref string strMessage)
         {
-            // The selected row supplies the parent id, task id and phase level that the new child
-            // inherits.
-            string parent_id = pRow["CATALOG_ID"].ToString();
-            int task_id = Convert.ToInt32(pRow["TASK_ID"]);
+            // The selected row supplies the parent id and phase level that the new child inherits.
+            int parent_id = Convert.ToInt32(pRow["CATALOG_ID"]);
             int level_star_phase = Convert.ToInt32(pRow["LEVEL_STAR_PHASE"]);
 
             //获取是否存在记录   区分阶段 专业 使用 node_type 区分
             string considitionStr = null;
-            bool retval = DataUtility.InsertCatalogData(owner, parent_id, task_id, level_star_phase, considitionStr, catalogName, null, isVirtual, isLocal, out catalogID, ref strMessage);
+            bool retval = DataUtility.InsertCatalogData(owner, WebService.s_Proj_id, parent_id, level_star_phase, considitionStr, catalogName, null, isVirtual, isLocal, out catalogID, ref strMessage);
             return retval;
         }
 

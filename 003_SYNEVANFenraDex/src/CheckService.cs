@@ -440,7 +440,7 @@ namespace SYNEVAN.FenraDex
             {
                 parameters.AddParameter("SubmitId", submitid, true);
             }
-            DataSet created = DataService.CreateDataViewRow("1501826481221", "fw_echeck_points", to_row_guid, 1, true, parameters.GlobalParams, out message);
+            DataSet created = DataService.CreateDataViewRow("1501826481221", "to_row_guid", to_row_guid, 1, true, parameters.GlobalParams, out message);
             // The status check and the log entry run only when the row was really created. The
             // method still returns true when creation failed.
             if (created != null)

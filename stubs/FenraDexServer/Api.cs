@@ -29,6 +29,7 @@ namespace FenraDexServer
             BaseVersionApi.Register();
             CheckApi.Register();
             FormsApi.Register();
+            BlockApi.Register();
         }
 
         public static Reply Dispatch(Req r)

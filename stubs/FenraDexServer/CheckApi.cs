@@ -1,5 +1,6 @@
 // Small working replacement of the product's document server: the review-point dictionaries of Check/CheckService.asmx
-// (disciplines, sheet categories = plates, check types, check items): lists, add/edit/delete/sort and new item codes.
+// (disciplines, sheet categories = plates, check types, check items): lists, add/edit/delete/sort and new item codes; the review
+// points' rounds (GetCurrSubmitID, CheckECheckSubmitStatus over the points of data model 1501826481221) and their log.
 // Each list answers under every column name that its readers in the plug-in use.
 using System;
 using System.Linq;
@@ -72,6 +73,40 @@ namespace FenraDexServer
                 int last = Items.Where(i => Store.Str(i["ECheckCode"]) != null && Store.Str(i["ECheckCode"]).StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
                     .Select(i => Store.Int(Store.Str(i["ECheckCode"]).Substring(prefix.Length))).DefaultIfEmpty(0).Max();
                 return Api.Ok(prefix + (last + 1).ToString("000"));
+            });
+            RegisterPoints();
+        }
+
+        static Tbl Points { get { return Store.T("echeck_points"); } }
+        static Tbl Submits { get { return Store.T("echeck_submits"); } }
+
+        static void RegisterPoints()
+        {
+            // The checker's open round on this version of the file (none yet: an empty table, the client then stores no SubmitId).
+            Api.On("GetCurrSubmitID", r => Api.RowsT(Submits.Where(s => Store.Same(s["CheckFileID"], r["CheckFileID"]) && Store.Same(s["CheckFileName"], r["CheckFileName"])
+                && Store.Same(s["SubmitLayer"], r["CheckLayer"]) && Store.Same(s["CheckVersionNo"], r["CheckVersionNo"]) && Store.Same(s["workitemId"], r["workitemId"])
+                && Store.Int(s["VerifyStatus"]) == 0).OrderByDescending(s => Store.Int(s["Id"])), Api.Cols(Submits)));
+            // A round counts its live points; it is answered (ModifyStatus 1) once the designer has answered every one of them.
+            Api.On("CheckECheckSubmitStatus", r =>
+            {
+                JObject s = Submits.Find("Id", r["SubmitId"]);
+                if (s == null) return Api.Ok(0);
+                JObject[] points = Points.Where(p => Store.Same(p["SubmitId"], r["SubmitId"]) && Store.Int(p["IsDelete"]) == 0).ToArray();
+                s["PointCount"] = points.Length;
+                s["ModifyStatus"] = points.Length > 0 && points.All(p => Store.Int(p["yzBIM_ProofStatus"]) > 0) ? 1 : 0;
+                Submits.Save();
+                return Api.Ok(1);
+            });
+            // The user's main discipline: the one whose chargers list the user, else none.
+            Api.On("DataService.GetUserMainSpec", r => Api.Ok(Store.Str(Store.T("echeck_specs").Where(sp => (Store.Str(sp["ChargerIDs"]) ?? "").Split(',')
+                .Contains(r["userid"] ?? "")).Select(sp => sp["SpecName"]).FirstOrDefault()) ?? ""));
+            Api.On("AddECheckLog", r =>
+            {
+                Tbl logs = Store.T("echeck_logs");
+                logs.Add(new JObject { ["ID"] = logs.NextId("ID"), ["CheckFileID"] = r.Int("CheckFileID", 0), ["LinkFileName"] = r["LinkFileName"] ?? "",
+                    ["LinkBlockName"] = r["LinkBlockName"] ?? "", ["LogText"] = r["LogText"] ?? "", ["LogType"] = r["LogType"] ?? "", ["UserID"] = r.UserID, ["LogTime"] = Store.Now() });
+                logs.Save();
+                return Api.Ok(true);
             });
         }
 

@@ -90,6 +90,16 @@ namespace FenraDexServer
             return ps;
         }
 
+        /// <summary>The global parameters marked autoset: the new row's column values.</summary>
+        static IEnumerable<KeyValuePair<string, string>> AutoSet(Req r)
+        {
+            if (string.IsNullOrEmpty(r["params"]) || r["params"] == "null") yield break;
+            foreach (JObject p in JArray.Parse(r["params"]).Children<JObject>())
+            {
+                if (Store.Str(p["autoset"] ?? p["AutoSet"]) == "1") yield return new KeyValuePair<string, string>(Store.Str(p["name"] ?? p["Name"]), Store.Str(p["value"] ?? p["OldValue"]));
+            }
+        }
+
         /// <summary>The model's rows: its query with @params bound, narrowed to fkField = fkValue when given, in its order.</summary>
         static IEnumerable<JObject> Rows(JObject m, Dictionary<string, string> ps, string fkField, string fkValue, out string error)
         {
@@ -186,8 +196,9 @@ namespace FenraDexServer
         }
 
         /// <summary>
-        /// newcount new rows of the model's table with their keys (the next numbers, or new GUIDs for a text key) and fkfld = fkval,
-        /// other columns 0 or ""; autoSave=1 stores them, else the client saves them with UpdateDataView.
+        /// newcount new rows of the model's table with their keys (the next numbers, or new GUIDs for a text key), fkfld = fkval,
+        /// the autoset global parameters and the model's Fill columns, other columns 0 or ""; autoSave=1 stores them, else the client
+        /// saves them with UpdateDataView.
         /// </summary>
         static Reply Create(Req r)
         {
@@ -207,6 +218,12 @@ namespace FenraDexServer
                 }
                 row[pk] = intKey ? (JToken)(next + i) : Guid.NewGuid().ToString();
                 if (!string.IsNullOrEmpty(r["fkfld"]) && t.Columns.Contains(r["fkfld"])) row[r["fkfld"]] = r["fkval"] ?? "";
+                foreach (KeyValuePair<string, string> p in AutoSet(r)) if (t.Columns.Contains(p.Key)) row[p.Key] = p.Value;
+                foreach (JProperty f in (m["Fill"] as JObject ?? new JObject()).Properties())
+                {
+                    string from = Store.Str(f.Value);
+                    row[f.Name] = from == "@UserID" ? r.UserID : from == "@UserName" ? Store.Str(r.User["UserName"]) : from == "@Now" ? Store.Now() : row[from];
+                }
                 rows.Add(row);
             }
             if (r.Flag("autoSave"))

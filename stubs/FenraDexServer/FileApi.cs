@@ -1,6 +1,6 @@
 // Small working replacement of the product's document server: drawing files in the catalogs (file rows
 // under the several column names the client reads, add/rename/delete through UpdateFileInfo, lock and unlock,
-// versions and the latest version, the version rows for downloads) and the file and CAD logs.
+// versions and the latest version, the stored property info, the version rows for downloads) and the file and CAD logs.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,7 +23,7 @@ namespace FenraDexServer
         static readonly string[] DataCols = FileCols.Concat(new[] { "_ERRORCOUNT", "ATTR_NAME", "ATTR_VALUE", "__DrawType", "__DrawRemark" }).ToArray();
         static readonly string[] VerCols = { "id", "UID_FILE", "FileID", "versionno", "VersionNo", "archversion", "affixid", "AffixID", "c_norName",
             "FileName", "FILENAME", "fileExt", "sys_filepath", "filehashId", "FileAbstract", "FileSize", "IsAdd", "svBackFlag", "FileStatus",
-            "src_archinfoid", "src_versionno", "snapshotNo", "UserID", "UpdateTime", "Description", "_ID", "FILEPATH", "_STATE", "_pid" };
+            "src_archinfoid", "src_versionno", "snapshotNo", "UserID", "UpdateTime", "Description", "_ID", "FILEPATH", "_STATE", "_pid", "basefullpath" };
         // The history window (GetFileHistoryVersion) shows the Chinese-named columns, sorts and downloads by 主版本号, shows the
         // focused version's 备注 and reads UID_FILE for the spool compare.
         static readonly string[] HistCols = { "UID_FILE", "主版本号", "文件名称", "修改日期", "上传人", "备注" };
@@ -73,6 +73,7 @@ namespace FenraDexServer
                 return Api.Ok(f == null || (!r.Flag("includeDeleted") && Store.Int(f["Status"]) != 1) ? -1 : Store.Int(f["VersionNo"]));
             });
             Api.On("GetFileAbstractByFileIDNew", r => ByFile(r["fileid"], new[] { "VersionNo", "CatalogID", "RollBackFlag", "FileID", "FileAbstract" }));
+            Api.On("GetPropertyInfo", r => { JObject f = Find(r["FILE_ID"]); return Api.Ok(f == null ? null : f["PropertyInfo"]); });
             Api.On("GetRoleBackFlag", r => { JObject f = Find(r["fileid"]); return Api.Ok(f == null ? -1 : Store.Int(f["RollBackFlag"])); });
             Api.On("CheckLatestIsUploading", r => Api.Ok(0));
             Api.On("GetFileHistoryVersion", r => Api.Rows(AllVersions(Find(r["fileid"])).OrderByDescending(v => Store.Int(v["versionno"])), HistCols));
@@ -183,7 +184,7 @@ namespace FenraDexServer
                 ["affixid"] = affix, ["AffixID"] = affix, ["c_norName"] = name, ["FileName"] = name, ["FILENAME"] = name,
                 ["fileExt"] = Path.GetExtension(name ?? ""), ["sys_filepath"] = sys != null ? Store.Str(sys["filepath"]) : "",
                 ["filehashId"] = md5, ["FileAbstract"] = md5, ["FileSize"] = Store.Str(v["FileSize"]) ?? "",
-                ["IsAdd"] = false, ["svBackFlag"] = "0", ["FileStatus"] = "0", ["src_archinfoid"] = "", ["src_versionno"] = "", ["snapshotNo"] = 0,
+                ["IsAdd"] = false, ["svBackFlag"] = "0", ["FileStatus"] = "0", ["src_archinfoid"] = "", ["src_versionno"] = "", ["snapshotNo"] = 0, ["basefullpath"] = "",
                 ["UserID"] = user, ["UpdateTime"] = v["UpdateTime"], ["Description"] = Store.Str(v["Description"]) ?? "",
                 ["_ID"] = ver, ["FILEPATH"] = PathOf(f), ["_STATE"] = 0, ["_pid"] = Store.Int(f["ID"]),
                 ["主版本号"] = ver, ["文件名称"] = name, ["修改日期"] = v["UpdateTime"], ["备注"] = Store.Str(v["Description"]) ?? "",

@@ -106,6 +106,7 @@ namespace SYNEVAN.FenraDex.Commands
 					// A missing local file is downloaded before the row is locked. A failed
 					// download unlocks the row again inside DownloadServerFile.
 					DownloadFileFromServer(fileID, versionNoInDB, node, filePath, abkFile, false, getLastestOnly, showMsgBox, ref remark);
+					isLatestVersion = File.Exists(filePath);
 				}
 
 				//只获取最新，不锁定

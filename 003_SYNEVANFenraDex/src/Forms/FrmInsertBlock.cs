@@ -191,9 +191,8 @@ namespace SYNEVAN.FenraDex.Forms
 
                             foreach (DataRow row in rows)
                             {
-                                mSpecialty = row["cateogry"].ToString().ToUpper();
-                                // Within a root, every row of that category maps to the same child
-                                // node because the key is again the category. The inner query
+                                mSpecialty = row["desingn_phase"].ToString().ToUpper();
+                                // Within a root, one child node per design phase. The inner query
                                 // fills that child only once, the first time it is created.
                                 if (dic2.ContainsKey(mSpecialty))
                                 {

@@ -209,6 +209,8 @@ namespace SYNEVAN.FenraDex.Forms
 
         private void InitializeTree()
         {
+            TreeNode newSelectedNode;
+            BIMHelper.CreateBySelectedNode(this.treeCheckPublishDrawings, this._Node_XRef, true, true, false, null, out newSelectedNode);
             bool flag = true;
             if (this._Node_XRef != null)
             {

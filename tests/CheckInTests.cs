@@ -1,0 +1,237 @@
+extern alias plugin;
+using System;
+using System.Collections.Specialized;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.ApplicationServices;
+using CadApplication = Autodesk.AutoCAD.ApplicationServices.Application;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Windows;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
+using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+using FrmSubmitFile = plugin::SYNEVAN.FenraDex.Forms.FrmSubmitFile;
+using PrjInitInfo = plugin::SYNEVAN.FenraDex.PrjInitInfo;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// Check-out / check-in of a drawing (锁定, 提交): locked from the design tree, opened in the host, changed and saved,
+    /// submitted; the server then holds the next version with the change and the file is unlocked.
+    /// </summary>
+    [Collection("host")]
+    public class CheckInTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        private const string Project = "3f6d2b8a-1c4e-4a57-9b2d-6e0f8c1a2b34";
+        private readonly HostFixture host;
+        private string token;
+
+        public CheckInTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        [Fact]
+        public void ALockedDrawingChangedInTheHostIsSubmittedAsTheNextVersionAndUnlocked()
+        {
+            // Signed in as FrmLogin does, in the seed's project; a drawing with one text is on the server in 设计工作区.
+            Type ws = PlugIn("WebService");
+            ws.GetField("s_Url", Any).SetValue(null, host.Server.BaseUrl);
+            var args = new object[] { "admin", "admin123", "5a1f3c2e-7d44-4b0a-9e61-2c8d0f4b7a10", null };
+            Assert.True(host.OnUi(() => (bool)ws.GetMethod("CheckAccount", Any).Invoke(null, args)), (string)args[3]);
+            ws.GetProperty("s_Proj_id", Any).SetValue(null, Project);
+            // The local folder chosen as FrmInitPrj sets it, outside the temp folders (files there are not uploaded).
+            Type config = PlugIn("BIMConfig");
+            string prjDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "FenraDex-CheckIn-" + Guid.NewGuid().ToString("N"));
+            config.GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { prjDir });
+            token = host.Server.Login();
+            string name = "CI-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".dwg";
+            string seed = Path.Combine(Path.GetTempPath(), name);
+            host.OnUi(() =>
+            {
+                using (var db = new Database(true, true))
+                {
+                    AddText(db, "A-101");
+                    db.SaveAs(seed, DwgVersion.Current);
+                }
+                return 0;
+            });
+            int fileID = (int)Call("EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 1, ["@FileName"] = name, ["@ThumbAffixID"] = Upload(name, File.ReadAllBytes(seed)) });
+
+            // The palette and upload queue as ShowBimPanel joins them; the root 设计工作区 from its server row, refreshed as ReflashCatalog does.
+            PaletteSet palette = null;
+            BIMProjectPanel projects = null;
+            TreeView tree = null;
+            TreeNode node = null;
+            host.OnUi(() =>
+            {
+                var modules = (DataSet)PlugIn("DataService").GetMethod("GetCadModules", new[] { typeof(bool) }).Invoke(null, new object[] { true });
+                projects = new BIMProjectPanel();
+                palette = new PaletteSet("FenraDex") { Visible = true, Dock = DockSides.Right };
+                palette.Add("FenraDex", projects);
+                projects.InitMultiTabs(modules);
+                ((Control)typeof(BIMDesignPanel).GetField("PrjName", Any).GetValue(projects.DesignPanel)).Text = "示例项目";
+                projects.PrjInitInfo = new PrjInitInfo(Project) { PrjName = "示例项目", PrjCode = "P2026-001" };
+                var info = (DataSet)PlugIn("DataUtility").GetMethod("GetCatalogInfo", Any, null, new[] { typeof(int) }, null).Invoke(null, new object[] { 1 });
+                var root = (TreeNode)typeof(BIMDesignPanel).GetMethod("CreateCatalogTreeNode", Any, null, new[] { typeof(DataRow) }, null).Invoke(projects.DesignPanel, new object[] { info.Tables[0].Rows[0] });
+                tree = (TreeView)typeof(BIMDesignPanel).GetField("CatalogTreeView", Any).GetValue(projects.DesignPanel);
+                tree.Nodes.Add(root);
+                typeof(BIMDesignPanel).GetMethods(Any).First(m => m.Name == "CreateChildCatalogTreeView" && m.GetParameters().Length == 5)
+                    .Invoke(projects.DesignPanel, new object[] { root, EventArgs.Empty, false, true, false });
+                node = root.Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == name);
+                PlugIn("Forms.FrmUploadQueue").GetMethod("StartQueue", Any).Invoke(null, null);
+                return 0;
+            });
+            Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
+            try
+            {
+                Assert.NotNull(node);
+                string local = host.OnUi(() => projects.DesignPanel.GetFilePath(node));
+
+                // 锁定: asked, then the row is locked to the user and the drawing downloaded.
+                Run("锁定", "LockFile", node);
+                Answer(box, "锁定");
+                HostFixture.WaitFor(() => box() != null || Row(fileID)["LockUser"].ToString() == "10001" && File.Exists(local), "the lock and the download");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+
+                // Opened from the tree (double click), a text added and the drawing saved in the host.
+                host.Post(() => typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", Any).Invoke(tree, new object[] { new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0) }));
+                HostFixture.WaitFor(() => box() != null || host.OnUi(() => CadApplication.DocumentManager.MdiActiveDocument?.Name == Path.GetFullPath(local)), "the drawing open in the host");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                host.OnUi(() =>
+                {
+                    Document doc = CadApplication.DocumentManager.MdiActiveDocument;
+                    using (doc.LockDocument()) AddText(doc.Database, "CHECKED-IN");
+                    return 0;
+                });
+                host.Command("QSAVE");
+                HostFixture.WaitFor(() => Texts(local).Contains("CHECKED-IN"), "the saved drawing");
+
+                // 提交 with 提交后锁定 cleared and a full upload.
+                Run("提交(F)", "SubmitFile", node);
+                var frm = (FrmSubmitFile)HostFixture.WaitFor(() => box() != null ? box() : HostFixture.OpenForm(f => f is FrmSubmitFile), "the submit window");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                foreach (string option in new[] { "checkXlock", "cbCreatePrintFile", "cbCreatePreviewFile" })
+                {
+                    host.OnUi(() => ((CheckBox)frm.GetType().GetField(option, Any).GetValue(frm)).Checked = false);
+                }
+                // 全量上传DWG文件: the incremental upload's helper program (FenraDexService) is not in the tree.
+                host.OnUi(() => ((CheckBox)frm.GetType().GetField("chkIncrementalDwg", Any).GetValue(frm)).Checked = true);
+                host.Post(() => ((Button)frm.GetType().GetField("btnOk", Any).GetValue(frm)).PerformClick());
+                Assert.Equal("308504", host.CloseMessageBox());
+
+                // The server's row: version 1, whose bytes hold the change, and no lock.
+                DataRow row = Row(fileID);
+                Assert.Equal("1", row["VersionNo"].ToString());
+                Assert.Equal("", row["LockUser"].ToString());
+                // The bytes go up through the background upload queue, whose timer the palette starts.
+                string stored = Path.Combine(host.Server.DataDir, "files", row["AffixID"].ToString());
+                HostFixture.WaitFor(() => File.Exists(stored), "the queued upload");
+                Assert.Contains("CHECKED-IN", Texts(stored));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmSubmitFile)?.Close(); BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+                ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
+                config.GetField("s_initPath", Any).SetValue(null, null);
+                if (Directory.Exists(prjDir)) Directory.Delete(prjDir, true);
+            }
+        }
+
+        private static void AddText(Database db, string text)
+        {
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
+                var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
+                var t = new DBText { TextString = text, Position = new Point3d(0, 0, 0) };
+                model.AppendEntity(t);
+                tr.AddNewlyCreatedDBObject(t, true);
+                tr.Commit();
+            }
+        }
+
+        /// <summary>The texts of a drawing file, as the host reads it.</summary>
+        private string[] Texts(string file)
+        {
+            return host.OnUi(() =>
+            {
+                using (var db = new Database(false, true))
+                {
+                    db.ReadDwgFile(file, FileShare.ReadWrite, true, null);
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
+                        var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForRead);
+                        return model.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<DBText>().Select(t => t.TextString).ToArray();
+                    }
+                }
+            });
+        }
+
+        /// <summary>Runs a file-menu command as the menu runs it, on the node.</summary>
+        private void Run(string text, string tag, TreeNode node)
+        {
+            host.Post(() => PlugIn("ProjectMenu").GetMethods(Any).First(m => m.Name == "ExecuteCmd" && m.GetParameters().Length == 5)
+                .Invoke(null, new object[] { new ToolStripMenuItem(text), tag, tag, node, null }));
+        }
+
+        /// <summary>Answers Yes to the next question, which must contain the words.</summary>
+        private void Answer(Func<Form> box, string words)
+        {
+            Form q = HostFixture.WaitFor(box, "the question " + words);
+            host.OnUi(() =>
+            {
+                string text = (string)q.GetType().GetField("msgbox_text", Any).GetValue(q);
+                Assert.True(text.Contains(words), text);
+                q.Controls.OfType<Button>().First(b => b.DialogResult == DialogResult.Yes || b.Text.Contains("Yes")).PerformClick();
+                return 0;
+            });
+        }
+
+        /// <summary>The server's file row (GetFileData3).</summary>
+        private DataRow Row(int fileID)
+        {
+            var rows = (JArray)JObject.Parse(host.Server.Post("FileService.asmx", new NameValueCollection { { "m", "GetFileData3" }, { "fileID", fileID.ToString() }, { "BIMToken", token } }))["results"]["Table"];
+            var table = new DataTable();
+            foreach (var p in ((JObject)rows[0]).Properties()) table.Columns.Add(p.Name);
+            table.Rows.Add(((JObject)rows[0]).Properties().Select(p => (object)p.Value.ToString()).ToArray());
+            return table.Rows[0];
+        }
+
+        /// <summary>A form post to the file service with the `datatable` row, as ParameterBuilder sends it; returns results.</summary>
+        private JToken Call(string m, JObject row)
+        {
+            JObject reply = JObject.Parse(host.Server.Post("FileService.asmx", new NameValueCollection { { "m", m }, { "datatable", new JArray(row).ToString() }, { "BIMToken", token } }));
+            Assert.True((bool)reply["ok"], m + ": " + reply["message"]);
+            return reply["results"];
+        }
+
+        /// <summary>Stores bytes as the plug-in's upload does (header m=UploadFile) and returns their affixid.</summary>
+        private string Upload(string name, byte[] content)
+        {
+            string affixid = Guid.NewGuid().ToString();
+            using (var client = new WebClient())
+            {
+                client.Headers["m"] = "UploadFile";
+                client.Headers["affixid"] = affixid;
+                client.Headers["SrcFileName"] = name;
+                client.Headers["BIMToken"] = token;
+                Assert.Contains("\"Result\":true", System.Text.Encoding.UTF8.GetString(client.UploadData(host.Server.BaseUrl + "/FileService.asmx", content)));
+            }
+            return affixid;
+        }
+
+        private static Type PlugIn(string name)
+        {
+            return typeof(BIMDesignPanel).Assembly.GetType("SYNEVAN.FenraDex." + name, true);
+        }
+    }
+}

@@ -30,10 +30,7 @@ namespace FenraDex.Tests
         public void TheDictionaryWindowShowsTheServersItemsAndAnItemAddedThroughItIsStoredOnTheServer()
         {
             // Signed in as FrmLogin does; the dictionaries cached from an earlier server refreshed as the notify timer does.
-            Type ws = PlugIn("WebService");
-            ws.GetField("s_Url", Any).SetValue(null, host.Server.BaseUrl);
-            var args = new object[] { "admin", "admin123", "5a1f3c2e-7d44-4b0a-9e61-2c8d0f4b7a10", null };
-            Assert.True(host.OnUi(() => (bool)ws.GetMethod("CheckAccount", Any).Invoke(null, args)), (string)args[3]);
+            host.SignIn();
             PlugIn("CheckService").GetMethod("UpdateDicList", Any).Invoke(null, null);
 
             // A menu item with the command's tag, run as ProjectMenu runs its items (EIC reaches the tag only through a hidden string).

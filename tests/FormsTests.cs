@@ -36,9 +36,7 @@ namespace FenraDex.Tests
         {
             // Signed in as FrmLogin does, in the seed's project; a drawing in 建筑 and one in its sub-catalog 平面图.
             Type ws = PlugIn("WebService");
-            ws.GetField("s_Url", Any).SetValue(null, host.Server.BaseUrl);
-            var args = new object[] { "admin", "admin123", "5a1f3c2e-7d44-4b0a-9e61-2c8d0f4b7a10", null };
-            Assert.True(host.OnUi(() => (bool)ws.GetMethod("CheckAccount", Any).Invoke(null, args)), (string)args[3]);
+            host.SignIn();
             ws.GetProperty("s_Proj_id", Any).SetValue(null, Project);
             string token = host.Server.Login(), tag = Guid.NewGuid().ToString("N").Substring(0, 6);
             foreach (var file in new[] { new { Catalog = 2, Name = "JZ-" + tag + ".dwg" }, new { Catalog = 4, Name = "PM-" + tag + ".dwg" } })

@@ -29,7 +29,7 @@ namespace FenraDex.Tests
         [Fact]
         public void TheUploadQueueShowsAQueuedDownloadAndEmptiesOnDeleteAll()
         {
-            SignIn();
+            host.SignIn();
             string affixid = Guid.NewGuid().ToString(), savePath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "A-101 " + affixid + ".dwg");
             FrmUploadQueue frm = host.OnUi(() =>
             {
@@ -67,14 +67,6 @@ namespace FenraDex.Tests
             }
         }
 
-        /// <summary>Signs in as FrmLogin does: the channel's address, then WebService.CheckAccount.</summary>
-        private void SignIn()
-        {
-            Type ws = PlugIn("WebService");
-            ws.GetField("s_Url", Any).SetValue(null, host.Server.BaseUrl);
-            var args = new object[] { "admin", "admin123", "5a1f3c2e-7d44-4b0a-9e61-2c8d0f4b7a10", null };
-            Assert.True(host.OnUi(() => (bool)ws.GetMethod("CheckAccount", Any).Invoke(null, args)), (string)args[3]);
-        }
 
         private static IEnumerable<Control> All(Control parent)
         {

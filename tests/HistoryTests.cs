@@ -34,10 +34,7 @@ namespace FenraDex.Tests
         public void TheHistoryWindowShowsBothVersionsNewestFirstAndTheFocusedOnesRemark()
         {
             // Signed in as FrmLogin does; the drawing is put on the server with the calls the plug-in's uploads make.
-            Type ws = typeof(BIMHelper).Assembly.GetType("SYNEVAN.FenraDex.WebService", true);
-            ws.GetField("s_Url", Any).SetValue(null, host.Server.BaseUrl);
-            var args = new object[] { "admin", "admin123", "5a1f3c2e-7d44-4b0a-9e61-2c8d0f4b7a10", null };
-            Assert.True(host.OnUi(() => (bool)ws.GetMethod("CheckAccount", Any).Invoke(null, args)), (string)args[3]);
+            host.SignIn();
             token = host.Server.Login();
             string name = "H-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".dwg";
             int fileID = (int)Call("EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 1, ["@FileName"] = name, ["@ThumbAffixID"] = Upload(name, "v0") });

@@ -73,6 +73,16 @@ namespace FenraDex.Tests
             MainForm.BeginInvoke((Action)(() => run.Invoke(MainForm, new object[] { text })));
         }
 
+        /// <summary>Signs in as FrmLogin does: the channel's address, then WebService.CheckAccount with the seed's account.</summary>
+        public void SignIn()
+        {
+            const BindingFlags any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
+            Type ws = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "SYNEVAN.FenraDex").GetType("SYNEVAN.FenraDex.WebService", true);
+            ws.GetField("s_Url", any).SetValue(null, Server.BaseUrl);
+            var args = new object[] { "admin", "admin123", "5a1f3c2e-7d44-4b0a-9e61-2c8d0f4b7a10", null };
+            Assert.True(OnUi(() => (bool)ws.GetMethod("CheckAccount", any).Invoke(null, args)), (string)args[3]);
+        }
+
         /// <summary>Starts an action on the host's UI thread without waiting (it may open a modal window).</summary>
         public void Post(Action action)
         {

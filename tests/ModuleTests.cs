@@ -33,10 +33,7 @@ namespace FenraDex.Tests
         public void TheModuleTabShowsTheServersRowsAndAnEditSavedWithThePanelsButtonReachesTheServer()
         {
             // Signed in as FrmLogin does.
-            Type ws = PlugIn("WebService");
-            ws.GetField("s_Url", Any).SetValue(null, host.Server.BaseUrl);
-            var args = new object[] { "admin", "admin123", "5a1f3c2e-7d44-4b0a-9e61-2c8d0f4b7a10", null };
-            Assert.True(host.OnUi(() => (bool)ws.GetMethod("CheckAccount", Any).Invoke(null, args)), (string)args[3]);
+            host.SignIn();
 
             // The palette as ShowBimPanel joins it: the server's modules, the panel docked in a palette set, its tabs.
             PaletteSet palette = null;

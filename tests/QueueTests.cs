@@ -28,10 +28,7 @@ namespace FenraDex.Tests
         [Fact]
         public void AFileQueuedForBackgroundUploadIsUploadedByTheQueueTimer()
         {
-            Type ws = PlugIn("WebService");
-            ws.GetField("s_Url", Any).SetValue(null, host.Server.BaseUrl);
-            var login = new object[] { "admin", "admin123", "5a1f3c2e-7d44-4b0a-9e61-2c8d0f4b7a10", null };
-            Assert.True(host.OnUi(() => (bool)ws.GetMethod("CheckAccount", Any).Invoke(null, login)), (string)login[3]);
+            host.SignIn();
             string src = Path.Combine(Path.GetTempPath(), "Q-" + Guid.NewGuid().ToString("N") + ".dwg");
             File.WriteAllText(src, "queued drawing " + src);
 

@@ -35,9 +35,7 @@ namespace FenraDex.Tests
         {
             // Signed in as FrmLogin does, in the seed's project.
             Type ws = PlugIn("WebService");
-            ws.GetField("s_Url", Any).SetValue(null, host.Server.BaseUrl);
-            var args = new object[] { "admin", "admin123", "5a1f3c2e-7d44-4b0a-9e61-2c8d0f4b7a10", null };
-            Assert.True(host.OnUi(() => (bool)ws.GetMethod("CheckAccount", Any).Invoke(null, args)), (string)args[3]);
+            host.SignIn();
             ws.GetProperty("s_Proj_id", Any).SetValue(null, Project);
 
             // The catalog node 建筑 (task 101) with its server row, as the design tree holds it; then as SetTeamUsers.Run opens the window.

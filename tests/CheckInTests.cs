@@ -32,6 +32,13 @@ namespace FenraDex.Tests
         private const string Project = "3f6d2b8a-1c4e-4a57-9b2d-6e0f8c1a2b34";
         private readonly HostFixture host;
         private string token;
+        private Type config;
+        private string prjDir, name;
+        private int fileID;
+        private PaletteSet palette;
+        private BIMProjectPanel projects;
+        private TreeView tree;
+        private TreeNode node;
 
         public CheckInTests(HostFixture host)
         {
@@ -41,52 +48,7 @@ namespace FenraDex.Tests
         [Fact]
         public void ALockedDrawingChangedInTheHostIsSubmittedAsTheNextVersionAndUnlocked()
         {
-            // Signed in as FrmLogin does, in the seed's project; a drawing with one text is on the server in 设计工作区.
-            Type ws = PlugIn("WebService");
-            host.SignIn();
-            ws.GetProperty("s_Proj_id", Any).SetValue(null, Project);
-            // The local folder chosen as FrmInitPrj sets it, outside the temp folders (files there are not uploaded).
-            Type config = PlugIn("BIMConfig");
-            string prjDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "FenraDex-CheckIn-" + Guid.NewGuid().ToString("N"));
-            config.GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { prjDir });
-            token = host.Server.Login();
-            string name = "CI-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".dwg";
-            string seed = Path.Combine(Path.GetTempPath(), name);
-            host.OnUi(() =>
-            {
-                using (var db = new Database(true, true))
-                {
-                    AddText(db, "A-101");
-                    db.SaveAs(seed, DwgVersion.Current);
-                }
-                return 0;
-            });
-            int fileID = (int)Call("EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 1, ["@FileName"] = name, ["@ThumbAffixID"] = Upload(name, File.ReadAllBytes(seed)) });
-
-            // The palette and upload queue as ShowBimPanel joins them; the root 设计工作区 from its server row, refreshed as ReflashCatalog does.
-            PaletteSet palette = null;
-            BIMProjectPanel projects = null;
-            TreeView tree = null;
-            TreeNode node = null;
-            host.OnUi(() =>
-            {
-                var modules = (DataSet)PlugIn("DataService").GetMethod("GetCadModules", new[] { typeof(bool) }).Invoke(null, new object[] { true });
-                projects = new BIMProjectPanel();
-                palette = new PaletteSet("FenraDex") { Visible = true, Dock = DockSides.Right };
-                palette.Add("FenraDex", projects);
-                projects.InitMultiTabs(modules);
-                ((Control)typeof(BIMDesignPanel).GetField("PrjName", Any).GetValue(projects.DesignPanel)).Text = "示例项目";
-                projects.PrjInitInfo = new PrjInitInfo(Project) { PrjName = "示例项目", PrjCode = "P2026-001" };
-                var info = (DataSet)PlugIn("DataUtility").GetMethod("GetCatalogInfo", Any, null, new[] { typeof(int) }, null).Invoke(null, new object[] { 1 });
-                var root = (TreeNode)typeof(BIMDesignPanel).GetMethod("CreateCatalogTreeNode", Any, null, new[] { typeof(DataRow) }, null).Invoke(projects.DesignPanel, new object[] { info.Tables[0].Rows[0] });
-                tree = (TreeView)typeof(BIMDesignPanel).GetField("CatalogTreeView", Any).GetValue(projects.DesignPanel);
-                tree.Nodes.Add(root);
-                typeof(BIMDesignPanel).GetMethods(Any).First(m => m.Name == "CreateChildCatalogTreeView" && m.GetParameters().Length == 5)
-                    .Invoke(projects.DesignPanel, new object[] { root, EventArgs.Empty, false, true, false });
-                node = root.Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == name);
-                PlugIn("Forms.FrmUploadQueue").GetMethod("StartQueue", Any).Invoke(null, null);
-                return 0;
-            });
+            SetUp();
             Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
             try
             {
@@ -136,11 +98,95 @@ namespace FenraDex.Tests
             }
             finally
             {
-                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmSubmitFile)?.Close(); BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
-                ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
-                config.GetField("s_initPath", Any).SetValue(null, null);
-                if (Directory.Exists(prjDir)) Directory.Delete(prjDir, true);
+                TearDown();
             }
+        }
+
+        [Fact]
+        public void AnUnlockedDrawingWhoseLocalCopyIsDeletedIsBroughtBackByGetLatestVersion()
+        {
+            SetUp();
+            Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
+            try
+            {
+                Assert.NotNull(node);
+                string local = host.OnUi(() => projects.DesignPanel.GetFilePath(node));
+                Run("锁定", "LockFile", node);
+                Answer(box, "锁定");
+                HostFixture.WaitFor(() => box() != null || Row(fileID)["LockUser"].ToString() == "10001" && File.Exists(local), "the lock and the download");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+
+                // 解锁: asked, then the server's lock is released.
+                Run("解锁", "UnlockFile", node);
+                Answer(box, "解锁");
+                HostFixture.WaitFor(() => box() != null || Row(fileID)["LockUser"].ToString() == "", "the unlock");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+
+                // 获取最新版本 with no local copy: the server's bytes come back to the local path.
+                File.Delete(local);
+                Run("获取最新版本", "GetLatestVersion", node);
+                Assert.Equal("更新图纸成功!", host.CloseMessageBox());
+                Assert.Contains("A-101", Texts(local));
+            }
+            finally
+            {
+                TearDown();
+            }
+        }
+
+        /// <summary>Signed in as FrmLogin does, a drawing on the server and the palette's design tree as ShowBimPanel joins them.</summary>
+        private void SetUp()
+        {
+            // Signed in as FrmLogin does, in the seed's project; a drawing with one text is on the server in 设计工作区.
+            Type ws = PlugIn("WebService");
+            host.SignIn();
+            ws.GetProperty("s_Proj_id", Any).SetValue(null, Project);
+            // The local folder chosen as FrmInitPrj sets it, outside the temp folders (files there are not uploaded).
+            config = PlugIn("BIMConfig");
+            prjDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "FenraDex-CheckIn-" + Guid.NewGuid().ToString("N"));
+            config.GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { prjDir });
+            token = host.Server.Login();
+            name = "CI-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".dwg";
+            string seed = Path.Combine(Path.GetTempPath(), name);
+            host.OnUi(() =>
+            {
+                using (var db = new Database(true, true))
+                {
+                    AddText(db, "A-101");
+                    db.SaveAs(seed, DwgVersion.Current);
+                }
+                return 0;
+            });
+            fileID = (int)Call("EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 1, ["@FileName"] = name, ["@ThumbAffixID"] = Upload(name, File.ReadAllBytes(seed)) });
+
+            // The palette and upload queue as ShowBimPanel joins them; the root 设计工作区 from its server row, refreshed as ReflashCatalog does.
+            host.OnUi(() =>
+            {
+                var modules = (DataSet)PlugIn("DataService").GetMethod("GetCadModules", new[] { typeof(bool) }).Invoke(null, new object[] { true });
+                projects = new BIMProjectPanel();
+                palette = new PaletteSet("FenraDex") { Visible = true, Dock = DockSides.Right };
+                palette.Add("FenraDex", projects);
+                projects.InitMultiTabs(modules);
+                ((Control)typeof(BIMDesignPanel).GetField("PrjName", Any).GetValue(projects.DesignPanel)).Text = "示例项目";
+                projects.PrjInitInfo = new PrjInitInfo(Project) { PrjName = "示例项目", PrjCode = "P2026-001" };
+                var info = (DataSet)PlugIn("DataUtility").GetMethod("GetCatalogInfo", Any, null, new[] { typeof(int) }, null).Invoke(null, new object[] { 1 });
+                var root = (TreeNode)typeof(BIMDesignPanel).GetMethod("CreateCatalogTreeNode", Any, null, new[] { typeof(DataRow) }, null).Invoke(projects.DesignPanel, new object[] { info.Tables[0].Rows[0] });
+                tree = (TreeView)typeof(BIMDesignPanel).GetField("CatalogTreeView", Any).GetValue(projects.DesignPanel);
+                tree.Nodes.Add(root);
+                typeof(BIMDesignPanel).GetMethods(Any).First(m => m.Name == "CreateChildCatalogTreeView" && m.GetParameters().Length == 5)
+                    .Invoke(projects.DesignPanel, new object[] { root, EventArgs.Empty, false, true, false });
+                node = root.Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == name);
+                PlugIn("Forms.FrmUploadQueue").GetMethod("StartQueue", Any).Invoke(null, null);
+                return 0;
+            });
+        }
+
+        private void TearDown()
+        {
+            host.OnUi(() => { HostFixture.OpenForm(f => f is FrmSubmitFile)?.Close(); BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+            ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
+            config.GetField("s_initPath", Any).SetValue(null, null);
+            if (Directory.Exists(prjDir)) Directory.Delete(prjDir, true);
         }
 
         private static void AddText(Database db, string text)

@@ -108,7 +108,7 @@ namespace SYNEVAN.FenraDex.Commands
                             {
                                 // Declining the submit throws away local edits by restoring the
                                 // server version.
-                                RestoreServerVersion(file, fileID, serverVersion, node, diskPath, oldAbkFullName);
+                                RestoreServerVersion(bimFile, fileID, serverVersion, node, diskPath, oldAbkFullName);
                             }
                         }
                     }

@@ -22,7 +22,6 @@ namespace FenraDex.Tests
     public class CatalogTests
     {
         private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
-        private const string Project = "3f6d2b8a-1c4e-4a57-9b2d-6e0f8c1a2b34";
         private readonly HostFixture host;
 
         public CatalogTests(HostFixture host)
@@ -36,7 +35,7 @@ namespace FenraDex.Tests
             // Signed in as FrmLogin does, in the seed's project.
             Type ws = PlugIn("WebService");
             host.SignIn();
-            ws.GetProperty("s_Proj_id", Any).SetValue(null, Project);
+            ws.GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
 
             // The palette as ShowBimPanel joins it, with the project as ProjectSelect.ShowProject sets it; the root 设计工作区 made
             // from its server row as UpdateRootNode0 makes it, selected; 添加阶段 run as the menu runs it.
@@ -45,16 +44,9 @@ namespace FenraDex.Tests
             TreeNode root = null;
             host.OnUi(() =>
             {
-                var modules = (DataSet)PlugIn("DataService").GetMethod("GetCadModules", new[] { typeof(bool) }).Invoke(null, new object[] { true });
-                projects = new BIMProjectPanel();
-                palette = new PaletteSet("FenraDex") { Visible = true, Dock = DockSides.Right };
-                palette.Add("FenraDex", projects);
-                projects.InitMultiTabs(modules);
-                ((Control)typeof(BIMDesignPanel).GetField("PrjName", Any).GetValue(projects.DesignPanel)).Text = "示例项目";
-                projects.PrjInitInfo = new PrjInitInfo(Project) { PrjName = "示例项目", PrjCode = "P2026-001" };
-                var info = (DataSet)PlugIn("DataUtility").GetMethod("GetCatalogInfo", Any, null, new[] { typeof(int) }, null).Invoke(null, new object[] { 1 });
-                root = (TreeNode)typeof(BIMDesignPanel).GetMethod("CreateCatalogTreeNode", Any, null, new[] { typeof(DataRow) }, null).Invoke(projects.DesignPanel, new object[] { info.Tables[0].Rows[0] });
-                var tree = (TreeView)typeof(BIMDesignPanel).GetField("CatalogTreeView", Any).GetValue(projects.DesignPanel);
+                projects = Palette.OpenInProject(out palette);
+                root = Palette.CatalogNode(projects, 1);
+                var tree = Palette.Tree(projects);
                 tree.Nodes.Add(root);
                 tree.SelectedNode = root;
                 return 0;

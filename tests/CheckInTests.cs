@@ -29,7 +29,6 @@ namespace FenraDex.Tests
     public class CheckInTests
     {
         private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
-        private const string Project = "3f6d2b8a-1c4e-4a57-9b2d-6e0f8c1a2b34";
         private readonly HostFixture host;
         private string token;
         private Type config;
@@ -140,7 +139,7 @@ namespace FenraDex.Tests
             // Signed in as FrmLogin does, in the seed's project; a drawing with one text is on the server in 设计工作区.
             Type ws = PlugIn("WebService");
             host.SignIn();
-            ws.GetProperty("s_Proj_id", Any).SetValue(null, Project);
+            ws.GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
             // The local folder chosen as FrmInitPrj sets it, outside the temp folders (files there are not uploaded).
             config = PlugIn("BIMConfig");
             prjDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "FenraDex-CheckIn-" + Guid.NewGuid().ToString("N"));
@@ -162,16 +161,9 @@ namespace FenraDex.Tests
             // The palette and upload queue as ShowBimPanel joins them; the root 设计工作区 from its server row, refreshed as ReflashCatalog does.
             host.OnUi(() =>
             {
-                var modules = (DataSet)PlugIn("DataService").GetMethod("GetCadModules", new[] { typeof(bool) }).Invoke(null, new object[] { true });
-                projects = new BIMProjectPanel();
-                palette = new PaletteSet("FenraDex") { Visible = true, Dock = DockSides.Right };
-                palette.Add("FenraDex", projects);
-                projects.InitMultiTabs(modules);
-                ((Control)typeof(BIMDesignPanel).GetField("PrjName", Any).GetValue(projects.DesignPanel)).Text = "示例项目";
-                projects.PrjInitInfo = new PrjInitInfo(Project) { PrjName = "示例项目", PrjCode = "P2026-001" };
-                var info = (DataSet)PlugIn("DataUtility").GetMethod("GetCatalogInfo", Any, null, new[] { typeof(int) }, null).Invoke(null, new object[] { 1 });
-                var root = (TreeNode)typeof(BIMDesignPanel).GetMethod("CreateCatalogTreeNode", Any, null, new[] { typeof(DataRow) }, null).Invoke(projects.DesignPanel, new object[] { info.Tables[0].Rows[0] });
-                tree = (TreeView)typeof(BIMDesignPanel).GetField("CatalogTreeView", Any).GetValue(projects.DesignPanel);
+                projects = Palette.OpenInProject(out palette);
+                var root = Palette.CatalogNode(projects, 1);
+                tree = Palette.Tree(projects);
                 tree.Nodes.Add(root);
                 typeof(BIMDesignPanel).GetMethods(Any).First(m => m.Name == "CreateChildCatalogTreeView" && m.GetParameters().Length == 5)
                     .Invoke(projects.DesignPanel, new object[] { root, EventArgs.Empty, false, true, false });

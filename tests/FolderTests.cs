@@ -22,7 +22,6 @@ namespace FenraDex.Tests
     public class FolderTests
     {
         private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
-        private const string Project = "3f6d2b8a-1c4e-4a57-9b2d-6e0f8c1a2b34";
         private readonly HostFixture host;
 
         public FolderTests(HostFixture host)
@@ -36,23 +35,16 @@ namespace FenraDex.Tests
             // Signed in as FrmLogin does, in the seed's project; the palette and its 设计工作区 root as CatalogTests builds them.
             Type ws = PlugIn("WebService");
             host.SignIn();
-            ws.GetProperty("s_Proj_id", Any).SetValue(null, Project);
+            ws.GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
             PaletteSet palette = null;
             BIMProjectPanel projects = null;
             TreeView tree = null;
             TreeNode root = null;
             host.OnUi(() =>
             {
-                var modules = (DataSet)PlugIn("DataService").GetMethod("GetCadModules", new[] { typeof(bool) }).Invoke(null, new object[] { true });
-                projects = new BIMProjectPanel();
-                palette = new PaletteSet("FenraDex") { Visible = true, Dock = DockSides.Right };
-                palette.Add("FenraDex", projects);
-                projects.InitMultiTabs(modules);
-                ((Control)typeof(BIMDesignPanel).GetField("PrjName", Any).GetValue(projects.DesignPanel)).Text = "示例项目";
-                projects.PrjInitInfo = new PrjInitInfo(Project) { PrjName = "示例项目", PrjCode = "P2026-001" };
-                var info = (DataSet)PlugIn("DataUtility").GetMethod("GetCatalogInfo", Any, null, new[] { typeof(int) }, null).Invoke(null, new object[] { 1 });
-                root = (TreeNode)typeof(BIMDesignPanel).GetMethod("CreateCatalogTreeNode", Any, null, new[] { typeof(DataRow) }, null).Invoke(projects.DesignPanel, new object[] { info.Tables[0].Rows[0] });
-                tree = (TreeView)typeof(BIMDesignPanel).GetField("CatalogTreeView", Any).GetValue(projects.DesignPanel);
+                projects = Palette.OpenInProject(out palette);
+                root = Palette.CatalogNode(projects, 1);
+                tree = Palette.Tree(projects);
                 tree.Nodes.Add(root);
                 tree.SelectedNode = root;
                 return 0;

@@ -23,7 +23,6 @@ namespace FenraDex.Tests
     public class FormsTests
     {
         private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
-        private const string Project = "3f6d2b8a-1c4e-4a57-9b2d-6e0f8c1a2b34";
         private readonly HostFixture host;
 
         public FormsTests(HostFixture host)
@@ -37,7 +36,7 @@ namespace FenraDex.Tests
             // Signed in as FrmLogin does, in the seed's project; a drawing in 建筑 and one in its sub-catalog 平面图.
             Type ws = PlugIn("WebService");
             host.SignIn();
-            ws.GetProperty("s_Proj_id", Any).SetValue(null, Project);
+            ws.GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
             string token = host.Server.Login(), tag = Guid.NewGuid().ToString("N").Substring(0, 6);
             foreach (var file in new[] { new { Catalog = 2, Name = "JZ-" + tag + ".dwg" }, new { Catalog = 4, Name = "PM-" + tag + ".dwg" } })
             {
@@ -52,19 +51,12 @@ namespace FenraDex.Tests
             TreeNode catalog = null;
             host.OnUi(() =>
             {
-                var modules = (DataSet)PlugIn("DataService").GetMethod("GetCadModules", new[] { typeof(bool) }).Invoke(null, new object[] { true });
-                var projects = new BIMProjectPanel();
-                palette = new PaletteSet("FenraDex") { Visible = true, Dock = DockSides.Right };
-                palette.Add("FenraDex", projects);
-                projects.InitMultiTabs(modules);
-                ((Control)typeof(BIMDesignPanel).GetField("PrjName", Any).GetValue(projects.DesignPanel)).Text = "示例项目";
-                projects.PrjInitInfo = new PrjInitInfo(Project) { PrjName = "示例项目", PrjCode = "P2026-001" };
-                var tree = (TreeView)typeof(BIMDesignPanel).GetField("CatalogTreeView", Any).GetValue(projects.DesignPanel);
+                var projects = Palette.OpenInProject(out palette);
+                var tree = Palette.Tree(projects);
                 TreeNode parent = null;
                 foreach (int id in new[] { 1, 2 })
                 {
-                    var info = (DataSet)PlugIn("DataUtility").GetMethod("GetCatalogInfo", Any, null, new[] { typeof(int) }, null).Invoke(null, new object[] { id });
-                    catalog = (TreeNode)typeof(BIMDesignPanel).GetMethod("CreateCatalogTreeNode", Any, null, new[] { typeof(DataRow) }, null).Invoke(projects.DesignPanel, new object[] { info.Tables[0].Rows[0] });
+                    catalog = Palette.CatalogNode(projects, id);
                     (parent == null ? tree.Nodes : parent.Nodes).Add(catalog);
                     parent = catalog;
                 }

@@ -42,11 +42,7 @@ namespace FenraDex.Tests
             {
                 host.OnUi(() =>
                 {
-                    var modules = (DataSet)PlugIn("DataService").GetMethod("GetCadModules", new[] { typeof(bool) }).Invoke(null, new object[] { true });
-                    panel = new BIMProjectPanel();
-                    palette = new PaletteSet("FenraDex") { Visible = true, Dock = DockSides.Right };
-                    palette.Add("FenraDex", panel);
-                    panel.InitMultiTabs(modules);
+                    panel = Palette.Open(out palette);
                     return 0;
                 });
                 Assert.Contains("规范", host.OnUi(() => panel.TabCtr.TabPages.Cast<TabPage>().Select(p => p.Text).ToArray()));

@@ -1,0 +1,150 @@
+extern alias plugin;
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// The standards jobs run as their menu rows run them (ProjectMenu.ExecuteCmd with the command's tag): CAD template upkeep
+    /// (TemplateMaintain), rename rules (CreateRenameRules), signatures (UploadSignFile) and CAD standards.
+    /// </summary>
+    [Collection("host")]
+    public class StandardsTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        private readonly HostFixture host;
+
+        public StandardsTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        [Fact]
+        public void ATemplateIsUploadedListedAndDeleted()
+        {
+            host.SignIn();
+            Form frm = Open("源文件维护", "TemplateMaintain", "FrmTemplateMaintain");
+            string dwg = Path.Combine(Path.GetTempPath(), "模板-" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".dwt");
+            File.WriteAllText(dwg, "template");
+            try
+            {
+                // 上传 with no file chosen, then with one.
+                host.Post(() => Field<Button>(frm, "btnAdd").PerformClick());
+                Form add = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmAddTemplate" && f.Visible), "the upload window");
+                host.Post(() => Field<Button>(add, "btnOK").PerformClick());
+                Assert.Equal("请选择模板文件！", host.CloseMessageBox());
+                host.Post(() => { Field<TextBox>(add, "txtFile").Text = dwg; Field<Button>(add, "btnOK").PerformClick(); });
+                var list = Field<ListView>(frm, "templateList");
+                HostFixture.WaitFor(() => host.OnUi(() => list.Items.Cast<ListViewItem>().Any(i => i.Text == Path.GetFileName(dwg))), "the template in the list");
+                JObject row = Table("cadtemplates").First(t => (string)t["FileName"] == Path.GetFileName(dwg));
+                Assert.Equal("管理员", (string)row["UserName"]);
+
+                // 删除 from the list's menu, answered Yes.
+                host.Post(() => { list.Items.Cast<ListViewItem>().First(i => i.Text == Path.GetFileName(dwg)).Selected = true; Field<ToolStripMenuItem>(frm, "删除ToolStripMenuItem").PerformClick(); });
+                Answer("Yes");
+                Assert.Equal("所有的文件都已经被删除了", host.CloseMessageBox());
+                Assert.Equal(1, (int)Table("cadtemplates").First(t => (string)t["FileName"] == Path.GetFileName(dwg))["IsDeleted"]);
+                Assert.False(host.OnUi(() => list.Items.Cast<ListViewItem>().Any(i => i.Text == Path.GetFileName(dwg))));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f.GetType().Name == "FrmAddTemplate")?.Close(); frm.Close(); return 0; });
+                File.Delete(dwg);
+            }
+        }
+
+        [Fact]
+        public void ARenameRuleIsAddedSavedMovedAndDeleted()
+        {
+            host.SignIn();
+            Form frm = Open("重命名规则", "CreateRenameRules", "FrmRNRuleList");
+            var rules = Field<DataGridView>(frm, "dgvRules");
+            try
+            {
+                // 新增 with an empty name, then named.
+                host.Post(() => Field<Button>(frm, "btnAdd").PerformClick());
+                Form input = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmInput" && f.Visible), "the name window");
+                host.Post(() => ((Button)input.AcceptButton).PerformClick());
+                Assert.Equal("请输入规则名称", host.CloseMessageBox());
+                host.Post(() => { Field<TextBox>(input, "Input").Text = "专业-序号"; ((Button)input.AcceptButton).PerformClick(); });
+                HostFixture.WaitFor(() => Table("renamerules").Any(r => (string)r["Name"] == "专业-序号"), "the rule on the server");
+                int count = host.OnUi(() => rules.Rows.Count);
+                Assert.Equal("专业-序号", host.OnUi(() => rules.Rows[count - 1].Cells["规则名称"].Value.ToString()));
+
+                // Its items edited and saved, moved up, deleted.
+                host.OnUi(() =>
+                {
+                    rules.CurrentCell = rules.Rows[count - 1].Cells["规则名称"];
+                    var items = Field<DataGridView>(frm, "dgvItems");
+                    ((System.Data.DataTable)items.DataSource).Rows.Add();
+                    ((System.Data.DataTable)items.DataSource).Rows[0]["名称规则"] = "专业";
+                    Field<Button>(frm, "btnSave").PerformClick();
+                    return 0;
+                });
+                Assert.Contains("专业", (string)Table("renamerules").First(r => (string)r["Name"] == "专业-序号")["Body"]);
+                if (count > 1)
+                {
+                    host.OnUi(() => { rules.CurrentCell = rules.Rows[count - 1].Cells["规则名称"]; Field<Button>(frm, "btnUp").PerformClick(); return 0; });
+                    Assert.Equal("专业-序号", host.OnUi(() => rules.Rows[count - 2].Cells["规则名称"].Value.ToString()));
+                }
+                host.Post(() => Field<Button>(frm, "btnDelete").PerformClick());
+                Answer("Yes");
+                HostFixture.WaitFor(() => !Table("renamerules").Any(r => (string)r["Name"] == "专业-序号"), "the rule gone from the server");
+            }
+            finally
+            {
+                host.OnUi(() => { frm.Close(); return 0; });
+            }
+        }
+
+        /// <summary>Runs the command as its menu row runs it and waits for its window.</summary>
+        private Form Open(string caption, string tag, string form)
+        {
+            host.Post(() => PlugIn("ProjectMenu").GetMethods(Any).First(m => m.Name == "ExecuteCmd" && m.GetParameters().Length == 5)
+                .Invoke(null, new object[] { new ToolStripMenuItem(caption), tag, tag, null, null }));
+            Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
+            Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == form && f.Visible), "the " + caption + " window");
+            Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+            return frm;
+        }
+
+        /// <summary>Answers the next question box with the button of that text.</summary>
+        private void Answer(string button)
+        {
+            Form question = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm"), "the question");
+            host.OnUi(() => { All(question).OfType<Button>().First(b => b.Text.Replace("&", "") == button).PerformClick(); return 0; });
+            HostFixture.WaitFor(() => HostFixture.OpenForm(f => f == question) == null, "the question closed");
+        }
+
+        private JObject[] Table(string name)
+        {
+            string path = Path.Combine(host.Server.DataDir, name + ".json");
+            for (int i = 0; ; i++)
+            {
+                try { return ((JArray)JObject.Parse(File.ReadAllText(path))["rows"]).Cast<JObject>().ToArray(); }
+                catch (IOException) when (i < 20) { System.Threading.Thread.Sleep(50); }
+            }
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, Any).GetValue(owner);
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+        }
+
+        private static Type PlugIn(string name)
+        {
+            return typeof(BIMDesignPanel).Assembly.GetType("SYNEVAN.FenraDex." + name, true);
+        }
+    }
+}

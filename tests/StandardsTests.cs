@@ -103,6 +103,40 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void ASignatureImageIsCheckedUploadedAndListedAsTheUsersDefault()
+        {
+            host.SignIn();
+            Form frm = Open("上传签名", "UploadSignFile", "FrmUploadSign");
+            string jpg = Path.Combine(Path.GetTempPath(), "签名-" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".jpg");
+            using (var bmp = new System.Drawing.Bitmap(200, 80)) bmp.Save(jpg, System.Drawing.Imaging.ImageFormat.Jpeg);
+            try
+            {
+                // 确定 with a department, not a user, selected.
+                host.Post(() => Field<Button>(frm, "btnOk").PerformClick());
+                Assert.Equal("请选择用户！", host.CloseMessageBox());
+
+                // The user 管理员 chosen in the department tree, the image picked through the browse button, 确定.
+                var users = Field<TreeView>(Field<Control>(frm, "ucUserDept1"), "gv_user");
+                host.OnUi(() => users.SelectedNode = Nodes(users.Nodes).First(n => "admin".Equals(n.Tag)));
+                host.Post(() => Field<Button>(frm, "btnBrowse").PerformClick());
+                ChooseFile(jpg);
+                HostFixture.WaitFor(() => host.OnUi(() => Field<TextBox>(frm, "t_FilePath").Text) == jpg, "the checked image in the path box");
+                host.Post(() => Field<Button>(frm, "btnOk").PerformClick());
+                Assert.StartsWith("操作成功！", host.CloseMessageBox());
+                JObject sign = Table("signfiles").Single(s => (string)s["UserID"] == "admin");
+                Assert.Equal(new[] { "True", "1" }, new[] { (string)sign["IsDefault"], (string)sign["Type"] });
+                Assert.Equal(File.ReadAllBytes(jpg), File.ReadAllBytes(Path.Combine(host.Server.DataDir, "files", (string)sign["DocId"])));
+                var list = Field<ListView>(frm, "listView1");
+                Assert.Equal(new[] { "管理员", "签名", "是" }, host.OnUi(() => new[] { list.Items[0].SubItems[0].Text, list.Items[0].SubItems[2].Text, list.Items[0].SubItems[3].Text }));
+            }
+            finally
+            {
+                host.OnUi(() => { frm.Close(); return 0; });
+                File.Delete(jpg);
+            }
+        }
+
         /// <summary>Runs the command as its menu row runs it and waits for its window.</summary>
         private Form Open(string caption, string tag, string form)
         {
@@ -122,6 +156,24 @@ namespace FenraDex.Tests
             HostFixture.WaitFor(() => HostFixture.OpenForm(f => f == question) == null, "the question closed");
         }
 
+        /// <summary>Answers the next file dialog with the file, as a user types its name and presses Open.</summary>
+        private void ChooseFile(string path)
+        {
+            Form dialog = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "DialogForm"), "the file dialog");
+            host.OnUi(() =>
+            {
+                object owner = dialog.GetType().GetField("owner", Any).GetValue(dialog);
+                Field<ComboBox>(owner, "fileNameComboBox").Text = path;
+                Field<Button>(owner, "openSaveButton").PerformClick();
+                return 0;
+            });
+        }
+
+        private static System.Collections.Generic.IEnumerable<TreeNode> Nodes(TreeNodeCollection nodes)
+        {
+            return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Nodes(n.Nodes)));
+        }
+
         private JObject[] Table(string name)
         {
             string path = Path.Combine(host.Server.DataDir, name + ".json");
@@ -134,7 +186,9 @@ namespace FenraDex.Tests
 
         private static T Field<T>(object owner, string name)
         {
-            return (T)owner.GetType().GetField(name, Any).GetValue(owner);
+            Type type = owner.GetType();
+            while (type.GetField(name, Any) == null) type = type.BaseType;
+            return (T)type.GetField(name, Any).GetValue(owner);
         }
 
         private static System.Collections.Generic.IEnumerable<Control> All(Control parent)

@@ -68,7 +68,6 @@ namespace FenraDex.Tests
             {
                 Control<TextBox>(login, "tbx_Account").Text = account;
                 Control<TextBox>(login, "tbx_Pwd").Text = pwd;
-                Control<ComboBox>(login, "cbx_netTypes").SelectedIndex = 0;
                 Control<Button>(login, "btn_OK").PerformClick();
             });
         }

@@ -355,7 +355,7 @@ namespace SYNEVAN.FenraDex
 
             //创建Ip表
             DataTable dt = new DataTable();
-            dt.Columns.Add("城市");
+            dt.Columns.Add("城市", typeof(int));
             dt.Columns.Add("简称");
             dt.Columns.Add("服务器个数");
 

@@ -1,0 +1,140 @@
+extern alias plugin;
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.Interop;
+using Autodesk.AutoCAD.Windows;
+using Xunit;
+using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+using CadApp = plugin::SYNEVAN.FenraDex.CADExt.CadApp;
+using FrmProjSearchItem = plugin::SYNEVAN.FenraDex.CADExt.Forms.FrmProjSearchItem;
+using FrmSysConfig = plugin::SYNEVAN.FenraDex.CADExt.Forms.FrmSysConfig;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// The session's own commands in the host: EVP (palette and toolbar shown and hidden), ELG again (sign-out).
+    /// The palette and the toolbar stand as DoLogin leaves them: the palette as ShowBimPanel joins it (Palette.Open),
+    /// the toolbar made by AddMenuToBar (the menu rows' table is built with hidden strings, so it is empty here).
+    /// </summary>
+    [Collection("host")]
+    public class SessionTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        private readonly HostFixture host;
+
+        public SessionTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        [Fact]
+        public void EvpHidesAndShowsThePaletteAndTheToolbar()
+        {
+            PaletteSet palette = SignedIn();
+            try
+            {
+                var toolbar = (AcadToolbar)Field("m_BimToolbar");
+                host.Command("EVP");
+                HostFixture.WaitFor(() => host.OnUi(() => !palette.Visible && !toolbar.Visible), "the palette and the toolbar hidden");
+                host.Command("EVP");
+                HostFixture.WaitFor(() => host.OnUi(() => palette.Visible && toolbar.Visible), "the palette and the toolbar shown");
+            }
+            finally
+            {
+                Close(palette);
+            }
+        }
+
+        [Fact]
+        public void SystemSettingsOpenWithTheServersValuesAndSaveAQueryFieldThere()
+        {
+            host.SignIn();
+            string config = Path.Combine(host.Server.DataDir, "config.json");
+            try
+            {
+                // 添加 a query field: first without its names, then with them; 确定 inserts the setting.
+                FrmSysConfig frm = OpenSettings();
+                host.Post(() =>
+                {
+                    Control<TabControl>(frm, "tabControl1").SelectedTab = Control<TabPage>(frm, "tabPage2");
+                    Control<Button>(frm, "button3").PerformClick();
+                });
+                var item = (FrmProjSearchItem)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmProjSearchItem && f.Visible), "the query field window");
+                host.Post(() => Control<Button>(item, "btnOK").PerformClick());
+                Assert.Equal("请输入显示名称和字段名称！", host.CloseMessageBox());
+                host.Post(() =>
+                {
+                    Control<TextBox>(item, "txtLabel").Text = "项目编号";
+                    Control<TextBox>(item, "txtName").Text = "PrjCode";
+                    Control<Button>(item, "btnOK").PerformClick();
+                });
+                HostFixture.WaitFor(() => host.OnUi(() => Control<DataGridView>(frm, "dataGridView1").Rows.Count > 0), "the field in the grid");
+                host.Post(() => Control<Button>(frm, "button1").PerformClick());
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSysConfig) == null, "the settings closed");
+                Assert.Contains("\\\"ParamName\\\":\\\"PrjCode\\\"", File.ReadAllText(config));
+
+                // Opened again, the grid reads it back from the server; a second field updates the setting.
+                frm = OpenSettings();
+                Assert.Equal("项目编号", host.OnUi(() => Control<DataGridView>(frm, "dataGridView1").Rows[0].Cells[0].Value));
+                host.Post(() =>
+                {
+                    ((DataView)Control<DataGridView>(frm, "dataGridView1").DataSource).Table.Rows.Add("设计阶段", "Phase", "string");
+                    Control<Button>(frm, "button1").PerformClick();
+                });
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSysConfig) == null, "the settings closed");
+                Assert.Contains("\\\"ParamName\\\":\\\"Phase\\\"", File.ReadAllText(config));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmSysConfig)?.Close(); return 0; });
+            }
+        }
+
+        /// <summary>Opens the settings as the menu's settings row does (CadApp.ShowSysConfig).</summary>
+        private FrmSysConfig OpenSettings()
+        {
+            host.Post(() => typeof(CadApp).GetMethod("ShowSysConfig", Any).Invoke(Field("s_Instance"), null));
+            return (FrmSysConfig)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSysConfig && f.Visible), "the settings");
+        }
+
+        private static T Control<T>(Form form, string name)
+        {
+            return (T)form.GetType().GetField(name, Any).GetValue(form);
+        }
+
+        /// <summary>Signed in, with the palette and the toolbar standing as DoLogin leaves them.</summary>
+        private PaletteSet SignedIn()
+        {
+            host.SignIn();
+            return host.OnUi(() =>
+            {
+                PaletteSet palette;
+                Palette.Open(out palette);
+                typeof(CadApp).GetField("m_PaletteSet", Any).SetValue(null, palette);
+                typeof(CadApp).GetMethod("AddMenuToBar", Any).Invoke(null, new object[] { null, false, true });
+                return palette;
+            });
+        }
+
+        private void Close(PaletteSet palette)
+        {
+            host.OnUi(() =>
+            {
+                BIMProjectPanel.Close();
+                palette.Dispose();
+                typeof(CadApp).GetField("m_PaletteSet", Any).SetValue(null, null);
+                typeof(CadApp).GetMethod("RemoveBimMenuAndToolbar", Any).Invoke(null, null);
+                return 0;
+            });
+        }
+
+        private static object Field(string name)
+        {
+            return typeof(CadApp).GetField(name, Any).GetValue(null);
+        }
+    }
+}

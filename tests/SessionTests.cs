@@ -1,5 +1,6 @@
 extern alias plugin;
 using System;
+using System.Collections.Specialized;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -10,6 +11,7 @@ using Autodesk.AutoCAD.Windows;
 using Xunit;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
 using CadApp = plugin::SYNEVAN.FenraDex.CADExt.CadApp;
+using FrmUploadQueue = plugin::SYNEVAN.FenraDex.Forms.FrmUploadQueue;
 using FrmProjSearchItem = plugin::SYNEVAN.FenraDex.CADExt.Forms.FrmProjSearchItem;
 using FrmSysConfig = plugin::SYNEVAN.FenraDex.CADExt.Forms.FrmSysConfig;
 
@@ -45,6 +47,39 @@ namespace FenraDex.Tests
             }
             finally
             {
+                Close(palette);
+            }
+        }
+
+        [Fact]
+        public void ElgSignsOutWhenNoUploadWaitsAndTheServerThenRefusesTheToken()
+        {
+            PaletteSet palette = SignedIn();
+            Type ws = typeof(CadApp).Assembly.GetType("SYNEVAN.FenraDex.WebService", true);
+            string token = (string)ws.GetField("s_Token", Any).GetValue(null);
+            string tokens = Path.Combine(host.Server.DataDir, "tokens.json");
+            DataRow waiting = null;
+            try
+            {
+                // A queued upload waits: the sign-out is refused (its message is a hidden string's key) and nothing changes.
+                host.OnUi(() => { DataTable queue = FrmUploadQueue.GetFileSet(); waiting = queue.NewRow(); waiting["state"] = "等待"; queue.Rows.Add(waiting); return 0; });
+                host.Command("ELG");
+                Assert.Equal("387684", host.CloseMessageBox());
+                Assert.Same(palette, Field("m_PaletteSet"));
+                Assert.Contains(token, File.ReadAllText(tokens));
+
+                host.OnUi(() => { waiting.Table.Rows.Remove(waiting); return 0; });
+                host.Command("ELG");
+                HostFixture.WaitFor(() => Field("m_PaletteSet") == null, "the palette gone");
+                Assert.Null(Field("m_BimToolbar"));
+                Assert.False(host.OnUi(() => palette.Visible));
+                Assert.Null(ws.GetField("s_Token", Any).GetValue(null));
+                Assert.DoesNotContain(token, File.ReadAllText(tokens));
+                Assert.Contains("会话连接超时", host.Server.Post("bimsystem/DataModelHandler.ashx", new NameValueCollection { { "m", "GetDataView1" }, { "BIMToken", token } }));
+            }
+            finally
+            {
+                host.OnUi(() => { if (waiting != null && waiting.RowState != DataRowState.Detached) waiting.Table.Rows.Remove(waiting); return 0; });
                 Close(palette);
             }
         }

@@ -6,7 +6,11 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Interop;
+using CadApplication = Autodesk.AutoCAD.ApplicationServices.Application;
 using Autodesk.AutoCAD.Windows;
 using Xunit;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
@@ -126,6 +130,53 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmSysConfig)?.Close(); return 0; });
+            }
+        }
+
+        [Fact]
+        public void SendCommandRunsItsMenuRowsParamsOnTheHostsCommandLine()
+        {
+            // The catalog menu of the seed's 设计工作区 root, built from the server's rows; its 画定位圆 row (SendCommand) has Params "CIRCLE 0,0 5".
+            host.SignIn();
+            PaletteSet palette = null;
+            Document[] before = host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().ToArray());
+            try
+            {
+                ToolStripItem item = host.OnUi(() =>
+                {
+                    BIMProjectPanel projects = Palette.OpenInProject(out palette);
+                    TreeNode root = Palette.CatalogNode(projects, 1);
+                    TreeView tree = Palette.Tree(projects);
+                    tree.Nodes.Add(root);
+                    tree.SelectedNode = root;
+                    var menu = new ContextMenuStrip();
+                    typeof(CadApp).Assembly.GetType("SYNEVAN.FenraDex.ProjectMenu", true).GetMethod("CreateProjectCatalogMenus", Any)
+                        .Invoke(null, new object[] { root, menu, Palette.Project, 1, null });
+                    return menu.Items.Cast<ToolStripItem>().First(i => (string)i.Tag == "SendCommand");
+                });
+                host.Post(item.PerformClick);
+                HostFixture.WaitFor(() => host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().Any(HasCircle)), "the circle in the drawing; the host wrote: " + host.Output);
+            }
+            finally
+            {
+                host.OnUi(() =>
+                {
+                    // SendCommand ran in a new drawing when none was open.
+                    if (!before.Contains(CadApplication.DocumentManager.MdiActiveDocument)) ((AcadApplication)CadApplication.AcadApplication).ActiveDocument.Close(false);
+                    BIMProjectPanel.Close();
+                    palette?.Dispose();
+                    return 0;
+                });
+            }
+        }
+
+        private static bool HasCircle(Document doc)
+        {
+            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                var blocks = (BlockTable)tr.GetObject(doc.Database.BlockTableId, OpenMode.ForRead);
+                var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForRead);
+                return model.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<Circle>().Any(c => c.Radius == 5 && c.Center == Point3d.Origin);
             }
         }
 

@@ -1,0 +1,226 @@
+extern alias plugin;
+using System;
+using System.Collections.Specialized;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Interop;
+using CadApplication = Autodesk.AutoCAD.ApplicationServices.Application;
+using Autodesk.AutoCAD.Windows;
+using Xunit;
+using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+using CadApp = plugin::SYNEVAN.FenraDex.CADExt.CadApp;
+using FrmUploadQueue = plugin::SYNEVAN.FenraDex.Forms.FrmUploadQueue;
+using FrmProjSearchItem = plugin::SYNEVAN.FenraDex.CADExt.Forms.FrmProjSearchItem;
+using FrmSysConfig = plugin::SYNEVAN.FenraDex.CADExt.Forms.FrmSysConfig;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// The session's own commands in the host: EVP (palette and toolbar shown and hidden), ELG again (sign-out).
+    /// The palette and the toolbar stand as DoLogin leaves them: the palette as ShowBimPanel joins it (Palette.Open),
+    /// the toolbar made by AddMenuToBar (the menu rows' table is built with hidden strings, so it is empty here).
+    /// </summary>
+    [Collection("host")]
+    public class SessionTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        private readonly HostFixture host;
+
+        public SessionTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        [Fact]
+        public void EvpHidesAndShowsThePaletteAndTheToolbar()
+        {
+            PaletteSet palette = SignedIn();
+            try
+            {
+                var toolbar = (AcadToolbar)Field("m_BimToolbar");
+                host.Command("EVP");
+                HostFixture.WaitFor(() => host.OnUi(() => !palette.Visible && !toolbar.Visible), "the palette and the toolbar hidden");
+                host.Command("EVP");
+                HostFixture.WaitFor(() => host.OnUi(() => palette.Visible && toolbar.Visible), "the palette and the toolbar shown");
+            }
+            finally
+            {
+                Close(palette);
+            }
+        }
+
+        [Fact]
+        public void ElgSignsOutWhenNoUploadWaitsAndTheServerThenRefusesTheToken()
+        {
+            PaletteSet palette = SignedIn();
+            Type ws = typeof(CadApp).Assembly.GetType("SYNEVAN.FenraDex.WebService", true);
+            string token = (string)ws.GetField("s_Token", Any).GetValue(null);
+            string tokens = Path.Combine(host.Server.DataDir, "tokens.json");
+            DataRow waiting = null;
+            try
+            {
+                // A queued upload waits: the sign-out is refused (its message is a hidden string's key) and nothing changes.
+                host.OnUi(() => { DataTable queue = FrmUploadQueue.GetFileSet(); waiting = queue.NewRow(); waiting["state"] = "等待"; queue.Rows.Add(waiting); return 0; });
+                host.Command("ELG");
+                Assert.Equal("387684", host.CloseMessageBox());
+                Assert.Same(palette, Field("m_PaletteSet"));
+                Assert.Contains(token, File.ReadAllText(tokens));
+
+                host.OnUi(() => { waiting.Table.Rows.Remove(waiting); return 0; });
+                host.Command("ELG");
+                HostFixture.WaitFor(() => Field("m_PaletteSet") == null, "the palette gone");
+                Assert.Null(Field("m_BimToolbar"));
+                Assert.False(host.OnUi(() => palette.Visible));
+                Assert.Null(ws.GetField("s_Token", Any).GetValue(null));
+                Assert.DoesNotContain(token, File.ReadAllText(tokens));
+                Assert.Contains("会话连接超时", host.Server.Post("bimsystem/DataModelHandler.ashx", new NameValueCollection { { "m", "GetDataView1" }, { "BIMToken", token } }));
+            }
+            finally
+            {
+                host.OnUi(() => { if (waiting != null && waiting.RowState != DataRowState.Detached) waiting.Table.Rows.Remove(waiting); return 0; });
+                Close(palette);
+            }
+        }
+
+        [Fact]
+        public void SystemSettingsOpenWithTheServersValuesAndSaveAQueryFieldThere()
+        {
+            host.SignIn();
+            string config = Path.Combine(host.Server.DataDir, "config.json");
+            try
+            {
+                // 添加 a query field: first without its names, then with them; 确定 inserts the setting.
+                FrmSysConfig frm = OpenSettings();
+                host.Post(() =>
+                {
+                    Control<TabControl>(frm, "tabControl1").SelectedTab = Control<TabPage>(frm, "tabPage2");
+                    Control<Button>(frm, "button3").PerformClick();
+                });
+                var item = (FrmProjSearchItem)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmProjSearchItem && f.Visible), "the query field window");
+                host.Post(() => Control<Button>(item, "btnOK").PerformClick());
+                Assert.Equal("请输入显示名称和字段名称！", host.CloseMessageBox());
+                host.Post(() =>
+                {
+                    Control<TextBox>(item, "txtLabel").Text = "项目编号";
+                    Control<TextBox>(item, "txtName").Text = "PrjCode";
+                    Control<Button>(item, "btnOK").PerformClick();
+                });
+                HostFixture.WaitFor(() => host.OnUi(() => Control<DataGridView>(frm, "dataGridView1").Rows.Count > 0), "the field in the grid");
+                host.Post(() => Control<Button>(frm, "button1").PerformClick());
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSysConfig) == null, "the settings closed");
+                Assert.Contains("\\\"ParamName\\\":\\\"PrjCode\\\"", File.ReadAllText(config));
+
+                // Opened again, the grid reads it back from the server; a second field updates the setting.
+                frm = OpenSettings();
+                Assert.Equal("项目编号", host.OnUi(() => Control<DataGridView>(frm, "dataGridView1").Rows[0].Cells[0].Value));
+                host.Post(() =>
+                {
+                    ((DataView)Control<DataGridView>(frm, "dataGridView1").DataSource).Table.Rows.Add("设计阶段", "Phase", "string");
+                    Control<Button>(frm, "button1").PerformClick();
+                });
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSysConfig) == null, "the settings closed");
+                Assert.Contains("\\\"ParamName\\\":\\\"Phase\\\"", File.ReadAllText(config));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmSysConfig)?.Close(); return 0; });
+            }
+        }
+
+        [Fact]
+        public void SendCommandRunsItsMenuRowsParamsOnTheHostsCommandLine()
+        {
+            // The catalog menu of the seed's 设计工作区 root, built from the server's rows; its 画定位圆 row (SendCommand) has Params "CIRCLE 0,0 5".
+            host.SignIn();
+            PaletteSet palette = null;
+            Document[] before = host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().ToArray());
+            try
+            {
+                ToolStripItem item = host.OnUi(() =>
+                {
+                    BIMProjectPanel projects = Palette.OpenInProject(out palette);
+                    TreeNode root = Palette.CatalogNode(projects, 1);
+                    TreeView tree = Palette.Tree(projects);
+                    tree.Nodes.Add(root);
+                    tree.SelectedNode = root;
+                    var menu = new ContextMenuStrip();
+                    typeof(CadApp).Assembly.GetType("SYNEVAN.FenraDex.ProjectMenu", true).GetMethod("CreateProjectCatalogMenus", Any)
+                        .Invoke(null, new object[] { root, menu, Palette.Project, 1, null });
+                    return menu.Items.Cast<ToolStripItem>().First(i => (string)i.Tag == "SendCommand");
+                });
+                host.Post(item.PerformClick);
+                HostFixture.WaitFor(() => host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().Any(HasCircle)), "the circle in the drawing; the host wrote: " + host.Output);
+            }
+            finally
+            {
+                host.OnUi(() =>
+                {
+                    // SendCommand ran in a new drawing when none was open.
+                    if (!before.Contains(CadApplication.DocumentManager.MdiActiveDocument)) ((AcadApplication)CadApplication.AcadApplication).ActiveDocument.Close(false);
+                    BIMProjectPanel.Close();
+                    palette?.Dispose();
+                    return 0;
+                });
+            }
+        }
+
+        private static bool HasCircle(Document doc)
+        {
+            using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
+            {
+                var blocks = (BlockTable)tr.GetObject(doc.Database.BlockTableId, OpenMode.ForRead);
+                var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForRead);
+                return model.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<Circle>().Any(c => c.Radius == 5 && c.Center == Point3d.Origin);
+            }
+        }
+
+        /// <summary>Opens the settings as the menu's settings row does (CadApp.ShowSysConfig).</summary>
+        private FrmSysConfig OpenSettings()
+        {
+            host.Post(() => typeof(CadApp).GetMethod("ShowSysConfig", Any).Invoke(Field("s_Instance"), null));
+            return (FrmSysConfig)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSysConfig && f.Visible), "the settings");
+        }
+
+        private static T Control<T>(Form form, string name)
+        {
+            return (T)form.GetType().GetField(name, Any).GetValue(form);
+        }
+
+        /// <summary>Signed in, with the palette and the toolbar standing as DoLogin leaves them.</summary>
+        private PaletteSet SignedIn()
+        {
+            host.SignIn();
+            return host.OnUi(() =>
+            {
+                PaletteSet palette;
+                Palette.Open(out palette);
+                typeof(CadApp).GetField("m_PaletteSet", Any).SetValue(null, palette);
+                typeof(CadApp).GetMethod("AddMenuToBar", Any).Invoke(null, new object[] { null, false, true });
+                return palette;
+            });
+        }
+
+        private void Close(PaletteSet palette)
+        {
+            host.OnUi(() =>
+            {
+                BIMProjectPanel.Close();
+                palette.Dispose();
+                typeof(CadApp).GetField("m_PaletteSet", Any).SetValue(null, null);
+                typeof(CadApp).GetMethod("RemoveBimMenuAndToolbar", Any).Invoke(null, null);
+                return 0;
+            });
+        }
+
+        private static object Field(string name)
+        {
+            return typeof(CadApp).GetField(name, Any).GetValue(null);
+        }
+    }
+}

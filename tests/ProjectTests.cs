@@ -1,15 +1,21 @@
 extern alias plugin;
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.Windows;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+using FrmInitPrj = plugin::SYNEVAN.FenraDex.Forms.FrmInitPrj;
+using FrmUploadQueue = plugin::SYNEVAN.FenraDex.Forms.FrmUploadQueue;
 using FrmSelectProject = plugin::SYNEVAN.FenraDex.Forms.FrmSelectProject;
 
 namespace FenraDex.Tests
@@ -65,6 +71,67 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmSelectProject)?.Close(); BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+                Forget(initDir);
+            }
+        }
+
+        [Fact]
+        public void ProjectInitSetsTheInitFolderAndTheProjectsCatalogsAreMadeThereWithTheirFiles()
+        {
+            host.SignIn();
+            string token = host.Server.Login();
+            string affixid = Guid.NewGuid().ToString();
+            using (var client = new WebClient())
+            {
+                client.Headers["m"] = "UploadFile";
+                client.Headers["affixid"] = affixid;
+                client.Headers["BIMToken"] = token;
+                client.UploadData(host.Server.BaseUrl + "/FileService.asmx", Encoding.UTF8.GetBytes("给排水总图"));
+            }
+            host.Server.Post("FileService.asmx", new NameValueCollection { { "m", "EnterpriseServices.AddFile2" }, { "BIMToken", token },
+                { "datatable", new JArray(new JObject { ["@CatalogID"] = 1602, ["@FileName"] = "WS-01.dwg", ["@ThumbAffixID"] = affixid }).ToString() } });
+            string initDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "FenraDex-Init-" + Guid.NewGuid().ToString("N"));
+            PaletteSet palette = null;
+            try
+            {
+                host.OnUi(() => Palette.Open(out palette));
+
+                // 项目初始化: OK with no folder: the form's own message; then a folder, OK: it becomes the init folder.
+                host.Post(() => Execute("ProjectInit"));
+                var frm = (FrmInitPrj)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmInitPrj && f.Visible), "the init folder form");
+                host.Post(() => Field<Button>(frm, "btnOK").PerformClick());
+                Assert.Equal("请选择初始化目录！", host.CloseMessageBox());
+                host.OnUi(() => Field<TextBox>(frm, "txtInitPath").Text = initDir);
+                host.Post(() => Field<Button>(frm, "btnOK").PerformClick());
+                HostFixture.WaitFor(() => !host.OnUi(() => frm.Visible), "the form closed");
+                Assert.Equal(initDir, PlugIn("BIMConfig").GetMethod("GetFenraDexInitPath", Any).Invoke(null, null));
+
+                // The second project chosen: its folder is missing, so it is made, its files downloaded when asked.
+                host.Post(() => Execute("ProjectSelect"));
+                var select = (FrmSelectProject)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSelectProject && f.Visible), "the project list");
+                host.OnUi(() => { Field<TextBox>(select, "txtFilter").Text = "滨江"; return 0; });
+                host.Post(() => Field<Button>(select, "btnOK").PerformClick());
+                Assert.Contains("还未下载", host.CloseMessageBox());
+                var init = (FrmInitPrj)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmInitPrj && f.Visible), "the download form");
+                host.Post(() => { Field<CheckBox>(init, "AutoDownload").Checked = true; Field<Button>(init, "btnOK").PerformClick(); });
+                string file = Path.Combine(initDir, "[P2026-002]滨江办公楼", "设计工作区", "给排水", "WS-01.dwg");
+                // The download is queued; the queue runs as ShowBimPanel starts it.
+                host.OnUi(() => { FrmUploadQueue.StartQueue(); return 0; });
+                HostFixture.WaitFor(() => File.Exists(file) || HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm") != null, "the downloaded file");
+                Assert.Equal("给排水总图", File.ReadAllText(file));
+            }
+            finally
+            {
+                host.OnUi(() =>
+                {
+                    HostFixture.OpenForm(f => f is FrmInitPrj || f is FrmSelectProject)?.Close();
+                    BIMProjectPanel.Close();
+                    palette?.Dispose();
+                    // The done download leaves the saved queue, so that other tests find it empty.
+                    foreach (DataRow row in FrmUploadQueue.GetFileSet().Select("local_projectid = '" + Second + "'")) row.Table.Rows.Remove(row);
+                    FrmUploadQueue.SaveFileSet();
+                    return 0;
+                });
                 Forget(initDir);
             }
         }

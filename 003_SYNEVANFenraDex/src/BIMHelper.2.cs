@@ -646,7 +646,7 @@ namespace SYNEVAN.FenraDex
             if (BIMConfig.DisabledDiskDirectoryCreation) return;
             try
             {
-                string[] directorys = strDirectory.Split('\\');
+                string[] directorys = strDirectory.Split('\\', '/');
                 string directoryTmp = null;
                 string root = null;
                 if (ShowProjectTab && SYNEVAN.FenraDex.Forms.BIMProjectPanel.Instance != null)
@@ -687,7 +687,7 @@ namespace SYNEVAN.FenraDex
                     {
                         //第一次进来，
                         //hard Coding;
-                        root = directoryTmp + @"\";
+                        root = (strDirectory.StartsWith("/") ? "/" : "") + directoryTmp + @"\";
                         // Share-disk paths outside the design-drawing folder are rebased onto the
                         // share-disk code.
                         if (IsShareDiskMode2 && !strDirectory.Contains("2-设计图纸目录"))

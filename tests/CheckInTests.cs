@@ -30,14 +30,14 @@ namespace FenraDex.Tests
     {
         private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
         private readonly HostFixture host;
-        private string token;
-        private Type config;
-        private string prjDir, name;
-        private int fileID;
-        private PaletteSet palette;
-        private BIMProjectPanel projects;
-        private TreeView tree;
-        private TreeNode node;
+        internal string token;
+        internal Type config;
+        internal string prjDir, name;
+        internal int fileID;
+        internal PaletteSet palette;
+        internal BIMProjectPanel projects;
+        internal TreeView tree;
+        internal TreeNode node;
 
         public CheckInTests(HostFixture host)
         {
@@ -134,7 +134,7 @@ namespace FenraDex.Tests
         }
 
         /// <summary>Signed in as FrmLogin does, a drawing on the server and the palette's design tree as ShowBimPanel joins them.</summary>
-        private void SetUp()
+        internal void SetUp()
         {
             // Signed in as FrmLogin does, in the seed's project; a drawing with one text is on the server in 设计工作区.
             Type ws = PlugIn("WebService");
@@ -173,7 +173,7 @@ namespace FenraDex.Tests
             });
         }
 
-        private void TearDown()
+        internal void TearDown()
         {
             host.OnUi(() => { HostFixture.OpenForm(f => f is FrmSubmitFile)?.Close(); BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
             ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
@@ -181,7 +181,7 @@ namespace FenraDex.Tests
             if (Directory.Exists(prjDir)) Directory.Delete(prjDir, true);
         }
 
-        private static void AddText(Database db, string text)
+        internal static void AddText(Database db, string text)
         {
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
@@ -195,7 +195,7 @@ namespace FenraDex.Tests
         }
 
         /// <summary>The texts of a drawing file, as the host reads it.</summary>
-        private string[] Texts(string file)
+        internal string[] Texts(string file)
         {
             return host.OnUi(() =>
             {
@@ -213,14 +213,14 @@ namespace FenraDex.Tests
         }
 
         /// <summary>Runs a file-menu command as the menu runs it, on the node.</summary>
-        private void Run(string text, string tag, TreeNode node)
+        internal void Run(string text, string tag, TreeNode node)
         {
             host.Post(() => PlugIn("ProjectMenu").GetMethods(Any).First(m => m.Name == "ExecuteCmd" && m.GetParameters().Length == 5)
                 .Invoke(null, new object[] { new ToolStripMenuItem(text), tag, tag, node, null }));
         }
 
         /// <summary>Answers Yes to the next question, which must contain the words.</summary>
-        private void Answer(Func<Form> box, string words)
+        internal void Answer(Func<Form> box, string words)
         {
             Form q = HostFixture.WaitFor(box, "the question " + words);
             host.OnUi(() =>
@@ -233,7 +233,7 @@ namespace FenraDex.Tests
         }
 
         /// <summary>The server's file row (GetFileData3).</summary>
-        private DataRow Row(int fileID)
+        internal DataRow Row(int fileID)
         {
             var rows = (JArray)JObject.Parse(host.Server.Post("FileService.asmx", new NameValueCollection { { "m", "GetFileData3" }, { "fileID", fileID.ToString() }, { "BIMToken", token } }))["results"]["Table"];
             var table = new DataTable();
@@ -243,7 +243,7 @@ namespace FenraDex.Tests
         }
 
         /// <summary>A form post to the file service with the `datatable` row, as ParameterBuilder sends it; returns results.</summary>
-        private JToken Call(string m, JObject row)
+        internal JToken Call(string m, JObject row)
         {
             JObject reply = JObject.Parse(host.Server.Post("FileService.asmx", new NameValueCollection { { "m", m }, { "datatable", new JArray(row).ToString() }, { "BIMToken", token } }));
             Assert.True((bool)reply["ok"], m + ": " + reply["message"]);
@@ -251,7 +251,7 @@ namespace FenraDex.Tests
         }
 
         /// <summary>Stores bytes as the plug-in's upload does (header m=UploadFile) and returns their affixid.</summary>
-        private string Upload(string name, byte[] content)
+        internal string Upload(string name, byte[] content)
         {
             string affixid = Guid.NewGuid().ToString();
             using (var client = new WebClient())
@@ -265,7 +265,7 @@ namespace FenraDex.Tests
             return affixid;
         }
 
-        private static Type PlugIn(string name)
+        internal static Type PlugIn(string name)
         {
             return typeof(BIMDesignPanel).Assembly.GetType("SYNEVAN.FenraDex." + name, true);
         }

@@ -24,6 +24,7 @@ namespace FenraDexServer
             StartupApi.Register();
             CatalogApi.Register();
             FileApi.Register();
+            FileToolsApi.Register();
             TransferApi.Register();
             DataModelApi.Register();
             BaseVersionApi.Register();

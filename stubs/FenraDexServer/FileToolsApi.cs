@@ -1,0 +1,27 @@
+// Small working replacement of the product's document server: the file jobs of the design tree (delete with its
+// workflow and xref checks, new drawings from templates, attributes, copies and exports), over the files, xrefs and
+// workflow-file tables.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace FenraDexServer
+{
+    static class FileToolsApi
+    {
+        public static void Register()
+        {
+            // A file takes part in a running workflow while a wfprocessfiles row holds it unfinished.
+            Api.On("CheckUsingInWorkflow", r => Api.Ok(Store.T("wfprocessfiles").Rows.Count(w => Store.Same(w["FileID"], r["fileid"]) && Store.Int(w["Finished"]) == 0)));
+            // The drawings that reference the given ones as xrefs, with their path and their designer.
+            Api.On("GetXRefFileRefUsers", r =>
+            {
+                HashSet<string> ids = new HashSet<string>((r["xreffileids"] ?? "").Split(',').Select(s => s.Trim()).Where(s => s.Length > 0));
+                return Api.Rows(Store.T("xrefs").Where(x => ids.Contains(Store.Str(x["XrefFileID"]))).Select(x => new { x, f = FileApi.Live().FirstOrDefault(f => Store.Same(f["ID"], Store.Str(x["FileID"]))) })
+                    .Where(p => p.f != null).Select(p => new JObject { ["File_Id"] = p.f["ID"], ["file_path"] = FileApi.PathOf(p.f), ["xreffileid"] = p.x["XrefFileID"], ["user_id"] = p.f["CreateUser"] }),
+                    new[] { "File_Id", "file_path", "xreffileid", "user_id" });
+            });
+        }
+    }
+}

@@ -1,0 +1,83 @@
+extern alias plugin;
+using System;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+using FrmFile = plugin::SYNEVAN.FenraDex.Forms.FrmFile;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// File jobs of the design tree (jobs D1–D14): run as their menu rows run them, on a drawing that CheckInTests' set-up
+    /// puts on the server and in the tree.
+    /// </summary>
+    [Collection("host")]
+    public class FileJobsTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        private readonly HostFixture host;
+        private readonly CheckInTests ci;
+        private readonly Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
+
+        public FileJobsTests(HostFixture host)
+        {
+            this.host = host;
+            ci = new CheckInTests(host);
+        }
+
+        [Fact]
+        public void ALockedDrawingIsRenamedThenDeletedOnTheServerInTheTreeAndLocally()
+        {
+            ci.SetUp();
+            try
+            {
+                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                // 删除 of a drawing not locked to the user is refused.
+                host.OnUi(() => ci.tree.SelectedNode = ci.node);
+                ci.Run("删除", "DeleteFile", ci.node);
+                Assert.EndsWith("，不允许删除！", host.CloseMessageBox());
+                Lock();
+
+                // 重命名: the unchanged name is refused by the dialog, then a new name is taken.
+                ci.Run("重命名", "ModifyFile", ci.node);
+                var frm = (FrmFile)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmFile), "the rename dialog");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                host.Post(() => ((Button)frm.AcceptButton).PerformClick());
+                Assert.Equal("文件名称没有改变！", host.CloseMessageBox());
+                string renamed = "R-" + ci.name;
+                host.Post(() => { ((TextBox)typeof(FrmFile).GetField("txtName", Any).GetValue(frm)).Text = Path.GetFileNameWithoutExtension(renamed); ((Button)frm.AcceptButton).PerformClick(); });
+                Assert.Equal("文件重命名成功！", host.CloseMessageBox());
+                Assert.Equal(renamed, ci.Row(ci.fileID)["FileName"].ToString());
+                Assert.Equal(renamed, host.OnUi(() => ci.node.Text));
+                string moved = Path.Combine(Path.GetDirectoryName(local), renamed);
+                Assert.True(File.Exists(moved) && !File.Exists(local));
+
+                // 删除, answered Yes: gone from the server, the tree and the folder.
+                ci.Run("删除", "DeleteFile", ci.node);
+                ci.Answer(box, "删除之后不可恢复");
+                HostFixture.WaitFor(() => box() != null || host.OnUi(() => ci.node.TreeView == null), "the file gone from the tree");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Assert.Contains("\"results\":-1", host.Server.Post("FileService.asmx", new NameValueCollection { { "m", "GetLatestVersionNo" }, { "fileID", ci.fileID.ToString() }, { "BIMToken", ci.token } }));
+                Assert.False(File.Exists(moved));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmFile)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        /// <summary>锁定 on the set-up's drawing, answered Yes: locked to the user and downloaded.</summary>
+        private void Lock()
+        {
+            string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+            ci.Run("锁定", "LockFile", ci.node);
+            ci.Answer(box, "锁定");
+            HostFixture.WaitFor(() => box() != null || ci.Row(ci.fileID)["LockUser"].ToString() == "10001" && File.Exists(local), "the lock and the download");
+            Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+        }
+    }
+}

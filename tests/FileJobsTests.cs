@@ -5,7 +5,11 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Newtonsoft.Json.Linq;
 using Xunit;
+using CadApplication = Autodesk.AutoCAD.ApplicationServices.Application;
 using FrmFile = plugin::SYNEVAN.FenraDex.Forms.FrmFile;
 
 namespace FenraDex.Tests
@@ -67,6 +71,66 @@ namespace FenraDex.Tests
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmFile)?.Close(); return 0; });
                 ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void ANewDrawingFromAServerTemplateIsUploadedToTheCatalogAndOpenedInTheHost()
+        {
+            ci.SetUp();
+            string tpl = null;
+            try
+            {
+                // A CAD template on the server (as TemplateMaintain adds it): a drawing with one text.
+                string seed = Path.Combine(Path.GetTempPath(), "TPL-" + ci.name);
+                host.OnUi(() => { using (var db = new Database(true, true)) { CheckInTests.AddText(db, "TEMPLATE"); db.SaveAs(seed, DwgVersion.Current); } return 0; });
+                tpl = Post("AddCADTemplate", new NameValueCollection { { "templateName", "A3图框.dwg" }, { "affixid", ci.Upload("A3图框.dwg", File.ReadAllBytes(seed)) } });
+
+                // 新建图纸 on the catalog: an empty name is refused, then a name with the template.
+                TreeNode catalog = host.OnUi(() => ci.node.Parent);
+                host.OnUi(() => ci.tree.SelectedNode = catalog);
+                ci.Run("新建图纸", "AddFile", catalog);
+                var frm = (FrmFile)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmFile), "the new-drawing dialog");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                host.Post(() => ((Button)frm.AcceptButton).PerformClick());
+                Assert.Equal("请输入文件名称！", host.CloseMessageBox());
+                string name = "N-" + ci.name;
+                host.Post(() =>
+                {
+                    ((TextBox)typeof(FrmFile).GetField("txtName", Any).GetValue(frm)).Text = Path.GetFileNameWithoutExtension(name);
+                    var list = (ComboBox)typeof(FrmFile).GetField("cmbTemplateList", Any).GetValue(frm);
+                    list.SelectedIndex = list.FindStringExact("A3图框.dwg");
+                    ((Button)frm.AcceptButton).PerformClick();
+                });
+                string local = Path.Combine(host.OnUi(() => ci.projects.DesignPanel.GetDirectoryPath(catalog)), name);
+                HostFixture.WaitFor(() => box() != null || host.OnUi(() => catalog.Nodes.Cast<TreeNode>().Any(n => n.Text == name)), "the new drawing in the tree");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Assert.Equal(Path.GetFullPath(local), host.OnUi(() => CadApplication.DocumentManager.MdiActiveDocument?.Name));
+                Assert.Contains("TEMPLATE", ci.Texts(local));
+                Assert.Contains(name, Post("GetFileData2", new NameValueCollection { { "catalogID", "1" } }));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmFile)?.Close(); CloseDocuments(); return 0; });
+                if (tpl != null) Post("DeleteCADTemplate", new NameValueCollection { { "templateID", JObject.Parse(tpl)["results"].ToString() } });
+                ci.TearDown();
+            }
+        }
+
+        /// <summary>A form post to the file service; returns the reply.</summary>
+        private string Post(string m, NameValueCollection form)
+        {
+            form.Add("m", m);
+            form.Add("BIMToken", ci.token);
+            return host.Server.Post("FileService.asmx", form);
+        }
+
+        /// <summary>Closes the host's drawings without saving (call on the UI thread).</summary>
+        private static void CloseDocuments()
+        {
+            foreach (Document d in CadApplication.DocumentManager)
+            {
+                typeof(DocumentCollection).GetMethod("Close", Any).Invoke(CadApplication.DocumentManager, new object[] { d, false, null });
             }
         }
 

@@ -11,6 +11,7 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 using CadApplication = Autodesk.AutoCAD.ApplicationServices.Application;
 using FrmFile = plugin::SYNEVAN.FenraDex.Forms.FrmFile;
+using FrmFileAttribute = plugin::SYNEVAN.FenraDex.Forms.FrmFileAttribute;
 
 namespace FenraDex.Tests
 {
@@ -113,6 +114,31 @@ namespace FenraDex.Tests
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmFile)?.Close(); CloseDocuments(); return 0; });
                 if (tpl != null) Post("DeleteCADTemplate", new NameValueCollection { { "templateID", JObject.Parse(tpl)["results"].ToString() } });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void TheAttributesWindowShowsTheServersRowOfTheDrawing()
+        {
+            ci.SetUp();
+            try
+            {
+                // 查看图纸属性 on the catalog shows nothing (folders have no attributes); on the drawing its window.
+                ci.Run("查看图纸属性(&A)", "FileAttribute", host.OnUi(() => ci.node.Parent));
+                ci.Run("查看图纸属性(&A)", "FileAttribute", ci.node);
+                var frm = (FrmFileAttribute)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmFileAttribute), "the attributes window");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Assert.Single(System.Windows.Forms.Application.OpenForms.OfType<FrmFileAttribute>());
+                string[] items = host.OnUi(() => ((ListView)typeof(FrmFileAttribute).GetField("listViewResult", Any).GetValue(frm)).Items.Cast<ListViewItem>()
+                    .Select(i => i.SubItems[0].Text + "=" + i.SubItems[1].Text).ToArray());
+                Assert.Contains("文件名称=" + ci.name, items);
+                Assert.Contains("版本号=0", items);
+                Assert.Equal(ci.name, host.OnUi(() => ((Label)typeof(FrmFileAttribute).GetField("lbLoadDate", Any).GetValue(frm)).Text));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmFileAttribute)?.Close(); return 0; });
                 ci.TearDown();
             }
         }

@@ -22,6 +22,23 @@ namespace FenraDexServer
                     .Where(p => p.f != null).Select(p => new JObject { ["File_Id"] = p.f["ID"], ["file_path"] = FileApi.PathOf(p.f), ["xreffileid"] = p.x["XrefFileID"], ["user_id"] = p.f["CreateUser"] }),
                     new[] { "File_Id", "file_path", "xreffileid", "user_id" });
             });
+            Api.On("GetFileAttributes", Attributes);
+        }
+
+        /// <summary>The file's attributes as name/value rows, with its drawing type and remark.</summary>
+        static Reply Attributes(Req r)
+        {
+            JObject f = FileApi.Live().FirstOrDefault(x => Store.Same(x["ID"], r["fileID"]));
+            if (f == null) return Api.Fail("文件不存在: " + r["fileID"]);
+            Func<string, string> user = id => { JObject u = Store.T("users").Find("UserID", id ?? ""); return u != null ? Store.Str(u["UserName"]) : id; };
+            var props = new[]
+            {
+                new[] { "文件名称", Store.Str(f["FileName"]) }, new[] { "文件路径", FileApi.PathOf(f) }, new[] { "版本号", Store.Str(f["VersionNo"]) },
+                new[] { "文件大小", Store.Str(f["FileSize"]) }, new[] { "创建人", user(Store.Str(f["CreateUser"])) }, new[] { "锁定人", user(Store.Str(f["LockUser"])) },
+                new[] { "创建时间", Store.Str(f["CreateTime"]) }, new[] { "修改时间", Store.Str(f["UpdateTime"]) }, new[] { "备注", Store.Str(f["Description"]) }
+            };
+            return Api.Rows(props.Select(p => new JObject { ["ATTR_NAME"] = p[0], ["ATTR_VALUE"] = p[1] ?? "", ["__DrawType"] = f["DrawType"], ["__DrawRemark"] = "" }),
+                new[] { "ATTR_NAME", "ATTR_VALUE", "__DrawType", "__DrawRemark" });
         }
     }
 }

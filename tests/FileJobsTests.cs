@@ -10,6 +10,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using CadApplication = Autodesk.AutoCAD.ApplicationServices.Application;
+using FrmExportFile = plugin::SYNEVAN.FenraDex.Forms.FrmExportFile;
 using FrmFile = plugin::SYNEVAN.FenraDex.Forms.FrmFile;
 using FrmFileAttribute = plugin::SYNEVAN.FenraDex.Forms.FrmFileAttribute;
 
@@ -141,6 +142,54 @@ namespace FenraDex.Tests
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmFileAttribute)?.Close(); return 0; });
                 ci.TearDown();
             }
+        }
+
+        [Fact]
+        public void ADrawingIsExportedWithItsXrefToAChosenFolder()
+        {
+            ci.SetUp();
+            string export = Path.Combine(ci.prjDir, "export");
+            try
+            {
+                // 文件导出 before the drawing is on this computer: refused.
+                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                ci.Run("文件导出(&E)", "ExportFile", ci.node);
+                Assert.Equal(ci.name + "文件不存在", host.CloseMessageBox());
+
+                // The local drawing references a drawing beside it.
+                string xref = Path.Combine(Path.GetDirectoryName(local), "XR-" + ci.name);
+                host.OnUi(() =>
+                {
+                    using (var db = new Database(true, true)) { CheckInTests.AddText(db, "XREF"); db.SaveAs(xref, DwgVersion.Current); }
+                    using (var db = new Database(true, true)) { CheckInTests.AddText(db, "MAIN"); db.AttachXref(xref, "XR"); db.SaveAs(local, DwgVersion.Current); }
+                    return 0;
+                });
+
+                // The dialog without a folder refuses, then exports to the folder.
+                ci.Run("文件导出(&E)", "ExportFile", ci.node);
+                var frm = (FrmExportFile)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmExportFile), "the export dialog");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Button ok = host.OnUi(() => { frm.SelectedPath = ""; return All(frm).OfType<Button>().First(b => b.Text == "导出"); });
+                host.Post(ok.PerformClick);
+                Assert.Equal("未设置导出路径", host.CloseMessageBox());
+                // Without 绑定到当前文件: binding deletes a "bind" folder beside the export that nothing makes.
+                host.Post(() => { frm.SelectedPath = export; ((CheckBox)typeof(FrmExportFile).GetField("checkBox1", Any).GetValue(frm)).Checked = false; ok.PerformClick(); });
+                Assert.Equal("导出成功", host.CloseMessageBox());
+                Assert.Contains("MAIN", ci.Texts(Path.Combine(export, ci.name)));
+                Assert.Contains("XREF", ci.Texts(Path.Combine(export, "Dwgs in Project", "XR-" + ci.name)));
+                // The export's xref paths are re-pointed to Dwgs in Project but not saved: DwgHelper.SaveAs needs the host's save
+                // version from its registry key, whose name is cut at a hidden separator (README).
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmExportFile)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
         }
 
         /// <summary>A form post to the file service; returns the reply.</summary>

@@ -210,7 +210,7 @@ namespace SYNEVAN.FenraDex.Commands
 				{
 					if (p != null) p.Next();
 
-					oldReferFilePath = dr["old_referenceFilePath"].ToString();
+					oldReferFilePath = dr["fullpath"].ToString();
 					// Rows with no stored path are skipped, and so they are left out of xref.json.
 					if (string.IsNullOrEmpty(oldReferFilePath))
 					{
@@ -233,7 +233,7 @@ namespace SYNEVAN.FenraDex.Commands
 					if (File.Exists(oldReferFilePath))
 					{
 						//参考文件是否内部，如果内部，则在Json记录里不是从项目根路径开始的
-						string referFileFullPath = dr["referenceFilePath"].ToString();
+						string referFileFullPath = dr["fullpath"].ToString();
 						// References inside the project root are recorded relative to it. Drive
 						// colons are removed, e.g. "D:\P\x.dwg" becomes "P\x.dwg".
 						if (referFileFullPath.StartsWith(prjRootDirectory, StringComparison.OrdinalIgnoreCase))

@@ -178,7 +178,7 @@ namespace SYNEVAN.FenraDex.Forms
 			btnOK.TabIndex = 0;
 			btnOK.Text = "导出";
 			btnOK.UseVisualStyleBackColor = true;
-			btnOK.Click += new System.EventHandler(buttonCannel_Click);
+			btnOK.Click += new System.EventHandler(buttonOK_Click);
 			btnCancel.Anchor = System.Windows.Forms.AnchorStyles.None;
 			btnCancel.Location = new System.Drawing.Point(166, 10);
 			btnCancel.Margin = new System.Windows.Forms.Padding(4, 4, 4, 4);
@@ -187,7 +187,7 @@ namespace SYNEVAN.FenraDex.Forms
 			btnCancel.TabIndex = 0;
 			btnCancel.Text = "取消";
 			btnCancel.UseVisualStyleBackColor = true;
-			btnCancel.Click += new System.EventHandler(buttonOK_Click);
+			btnCancel.Click += new System.EventHandler(buttonCannel_Click);
 			label1.AutoSize = true;
 			label1.Location = new System.Drawing.Point(45, 30);
 			label1.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);

@@ -192,6 +192,29 @@ namespace FenraDex.Tests
             return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
         }
 
+        [Fact]
+        public void ADrawingOpenedFromTheTreeIsDownloadedOpenedInTheHostAndLogged()
+        {
+            ci.SetUp();
+            try
+            {
+                // Double click on the drawing, which is not yet on this computer.
+                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                Assert.False(File.Exists(local));
+                host.Post(() => typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", Any).Invoke(ci.tree, new object[] { new TreeNodeMouseClickEventArgs(ci.node, MouseButtons.Left, 2, 0, 0) }));
+                HostFixture.WaitFor(() => box() != null || host.OnUi(() => CadApplication.DocumentManager.MdiActiveDocument?.Name == Path.GetFullPath(local)), "the drawing open in the host");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Assert.Contains("A-101", ci.Texts(local));
+                string logs = Path.Combine(host.Server.DataDir, "filelogs.json");
+                HostFixture.WaitFor(() => { try { return JObject.Parse(File.ReadAllText(logs))["rows"].Any(r => (int)r["FileID"] == ci.fileID); } catch (IOException) { return false; } }, "the open in the server's file log");
+            }
+            finally
+            {
+                host.OnUi(() => { CloseDocuments(); return 0; });
+                ci.TearDown();
+            }
+        }
+
         /// <summary>A form post to the file service; returns the reply.</summary>
         private string Post(string m, NameValueCollection form)
         {

@@ -1,0 +1,245 @@
+extern alias plugin;
+using System;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using CadApplication = Autodesk.AutoCAD.ApplicationServices.Application;
+using FrmExportFile = plugin::SYNEVAN.FenraDex.Forms.FrmExportFile;
+using FrmFile = plugin::SYNEVAN.FenraDex.Forms.FrmFile;
+using FrmFileAttribute = plugin::SYNEVAN.FenraDex.Forms.FrmFileAttribute;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// File jobs of the design tree (jobs D1–D14): run as their menu rows run them, on a drawing that CheckInTests' set-up
+    /// puts on the server and in the tree.
+    /// </summary>
+    [Collection("host")]
+    public class FileJobsTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        private readonly HostFixture host;
+        private readonly CheckInTests ci;
+        private readonly Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
+
+        public FileJobsTests(HostFixture host)
+        {
+            this.host = host;
+            ci = new CheckInTests(host);
+        }
+
+        [Fact]
+        public void ALockedDrawingIsRenamedThenDeletedOnTheServerInTheTreeAndLocally()
+        {
+            ci.SetUp();
+            try
+            {
+                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                // 删除 of a drawing not locked to the user is refused.
+                host.OnUi(() => ci.tree.SelectedNode = ci.node);
+                ci.Run("删除", "DeleteFile", ci.node);
+                Assert.EndsWith("，不允许删除！", host.CloseMessageBox());
+                Lock();
+
+                // 重命名: the unchanged name is refused by the dialog, then a new name is taken.
+                ci.Run("重命名", "ModifyFile", ci.node);
+                var frm = (FrmFile)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmFile), "the rename dialog");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                host.Post(() => ((Button)frm.AcceptButton).PerformClick());
+                Assert.Equal("文件名称没有改变！", host.CloseMessageBox());
+                string renamed = "R-" + ci.name;
+                host.Post(() => { ((TextBox)typeof(FrmFile).GetField("txtName", Any).GetValue(frm)).Text = Path.GetFileNameWithoutExtension(renamed); ((Button)frm.AcceptButton).PerformClick(); });
+                Assert.Equal("文件重命名成功！", host.CloseMessageBox());
+                Assert.Equal(renamed, ci.Row(ci.fileID)["FileName"].ToString());
+                Assert.Equal(renamed, host.OnUi(() => ci.node.Text));
+                string moved = Path.Combine(Path.GetDirectoryName(local), renamed);
+                Assert.True(File.Exists(moved) && !File.Exists(local));
+
+                // 删除, answered Yes: gone from the server, the tree and the folder.
+                ci.Run("删除", "DeleteFile", ci.node);
+                ci.Answer(box, "删除之后不可恢复");
+                HostFixture.WaitFor(() => box() != null || host.OnUi(() => ci.node.TreeView == null), "the file gone from the tree");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Assert.Contains("\"results\":-1", host.Server.Post("FileService.asmx", new NameValueCollection { { "m", "GetLatestVersionNo" }, { "fileID", ci.fileID.ToString() }, { "BIMToken", ci.token } }));
+                Assert.False(File.Exists(moved));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmFile)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void ANewDrawingFromAServerTemplateIsUploadedToTheCatalogAndOpenedInTheHost()
+        {
+            ci.SetUp();
+            string tpl = null;
+            try
+            {
+                // A CAD template on the server (as TemplateMaintain adds it): a drawing with one text.
+                string seed = Path.Combine(Path.GetTempPath(), "TPL-" + ci.name);
+                host.OnUi(() => { using (var db = new Database(true, true)) { CheckInTests.AddText(db, "TEMPLATE"); db.SaveAs(seed, DwgVersion.Current); } return 0; });
+                tpl = Post("AddCADTemplate", new NameValueCollection { { "templateName", "A3图框.dwg" }, { "affixid", ci.Upload("A3图框.dwg", File.ReadAllBytes(seed)) } });
+
+                // 新建图纸 on the catalog: an empty name is refused, then a name with the template.
+                TreeNode catalog = host.OnUi(() => ci.node.Parent);
+                host.OnUi(() => ci.tree.SelectedNode = catalog);
+                ci.Run("新建图纸", "AddFile", catalog);
+                var frm = (FrmFile)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmFile), "the new-drawing dialog");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                host.Post(() => ((Button)frm.AcceptButton).PerformClick());
+                Assert.Equal("请输入文件名称！", host.CloseMessageBox());
+                string name = "N-" + ci.name;
+                host.Post(() =>
+                {
+                    ((TextBox)typeof(FrmFile).GetField("txtName", Any).GetValue(frm)).Text = Path.GetFileNameWithoutExtension(name);
+                    var list = (ComboBox)typeof(FrmFile).GetField("cmbTemplateList", Any).GetValue(frm);
+                    list.SelectedIndex = list.FindStringExact("A3图框.dwg");
+                    ((Button)frm.AcceptButton).PerformClick();
+                });
+                string local = Path.Combine(host.OnUi(() => ci.projects.DesignPanel.GetDirectoryPath(catalog)), name);
+                HostFixture.WaitFor(() => box() != null || host.OnUi(() => catalog.Nodes.Cast<TreeNode>().Any(n => n.Text == name)), "the new drawing in the tree");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Assert.Equal(Path.GetFullPath(local), host.OnUi(() => CadApplication.DocumentManager.MdiActiveDocument?.Name));
+                Assert.Contains("TEMPLATE", ci.Texts(local));
+                Assert.Contains(name, Post("GetFileData2", new NameValueCollection { { "catalogID", "1" } }));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmFile)?.Close(); CloseDocuments(); return 0; });
+                if (tpl != null) Post("DeleteCADTemplate", new NameValueCollection { { "templateID", JObject.Parse(tpl)["results"].ToString() } });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void TheAttributesWindowShowsTheServersRowOfTheDrawing()
+        {
+            ci.SetUp();
+            try
+            {
+                // 查看图纸属性 on the catalog shows nothing (folders have no attributes); on the drawing its window.
+                ci.Run("查看图纸属性(&A)", "FileAttribute", host.OnUi(() => ci.node.Parent));
+                ci.Run("查看图纸属性(&A)", "FileAttribute", ci.node);
+                var frm = (FrmFileAttribute)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmFileAttribute), "the attributes window");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Assert.Single(System.Windows.Forms.Application.OpenForms.OfType<FrmFileAttribute>());
+                string[] items = host.OnUi(() => ((ListView)typeof(FrmFileAttribute).GetField("listViewResult", Any).GetValue(frm)).Items.Cast<ListViewItem>()
+                    .Select(i => i.SubItems[0].Text + "=" + i.SubItems[1].Text).ToArray());
+                Assert.Contains("文件名称=" + ci.name, items);
+                Assert.Contains("版本号=0", items);
+                Assert.Equal(ci.name, host.OnUi(() => ((Label)typeof(FrmFileAttribute).GetField("lbLoadDate", Any).GetValue(frm)).Text));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmFileAttribute)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void ADrawingIsExportedWithItsXrefToAChosenFolder()
+        {
+            ci.SetUp();
+            string export = Path.Combine(ci.prjDir, "export");
+            try
+            {
+                // 文件导出 before the drawing is on this computer: refused.
+                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                ci.Run("文件导出(&E)", "ExportFile", ci.node);
+                Assert.Equal(ci.name + "文件不存在", host.CloseMessageBox());
+
+                // The local drawing references a drawing beside it.
+                string xref = Path.Combine(Path.GetDirectoryName(local), "XR-" + ci.name);
+                host.OnUi(() =>
+                {
+                    using (var db = new Database(true, true)) { CheckInTests.AddText(db, "XREF"); db.SaveAs(xref, DwgVersion.Current); }
+                    using (var db = new Database(true, true)) { CheckInTests.AddText(db, "MAIN"); db.AttachXref(xref, "XR"); db.SaveAs(local, DwgVersion.Current); }
+                    return 0;
+                });
+
+                // The dialog without a folder refuses, then exports to the folder.
+                ci.Run("文件导出(&E)", "ExportFile", ci.node);
+                var frm = (FrmExportFile)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmExportFile), "the export dialog");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Button ok = host.OnUi(() => { frm.SelectedPath = ""; return All(frm).OfType<Button>().First(b => b.Text == "导出"); });
+                host.Post(ok.PerformClick);
+                Assert.Equal("未设置导出路径", host.CloseMessageBox());
+                // Without 绑定到当前文件: binding deletes a "bind" folder beside the export that nothing makes.
+                host.Post(() => { frm.SelectedPath = export; ((CheckBox)typeof(FrmExportFile).GetField("checkBox1", Any).GetValue(frm)).Checked = false; ok.PerformClick(); });
+                Assert.Equal("导出成功", host.CloseMessageBox());
+                Assert.Contains("MAIN", ci.Texts(Path.Combine(export, ci.name)));
+                Assert.Contains("XREF", ci.Texts(Path.Combine(export, "Dwgs in Project", "XR-" + ci.name)));
+                // The export's xref paths are re-pointed to Dwgs in Project but not saved: DwgHelper.SaveAs needs the host's save
+                // version from its registry key, whose name is cut at a hidden separator (README).
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmExportFile)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+        }
+
+        [Fact]
+        public void ADrawingOpenedFromTheTreeIsDownloadedOpenedInTheHostAndLogged()
+        {
+            ci.SetUp();
+            try
+            {
+                // Double click on the drawing, which is not yet on this computer.
+                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                Assert.False(File.Exists(local));
+                host.Post(() => typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", Any).Invoke(ci.tree, new object[] { new TreeNodeMouseClickEventArgs(ci.node, MouseButtons.Left, 2, 0, 0) }));
+                HostFixture.WaitFor(() => box() != null || host.OnUi(() => CadApplication.DocumentManager.MdiActiveDocument?.Name == Path.GetFullPath(local)), "the drawing open in the host");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Assert.Contains("A-101", ci.Texts(local));
+                string logs = Path.Combine(host.Server.DataDir, "filelogs.json");
+                HostFixture.WaitFor(() => { try { return JObject.Parse(File.ReadAllText(logs))["rows"].Any(r => (int)r["FileID"] == ci.fileID); } catch (IOException) { return false; } }, "the open in the server's file log");
+            }
+            finally
+            {
+                host.OnUi(() => { CloseDocuments(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        /// <summary>A form post to the file service; returns the reply.</summary>
+        private string Post(string m, NameValueCollection form)
+        {
+            form.Add("m", m);
+            form.Add("BIMToken", ci.token);
+            return host.Server.Post("FileService.asmx", form);
+        }
+
+        /// <summary>Closes the host's drawings without saving (call on the UI thread).</summary>
+        private static void CloseDocuments()
+        {
+            foreach (Document d in CadApplication.DocumentManager)
+            {
+                typeof(DocumentCollection).GetMethod("Close", Any).Invoke(CadApplication.DocumentManager, new object[] { d, false, null });
+            }
+        }
+
+        /// <summary>锁定 on the set-up's drawing, answered Yes: locked to the user and downloaded.</summary>
+        private void Lock()
+        {
+            string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+            ci.Run("锁定", "LockFile", ci.node);
+            ci.Answer(box, "锁定");
+            HostFixture.WaitFor(() => box() != null || ci.Row(ci.fileID)["LockUser"].ToString() == "10001" && File.Exists(local), "the lock and the download");
+            Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+        }
+    }
+}

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
+using FrmUploadQueue = plugin::SYNEVAN.FenraDex.Forms.FrmUploadQueue;
 
 namespace FenraDex.Tests
 {
@@ -44,6 +45,8 @@ namespace FenraDex.Tests
                 HostFixture.WaitFor(() => host.OnUi(() => list.Items.Cast<ListViewItem>().Any(i => i.Text == Path.GetFileName(dwg))), "the template in the list");
                 JObject row = Table("cadtemplates").First(t => (string)t["FileName"] == Path.GetFileName(dwg));
                 Assert.Equal("管理员", (string)row["UserName"]);
+                // Its bytes wait in the background upload queue (the queue's own test runs a queued upload).
+                Assert.Contains(host.OnUi(() => FrmUploadQueue.GetFileSet().Select("filepath = '" + dwg + "'")), q => (string)q["params"] == "" || ((string)q["params"]).Contains((string)row["GUID"]));
 
                 // 删除 from the list's menu, answered Yes.
                 host.Post(() => { list.Items.Cast<ListViewItem>().First(i => i.Text == Path.GetFileName(dwg)).Selected = true; Field<ToolStripMenuItem>(frm, "删除ToolStripMenuItem").PerformClick(); });
@@ -54,7 +57,15 @@ namespace FenraDex.Tests
             }
             finally
             {
-                host.OnUi(() => { HostFixture.OpenForm(f => f.GetType().Name == "FrmAddTemplate")?.Close(); frm.Close(); return 0; });
+                host.OnUi(() =>
+                {
+                    HostFixture.OpenForm(f => f.GetType().Name == "FrmAddTemplate")?.Close();
+                    frm.Close();
+                    // The queued upload leaves, so that other tests find the queue empty (sign-out waits for it).
+                    foreach (System.Data.DataRow q in FrmUploadQueue.GetFileSet().Select("filepath = '" + dwg + "'")) q.Table.Rows.Remove(q);
+                    FrmUploadQueue.SaveFileSet();
+                    return 0;
+                });
                 File.Delete(dwg);
             }
         }

@@ -26,7 +26,7 @@ namespace FenraDex.Tests
     /// submitted; the server then holds the next version with the change and the file is unlocked.
     /// </summary>
     [Collection("host")]
-    public class CheckInTests
+    public partial class CheckInTests
     {
         private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
         private readonly HostFixture host;
@@ -52,18 +52,8 @@ namespace FenraDex.Tests
             try
             {
                 Assert.NotNull(node);
-                string local = host.OnUi(() => projects.DesignPanel.GetFilePath(node));
-
-                // 锁定: asked, then the row is locked to the user and the drawing downloaded.
-                Run("锁定", "LockFile", node);
-                Answer(box, "锁定");
-                HostFixture.WaitFor(() => box() != null || Row(fileID)["LockUser"].ToString() == "10001" && File.Exists(local), "the lock and the download");
-                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
-
-                // Opened from the tree (double click), a text added and the drawing saved in the host.
-                host.Post(() => typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", Any).Invoke(tree, new object[] { new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0) }));
-                HostFixture.WaitFor(() => box() != null || host.OnUi(() => CadApplication.DocumentManager.MdiActiveDocument?.Name == Path.GetFullPath(local)), "the drawing open in the host");
-                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                // 锁定 (asked; the row locked to the user, the drawing downloaded), opened from the tree; a text added and saved in the host.
+                string local = LockAndOpen(box);
                 host.OnUi(() =>
                 {
                     Document doc = CadApplication.DocumentManager.MdiActiveDocument;

@@ -164,6 +164,10 @@ namespace Autodesk.AutoCAD.ApplicationServices
             if (h != null) h(this, new CommandEventArgs(name));
         }
 
+        /// <summary>A drawing is named by its full path as the caller gave it (on the host's own system a full path is
+        /// in the system's own form), so that the caller finds the drawing by the path it opened it with.</summary>
+        internal static string NameOf(string given, string full) { return Path.IsPathRooted(given) ? given : full; }
+
         /// <summary>Writes the drawing to its file (or to fileName) and marks it saved.</summary>
         internal void Save(string fileName)
         {
@@ -171,7 +175,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
                 throw new Runtime.Exception(Runtime.ErrorStatus.NotOpenForWrite, "drawing is read-only");
             string target = fileName ?? Name;
             Database.SaveAs(target, DwgVersion.Current);
-            Name = Database.Filename;
+            Name = NameOf(target, Database.Filename);
             m_modified = false;
             Application.DocumentManager.OnChanged();
         }
@@ -219,11 +223,11 @@ namespace Autodesk.AutoCAD.ApplicationServices
         internal Document Open(string fileName, bool readOnly)
         {
             string full = Path.GetFullPath(fileName);
-            var open = m_docs.FirstOrDefault(d => string.Equals(d.Name, full, StringComparison.OrdinalIgnoreCase));
+            var open = m_docs.FirstOrDefault(d => string.Equals(Path.GetFullPath(d.Name), full, StringComparison.OrdinalIgnoreCase));
             if (open != null) { MdiActiveDocument = open; return open; }
             var db = new Database(false, false);
             db.ReadDwgFile(full, FileShare.ReadWrite, true, null);
-            return Add(new Document(db, full, readOnly));
+            return Add(new Document(db, Document.NameOf(fileName, full), readOnly));
         }
 
         /// <summary>A new drawing: a copy of the template (when it can be read), named DrawingN.dwg.</summary>

@@ -2,6 +2,8 @@ extern alias plugin;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -15,7 +17,8 @@ namespace FenraDex.Tests
 {
     /// <summary>
     /// The palette's data-module tab (规范): built as ShowBimPanel builds the palette, it shows the module's rows from the
-    /// server, and a cell edited in the grid and saved with the panel's 编辑 button is stored on the server.
+    /// server, a cell edited in the grid and saved with the panel's 编辑 button is stored on the server, and the first column's
+    /// link opens the row's data form in the browser program.
     /// </summary>
     [Collection("host")]
     public class ModuleTests
@@ -38,6 +41,7 @@ namespace FenraDex.Tests
             // The palette as ShowBimPanel joins it: the server's modules, the panel docked in a palette set, its tabs.
             PaletteSet palette = null;
             BIMProjectPanel panel = null;
+            Process browser = null;
             try
             {
                 host.OnUi(() =>
@@ -74,9 +78,24 @@ namespace FenraDex.Tests
                 var stored = host.OnUi(() => (DataSet)PlugIn("DataService").GetMethod("OpenDataView2", new[] { typeof(string), typeof(string), typeof(object) })
                     .Invoke(null, new object[] { StandardsDataID, null, null }));
                 Assert.Equal("建筑设计防火规范(2018年版)", stored.Tables[0].Select("id=1")[0]["title"]);
+
+                // The first column's link (ResetFirstColumnLink) opens the row's data form: its address reaches the browser program's start.
+                host.Post(() =>
+                {
+                    view.CurrentCell = view.Rows[1].Cells[0];
+                    typeof(DataGridView).GetMethod("OnCellMouseClick", Any).Invoke(view, new object[]
+                        { new DataGridViewCellMouseEventArgs(0, 1, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+                    typeof(Control).GetMethod("OnClick", Any).Invoke(view.Controls.OfType<HyperLinkEdit>().First().Controls[0], new object[] { EventArgs.Empty });
+                });
+                string token = (string)PlugIn("WebService").GetField("s_Token", Any).GetValue(null);
+                Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
+                HostFixture.WaitFor(() => box() != null || (browser = Process.GetProcesses().FirstOrDefault(p => CommandLine(p).Contains("token=" + token))) != null, "the browser program");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Assert.Contains("EzBrowser.exe url=" + host.Server.BaseUrl + "/bimsystem/dataform.aspx?dataid=" + StandardsDataID + "&userid=10001&mode=edit&keyval=2&", CommandLine(browser));
             }
             finally
             {
+                browser?.Kill();
                 host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
             }
         }
@@ -88,6 +107,12 @@ namespace FenraDex.Tests
                 int i = grid.Columns.Cast<DataGridViewColumn>().First(c => c.Visible && c.HeaderText == header).Index;
                 return grid.Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[i].FormattedValue)).ToArray();
             });
+        }
+
+        private static string CommandLine(Process p)
+        {
+            try { return File.ReadAllText("/proc/" + p.Id + "/cmdline").Replace('\0', ' '); }
+            catch (IOException) { return ""; }
         }
 
         private static IEnumerable<Control> All(Control parent)

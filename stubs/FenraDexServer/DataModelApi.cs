@@ -1,5 +1,5 @@
 // Small working replacement of the product's document server: the data-model layer that the plug-in's grids call on
-// DataModelHandler.ashx (GetDataModel, OpenDataView2, CreateDataViewRow, UpdateDataView, DeleteDataView) over the models of table
+// DataModelHandler.ashx (GetDataModel, OpenDataView2, CreateDataViewRow, UpdateDataView, DeleteDataView, GetDataWorkflow) over the models of table
 // datamodels (each names its stored table, its query with @params, its sort and the display texts of its dictionary
 // columns), the team-users job (DataService.GetTaskAndTeamUserRow, DataService.PublishTeamUsers, GetProjectRow) and
 // UserAPI.ashx's oftenContact (the departments with their users under them).
@@ -33,6 +33,8 @@ namespace FenraDexServer
             Api.On("CreateDataViewRow", Create);
             Api.On("UpdateDataView", Update);
             Api.On("DeleteDataView", Delete);
+            // The model's workflows (DataService.GetDataWorkflow; the data form opens in the first one's workflow): table dataflows.
+            Api.On("GetDataWorkflow", r => Api.Rows(Store.T("dataflows").Where(f => Store.Same(f["DataID"], r["dataId"])), new[] { "flow_id", "flow_name" }));
 
             Api.On("DataService.GetTaskAndTeamUserRow", r =>
             {

@@ -90,7 +90,10 @@ namespace SYNEVAN.FenraDex.Forms
                 {
                     progress.Next();
                     string filePath = BIMDesignPanel.Instance.GetFilePath(node);
-                    if (!File.Exists(filePath) && !bimFile.DownloadDwgFile(filePath))
+                    // The server knows the file by its project path (BIMHelper.GetFtpPath), as BIMFile's upload looks it up.
+                    int catalogID = -1, fileID = -1;
+                    if (!File.Exists(filePath)) BIMHelper.GetCatalogAndFileID(BIMHelper.GetFtpPath(filePath), ref catalogID, ref fileID);
+                    if (!File.Exists(filePath) && !bimFile.DownloadDwgFile(filePath, ref fileID))
                     {
                         failed++;
                         continue;

@@ -1,8 +1,8 @@
 // Small working replacement of the product's document server: the data-model layer that the plug-in's grids call on
-// DataModelHandler.ashx (GetDataModel, OpenDataView2, CreateDataViewRow, UpdateDataView, DeleteDataView, GetDataWorkflow) over the models of table
+// DataModelHandler.ashx (GetDataModel, OpenDataView2, CreateDataViewRow, UpdateDataView, DeleteDataView) over the models of table
 // datamodels (each names its stored table, its query with @params, its sort and the display texts of its dictionary
-// columns), the team-users job (DataService.GetTaskAndTeamUserRow, DataService.PublishTeamUsers, GetProjectRow) and
-// UserAPI.ashx's oftenContact (the departments with their users under them).
+// columns) and their workflows (GetDataWorkflow, table dataflows), the team-users job (DataService.GetTaskAndTeamUserRow,
+// DataService.PublishTeamUsers, GetProjectRow) and UserAPI.ashx's oftenContact (the departments with their users under them).
 using System;
 using System.Collections.Generic;
 using System.Data;

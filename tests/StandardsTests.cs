@@ -53,7 +53,7 @@ namespace FenraDex.Tests
                 Answer("Yes");
                 Assert.Equal("所有的文件都已经被删除了", host.CloseMessageBox());
                 Assert.Equal(1, (int)Table("cadtemplates").First(t => (string)t["FileName"] == Path.GetFileName(dwg))["IsDeleted"]);
-                Assert.False(host.OnUi(() => list.Items.Cast<ListViewItem>().Any(i => i.Text == Path.GetFileName(dwg))));
+                HostFixture.WaitFor(() => !host.OnUi(() => list.Items.Cast<ListViewItem>().Any(i => i.Text == Path.GetFileName(dwg))), "the template gone from the list");
             }
             finally
             {

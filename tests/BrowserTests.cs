@@ -145,7 +145,7 @@ namespace FenraDex.Tests
         }
 
         /// <summary>Calls a JavaScript function's command with string arguments, as JsCommandHandler.Execute does.</summary>
-        private static CefV8Value Call(BaseCommand command, params string[] arguments)
+        internal static CefV8Value Call(BaseCommand command, params string[] arguments)
         {
             return command.Execute(CefV8Value.CreateNull(), Array.ConvertAll(arguments, CefV8Value.CreateString));
         }
@@ -178,7 +178,7 @@ namespace FenraDex.Tests
         }
 
         /// <summary>Starts the CEF runtime once per process, as Bootstrap.Program does.</summary>
-        private static void StartCef()
+        internal static void StartCef()
         {
             lock (s_CefLock)
             {

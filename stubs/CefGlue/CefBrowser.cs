@@ -1,7 +1,9 @@
 // Stand-in for Xilium.CefGlue's browser, frame, render-process handler and download types: a plain stand-in for the
 // Chromium Embedded Framework. Nothing is rendered. Loading an address gives the main frame a V8 context (the app's
 // render-process handler hears of it on the renderer thread, as in CEF's single-process mode), then fetches the
-// address: a page gives its <title>, a response sent as an attachment becomes a download through the download handler.
+// address: a page gives its <title>, a response sent as an attachment or as
+// application/octet-stream (which CEF does not render) becomes a download through the download handler.
+// The context's window.open(url, name) asks the browser's BeforePopup, as CEF's life-span handler does.
 using System;
 using System.ComponentModel;
 using System.IO;
@@ -48,9 +50,11 @@ namespace Xilium.CefGlue
         private readonly Action<CefFrame> loadStart;
         private readonly Action<string> titleChange;
         private readonly Action<string, string, int> consoleMessage;
+        private readonly Func<string, string, bool> beforePopup;
 
         internal CefBrowser(string url, CefDownloadHandler downloadHandler, ISynchronizeInvoke ui,
-            Action<CefFrame> loadStart, Action<string> titleChange, Action<string, string, int> consoleMessage)
+            Action<CefFrame> loadStart, Action<string> titleChange, Action<string, string, int> consoleMessage,
+            Func<string, string, bool> beforePopup)
         {
             mainFrame = new CefFrame(this, Interlocked.Increment(ref s_lastFrameId), url);
             this.downloadHandler = downloadHandler;
@@ -58,6 +62,7 @@ namespace Xilium.CefGlue
             this.loadStart = loadStart;
             this.titleChange = titleChange;
             this.consoleMessage = consoleMessage;
+            this.beforePopup = beforePopup;
         }
 
         public CefFrame GetMainFrame()
@@ -68,6 +73,9 @@ namespace Xilium.CefGlue
         internal void Load()
         {
             CefV8Context context = new CefV8Context(mainFrame);
+            CefV8Value global = context.GetGlobal();
+            global.SetValue("window", global, CefV8PropertyAttribute.None);
+            global.SetValue("open", CefV8Value.CreateFunction("open", new WindowOpenHandler(this)), CefV8PropertyAttribute.None);
             CefRuntime.Post(CefThreadId.Renderer, delegate
             {
                 mainFrame.Context = context;
@@ -115,9 +123,10 @@ namespace Xilium.CefGlue
                     {
                         stream.CopyTo(body);
                         string disposition = response.Headers["Content-Disposition"];
-                        if (disposition != null && disposition.IndexOf("attachment", StringComparison.OrdinalIgnoreCase) >= 0)
+                        if ((disposition != null && disposition.IndexOf("attachment", StringComparison.OrdinalIgnoreCase) >= 0)
+                            || (response.ContentType ?? "").StartsWith("application/octet-stream", StringComparison.OrdinalIgnoreCase))
                         {
-                            Match name = Regex.Match(disposition, "filename\\s*=\\s*\"?([^\";]+)\"?", RegexOptions.IgnoreCase);
+                            Match name = Regex.Match(disposition ?? "", "filename\\s*=\\s*\"?([^\";]+)\"?", RegexOptions.IgnoreCase);
                             Download(url, name.Success ? name.Groups[1].Value.Trim() : Path.GetFileName(uri.LocalPath), body.ToArray());
                             return;
                         }
@@ -144,6 +153,27 @@ namespace Xilium.CefGlue
             }
             CefDownloadItem item = new CefDownloadItem(url);
             downloadHandler.BeforeDownload(this, item, suggestedName, new CefBeforeDownloadCallback(this, item, content));
+        }
+
+        /// <summary>
+        /// window.open: the browser's BeforePopup decides; a popup it does not handle is not opened (no window is returned).
+        /// </summary>
+        private sealed class WindowOpenHandler : CefV8Handler
+        {
+            private readonly CefBrowser browser;
+
+            internal WindowOpenHandler(CefBrowser browser)
+            {
+                this.browser = browser;
+            }
+
+            protected override bool Execute(string name, CefV8Value obj, CefV8Value[] arguments, out CefV8Value returnValue, out string exception)
+            {
+                browser.beforePopup(arguments.Length > 0 ? arguments[0].GetStringValue() : "", arguments.Length > 1 ? arguments[1].GetStringValue() : "");
+                returnValue = CefV8Value.CreateNull();
+                exception = null;
+                return true;
+            }
         }
 
         internal string ChooseDownloadPath(string suggestedPath)

@@ -1,7 +1,8 @@
 // Stand-in for Xilium.CefGlue.WindowsForms (the CEF browser control, in the customised form with AfterDownload that
 // EzBrowser was built with, so it is compiled into EzBrowser): a plain control that renders no page. It shows the
 // address and the page title, creates the CefBrowser when its window is created (with EzBrowser's DownloadHandler as
-// the download handler) and raises the control's events from the browser's callbacks on the control's thread.
+// the download handler) and raises the control's events from the browser's callbacks on the control's thread
+// (BeforePopup waits for the control's answer, as CEF's life-span handler does).
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -45,7 +46,13 @@ namespace Xilium.CefGlue.WindowsForms
                 Browser = new CefBrowser(StartUrl, new DownloadHandling.DownloadHandler(this), this,
                     frame => Post(delegate { OnLoadStart(new LoadStartEventArgs(frame)); }),
                     title => Post(delegate { OnTitleChanged(new TitleChangedEventArgs(title)); }),
-                    (message, source, line) => Post(delegate { OnConsoleMessage(new ConsoleMessageEventArgs(message, source, line)); }));
+                    (message, source, line) => Post(delegate { OnConsoleMessage(new ConsoleMessageEventArgs(message, source, line)); }),
+                    (url, name) => (bool)Invoke(new Func<bool>(delegate
+                    {
+                        BeforePopupEventArgs e1 = new BeforePopupEventArgs(url, name);
+                        OnBeforePopup(e1);
+                        return e1.Handled;
+                    })));
                 Browser.Load();
             }
         }
@@ -99,6 +106,14 @@ namespace Xilium.CefGlue.WindowsForms
             if (ConsoleMessage != null)
             {
                 ConsoleMessage(this, e);
+            }
+        }
+
+        protected virtual void OnBeforePopup(BeforePopupEventArgs e)
+        {
+            if (BeforePopup != null)
+            {
+                BeforePopup(this, e);
             }
         }
 

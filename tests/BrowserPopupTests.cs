@@ -1,0 +1,135 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
+using System.Windows.Forms;
+using ezbrowser;
+using ezbrowser.JsExt;
+using Xilium.CefGlue;
+using Xilium.CefGlue.WindowsForms;
+using Xunit;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// The browser program's windows (005): a pop-up that a page opens, and a download of the window's own address.
+    /// </summary>
+    public class BrowserPopupTests : IClassFixture<ServerFixture>
+    {
+        private readonly ServerFixture server;
+
+        public BrowserPopupTests(ServerFixture server)
+        {
+            this.server = server;
+        }
+
+        [Fact]
+        public void WindowOpenGivesAPopupWhoseOpenerEvalRunsInTheOpener()
+        {
+            BrowserTests.StartCef();
+            using (FrmBrowser opener = new FrmBrowser("about:blank", "opener"))
+            {
+                opener.Show();
+                CefFrame frame = Pump(() => MainFrame(opener), "the opener's V8 context");
+                frame.GetV8Context().GetGlobal().SetValue("answer", CefV8Value.CreateString("来自打开者"), CefV8PropertyAttribute.None);
+
+                // The page opens a window, as the plug-in's pushed script does through ExecuteJavaScript.
+                frame.ExecuteJavaScript("window.open(\"about:blank\", \"\")", null, 0);
+                FrmBrowser popup = Pump(() => Application.OpenForms.OfType<FrmBrowser>().FirstOrDefault(f => f != opener), "the popup window");
+                try
+                {
+                    Assert.Equal(frame.Identifier.ToString(), popup.OpenerIdentifier);
+                    Pump(() => MainFrame(popup), "the popup's V8 context");
+                    Assert.Equal("来自打开者", BrowserTests.Call(new ezbrowser_opener_eval(), "answer", popup.OpenerIdentifier).GetStringValue());
+                }
+                finally
+                {
+                    popup.Close();
+                }
+            }
+        }
+
+        [Fact]
+        public void ADownloadOfTheWindowsOwnAddressIsSavedAndClosesTheWindow()
+        {
+            string token = server.Login();
+            byte[] content = new byte[5000];
+            new Random(27).NextBytes(content);
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+            string source = Path.Combine(dir, "图纸.dwg"), saved = Path.Combine(dir, "下载.dwg");
+            File.WriteAllBytes(source, content);
+            using (WebClient client = new WebClient())
+            {
+                client.Headers["m"] = "UploadFile";
+                client.Headers["affixid"] = "a27";
+                client.Headers["BIMToken"] = token;
+                client.UploadFile(server.BaseUrl + "/FileService.asmx", source);
+            }
+            BrowserTests.StartCef();
+            // The save dialog that DownloadHandler asks for is modal: a timer in its loop answers it with the path.
+            System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 100 };
+            answer.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal && !(f is FrmBrowser));
+                if (dialog != null)
+                {
+                    answer.Stop();
+                    FileName(dialog).Text = saved;
+                    ((Button)dialog.AcceptButton).PerformClick();
+                }
+            };
+            answer.Start();
+            FrmBrowser browser = new FrmBrowser(server.BaseUrl + "/FileService.asmx?m=Download&affixid=a27&BIMToken=" + token, "下载");
+            try
+            {
+                browser.Show();
+                Pump(() => browser.IsDisposed ? "" : null, "the window to close after the download");
+
+                Assert.Equal(content, File.ReadAllBytes(saved));
+            }
+            finally
+            {
+                answer.Dispose();
+                browser.Dispose();
+                Directory.Delete(dir, true);
+            }
+        }
+
+        private static CefFrame MainFrame(FrmBrowser form)
+        {
+            CefWebBrowser control = form.Controls.OfType<CefWebBrowser>().FirstOrDefault();
+            CefFrame frame = control == null || control.Browser == null ? null : control.Browser.GetMainFrame();
+            return frame != null && frame.GetV8Context() != null ? frame : null;
+        }
+
+        /// <summary>The file name box of the save dialog (the editable one of its combo boxes).</summary>
+        private static ComboBox FileName(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                ComboBox box = c as ComboBox ?? FileName(c);
+                if (box != null && box.DropDownStyle == ComboBoxStyle.DropDown)
+                {
+                    return box;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>Runs this thread's window messages until the probe finds something.</summary>
+        private static T Pump<T>(Func<T> probe, string what) where T : class
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            T found;
+            while ((found = probe()) == null)
+            {
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(20), "waited in vain for " + what);
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+            return found;
+        }
+    }
+}

@@ -3,10 +3,14 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using ezbrowser;
 using ezbrowser.JsExt;
+using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
+using Newtonsoft.Json;
 using Xilium.CefGlue;
 using Xilium.CefGlue.WindowsForms;
 using Xunit;
@@ -95,6 +99,45 @@ namespace FenraDex.Tests
                 browser.Dispose();
                 Directory.Delete(dir, true);
             }
+        }
+
+        [Fact]
+        public void PlotPreviewSavesThePagesPlotInTheTempFolderToOpenAfterRefusingAMissingArgument()
+        {
+            Assert.Equal("参数不全,预览文件失败", ClosedMessage(() => BrowserTests.Call(new ezbrowser_bim_preview_plt(), "{\"bim_plt_source_file_name\":\"图纸27.plt\"}")));
+
+            byte[] plot = Encoding.ASCII.GetBytes("IN;SP1;PU0,0;PD1000,0,1000,1000;");
+            MemoryStream zlib = new MemoryStream();
+            using (DeflaterOutputStream deflater = new DeflaterOutputStream(zlib))
+            {
+                deflater.Write(plot, 0, plot.Length);
+            }
+            string path = Path.Combine(Path.GetTempPath(), "图纸27.plt");
+            string ps = JsonConvert.SerializeObject(new { bim_plt_source_file_name = "D:\\打印\\图纸27.plt", bim_plt_zlib_bs64data = Convert.ToBase64String(zlib.ToArray()) });
+            try
+            {
+                string message = ClosedMessage(() => BrowserTests.Call(new ezbrowser_bim_preview_plt(), ps));
+                Assert.Equal(plot, File.ReadAllBytes(path));
+                // No program here opens a plot file (no xdg-open): the code says so.
+                Assert.Equal("没有“.plt”类型的应用可以打开此类型文件(.plt)", message);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        /// <summary>Runs a command on its own thread and closes the message box that it shows; returns the box's text ("" if none).</summary>
+        private static string ClosedMessage(Action command)
+        {
+            Thread thread = new Thread(() => command());
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            Form box = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm") ?? (thread.Join(0) ? new Form() : null), "a message box");
+            string text = box.GetType().Name != "MessageBoxForm" ? "" : (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+            box.BeginInvoke((Action)box.Close);
+            Assert.True(thread.Join(10000), "the command did not end");
+            return text;
         }
 
         private static CefFrame MainFrame(FrmBrowser form)

@@ -1,9 +1,13 @@
+extern alias plugin;
 using System;
+using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Ipc;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -11,9 +15,12 @@ using ezbrowser;
 using ezbrowser.JsExt;
 using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
 using Newtonsoft.Json;
+using SYNEVAN.FenraDex;
 using Xilium.CefGlue;
 using Xilium.CefGlue.WindowsForms;
 using Xunit;
+using BIMHelper = plugin::SYNEVAN.FenraDex.BIMHelper;
+using PlugInCADService = plugin::SYNEVAN.FenraDex.CADService;
 
 namespace FenraDex.Tests
 {
@@ -128,13 +135,17 @@ namespace FenraDex.Tests
         }
 
         /// <summary>Runs a command on its own thread and closes the message box that it shows; returns the box's text ("" if none).</summary>
-        private static string ClosedMessage(Action command)
+        internal static string ClosedMessage(Action command)
         {
             Thread thread = new Thread(() => command());
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
             Form box = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm") ?? (thread.Join(0) ? new Form() : null), "a message box");
-            string text = box.GetType().Name != "MessageBoxForm" ? "" : (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+            if (!box.IsHandleCreated)
+            {
+                return "";
+            }
+            string text = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
             box.BeginInvoke((Action)box.Close);
             Assert.True(thread.Join(10000), "the command did not end");
             return text;
@@ -173,6 +184,49 @@ namespace FenraDex.Tests
                 Thread.Sleep(20);
             }
             return found;
+        }
+    }
+
+    /// <summary>
+    /// The browser's sheet upload (ezbrowser_upload_sheet_file), which asks the plug-in over IPC (CADService) in the CAD host.
+    /// </summary>
+    [Collection("host")]
+    public class BrowserSheetTests
+    {
+        private readonly HostFixture host;
+
+        public BrowserSheetTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        [Fact]
+        public void UploadSheetFileHasThePlugInFetchTheSheetAfterRefusingAMissingSheetNumber()
+        {
+            // The plug-in serves CADService as its sign-in does; the browser gets DC_Proxy<pid> on its command line.
+            host.SignIn();
+            host.OnUi(() => { PlugInCADService.RegisterChannel(null); return 0; });
+            // Both ends are in this process, where Mono names every IPC channel "unix": the browser's end gets its own name.
+            IpcClientChannel browserEnd = new IpcClientChannel(new Hashtable { { "name", "ezbrowser" } }, null);
+            ChannelServices.RegisterChannel(browserEnd, false);
+            typeof(CADService).GetField("ServiceId", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, "DC_Proxy" + Process.GetCurrentProcess().Id);
+            // The sheet drawing that the server's page prepared in its temp folder.
+            File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(host.Server.DataDir, "temp")).FullName, "sheet27.dwg"), "图纸 27");
+            string saved = Path.Combine(BIMHelper.TempDirectory, "S-27.dwg");
+            try
+            {
+                Assert.Equal("无法获取图号. 请保持工程文件标准, 设置图号标签且取值. ",
+                    BrowserPopupTests.ClosedMessage(() => BrowserTests.Call(new ezbrowser_upload_sheet_file(), "orguid", "{\"filePath\":\"sheet27.dwg\"}")));
+
+                Assert.Equal("", BrowserPopupTests.ClosedMessage(() => BrowserTests.Call(new ezbrowser_upload_sheet_file(), "orguid", "{\"filePath\":\"sheet27.dwg\",\"sheetNumber\":\"S-27\"}")));
+                Assert.Equal("图纸 27", File.ReadAllText(saved));
+            }
+            finally
+            {
+                File.Delete(saved);
+                ChannelServices.UnregisterChannel(browserEnd);
+                host.OnUi(() => { PlugInCADService.UnRegisterChannel(); return 0; });
+            }
         }
     }
 }

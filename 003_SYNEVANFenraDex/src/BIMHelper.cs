@@ -53,7 +53,7 @@ namespace SYNEVAN.FenraDex
         private static bool s_compressedFile;
         private static object s_gzipLock;
         public const int c_CompressLevel = 3;
-        internal static char[] s_InvalidChars;
+        internal static char[] s_InvalidChars = c_InvalidChars.ToCharArray();
         internal const string s_FenraDexServiceName = "FenraDex.Service.exe";
         internal static string s_fileTypes;
         private static string s_dataDictionaryDirectory;

@@ -14,12 +14,15 @@ using System.Windows.Forms;
 using ezbrowser;
 using ezbrowser.JsExt;
 using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
+using Autodesk.AutoCAD.Windows;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using SYNEVAN.FenraDex;
 using Xilium.CefGlue;
 using Xilium.CefGlue.WindowsForms;
 using Xunit;
 using BIMHelper = plugin::SYNEVAN.FenraDex.BIMHelper;
+using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
 using PlugInCADService = plugin::SYNEVAN.FenraDex.CADService;
 
 namespace FenraDex.Tests
@@ -193,6 +196,7 @@ namespace FenraDex.Tests
     [Collection("host")]
     public class BrowserSheetTests
     {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
         private readonly HostFixture host;
 
         public BrowserSheetTests(HostFixture host)
@@ -201,7 +205,7 @@ namespace FenraDex.Tests
         }
 
         [Fact]
-        public void UploadSheetFileHasThePlugInFetchTheSheetAfterRefusingAMissingSheetNumber()
+        public void UploadSheetFileHasThePlugInFetchTheSheetAndUploadItIntoTheProjectAfterRefusingAMissingSheetNumber()
         {
             // The plug-in serves CADService as its sign-in does; the browser gets DC_Proxy<pid> on its command line.
             host.SignIn();
@@ -213,19 +217,42 @@ namespace FenraDex.Tests
             // The sheet drawing that the server's page prepared in its temp folder.
             File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(host.Server.DataDir, "temp")).FullName, "sheet27.dwg"), "图纸 27");
             string saved = Path.Combine(BIMHelper.TempDirectory, "S-27.dwg");
+            // The palette in the seed's project with its root 设计工作区, and the project's local folder, as CheckInTests sets them.
+            typeof(BIMHelper).Assembly.GetType("SYNEVAN.FenraDex.WebService").GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
+            Type config = typeof(BIMHelper).Assembly.GetType("SYNEVAN.FenraDex.BIMConfig");
+            // Outside the temp folders (/tmp), whose files the plug-in does not upload.
+            string prjDir = Path.Combine("/var/tmp", "FenraDex-Sheet-" + Guid.NewGuid().ToString("N"));
+            config.GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { prjDir });
+            PaletteSet palette = null;
+            host.OnUi(() => Palette.Tree(Palette.OpenInProject(out palette)).Nodes.Add(Palette.CatalogNode(BIMProjectPanel.Instance, 1)));
+            // The upload queue, which ShowBimPanel starts with the palette, sends the bytes.
+            host.OnUi(() => typeof(BIMHelper).Assembly.GetType("SYNEVAN.FenraDex.Forms.FrmUploadQueue").GetMethod("StartQueue", Any).Invoke(null, null));
             try
             {
                 Assert.Equal("无法获取图号. 请保持工程文件标准, 设置图号标签且取值. ",
                     BrowserPopupTests.ClosedMessage(() => BrowserTests.Call(new ezbrowser_upload_sheet_file(), "orguid", "{\"filePath\":\"sheet27.dwg\"}")));
 
+                // Without a catalog (desktop mode) the sheet is saved under its number in the plug-in's temp folder.
                 Assert.Equal("", BrowserPopupTests.ClosedMessage(() => BrowserTests.Call(new ezbrowser_upload_sheet_file(), "orguid", "{\"filePath\":\"sheet27.dwg\",\"sheetNumber\":\"S-27\"}")));
                 Assert.Equal("图纸 27", File.ReadAllText(saved));
+
+                // Into 建筑 (catalog 2): saved in the project's folder, uploaded, and the file row tied to the sheet's data row.
+                Assert.Equal("完成图纸下载.   \r\n", BrowserPopupTests.ClosedMessage(() => BrowserTests.Call(new ezbrowser_upload_sheet_file(), "orguid",
+                    "{\"filePath\":\"sheet27.dwg\",\"sheetNumber\":\"S-27\",\"data-catalogId\":\"2\",\"sheetdataid\":\"sd-27\",\"sheetkeyvalue\":\"kv-27\"}")));
+                JObject row = JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "files.json")))["rows"].Children<JObject>().Single(r => (string)r["FileName"] == "S-27.dwg");
+                Assert.Equal(new[] { "2", "sd-27", "kv-27" }, new[] { (string)row["CatalogID"], (string)row["Sheetdataid"], (string)row["Value"] });
+                string stored = Path.Combine(host.Server.DataDir, "files", (string)row["AffixID"]);
+                HostFixture.WaitFor(() => File.Exists(stored), "the sheet's bytes on the server " + row);
+                Assert.Equal("图纸 27", File.ReadAllText(stored));
             }
             finally
             {
                 File.Delete(saved);
                 ChannelServices.UnregisterChannel(browserEnd);
-                host.OnUi(() => { PlugInCADService.UnRegisterChannel(); return 0; });
+                host.OnUi(() => { PlugInCADService.UnRegisterChannel(); BIMProjectPanel.Close(); palette.Dispose(); return 0; });
+                ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
+                config.GetField("s_initPath", Any).SetValue(null, null);
+                if (Directory.Exists(prjDir)) Directory.Delete(prjDir, true);
             }
         }
     }

@@ -1,6 +1,7 @@
 extern alias plugin;
 using System;
 using System.Collections;
+using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -11,10 +12,10 @@ using System.Runtime.Remoting.Channels.Ipc;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using Autodesk.AutoCAD.Windows;
 using ezbrowser;
 using ezbrowser.JsExt;
 using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
-using Autodesk.AutoCAD.Windows;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using SYNEVAN.FenraDex;
@@ -23,12 +24,13 @@ using Xilium.CefGlue.WindowsForms;
 using Xunit;
 using BIMHelper = plugin::SYNEVAN.FenraDex.BIMHelper;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+using FrmUploadQueue = plugin::SYNEVAN.FenraDex.Forms.FrmUploadQueue;
 using PlugInCADService = plugin::SYNEVAN.FenraDex.CADService;
 
 namespace FenraDex.Tests
 {
     /// <summary>
-    /// The browser program's windows (005): a pop-up that a page opens, and a download of the window's own address.
+    /// The browser program (005): a pop-up that a page opens, a download of the window's own address, the plot preview.
     /// </summary>
     public class BrowserPopupTests : IClassFixture<ServerFixture>
     {
@@ -207,10 +209,13 @@ namespace FenraDex.Tests
         [Fact]
         public void UploadSheetFileHasThePlugInFetchTheSheetAndUploadItIntoTheProjectAfterRefusingAMissingSheetNumber()
         {
-            // The plug-in serves CADService as its sign-in does; the browser gets DC_Proxy<pid> on its command line.
+            // The plug-in serves CADService from its sign-in (ELG) on; the browser gets DC_Proxy<pid> on its command line.
             host.SignIn();
-            host.OnUi(() => { PlugInCADService.RegisterChannel(null); return 0; });
-            // Both ends are in this process, where Mono names every IPC channel "unix": the browser's end gets its own name.
+            if (typeof(PlugInCADService).GetField("channel", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null) == null)
+            {
+                host.OnUi(() => { PlugInCADService.RegisterChannel(null); return 0; });
+            }
+            // Both ends are in this process, where Mono names every IPC channel "unix", which the plug-in's end holds.
             IpcClientChannel browserEnd = new IpcClientChannel(new Hashtable { { "name", "ezbrowser" } }, null);
             ChannelServices.RegisterChannel(browserEnd, false);
             typeof(CADService).GetField("ServiceId", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, "DC_Proxy" + Process.GetCurrentProcess().Id);
@@ -226,7 +231,7 @@ namespace FenraDex.Tests
             PaletteSet palette = null;
             host.OnUi(() => Palette.Tree(Palette.OpenInProject(out palette)).Nodes.Add(Palette.CatalogNode(BIMProjectPanel.Instance, 1)));
             // The upload queue, which ShowBimPanel starts with the palette, sends the bytes.
-            host.OnUi(() => typeof(BIMHelper).Assembly.GetType("SYNEVAN.FenraDex.Forms.FrmUploadQueue").GetMethod("StartQueue", Any).Invoke(null, null));
+            host.OnUi(() => { FrmUploadQueue.StartQueue(); return 0; });
             try
             {
                 Assert.Equal("无法获取图号. 请保持工程文件标准, 设置图号标签且取值. ",
@@ -249,7 +254,19 @@ namespace FenraDex.Tests
             {
                 File.Delete(saved);
                 ChannelServices.UnregisterChannel(browserEnd);
-                host.OnUi(() => { PlugInCADService.UnRegisterChannel(); BIMProjectPanel.Close(); palette.Dispose(); return 0; });
+                host.OnUi(() =>
+                {
+                    // The queue keeps its rows in a file: the sheet's upload leaves it.
+                    DataTable queue = FrmUploadQueue.GetFileSet();
+                    foreach (DataRow r in queue.Select().Where(r => r["filepath"].ToString().StartsWith(prjDir)))
+                    {
+                        queue.Rows.Remove(r);
+                    }
+                    FrmUploadQueue.SaveFileSet();
+                    BIMProjectPanel.Close();
+                    palette.Dispose();
+                    return 0;
+                });
                 ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
                 config.GetField("s_initPath", Any).SetValue(null, null);
                 if (Directory.Exists(prjDir)) Directory.Delete(prjDir, true);

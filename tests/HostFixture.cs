@@ -3,6 +3,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Ipc;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -36,6 +38,9 @@ namespace FenraDex.Tests
 
         public HostFixture()
         {
+            // The browser's tests leave CADService's IPC client channel, which holds Mono's one IPC channel name ("unix"):
+            // it gives way to the plug-in's server channel.
+            foreach (var channel in ChannelServices.RegisteredChannels.OfType<IpcClientChannel>().ToArray()) ChannelServices.UnregisterChannel(channel);
             Server = new ServerFixture(8765);
             string dll = Path.Combine(ServerFixture.RepoRoot, "bin", "SYNEVAN.FenraDex.dll");
             MethodInfo main = Assembly.Load("acad").EntryPoint;

@@ -1,8 +1,8 @@
 // Stand-in for Xilium.CefGlue's browser, frame, render-process handler and download types: a plain stand-in for the
 // Chromium Embedded Framework. Nothing is rendered. Loading an address gives the main frame a V8 context (the app's
 // render-process handler hears of it on the renderer thread, as in CEF's single-process mode), then fetches the
-// address: a page gives its <title>, a response sent as an attachment or as
-// application/octet-stream (which CEF does not render) becomes a download through the download handler.
+// address: a page gives its <title>, a response sent as an attachment or as application/octet-stream (which CEF
+// does not render) becomes a download through the download handler.
 // The context's window.open(url, name) asks the browser's BeforePopup, as CEF's life-span handler does.
 using System;
 using System.ComponentModel;
@@ -50,11 +50,11 @@ namespace Xilium.CefGlue
         private readonly Action<CefFrame> loadStart;
         private readonly Action<string> titleChange;
         private readonly Action<string, string, int> consoleMessage;
-        private readonly Func<string, string, bool> beforePopup;
+        private readonly Action<string, string> beforePopup;
 
         internal CefBrowser(string url, CefDownloadHandler downloadHandler, ISynchronizeInvoke ui,
             Action<CefFrame> loadStart, Action<string> titleChange, Action<string, string, int> consoleMessage,
-            Func<string, string, bool> beforePopup)
+            Action<string, string> beforePopup)
         {
             mainFrame = new CefFrame(this, Interlocked.Increment(ref s_lastFrameId), url);
             this.downloadHandler = downloadHandler;

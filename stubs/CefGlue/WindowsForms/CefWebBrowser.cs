@@ -2,7 +2,7 @@
 // EzBrowser was built with, so it is compiled into EzBrowser): a plain control that renders no page. It shows the
 // address and the page title, creates the CefBrowser when its window is created (with EzBrowser's DownloadHandler as
 // the download handler) and raises the control's events from the browser's callbacks on the control's thread
-// (BeforePopup waits for the control's answer, as CEF's life-span handler does).
+// (BeforePopup waits for the control, as CEF's life-span handler does).
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -47,12 +47,7 @@ namespace Xilium.CefGlue.WindowsForms
                     frame => Post(delegate { OnLoadStart(new LoadStartEventArgs(frame)); }),
                     title => Post(delegate { OnTitleChanged(new TitleChangedEventArgs(title)); }),
                     (message, source, line) => Post(delegate { OnConsoleMessage(new ConsoleMessageEventArgs(message, source, line)); }),
-                    (url, name) => (bool)Invoke(new Func<bool>(delegate
-                    {
-                        BeforePopupEventArgs e1 = new BeforePopupEventArgs(url, name);
-                        OnBeforePopup(e1);
-                        return e1.Handled;
-                    })));
+                    (url, name) => Invoke((MethodInvoker)delegate { OnBeforePopup(new BeforePopupEventArgs(url, name)); }));
                 Browser.Load();
             }
         }

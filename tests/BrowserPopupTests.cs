@@ -125,7 +125,7 @@ namespace FenraDex.Tests
                 deflater.Write(plot, 0, plot.Length);
             }
             string path = Path.Combine(Path.GetTempPath(), "图纸27.plt");
-            string ps = JsonConvert.SerializeObject(new { bim_plt_source_file_name = "D:\\打印\\图纸27.plt", bim_plt_zlib_bs64data = Convert.ToBase64String(zlib.ToArray()) });
+            string ps = JsonConvert.SerializeObject(new { bim_plt_source_file_name = "图纸27.plt", bim_plt_zlib_bs64data = Convert.ToBase64String(zlib.ToArray()) });
             try
             {
                 string message = ClosedMessage(() => BrowserTests.Call(new ezbrowser_bim_preview_plt(), ps));

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Data;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -136,6 +137,168 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void ThePalettesTabsAndSideButtonsOpenWithTheServersModuleRows()
+        {
+            host.SignIn();
+            string initDir = InitDir();
+            Directory.CreateDirectory(Path.Combine(initDir, "示例项目"));
+            PlugIn("Commands.ProjectSelect").GetMethod("SaveLastShowPrjectInfo", Any).Invoke(null, new object[] { Palette.Project, "示例项目", "P2026-001" });
+            PaletteSet palette = null;
+            try
+            {
+                // The design module's side buttons are rows under it (PMID). They are not in the seed, as every palette would start
+                // in their default practical_design, which needs a last project.
+                BIMProjectPanel projects = host.OnUi(() => Palette.Open(out palette, modules =>
+                {
+                    foreach (string[] m in new[] { new[] { "practical_design", "设计作业" }, new[] { "myfiles", "我的文件" }, new[] { "select_proj", "参与项目" }, new[] { "earth_library", "资料库" } })
+                    {
+                        DataRow row = modules.Rows.Add();
+                        row["ModuleID"] = "m16-" + m[0];
+                        row["ParentModuleID"] = row["PMID"] = "M01";
+                        row["ModuleType"] = m[0];
+                        row["CaptionCN"] = m[1];
+                        row["ModuleUIType"] = row["DataType"] = "list";
+                    }
+                }));
+                TabControl tabs = projects.TabCtr;
+                Assert.Equal(new[] { "设计", "工作流", "待办", "通知", "规范", "项目任务", "事务提醒", "协同门户" }, host.OnUi(() => tabs.TabPages.Cast<TabPage>().Select(p => p.Text).ToArray()));
+                Assert.Equal("示例项目", host.OnUi(() => PrjName(projects)));
+                Button[] side = host.OnUi(() => All(tabs.TabPages[0]).OfType<Button>().ToArray());
+                Assert.Equal(new[] { "设计作业", "我的文件", "参与项目", "资料库", "协同管理" }, host.OnUi(() => side.Select(b => b.Text).Reverse().ToArray()));
+                host.OnUi(() => { side.First(b => b.Text == "我的文件").PerformClick(); return 0; });
+
+                // The lazy tabs are filled when picked.
+                Func<string, TabPage> pick = text =>
+                {
+                    TabPage page = host.OnUi(() => tabs.TabPages.Cast<TabPage>().First(p => p.Text == text));
+                    host.OnUi(() => tabs.SelectedTab = page);
+                    return page;
+                };
+                DataGridView notes = host.OnUi(() => All(pick("通知")).OfType<DataGridView>().First());
+                Assert.Equal("建筑平面图待审批", host.OnUi(() => ((DataRowView)notes.Rows[0].DataBoundItem)["DataMessage"]));
+                Assert.Equal(new[] { "设计变更单", "打开窗口", "设计事务", "" }, host.OnUi(() => All(pick("事务提醒")).OfType<LinkLabel>().Select(l => l.Text).ToArray()));
+                Assert.NotEmpty(host.OnUi(() => All(pick("项目任务")).Where(c => c.GetType().Name == "EZProjTaskBox").ToArray()));
+            }
+            finally
+            {
+                host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+                Forget(initDir);
+            }
+        }
+
+        [Fact]
+        public void PlanningPagesOpenInTheBrowserProgramWithTheirAddresses()
+        {
+            PaletteSet palette = null;
+            string url;
+            try
+            {
+                BIMProjectPanel projects = OpenInProject(out palette, out url);
+                // 建筑 and 结构 under 设计工作区 in the design tree.
+                TreeNode arch = null, structure = null;
+                host.OnUi(() =>
+                {
+                    TreeNode root = Palette.CatalogNode(projects, 1);
+                    Palette.Tree(projects).Nodes.Add(root);
+                    root.Nodes.Add(arch = Palette.CatalogNode(projects, 2));
+                    return root.Nodes.Add(structure = Palette.CatalogNode(projects, 3));
+                });
+
+                // 规划 on a catalog that has no planning page: the code's message; then on 建筑, whose page the server names.
+                host.Post(() => Execute("规划", "ShowPlanning", structure));
+                Assert.StartsWith("Object reference not set to an instance of an object", host.CloseMessageBox());
+                host.Post(() => Execute("规划", "ShowPlanning", arch));
+                Assert.StartsWith(url + "?moduleid=m16-plan&mainfunctionid=3&token=", Browser("规划"));
+                // 查看计划 on 建筑, which carries task 101; 工作台.
+                host.Post(() => Execute("查看计划", "ViewPlanning", arch));
+                Assert.StartsWith(url + "/htmv1/Checks/apb.aspx?proj_id=" + Palette.Project + "&task_id=101&guid=", Browser("查看计划"));
+                host.Post(() => Execute("工作台", "ShowWorkboard", null));
+                Assert.StartsWith(url + "/UIFrame/Workspace/UserIndex.aspx?token=", Browser("工作台"));
+            }
+            finally
+            {
+                host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+            }
+        }
+
+        [Fact]
+        public void WebModulesOpenInTheBrowserProgramWithTheAddressTheCodeBuilds()
+        {
+            PaletteSet palette = null;
+            string url;
+            try
+            {
+                BIMProjectPanel projects = OpenInProject(out palette, out url);
+                TabControl tabs = projects.TabCtr;
+
+                // The OpenUrl menu row of a module without an address: the code's message.
+                DataRow todo = host.OnUi(() => Field<DataSet>(projects, "dsCadModules").Tables[0].Select("ModuleID='M03'")[0]);
+                host.Post(() => PlugIn("ProjectMenu").GetMethod("ExecuteCmd2", Any).Invoke(null, new object[] { new ToolStripMenuItem("待办"), "OpenUrl", todo }));
+                Assert.Equal("没有设置访问URL", host.CloseMessageBox());
+
+                // The system module's tab opens its page with the project, through the server's short address, and stays unselected.
+                host.OnUi(() => tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().First(p => p.Text == "协同门户"));
+                string shortUrl = Browser("协同门户");
+                Assert.StartsWith(url + "/s/", shortUrl);
+                JObject stored = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "shorturls.json")))["rows"]
+                    .First(r => shortUrl.StartsWith(url + "/s/" + r["code"] + "?access_token="));
+                Assert.StartsWith("/UIFrame/Portal/Index.aspx?__=", (string)stored["url"]);
+                Assert.Contains(Palette.Project, (string)stored["url"]);
+                Assert.NotEqual("协同门户", host.OnUi(() => tabs.SelectedTab.Text));
+
+                // A notify link opens its module's page.
+                TabPage notify = host.OnUi(() => tabs.TabPages.Cast<TabPage>().First(p => p.Text == "事务提醒"));
+                host.OnUi(() => tabs.SelectedTab = notify);
+                LinkLabel link = host.OnUi(() => All(notify).OfType<LinkLabel>().First(l => l.Text == "设计变更单"));
+                host.Post(() => typeof(Control).GetMethod("OnClick", Any).Invoke(link, new object[] { EventArgs.Empty }));
+                Assert.StartsWith(url + "/?url=" + url + "&moduleid=m16-nitem&userGuid=", Browser("设计变更单"));
+            }
+            finally
+            {
+                host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+            }
+        }
+
+        /// <summary>Signed in, the palette in the seed's project; the server's address, at which the code roots its pages.</summary>
+        private BIMProjectPanel OpenInProject(out PaletteSet palette, out string url)
+        {
+            host.SignIn();
+            PlugIn("WebService").GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
+            url = host.Server.BaseUrl.TrimEnd('/');
+            PaletteSet set = null;
+            BIMProjectPanel projects = host.OnUi(() => Palette.OpenInProject(out set));
+            palette = set;
+            return projects;
+        }
+
+        /// <summary>The address that the browser program was started with for the title; the program is ended.</summary>
+        private static string Browser(string title)
+        {
+            string cmdline = null;
+            int pid = 0;
+            HostFixture.WaitFor(() =>
+            {
+                foreach (string dir in Directory.GetDirectories("/proc"))
+                {
+                    try
+                    {
+                        string cmd = File.ReadAllText(Path.Combine(dir, "cmdline"));
+                        if (cmd.Contains("EzBrowser.exe\0") && cmd.Contains("\0chrome.title=" + title + "\0") && int.TryParse(Path.GetFileName(dir), out pid))
+                        {
+                            cmdline = cmd;
+                            return true;
+                        }
+                    }
+                    catch (IOException) { }
+                    catch (UnauthorizedAccessException) { }
+                }
+                return false;
+            }, "the browser program for " + title);
+            Process.GetProcessById(pid).Kill();
+            return cmdline.Split('\0').First(a => a.StartsWith("url=")).Substring(4);
+        }
+
         /// <summary>A local init folder outside the temp folders, set as FrmInitPrj sets it.</summary>
         private static string InitDir()
         {
@@ -161,8 +324,13 @@ namespace FenraDex.Tests
 
         private static void Execute(string tag)
         {
+            Execute(tag, tag, null);
+        }
+
+        private static void Execute(string caption, string tag, TreeNode node)
+        {
             PlugIn("ProjectMenu").GetMethods(Any).First(m => m.Name == "ExecuteCmd" && m.GetParameters().Length == 5)
-                .Invoke(null, new object[] { new ToolStripMenuItem(tag), tag, tag, null, null });
+                .Invoke(null, new object[] { new ToolStripMenuItem(caption), tag, tag, node, null });
         }
 
         private static T Field<T>(object owner, string name)

@@ -34,9 +34,10 @@ namespace FenraDex.Tests
 
             // An attachment upload as EZGridViewPanel makes it: a BIMFile uploads in the background, i.e. queues the file.
             var args = new object[] { null, src, "dataid-1", "fkField", "7", null, null };
+            BIMDesignPanel panel = null;
             Assert.True(host.OnUi(() =>
             {
-                new BIMDesignPanel(); // the palette's panel, whose progress bar the queue timer updates
+                panel = new BIMDesignPanel(); // the palette's panel, whose progress bar the queue timer updates
                 object file = Activator.CreateInstance(PlugIn("BIMFile"), "正在上传文件");
                 return (bool)file.GetType().GetMethods().First(m => m.Name == "Upload1" && m.GetParameters().Length == 7).Invoke(file, args);
             }), (string)args[6]);
@@ -72,7 +73,8 @@ namespace FenraDex.Tests
             finally
             {
                 // The done row stays listed (for three days) in the saved queue: it leaves, so that other tests find the queue empty.
-                host.OnUi(() => { row.Table.Rows.Remove(row); FrmUploadQueue.SaveFileSet(); return 0; });
+                // The panel goes too: it would refresh its tree (with no project) whenever a project is chosen.
+                host.OnUi(() => { row.Table.Rows.Remove(row); FrmUploadQueue.SaveFileSet(); panel.Dispose(); return 0; });
                 File.Delete(src);
             }
         }

@@ -179,6 +179,12 @@ namespace FenraDex.Tests
                 Assert.Equal("建筑平面图待审批", host.OnUi(() => ((DataRowView)notes.Rows[0].DataBoundItem)["DataMessage"]));
                 Assert.Equal(new[] { "设计变更单", "打开窗口", "设计事务", "" }, host.OnUi(() => All(pick("事务提醒")).OfType<LinkLabel>().Select(l => l.Text).ToArray()));
                 Assert.NotEmpty(host.OnUi(() => All(pick("项目任务")).Where(c => c.GetType().Name == "EZProjTaskBox").ToArray()));
+
+                // The count of the user's workflow tasks (in the view that the settings read at sign-in name), as ShowBimPanel starts it, pops up.
+                host.OnUi(() => PlugIn("BIMConfig").GetMethod("InitConfigCache", Any).Invoke(null, null));
+                host.OnUi(() => typeof(BIMProjectPanel).GetMethod("ShowWfDataCount", Any).Invoke(projects, null));
+                Form count = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmNotify"), "the task count");
+                Assert.Equal("您有1条事务需要处理，请及时处理", host.OnUi(() => { string text = Field<LinkLabel>(count, "Label").Text; count.Close(); return text; }));
             }
             finally
             {

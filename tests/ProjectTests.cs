@@ -166,7 +166,9 @@ namespace FenraDex.Tests
                 Assert.Equal("示例项目", host.OnUi(() => PrjName(projects)));
                 Button[] side = host.OnUi(() => All(tabs.TabPages[0]).OfType<Button>().ToArray());
                 Assert.Equal(new[] { "设计作业", "我的文件", "参与项目", "资料库", "协同管理" }, host.OnUi(() => side.Select(b => b.Text).Reverse().ToArray()));
+                // 我的文件 shows the design tree again, refreshed with its filter: the project's areas.
                 host.OnUi(() => { side.First(b => b.Text == "我的文件").PerformClick(); return 0; });
+                Assert.Contains("设计工作区", host.OnUi(() => Palette.Tree(projects).Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
 
                 // The lazy tabs are filled when picked.
                 Func<string, TabPage> pick = text =>

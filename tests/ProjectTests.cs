@@ -49,8 +49,9 @@ namespace FenraDex.Tests
             {
                 BIMProjectPanel projects = host.OnUi(() => Palette.Open(out palette));
 
-                // 选择项目: a filter that finds nothing, OK: the form's own message; then the second project, OK.
-                host.Post(() => Execute("ProjectSelect"));
+                // The project box's button (ProjectSelect): a filter that finds nothing, OK: the form's own message; then the second project, OK.
+                Control button = host.OnUi(() => All(Field<Control>(projects.DesignPanel, "PrjName")).First(c => c.GetType().Name == "EditorButtonControl"));
+                host.Post(() => typeof(Control).GetMethod("OnClick", Any).Invoke(button, new object[] { EventArgs.Empty }));
                 var frm = (FrmSelectProject)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSelectProject && f.Visible), "the project list");
                 var grid = Field<DataGridView>(frm, "dgvProjects");
                 Assert.Equal(new[] { "示例项目", "滨江办公楼" }, host.OnUi(() => grid.Rows.Cast<DataGridViewRow>().Select(r => ((DataRowView)r.DataBoundItem)["PrjName"].ToString()).ToArray()));

@@ -33,6 +33,7 @@ namespace FenraDexServer
             BlockApi.Register();
             SignApi.Register();
             SheetApi.Register();
+            ProjectApi.Register();
         }
 
         public static Reply Dispatch(Req r)

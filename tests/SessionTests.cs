@@ -15,6 +15,7 @@ using Autodesk.AutoCAD.Windows;
 using Xunit;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
 using CadApp = plugin::SYNEVAN.FenraDex.CADExt.CadApp;
+using FrmLogin = plugin::SYNEVAN.FenraDex.Forms.FrmLogin;
 using FrmUploadQueue = plugin::SYNEVAN.FenraDex.Forms.FrmUploadQueue;
 using FrmProjSearchItem = plugin::SYNEVAN.FenraDex.CADExt.Forms.FrmProjSearchItem;
 using FrmSysConfig = plugin::SYNEVAN.FenraDex.CADExt.Forms.FrmSysConfig;
@@ -86,6 +87,60 @@ namespace FenraDex.Tests
                 host.OnUi(() => { if (waiting != null && waiting.RowState != DataRowState.Detached) waiting.Table.Rows.Remove(waiting); return 0; });
                 Close(palette);
             }
+        }
+
+        [Fact]
+        public void SignInWithANewerServerVersionDownloadsTheUpgradeFilesAndLogsTheUpgrade()
+        {
+            // The server holds version 20261213 (the plug-in has no DesignVer.txt: version 0) and one upgrade file.
+            string token = host.Server.Login();
+            Action<string> version = v => host.Server.Post("bimsystem/DataModelHandler.ashx", new NameValueCollection { { "m", "CDBIMConfigInsert" },
+                { "Catalog", "COMMON" }, { "Parament", "BIMVersion" }, { "ValueOfParam", v }, { "BIMToken", token } });
+            string upgrades = Directory.CreateDirectory(Path.Combine(host.Server.DataDir, "upgrade", "ezupgrade")).FullName;
+            File.WriteAllText(Path.Combine(upgrades, "FenraDex.upgrade.txt"), "version 20261213");
+            string logs = Path.Combine(host.Server.DataDir, "upgradelogs.json");
+            string downloaded = Path.Combine(ServerFixture.RepoRoot, "bin", "ColDesig", "temp", "61e1ec953ac14a32844fd4b6d5da719e");
+            version("20261213");
+            try
+            {
+                // The upgrade question answered with Cancel: the sign-in window closes, nothing is downloaded.
+                FrmLogin login = Login();
+                Form question = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm"), "the upgrade question");
+                host.OnUi(() => { question.Close(); return 0; });
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmLogin) == null, "the sign-in window closed");
+                Assert.False(File.Exists(logs) || Directory.Exists(downloaded));
+
+                // Answered with OK: the file is downloaded and the upgrade logged; the upgrade program (not in the tree) doesn't start.
+                login = Login();
+                question = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm"), "the upgrade question");
+                host.Post(() => question.Controls.OfType<Button>().First(b => b.DialogResult == DialogResult.OK || b.Text.Contains("OK")).PerformClick());
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmLogin) == null, "the sign-in window closed");
+                Assert.Equal("version 20261213", File.ReadAllText(Path.Combine(downloaded, "FenraDex.upgrade.txt")));
+                string log = File.ReadAllText(logs);
+                Assert.Contains("start升级", log);
+                Assert.Contains("升级失败", log);
+                Assert.Contains("\"newVersion\": \"20261213\"", log);
+            }
+            finally
+            {
+                version("0");
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmLogin)?.Close(); return 0; });
+                if (Directory.Exists(downloaded)) Directory.Delete(downloaded, true);
+            }
+        }
+
+        /// <summary>ELG's sign-in window, answered with the seed's account.</summary>
+        private FrmLogin Login()
+        {
+            host.Command("ELG");
+            var login = (FrmLogin)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmLogin && f.Visible), "the sign-in form");
+            host.Post(() =>
+            {
+                Control<TextBox>(login, "tbx_Account").Text = "admin";
+                Control<TextBox>(login, "tbx_Pwd").Text = "admin123";
+                Control<Button>(login, "btn_OK").PerformClick();
+            });
+            return login;
         }
 
         [Fact]

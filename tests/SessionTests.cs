@@ -13,7 +13,10 @@ using Autodesk.AutoCAD.Interop;
 using CadApplication = Autodesk.AutoCAD.ApplicationServices.Application;
 using Autodesk.AutoCAD.Windows;
 using Xunit;
+using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+using FrmHistoryVersion = plugin::SYNEVAN.FenraDex.Forms.FrmHistoryVersion;
+using ToolbarItems = plugin::SYNEVAN.FenraDex.CADExt.ToolbarItems;
 using CadApp = plugin::SYNEVAN.FenraDex.CADExt.CadApp;
 using FrmLogin = plugin::SYNEVAN.FenraDex.Forms.FrmLogin;
 using FrmUploadQueue = plugin::SYNEVAN.FenraDex.Forms.FrmUploadQueue;
@@ -32,6 +35,7 @@ namespace FenraDex.Tests
     {
         private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
         private readonly HostFixture host;
+        private readonly string prjDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "FenraDex-Session-" + Guid.NewGuid().ToString("N"));
 
         public SessionTests(HostFixture host)
         {
@@ -141,6 +145,109 @@ namespace FenraDex.Tests
                 Control<Button>(login, "btn_OK").PerformClick();
             });
             return login;
+        }
+
+        [Fact]
+        public void OpeningAndClosingAProjectDrawingIsLoggedOnTheServer()
+        {
+            PaletteSet palette = SignedIn();
+            try
+            {
+                int fileID = OpenDrawing(out string local);
+                // The open and the close each log the file with its local path (CDBIMFileLogInsert); the download logs it without one.
+                Func<int> logs = () => Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "filelogs.json")))["rows"]
+                    .Count(r => (int)r["FileID"] == fileID && (string)r["Fullname"] != "");
+                // The open's log is written on a worker that may look the file's id up before the open has recorded it (then none).
+                System.Threading.Thread.Sleep(1000);
+                int opened = logs();
+                CloseDrawing(local);
+                HostFixture.WaitFor(() => logs() == opened + 1, "the close in the server's file log");
+            }
+            finally
+            {
+                Close(palette);
+            }
+        }
+
+        [Fact]
+        public void TheToolbarGetsItsServerBoundButtonAndEtbRunsItsTagOnTheOpenDrawing()
+        {
+            PaletteSet palette = SignedIn();
+            // 天创 is bound by the server's file menu row (CDBIMFileMenuGet) to ViewHistoryVersion; its icon lies in ColDesig\interface.
+            string icons = Path.Combine(ServerFixture.RepoRoot, "bin", "ColDesig", "interface");
+            bool made = !Directory.Exists(icons);
+            Directory.CreateDirectory(icons);
+            File.WriteAllText(Path.Combine(icons, "天创.png"), "");
+            try
+            {
+                var toolbar = (AcadToolbar)Field("m_BimToolbar");
+                host.OnUi(() => { ToolbarItems.Create(toolbar, (CadApp)Field("s_Instance")); return 0; });
+                Assert.Contains(toolbar.Cast<AcadToolbarItem>(), i => i.Name == "天创:打开天创电子施工图" && i.Macro == "RunAppCommand (\"天创\")");
+
+                OpenDrawing(out string local);
+                host.Command("ETB 天创");
+                Form history = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmHistoryVersion || f.GetType().Name == "MessageBoxForm"), "the history window; the host wrote: " + host.Output);
+                Assert.True(history is FrmHistoryVersion, history is FrmHistoryVersion ? null : host.CloseMessageBox());
+                host.OnUi(() => { history.Close(); return 0; });
+                CloseDrawing(local);
+            }
+            finally
+            {
+                File.Delete(Path.Combine(icons, "天创.png"));
+                if (made) Directory.Delete(icons);
+                Close(palette);
+            }
+        }
+
+        private void CloseDrawing(string local)
+        {
+            host.Command("CLOSE N");
+            HostFixture.WaitFor(() => host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().All(d => d.Name != local)), "the drawing closed");
+        }
+
+        /// <summary>
+        /// A drawing put on the server in the seed's 设计工作区, shown in the palette's tree, brought to the local project folder by
+        /// 获取最新版本 and opened from the tree (double click) in the host; returns its file id and local path.
+        /// </summary>
+        private int OpenDrawing(out string local)
+        {
+            Type ws = typeof(CadApp).Assembly.GetType("SYNEVAN.FenraDex.WebService", true);
+            ws.GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
+            Type config = typeof(CadApp).Assembly.GetType("SYNEVAN.FenraDex.BIMConfig", true);
+            config.GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { prjDir });
+            string name = "S-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".dwg", seed = Path.Combine(Path.GetTempPath(), name), token = host.Server.Login();
+            host.OnUi(() => { using (var db = new Database(true, true)) db.SaveAs(seed, DwgVersion.Current); return 0; });
+            string affixid = Guid.NewGuid().ToString();
+            using (var client = new System.Net.WebClient())
+            {
+                client.Headers["m"] = "UploadFile";
+                client.Headers["affixid"] = affixid;
+                client.Headers["SrcFileName"] = name;
+                client.Headers["BIMToken"] = token;
+                client.UploadData(host.Server.BaseUrl + "/FileService.asmx", File.ReadAllBytes(seed));
+            }
+            string added = host.Server.Post("FileService.asmx", new NameValueCollection { { "m", "EnterpriseServices.AddFile2" }, { "BIMToken", token },
+                { "datatable", new Newtonsoft.Json.Linq.JArray(new Newtonsoft.Json.Linq.JObject { ["@CatalogID"] = 1, ["@FileName"] = name, ["@ThumbAffixID"] = affixid }).ToString() } });
+            int fileID = (int)Newtonsoft.Json.Linq.JObject.Parse(added)["results"];
+            TreeNode node = host.OnUi(() =>
+            {
+                BIMProjectPanel projects = BIMProjectPanel.Instance;
+                ((Control)typeof(BIMDesignPanel).GetField("PrjName", Any).GetValue(projects.DesignPanel)).Text = "示例项目";
+                projects.PrjInitInfo = new plugin::SYNEVAN.FenraDex.PrjInitInfo(Palette.Project) { PrjName = "示例项目", PrjCode = "P2026-001" };
+                TreeNode root = Palette.CatalogNode(projects, 1);
+                Palette.Tree(projects).Nodes.Add(root);
+                typeof(BIMDesignPanel).GetMethods(Any).First(m => m.Name == "CreateChildCatalogTreeView" && m.GetParameters().Length == 5)
+                    .Invoke(projects.DesignPanel, new object[] { root, EventArgs.Empty, false, true, false });
+                return root.Nodes.Cast<TreeNode>().First(n => n.Text == name);
+            });
+            host.Post(() => typeof(CadApp).Assembly.GetType("SYNEVAN.FenraDex.ProjectMenu", true).GetMethods(Any).First(m => m.Name == "ExecuteCmd" && m.GetParameters().Length == 5)
+                .Invoke(null, new object[] { new ToolStripMenuItem("获取最新版本"), "GetLatestVersion", "GetLatestVersion", node, null }));
+            Assert.Equal("更新图纸成功!", host.CloseMessageBox());
+            string path = local = host.OnUi(() => BIMProjectPanel.Instance.DesignPanel.GetFilePath(node));
+            host.OnUi(() => node.TreeView.SelectedNode = node);
+            host.Post(() => typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", Any).Invoke(node.TreeView, new object[] { new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0) }));
+            HostFixture.WaitFor(() => host.OnUi(() => CadApplication.DocumentManager.MdiActiveDocument?.Name == path), "the drawing open in the host; the host wrote: " + host.Output);
+            return fileID;
         }
 
         [Fact]
@@ -271,6 +378,13 @@ namespace FenraDex.Tests
                 typeof(CadApp).GetMethod("RemoveBimMenuAndToolbar", Any).Invoke(null, null);
                 return 0;
             });
+            if (Directory.Exists(prjDir))
+            {
+                Type config = typeof(CadApp).Assembly.GetType("SYNEVAN.FenraDex.BIMConfig", true);
+                ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
+                config.GetField("s_initPath", Any).SetValue(null, null);
+                Directory.Delete(prjDir, true);
+            }
         }
 
         private static object Field(string name)

@@ -16,7 +16,7 @@ namespace FenraDexServer
     {
         static Tbl Config { get { return Store.T("config"); } }
         static Tbl Projects { get { return Store.T("projects"); } }
-        static readonly string[] MenuCols = { "ID", "Name", "Text", "Tag", "Sep", "TreeSystemID", "catalogmenu", "CommandID", "NavGuid", "MenuText", "Params" };
+        static readonly string[] MenuCols = { "ID", "Name", "Text", "Tag", "Sep", "TreeSystemID", "catalogmenu", "CommandID", "NavGuid", "MenuText", "Params", "group_id" };
 
         public static void Register()
         {

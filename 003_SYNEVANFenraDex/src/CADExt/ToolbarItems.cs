@@ -23,6 +23,8 @@ namespace SYNEVAN.FenraDex.CADExt
             s_Items.Columns.Add("ToolTip");
             s_Items.Columns.Add("Image");
             s_Items.Columns.Add("Separator", typeof(bool));
+            s_Items.Columns.Add("Data", typeof(object));
+            s_Items.Columns.Add("可用目录");
 
             // Each row is attached before its fields are set. Row order here is the button order
             // on the toolbar.
@@ -449,7 +451,7 @@ namespace SYNEVAN.FenraDex.CADExt
                     {
                         // The current navigation row is set before ExecuteCmd runs.
                         CadApp.s_CurrentNavRow = drMenu;
-                        ProjectMenu.ExecuteCmd(null, handle, name, fileNode);
+                        ProjectMenu.ExecuteCmd(null, name, handle, fileNode);
                     }
                     else
                     {

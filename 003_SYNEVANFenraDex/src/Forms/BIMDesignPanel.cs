@@ -1054,7 +1054,7 @@ namespace SYNEVAN.FenraDex.Forms
             {
                 return false;
             }
-            return Path.GetFullPath(filePath).StartsWith(Path.GetFullPath(dir).TrimEnd('\\') + "\\", StringComparison.OrdinalIgnoreCase);
+            return Path.GetFullPath(filePath).StartsWith(Path.GetFullPath(dir).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>

@@ -219,11 +219,12 @@ namespace Autodesk.AutoCAD.ApplicationServices
         internal Document Open(string fileName, bool readOnly)
         {
             string full = Path.GetFullPath(fileName);
-            var open = m_docs.FirstOrDefault(d => string.Equals(d.Name, full, StringComparison.OrdinalIgnoreCase));
+            var open = m_docs.FirstOrDefault(d => string.Equals(Path.GetFullPath(d.Name), full, StringComparison.OrdinalIgnoreCase));
             if (open != null) { MdiActiveDocument = open; return open; }
             var db = new Database(false, false);
             db.ReadDwgFile(full, FileShare.ReadWrite, true, null);
-            return Add(new Document(db, full, readOnly));
+            // A full path keeps the caller's spelling, as on Windows (under MONO_IOMAP GetFullPath turns its \ into /).
+            return Add(new Document(db, Path.IsPathRooted(fileName) ? fileName : full, readOnly));
         }
 
         /// <summary>A new drawing: a copy of the template (when it can be read), named DrawingN.dwg.</summary>

@@ -251,6 +251,23 @@ namespace FenraDex.Tests
         }
 
         [Fact]
+        public void GetyjRefusesADrawingThatIsNoWorkflowFile()
+        {
+            // Its message names the palette's workflow tab (工作流) in a hidden string's format, which stays its key.
+            PaletteSet palette = SignedIn();
+            try
+            {
+                host.OnUi(() => { if (CadApplication.DocumentManager.MdiActiveDocument == null) ((AcadApplication)CadApplication.AcadApplication).Documents.Add(null); return 0; });
+                host.Command("getyj");
+                Assert.Equal("388376", host.CloseMessageBox());
+            }
+            finally
+            {
+                Close(palette);
+            }
+        }
+
+        [Fact]
         public void SystemSettingsOpenWithTheServersValuesAndSaveAQueryFieldThere()
         {
             host.SignIn();

@@ -13,8 +13,12 @@ using Autodesk.AutoCAD.Interop;
 using CadApplication = Autodesk.AutoCAD.ApplicationServices.Application;
 using Autodesk.AutoCAD.Windows;
 using Xunit;
+using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+using FrmHistoryVersion = plugin::SYNEVAN.FenraDex.Forms.FrmHistoryVersion;
+using ToolbarItems = plugin::SYNEVAN.FenraDex.CADExt.ToolbarItems;
 using CadApp = plugin::SYNEVAN.FenraDex.CADExt.CadApp;
+using FrmLogin = plugin::SYNEVAN.FenraDex.Forms.FrmLogin;
 using FrmUploadQueue = plugin::SYNEVAN.FenraDex.Forms.FrmUploadQueue;
 using FrmProjSearchItem = plugin::SYNEVAN.FenraDex.CADExt.Forms.FrmProjSearchItem;
 using FrmSysConfig = plugin::SYNEVAN.FenraDex.CADExt.Forms.FrmSysConfig;
@@ -31,6 +35,7 @@ namespace FenraDex.Tests
     {
         private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
         private readonly HostFixture host;
+        private readonly string prjDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "FenraDex-Session-" + Guid.NewGuid().ToString("N"));
 
         public SessionTests(HostFixture host)
         {
@@ -84,6 +89,180 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { if (waiting != null && waiting.RowState != DataRowState.Detached) waiting.Table.Rows.Remove(waiting); return 0; });
+                Close(palette);
+            }
+        }
+
+        [Fact]
+        public void SignInWithANewerServerVersionDownloadsTheUpgradeFilesAndLogsTheUpgrade()
+        {
+            // The server holds version 20261213 (the plug-in has no DesignVer.txt: version 0) and one upgrade file.
+            string token = host.Server.Login();
+            Action<string> version = v => host.Server.Post("bimsystem/DataModelHandler.ashx", new NameValueCollection { { "m", "CDBIMConfigInsert" },
+                { "Catalog", "COMMON" }, { "Parament", "BIMVersion" }, { "ValueOfParam", v }, { "BIMToken", token } });
+            string upgrades = Directory.CreateDirectory(Path.Combine(host.Server.DataDir, "upgrade", "ezupgrade")).FullName;
+            File.WriteAllText(Path.Combine(upgrades, "FenraDex.upgrade.txt"), "version 20261213");
+            string logs = Path.Combine(host.Server.DataDir, "upgradelogs.json");
+            string downloaded = Path.Combine(ServerFixture.RepoRoot, "bin", "ColDesig", "temp", "61e1ec953ac14a32844fd4b6d5da719e");
+            version("20261213");
+            try
+            {
+                // The upgrade question answered with Cancel: the sign-in window closes, nothing is downloaded.
+                FrmLogin login = Login();
+                Form question = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm"), "the upgrade question");
+                host.OnUi(() => { question.Close(); return 0; });
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmLogin) == null, "the sign-in window closed");
+                Assert.False(File.Exists(logs) || Directory.Exists(downloaded));
+
+                // Answered with OK: the file is downloaded and the upgrade logged; the upgrade program (not in the tree) doesn't start.
+                login = Login();
+                question = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm"), "the upgrade question");
+                host.Post(() => question.Controls.OfType<Button>().First(b => b.DialogResult == DialogResult.OK || b.Text.Contains("OK")).PerformClick());
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmLogin) == null, "the sign-in window closed");
+                Assert.Equal("version 20261213", File.ReadAllText(Path.Combine(downloaded, "FenraDex.upgrade.txt")));
+                string log = File.ReadAllText(logs);
+                Assert.Contains("start升级", log);
+                Assert.Contains("升级失败", log);
+                Assert.Contains("\"newVersion\": \"20261213\"", log);
+            }
+            finally
+            {
+                version("0");
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmLogin)?.Close(); return 0; });
+                if (Directory.Exists(downloaded)) Directory.Delete(downloaded, true);
+            }
+        }
+
+        /// <summary>ELG's sign-in window, answered with the seed's account.</summary>
+        private FrmLogin Login()
+        {
+            host.Command("ELG");
+            var login = (FrmLogin)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmLogin && f.Visible), "the sign-in form");
+            host.Post(() =>
+            {
+                Control<TextBox>(login, "tbx_Account").Text = "admin";
+                Control<TextBox>(login, "tbx_Pwd").Text = "admin123";
+                Control<Button>(login, "btn_OK").PerformClick();
+            });
+            return login;
+        }
+
+        [Fact]
+        public void OpeningAndClosingAProjectDrawingIsLoggedOnTheServer()
+        {
+            PaletteSet palette = SignedIn();
+            try
+            {
+                int fileID = OpenDrawing(out string local);
+                // The open and the close each log the file with its local path (CDBIMFileLogInsert); the download logs it without one.
+                Func<int> logs = () => Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "filelogs.json")))["rows"]
+                    .Count(r => (int)r["FileID"] == fileID && (string)r["Fullname"] != "");
+                // The open's log is written on a worker that may look the file's id up before the open has recorded it (then none).
+                System.Threading.Thread.Sleep(1000);
+                int opened = logs();
+                CloseDrawing(local);
+                HostFixture.WaitFor(() => logs() == opened + 1, "the close in the server's file log");
+            }
+            finally
+            {
+                Close(palette);
+            }
+        }
+
+        [Fact]
+        public void TheToolbarGetsItsServerBoundButtonAndEtbRunsItsTagOnTheOpenDrawing()
+        {
+            PaletteSet palette = SignedIn();
+            // 天创 is bound by the server's file menu row (CDBIMFileMenuGet) to ViewHistoryVersion; its icon lies in ColDesig\interface.
+            string icons = Path.Combine(ServerFixture.RepoRoot, "bin", "ColDesig", "interface");
+            bool made = !Directory.Exists(icons);
+            Directory.CreateDirectory(icons);
+            File.WriteAllText(Path.Combine(icons, "天创.png"), "");
+            try
+            {
+                var toolbar = (AcadToolbar)Field("m_BimToolbar");
+                host.OnUi(() => { ToolbarItems.Create(toolbar, (CadApp)Field("s_Instance")); return 0; });
+                Assert.Contains(toolbar.Cast<AcadToolbarItem>(), i => i.Name == "天创:打开天创电子施工图" && i.Macro == "RunAppCommand (\"天创\")");
+
+                OpenDrawing(out string local);
+                host.Command("ETB 天创");
+                Form history = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmHistoryVersion || f.GetType().Name == "MessageBoxForm"), "the history window; the host wrote: " + host.Output);
+                Assert.True(history is FrmHistoryVersion, history is FrmHistoryVersion ? null : host.CloseMessageBox());
+                host.OnUi(() => { history.Close(); return 0; });
+                CloseDrawing(local);
+            }
+            finally
+            {
+                File.Delete(Path.Combine(icons, "天创.png"));
+                if (made) Directory.Delete(icons);
+                Close(palette);
+            }
+        }
+
+        private void CloseDrawing(string local)
+        {
+            host.Command("CLOSE N");
+            HostFixture.WaitFor(() => host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().All(d => d.Name != local)), "the drawing closed");
+        }
+
+        /// <summary>
+        /// A drawing put on the server in the seed's 设计工作区, shown in the palette's tree, brought to the local project folder by
+        /// 获取最新版本 and opened from the tree (double click) in the host; returns its file id and local path.
+        /// </summary>
+        private int OpenDrawing(out string local)
+        {
+            Type ws = typeof(CadApp).Assembly.GetType("SYNEVAN.FenraDex.WebService", true);
+            ws.GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
+            Type config = typeof(CadApp).Assembly.GetType("SYNEVAN.FenraDex.BIMConfig", true);
+            config.GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { prjDir });
+            string name = "S-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".dwg", seed = Path.Combine(Path.GetTempPath(), name), token = host.Server.Login();
+            host.OnUi(() => { using (var db = new Database(true, true)) db.SaveAs(seed, DwgVersion.Current); return 0; });
+            string affixid = Guid.NewGuid().ToString();
+            using (var client = new System.Net.WebClient())
+            {
+                client.Headers["m"] = "UploadFile";
+                client.Headers["affixid"] = affixid;
+                client.Headers["SrcFileName"] = name;
+                client.Headers["BIMToken"] = token;
+                client.UploadData(host.Server.BaseUrl + "/FileService.asmx", File.ReadAllBytes(seed));
+            }
+            string added = host.Server.Post("FileService.asmx", new NameValueCollection { { "m", "EnterpriseServices.AddFile2" }, { "BIMToken", token },
+                { "datatable", new Newtonsoft.Json.Linq.JArray(new Newtonsoft.Json.Linq.JObject { ["@CatalogID"] = 1, ["@FileName"] = name, ["@ThumbAffixID"] = affixid }).ToString() } });
+            int fileID = (int)Newtonsoft.Json.Linq.JObject.Parse(added)["results"];
+            TreeNode node = host.OnUi(() =>
+            {
+                BIMProjectPanel projects = BIMProjectPanel.Instance;
+                ((Control)typeof(BIMDesignPanel).GetField("PrjName", Any).GetValue(projects.DesignPanel)).Text = "示例项目";
+                projects.PrjInitInfo = new plugin::SYNEVAN.FenraDex.PrjInitInfo(Palette.Project) { PrjName = "示例项目", PrjCode = "P2026-001" };
+                TreeNode root = Palette.CatalogNode(projects, 1);
+                Palette.Tree(projects).Nodes.Add(root);
+                typeof(BIMDesignPanel).GetMethods(Any).First(m => m.Name == "CreateChildCatalogTreeView" && m.GetParameters().Length == 5)
+                    .Invoke(projects.DesignPanel, new object[] { root, EventArgs.Empty, false, true, false });
+                return root.Nodes.Cast<TreeNode>().First(n => n.Text == name);
+            });
+            host.Post(() => typeof(CadApp).Assembly.GetType("SYNEVAN.FenraDex.ProjectMenu", true).GetMethods(Any).First(m => m.Name == "ExecuteCmd" && m.GetParameters().Length == 5)
+                .Invoke(null, new object[] { new ToolStripMenuItem("获取最新版本"), "GetLatestVersion", "GetLatestVersion", node, null }));
+            Assert.Equal("更新图纸成功!", host.CloseMessageBox());
+            string path = local = host.OnUi(() => BIMProjectPanel.Instance.DesignPanel.GetFilePath(node));
+            host.OnUi(() => node.TreeView.SelectedNode = node);
+            host.Post(() => typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", Any).Invoke(node.TreeView, new object[] { new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0) }));
+            HostFixture.WaitFor(() => host.OnUi(() => CadApplication.DocumentManager.MdiActiveDocument?.Name == path), "the drawing open in the host; the host wrote: " + host.Output);
+            return fileID;
+        }
+
+        [Fact]
+        public void GetyjRefusesADrawingThatIsNoWorkflowFile()
+        {
+            // Its message names the palette's workflow tab (工作流) in a hidden string's format, which stays its key.
+            PaletteSet palette = SignedIn();
+            try
+            {
+                host.OnUi(() => { if (CadApplication.DocumentManager.MdiActiveDocument == null) ((AcadApplication)CadApplication.AcadApplication).Documents.Add(null); return 0; });
+                host.Command("getyj");
+                Assert.Equal("388376", host.CloseMessageBox());
+            }
+            finally
+            {
                 Close(palette);
             }
         }
@@ -216,6 +395,13 @@ namespace FenraDex.Tests
                 typeof(CadApp).GetMethod("RemoveBimMenuAndToolbar", Any).Invoke(null, null);
                 return 0;
             });
+            if (Directory.Exists(prjDir))
+            {
+                Type config = typeof(CadApp).Assembly.GetType("SYNEVAN.FenraDex.BIMConfig", true);
+                ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
+                config.GetField("s_initPath", Any).SetValue(null, null);
+                Directory.Delete(prjDir, true);
+            }
         }
 
         private static object Field(string name)

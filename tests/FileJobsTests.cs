@@ -1,6 +1,7 @@
 extern alias plugin;
 using System;
 using System.Collections.Specialized;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -13,6 +14,8 @@ using CadApplication = Autodesk.AutoCAD.ApplicationServices.Application;
 using FrmExportFile = plugin::SYNEVAN.FenraDex.Forms.FrmExportFile;
 using FrmFile = plugin::SYNEVAN.FenraDex.Forms.FrmFile;
 using FrmFileAttribute = plugin::SYNEVAN.FenraDex.Forms.FrmFileAttribute;
+using FrmUploadQueue = plugin::SYNEVAN.FenraDex.Forms.FrmUploadQueue;
+using FrmUserSelectFiles = plugin::SYNEVAN.FenraDex.Forms.FrmUserSelectFiles;
 
 namespace FenraDex.Tests
 {
@@ -66,13 +69,53 @@ namespace FenraDex.Tests
                 ci.Answer(box, "删除之后不可恢复");
                 HostFixture.WaitFor(() => box() != null || host.OnUi(() => ci.node.TreeView == null), "the file gone from the tree");
                 Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
-                Assert.Contains("\"results\":-1", host.Server.Post("FileService.asmx", new NameValueCollection { { "m", "GetLatestVersionNo" }, { "fileID", ci.fileID.ToString() }, { "BIMToken", ci.token } }));
+                Assert.Contains("\"results\":-1", Post("GetLatestVersionNo", new NameValueCollection { { "fileID", ci.fileID.ToString() } }));
                 Assert.False(File.Exists(moved));
             }
             finally
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmFile)?.Close(); return 0; });
-                ci.TearDown();
+                TearDown();
+            }
+        }
+
+        [Fact]
+        public void LockedDrawingsCheckedInTheBatchDeleteWindowAreDeleted()
+        {
+            ci.SetUp();
+            try
+            {
+                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                Lock();
+
+                // 批量删除 on the catalog: OK with nothing checked is refused; then the locked drawing checked, OK, Yes.
+                TreeNode catalog = host.OnUi(() => ci.node.Parent);
+                host.OnUi(() => ci.tree.SelectedNode = catalog);
+                ci.Run("批量删除", "BatchDeleteFile", catalog);
+                var frm = (FrmUserSelectFiles)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmUserSelectFiles && f.Visible), "the batch delete window");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Button ok = host.OnUi(() => (Button)typeof(FrmUserSelectFiles).GetField("btnOK", Any).GetValue(frm));
+                host.Post(ok.PerformClick);
+                Assert.Equal("没有选择可以删除的文件！", host.CloseMessageBox());
+                host.OnUi(() =>
+                {
+                    var files = (TreeView)typeof(FrmUserSelectFiles).GetField("treeView", Any).GetValue(frm);
+                    Func<TreeNodeCollection, System.Collections.Generic.IEnumerable<TreeNode>> all = null;
+                    all = nodes => nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
+                    all(files.Nodes).First(n => n.Text == ci.name).Checked = true;
+                    return 0;
+                });
+                host.Post(ok.PerformClick);
+                ci.Answer(box, "确定要删除吗？");
+                Assert.Equal("已删除选择的文件！", host.CloseMessageBox());
+                Assert.Contains("\"results\":-1", Post("GetLatestVersionNo", new NameValueCollection { { "fileID", ci.fileID.ToString() } }));
+                Assert.False(File.Exists(local));
+                Assert.True(host.OnUi(() => ci.node.TreeView == null));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmUserSelectFiles)?.Close(); return 0; });
+                TearDown();
             }
         }
 
@@ -115,7 +158,7 @@ namespace FenraDex.Tests
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmFile)?.Close(); CloseDocuments(); return 0; });
                 if (tpl != null) Post("DeleteCADTemplate", new NameValueCollection { { "templateID", JObject.Parse(tpl)["results"].ToString() } });
-                ci.TearDown();
+                TearDown();
             }
         }
 
@@ -140,7 +183,7 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmFileAttribute)?.Close(); return 0; });
-                ci.TearDown();
+                TearDown();
             }
         }
 
@@ -183,7 +226,7 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmExportFile)?.Close(); return 0; });
-                ci.TearDown();
+                TearDown();
             }
         }
 
@@ -211,8 +254,50 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { CloseDocuments(); return 0; });
-                ci.TearDown();
+                TearDown();
             }
+        }
+
+        [Fact]
+        public void ACopiedDrawingIsPastedIntoAnotherCatalog()
+        {
+            ci.SetUp();
+            try
+            {
+                // 粘贴 before 复制: refused.
+                TreeNode target = host.OnUi(() => ci.node.Parent.Nodes.Cast<TreeNode>().First(n => n.Text == "建筑"));
+                host.OnUi(() => ci.tree.SelectedNode = target);
+                ci.Run("粘贴", "PasteFile", target);
+                Assert.Equal("未检测到源目录对象。", host.CloseMessageBox());
+
+                // 复制 on the drawing, 粘贴 on 建筑.
+                host.OnUi(() => ci.tree.SelectedNode = ci.node);
+                ci.Run("复制", "CopyFile", ci.node);
+                host.OnUi(() => ci.tree.SelectedNode = target);
+                ci.Run("粘贴", "PasteFile", target);
+                Assert.Equal("复制完成。", host.CloseMessageBox());
+                Assert.Contains(ci.name, Post("GetFileData2", new NameValueCollection { { "catalogID", "2" } }));
+                Assert.Contains("A-101", ci.Texts(Path.Combine(host.OnUi(() => ci.projects.DesignPanel.GetDirectoryPath(target)), ci.name)));
+                Assert.True(host.OnUi(() => target.Nodes.Cast<TreeNode>().Any(n => n.Text == ci.name)));
+            }
+            finally
+            {
+                TearDown();
+            }
+        }
+
+        /// <summary>Waits for the background uploads that the job queued and clears them from the queue's list, as 删除全部
+        /// does; then CheckInTests' tear-down.</summary>
+        private void TearDown()
+        {
+            HostFixture.WaitFor(() => host.OnUi(() => FrmUploadQueue.GetFileSet().Select("state <> '成功'").Length == 0), "the queued uploads");
+            host.OnUi(() =>
+            {
+                foreach (DataRow row in FrmUploadQueue.GetFileSet().Select()) typeof(FrmUploadQueue).GetMethod("DeleteQueueFile", Any).Invoke(null, new object[] { row });
+                FrmUploadQueue.SaveFileSet();
+                return 0;
+            });
+            ci.TearDown();
         }
 
         /// <summary>A form post to the file service; returns the reply.</summary>

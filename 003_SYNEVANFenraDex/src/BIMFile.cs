@@ -170,7 +170,7 @@ namespace SYNEVAN.FenraDex
                                 return false;
                             }
                             ftpLogicFilePath = BIMHelper.GetFtpPath(fileFullName);
-                            catalogFtpPath = Path.GetDirectoryName(ftpLogicFilePath);
+                            catalogFtpPath = Path.GetDirectoryName(ftpLogicFilePath).Replace('/', '\\');
                         }
                         //----------------------------------------
                         catalogNodeFullPath = Path.Combine(nLocalPrjNameDirectory, catalogFtpPath);

@@ -41,7 +41,7 @@ namespace SYNEVAN.FenraDex
                 // "d:\prj\a\Arch\1.dwg" give "Arch\1.dwg", with the leading backslash trimmed.
                 if (fileFullName.StartsWith(prjNameDir, StringComparison.OrdinalIgnoreCase))
                 {
-                    path = fileFullName.Substring(prjNameDir.Length).TrimStart(new char[] { '\\' });
+                    path = fileFullName.Substring(prjNameDir.Length).Replace('/', '\\').TrimStart(new char[] { '\\' });
                     return path;
                 }
 
@@ -49,7 +49,7 @@ namespace SYNEVAN.FenraDex
                 string localPrjNameDir = BIMDesignPanel.Instance.LocalPrjNameDirectory;
                 if (fileFullName.StartsWith(localPrjNameDir, StringComparison.OrdinalIgnoreCase))
                 {
-                    path = fileFullName.Substring(localPrjNameDir.Length).TrimStart(new char[] { '\\' });
+                    path = fileFullName.Substring(localPrjNameDir.Length).Replace('/', '\\').TrimStart(new char[] { '\\' });
                     return path;
                 }
             }

@@ -120,6 +120,41 @@ namespace FenraDex.Tests
         }
 
         [Fact]
+        public void TheAreaItemsLocateTheDrawingThatStandsForItInTheOtherArea()
+        {
+            ci.SetUp();
+            try
+            {
+                // 更新为设计参考区 on the work drawing before the reference area holds its copy.
+                TreeNode refRoot = host.OnUi(() =>
+                {
+                    TreeNode root = Palette.CatalogNode(ci.projects, 5);
+                    ci.tree.Nodes.Add(root);
+                    return root;
+                });
+                host.Post(() => ci.projects.DesignPanel.LocateCheckOrXrefAreaFile(ci.node, 1));
+                Assert.Equal("设计参考区  中不存在对应文件图纸。", host.CloseMessageBox());
+
+                // Its copy in 设计参考区, linked by XrefDataID: located (selected, its folder expanded).
+                string refName = "REF-" + ci.name;
+                int refID = (int)ci.Call("EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 5, ["@FileName"] = refName });
+                ci.Call("UpdateFileInfo", new JObject { ["@fileid"] = refID, ["@XrefDataID"] = ci.fileID });
+                host.OnUi(() => { ci.projects.DesignPanel.LocateCheckOrXrefAreaFile(ci.node, 1); return 0; });
+                Assert.Equal(refName, host.OnUi(() => ci.tree.SelectedNode?.Text));
+                Assert.True(host.OnUi(() => refRoot.IsExpanded));
+
+                // 更新为当前项目设计图纸 on the copy: back to the work drawing.
+                TreeNode refNode = host.OnUi(() => ci.tree.SelectedNode);
+                host.OnUi(() => { ci.projects.DesignPanel.LocateWorkAreaFile(refNode); return 0; });
+                Assert.Same(ci.node, host.OnUi(() => ci.tree.SelectedNode));
+            }
+            finally
+            {
+                TearDown();
+            }
+        }
+
+        [Fact]
         public void ANewDrawingFromAServerTemplateIsUploadedToTheCatalogAndOpenedInTheHost()
         {
             ci.SetUp();

@@ -127,7 +127,7 @@ namespace FenraDexServer
             return c == null ? Api.Fail("目录不存在: " + id) : Api.Ok(PathOf(c));
         }
 
-        static JObject RootOf(JObject c)
+        public static JObject RootOf(JObject c)
         {
             for (int guard = 0; guard < 100 && Store.Int(c["P_ID"]) != 0; guard++)
             {

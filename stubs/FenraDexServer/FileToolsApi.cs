@@ -23,6 +23,9 @@ namespace FenraDexServer
                     new[] { "File_Id", "file_path", "xreffileid", "user_id" });
             });
             Api.On("GetFileAttributes", Attributes);
+            // The drawings of an area (1 设计参考区: XrefDataID, 4: CheckDataID) that stand for the given work-area drawing.
+            Api.On("GetWorkFileToFiles", r => Api.Rows(FileApi.Live().Where(f => Store.Same(f[r.Int("catalogType", 0) == 1 ? "XrefDataID" : "CheckDataID"], r["fileid"])
+                && Store.Int(CatalogApi.RootOf(CatalogApi.Catalogs.Find("ID", Store.Int(f["CatalogID"])))["CatalogType"]) == r.Int("catalogType", 0)).Select(FileApi.View), new[] { "FileID", "FileName", "filepath" }));
         }
 
         /// <summary>The file's attributes as name/value rows, with its drawing type and remark.</summary>

@@ -155,6 +155,65 @@ namespace FenraDex.Tests
         }
 
         [Fact]
+        public void ALockedDrawingsContentIsReplacedFromAFileOnDiskAndUploaded()
+        {
+            ci.SetUp();
+            string outside = Path.Combine(ci.prjDir, "outside");
+            // The server's settings as FrmLogin loads them (UPDATE_FILE_BYINCREMENT: whole uploads, as the incremental
+            // upload's helper program FenraDexService is not in the tree).
+            host.OnUi(() => typeof(FrmFile).Assembly.GetType("SYNEVAN.FenraDex.BIMConfig").GetMethod("InitConfigCache").Invoke(null, null));
+            try
+            {
+                Lock();
+                // A drawing of the same name outside the project, and one of another name.
+                Directory.CreateDirectory(outside);
+                host.OnUi(() =>
+                {
+                    using (var db = new Database(true, true)) { CheckInTests.AddText(db, "IMPORTED"); db.SaveAs(Path.Combine(outside, ci.name), DwgVersion.Current); }
+                    using (var db = new Database(true, true)) { db.SaveAs(Path.Combine(outside, "other.dwg"), DwgVersion.Current); }
+                    return 0;
+                });
+
+                // 导入图纸 with a file of another name: refused.
+                ci.Run("导入图纸", "ImportFile", ci.node);
+                ci.Answer(box, "覆盖");
+                ChooseFile("导入图纸", Path.Combine(outside, "other.dwg"));
+                Assert.Equal("文件名必须相同。", host.CloseMessageBox());
+
+                // With the file of the same name: the local copy replaced, then uploaded as the next version.
+                ci.Run("导入图纸", "ImportFile", ci.node);
+                ci.Answer(box, "覆盖");
+                ChooseFile("导入图纸", Path.Combine(outside, ci.name));
+                ci.Answer(box, "是否用外部文件替换");
+                ci.Answer(box, "是否需要上传到服务器");
+                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                Assert.Contains("IMPORTED", ci.Texts(local));
+                HostFixture.WaitFor(() => box() != null || ci.Row(ci.fileID)["VersionNo"].ToString() == "1", "the next version on the server");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                string stored = Path.Combine(host.Server.DataDir, "files", ci.Row(ci.fileID)["AffixID"].ToString());
+                HostFixture.WaitFor(() => File.Exists(stored), "the queued upload");
+                Assert.Contains("IMPORTED", ci.Texts(stored));
+            }
+            finally
+            {
+                TearDown();
+            }
+        }
+
+        /// <summary>Picks a file in the open-file dialog titled so, as a user types its path and clicks Open.</summary>
+        private void ChooseFile(string title, string path)
+        {
+            Form dlg = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.Text == title && f.GetType().FullName.Contains("DialogForm")), "the " + title + " file dialog");
+            Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+            host.Post(() =>
+            {
+                object owner = dlg.GetType().GetField("owner", Any).GetValue(dlg);
+                ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Any).GetValue(owner)).Text = path;
+                ((Button)typeof(FileDialog).GetField("openSaveButton", Any).GetValue(owner)).PerformClick();
+            });
+        }
+
+        [Fact]
         public void ANewDrawingFromAServerTemplateIsUploadedToTheCatalogAndOpenedInTheHost()
         {
             ci.SetUp();

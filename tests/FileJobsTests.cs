@@ -173,6 +173,7 @@ namespace FenraDex.Tests
                     using (var db = new Database(true, true)) { db.SaveAs(Path.Combine(outside, "other.dwg"), DwgVersion.Current); }
                     return 0;
                 });
+                LastFolder("CoffImportFilePath", outside);
 
                 // 导入图纸 with a file of another name: refused.
                 ci.Run("导入图纸", "ImportFile", ci.node);
@@ -200,6 +201,12 @@ namespace FenraDex.Tests
             }
         }
 
+        /// <summary>The folder that the job's file dialog remembers (its setting), as after an earlier use.</summary>
+        private void LastFolder(string setting, string dir)
+        {
+            host.OnUi(() => typeof(FrmFile).Assembly.GetType("SYNEVAN.FenraDex.BIMSetting").GetMethod("SetSetting", new[] { typeof(string), typeof(string) }).Invoke(null, new object[] { setting, dir }));
+        }
+
         /// <summary>Picks a file in the open-file dialog titled so, as a user types its path and clicks Open.</summary>
         private void ChooseFile(string title, string path)
         {
@@ -211,6 +218,40 @@ namespace FenraDex.Tests
                 ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Any).GetValue(owner)).Text = path;
                 ((Button)typeof(FileDialog).GetField("openSaveButton", Any).GetValue(owner)).PerformClick();
             });
+        }
+
+        [Fact]
+        public void AnOutsideDrawingIsAddedToTheCatalog()
+        {
+            ci.SetUp();
+            string outside = Path.Combine(ci.prjDir, "outside"), name = "EXT-" + ci.name;
+            try
+            {
+                Directory.CreateDirectory(outside);
+                host.OnUi(() => { using (var db = new Database(true, true)) { CheckInTests.AddText(db, "OUTSIDE"); db.SaveAs(Path.Combine(outside, name), DwgVersion.Current); } return 0; });
+                LastFolder("LastAddExternalFileDir", outside);
+                TreeNode catalog = host.OnUi(() => ci.node.Parent);
+                host.OnUi(() => ci.tree.SelectedNode = catalog);
+
+                // 添加外部文件: the outside drawing chosen, copied into the catalog's folder, uploaded, shown in the tree.
+                ci.Run("添加外部文件", "AddExternalFile", catalog);
+                ChooseFile("添加外部文件", Path.Combine(outside, name));
+                HostFixture.WaitFor(() => box() != null || host.OnUi(() => catalog.Nodes.Cast<TreeNode>().Any(n => n.Text == name)), "the added drawing in the tree");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                JObject added = (JObject)JObject.Parse(Post("GetFileData2", new NameValueCollection { { "catalogID", "1" } }))["results"]["Table"].First(r => (string)r["FileName"] == name);
+                Assert.Equal("10001", (string)added["LockUser"]);
+                Assert.Contains("OUTSIDE", ci.Texts(Path.Combine(host.OnUi(() => ci.projects.DesignPanel.GetDirectoryPath(catalog)), name)));
+
+                // Added again: asked whether to overwrite the drawing the catalog has; No leaves it.
+                ci.Run("添加外部文件", "AddExternalFile", catalog);
+                ChooseFile("添加外部文件", Path.Combine(outside, name));
+                Form q = HostFixture.WaitFor(box, "the overwrite question");
+                Assert.Contains("是否使用新的文件覆盖旧文件", host.CloseMessageBox());
+            }
+            finally
+            {
+                TearDown();
+            }
         }
 
         [Fact]

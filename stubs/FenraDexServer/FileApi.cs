@@ -244,6 +244,8 @@ namespace FenraDexServer
             {
                 string col = p.Name.TrimStart('@');
                 if (string.Equals(col, "fileid", StringComparison.OrdinalIgnoreCase) || string.Equals(col, "File_id", StringComparison.OrdinalIgnoreCase)) continue;
+                // The importer's lock (SetImportFileLocker) names the lock user "locker".
+                if (string.Equals(col, "locker", StringComparison.OrdinalIgnoreCase)) col = "LockUser";
                 Files.Set(f, col, p.Value);
             }
             f["UpdateTime"] = Store.Now();

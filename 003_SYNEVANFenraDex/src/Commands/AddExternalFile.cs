@@ -357,11 +357,11 @@ namespace SYNEVAN.FenraDex.Commands
                 }
 
                 filter_str_all.Append(temp_value);
-                filter_str.Append(temp_value);
+                filter_str.Append(temp_value + "|" + temp_value);
             }
             // Result is a combined entry followed by one entry per type. For example, ".dwg,.pdf"
             // gives "所有支持图纸|*.dwg;*.pdf;*.dwg|*.pdf".
-            return string.Format("所有支持图纸|{0};{1}", filter_str_all, filter_str);
+            return string.Format("所有支持图纸|{0}|{1}", filter_str_all, filter_str);
         }
 
         /// <summary>

@@ -11,6 +11,7 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using CadApplication = Autodesk.AutoCAD.ApplicationServices.Application;
+using FrmCopyFiles = plugin::SYNEVAN.FenraDex.Forms.FrmCopyFiles;
 using FrmExportFile = plugin::SYNEVAN.FenraDex.Forms.FrmExportFile;
 using FrmFile = plugin::SYNEVAN.FenraDex.Forms.FrmFile;
 using FrmFileAttribute = plugin::SYNEVAN.FenraDex.Forms.FrmFileAttribute;
@@ -97,14 +98,7 @@ namespace FenraDex.Tests
                 Button ok = host.OnUi(() => (Button)typeof(FrmUserSelectFiles).GetField("btnOK", Any).GetValue(frm));
                 host.Post(ok.PerformClick);
                 Assert.Equal("没有选择可以删除的文件！", host.CloseMessageBox());
-                host.OnUi(() =>
-                {
-                    var files = (TreeView)typeof(FrmUserSelectFiles).GetField("treeView", Any).GetValue(frm);
-                    Func<TreeNodeCollection, System.Collections.Generic.IEnumerable<TreeNode>> all = null;
-                    all = nodes => nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
-                    all(files.Nodes).First(n => n.Text == ci.name).Checked = true;
-                    return 0;
-                });
+                host.OnUi(() => Check(frm, "treeView", ci.name));
                 host.Post(ok.PerformClick);
                 ci.Answer(box, "确定要删除吗？");
                 Assert.Equal("已删除选择的文件！", host.CloseMessageBox());
@@ -252,6 +246,43 @@ namespace FenraDex.Tests
             {
                 TearDown();
             }
+        }
+
+        [Fact]
+        public void DrawingsCheckedInTheCopyWindowAreCopiedToTheCheckedCatalog()
+        {
+            ci.SetUp();
+            try
+            {
+                // 复制文档 on the catalog, whose drawings come ticked: OK without a target is refused; then 结构 gets a copy.
+                TreeNode catalog = host.OnUi(() => ci.node.Parent);
+                host.OnUi(() => ci.tree.SelectedNode = catalog);
+                ci.Run("复制文档", "CopyFiles", catalog);
+                var frm = (FrmCopyFiles)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmCopyFiles && f.Visible), "the copy window");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Button ok = host.OnUi(() => (Button)typeof(FrmCopyFiles).GetField("btnOK", Any).GetValue(frm));
+                host.Post(ok.PerformClick);
+                Assert.Equal("请选择复制的目标位置。", host.CloseMessageBox());
+                host.OnUi(() => Check(frm, "treeToProject", "结构"));
+                host.Post(ok.PerformClick);
+                Assert.Equal("复制完成。", host.CloseMessageBox());
+                Assert.Contains(ci.name, Post("GetFileData2", new NameValueCollection { { "catalogID", "3" } }));
+                Assert.Contains(ci.name, Post("GetFileData2", new NameValueCollection { { "catalogID", "1" } }));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmCopyFiles)?.Close(); return 0; });
+                TearDown();
+            }
+        }
+
+        /// <summary>Ticks the node of that text in the window's tree (call on the UI thread).</summary>
+        private static int Check(Form frm, string treeField, string text)
+        {
+            Func<TreeNodeCollection, System.Collections.Generic.IEnumerable<TreeNode>> all = null;
+            all = nodes => nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
+            all(((TreeView)frm.GetType().GetField(treeField, Any).GetValue(frm)).Nodes).First(n => n.Text == text).Checked = true;
+            return 0;
         }
 
         [Fact]

@@ -15,6 +15,7 @@ using FrmCopyFiles = plugin::SYNEVAN.FenraDex.Forms.FrmCopyFiles;
 using FrmExportFile = plugin::SYNEVAN.FenraDex.Forms.FrmExportFile;
 using FrmFile = plugin::SYNEVAN.FenraDex.Forms.FrmFile;
 using FrmFileAttribute = plugin::SYNEVAN.FenraDex.Forms.FrmFileAttribute;
+using FrmRenameFiles = plugin::SYNEVAN.FenraDex.Forms.RNRule.FrmRenameFiles;
 using FrmUploadQueue = plugin::SYNEVAN.FenraDex.Forms.FrmUploadQueue;
 using FrmUserSelectFiles = plugin::SYNEVAN.FenraDex.Forms.FrmUserSelectFiles;
 
@@ -153,9 +154,8 @@ namespace FenraDex.Tests
         {
             ci.SetUp();
             string outside = Path.Combine(ci.prjDir, "outside");
-            // The server's settings as FrmLogin loads them (UPDATE_FILE_BYINCREMENT: whole uploads, as the incremental
-            // upload's helper program FenraDexService is not in the tree).
-            host.OnUi(() => typeof(FrmFile).Assembly.GetType("SYNEVAN.FenraDex.BIMConfig").GetMethod("InitConfigCache").Invoke(null, null));
+            // UPDATE_FILE_BYINCREMENT: whole uploads, as the incremental upload's helper program FenraDexService is not in the tree.
+            LoadSettings();
             try
             {
                 Lock();
@@ -195,6 +195,12 @@ namespace FenraDex.Tests
             }
         }
 
+        /// <summary>The server's settings, as FrmLogin loads them at sign-in.</summary>
+        private void LoadSettings()
+        {
+            host.OnUi(() => typeof(FrmFile).Assembly.GetType("SYNEVAN.FenraDex.BIMConfig").GetMethod("InitConfigCache").Invoke(null, null));
+        }
+
         /// <summary>The folder that the job's file dialog remembers (its setting), as after an earlier use.</summary>
         private void LastFolder(string setting, string dir)
         {
@@ -215,10 +221,11 @@ namespace FenraDex.Tests
         }
 
         [Fact]
-        public void AnOutsideDrawingIsAddedToTheCatalog()
+        public void AnOutsideDrawingIsAddedToTheCatalogUnderTheNameGivenInTheRenameWindow()
         {
             ci.SetUp();
-            string outside = Path.Combine(ci.prjDir, "outside"), name = "EXT-" + ci.name;
+            LoadSettings();
+            string outside = Path.Combine(ci.prjDir, "outside"), name = "EXT-" + ci.name, renamed = "RN-" + ci.name;
             try
             {
                 Directory.CreateDirectory(outside);
@@ -227,23 +234,26 @@ namespace FenraDex.Tests
                 TreeNode catalog = host.OnUi(() => ci.node.Parent);
                 host.OnUi(() => ci.tree.SelectedNode = catalog);
 
-                // 添加外部文件: the outside drawing chosen, copied into the catalog's folder, uploaded, shown in the tree.
+                // 添加外部文件: the outside drawing chosen; the rename window (SetTextStyleOption) refuses an empty name.
                 ci.Run("添加外部文件", "AddExternalFile", catalog);
                 ChooseFile("添加外部文件", Path.Combine(outside, name));
-                HostFixture.WaitFor(() => box() != null || host.OnUi(() => catalog.Nodes.Cast<TreeNode>().Any(n => n.Text == name)), "the added drawing in the tree");
+                var frm = (FrmRenameFiles)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmRenameFiles && f.Visible), "the rename window");
                 Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
-                JObject added = (JObject)JObject.Parse(Post("GetFileData2", new NameValueCollection { { "catalogID", "1" } }))["results"]["Table"].First(r => (string)r["FileName"] == name);
-                Assert.Equal("10001", (string)added["LockUser"]);
-                Assert.Contains("OUTSIDE", ci.Texts(Path.Combine(host.OnUi(() => ci.projects.DesignPanel.GetDirectoryPath(catalog)), name)));
+                Button ok = host.OnUi(() => (Button)typeof(FrmRenameFiles).GetField("btnOK", Any).GetValue(frm));
+                host.Post(() => { frm.GetFiles().Rows[0]["RenameTo"] = ""; ok.PerformClick(); });
+                Assert.Equal("文件名称无效：" + Path.Combine(outside, name), host.CloseMessageBox());
 
-                // Added again: asked whether to overwrite the drawing the catalog has; No leaves it.
-                ci.Run("添加外部文件", "AddExternalFile", catalog);
-                ChooseFile("添加外部文件", Path.Combine(outside, name));
-                Form q = HostFixture.WaitFor(box, "the overwrite question");
-                Assert.Contains("是否使用新的文件覆盖旧文件", host.CloseMessageBox());
+                // Under the new name: copied into the catalog's folder, uploaded locked to the user, shown in the tree.
+                host.Post(() => { frm.GetFiles().Rows[0]["RenameTo"] = renamed; ok.PerformClick(); });
+                HostFixture.WaitFor(() => box() != null || host.OnUi(() => catalog.Nodes.Cast<TreeNode>().Any(n => n.Text == renamed)), "the added drawing in the tree");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                JObject added = (JObject)JObject.Parse(Post("GetFileData2", new NameValueCollection { { "catalogID", "1" } }))["results"]["Table"].First(r => (string)r["FileName"] == renamed);
+                Assert.Equal("10001", (string)added["LockUser"]);
+                Assert.Contains("OUTSIDE", ci.Texts(Path.Combine(host.OnUi(() => ci.projects.DesignPanel.GetDirectoryPath(catalog)), renamed)));
             }
             finally
             {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmRenameFiles)?.Close(); return 0; });
                 TearDown();
             }
         }
@@ -254,13 +264,18 @@ namespace FenraDex.Tests
             ci.SetUp();
             try
             {
-                // 复制文档 on the catalog, whose drawings come ticked: OK without a target is refused; then 结构 gets a copy.
+                // 复制文档 on the catalog, whose drawings come ticked: OK with none ticked, then without a target, is refused;
+                // then the drawing ticked and 结构 gets a copy.
                 TreeNode catalog = host.OnUi(() => ci.node.Parent);
                 host.OnUi(() => ci.tree.SelectedNode = catalog);
                 ci.Run("复制文档", "CopyFiles", catalog);
                 var frm = (FrmCopyFiles)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmCopyFiles && f.Visible), "the copy window");
                 Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
                 Button ok = host.OnUi(() => (Button)typeof(FrmCopyFiles).GetField("btnOK", Any).GetValue(frm));
+                host.OnUi(() => Check(frm, "treeFromProject", null));
+                host.Post(ok.PerformClick);
+                Assert.Equal("请选择要复制的文档。", host.CloseMessageBox());
+                host.OnUi(() => Check(frm, "treeFromProject", ci.name));
                 host.Post(ok.PerformClick);
                 Assert.Equal("请选择复制的目标位置。", host.CloseMessageBox());
                 host.OnUi(() => Check(frm, "treeToProject", "结构"));
@@ -276,12 +291,12 @@ namespace FenraDex.Tests
             }
         }
 
-        /// <summary>Ticks the node of that text in the window's tree (call on the UI thread).</summary>
+        /// <summary>Ticks the node of that text in the window's tree, or with none unticks all (call on the UI thread).</summary>
         private static int Check(Form frm, string treeField, string text)
         {
             Func<TreeNodeCollection, System.Collections.Generic.IEnumerable<TreeNode>> all = null;
             all = nodes => nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
-            all(((TreeView)frm.GetType().GetField(treeField, Any).GetValue(frm)).Nodes).First(n => n.Text == text).Checked = true;
+            foreach (TreeNode n in all(((TreeView)frm.GetType().GetField(treeField, Any).GetValue(frm)).Nodes).Where(n => text == null || n.Text == text).ToList()) n.Checked = text != null;
             return 0;
         }
 

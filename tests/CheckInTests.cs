@@ -17,6 +17,7 @@ using Xunit;
 using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
 using FrmSubmitFile = plugin::SYNEVAN.FenraDex.Forms.FrmSubmitFile;
+using FrmUploadQueue = plugin::SYNEVAN.FenraDex.Forms.FrmUploadQueue;
 using PrjInitInfo = plugin::SYNEVAN.FenraDex.PrjInitInfo;
 
 namespace FenraDex.Tests
@@ -175,6 +176,14 @@ namespace FenraDex.Tests
 
         internal void TearDown()
         {
+            // The background uploads that the job queued finish; then the queue's list is cleared as 删除全部 clears it.
+            HostFixture.WaitFor(() => host.OnUi(() => FrmUploadQueue.GetFileSet().Select("uploadtype = '上传' AND state IN ('等待', '上传中')").Length == 0), "the queued uploads");
+            host.OnUi(() =>
+            {
+                foreach (DataRow row in FrmUploadQueue.GetFileSet().Select("state <> '上传中'")) typeof(FrmUploadQueue).GetMethod("DeleteQueueFile", Any).Invoke(null, new object[] { row });
+                FrmUploadQueue.SaveFileSet();
+                return 0;
+            });
             host.OnUi(() => { HostFixture.OpenForm(f => f is FrmSubmitFile)?.Close(); BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
             ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
             config.GetField("s_initPath", Any).SetValue(null, null);

@@ -1,7 +1,6 @@
 extern alias plugin;
 using System;
 using System.Collections.Specialized;
-using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -16,7 +15,6 @@ using FrmExportFile = plugin::SYNEVAN.FenraDex.Forms.FrmExportFile;
 using FrmFile = plugin::SYNEVAN.FenraDex.Forms.FrmFile;
 using FrmFileAttribute = plugin::SYNEVAN.FenraDex.Forms.FrmFileAttribute;
 using FrmRenameFiles = plugin::SYNEVAN.FenraDex.Forms.RNRule.FrmRenameFiles;
-using FrmUploadQueue = plugin::SYNEVAN.FenraDex.Forms.FrmUploadQueue;
 using FrmUserSelectFiles = plugin::SYNEVAN.FenraDex.Forms.FrmUserSelectFiles;
 
 namespace FenraDex.Tests
@@ -77,7 +75,7 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmFile)?.Close(); return 0; });
-                TearDown();
+                ci.TearDown();
             }
         }
 
@@ -110,7 +108,7 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmUserSelectFiles)?.Close(); return 0; });
-                TearDown();
+                ci.TearDown();
             }
         }
 
@@ -145,7 +143,7 @@ namespace FenraDex.Tests
             }
             finally
             {
-                TearDown();
+                ci.TearDown();
             }
         }
 
@@ -191,7 +189,7 @@ namespace FenraDex.Tests
             }
             finally
             {
-                TearDown();
+                ci.TearDown();
             }
         }
 
@@ -254,7 +252,7 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmRenameFiles)?.Close(); return 0; });
-                TearDown();
+                ci.TearDown();
             }
         }
 
@@ -287,7 +285,7 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmCopyFiles)?.Close(); return 0; });
-                TearDown();
+                ci.TearDown();
             }
         }
 
@@ -339,7 +337,7 @@ namespace FenraDex.Tests
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmFile)?.Close(); CloseDocuments(); return 0; });
                 if (tpl != null) Post("DeleteCADTemplate", new NameValueCollection { { "templateID", JObject.Parse(tpl)["results"].ToString() } });
-                TearDown();
+                ci.TearDown();
             }
         }
 
@@ -364,7 +362,7 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmFileAttribute)?.Close(); return 0; });
-                TearDown();
+                ci.TearDown();
             }
         }
 
@@ -407,7 +405,7 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmExportFile)?.Close(); return 0; });
-                TearDown();
+                ci.TearDown();
             }
         }
 
@@ -435,7 +433,7 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { CloseDocuments(); return 0; });
-                TearDown();
+                ci.TearDown();
             }
         }
 
@@ -463,22 +461,8 @@ namespace FenraDex.Tests
             }
             finally
             {
-                TearDown();
+                ci.TearDown();
             }
-        }
-
-        /// <summary>Waits for the background uploads that the job queued and clears them from the queue's list, as 删除全部
-        /// does; then CheckInTests' tear-down.</summary>
-        private void TearDown()
-        {
-            HostFixture.WaitFor(() => host.OnUi(() => FrmUploadQueue.GetFileSet().Select("state <> '成功'").Length == 0), "the queued uploads");
-            host.OnUi(() =>
-            {
-                foreach (DataRow row in FrmUploadQueue.GetFileSet().Select()) typeof(FrmUploadQueue).GetMethod("DeleteQueueFile", Any).Invoke(null, new object[] { row });
-                FrmUploadQueue.SaveFileSet();
-                return 0;
-            });
-            ci.TearDown();
         }
 
         /// <summary>A form post to the file service; returns the reply.</summary>

@@ -10,9 +10,12 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using CadApplication = Autodesk.AutoCAD.ApplicationServices.Application;
+using FrmCopyFiles = plugin::SYNEVAN.FenraDex.Forms.FrmCopyFiles;
 using FrmExportFile = plugin::SYNEVAN.FenraDex.Forms.FrmExportFile;
 using FrmFile = plugin::SYNEVAN.FenraDex.Forms.FrmFile;
 using FrmFileAttribute = plugin::SYNEVAN.FenraDex.Forms.FrmFileAttribute;
+using FrmRenameFiles = plugin::SYNEVAN.FenraDex.Forms.RNRule.FrmRenameFiles;
+using FrmUserSelectFiles = plugin::SYNEVAN.FenraDex.Forms.FrmUserSelectFiles;
 
 namespace FenraDex.Tests
 {
@@ -66,7 +69,7 @@ namespace FenraDex.Tests
                 ci.Answer(box, "删除之后不可恢复");
                 HostFixture.WaitFor(() => box() != null || host.OnUi(() => ci.node.TreeView == null), "the file gone from the tree");
                 Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
-                Assert.Contains("\"results\":-1", host.Server.Post("FileService.asmx", new NameValueCollection { { "m", "GetLatestVersionNo" }, { "fileID", ci.fileID.ToString() }, { "BIMToken", ci.token } }));
+                Assert.Contains("\"results\":-1", Post("GetLatestVersionNo", new NameValueCollection { { "fileID", ci.fileID.ToString() } }));
                 Assert.False(File.Exists(moved));
             }
             finally
@@ -74,6 +77,225 @@ namespace FenraDex.Tests
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmFile)?.Close(); return 0; });
                 ci.TearDown();
             }
+        }
+
+        [Fact]
+        public void LockedDrawingsCheckedInTheBatchDeleteWindowAreDeleted()
+        {
+            ci.SetUp();
+            try
+            {
+                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                Lock();
+
+                // 批量删除 on the catalog: OK with nothing checked is refused; then the locked drawing checked, OK, Yes.
+                TreeNode catalog = host.OnUi(() => ci.node.Parent);
+                host.OnUi(() => ci.tree.SelectedNode = catalog);
+                ci.Run("批量删除", "BatchDeleteFile", catalog);
+                var frm = (FrmUserSelectFiles)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmUserSelectFiles && f.Visible), "the batch delete window");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Button ok = host.OnUi(() => (Button)typeof(FrmUserSelectFiles).GetField("btnOK", Any).GetValue(frm));
+                host.Post(ok.PerformClick);
+                Assert.Equal("没有选择可以删除的文件！", host.CloseMessageBox());
+                host.OnUi(() => Check(frm, "treeView", ci.name));
+                host.Post(ok.PerformClick);
+                ci.Answer(box, "确定要删除吗？");
+                Assert.Equal("已删除选择的文件！", host.CloseMessageBox());
+                Assert.Contains("\"results\":-1", Post("GetLatestVersionNo", new NameValueCollection { { "fileID", ci.fileID.ToString() } }));
+                Assert.False(File.Exists(local));
+                Assert.True(host.OnUi(() => ci.node.TreeView == null));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmUserSelectFiles)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void TheAreaItemsLocateTheDrawingThatStandsForItInTheOtherArea()
+        {
+            ci.SetUp();
+            try
+            {
+                // 更新为设计参考区 on the work drawing before the reference area holds its copy.
+                TreeNode refRoot = host.OnUi(() =>
+                {
+                    TreeNode root = Palette.CatalogNode(ci.projects, 5);
+                    ci.tree.Nodes.Add(root);
+                    return root;
+                });
+                host.Post(() => ci.projects.DesignPanel.LocateCheckOrXrefAreaFile(ci.node, 1));
+                Assert.Equal("设计参考区  中不存在对应文件图纸。", host.CloseMessageBox());
+
+                // Its copy in 设计参考区, linked by XrefDataID: located (selected, its folder expanded).
+                string refName = "REF-" + ci.name;
+                int refID = (int)ci.Call("EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 5, ["@FileName"] = refName });
+                ci.Call("UpdateFileInfo", new JObject { ["@fileid"] = refID, ["@XrefDataID"] = ci.fileID });
+                host.OnUi(() => { ci.projects.DesignPanel.LocateCheckOrXrefAreaFile(ci.node, 1); return 0; });
+                Assert.Equal(refName, host.OnUi(() => ci.tree.SelectedNode?.Text));
+                Assert.True(host.OnUi(() => refRoot.IsExpanded));
+
+                // 更新为当前项目设计图纸 on the copy: back to the work drawing.
+                TreeNode refNode = host.OnUi(() => ci.tree.SelectedNode);
+                host.OnUi(() => { ci.projects.DesignPanel.LocateWorkAreaFile(refNode); return 0; });
+                Assert.Same(ci.node, host.OnUi(() => ci.tree.SelectedNode));
+            }
+            finally
+            {
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void ALockedDrawingsContentIsReplacedFromAFileOnDiskAndUploaded()
+        {
+            ci.SetUp();
+            string outside = Path.Combine(ci.prjDir, "outside");
+            // UPDATE_FILE_BYINCREMENT: whole uploads, as the incremental upload's helper program FenraDexService is not in the tree.
+            LoadSettings();
+            try
+            {
+                Lock();
+                // A drawing of the same name outside the project, and one of another name.
+                Directory.CreateDirectory(outside);
+                host.OnUi(() =>
+                {
+                    using (var db = new Database(true, true)) { CheckInTests.AddText(db, "IMPORTED"); db.SaveAs(Path.Combine(outside, ci.name), DwgVersion.Current); }
+                    using (var db = new Database(true, true)) { db.SaveAs(Path.Combine(outside, "other.dwg"), DwgVersion.Current); }
+                    return 0;
+                });
+                LastFolder("CoffImportFilePath", outside);
+
+                // 导入图纸 with a file of another name: refused.
+                ci.Run("导入图纸", "ImportFile", ci.node);
+                ci.Answer(box, "覆盖");
+                ChooseFile("导入图纸", Path.Combine(outside, "other.dwg"));
+                Assert.Equal("文件名必须相同。", host.CloseMessageBox());
+
+                // With the file of the same name: the local copy replaced, then uploaded as the next version.
+                ci.Run("导入图纸", "ImportFile", ci.node);
+                ci.Answer(box, "覆盖");
+                ChooseFile("导入图纸", Path.Combine(outside, ci.name));
+                ci.Answer(box, "是否用外部文件替换");
+                ci.Answer(box, "是否需要上传到服务器");
+                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                Assert.Contains("IMPORTED", ci.Texts(local));
+                HostFixture.WaitFor(() => box() != null || ci.Row(ci.fileID)["VersionNo"].ToString() == "1", "the next version on the server");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                string stored = Path.Combine(host.Server.DataDir, "files", ci.Row(ci.fileID)["AffixID"].ToString());
+                HostFixture.WaitFor(() => File.Exists(stored), "the queued upload");
+                Assert.Contains("IMPORTED", ci.Texts(stored));
+            }
+            finally
+            {
+                ci.TearDown();
+            }
+        }
+
+        /// <summary>The server's settings, as FrmLogin loads them at sign-in.</summary>
+        private void LoadSettings()
+        {
+            host.OnUi(() => typeof(FrmFile).Assembly.GetType("SYNEVAN.FenraDex.BIMConfig").GetMethod("InitConfigCache").Invoke(null, null));
+        }
+
+        /// <summary>The folder that the job's file dialog remembers (its setting), as after an earlier use.</summary>
+        private void LastFolder(string setting, string dir)
+        {
+            host.OnUi(() => typeof(FrmFile).Assembly.GetType("SYNEVAN.FenraDex.BIMSetting").GetMethod("SetSetting", new[] { typeof(string), typeof(string) }).Invoke(null, new object[] { setting, dir }));
+        }
+
+        /// <summary>Picks a file in the open-file dialog titled so, as a user types its path and clicks Open.</summary>
+        private void ChooseFile(string title, string path)
+        {
+            Form dlg = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.Text == title && f.GetType().FullName.Contains("DialogForm")), "the " + title + " file dialog");
+            Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+            host.Post(() =>
+            {
+                object owner = dlg.GetType().GetField("owner", Any).GetValue(dlg);
+                ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Any).GetValue(owner)).Text = path;
+                ((Button)typeof(FileDialog).GetField("openSaveButton", Any).GetValue(owner)).PerformClick();
+            });
+        }
+
+        [Fact]
+        public void AnOutsideDrawingIsAddedToTheCatalogUnderTheNameGivenInTheRenameWindow()
+        {
+            ci.SetUp();
+            LoadSettings();
+            string outside = Path.Combine(ci.prjDir, "outside"), name = "EXT-" + ci.name, renamed = "RN-" + ci.name;
+            try
+            {
+                Directory.CreateDirectory(outside);
+                host.OnUi(() => { using (var db = new Database(true, true)) { CheckInTests.AddText(db, "OUTSIDE"); db.SaveAs(Path.Combine(outside, name), DwgVersion.Current); } return 0; });
+                LastFolder("LastAddExternalFileDir", outside);
+                TreeNode catalog = host.OnUi(() => ci.node.Parent);
+                host.OnUi(() => ci.tree.SelectedNode = catalog);
+
+                // 添加外部文件: the outside drawing chosen; the rename window (SetTextStyleOption) refuses an empty name.
+                ci.Run("添加外部文件", "AddExternalFile", catalog);
+                ChooseFile("添加外部文件", Path.Combine(outside, name));
+                var frm = (FrmRenameFiles)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmRenameFiles && f.Visible), "the rename window");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Button ok = host.OnUi(() => (Button)typeof(FrmRenameFiles).GetField("btnOK", Any).GetValue(frm));
+                host.Post(() => { frm.GetFiles().Rows[0]["RenameTo"] = ""; ok.PerformClick(); });
+                Assert.Equal("文件名称无效：" + Path.Combine(outside, name), host.CloseMessageBox());
+
+                // Under the new name: copied into the catalog's folder, uploaded locked to the user, shown in the tree.
+                host.Post(() => { frm.GetFiles().Rows[0]["RenameTo"] = renamed; ok.PerformClick(); });
+                HostFixture.WaitFor(() => box() != null || host.OnUi(() => catalog.Nodes.Cast<TreeNode>().Any(n => n.Text == renamed)), "the added drawing in the tree");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                JObject added = (JObject)JObject.Parse(Post("GetFileData2", new NameValueCollection { { "catalogID", "1" } }))["results"]["Table"].First(r => (string)r["FileName"] == renamed);
+                Assert.Equal("10001", (string)added["LockUser"]);
+                Assert.Contains("OUTSIDE", ci.Texts(Path.Combine(host.OnUi(() => ci.projects.DesignPanel.GetDirectoryPath(catalog)), renamed)));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmRenameFiles)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void DrawingsCheckedInTheCopyWindowAreCopiedToTheCheckedCatalog()
+        {
+            ci.SetUp();
+            try
+            {
+                // 复制文档 on the catalog, whose drawings come ticked: OK with none ticked, then without a target, is refused;
+                // then the drawing ticked and 结构 gets a copy.
+                TreeNode catalog = host.OnUi(() => ci.node.Parent);
+                host.OnUi(() => ci.tree.SelectedNode = catalog);
+                ci.Run("复制文档", "CopyFiles", catalog);
+                var frm = (FrmCopyFiles)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmCopyFiles && f.Visible), "the copy window");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Button ok = host.OnUi(() => (Button)typeof(FrmCopyFiles).GetField("btnOK", Any).GetValue(frm));
+                host.OnUi(() => Check(frm, "treeFromProject", null));
+                host.Post(ok.PerformClick);
+                Assert.Equal("请选择要复制的文档。", host.CloseMessageBox());
+                host.OnUi(() => Check(frm, "treeFromProject", ci.name));
+                host.Post(ok.PerformClick);
+                Assert.Equal("请选择复制的目标位置。", host.CloseMessageBox());
+                host.OnUi(() => Check(frm, "treeToProject", "结构"));
+                host.Post(ok.PerformClick);
+                Assert.Equal("复制完成。", host.CloseMessageBox());
+                Assert.Contains(ci.name, Post("GetFileData2", new NameValueCollection { { "catalogID", "3" } }));
+                Assert.Contains(ci.name, Post("GetFileData2", new NameValueCollection { { "catalogID", "1" } }));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmCopyFiles)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        /// <summary>Ticks the node of that text in the window's tree, or with none unticks all (call on the UI thread).</summary>
+        private static int Check(Form frm, string treeField, string text)
+        {
+            Func<TreeNodeCollection, System.Collections.Generic.IEnumerable<TreeNode>> all = null;
+            all = nodes => nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(all(n.Nodes)));
+            foreach (TreeNode n in all(((TreeView)frm.GetType().GetField(treeField, Any).GetValue(frm)).Nodes).Where(n => text == null || n.Text == text).ToList()) n.Checked = text != null;
+            return 0;
         }
 
         [Fact]
@@ -211,6 +433,34 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { CloseDocuments(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void ACopiedDrawingIsPastedIntoAnotherCatalog()
+        {
+            ci.SetUp();
+            try
+            {
+                // 粘贴 before 复制: refused.
+                TreeNode target = host.OnUi(() => ci.node.Parent.Nodes.Cast<TreeNode>().First(n => n.Text == "建筑"));
+                host.OnUi(() => ci.tree.SelectedNode = target);
+                ci.Run("粘贴", "PasteFile", target);
+                Assert.Equal("未检测到源目录对象。", host.CloseMessageBox());
+
+                // 复制 on the drawing, 粘贴 on 建筑.
+                host.OnUi(() => ci.tree.SelectedNode = ci.node);
+                ci.Run("复制", "CopyFile", ci.node);
+                host.OnUi(() => ci.tree.SelectedNode = target);
+                ci.Run("粘贴", "PasteFile", target);
+                Assert.Equal("复制完成。", host.CloseMessageBox());
+                Assert.Contains(ci.name, Post("GetFileData2", new NameValueCollection { { "catalogID", "2" } }));
+                Assert.Contains("A-101", ci.Texts(Path.Combine(host.OnUi(() => ci.projects.DesignPanel.GetDirectoryPath(target)), ci.name)));
+                Assert.True(host.OnUi(() => target.Nodes.Cast<TreeNode>().Any(n => n.Text == ci.name)));
+            }
+            finally
+            {
                 ci.TearDown();
             }
         }

@@ -329,7 +329,7 @@ namespace FenraDex.Tests
                 string local = Path.Combine(host.OnUi(() => ci.projects.DesignPanel.GetDirectoryPath(catalog)), name);
                 HostFixture.WaitFor(() => box() != null || host.OnUi(() => catalog.Nodes.Cast<TreeNode>().Any(n => n.Text == name)), "the new drawing in the tree");
                 Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
-                Assert.Equal(Path.GetFullPath(local), host.OnUi(() => CadApplication.DocumentManager.MdiActiveDocument?.Name));
+                Assert.Equal(Path.GetFullPath(local), host.OnUi(() => Path.GetFullPath(CadApplication.DocumentManager.MdiActiveDocument?.Name ?? "")));
                 Assert.Contains("TEMPLATE", ci.Texts(local));
                 Assert.Contains(name, Post("GetFileData2", new NameValueCollection { { "catalogID", "1" } }));
             }
@@ -424,7 +424,7 @@ namespace FenraDex.Tests
                 string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
                 Assert.False(File.Exists(local));
                 host.Post(() => typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", Any).Invoke(ci.tree, new object[] { new TreeNodeMouseClickEventArgs(ci.node, MouseButtons.Left, 2, 0, 0) }));
-                HostFixture.WaitFor(() => box() != null || host.OnUi(() => CadApplication.DocumentManager.MdiActiveDocument?.Name == Path.GetFullPath(local)), "the drawing open in the host");
+                HostFixture.WaitFor(() => box() != null || host.OnUi(() => Path.GetFullPath(CadApplication.DocumentManager.MdiActiveDocument?.Name ?? "") == Path.GetFullPath(local)), "the drawing open in the host");
                 Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
                 Assert.Contains("A-101", ci.Texts(local));
                 string logs = Path.Combine(host.Server.DataDir, "filelogs.json");

@@ -42,7 +42,7 @@ namespace FenraDexServer
             Api.On("GetFileData6", r => Api.Rows(Live().Where(f => Store.Same(f["proj_id"], r["prjguid"])
                 && PathOf(f).StartsWith((r["fullPathPrefix"] ?? "").Trim('\\'), StringComparison.OrdinalIgnoreCase)).Select(View), FileCols));
             Api.On("GetProcessFileDataSet", r => Api.Rows(Files.Where(f => (r.Flag("IncludeDeleted") || Store.Int(f["Status"]) == 1)
-                && Store.Same(f["proj_id"], r["PrjGuid"]) && Same(PathOf(f), r["FullPath"])).Select(View), new[] { "CatalogID", "FileID", "VersionNo", "FileAbstract" }));
+                && Store.Same(f["proj_id"], r["PrjGuid"]) && (Same(PathOf(f), r["FullPath"]) || InPath(PathOf(f), r["FullPath"]))).Select(View), new[] { "CatalogID", "FileID", "VersionNo", "FileAbstract" }));
             Api.On("getFileFullPath", r => { JObject f = Find(r["fileID"]); return f == null ? Api.Fail("文件不存在: " + r["fileID"]) : Api.Ok(PathOf(f)); });
             Api.On("CDBIMFileGetName", r => { JObject f = Find(r["File_id"]); return Api.Ok(f == null ? null : f["FileName"]); });
             Api.On("CDBIMFileGetIDByFullName", r =>
@@ -118,6 +118,9 @@ namespace FenraDexServer
         }
 
         static bool Same(string a, string b) { return string.Equals((a ?? "").Trim('\\'), (b ?? "").Trim('\\'), StringComparison.OrdinalIgnoreCase); }
+
+        /// <summary>A local full path (the client sends one unless its second character is '\') ending in the file's project path.</summary>
+        static bool InPath(string path, string full) { return (full ?? "").EndsWith("\\" + path, StringComparison.OrdinalIgnoreCase); }
 
         static bool Locked(JObject f) { string u = Store.Str(f["LockUser"]); return !string.IsNullOrEmpty(u) && u != "0"; }
 

@@ -52,6 +52,8 @@ namespace SYNEVAN.FenraDex.Forms
                     paths.Add(path);
                 }
                 string toDwgFilePath = panel.GetFilePath(m_FileNode);
+                if (!File.Exists(toDwgFilePath))
+                    bimFile.DownloadDwgFile(toDwgFilePath);
                 bool ok;
                 using (new Progress("正在合并图纸，请稍候..."))
                 {

@@ -1,0 +1,217 @@
+extern alias plugin;
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Windows;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
+using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+using FrmDownloadPlotFiles = plugin::SYNEVAN.FenraDex.Forms.FrmDownloadPlotFiles;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// The printing and plot-area jobs (issue #22, jobs G1–G7), each run as its menu row runs it through ProjectMenu.ExecuteCmd
+    /// on the design tree's node, against files that the test puts on the server.
+    /// </summary>
+    [Collection("host")]
+    public class PrintTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        private readonly HostFixture host;
+        private string token;
+        private PaletteSet palette;
+        private TreeView tree;
+
+        public PrintTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        /// <summary>下载打印文件 (DownloadPlotPrintFiles): only the catalog's print files are listed; without a folder the dialog asks for one; with one they land there.</summary>
+        [Fact]
+        public void DownloadPlotPrintFilesCopiesTheCatalogsPrintFilesToTheChosenFolder()
+        {
+            string tag = Start();
+            AddFile(2, "JZ-" + tag + ".pdf", Encoding.UTF8.GetBytes("%PDF " + tag));
+            AddFile(2, "JZ-" + tag + ".dwg", Drawing("JZ"));
+            TreeNode catalog = Catalogs(1, 2);
+            string folder = Path.Combine(Path.GetTempPath(), "plot-" + tag);
+            Directory.CreateDirectory(folder);
+            var frm = (FrmDownloadPlotFiles)Open("下载打印文件", "DownloadPlotPrintFiles", catalog, f => f is FrmDownloadPlotFiles);
+            try
+            {
+                var files = (TreeView)Field(frm, "treeViewFile");
+                string[] paths = host.OnUi(() => Flatten(files.Nodes).Where(n => n.Checked && n.Nodes.Count == 0).Select(n => n.Text).ToArray());
+                Assert.Contains("JZ-" + tag + ".pdf", paths);
+                Assert.DoesNotContain("JZ-" + tag + ".dwg", paths);
+                host.Post(() => ((Button)Field(frm, "btnOK")).PerformClick());
+                Assert.Equal("请选择下载目录！", host.CloseMessageBox());
+                host.Post(() => { ((TextBox)Field(frm, "txtPath")).Text = folder; ((Button)Field(frm, "btnOK")).PerformClick(); });
+                Assert.Equal("下载打印文件已完成！", host.CloseMessageBox());
+                Assert.Equal("%PDF " + tag, File.ReadAllText(Path.Combine(folder, "JZ-" + tag + ".pdf")));
+                Assert.False(File.Exists(Path.Combine(folder, "JZ-" + tag + ".dwg")));
+            }
+            finally
+            {
+                host.OnUi(() => { frm.Close(); return 0; });
+                Finish();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>合并图纸 (MergeDrawings) on a drawing: without a ticked drawing the window asks for one; with one it is merged into the drawing, downloaded first.</summary>
+        [Fact]
+        public void MergeDrawingsMergesTheTickedDrawingIntoTheSelectedOne()
+        {
+            string tag = Start();
+            AddFile(2, "A-" + tag + ".dwg", Drawing("A-" + tag));
+            AddFile(2, "B-" + tag + ".dwg", Drawing("B-" + tag));
+            TreeNode catalog = WithFiles(Catalogs(1, 2));
+            TreeNode a = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "A-" + tag + ".dwg"));
+            var frm = Open("合并图纸", "MergeDrawings", a, f => f.GetType().Name == "FrmMergeDrawings");
+            try
+            {
+                var files = (CheckedListBox)Field(frm, "clbFiles");
+                host.Post(() => ((Button)Field(frm, "btnOK")).PerformClick());
+                Assert.Equal("请勾选要合并的图纸！", host.CloseMessageBox());
+                host.Post(() => { files.SetItemChecked(files.Items.IndexOf("B-" + tag + ".dwg"), true); ((Button)Field(frm, "btnOK")).PerformClick(); });
+                // Merged (the message tells so); the save stops at the host's registry key (README).
+                Assert.Equal("合并图纸已完成！", host.CloseMessageBox());
+                Assert.True(File.Exists(host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(a))));
+            }
+            finally
+            {
+                host.OnUi(() => { frm.Close(); return 0; });
+                Finish();
+            }
+        }
+
+        /// <summary>Signs in, in the seed's project; returns a tag for unique names.</summary>
+        private string Start()
+        {
+            host.SignIn();
+            PlugIn("WebService").GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
+            token = host.Server.Login();
+            return Guid.NewGuid().ToString("N").Substring(0, 6);
+        }
+
+        private void Finish()
+        {
+            host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+        }
+
+        /// <summary>The palette in the seed's project, with the catalogs of the ids made as the design tree makes them, each under the one before; returns the last.</summary>
+        private TreeNode Catalogs(params int[] ids)
+        {
+            return host.OnUi(() =>
+            {
+                var projects = Palette.OpenInProject(out palette);
+                tree = Palette.Tree(projects);
+                TreeNode parent = null;
+                foreach (int id in ids)
+                {
+                    TreeNode node = Palette.CatalogNode(projects, id);
+                    (parent == null ? tree.Nodes : parent.Nodes).Add(node);
+                    parent = node;
+                }
+                tree.SelectedNode = parent;
+                return parent;
+            });
+        }
+
+        /// <summary>The catalog's files loaded under its node, as the tree's expand loads them.</summary>
+        private TreeNode WithFiles(TreeNode catalog)
+        {
+            return host.OnUi(() =>
+            {
+                typeof(BIMDesignPanel).GetMethods(Any).First(m => m.Name == "CreateChildCatalogTreeView" && m.GetParameters().Length == 5)
+                    .Invoke(BIMDesignPanel.Instance, new object[] { catalog, EventArgs.Empty, false, true, false });
+                return catalog;
+            });
+        }
+
+        /// <summary>A drawing, in the host's file format, holding one text.</summary>
+        private byte[] Drawing(string text)
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".dwg");
+            host.OnUi(() =>
+            {
+                using (var db = new Database(true, true))
+                {
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        var model = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
+                        var t = new DBText { TextString = text, Position = new Point3d(0, 0, 0) };
+                        model.AppendEntity(t);
+                        tr.AddNewlyCreatedDBObject(t, true);
+                        tr.Commit();
+                    }
+                    db.SaveAs(file, DwgVersion.Current);
+                }
+                return 0;
+            });
+            byte[] bytes = File.ReadAllBytes(file);
+            File.Delete(file);
+            return bytes;
+        }
+
+        /// <summary>Runs the job as the tree's menu runs it and returns its window (a message box instead fails).</summary>
+        private Form Open(string caption, string tag, TreeNode node, Func<Form, bool> match)
+        {
+            host.Post(() => PlugIn("ProjectMenu").GetMethods(Any).First(m => m.Name == "ExecuteCmd" && m.GetParameters().Length == 5)
+                .Invoke(null, new object[] { new ToolStripMenuItem(caption), tag, tag, node, null }));
+            Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
+            Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => match(f) && f.Visible), "the " + caption + " window");
+            Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+            return frm;
+        }
+
+        /// <summary>Puts a file with its content in a catalog on the server, as the plug-in's uploads do; returns its id.</summary>
+        private int AddFile(int catalog, string name, byte[] content)
+        {
+            string affixid = Guid.NewGuid().ToString();
+            using (var client = new WebClient())
+            {
+                client.Headers["m"] = "UploadFile";
+                client.Headers["affixid"] = affixid;
+                client.Headers["SrcFileName"] = name;
+                client.Headers["BIMToken"] = token;
+                Assert.Contains("\"Result\":true", Encoding.UTF8.GetString(client.UploadData(host.Server.BaseUrl + "/FileService.asmx", content)));
+            }
+            return (int)Call("FileService.asmx", "EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = catalog, ["@FileName"] = name, ["@ThumbAffixID"] = affixid });
+        }
+
+        /// <summary>A form post with the `datatable` row, as ParameterBuilder sends it; returns results.</summary>
+        private JToken Call(string service, string m, JObject row)
+        {
+            JObject reply = JObject.Parse(host.Server.Post(service, new NameValueCollection { { "m", m }, { "datatable", new JArray(row).ToString() }, { "BIMToken", token } }));
+            Assert.True((bool)reply["ok"], m + ": " + reply["message"]);
+            return reply["results"];
+        }
+
+        private static IEnumerable<TreeNode> Flatten(TreeNodeCollection nodes)
+        {
+            return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Flatten(n.Nodes)));
+        }
+
+        private static object Field(object o, string name)
+        {
+            return o.GetType().GetField(name, Any).GetValue(o);
+        }
+
+        private static Type PlugIn(string name)
+        {
+            return typeof(BIMDesignPanel).Assembly.GetType("SYNEVAN.FenraDex." + name, true);
+        }
+    }
+}

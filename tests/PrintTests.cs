@@ -96,6 +96,41 @@ namespace FenraDex.Tests
             }
         }
 
+        /// <summary>作废 (DeletePlotFile): refused on a PDF; on a drawing, without a reason the window asks for one; with one the server's row
+        /// carries the deleted draw type and the reason and the drawing is renamed with the void suffix, on the server and locally.</summary>
+        [Fact]
+        public void DeletePlotFileVoidsTheDrawingOnTheServerAndRenamesIt()
+        {
+            string tag = Start();
+            AddFile(2, "D-" + tag + ".pdf", Encoding.UTF8.GetBytes("%PDF"));
+            int id = AddFile(2, "D-" + tag + ".dwg", Drawing("D"));
+            TreeNode catalog = WithFiles(Catalogs(1, 2));
+            Func<string, TreeNode> file = name => host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == name));
+            host.Post(() => Execute("作废", "DeletePlotFile", file("D-" + tag + ".pdf")));
+            Assert.Equal("PDF文件不允许作废。", host.CloseMessageBox());
+            string local = host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(file("D-" + tag + ".dwg")));
+            Directory.CreateDirectory(Path.GetDirectoryName(local));
+            File.WriteAllBytes(local, Drawing("D"));
+            Form frm = Open("作废", "DeletePlotFile", file("D-" + tag + ".dwg"), f => f.GetType().Name == "FrmDeletePlotFile");
+            try
+            {
+                host.Post(() => ((Button)Field(frm, "btnOK")).PerformClick());
+                Assert.Equal("没有输入作废原因！", host.CloseMessageBox());
+                host.Post(() => { ((TextBox)Field(frm, "txtRemark")).Text = "方案取消"; ((Button)Field(frm, "btnOK")).PerformClick(); });
+                Assert.Equal("作废已完成！", host.CloseMessageBox());
+                JObject row = Row(id);
+                Assert.Equal("D-" + tag + "-作废.dwg", (string)row["FileName"]);
+                Assert.Equal(new[] { "2", "方案取消" }, new[] { (string)row["draw_type"], (string)row["draw_remark"] });
+                Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(local), "D-" + tag + "-作废.dwg")));
+                Assert.False(File.Exists(local));
+            }
+            finally
+            {
+                host.OnUi(() => { frm.Close(); return 0; });
+                Finish();
+            }
+        }
+
         /// <summary>Signs in, in the seed's project; returns a tag for unique names.</summary>
         private string Start()
         {
@@ -165,11 +200,22 @@ namespace FenraDex.Tests
             return bytes;
         }
 
+        /// <summary>The server's stored row of a file (its table in the data folder).</summary>
+        private JObject Row(int id)
+        {
+            return ((JArray)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "files.json")))["rows"]).Cast<JObject>().First(f => (int)f["ID"] == id);
+        }
+
+        private static void Execute(string caption, string tag, TreeNode node)
+        {
+            PlugIn("ProjectMenu").GetMethods(Any).First(m => m.Name == "ExecuteCmd" && m.GetParameters().Length == 5)
+                .Invoke(null, new object[] { new ToolStripMenuItem(caption), tag, tag, node, null });
+        }
+
         /// <summary>Runs the job as the tree's menu runs it and returns its window (a message box instead fails).</summary>
         private Form Open(string caption, string tag, TreeNode node, Func<Form, bool> match)
         {
-            host.Post(() => PlugIn("ProjectMenu").GetMethods(Any).First(m => m.Name == "ExecuteCmd" && m.GetParameters().Length == 5)
-                .Invoke(null, new object[] { new ToolStripMenuItem(caption), tag, tag, node, null }));
+            host.Post(() => Execute(caption, tag, node));
             Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
             Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => match(f) && f.Visible), "the " + caption + " window");
             Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());

@@ -30,6 +30,7 @@ namespace FenraDexServer
             CheckApi.Register();
             FormsApi.Register();
             BlockApi.Register();
+            PrintApi.Register();
         }
 
         public static Reply Dispatch(Req r)

@@ -19,7 +19,7 @@ namespace FenraDexServer
             "File_State", "Status", "Locker", "LockUser", "IsLocked", "AppVerifying", "DataTag", "UserID", "USER_ID", "User_ID", "CreatedBy", "createBy",
             "UpdateTime", "FileDate", "WorkID", "DrawType", "NDTaskID", "DOCUMENTTYPEID", "File_FullPath", "FILE_PATH", "SPEC_NAME", "FileCountInPage",
             "is_delete", "BarCode", "PlotAffixID", "eViewAffixID", "ViewPic", "PropertyInfo", "Description", "RollBackFlag", "proj_id",
-            "CfType", "BIMAffixid", "SplitAffixID", "FileGuid", "LocalVersion", "ServerVersion", "LocalCatalogDir", "SaveFileFolder" };
+            "CfType", "BIMAffixid", "SplitAffixID", "FileGuid", "LocalVersion", "ServerVersion", "LocalCatalogDir", "SaveFileFolder", "DWFormat" };
         static readonly string[] DataCols = FileCols.Concat(new[] { "_ERRORCOUNT", "ATTR_NAME", "ATTR_VALUE", "__DrawType", "__DrawRemark" }).ToArray();
         static readonly string[] VerCols = { "id", "UID_FILE", "FileID", "versionno", "VersionNo", "archversion", "affixid", "AffixID", "c_norName",
             "FileName", "FILENAME", "fileExt", "sys_filepath", "filehashId", "FileAbstract", "FileSize", "IsAdd", "svBackFlag", "FileStatus",
@@ -159,7 +159,8 @@ namespace FenraDexServer
                 ["Description"] = Store.Str(f["Description"]) ?? "", ["RollBackFlag"] = Store.Int(f["RollBackFlag"]), ["proj_id"] = Store.Str(f["proj_id"]),
                 ["CfType"] = Store.Str(f["FileType"]) ?? "", ["BIMAffixid"] = "", ["SplitAffixID"] = "",
                 ["FileGuid"] = id, ["LocalVersion"] = ver, ["ServerVersion"] = ver, ["LocalCatalogDir"] = user, ["SaveFileFolder"] = path,
-                ["_ERRORCOUNT"] = 0, ["ATTR_NAME"] = "", ["ATTR_VALUE"] = "", ["__DrawType"] = Store.Str(f["DrawType"]) ?? "", ["__DrawRemark"] = ""
+                ["_ERRORCOUNT"] = 0, ["ATTR_NAME"] = "", ["ATTR_VALUE"] = "", ["__DrawType"] = Store.Str(f["DrawType"]) ?? "", ["__DrawRemark"] = "",
+                ["DWFormat"] = name != null && name.EndsWith(".pdf", StringComparison.OrdinalIgnoreCase) ? "0" : ""
             };
             return v;
         }

@@ -1,0 +1,40 @@
+// Small working replacement of the product's document server: the plot-area methods of printing (issue #22): the names of
+// a drawing's modified, upgraded and voided copies, free in the drawing's folder of the project.
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace FenraDexServer
+{
+    static class PrintApi
+    {
+        public static void Register()
+        {
+            Api.On("GetDeletedFileName", r => Named(r["projectId"], r["relativePath"], "-作废", "newfilename", "newfileflag", "filepath"));
+            Api.On("GetModifiedFileName", r => Named(r["oldProjectId"], r["oldRelativePath"], "-修改{0}", "filename", "fileflag", "filepath"));
+            Api.On("FileService.GetUpgradedFileName", r => Named(r["proj_id"], r["ftpPath"], "-升版{0}", "newFileName", "newFileFlag", "src"));
+        }
+
+        /// <summary>
+        /// The file's name with the flag before its extension ({0}: the first number giving a name no live file of the
+        /// project's folder has), as one row under the reader's column names: name, flag, path below the project.
+        /// </summary>
+        static Reply Named(string project, string relativePath, string flag, string nameCol, string flagCol, string pathCol)
+        {
+            if (string.IsNullOrEmpty(relativePath)) return Api.Fail("缺少文件路径");
+            string dir = Path.GetDirectoryName(relativePath.Replace('\\', '/')).Replace('/', '\\');
+            string name = Path.GetFileName(relativePath.Replace('\\', '/'));
+            string stem = Path.GetFileNameWithoutExtension(name), ext = Path.GetExtension(name);
+            var taken = FileApi.Live().Where(f => Store.Same(f["proj_id"], project)).Select(FileApi.PathOf).ToList();
+            for (int n = 1; ; n++)
+            {
+                string f = string.Format(flag, n), newName = stem + f + ext, path = dir.Length == 0 ? newName : dir + "\\" + newName;
+                if (!flag.Contains("{0}") || !taken.Any(t => string.Equals(t.Trim('\\'), path, StringComparison.OrdinalIgnoreCase)))
+                {
+                    return Api.Rows(new[] { new JObject { [nameCol] = newName, [flagCol] = f, [pathCol] = path } }, new[] { nameCol, flagCol, pathCol });
+                }
+            }
+        }
+    }
+}

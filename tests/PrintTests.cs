@@ -28,7 +28,7 @@ namespace FenraDex.Tests
     {
         private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
         private readonly HostFixture host;
-        private string token;
+        private string token, prjDir;
         private PaletteSet palette;
         private TreeView tree;
 
@@ -131,31 +131,70 @@ namespace FenraDex.Tests
             }
         }
 
+        /// <summary>生成修改稿 (CreateModifiedDwg) on a drawing: without a drawing name the window asks for one; with one, a copy under the
+        /// server's next modified name is uploaded beside it, its row linked to the drawing with the modified draw type and the name.</summary>
+        [Fact]
+        public void CreateModifiedDwgUploadsALinkedModifiedCopy()
+        {
+            string tag = Start();
+            int id = AddFile(2202, "M-" + tag + ".dwg", Drawing("M-" + tag));
+            Catalogs(1, 2);
+            TreeNode catalog = WithFiles(Catalogs(2201, 2202));
+            TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "M-" + tag + ".dwg"));
+            Form frm = Open("生成修改稿", "CreateModifiedDwg", node, f => f.GetType().Name == "FrmCreateModifiedDwg");
+            try
+            {
+                host.Post(() => ((Button)Field(frm, "btnOk")).PerformClick());
+                Assert.Equal("没有输入图纸名称！", host.CloseMessageBox());
+                host.Post(() => { ((TextBox)Field(frm, "txtDrawingType")).Text = "改了轴网"; ((Button)Field(frm, "btnOk")).PerformClick(); });
+                Assert.Equal("生成修改稿已完成！", host.CloseMessageBox());
+                JObject copy = Rows().Single(f => (string)f["FileName"] == "M-" + tag + "-修改1.dwg");
+                // Its catalog: not 设计工作区\建筑 under Mono (README).
+                Assert.Equal(new[] { id.ToString(), "1", "改了轴网" }, new[] { "FromFileID", "DrawType", "DrawRemark" }.Select(c => (string)copy[c]));
+                Assert.Contains("M-" + tag, Texts(Path.Combine(prjDir, "[P2026-001]示例项目", "设计工作区", "建筑", "M-" + tag + "-修改1.dwg")));
+            }
+            finally
+            {
+                host.OnUi(() => { frm.Close(); return 0; });
+                Finish();
+            }
+        }
+
         /// <summary>Signs in, in the seed's project; returns a tag for unique names.</summary>
         private string Start()
         {
             host.SignIn();
             PlugIn("WebService").GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
             token = host.Server.Login();
+            // The local folder chosen as FrmInitPrj sets it, outside the temp folders (files there are not uploaded; HOME may be one).
+            prjDir = Path.Combine(ServerFixture.RepoRoot, "bin", "FenraDex-Print-" + Guid.NewGuid().ToString("N"));
+            PlugIn("BIMConfig").GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { prjDir });
             return Guid.NewGuid().ToString("N").Substring(0, 6);
         }
 
         private void Finish()
         {
-            host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+            host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); tree = null; return 0; });
+            Type config = PlugIn("BIMConfig");
+            ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
+            config.GetField("s_initPath", Any).SetValue(null, null);
+            if (Directory.Exists(prjDir)) Directory.Delete(prjDir, true);
         }
 
-        /// <summary>The palette in the seed's project, with the catalogs of the ids made as the design tree makes them, each under the one before; returns the last.</summary>
+        /// <summary>The palette in the seed's project (opened at the first call), with the catalogs of the ids made as the design tree makes
+        /// them, the first a root, each under the one before; returns the last.</summary>
         private TreeNode Catalogs(params int[] ids)
         {
             return host.OnUi(() =>
             {
-                var projects = Palette.OpenInProject(out palette);
-                tree = Palette.Tree(projects);
+                if (tree == null)
+                {
+                    tree = Palette.Tree(Palette.OpenInProject(out palette));
+                }
                 TreeNode parent = null;
                 foreach (int id in ids)
                 {
-                    TreeNode node = Palette.CatalogNode(projects, id);
+                    TreeNode node = Palette.CatalogNode(BIMProjectPanel.Instance, id);
                     (parent == null ? tree.Nodes : parent.Nodes).Add(node);
                     parent = node;
                 }
@@ -200,16 +239,38 @@ namespace FenraDex.Tests
             return bytes;
         }
 
-        /// <summary>The server's stored row of a file (its table in the data folder).</summary>
+        /// <summary>The server's stored file rows (its table in the data folder).</summary>
+        private IEnumerable<JObject> Rows()
+        {
+            return ((JArray)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "files.json")))["rows"]).Cast<JObject>();
+        }
+
         private JObject Row(int id)
         {
-            return ((JArray)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "files.json")))["rows"]).Cast<JObject>().First(f => (int)f["ID"] == id);
+            return Rows().First(f => (int)f["ID"] == id);
         }
 
         private static void Execute(string caption, string tag, TreeNode node)
         {
             PlugIn("ProjectMenu").GetMethods(Any).First(m => m.Name == "ExecuteCmd" && m.GetParameters().Length == 5)
                 .Invoke(null, new object[] { new ToolStripMenuItem(caption), tag, tag, node, null });
+        }
+
+        /// <summary>The texts of a drawing file, as the host reads it.</summary>
+        private string[] Texts(string file)
+        {
+            return host.OnUi(() =>
+            {
+                using (var db = new Database(false, true))
+                {
+                    db.ReadDwgFile(file, FileShare.ReadWrite, true, null);
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        var model = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForRead);
+                        return model.Cast<ObjectId>().Select(i => tr.GetObject(i, OpenMode.ForRead)).OfType<DBText>().Select(t => t.TextString).ToArray();
+                    }
+                }
+            });
         }
 
         /// <summary>Runs the job as the tree's menu runs it and returns its window (a message box instead fails).</summary>

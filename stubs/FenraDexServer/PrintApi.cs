@@ -1,5 +1,6 @@
 // Small working replacement of the product's document server: the plot-area methods of printing (issue #22): the names of
-// a drawing's modified, upgraded and voided copies, free in the drawing's folder of the project.
+// a drawing's modified, upgraded and voided copies, free in the drawing's folder of the project; the files that printing
+// hands to workflows (table wfprocessfiles).
 using System;
 using System.IO;
 using System.Linq;
@@ -14,7 +15,12 @@ namespace FenraDexServer
             Api.On("GetDeletedFileName", r => Named(r["projectId"], r["relativePath"], "-作废", "newfilename", "newfileflag", "filepath"));
             Api.On("GetModifiedFileName", r => Named(r["oldProjectId"], r["oldRelativePath"], "-修改{0}", "filename", "fileflag", "filepath"));
             Api.On("FileService.GetUpgradedFileName", r => Named(r["proj_id"], r["ftpPath"], "-升版{0}", "newFileName", "newFileFlag", "src"));
+            // A drawing path (below the project) with a workflow's file: > 0.
+            Api.On("CheckIsExistsWfProc", r => Api.Ok(WfFiles.Where(f => Store.Same(f["prjguid"], r["proj_id"])
+                && string.Equals(Store.Str(f["destpath"]).Trim('\\'), (r["destpath"] ?? "").Trim('\\'), StringComparison.OrdinalIgnoreCase)).Count()));
         }
+
+        static Tbl WfFiles { get { return Store.T("wfprocessfiles"); } }
 
         /// <summary>
         /// The file's name with the flag before its extension ({0}: the first number giving a name no live file of the

@@ -151,11 +151,23 @@ namespace FenraDex.Tests
                 JObject copy = Rows().Single(f => (string)f["FileName"] == "M-" + tag + "-修改1.dwg");
                 // Its catalog: not 设计工作区\建筑 under Mono (README).
                 Assert.Equal(new[] { id.ToString(), "1", "改了轴网" }, new[] { "FromFileID", "DrawType", "DrawRemark" }.Select(c => (string)copy[c]));
-                Assert.Contains("M-" + tag, Texts(Path.Combine(prjDir, "[P2026-001]示例项目", "设计工作区", "建筑", "M-" + tag + "-修改1.dwg")));
+                // The copy's bytes go up through the background upload queue.
+                host.OnUi(() => { Queue.GetMethod("StartQueue").Invoke(null, null); return 0; });
+                string stored = Path.Combine(host.Server.DataDir, "files", (string)copy["AffixID"]);
+                HostFixture.WaitFor(() => File.Exists(stored), "the queued upload");
+                Assert.Contains("M-" + tag, Texts(stored));
             }
             finally
             {
-                host.OnUi(() => { frm.Close(); return 0; });
+                host.OnUi(() =>
+                {
+                    frm.Close();
+                    var queued = (System.Data.DataTable)Queue.GetMethod("GetFileSet", Type.EmptyTypes).Invoke(null, null);
+                    foreach (System.Data.DataRow r in queued.Select("groupname LIKE '%生成修改稿'")) r.Delete();
+                    queued.AcceptChanges();
+                    Queue.GetMethod("SaveFileSet", Type.EmptyTypes).Invoke(null, null);
+                    return 0;
+                });
                 Finish();
             }
         }
@@ -310,6 +322,8 @@ namespace FenraDex.Tests
         {
             return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Flatten(n.Nodes)));
         }
+
+        private static Type Queue { get { return PlugIn("Forms.FrmUploadQueue"); } }
 
         private static object Field(object o, string name)
         {

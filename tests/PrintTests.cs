@@ -63,7 +63,7 @@ namespace FenraDex.Tests
             }
             finally
             {
-                host.OnUi(() => { frm.Close(); return 0; });
+                Close(frm);
                 Finish();
                 Directory.Delete(folder, true);
             }
@@ -91,7 +91,7 @@ namespace FenraDex.Tests
             }
             finally
             {
-                host.OnUi(() => { frm.Close(); return 0; });
+                Close(frm);
                 Finish();
             }
         }
@@ -126,7 +126,7 @@ namespace FenraDex.Tests
             }
             finally
             {
-                host.OnUi(() => { frm.Close(); return 0; });
+                Close(frm);
                 Finish();
             }
         }
@@ -159,9 +159,9 @@ namespace FenraDex.Tests
             }
             finally
             {
+                Close(frm);
                 host.OnUi(() =>
                 {
-                    frm.Close();
                     var queued = (System.Data.DataTable)Queue.GetMethod("GetFileSet", Type.EmptyTypes).Invoke(null, null);
                     foreach (System.Data.DataRow r in queued.Select("groupname LIKE '%生成修改稿'")) r.Delete();
                     queued.AcceptChanges();
@@ -182,6 +182,13 @@ namespace FenraDex.Tests
             prjDir = Path.Combine(ServerFixture.RepoRoot, "bin", "FenraDex-Print-" + Guid.NewGuid().ToString("N"));
             PlugIn("BIMConfig").GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { prjDir });
             return Guid.NewGuid().ToString("N").Substring(0, 6);
+        }
+
+        /// <summary>Closes the job's window; a closed window that closed itself stays among the open forms under Mono until disposed (the next test looks for its own).</summary>
+        private void Close(Form frm)
+        {
+            host.OnUi(() => { frm.Close(); frm.Dispose(); return 0; });
+            Assert.Null(HostFixture.OpenForm(f => f == frm));
         }
 
         private void Finish()

@@ -35,6 +35,7 @@ namespace FenraDexServer
             SheetApi.Register();
             ProjectApi.Register();
             SessionApi.Register();
+            PrintApi.Register();
         }
 
         public static Reply Dispatch(Req r)

@@ -19,7 +19,8 @@ namespace FenraDexServer
             "File_State", "Status", "Locker", "LockUser", "IsLocked", "AppVerifying", "DataTag", "UserID", "USER_ID", "User_ID", "CreatedBy", "createBy",
             "UpdateTime", "FileDate", "WorkID", "DrawType", "NDTaskID", "DOCUMENTTYPEID", "File_FullPath", "FILE_PATH", "SPEC_NAME", "FileCountInPage",
             "is_delete", "BarCode", "PlotAffixID", "eViewAffixID", "ViewPic", "PropertyInfo", "Description", "RollBackFlag", "proj_id",
-            "CfType", "BIMAffixid", "SplitAffixID", "FileGuid", "LocalVersion", "ServerVersion", "LocalCatalogDir", "SaveFileFolder", "filepath", "XrefDataID", "CheckDataID" };
+            "CfType", "BIMAffixid", "SplitAffixID", "FileGuid", "LocalVersion", "ServerVersion", "LocalCatalogDir", "SaveFileFolder", "filepath", "XrefDataID", "CheckDataID",
+            "DWFormat", "PrjGuid" };
         static readonly string[] DataCols = FileCols.Concat(new[] { "_ERRORCOUNT", "ATTR_NAME", "ATTR_VALUE", "__DrawType", "__DrawRemark" }).ToArray();
         static readonly string[] VerCols = { "id", "UID_FILE", "FileID", "versionno", "VersionNo", "archversion", "affixid", "AffixID", "c_norName",
             "FileName", "FILENAME", "fileExt", "sys_filepath", "filehashId", "FileAbstract", "FileSize", "IsAdd", "svBackFlag", "FileStatus",
@@ -42,7 +43,7 @@ namespace FenraDexServer
             Api.On("GetFileData6", r => Api.Rows(Live().Where(f => Store.Same(f["proj_id"], r["prjguid"])
                 && PathOf(f).StartsWith((r["fullPathPrefix"] ?? "").Trim('\\'), StringComparison.OrdinalIgnoreCase)).Select(View), FileCols));
             Api.On("GetProcessFileDataSet", r => Api.Rows(Files.Where(f => (r.Flag("IncludeDeleted") || Store.Int(f["Status"]) == 1)
-                && Store.Same(f["proj_id"], r["PrjGuid"]) && Same(PathOf(f), r["FullPath"])).Select(View), new[] { "CatalogID", "FileID", "VersionNo", "FileAbstract" }));
+                && Store.Same(f["proj_id"], r["PrjGuid"]) && (Same(PathOf(f), r["FullPath"]) || InPath(PathOf(f), r["FullPath"]))).Select(View), new[] { "CatalogID", "FileID", "VersionNo", "FileAbstract" }));
             Api.On("getFileFullPath", r => { JObject f = Find(r["fileID"]); return f == null ? Api.Fail("文件不存在: " + r["fileID"]) : Api.Ok(PathOf(f)); });
             Api.On("CDBIMFileGetName", r => { JObject f = Find(r["File_id"]); return Api.Ok(f == null ? null : f["FileName"]); });
             Api.On("CDBIMFileGetIDByFullName", r =>
@@ -119,6 +120,9 @@ namespace FenraDexServer
 
         static bool Same(string a, string b) { return string.Equals((a ?? "").Trim('\\'), (b ?? "").Trim('\\'), StringComparison.OrdinalIgnoreCase); }
 
+        /// <summary>A local full path (the client sends one unless its second character is '\') ending in the file's project path.</summary>
+        static bool InPath(string path, string full) { return (full ?? "").EndsWith("\\" + path, StringComparison.OrdinalIgnoreCase); }
+
         static bool Locked(JObject f) { string u = Store.Str(f["LockUser"]); return !string.IsNullOrEmpty(u) && u != "0"; }
 
         /// <summary>The file's path below the project: its catalog's path and its name.</summary>
@@ -153,11 +157,12 @@ namespace FenraDexServer
                 ["NDTaskID"] = "", ["DOCUMENTTYPEID"] = "", ["File_FullPath"] = path, ["FILE_PATH"] = path, ["SPEC_NAME"] = "", ["FileCountInPage"] = 1,
                 ["is_delete"] = Store.Int(f["Status"]) == 1 ? 0 : 1, ["BarCode"] = Store.Str(f["BarCode"]) ?? "", ["PlotAffixID"] = Store.Str(f["PlotAffixID"]) ?? "",
                 ["eViewAffixID"] = Store.Str(f["eViewAffixID"]) ?? "", ["ViewPic"] = Store.Str(f["ViewPic"]) ?? "", ["PropertyInfo"] = Store.Str(f["PropertyInfo"]) ?? "",
-                ["Description"] = Store.Str(f["Description"]) ?? "", ["RollBackFlag"] = Store.Int(f["RollBackFlag"]), ["proj_id"] = Store.Str(f["proj_id"]),
+                ["Description"] = Store.Str(f["Description"]) ?? "", ["RollBackFlag"] = Store.Int(f["RollBackFlag"]), ["proj_id"] = Store.Str(f["proj_id"]), ["PrjGuid"] = Store.Str(f["proj_id"]),
                 ["CfType"] = Store.Str(f["FileType"]) ?? "", ["BIMAffixid"] = "", ["SplitAffixID"] = "",
                 ["FileGuid"] = id, ["LocalVersion"] = ver, ["ServerVersion"] = ver, ["LocalCatalogDir"] = user, ["SaveFileFolder"] = path,
                 ["filepath"] = path, ["XrefDataID"] = f["XrefDataID"], ["CheckDataID"] = f["CheckDataID"],
-                ["_ERRORCOUNT"] = 0, ["ATTR_NAME"] = "", ["ATTR_VALUE"] = "", ["__DrawType"] = Store.Str(f["DrawType"]) ?? "", ["__DrawRemark"] = ""
+                ["_ERRORCOUNT"] = 0, ["ATTR_NAME"] = "", ["ATTR_VALUE"] = "", ["__DrawType"] = Store.Str(f["DrawType"]) ?? "", ["__DrawRemark"] = "",
+                ["DWFormat"] = name != null && name.EndsWith(".pdf", StringComparison.OrdinalIgnoreCase) ? "0" : ""
             };
             return v;
         }
@@ -233,17 +238,17 @@ namespace FenraDexServer
             return Api.Ok(1);
         }
 
-        /// <summary>Writes the sent columns into the file row named by fileid (or File_id): lock, unlock, delete (Status 0), new version.</summary>
+        /// <summary>Writes the sent columns into the file row named by fileid (or File_id; ToFileID: a copy linked to its From* file): lock, unlock, delete (Status 0), new version.</summary>
         static Reply Update(Req r)
         {
             if (r.Dt == null) return Api.Fail("UpdateFileInfo 缺少参数");
-            string id = r.Get("fileid", "File_id");
+            string id = r.Get("fileid", "File_id", "ToFileID");
             JObject f = id == null ? null : Files.Find("ID", id);
             if (f == null) return Api.Fail("文件不存在: " + id);
             foreach (JProperty p in r.Dt.Properties())
             {
                 string col = p.Name.TrimStart('@');
-                if (string.Equals(col, "fileid", StringComparison.OrdinalIgnoreCase) || string.Equals(col, "File_id", StringComparison.OrdinalIgnoreCase)) continue;
+                if (string.Equals(col, "fileid", StringComparison.OrdinalIgnoreCase) || string.Equals(col, "File_id", StringComparison.OrdinalIgnoreCase) || col == "ToFileID") continue;
                 // The importer's lock (SetImportFileLocker) names the lock user "locker".
                 if (string.Equals(col, "locker", StringComparison.OrdinalIgnoreCase)) col = "LockUser";
                 Files.Set(f, col, p.Value);

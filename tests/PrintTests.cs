@@ -1,0 +1,345 @@
+extern alias plugin;
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Windows;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
+using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+using FrmDownloadPlotFiles = plugin::SYNEVAN.FenraDex.Forms.FrmDownloadPlotFiles;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// The printing and plot-area jobs (issue #22, jobs G1–G7), each run as its menu row runs it through ProjectMenu.ExecuteCmd
+    /// on the design tree's node, against files that the test puts on the server.
+    /// </summary>
+    [Collection("host")]
+    public class PrintTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        private readonly HostFixture host;
+        private string token, prjDir;
+        private PaletteSet palette;
+        private TreeView tree;
+
+        public PrintTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        /// <summary>下载打印文件 (DownloadPlotPrintFiles): only the catalog's print files are listed; without a folder the dialog asks for one; with one they land there.</summary>
+        [Fact]
+        public void DownloadPlotPrintFilesCopiesTheCatalogsPrintFilesToTheChosenFolder()
+        {
+            string tag = Start();
+            AddFile(2, "JZ-" + tag + ".pdf", Encoding.UTF8.GetBytes("%PDF " + tag));
+            AddFile(2, "JZ-" + tag + ".dwg", Drawing("JZ"));
+            TreeNode catalog = Catalogs(1, 2);
+            string folder = Path.Combine(Path.GetTempPath(), "plot-" + tag);
+            Directory.CreateDirectory(folder);
+            var frm = (FrmDownloadPlotFiles)Open("下载打印文件", "DownloadPlotPrintFiles", catalog, f => f is FrmDownloadPlotFiles);
+            try
+            {
+                var files = (TreeView)Field(frm, "treeViewFile");
+                string[] paths = host.OnUi(() => Flatten(files.Nodes).Where(n => n.Checked && n.Nodes.Count == 0).Select(n => n.Text).ToArray());
+                Assert.Contains("JZ-" + tag + ".pdf", paths);
+                Assert.DoesNotContain("JZ-" + tag + ".dwg", paths);
+                host.Post(() => ((Button)Field(frm, "btnOK")).PerformClick());
+                Assert.Equal("请选择下载目录！", host.CloseMessageBox());
+                host.Post(() => { ((TextBox)Field(frm, "txtPath")).Text = folder; ((Button)Field(frm, "btnOK")).PerformClick(); });
+                Assert.Equal("下载打印文件已完成！", host.CloseMessageBox());
+                Assert.Equal("%PDF " + tag, File.ReadAllText(Path.Combine(folder, "JZ-" + tag + ".pdf")));
+                Assert.False(File.Exists(Path.Combine(folder, "JZ-" + tag + ".dwg")));
+            }
+            finally
+            {
+                Close(frm);
+                Finish();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>合并图纸 (MergeDrawings) on a drawing: without a ticked drawing the window asks for one; with one it is merged into the drawing, downloaded first.</summary>
+        [Fact]
+        public void MergeDrawingsMergesTheTickedDrawingIntoTheSelectedOne()
+        {
+            string tag = Start();
+            AddFile(2, "A-" + tag + ".dwg", Drawing("A-" + tag));
+            AddFile(2, "B-" + tag + ".dwg", Drawing("B-" + tag));
+            TreeNode catalog = WithFiles(Catalogs(1, 2));
+            TreeNode a = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "A-" + tag + ".dwg"));
+            var frm = Open("合并图纸", "MergeDrawings", a, f => f.GetType().Name == "FrmMergeDrawings");
+            try
+            {
+                var files = (CheckedListBox)Field(frm, "clbFiles");
+                host.Post(() => ((Button)Field(frm, "btnOK")).PerformClick());
+                Assert.Equal("请勾选要合并的图纸！", host.CloseMessageBox());
+                host.Post(() => { files.SetItemChecked(files.Items.IndexOf("B-" + tag + ".dwg"), true); ((Button)Field(frm, "btnOK")).PerformClick(); });
+                // Merged (the message tells so); the save stops at the host's registry key (README).
+                Assert.Equal("合并图纸已完成！", host.CloseMessageBox());
+                Assert.True(File.Exists(host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(a))));
+            }
+            finally
+            {
+                Close(frm);
+                Finish();
+            }
+        }
+
+        /// <summary>作废 (DeletePlotFile): refused on a PDF; on a drawing, without a reason the window asks for one; with one the server's row
+        /// carries the deleted draw type and the reason and the drawing is renamed with the void suffix, on the server and locally.</summary>
+        [Fact]
+        public void DeletePlotFileVoidsTheDrawingOnTheServerAndRenamesIt()
+        {
+            string tag = Start();
+            AddFile(2, "D-" + tag + ".pdf", Encoding.UTF8.GetBytes("%PDF"));
+            int id = AddFile(2, "D-" + tag + ".dwg", Drawing("D"));
+            TreeNode catalog = WithFiles(Catalogs(1, 2));
+            Func<string, TreeNode> file = name => host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == name));
+            host.Post(() => Execute("作废", "DeletePlotFile", file("D-" + tag + ".pdf")));
+            Assert.Equal("PDF文件不允许作废。", host.CloseMessageBox());
+            string local = host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(file("D-" + tag + ".dwg")));
+            Directory.CreateDirectory(Path.GetDirectoryName(local));
+            File.WriteAllBytes(local, Drawing("D"));
+            Form frm = Open("作废", "DeletePlotFile", file("D-" + tag + ".dwg"), f => f.GetType().Name == "FrmDeletePlotFile");
+            try
+            {
+                host.Post(() => ((Button)Field(frm, "btnOK")).PerformClick());
+                Assert.Equal("没有输入作废原因！", host.CloseMessageBox());
+                host.Post(() => { ((TextBox)Field(frm, "txtRemark")).Text = "方案取消"; ((Button)Field(frm, "btnOK")).PerformClick(); });
+                Assert.Equal("作废已完成！", host.CloseMessageBox());
+                JObject row = Row(id);
+                Assert.Equal("D-" + tag + "-作废.dwg", (string)row["FileName"]);
+                Assert.Equal(new[] { "2", "方案取消" }, new[] { (string)row["draw_type"], (string)row["draw_remark"] });
+                Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(local), "D-" + tag + "-作废.dwg")));
+                Assert.False(File.Exists(local));
+            }
+            finally
+            {
+                Close(frm);
+                Finish();
+            }
+        }
+
+        /// <summary>生成修改稿 (CreateModifiedDwg) on a drawing: without a drawing name the window asks for one; with one, a copy under the
+        /// server's next modified name is uploaded beside it, its row linked to the drawing with the modified draw type and the name.</summary>
+        [Fact]
+        public void CreateModifiedDwgUploadsALinkedModifiedCopy()
+        {
+            string tag = Start();
+            int id = AddFile(2202, "M-" + tag + ".dwg", Drawing("M-" + tag));
+            Catalogs(1, 2);
+            TreeNode catalog = WithFiles(Catalogs(2201, 2202));
+            TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "M-" + tag + ".dwg"));
+            Form frm = Open("生成修改稿", "CreateModifiedDwg", node, f => f.GetType().Name == "FrmCreateModifiedDwg");
+            try
+            {
+                host.Post(() => ((Button)Field(frm, "btnOk")).PerformClick());
+                Assert.Equal("没有输入图纸名称！", host.CloseMessageBox());
+                host.Post(() => { ((TextBox)Field(frm, "txtDrawingType")).Text = "改了轴网"; ((Button)Field(frm, "btnOk")).PerformClick(); });
+                Assert.Equal("生成修改稿已完成！", host.CloseMessageBox());
+                JObject copy = Rows().Single(f => (string)f["FileName"] == "M-" + tag + "-修改1.dwg");
+                // Its catalog: not 设计工作区\建筑 under Mono (README).
+                Assert.Equal(new[] { id.ToString(), "1", "改了轴网" }, new[] { "FromFileID", "DrawType", "DrawRemark" }.Select(c => (string)copy[c]));
+                // The copy's bytes go up through the background upload queue.
+                host.OnUi(() => { Queue.GetMethod("StartQueue").Invoke(null, null); return 0; });
+                string stored = Path.Combine(host.Server.DataDir, "files", (string)copy["AffixID"]);
+                HostFixture.WaitFor(() => File.Exists(stored), "the queued upload");
+                Assert.Contains("M-" + tag, Texts(stored));
+            }
+            finally
+            {
+                Close(frm);
+                host.OnUi(() =>
+                {
+                    var queued = (System.Data.DataTable)Queue.GetMethod("GetFileSet", Type.EmptyTypes).Invoke(null, null);
+                    foreach (System.Data.DataRow r in queued.Select("groupname LIKE '%生成修改稿'")) r.Delete();
+                    queued.AcceptChanges();
+                    Queue.GetMethod("SaveFileSet", Type.EmptyTypes).Invoke(null, null);
+                    return 0;
+                });
+                Finish();
+            }
+        }
+
+        /// <summary>Signs in, in the seed's project; returns a tag for unique names.</summary>
+        private string Start()
+        {
+            host.SignIn();
+            PlugIn("WebService").GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
+            token = host.Server.Login();
+            // The local folder chosen as FrmInitPrj sets it, outside the temp folders (files there are not uploaded; HOME may be one).
+            prjDir = Path.Combine(ServerFixture.RepoRoot, "bin", "FenraDex-Print-" + Guid.NewGuid().ToString("N"));
+            PlugIn("BIMConfig").GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { prjDir });
+            return Guid.NewGuid().ToString("N").Substring(0, 6);
+        }
+
+        /// <summary>Closes the job's window; a closed window that closed itself stays among the open forms under Mono until disposed (the next test looks for its own).</summary>
+        private void Close(Form frm)
+        {
+            host.OnUi(() => { frm.Close(); frm.Dispose(); return 0; });
+            Assert.Null(HostFixture.OpenForm(f => f == frm));
+        }
+
+        private void Finish()
+        {
+            host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); tree = null; return 0; });
+            Type config = PlugIn("BIMConfig");
+            ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
+            config.GetField("s_initPath", Any).SetValue(null, null);
+            if (Directory.Exists(prjDir)) Directory.Delete(prjDir, true);
+        }
+
+        /// <summary>The palette in the seed's project (opened at the first call), with the catalogs of the ids made as the design tree makes
+        /// them, the first a root, each under the one before; returns the last.</summary>
+        private TreeNode Catalogs(params int[] ids)
+        {
+            return host.OnUi(() =>
+            {
+                if (tree == null)
+                {
+                    tree = Palette.Tree(Palette.OpenInProject(out palette));
+                }
+                TreeNode parent = null;
+                foreach (int id in ids)
+                {
+                    TreeNode node = Palette.CatalogNode(BIMProjectPanel.Instance, id);
+                    (parent == null ? tree.Nodes : parent.Nodes).Add(node);
+                    parent = node;
+                }
+                tree.SelectedNode = parent;
+                return parent;
+            });
+        }
+
+        /// <summary>The catalog's files loaded under its node, as the tree's expand loads them.</summary>
+        private TreeNode WithFiles(TreeNode catalog)
+        {
+            return host.OnUi(() =>
+            {
+                typeof(BIMDesignPanel).GetMethods(Any).First(m => m.Name == "CreateChildCatalogTreeView" && m.GetParameters().Length == 5)
+                    .Invoke(BIMDesignPanel.Instance, new object[] { catalog, EventArgs.Empty, false, true, false });
+                return catalog;
+            });
+        }
+
+        /// <summary>A drawing, in the host's file format, holding one text.</summary>
+        private byte[] Drawing(string text)
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".dwg");
+            host.OnUi(() =>
+            {
+                using (var db = new Database(true, true))
+                {
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        var model = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
+                        var t = new DBText { TextString = text, Position = new Point3d(0, 0, 0) };
+                        model.AppendEntity(t);
+                        tr.AddNewlyCreatedDBObject(t, true);
+                        tr.Commit();
+                    }
+                    db.SaveAs(file, DwgVersion.Current);
+                }
+                return 0;
+            });
+            byte[] bytes = File.ReadAllBytes(file);
+            File.Delete(file);
+            return bytes;
+        }
+
+        /// <summary>The server's stored file rows (its table in the data folder).</summary>
+        private IEnumerable<JObject> Rows()
+        {
+            return ((JArray)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "files.json")))["rows"]).Cast<JObject>();
+        }
+
+        private JObject Row(int id)
+        {
+            return Rows().First(f => (int)f["ID"] == id);
+        }
+
+        private static void Execute(string caption, string tag, TreeNode node)
+        {
+            PlugIn("ProjectMenu").GetMethods(Any).First(m => m.Name == "ExecuteCmd" && m.GetParameters().Length == 5)
+                .Invoke(null, new object[] { new ToolStripMenuItem(caption), tag, tag, node, null });
+        }
+
+        /// <summary>The texts of a drawing file, as the host reads it.</summary>
+        private string[] Texts(string file)
+        {
+            return host.OnUi(() =>
+            {
+                using (var db = new Database(false, true))
+                {
+                    db.ReadDwgFile(file, FileShare.ReadWrite, true, null);
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        var model = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForRead);
+                        return model.Cast<ObjectId>().Select(i => tr.GetObject(i, OpenMode.ForRead)).OfType<DBText>().Select(t => t.TextString).ToArray();
+                    }
+                }
+            });
+        }
+
+        /// <summary>Runs the job as the tree's menu runs it and returns its window (a message box instead fails).</summary>
+        private Form Open(string caption, string tag, TreeNode node, Func<Form, bool> match)
+        {
+            host.Post(() => Execute(caption, tag, node));
+            Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
+            Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => match(f) && f.Visible), "the " + caption + " window");
+            Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+            return frm;
+        }
+
+        /// <summary>Puts a file with its content in a catalog on the server, as the plug-in's uploads do; returns its id.</summary>
+        private int AddFile(int catalog, string name, byte[] content)
+        {
+            string affixid = Guid.NewGuid().ToString();
+            using (var client = new WebClient())
+            {
+                client.Headers["m"] = "UploadFile";
+                client.Headers["affixid"] = affixid;
+                client.Headers["SrcFileName"] = name;
+                client.Headers["BIMToken"] = token;
+                Assert.Contains("\"Result\":true", Encoding.UTF8.GetString(client.UploadData(host.Server.BaseUrl + "/FileService.asmx", content)));
+            }
+            return (int)Call("FileService.asmx", "EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = catalog, ["@FileName"] = name, ["@ThumbAffixID"] = affixid });
+        }
+
+        /// <summary>A form post with the `datatable` row, as ParameterBuilder sends it; returns results.</summary>
+        private JToken Call(string service, string m, JObject row)
+        {
+            JObject reply = JObject.Parse(host.Server.Post(service, new NameValueCollection { { "m", m }, { "datatable", new JArray(row).ToString() }, { "BIMToken", token } }));
+            Assert.True((bool)reply["ok"], m + ": " + reply["message"]);
+            return reply["results"];
+        }
+
+        private static IEnumerable<TreeNode> Flatten(TreeNodeCollection nodes)
+        {
+            return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(Flatten(n.Nodes)));
+        }
+
+        private static Type Queue { get { return PlugIn("Forms.FrmUploadQueue"); } }
+
+        private static object Field(object o, string name)
+        {
+            return o.GetType().GetField(name, Any).GetValue(o);
+        }
+
+        private static Type PlugIn(string name)
+        {
+            return typeof(BIMDesignPanel).Assembly.GetType("SYNEVAN.FenraDex." + name, true);
+        }
+    }
+}

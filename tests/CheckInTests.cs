@@ -62,7 +62,7 @@ namespace FenraDex.Tests
 
                 // Opened from the tree (double click), a text added and the drawing saved in the host.
                 host.Post(() => typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", Any).Invoke(tree, new object[] { new TreeNodeMouseClickEventArgs(node, MouseButtons.Left, 2, 0, 0) }));
-                HostFixture.WaitFor(() => box() != null || host.OnUi(() => CadApplication.DocumentManager.MdiActiveDocument?.Name == Path.GetFullPath(local)), "the drawing open in the host");
+                HostFixture.WaitFor(() => box() != null || host.OnUi(() => CadApplication.DocumentManager.MdiActiveDocument?.Name == local), "the drawing open in the host");
                 Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
                 host.OnUi(() =>
                 {

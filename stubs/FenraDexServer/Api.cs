@@ -28,6 +28,7 @@ namespace FenraDexServer
             DataModelApi.Register();
             BaseVersionApi.Register();
             CheckApi.Register();
+            ECheckPointApi.Register();
             FormsApi.Register();
             BlockApi.Register();
         }

@@ -19,7 +19,7 @@ namespace FenraDexServer
             "File_State", "Status", "Locker", "LockUser", "IsLocked", "AppVerifying", "DataTag", "UserID", "USER_ID", "User_ID", "CreatedBy", "createBy",
             "UpdateTime", "FileDate", "WorkID", "DrawType", "NDTaskID", "DOCUMENTTYPEID", "File_FullPath", "FILE_PATH", "SPEC_NAME", "FileCountInPage",
             "is_delete", "BarCode", "PlotAffixID", "eViewAffixID", "ViewPic", "PropertyInfo", "Description", "RollBackFlag", "proj_id",
-            "CfType", "BIMAffixid", "SplitAffixID", "FileGuid", "LocalVersion", "ServerVersion", "LocalCatalogDir", "SaveFileFolder" };
+            "CfType", "BIMAffixid", "SplitAffixID", "FileGuid", "LocalVersion", "ServerVersion", "LocalCatalogDir", "SaveFileFolder", "file_id", "file_ver_no", "user_id" };
         static readonly string[] DataCols = FileCols.Concat(new[] { "_ERRORCOUNT", "ATTR_NAME", "ATTR_VALUE", "__DrawType", "__DrawRemark" }).ToArray();
         static readonly string[] VerCols = { "id", "UID_FILE", "FileID", "versionno", "VersionNo", "archversion", "affixid", "AffixID", "c_norName",
             "FileName", "FILENAME", "fileExt", "sys_filepath", "filehashId", "FileAbstract", "FileSize", "IsAdd", "svBackFlag", "FileStatus",
@@ -140,15 +140,17 @@ namespace FenraDexServer
             int id = Store.Int(f["ID"]), cat = Store.Int(f["CatalogID"]), ver = Store.Int(f["VersionNo"]);
             string name = Store.Str(f["FileName"]), affix = Store.Str(f["AffixID"]) ?? "", lockUser = Locked(f) ? Store.Str(f["LockUser"]) : "";
             string user = Store.Str(f["CreateUser"]) ?? "", path = PathOf(f);
+            // A checked-out file (File_State 1) is held by its locker, else by its creator.
+            string holder = lockUser.Length > 0 ? lockUser : user;
             JObject v = new JObject
             {
                 ["ID"] = id, ["FileID"] = id, ["File_ID"] = id, ["FILE_ID"] = id, ["CatalogID"] = cat, ["Catalog_ID"] = cat, ["CATALOG_ID"] = cat,
                 ["File_Name"] = name, ["FILE_NAME"] = name, ["FileName"] = name, ["FILENAME"] = name,
                 ["VersionNo"] = ver, ["VERSION_NO"] = ver, ["Vers"] = ver, ["archversion"] = ver, ["AFFIXID"] = affix, ["AffixID"] = affix,
                 ["FileAbstract"] = Store.Str(f["FileAbstract"]) ?? "", ["FileSize"] = Store.Str(f["FileSize"]) ?? "", ["FileType"] = Store.Str(f["FileType"]) ?? "",
-                ["File_State"] = 0, ["Status"] = Store.Int(f["Status"]), ["Locker"] = lockUser, ["LockUser"] = lockUser, ["IsLocked"] = lockUser.Length > 0 ? 1 : 0,
+                ["File_State"] = lockUser.Length > 0 ? 1 : 0, ["Status"] = Store.Int(f["Status"]), ["Locker"] = lockUser, ["LockUser"] = lockUser, ["IsLocked"] = lockUser.Length > 0 ? 1 : 0,
                 ["AppVerifying"] = Store.Str(f["AppVerifying"]) ?? "0", ["DataTag"] = Store.Str(f["DataTag"]) ?? "",
-                ["UserID"] = user, ["USER_ID"] = user, ["User_ID"] = user, ["CreatedBy"] = user, ["createBy"] = user,
+                ["UserID"] = user, ["USER_ID"] = user, ["User_ID"] = holder, ["CreatedBy"] = user, ["createBy"] = user,
                 ["UpdateTime"] = f["UpdateTime"], ["FileDate"] = f["UpdateTime"], ["WorkID"] = id, ["DrawType"] = Store.Str(f["DrawType"]) ?? "",
                 ["NDTaskID"] = "", ["DOCUMENTTYPEID"] = "", ["File_FullPath"] = path, ["FILE_PATH"] = path, ["SPEC_NAME"] = "", ["FileCountInPage"] = 1,
                 ["is_delete"] = Store.Int(f["Status"]) == 1 ? 0 : 1, ["BarCode"] = Store.Str(f["BarCode"]) ?? "", ["PlotAffixID"] = Store.Str(f["PlotAffixID"]) ?? "",
@@ -156,6 +158,7 @@ namespace FenraDexServer
                 ["Description"] = Store.Str(f["Description"]) ?? "", ["RollBackFlag"] = Store.Int(f["RollBackFlag"]), ["proj_id"] = Store.Str(f["proj_id"]),
                 ["CfType"] = Store.Str(f["FileType"]) ?? "", ["BIMAffixid"] = "", ["SplitAffixID"] = "",
                 ["FileGuid"] = id, ["LocalVersion"] = ver, ["ServerVersion"] = ver, ["LocalCatalogDir"] = user, ["SaveFileFolder"] = path,
+                ["file_id"] = id, ["file_ver_no"] = ver, ["user_id"] = holder,
                 ["_ERRORCOUNT"] = 0, ["ATTR_NAME"] = "", ["ATTR_VALUE"] = "", ["__DrawType"] = Store.Str(f["DrawType"]) ?? "", ["__DrawRemark"] = ""
             };
             return v;

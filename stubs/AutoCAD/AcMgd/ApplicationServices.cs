@@ -171,7 +171,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
                 throw new Runtime.Exception(Runtime.ErrorStatus.NotOpenForWrite, "drawing is read-only");
             string target = fileName ?? Name;
             Database.SaveAs(target, DwgVersion.Current);
-            Name = Database.Filename;
+            if (fileName != null) Name = Database.Filename;
             m_modified = false;
             Application.DocumentManager.OnChanged();
         }
@@ -215,11 +215,11 @@ namespace Autodesk.AutoCAD.ApplicationServices
             if (h != null) h(this, EventArgs.Empty);
         }
 
-        /// <summary>Opens a drawing file (one already open is activated).</summary>
+        /// <summary>Opens a drawing file (one already open is activated); a full path keeps the form it was given in, as its name.</summary>
         internal Document Open(string fileName, bool readOnly)
         {
-            string full = Path.GetFullPath(fileName);
-            var open = m_docs.FirstOrDefault(d => string.Equals(d.Name, full, StringComparison.OrdinalIgnoreCase));
+            string full = Path.IsPathRooted(fileName) ? fileName : Path.GetFullPath(fileName);
+            var open = m_docs.FirstOrDefault(d => string.Equals(Path.GetFullPath(d.Name), Path.GetFullPath(full), StringComparison.OrdinalIgnoreCase));
             if (open != null) { MdiActiveDocument = open; return open; }
             var db = new Database(false, false);
             db.ReadDwgFile(full, FileShare.ReadWrite, true, null);

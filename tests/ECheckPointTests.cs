@@ -1,0 +1,199 @@
+extern alias plugin;
+using System;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.ApplicationServices;
+using Autodesk.AutoCAD.DatabaseServices;
+using CadApplication = Autodesk.AutoCAD.ApplicationServices.Application;
+using Autodesk.AutoCAD.Windows;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
+using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// Review points (校审点) on a drawing of another designer (张伟) that the reviewer holds locked in the work area:
+    /// adding one (AddECheckPoint), removing the review layers (RemoveEChecks2) and the drawing's check list (ViewDwgCheckList).
+    /// </summary>
+    [Collection("host")]
+    public class ECheckPointTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        private readonly HostFixture host;
+        private readonly Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
+
+        public ECheckPointTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        [Fact]
+        public void ReviewPointsAreAddedUpToTheHiddenVersionRemovedAndListed()
+        {
+            Type ws = PlugIn("WebService"), config = PlugIn("BIMConfig");
+            host.SignIn();
+            ws.GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
+            string prjDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "FenraDex-ECheck-" + Guid.NewGuid().ToString("N"));
+            config.GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { prjDir });
+            string token = host.Server.Login(), name = "EC-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".dwg", seed = Path.Combine(Path.GetTempPath(), name);
+            host.OnUi(() => { using (var db = new Database(true, true)) db.SaveAs(seed, DwgVersion.Current); return 0; });
+            int fileID = (int)Call(token, "EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 1, ["@FileName"] = name, ["@CreateUser"] = "10002", ["@ThumbAffixID"] = Upload(token, name, File.ReadAllBytes(seed)) });
+            PaletteSet palette = null;
+            BIMProjectPanel projects = null;
+            TreeNode node = null;
+            host.OnUi(() =>
+            {
+                projects = Palette.OpenInProject(out palette);
+                var root = Palette.CatalogNode(projects, 1);
+                Palette.Tree(projects).Nodes.Add(root);
+                typeof(BIMDesignPanel).GetMethods(Any).First(m => m.Name == "CreateChildCatalogTreeView" && m.GetParameters().Length == 5)
+                    .Invoke(projects.DesignPanel, new object[] { root, EventArgs.Empty, false, true, false });
+                node = root.Nodes.Cast<TreeNode>().First(n => n.Text == name);
+                return 0;
+            });
+            string local = host.OnUi(() => projects.DesignPanel.GetFilePath(node));
+            try
+            {
+                // 锁定: the drawing downloaded and held by the reviewer.
+                Run("锁定", "LockFile", node);
+                host.OnUi(() => { HostFixture.WaitFor(box, "the lock question").Controls.OfType<Button>().First(b => b.Text.Contains("Yes")).PerformClick(); return 0; });
+                HostFixture.WaitFor(() => box() != null || File.Exists(local) && host.Server.Post("FileService.asmx", new NameValueCollection { { "m", "GetFileLockInfo" }, { "fileid", fileID.ToString() }, { "BIMToken", token } }).Contains("10001"), "the lock and the download");
+                Assert.True(box() == null, box() == null ? null : Message());
+
+                // 查看CAD图纸校验 (ViewDwgCheckList): none yet; then a point stored as the add step stores it, listed in the window.
+                Run("查看CAD图纸校验", "ViewDwgCheckList", node);
+                Assert.Equal("指定的图纸没有校验信息！", Message());
+                host.OnUi(() => PlugIn("CheckService").GetMethod("AddECheckPoint", Any).Invoke(null, new object[] { null, 1, "尺寸标注缺失", 1, 2, fileID, 1, "管理员_ECheck_1", name, null, null, null, "{}", null, -1 }));
+                Run("查看CAD图纸校验", "ViewDwgCheckList", node);
+                Form list = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmDwgCheckList"), "the check list");
+                Assert.True(box() == null, box() == null ? null : Message());
+                var grid = (DataGridView)list.GetType().GetField("dgvCheckList", Any).GetValue(list);
+                Assert.Equal("尺寸标注缺失", host.OnUi(() => grid.Rows[0].Cells["text"].Value.ToString()));
+                Assert.Equal("管理员", host.OnUi(() => grid.Rows[0].Cells["Check_UserName"].Value.ToString()));
+                host.OnUi(() => { list.Close(); return 0; });
+
+                // 删除校审点 (RemoveEChecks2) on the drawing open in the host: nothing to remove yet; then with a review layer (made as the
+                // add step makes it), asked and answered; the layers stay, as their deletion asks for the CAD version (CheckIsInTangent).
+                Open(local);
+                Run("删除校审点", "RemoveEChecks2", node);
+                Assert.Equal("当前文件未发现检测点，无需删除！", Message());
+                host.OnUi(() => PlugIn("CADExt.ECheckPoint").GetMethod("CheckAndCreateLayer").Invoke(null, new object[] { local, "管理员_ECheck", true }));
+                Assert.Contains("管理员_ECheck", Layers());
+                Run("删除校审点", "RemoveEChecks2", node);
+                Click(HostFixture.WaitFor(box, "the remove question"), "OK");
+                Assert.Equal("校核点已删除！", Message());
+
+                // 发起校审 on it once its designer 张伟 holds it: a rectangle and the text point picked, the review layer made; the job stops where the CAD version is cut
+                // at a hidden separator (the font folders' registry key, CadUtility.12.cs:403).
+                host.OnUi(() => PlugIn("DataUtility").GetMethod("UpdateToLock", Any, null, new[] { typeof(int), typeof(string) }, null).Invoke(null, new object[] { fileID, "10002" }));
+                Run("发起校审", "AddECheckPoint", node);
+                Answer("0,0");
+                Answer("100,50");
+                Answer("120,60");
+                Assert.StartsWith("规划指标检查出错。", Message());
+            }
+            finally
+            {
+                host.OnUi(() =>
+                {
+                    HostFixture.OpenForm(f => f.GetType().Name == "FrmDwgCheckList")?.Close();
+                    BIMProjectPanel.Close();
+                    palette?.Dispose();
+                    return 0;
+                });
+                ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
+                config.GetField("s_initPath", Any).SetValue(null, null);
+                if (Directory.Exists(prjDir)) Directory.Delete(prjDir, true);
+            }
+        }
+
+        private void Open(string file)
+        {
+            host.OnUi(() => PlugIn("CADExt.CadUtility").GetMethod("OpenDocument", new[] { typeof(string) }).Invoke(null, new object[] { file }));
+        }
+
+        /// <summary>The layers of the active drawing.</summary>
+        private string[] Layers()
+        {
+            return host.OnUi(() =>
+            {
+                Database db = CadApplication.DocumentManager.MdiActiveDocument.Database;
+                using (Transaction tr = db.TransactionManager.StartTransaction())
+                {
+                    return ((LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForRead)).Cast<ObjectId>().Select(id => (LayerTableRecord)tr.GetObject(id, OpenMode.ForRead))
+                        .Where(l => !l.IsErased).Select(l => l.Name).ToArray();
+                }
+            });
+        }
+
+        /// <summary>Closes the next message box and returns its text (read without waiting on the host's thread).</summary>
+        private string Message()
+        {
+            Form b = HostFixture.WaitFor(box, "a message box");
+            string text = (string)b.GetType().GetField("msgbox_text", Any).GetValue(b);
+            host.Post(b.Close);
+            HostFixture.WaitFor(() => box() != b, "the message box closed");
+            return text;
+        }
+
+        private void Click(Form question, string button)
+        {
+            host.Post(() => question.Controls.OfType<Button>().First(b => b.Text.Contains(button)).PerformClick());
+            HostFixture.WaitFor(() => box() != question, "the question answered");
+        }
+
+        /// <summary>Types the answer to the host's next prompt.</summary>
+        private void Answer(string text)
+        {
+            Form main = host.MainForm;
+            Func<bool> waiting = () => host.OnUi(() => (bool)main.GetType().GetField("m_promptActive", Any).GetValue(main) && !(bool)main.GetType().GetField("m_answered", Any).GetValue(main));
+            HostFixture.WaitFor(() => waiting() || box() != null, "the prompt for " + text + "; the host wrote: " + host.Output);
+            Assert.True(box() == null, box() == null ? null : Message());
+            host.OnUi(() =>
+            {
+                var input = (TextBox)main.GetType().GetField("m_input", Any).GetValue(main);
+                input.Text = text;
+                main.GetType().GetMethod("Input_KeyDown", Any).Invoke(main, new object[] { input, new KeyEventArgs(Keys.Enter) });
+                return 0;
+            });
+        }
+
+        private void Run(string text, string tag, TreeNode node)
+        {
+            host.Post(() => PlugIn("ProjectMenu").GetMethods(Any).First(m => m.Name == "ExecuteCmd" && m.GetParameters().Length == 5)
+                .Invoke(null, new object[] { new ToolStripMenuItem(text), tag, tag, node, null }));
+        }
+
+        private JToken Call(string token, string m, JObject row)
+        {
+            JObject reply = JObject.Parse(host.Server.Post("FileService.asmx", new NameValueCollection { { "m", m }, { "datatable", new JArray(row).ToString() }, { "BIMToken", token } }));
+            Assert.True((bool)reply["ok"], m + ": " + reply["message"]);
+            return reply["results"];
+        }
+
+        private string Upload(string token, string name, byte[] content)
+        {
+            string affixid = Guid.NewGuid().ToString();
+            using (var client = new WebClient())
+            {
+                client.Headers["m"] = "UploadFile";
+                client.Headers["affixid"] = affixid;
+                client.Headers["SrcFileName"] = name;
+                client.Headers["BIMToken"] = token;
+                client.UploadData(host.Server.BaseUrl + "/FileService.asmx", content);
+            }
+            return affixid;
+        }
+
+        private static Type PlugIn(string name)
+        {
+            return typeof(BIMDesignPanel).Assembly.GetType("SYNEVAN.FenraDex." + name, true);
+        }
+    }
+}

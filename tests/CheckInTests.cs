@@ -156,7 +156,7 @@ namespace FenraDex.Tests
                 }
                 return 0;
             });
-            fileID = (int)Call("EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 1, ["@FileName"] = name, ["@ThumbAffixID"] = Upload(name, File.ReadAllBytes(seed)) });
+            fileID = (int)host.Server.Call(token, "EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 1, ["@FileName"] = name, ["@ThumbAffixID"] = host.Server.Upload(token, name, File.ReadAllBytes(seed)) });
 
             // The palette and upload queue as ShowBimPanel joins them; the root 设计工作区 from its server row, refreshed as ReflashCatalog does.
             host.OnUi(() =>
@@ -240,29 +240,6 @@ namespace FenraDex.Tests
             foreach (var p in ((JObject)rows[0]).Properties()) table.Columns.Add(p.Name);
             table.Rows.Add(((JObject)rows[0]).Properties().Select(p => (object)p.Value.ToString()).ToArray());
             return table.Rows[0];
-        }
-
-        /// <summary>A form post to the file service with the `datatable` row, as ParameterBuilder sends it; returns results.</summary>
-        private JToken Call(string m, JObject row)
-        {
-            JObject reply = JObject.Parse(host.Server.Post("FileService.asmx", new NameValueCollection { { "m", m }, { "datatable", new JArray(row).ToString() }, { "BIMToken", token } }));
-            Assert.True((bool)reply["ok"], m + ": " + reply["message"]);
-            return reply["results"];
-        }
-
-        /// <summary>Stores bytes as the plug-in's upload does (header m=UploadFile) and returns their affixid.</summary>
-        private string Upload(string name, byte[] content)
-        {
-            string affixid = Guid.NewGuid().ToString();
-            using (var client = new WebClient())
-            {
-                client.Headers["m"] = "UploadFile";
-                client.Headers["affixid"] = affixid;
-                client.Headers["SrcFileName"] = name;
-                client.Headers["BIMToken"] = token;
-                Assert.Contains("\"Result\":true", System.Text.Encoding.UTF8.GetString(client.UploadData(host.Server.BaseUrl + "/FileService.asmx", content)));
-            }
-            return affixid;
         }
 
         private static Type PlugIn(string name)

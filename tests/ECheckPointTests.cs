@@ -43,7 +43,7 @@ namespace FenraDex.Tests
             config.GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { prjDir });
             string token = host.Server.Login(), name = "EC-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".dwg", seed = Path.Combine(Path.GetTempPath(), name);
             host.OnUi(() => { using (var db = new Database(true, true)) db.SaveAs(seed, DwgVersion.Current); return 0; });
-            int fileID = (int)Call(token, "EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 1, ["@FileName"] = name, ["@CreateUser"] = "10002", ["@ThumbAffixID"] = Upload(token, name, File.ReadAllBytes(seed)) });
+            int fileID = (int)host.Server.Call(token, "EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 1, ["@FileName"] = name, ["@CreateUser"] = "10002", ["@ThumbAffixID"] = host.Server.Upload(token, name, File.ReadAllBytes(seed)) });
             PaletteSet palette = null;
             BIMProjectPanel projects = null;
             TreeNode node = null;
@@ -168,27 +168,6 @@ namespace FenraDex.Tests
         {
             host.Post(() => PlugIn("ProjectMenu").GetMethods(Any).First(m => m.Name == "ExecuteCmd" && m.GetParameters().Length == 5)
                 .Invoke(null, new object[] { new ToolStripMenuItem(text), tag, tag, node, null }));
-        }
-
-        private JToken Call(string token, string m, JObject row)
-        {
-            JObject reply = JObject.Parse(host.Server.Post("FileService.asmx", new NameValueCollection { { "m", m }, { "datatable", new JArray(row).ToString() }, { "BIMToken", token } }));
-            Assert.True((bool)reply["ok"], m + ": " + reply["message"]);
-            return reply["results"];
-        }
-
-        private string Upload(string token, string name, byte[] content)
-        {
-            string affixid = Guid.NewGuid().ToString();
-            using (var client = new WebClient())
-            {
-                client.Headers["m"] = "UploadFile";
-                client.Headers["affixid"] = affixid;
-                client.Headers["SrcFileName"] = name;
-                client.Headers["BIMToken"] = token;
-                client.UploadData(host.Server.BaseUrl + "/FileService.asmx", content);
-            }
-            return affixid;
         }
 
         private static Type PlugIn(string name)

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Net;
 using System.Reflection;
 using System.Windows.Forms;
@@ -37,10 +38,10 @@ namespace FenraDex.Tests
             host.SignIn();
             token = host.Server.Login();
             string name = "H-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".dwg";
-            int fileID = (int)Call("EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 1, ["@FileName"] = name, ["@ThumbAffixID"] = Upload(name, "v0") });
-            Call("UpdateFileInfo", new JObject { ["Description"] = "首次上传", ["fileid"] = fileID });
-            Call("SaveVersionFromCadFile", new JObject { ["fileid"] = fileID });
-            Call("UpdateFileInfo", new JObject { ["AffixID"] = Upload(name, "v1"), ["VersionNo"] = 1, ["Description"] = "修改了图框", ["fileid"] = fileID });
+            int fileID = (int)host.Server.Call(token, "EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 1, ["@FileName"] = name, ["@ThumbAffixID"] = host.Server.Upload(token, name, Encoding.UTF8.GetBytes("v0")) });
+            host.Server.Call(token, "UpdateFileInfo", new JObject { ["Description"] = "首次上传", ["fileid"] = fileID });
+            host.Server.Call(token, "SaveVersionFromCadFile", new JObject { ["fileid"] = fileID });
+            host.Server.Call(token, "UpdateFileInfo", new JObject { ["AffixID"] = host.Server.Upload(token, name, Encoding.UTF8.GetBytes("v1")), ["VersionNo"] = 1, ["Description"] = "修改了图框", ["fileid"] = fileID });
 
             // As ViewHistoryVersion opens it; a failed query shows a message box instead of rows.
             host.Post(() => BIMHelper.ShowFileHistory(fileID, Path.GetTempPath(), "查看历史版本"));
@@ -68,29 +69,6 @@ namespace FenraDex.Tests
             {
                 host.OnUi(() => { frm.Close(); return 0; });
             }
-        }
-
-        /// <summary>A form post to the file service with the `datatable` row, as ParameterBuilder sends it; returns results.</summary>
-        private JToken Call(string m, JObject row)
-        {
-            JObject reply = JObject.Parse(host.Server.Post("FileService.asmx", new NameValueCollection { { "m", m }, { "datatable", new JArray(row).ToString() }, { "BIMToken", token } }));
-            Assert.True((bool)reply["ok"], m + ": " + reply["message"]);
-            return reply["results"];
-        }
-
-        /// <summary>Stores bytes as the plug-in's upload does (header m=UploadFile) and returns their affixid.</summary>
-        private string Upload(string name, string content)
-        {
-            string affixid = Guid.NewGuid().ToString();
-            using (var client = new WebClient())
-            {
-                client.Headers["m"] = "UploadFile";
-                client.Headers["affixid"] = affixid;
-                client.Headers["SrcFileName"] = name;
-                client.Headers["BIMToken"] = token;
-                Assert.Contains("\"Result\":true", client.UploadString(host.Server.BaseUrl + "/FileService.asmx", content));
-            }
-            return affixid;
         }
 
         private string[] Column(DataGridView grid, string header)

@@ -84,6 +84,8 @@ namespace FenraDex.Tests
                 client.UploadFile(server.BaseUrl + "/FileService.asmx", source);
             }
             BrowserTests.StartCef();
+            // Mono's save dialog opens in its last folder, else on the desktop, and stops at a message box where that is missing.
+            Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory));
             // The save dialog that DownloadHandler asks for is modal: a timer in its loop answers it with the path.
             System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 100 };
             answer.Tick += delegate

@@ -35,6 +35,7 @@ namespace FenraDexServer
             SheetApi.Register();
             ProjectApi.Register();
             SessionApi.Register();
+            WorkflowApi.Register();
         }
 
         public static Reply Dispatch(Req r)

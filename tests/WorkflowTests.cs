@@ -1,0 +1,141 @@
+extern alias plugin;
+using System;
+using System.Collections.Specialized;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.Windows;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
+using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+using FrmViewWorkflow = plugin::SYNEVAN.FenraDex.Forms.FrmViewWorkflow;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// Workflow jobs: starting a catalog / collaboration / check flow (up to the flow service, whose address and method names are
+    /// hidden strings), a drawing's workflow tasks (ViewWorkflow) and the replacement of a drawing in a running check flow.
+    /// </summary>
+    [Collection("host")]
+    public class WorkflowTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        private readonly HostFixture host;
+
+        public WorkflowTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        [Fact]
+        public void FlowsWithoutSettingsAreRefusedAndTheCollaborationFlowCreatesItsDataBeforeTheFlowService()
+        {
+            host.SignIn();
+            PlugIn("WebService").GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
+            PaletteSet palette = null;
+            TreeNode root = null;
+            host.OnUi(() =>
+            {
+                BIMProjectPanel projects = Palette.OpenInProject(out palette);
+                root = Palette.CatalogNode(projects, 1);
+                Palette.Tree(projects).Nodes.Add(root);
+                return 0;
+            });
+            string wfdata = Path.Combine(host.Server.DataDir, "wfdata.json");
+            Func<int> entities = () => File.Exists(wfdata) ? ((JArray)JObject.Parse(File.ReadAllText(wfdata))["rows"]).Count : 0;
+            // The CAD menu's row of the command (CadApp.ExecuteMenuCommand sets it), whose CommandID names the flow setting.
+            FieldInfo navRow = PlugIn("CADExt.CadApp").GetField("s_CurrentNavRow", Any);
+            try
+            {
+                // No flow set for the catalog, for a menu without a row, for a check menu.
+                Run("发起流程", "CreateWfInstance", root);
+                Assert.Equal("未找到目录对应的流程", host.CloseMessageBox());
+                Run("发起协同提资", "CreateCoopFileFlow", root);
+                Assert.Equal("未配置工作流程", host.CloseMessageBox());
+                Run("发起校审", "CreateCheckFileFlow", root);
+                Assert.Equal("未配置校审流程", host.CloseMessageBox());
+
+                // The menu wf-coop's collaboration flow: its data entity is made on the server, then the flow service is asked.
+                int before = entities();
+                var menus = new DataTable();
+                menus.Columns.Add("CommandID");
+                menus.Rows.Add("wf-coop");
+                navRow.SetValue(null, menus.Rows[0]);
+                Run("发起协同提资", "CreateCoopFileFlow", root);
+                Assert.Contains("不支持的方法", host.CloseMessageBox());
+                Assert.Equal(before + 1, entities());
+            }
+            finally
+            {
+                navRow.SetValue(null, null);
+                host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+            }
+        }
+
+        [Fact]
+        public void ADrawingsWorkflowTasksAreShownAndItsFileIsReplacedInTheRunningCheckFlow()
+        {
+            var ci = new CheckInTests(host);
+            ci.SetUp();
+            Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
+            try
+            {
+                // Not yet in a workflow.
+                Run("查看工作流", "ViewWorkflow", ci.node);
+                Assert.Equal("该图纸没有关联的工作流任务！", host.CloseMessageBox());
+                Run("替换批注文件", "UpdateWfCheckFile", ci.node);
+                ci.Answer(box, "替换");
+                Assert.Equal("当前文件未存在于校审流程中，无法进行替换操作。", host.CloseMessageBox());
+
+                // The drawing in a running check flow's task, as a process-file row of the data model 流程文件.
+                var ps = new JArray();
+                foreach (var p in new[] { new[] { "LinkFileID", ci.fileID.ToString() }, new[] { "workitemid", "501" }, new[] { "FlowName", "图纸校审流程" },
+                    new[] { "TaskName", "校对" }, new[] { "FILE_STATE", "运行中" }, new[] { "FileName", ci.name } })
+                {
+                    ps.Add(new JObject { ["Name"] = p[0], ["OldValue"] = p[1], ["AutoSet"] = "1" });
+                }
+                JObject made = JObject.Parse(host.Server.Post("DataModelHandler.ashx", new NameValueCollection { { "m", "CreateDataViewRow" },
+                    { "dataId", "c2a94e61-3f0d-4b7a-8e15-6d9b2f4a7c30" }, { "autoSave", "1" }, { "params", ps.ToString() }, { "BIMToken", ci.token } }));
+                Assert.True((bool)made["ok"], (string)made["message"]);
+
+                Run("查看工作流", "ViewWorkflow", ci.node);
+                var frm = (FrmViewWorkflow)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmViewWorkflow), "the workflow window");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                var grid = (DataGridView)typeof(FrmViewWorkflow).GetField("dgvWorkflow", Any).GetValue(frm);
+                Assert.Equal("校对", host.OnUi(() => ((DataTable)grid.DataSource).Rows[0]["TaskName"].ToString()));
+                host.OnUi(() => { frm.Close(); return 0; });
+
+                // 替换批注文件 on the drawing fetched to its local path: uploaded again, and the task's attachment is the new one.
+                ci.Run("获取最新版本", "GetLatestVersion", ci.node);
+                Assert.Equal("更新图纸成功!", host.CloseMessageBox());
+                Run("替换批注文件", "UpdateWfCheckFile", ci.node);
+                ci.Answer(box, "替换");
+                Assert.Equal("替换文件操作成功。", host.CloseMessageBox());
+                JObject row = (JObject)((JArray)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "wfprocessfiles.json")))["rows"])
+                    .First(r => (string)r["LinkFileID"] == ci.fileID.ToString());
+                Assert.Equal(ci.name, (string)row["FileName"]);
+                HostFixture.WaitFor(() => File.Exists(Path.Combine(host.Server.DataDir, "files", (string)row["AffixID"])), "the uploaded drawing");
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmViewWorkflow)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        /// <summary>Runs the command as a menu row runs it, on the node.</summary>
+        private void Run(string text, string tag, TreeNode node)
+        {
+            host.Post(() => PlugIn("ProjectMenu").GetMethods(Any).First(m => m.Name == "ExecuteCmd" && m.GetParameters().Length == 5)
+                .Invoke(null, new object[] { new ToolStripMenuItem(text), tag, tag, node, null }));
+        }
+
+        private static Type PlugIn(string name)
+        {
+            return typeof(BIMDesignPanel).Assembly.GetType("SYNEVAN.FenraDex." + name, true);
+        }
+    }
+}

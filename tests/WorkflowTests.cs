@@ -126,6 +126,31 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void AWorkflowOperationNewerThanTheUsersLastTimeIsAnnouncedAndTheTimeIsKept()
+        {
+            host.SignIn();
+            Type setting = PlugIn("BIMSetting");
+            Action<string> set = v => host.OnUi(() => setting.GetMethod("SetSetting", new[] { typeof(string), typeof(string) }).Invoke(null, new object[] { "DSNOTIFY_10001", v }));
+            PaletteSet palette = null;
+            BIMProjectPanel projects = host.OnUi(() => Palette.Open(out palette));
+            try
+            {
+                // The user last looked before the seed's operation 7001; the notification timer ticks.
+                set("2026-03-01 00:00:00");
+                host.OnUi(() => typeof(BIMProjectPanel).GetMethod("timWfNotify_Tick", Any).Invoke(projects, new object[] { null, EventArgs.Empty }));
+                Form note = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmNotify"), "the notification");
+                Assert.Equal("管理员 于 2026-03-02 10:00:00 发送提资提请", host.OnUi(() => ((LinkLabel)note.GetType().GetField("Label", Any).GetValue(note)).Text.Trim()));
+                host.OnUi(() => { note.Close(); return 0; });
+                string kept = host.OnUi(() => (string)setting.GetMethod("GetSetting", new[] { typeof(string) }).Invoke(null, new object[] { "DSNOTIFY_10001" }));
+                Assert.True(DateTime.Parse(kept) > new DateTime(2026, 3, 2, 10, 0, 0), kept);
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f.GetType().Name == "FrmNotify")?.Close(); BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+            }
+        }
+
         /// <summary>Runs the command as a menu row runs it, on the node.</summary>
         private void Run(string text, string tag, TreeNode node)
         {

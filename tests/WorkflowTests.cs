@@ -90,6 +90,14 @@ namespace FenraDex.Tests
                 ci.Answer(box, "替换");
                 Assert.Equal("当前文件未存在于校审流程中，无法进行替换操作。", host.CloseMessageBox());
 
+                // 补传发起流程数据: no work item of the drawing in the check, collaboration or component flows; OK with none chosen.
+                Run("补传发起流程数据", "UpdateWTaskFile", ci.node);
+                Form pick = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmSelectWfInstance"), "the work item list");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                host.Post(() => ((Button)pick.GetType().GetField("btnOK", Any).GetValue(pick)).PerformClick());
+                Assert.Equal("请选择一条记录！", host.CloseMessageBox());
+                host.OnUi(() => { pick.Close(); return 0; });
+
                 // The drawing in a running check flow's task, as a process-file row of the data model 流程文件.
                 var ps = new JArray();
                 foreach (var p in new[] { new[] { "LinkFileID", ci.fileID.ToString() }, new[] { "workitemid", "501" }, new[] { "FlowName", "图纸校审流程" },

@@ -24,12 +24,24 @@ namespace FenraDexServer
             // The collaboration and check flows of a menu: table flowsettings, kinds OtherSet and LastVersion.
             Api.On("GetToOrtherSetWorkFlowGuid", r => FormsApi.Flow("OtherSet", r["MenuID"], OtherCols));
             Api.On("GetToLastVersionSetFlow", r => FormsApi.Flow("LastVersion", r["MenuID"], LastVersionCols));
+            // The general collaboration and component flows (no menu): their data ids mark a work item's flow.
+            Api.On("GetToOrtherSetWorkFlow", r => FormsApi.Flow("OtherSet", null, new[] { "DATAID", "FLOW_ID" }));
+            Api.On("GetToComponentSetFlow", r => FormsApi.Flow("ComponentSet", null, new[] { "DataID", "FlowID" }));
             // A drawing's workflow tasks: its process files (table wfprocessfiles, by the drawing's file id).
             Api.On("GetWorkflowTaskListToView", r => Api.Rows(ProcessFiles.Where(p => Store.Same(p["LinkFileID"], r["FileID"])),
                 new[] { "workitemid", "FlowName", "TaskName", "SendUser", "SendTime", "FILE_STATE" }));
             // DataProcessFilesRunningWfTask: only those of running workflows (FILE_STATE 运行中).
             Api.On("GetProcessFiles", r => Api.Rows(ProcessFiles.Where(p => Store.Same(p["LinkFileID"], r["LinkFileID"])
                 && (r["DataEntity"] != "DataProcessFilesRunningWfTask" || Store.Same(p["FILE_STATE"], "运行中"))), Api.Cols(ProcessFiles)));
+            // A drawing's work items in the flows named (DataIDs: the check, collaboration and component flows' data ids).
+            Api.On("GetFileWorkItems", r =>
+            {
+                string[] ids = (r["DataIDs"] ?? "").ToLowerInvariant().Split(',');
+                return Api.Rows(ProcessFiles.Where(p => Store.Same(p["LinkFileID"], r["FromFileID"]) && ids.Contains((Store.Str(p["DATA_ID"]) ?? "").ToLowerInvariant()))
+                    .Select(p => new JObject { ["workitemid"] = p["workitemid"], ["FlowName"] = p["FlowName"], ["TaskName"] = p["TaskName"],
+                        ["col_business_data_dataid"] = p["DATA_ID"], ["flow_dataid"] = p["DATA_ID"], ["sub_proj_id"] = "", ["sub_proj_name"] = "" }),
+                    new[] { "workitemid", "FlowName", "TaskName", "col_business_data_dataid", "flow_dataid", "sub_proj_id", "sub_proj_name" });
+            });
             Api.On("UpdateZipAffixID", r =>
             {
                 JObject p = ProcessFiles.Find("ID", r["ProcessFilesID"]) ?? ProcessFiles.Find("workitemid", r["ProcessFilesID"]);

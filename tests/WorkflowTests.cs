@@ -159,6 +159,28 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void TheWorkflowTabShowsTheNewestTaskWithItsOpinions()
+        {
+            host.SignIn();
+            PaletteSet palette = null;
+            BIMProjectPanel projects = host.OnUi(() => Palette.Open(out palette));
+            try
+            {
+                // The task view that the settings read at sign-in name; the 工作流 tab picked.
+                host.OnUi(() => PlugIn("BIMConfig").GetMethod("InitConfigCache", Any).Invoke(null, null));
+                host.OnUi(() => projects.TabCtr.SelectedTab = projects.TabCtr.TabPages.Cast<TabPage>().First(p => p.Text == "工作流"));
+                object panel = projects.WorkflowPanel;
+                var tree = (TreeView)panel.GetType().GetField("_TreeView", Any).GetValue(panel);
+                Assert.Equal(new[] { "建筑平面图校审 - 校对" }, host.OnUi(() => tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
+                Assert.Equal("校对 张工: 请核对轴网尺寸", host.OnUi(() => ((TextBox)panel.GetType().GetField("_AdviceText", Any).GetValue(panel)).Text));
+            }
+            finally
+            {
+                host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+            }
+        }
+
         /// <summary>Runs the command as a menu row runs it, on the node.</summary>
         private void Run(string text, string tag, TreeNode node)
         {

@@ -160,7 +160,7 @@ namespace FenraDex.Tests
         }
 
         [Fact]
-        public void TheWorkflowTabShowsTheNewestTaskWithItsOpinions()
+        public void TheWorkflowTabShowsTheNewestTaskWithItsOpinionsAndTakesATaskFromTheFlowList()
         {
             host.SignIn();
             PaletteSet palette = null;
@@ -174,10 +174,18 @@ namespace FenraDex.Tests
                 var tree = (TreeView)panel.GetType().GetField("_TreeView", Any).GetValue(panel);
                 Assert.Equal(new[] { "建筑平面图校审 - 校对" }, host.OnUi(() => tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
                 Assert.Equal("校对 张工: 请核对轴网尺寸", host.OnUi(() => ((TextBox)panel.GetType().GetField("_AdviceText", Any).GetValue(panel)).Text));
+
+                // The list button's flow list (FrmWfList): the task in 在办箱, taken with OK; the tab shows it again under that caption.
+                host.Post(() => panel.GetType().GetMethod("ShowWfList").Invoke(panel, null));
+                Form list = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmWfList" && f.Visible), "the flow list");
+                var grid = (DataGridView)HostFixture.WaitFor(() => host.OnUi(() => All(list).OfType<DataGridView>().FirstOrDefault(g => g.RowCount == 1)), "the task in the list");
+                host.Post(() => ((Button)list.GetType().GetField("m_btOK", Any).GetValue(list)).PerformClick());
+                HostFixture.WaitFor(() => host.OnUi(() => (string)panel.GetType().GetProperty("WfButtonText").GetValue(panel)) == "我发起的流程", "the list's task on the tab");
+                Assert.Equal(new[] { "建筑平面图校审 - 校对" }, host.OnUi(() => tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
             }
             finally
             {
-                host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+                host.OnUi(() => { HostFixture.OpenForm(f => f.GetType().Name == "FrmWfList")?.Close(); BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
             }
         }
 
@@ -186,6 +194,11 @@ namespace FenraDex.Tests
         {
             host.Post(() => PlugIn("ProjectMenu").GetMethods(Any).First(m => m.Name == "ExecuteCmd" && m.GetParameters().Length == 5)
                 .Invoke(null, new object[] { new ToolStripMenuItem(text), tag, tag, node, null }));
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
         }
 
         private static Type PlugIn(string name)

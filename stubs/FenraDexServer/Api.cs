@@ -37,6 +37,7 @@ namespace FenraDexServer
             ProjectApi.Register();
             SessionApi.Register();
             PrintApi.Register();
+            WorkflowApi.Register();
         }
 
         public static Reply Dispatch(Req r)

@@ -228,7 +228,7 @@ namespace FenraDex.Tests
             typeof(BIMHelper).Assembly.GetType("SYNEVAN.FenraDex.WebService").GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
             Type config = typeof(BIMHelper).Assembly.GetType("SYNEVAN.FenraDex.BIMConfig");
             // Outside the temp folders (/tmp), whose files the plug-in does not upload.
-            string prjDir = Path.Combine("/var/tmp", "FenraDex-Sheet-" + Guid.NewGuid().ToString("N"));
+            string prjDir = ServerFixture.ProjectFolder("FenraDex-Sheet-");
             config.GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { prjDir });
             PaletteSet palette = null;
             host.OnUi(() => Palette.Tree(Palette.OpenInProject(out palette)).Nodes.Add(Palette.CatalogNode(BIMProjectPanel.Instance, 1)));

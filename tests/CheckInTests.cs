@@ -133,7 +133,7 @@ namespace FenraDex.Tests
             ws.GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
             // The local folder chosen as FrmInitPrj sets it, outside the temp folders (files there are not uploaded).
             config = PlugIn("BIMConfig");
-            prjDir = Path.Combine(ServerFixture.RepoRoot, "bin", "FenraDex-CheckIn-" + Guid.NewGuid().ToString("N"));
+            prjDir = ServerFixture.ProjectFolder("FenraDex-CheckIn-");
             config.GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { prjDir });
             token = host.Server.Login();
             name = "CI-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".dwg";

@@ -39,7 +39,7 @@ namespace FenraDex.Tests
             Type ws = PlugIn("WebService"), config = PlugIn("BIMConfig");
             host.SignIn();
             ws.GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
-            string prjDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "FenraDex-ECheck-" + Guid.NewGuid().ToString("N"));
+            string prjDir = ServerFixture.ProjectFolder("FenraDex-ECheck-");
             config.GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { prjDir });
             string token = host.Server.Login(), name = "EC-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".dwg", seed = Path.Combine(Path.GetTempPath(), name);
             host.OnUi(() => { using (var db = new Database(true, true)) db.SaveAs(seed, DwgVersion.Current); return 0; });

@@ -178,8 +178,8 @@ namespace FenraDex.Tests
             host.SignIn();
             PlugIn("WebService").GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
             token = host.Server.Login();
-            // The local folder chosen as FrmInitPrj sets it, outside the temp folders (files there are not uploaded; HOME may be one).
-            prjDir = Path.Combine(ServerFixture.RepoRoot, "bin", "FenraDex-Print-" + Guid.NewGuid().ToString("N"));
+            // The local folder chosen as FrmInitPrj sets it, outside the temp folders (files there are not uploaded).
+            prjDir = ServerFixture.ProjectFolder("FenraDex-Print-");
             PlugIn("BIMConfig").GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { prjDir });
             return Guid.NewGuid().ToString("N").Substring(0, 6);
         }

@@ -92,7 +92,7 @@ namespace FenraDex.Tests
             }
             host.Server.Post("FileService.asmx", new NameValueCollection { { "m", "EnterpriseServices.AddFile2" }, { "BIMToken", token },
                 { "datatable", new JArray(new JObject { ["@CatalogID"] = 1602, ["@FileName"] = "WS-01.dwg", ["@ThumbAffixID"] = affixid }).ToString() } });
-            string initDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "FenraDex-Init-" + Guid.NewGuid().ToString("N"));
+            string initDir = ServerFixture.ProjectFolder("FenraDex-Init-");
             PaletteSet palette = null;
             try
             {
@@ -311,7 +311,7 @@ namespace FenraDex.Tests
         /// <summary>A local init folder outside the temp folders, set as FrmInitPrj sets it.</summary>
         private static string InitDir()
         {
-            string dir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "FenraDex-Prj-" + Guid.NewGuid().ToString("N"));
+            string dir = ServerFixture.ProjectFolder("FenraDex-Prj-");
             PlugIn("BIMConfig").GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { dir });
             return dir;
         }

@@ -35,7 +35,7 @@ namespace FenraDex.Tests
     {
         private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
         private readonly HostFixture host;
-        private readonly string prjDir = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "FenraDex-Session-" + Guid.NewGuid().ToString("N"));
+        private readonly string prjDir = ServerFixture.ProjectFolder("FenraDex-Session-");
 
         public SessionTests(HostFixture host)
         {

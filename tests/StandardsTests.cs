@@ -139,6 +139,7 @@ namespace FenraDex.Tests
                 Assert.Equal(new[] { "True", "1" }, new[] { (string)sign["IsDefault"], (string)sign["Type"] });
                 Assert.Equal(File.ReadAllBytes(jpg), File.ReadAllBytes(Path.Combine(host.Server.DataDir, "files", (string)sign["DocId"])));
                 var list = Field<ListView>(frm, "listView1");
+                HostFixture.WaitFor(() => host.OnUi(() => list.Items.Count) == 1, "the uploaded signature in the list");
                 Assert.Equal(new[] { "管理员", "签名", "是" }, host.OnUi(() => new[] { list.Items[0].SubItems[0].Text, list.Items[0].SubItems[2].Text, list.Items[0].SubItems[3].Text }));
             }
             finally

@@ -637,7 +637,7 @@ namespace SYNEVAN.FenraDex
                 ftpPath = GetFtpPath(ftpPath);
                 // For example, "\Arch\Plans\" becomes ["Arch", "Plans"]. Empty segments are
                 // skipped below without advancing the depth.
-                string[] dirNames = ftpPath.Trim('\\').Split('\\');
+                string[] dirNames = ftpPath.Trim('\\', '/').Split('\\', '/');
                 // This is a substring test against the work-area root name. When it is true, only
                 // that discipline's catalog data is loaded.
                 bool atRootDesignDir = root_name.Contains(dirNames[0]);

@@ -435,6 +435,9 @@ namespace SYNEVAN.FenraDex.Forms
             this.tv_pathtree.SelectedImageIndex = 0;
             this.tv_pathtree.Size = new System.Drawing.Size(346, 548);
             this.tv_pathtree.TabIndex = 0;
+            this.tv_pathtree.BeforeExpand += new System.Windows.Forms.TreeViewCancelEventHandler(this.tv_pathtree_BeforeExpand);
+            this.tv_pathtree.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.tv_pathtree_AfterSelect);
+            this.tv_pathtree.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.tv_pathtree_NodeMouseClick);
             // 
             // iml_pic
             // 

@@ -1,0 +1,177 @@
+extern alias plugin;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Windows;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
+using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// The catalog tree's tools on a catalog imported from a local folder tree (导入图集, ImportCatalog): sort, attributes,
+    /// history, lock/unlock, submit, export, the shortcut area and the view filters.
+    /// </summary>
+    [Collection("host")]
+    public class CatalogToolsTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        private readonly HostFixture host;
+        private Type config;
+        private string prjDir, srcDir, name;
+        private PaletteSet palette;
+        private BIMProjectPanel projects;
+        private TreeView tree;
+        private TreeNode root;
+
+        public CatalogToolsTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        private Func<Form> Box { get { return () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm"); } }
+
+        [Fact]
+        public void ALocalFolderTreeIsImportedAsCatalogsWithTheirFiles()
+        {
+            SetUp();
+            try
+            {
+                TreeNode node = Import();
+                JObject cat = Catalogs().First(c => (string)c["CatalogName"] == name);
+                JObject sub = Catalogs().First(c => (string)c["CatalogName"] == "详图" && (int)c["P_ID"] == (int)cat["ID"]);
+                Assert.Equal(new[] { "A-1.dwg", "B-2.dwg" }, FilesOf((int)cat["ID"]));
+                Assert.Equal(new[] { "C-3.dwg" }, FilesOf((int)sub["ID"]));
+                string local = host.OnUi(() => projects.DesignPanel.GetDirectoryPath(node));
+                Assert.True(File.Exists(Path.Combine(local, "A-1.dwg")) && File.Exists(Path.Combine(local, "详图", "C-3.dwg")));
+            }
+            finally
+            {
+                TearDown();
+            }
+        }
+
+        /// <summary>Signed in in the seed's project with a local project folder, the palette and its 设计工作区 root loaded.</summary>
+        private void SetUp()
+        {
+            host.SignIn();
+            PlugIn("WebService").GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
+            config = PlugIn("BIMConfig");
+            // Outside the temp folders, whose files are not uploaded.
+            prjDir = Path.Combine(ServerFixture.RepoRoot, "bin", "FenraDex-Tools-" + Guid.NewGuid().ToString("N"));
+            config.GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { prjDir });
+            name = "图集" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            srcDir = Path.Combine(Path.GetTempPath(), "FenraDex-Src-" + Guid.NewGuid().ToString("N"));
+            host.OnUi(() =>
+            {
+                projects = Palette.OpenInProject(out palette);
+                root = Palette.CatalogNode(projects, 1);
+                tree = Palette.Tree(projects);
+                tree.Nodes.Add(root);
+                typeof(BIMDesignPanel).GetMethods(Any).First(m => m.Name == "CreateChildCatalogTreeView" && m.GetParameters().Length == 5)
+                    .Invoke(projects.DesignPanel, new object[] { root, EventArgs.Empty, false, true, false });
+                tree.SelectedNode = root;
+                return 0;
+            });
+        }
+
+        private void TearDown()
+        {
+            host.OnUi(() =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Namespace.StartsWith("SYNEVAN")).ToArray()) f.Close();
+                BIMProjectPanel.Close();
+                palette?.Dispose();
+                return 0;
+            });
+            ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
+            config.GetField("s_initPath", Any).SetValue(null, null);
+            foreach (string d in new[] { prjDir, srcDir }) if (Directory.Exists(d)) Directory.Delete(d, true);
+        }
+
+        /// <summary>
+        /// 导入图集 on the root: the folder picker's OK with nothing chosen (its own message), then the local folder
+        /// name\{A-1,B-2}.dwg, name\详图\C-3.dwg clicked in the picker and OK. Returns the new catalog's node.
+        /// </summary>
+        private TreeNode Import()
+        {
+            Directory.CreateDirectory(Path.Combine(srcDir, name, "详图"));
+            host.OnUi(() =>
+            {
+                foreach (string f in new[] { "A-1.dwg", "B-2.dwg", "详图/C-3.dwg" })
+                {
+                    using (var db = new Database(true, true))
+                    {
+                        using (Transaction tr = db.TransactionManager.StartTransaction())
+                        {
+                            var model = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
+                            var t = new DBText { TextString = Path.GetFileNameWithoutExtension(f), Position = new Point3d(0, 0, 0) };
+                            model.AppendEntity(t);
+                            tr.AddNewlyCreatedDBObject(t, true);
+                            tr.Commit();
+                        }
+                        db.SaveAs(Path.Combine(srcDir, name, f), DwgVersion.Current);
+                    }
+                }
+                return 0;
+            });
+            Run("导入图集", "ImportCatalog", root);
+            Form frm = HostFixture.WaitFor(() => Box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmSelectFolders" && f.Visible), "the folder picker");
+            Assert.True(Box() == null, Box() == null ? null : host.CloseMessageBox());
+            host.Post(() => Field<Button>(frm, "btn_ok").PerformClick());
+            Assert.Equal("请至少选择一个目录！", host.CloseMessageBox());
+            host.OnUi(() =>
+            {
+                var picker = Field<TreeView>(frm, "tv_pathtree");
+                var folder = new TreeNode(name) { Name = Path.Combine(srcDir, name) };
+                picker.Nodes.Add(folder);
+                typeof(TreeView).GetMethod("OnNodeMouseClick", Any).Invoke(picker, new object[] { new TreeNodeMouseClickEventArgs(folder, MouseButtons.Left, 1, 0, 0) });
+                return 0;
+            });
+            host.Post(() => Field<Button>(frm, "btn_ok").PerformClick());
+            Assert.Equal("图集导入成功!", host.CloseMessageBox());
+            return host.OnUi(() => root.Nodes.Cast<TreeNode>().First(n => n.Text == name));
+        }
+
+        private T Field<T>(object o, string field)
+        {
+            return (T)o.GetType().GetField(field, Any).GetValue(o);
+        }
+
+        /// <summary>Runs a tree command as the menu runs it, on the node.</summary>
+        private void Run(string text, string tag, TreeNode node)
+        {
+            host.Post(() => PlugIn("ProjectMenu").GetMethods(Any).First(m => m.Name == "ExecuteCmd" && m.GetParameters().Length == 5)
+                .Invoke(null, new object[] { new ToolStripMenuItem(text), tag, tag, node, null }));
+        }
+
+        private IEnumerable<JObject> Catalogs()
+        {
+            return Table("catalogs").Where(c => (int)c["Status"] == 1);
+        }
+
+        private string[] FilesOf(int catalogID)
+        {
+            return Table("files").Where(f => (int)f["CatalogID"] == catalogID && (int)f["Status"] == 1).Select(f => (string)f["FileName"]).OrderBy(n => n).ToArray();
+        }
+
+        /// <summary>A table of the server's data folder.</summary>
+        private IEnumerable<JObject> Table(string table)
+        {
+            return JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, table + ".json")))["rows"].Children<JObject>();
+        }
+
+        private static Type PlugIn(string name)
+        {
+            return typeof(BIMDesignPanel).Assembly.GetType("SYNEVAN.FenraDex." + name, true);
+        }
+    }
+}

@@ -59,6 +59,36 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void ACatalogsChildrenAreSortedByNameTypeAndTimeAndTheOrderIsKept()
+        {
+            SetUp();
+            string saved = Path.Combine(ServerFixture.RepoRoot, "bin", "ColDesig", "UserSortOrder.xml");
+            try
+            {
+                TreeNode node = Import();
+                host.OnUi(() => { tree.SelectedNode = node; Reload(node); return 0; });
+                Func<string> order = () => host.OnUi(() => string.Join(",", node.Nodes.Cast<TreeNode>().Select(n => n.Text)));
+                Run("按文件名排序", "SortByFileName", node);
+                HostFixture.WaitFor(() => order() == "A-1.dwg,B-2.dwg,详图", "the names in ascending order");
+                Run("按文件名排序", "SortByFileName", node);
+                HostFixture.WaitFor(() => order() == "B-2.dwg,A-1.dwg,详图", "the names in descending order");
+                Run("按文件类型排序", "SortByFileType", node);
+                HostFixture.WaitFor(() => File.ReadAllText(saved).Contains("<LastSortType>2</LastSortType>"), "the type sort kept");
+                Run("按时间排序", "SortByTime", node);
+                HostFixture.WaitFor(() => File.ReadAllText(saved).Contains("<LastSortType>3</LastSortType>"), "the time sort kept");
+                Assert.Equal(order(), host.OnUi(() => string.Join(",", node.Nodes.Cast<TreeNode>().OrderBy(n => n.Tag is null ? 1 : 0)
+                    .Select(n => n.Text).ToArray())));
+                Assert.Contains("<SortByNameOrder>ASC</SortByNameOrder>", File.ReadAllText(saved));
+            }
+            finally
+            {
+                TearDown();
+                File.Delete(saved);
+                PlugIn("UserSortHelper").GetField("ds", Any).SetValue(null, null);
+            }
+        }
+
         /// <summary>Signed in in the seed's project with a local project folder, the palette and its 设计工作区 root loaded.</summary>
         private void SetUp()
         {
@@ -76,9 +106,11 @@ namespace FenraDex.Tests
                 root = Palette.CatalogNode(projects, 1);
                 tree = Palette.Tree(projects);
                 tree.Nodes.Add(root);
-                typeof(BIMDesignPanel).GetMethods(Any).First(m => m.Name == "CreateChildCatalogTreeView" && m.GetParameters().Length == 5)
-                    .Invoke(projects.DesignPanel, new object[] { root, EventArgs.Empty, false, true, false });
+                Reload(root);
                 tree.SelectedNode = root;
+                // Under Mono, a tree that scrolls on expand while the progress window's thread reads the X events can wait for
+                // ever for its scroll's expose event.
+                tree.BeginUpdate();
                 return 0;
             });
         }
@@ -88,6 +120,7 @@ namespace FenraDex.Tests
             host.OnUi(() =>
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Namespace.StartsWith("SYNEVAN")).ToArray()) f.Close();
+                tree.EndUpdate();
                 BIMProjectPanel.Close();
                 palette?.Dispose();
                 return 0;
@@ -139,6 +172,39 @@ namespace FenraDex.Tests
             host.Post(() => Field<Button>(frm, "btn_ok").PerformClick());
             Assert.Equal("图集导入成功!", host.CloseMessageBox());
             return host.OnUi(() => root.Nodes.Cast<TreeNode>().First(n => n.Text == name));
+        }
+
+        /// <summary>Loads the node's children from the server as the tree's refresh does.</summary>
+        private void Reload(TreeNode node)
+        {
+            typeof(BIMDesignPanel).GetMethods(Any).First(m => m.Name == "CreateChildCatalogTreeView" && m.GetParameters().Length == 5)
+                .Invoke(projects.DesignPanel, new object[] { node, EventArgs.Empty, false, true, false });
+        }
+
+        /// <summary>Answers Yes/OK to the next question, which must contain the words.</summary>
+        private void Answer(string words)
+        {
+            Form q = HostFixture.WaitFor(Box, "the question " + words);
+            host.OnUi(() =>
+            {
+                string text = Field<string>(q, "msgbox_text");
+                Assert.True(text.Contains(words), text);
+                q.Controls.OfType<Button>().First(b => b.DialogResult == DialogResult.Yes || b.DialogResult == DialogResult.OK).PerformClick();
+                return 0;
+            });
+        }
+
+        /// <summary>The grid's cells as column=value.</summary>
+        private string[] Cells(DataGridView grid)
+        {
+            return host.OnUi(() => grid.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()
+                .Select(c => grid.Columns[c.ColumnIndex].Name + "=" + c.FormattedValue)).Concat(grid.Rows.Cast<DataGridViewRow>()
+                .Select(r => r.Cells[0].FormattedValue + "=" + r.Cells[grid.ColumnCount - 1].FormattedValue)).ToArray());
+        }
+
+        private int CatalogID(string catalog)
+        {
+            return (int)Catalogs().First(c => (string)c["CatalogName"] == catalog)["ID"];
         }
 
         private T Field<T>(object o, string field)

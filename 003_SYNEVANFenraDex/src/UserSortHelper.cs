@@ -125,15 +125,15 @@ namespace SYNEVAN.FenraDex
 
             if (catalogNodeTag.LastSortType == SortType.ByFileType)
             {
-                SortChildTreeNodes(catalogNode, string.Format("{0},{1}", catalogNodeTag.SortByTypeOrder, catalogNodeTag.SortByNameOrder), false);
+                SortChildTreeNodes(catalogNode, string.Format("fileExt {0},time {1}", catalogNodeTag.SortByTypeOrder, catalogNodeTag.SortByNameOrder), false);
             }
             else if (catalogNodeTag.LastSortType == SortType.ByFileName)
             {
-                SortChildTreeNodes(catalogNode, string.Format("{0}", catalogNodeTag.SortByNameOrder), false);
+                SortChildTreeNodes(catalogNode, string.Format("nodeName {0}", catalogNodeTag.SortByNameOrder), false);
             }
             else if (catalogNodeTag.LastSortType == SortType.ByTime)
             {
-                SortChildTreeNodes(catalogNode, string.Format("{0}", catalogNodeTag.SortByNameOrder), false);
+                SortChildTreeNodes(catalogNode, string.Format("time {0}", catalogNodeTag.SortByNameOrder), false);
             }
         }
         /// <summary>

@@ -243,7 +243,8 @@ namespace FenraDexServer
             {
                 string col = p.Name.TrimStart('@');
                 if (string.Equals(col, "fileid", StringComparison.OrdinalIgnoreCase) || string.Equals(col, "File_id", StringComparison.OrdinalIgnoreCase)) continue;
-                Files.Set(f, col, p.Value);
+                // The import's locker (SetImportFileLocker) is the lock holder.
+                Files.Set(f, string.Equals(col, "locker", StringComparison.OrdinalIgnoreCase) ? "LockUser" : col, p.Value);
             }
             f["UpdateTime"] = Store.Now();
             Files.Save();

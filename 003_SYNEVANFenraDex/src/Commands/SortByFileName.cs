@@ -29,9 +29,8 @@ namespace SYNEVAN.FenraDex.Commands
                 // order is stored yet.
                 treeNodeTag.SortByNameOrder = treeNodeTag.SortByNameOrder == "ASC" ? "DESC" : "ASC";
                 treeNodeTag.LastSortType = UserSortHelper.SortType.ByFileName;
-                // Nodes are grouped by catalog_type first, so folders and files stay apart and
-                // only the name order flips.
-                UserSortHelper.SortChildTreeNodes(catalogNode, string.Format("catalog_type,file_name {0};", treeNodeTag.SortByNameOrder), true);
+                // SortChildTreeNodes keeps folders and files apart; only the name order flips.
+                UserSortHelper.SortChildTreeNodes(catalogNode, string.Format("nodeName {0}", treeNodeTag.SortByNameOrder), true);
             }
             catch (Exception exc)
             {

@@ -29,9 +29,8 @@ namespace SYNEVAN.FenraDex.Commands
                 // the file_time tie-break.
                 treeNodeTag.SortByTypeOrder = treeNodeTag.SortByTypeOrder == "ASC" ? "DESC" : "ASC";
                 treeNodeTag.LastSortType = UserSortHelper.SortType.ByFileType;
-                // The type key is up to four characters after the first '.', so "a.dwg" gives
-                // "dwg".
-                UserSortHelper.SortChildTreeNodes(catalogNode, string.Format("catalog_type,charindex(substr(file_name, instr(file_name,'.') + 1, 4), '{0}'),file_time {1};", treeNodeTag.SortByTypeOrder, treeNodeTag.SortByNameOrder), true);
+                // The type key is the extension, e.g. ".dwg"; time breaks ties.
+                UserSortHelper.SortChildTreeNodes(catalogNode, string.Format("fileExt {0},time {1}", treeNodeTag.SortByTypeOrder, treeNodeTag.SortByNameOrder), true);
             }
             catch (Exception exc)
             {

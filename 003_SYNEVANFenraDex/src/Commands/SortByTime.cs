@@ -29,9 +29,9 @@ namespace SYNEVAN.FenraDex.Commands
                 // direction the name sort will use next.
                 treeNodeTag.SortByNameOrder = treeNodeTag.SortByNameOrder == "ASC" ? "DESC" : "ASC";
                 treeNodeTag.LastSortType = UserSortHelper.SortType.ByTime;
-                // Nodes are grouped by catalog_type first, then ordered by file time in the
+                // SortChildTreeNodes keeps folders and files apart, then orders by time in the
                 // flipped direction.
-                UserSortHelper.SortChildTreeNodes(catalogNode, string.Format("catalog_type,file_time {0};", treeNodeTag.SortByNameOrder), true);
+                UserSortHelper.SortChildTreeNodes(catalogNode, string.Format("time {0}", treeNodeTag.SortByNameOrder), true);
             }
             catch (Exception exc)
             {

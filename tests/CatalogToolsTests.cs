@@ -89,6 +89,50 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void ACatalogsFilesAreSubmittedLockedAndUnlockedTogether()
+        {
+            SetUp();
+            try
+            {
+                TreeNode node = Import();
+                host.OnUi(() => { tree.SelectedNode = node; Reload(node); return 0; });
+                Func<string> lockers = () => string.Join(",", Table("files").Where(f => (int)f["CatalogID"] == CatalogID(name) && (int)f["Status"] == 1).Select(f => (string)f["LockUser"] + ":" + f["VersionNo"]));
+                // Imported files are locked to the importer: nothing left to lock.
+                Assert.Equal("10001:0,10001:0", lockers());
+                Run("锁定图集", "LockCatalog", node);
+                Assert.Equal("此图集中没有文件或文件都已被锁定！", host.CloseMessageBox());
+
+                // 提交图集: the submit window lists the catalog's locked files; submitted (unchanged: no new version), unlocked.
+                Run("提交图集", "CatalogSubmit", node);
+                Form frm = HostFixture.WaitFor(() => Box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmSubmitFile"), "the submit window");
+                Assert.True(Box() == null, Box() == null ? null : host.CloseMessageBox());
+                foreach (string option in new[] { "checkXlock", "cbCreatePrintFile", "cbCreatePreviewFile" }) host.OnUi(() => Field<CheckBox>(frm, option).Checked = false);
+                host.OnUi(() => Field<CheckBox>(frm, "chkIncrementalDwg").Checked = true);
+                host.Post(() => Field<Button>(frm, "btnOk").PerformClick());
+                Assert.Equal("308504", host.CloseMessageBox());
+                HostFixture.WaitFor(() => lockers() == ":0,:0", "the files submitted unchanged and unlocked");
+
+                // 锁定图集, then 解锁图集 with every file checked, confirmed.
+                host.OnUi(() => { Reload(node); return 0; });
+                Run("锁定图集", "LockCatalog", node);
+                HostFixture.WaitFor(() => Box() != null || lockers() == "10001:0,10001:0", "the files locked");
+                Assert.True(Box() == null, Box() == null ? null : host.CloseMessageBox());
+                host.OnUi(() => { Reload(node); return 0; });
+                Run("解锁图集", "UnlockCatalog", node);
+                Form pick = HostFixture.WaitFor(() => Box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmUserSelectFiles" && f.Visible), "the files to unlock");
+                Assert.True(Box() == null, Box() == null ? null : host.CloseMessageBox());
+                host.Post(() => pick.GetType().GetMethod("btnOK_Click", Any).Invoke(pick, new object[] { null, EventArgs.Empty }));
+                Answer("是否确定解锁所选中的文件");
+                Assert.Equal("解锁完成！", host.CloseMessageBox());
+                Assert.Equal(":0,:0", lockers());
+            }
+            finally
+            {
+                TearDown();
+            }
+        }
+
         /// <summary>Signed in in the seed's project with a local project folder, the palette and its 设计工作区 root loaded.</summary>
         private void SetUp()
         {
@@ -189,7 +233,9 @@ namespace FenraDex.Tests
             {
                 string text = Field<string>(q, "msgbox_text");
                 Assert.True(text.Contains(words), text);
-                q.Controls.OfType<Button>().First(b => b.DialogResult == DialogResult.Yes || b.DialogResult == DialogResult.OK).PerformClick();
+                Func<Control, IEnumerable<Control>> all = null;
+                all = c => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(all(x)));
+                all(q).OfType<Button>().First(b => new[] { "OK", "Yes" }.Contains(b.Text.Replace("&", ""))).PerformClick();
                 return 0;
             });
         }

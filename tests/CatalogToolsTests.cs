@@ -133,6 +133,41 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void ACatalogsAttributesAndFileHistoryAreShownAndItsFilesExported()
+        {
+            SetUp();
+            string target = Path.Combine(Path.GetTempPath(), "FenraDex-Export-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                TreeNode node = Import();
+                host.OnUi(() => { tree.SelectedNode = node; Reload(node); return 0; });
+                Run("目录属性", "CatalogAttribute", node);
+                Form frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmCatalogAttribute"), "the attributes");
+                Assert.Contains("目录名称=" + name, Cells(Field<DataGridView>(frm, "dgvAttributes")));
+                Assert.Contains("文件数=2", Cells(Field<DataGridView>(frm, "dgvAttributes")));
+                Run("目录历史", "CatalogHistory", node);
+                frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmHistoryVersion2"), "the history");
+                Assert.Contains("FileName=C-3.dwg", Cells(Field<DataGridView>(frm, "dgvFiles")));
+
+                // 导出图集 of the drawings the tree holds (详图's loaded too): OK with no folder (its own message), then into the folder.
+                host.OnUi(() => { Reload(node.Nodes.Cast<TreeNode>().First(n => n.Text == "详图")); return 0; });
+                Run("导出图集", "ExportCatalog", node);
+                frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmExportCatalog"), "the export window");
+                host.Post(() => Field<Button>(frm, "btnOK").PerformClick());
+                Assert.Equal("请选择导出目录！", host.CloseMessageBox());
+                host.OnUi(() => Field<TextBox>(frm, "txtPath").Text = target);
+                host.Post(() => Field<Button>(frm, "btnOK").PerformClick());
+                Assert.Equal("文件导出成功!", host.CloseMessageBox());
+                Assert.True(File.Exists(Path.Combine(target, "A-1.dwg")) && File.Exists(Path.Combine(target, "详图", "C-3.dwg")), string.Join(",", Directory.Exists(target) ? Directory.GetFiles(target, "*", SearchOption.AllDirectories) : new string[0]));
+            }
+            finally
+            {
+                TearDown();
+                if (Directory.Exists(target)) Directory.Delete(target, true);
+            }
+        }
+
         /// <summary>Signed in in the seed's project with a local project folder, the palette and its 设计工作区 root loaded.</summary>
         private void SetUp()
         {

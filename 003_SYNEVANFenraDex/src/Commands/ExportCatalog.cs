@@ -64,7 +64,7 @@ namespace SYNEVAN.FenraDex.Commands
                                         // so the target folder is SavePath\s.
                                         string newFilePath = filepath.Replace(rootPath, "");
 
-                                        string dirname = Path.GetDirectoryName(newFilePath).Trim(new char[] { '\\' });
+                                        string dirname = Path.GetDirectoryName(newFilePath).Trim(new char[] { '\\', '/' });
                                         // Files directly under the root go straight into SavePath.
                                         string finaldir = string.IsNullOrEmpty(dirname) ? frm.SavePath : Path.Combine(frm.SavePath, dirname);
 

@@ -1,0 +1,324 @@
+extern alias plugin;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Autodesk.AutoCAD.Windows;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
+using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// The catalog tree's tools on a catalog imported from a local folder tree (导入图集, ImportCatalog): sort, attributes,
+    /// history, lock/unlock, submit, export, the shortcut area and the view filters.
+    /// </summary>
+    [Collection("host")]
+    public class CatalogToolsTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        private readonly HostFixture host;
+        private Type config;
+        private string prjDir, srcDir, name;
+        private PaletteSet palette;
+        private BIMProjectPanel projects;
+        private TreeView tree;
+        private TreeNode root;
+
+        public CatalogToolsTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        private Func<Form> Box { get { return () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm"); } }
+
+        [Fact]
+        public void ALocalFolderTreeIsImportedAsCatalogsWithTheirFiles()
+        {
+            SetUp();
+            try
+            {
+                TreeNode node = Import();
+                JObject cat = Catalogs().First(c => (string)c["CatalogName"] == name);
+                JObject sub = Catalogs().First(c => (string)c["CatalogName"] == "详图" && (int)c["P_ID"] == (int)cat["ID"]);
+                Assert.Equal(new[] { "A-1.dwg", "B-2.dwg" }, FilesOf((int)cat["ID"]));
+                Assert.Equal(new[] { "C-3.dwg" }, FilesOf((int)sub["ID"]));
+                string local = host.OnUi(() => projects.DesignPanel.GetDirectoryPath(node));
+                Assert.True(File.Exists(Path.Combine(local, "A-1.dwg")) && File.Exists(Path.Combine(local, "详图", "C-3.dwg")));
+            }
+            finally
+            {
+                TearDown();
+            }
+        }
+
+        [Fact]
+        public void ACatalogsChildrenAreSortedByNameTypeAndTimeAndTheOrderIsKept()
+        {
+            SetUp();
+            string saved = Path.Combine(ServerFixture.RepoRoot, "bin", "ColDesig", "UserSortOrder.xml");
+            try
+            {
+                TreeNode node = Import();
+                host.OnUi(() => { tree.SelectedNode = node; Reload(node); return 0; });
+                Func<string> order = () => host.OnUi(() => string.Join(",", node.Nodes.Cast<TreeNode>().Select(n => n.Text)));
+                Run("按文件名排序", "SortByFileName", node);
+                HostFixture.WaitFor(() => order() == "A-1.dwg,B-2.dwg,详图", "the names in ascending order");
+                Run("按文件名排序", "SortByFileName", node);
+                HostFixture.WaitFor(() => order() == "B-2.dwg,A-1.dwg,详图", "the names in descending order");
+                Run("按文件类型排序", "SortByFileType", node);
+                HostFixture.WaitFor(() => File.ReadAllText(saved).Contains("<LastSortType>2</LastSortType>"), "the type sort kept");
+                Run("按时间排序", "SortByTime", node);
+                HostFixture.WaitFor(() => File.ReadAllText(saved).Contains("<LastSortType>3</LastSortType>"), "the time sort kept");
+                Assert.Equal(order(), host.OnUi(() => string.Join(",", node.Nodes.Cast<TreeNode>().OrderBy(n => n.Tag is null ? 1 : 0)
+                    .Select(n => n.Text).ToArray())));
+                Assert.Contains("<SortByNameOrder>ASC</SortByNameOrder>", File.ReadAllText(saved));
+            }
+            finally
+            {
+                TearDown();
+                File.Delete(saved);
+                PlugIn("UserSortHelper").GetField("ds", Any).SetValue(null, null);
+            }
+        }
+
+        [Fact]
+        public void ACatalogsFilesAreSubmittedLockedAndUnlockedTogether()
+        {
+            SetUp();
+            try
+            {
+                TreeNode node = Import();
+                host.OnUi(() => { tree.SelectedNode = node; Reload(node); return 0; });
+                Func<string> lockers = () => string.Join(",", Table("files").Where(f => (int)f["CatalogID"] == CatalogID(name) && (int)f["Status"] == 1).Select(f => (string)f["LockUser"] + ":" + f["VersionNo"]));
+                // Imported files are locked to the importer: nothing left to lock.
+                Assert.Equal("10001:0,10001:0", lockers());
+                Run("锁定图集", "LockCatalog", node);
+                Assert.Equal("此图集中没有文件或文件都已被锁定！", host.CloseMessageBox());
+
+                // 提交图集: the submit window lists the catalog's locked files; submitted (unchanged: no new version), unlocked.
+                Run("提交图集", "CatalogSubmit", node);
+                Form frm = HostFixture.WaitFor(() => Box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmSubmitFile"), "the submit window");
+                Assert.True(Box() == null, Box() == null ? null : host.CloseMessageBox());
+                foreach (string option in new[] { "checkXlock", "cbCreatePrintFile", "cbCreatePreviewFile" }) host.OnUi(() => Field<CheckBox>(frm, option).Checked = false);
+                host.OnUi(() => Field<CheckBox>(frm, "chkIncrementalDwg").Checked = true);
+                host.Post(() => Field<Button>(frm, "btnOk").PerformClick());
+                Assert.Equal("308504", host.CloseMessageBox());
+                HostFixture.WaitFor(() => lockers() == ":0,:0", "the files submitted unchanged and unlocked");
+
+                // 锁定图集, then 解锁图集 with every file checked, confirmed.
+                host.OnUi(() => { Reload(node); return 0; });
+                Run("锁定图集", "LockCatalog", node);
+                HostFixture.WaitFor(() => Box() != null || lockers() == "10001:0,10001:0", "the files locked");
+                Assert.True(Box() == null, Box() == null ? null : host.CloseMessageBox());
+                host.OnUi(() => { Reload(node); return 0; });
+                Run("解锁图集", "UnlockCatalog", node);
+                Form pick = HostFixture.WaitFor(() => Box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmUserSelectFiles" && f.Visible), "the files to unlock");
+                Assert.True(Box() == null, Box() == null ? null : host.CloseMessageBox());
+                host.Post(() => pick.GetType().GetMethod("btnOK_Click", Any).Invoke(pick, new object[] { null, EventArgs.Empty }));
+                Answer("是否确定解锁所选中的文件");
+                Assert.Equal("解锁完成！", host.CloseMessageBox());
+                Assert.Equal(":0,:0", lockers());
+            }
+            finally
+            {
+                TearDown();
+            }
+        }
+
+        [Fact]
+        public void ACatalogsAttributesAndFileHistoryAreShownAndItsFilesExported()
+        {
+            SetUp();
+            string target = Path.Combine(Path.GetTempPath(), "FenraDex-Export-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                TreeNode node = Import();
+                host.OnUi(() => { tree.SelectedNode = node; Reload(node); return 0; });
+                Run("目录属性", "CatalogAttribute", node);
+                Form frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmCatalogAttribute"), "the attributes");
+                Assert.Contains("目录名称=" + name, Cells(Field<DataGridView>(frm, "dgvAttributes")));
+                Assert.Contains("文件数=2", Cells(Field<DataGridView>(frm, "dgvAttributes")));
+                Run("目录历史", "CatalogHistory", node);
+                frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmHistoryVersion2"), "the history");
+                Assert.Contains("FileName=C-3.dwg", Cells(Field<DataGridView>(frm, "dgvFiles")));
+
+                // 导出图集 of the drawings the tree holds (详图's loaded too): OK with no folder (its own message), then into the folder.
+                host.OnUi(() => { Reload(node.Nodes.Cast<TreeNode>().First(n => n.Text == "详图")); return 0; });
+                Run("导出图集", "ExportCatalog", node);
+                frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmExportCatalog"), "the export window");
+                host.Post(() => Field<Button>(frm, "btnOK").PerformClick());
+                Assert.Equal("请选择导出目录！", host.CloseMessageBox());
+                host.OnUi(() => Field<TextBox>(frm, "txtPath").Text = target);
+                host.Post(() => Field<Button>(frm, "btnOK").PerformClick());
+                Assert.Equal("文件导出成功!", host.CloseMessageBox());
+                Assert.True(File.Exists(Path.Combine(target, "A-1.dwg")) && File.Exists(Path.Combine(target, "详图", "C-3.dwg")), string.Join(",", Directory.Exists(target) ? Directory.GetFiles(target, "*", SearchOption.AllDirectories) : new string[0]));
+            }
+            finally
+            {
+                TearDown();
+                if (Directory.Exists(target)) Directory.Delete(target, true);
+            }
+        }
+
+        /// <summary>Signed in in the seed's project with a local project folder, the palette and its 设计工作区 root loaded.</summary>
+        private void SetUp()
+        {
+            host.SignIn();
+            PlugIn("WebService").GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
+            config = PlugIn("BIMConfig");
+            // Outside the temp folders, whose files are not uploaded.
+            prjDir = Path.Combine(ServerFixture.RepoRoot, "bin", "FenraDex-Tools-" + Guid.NewGuid().ToString("N"));
+            config.GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { prjDir });
+            name = "图集" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            srcDir = Path.Combine(Path.GetTempPath(), "FenraDex-Src-" + Guid.NewGuid().ToString("N"));
+            host.OnUi(() =>
+            {
+                projects = Palette.OpenInProject(out palette);
+                root = Palette.CatalogNode(projects, 1);
+                tree = Palette.Tree(projects);
+                tree.Nodes.Add(root);
+                Reload(root);
+                tree.SelectedNode = root;
+                // Under Mono, a tree that scrolls on expand while the progress window's thread reads the X events can wait for
+                // ever for its scroll's expose event.
+                tree.BeginUpdate();
+                return 0;
+            });
+        }
+
+        private void TearDown()
+        {
+            host.OnUi(() =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Namespace.StartsWith("SYNEVAN")).ToArray()) f.Close();
+                tree.EndUpdate();
+                BIMProjectPanel.Close();
+                palette?.Dispose();
+                return 0;
+            });
+            ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
+            config.GetField("s_initPath", Any).SetValue(null, null);
+            foreach (string d in new[] { prjDir, srcDir }) if (Directory.Exists(d)) Directory.Delete(d, true);
+        }
+
+        /// <summary>
+        /// 导入图集 on the root: the folder picker's OK with nothing chosen (its own message), then the local folder
+        /// name\{A-1,B-2}.dwg, name\详图\C-3.dwg clicked in the picker and OK. Returns the new catalog's node.
+        /// </summary>
+        private TreeNode Import()
+        {
+            Directory.CreateDirectory(Path.Combine(srcDir, name, "详图"));
+            host.OnUi(() =>
+            {
+                foreach (string f in new[] { "A-1.dwg", "B-2.dwg", "详图/C-3.dwg" })
+                {
+                    using (var db = new Database(true, true))
+                    {
+                        using (Transaction tr = db.TransactionManager.StartTransaction())
+                        {
+                            var model = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
+                            var t = new DBText { TextString = Path.GetFileNameWithoutExtension(f), Position = new Point3d(0, 0, 0) };
+                            model.AppendEntity(t);
+                            tr.AddNewlyCreatedDBObject(t, true);
+                            tr.Commit();
+                        }
+                        db.SaveAs(Path.Combine(srcDir, name, f), DwgVersion.Current);
+                    }
+                }
+                return 0;
+            });
+            Run("导入图集", "ImportCatalog", root);
+            Form frm = HostFixture.WaitFor(() => Box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmSelectFolders" && f.Visible), "the folder picker");
+            Assert.True(Box() == null, Box() == null ? null : host.CloseMessageBox());
+            host.Post(() => Field<Button>(frm, "btn_ok").PerformClick());
+            Assert.Equal("请至少选择一个目录！", host.CloseMessageBox());
+            host.OnUi(() =>
+            {
+                var picker = Field<TreeView>(frm, "tv_pathtree");
+                var folder = new TreeNode(name) { Name = Path.Combine(srcDir, name) };
+                picker.Nodes.Add(folder);
+                typeof(TreeView).GetMethod("OnNodeMouseClick", Any).Invoke(picker, new object[] { new TreeNodeMouseClickEventArgs(folder, MouseButtons.Left, 1, 0, 0) });
+                return 0;
+            });
+            host.Post(() => Field<Button>(frm, "btn_ok").PerformClick());
+            Assert.Equal("图集导入成功!", host.CloseMessageBox());
+            return host.OnUi(() => root.Nodes.Cast<TreeNode>().First(n => n.Text == name));
+        }
+
+        /// <summary>Loads the node's children from the server as the tree's refresh does.</summary>
+        private void Reload(TreeNode node)
+        {
+            typeof(BIMDesignPanel).GetMethods(Any).First(m => m.Name == "CreateChildCatalogTreeView" && m.GetParameters().Length == 5)
+                .Invoke(projects.DesignPanel, new object[] { node, EventArgs.Empty, false, true, false });
+        }
+
+        /// <summary>Answers Yes/OK to the next question, which must contain the words.</summary>
+        private void Answer(string words)
+        {
+            Form q = HostFixture.WaitFor(Box, "the question " + words);
+            host.OnUi(() =>
+            {
+                string text = Field<string>(q, "msgbox_text");
+                Assert.True(text.Contains(words), text);
+                Func<Control, IEnumerable<Control>> all = null;
+                all = c => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(all(x)));
+                all(q).OfType<Button>().First(b => new[] { "OK", "Yes" }.Contains(b.Text.Replace("&", ""))).PerformClick();
+                return 0;
+            });
+        }
+
+        /// <summary>The grid's cells as column=value.</summary>
+        private string[] Cells(DataGridView grid)
+        {
+            return host.OnUi(() => grid.Rows.Cast<DataGridViewRow>().SelectMany(r => r.Cells.Cast<DataGridViewCell>()
+                .Select(c => grid.Columns[c.ColumnIndex].Name + "=" + c.FormattedValue)).Concat(grid.Rows.Cast<DataGridViewRow>()
+                .Select(r => r.Cells[0].FormattedValue + "=" + r.Cells[grid.ColumnCount - 1].FormattedValue)).ToArray());
+        }
+
+        private int CatalogID(string catalog)
+        {
+            return (int)Catalogs().First(c => (string)c["CatalogName"] == catalog)["ID"];
+        }
+
+        private T Field<T>(object o, string field)
+        {
+            return (T)o.GetType().GetField(field, Any).GetValue(o);
+        }
+
+        /// <summary>Runs a tree command as the menu runs it, on the node.</summary>
+        private void Run(string text, string tag, TreeNode node)
+        {
+            host.Post(() => PlugIn("ProjectMenu").GetMethods(Any).First(m => m.Name == "ExecuteCmd" && m.GetParameters().Length == 5)
+                .Invoke(null, new object[] { new ToolStripMenuItem(text), tag, tag, node, null }));
+        }
+
+        private IEnumerable<JObject> Catalogs()
+        {
+            return Table("catalogs").Where(c => (int)c["Status"] == 1);
+        }
+
+        private string[] FilesOf(int catalogID)
+        {
+            return Table("files").Where(f => (int)f["CatalogID"] == catalogID && (int)f["Status"] == 1).Select(f => (string)f["FileName"]).OrderBy(n => n).ToArray();
+        }
+
+        /// <summary>A table of the server's data folder.</summary>
+        private IEnumerable<JObject> Table(string table)
+        {
+            return JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, table + ".json")))["rows"].Children<JObject>();
+        }
+
+        private static Type PlugIn(string name)
+        {
+            return typeof(BIMDesignPanel).Assembly.GetType("SYNEVAN.FenraDex." + name, true);
+        }
+    }
+}

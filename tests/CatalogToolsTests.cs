@@ -175,7 +175,7 @@ namespace FenraDex.Tests
             PlugIn("WebService").GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
             config = PlugIn("BIMConfig");
             // Outside the temp folders, whose files are not uploaded.
-            prjDir = Path.Combine(ServerFixture.RepoRoot, "bin", "FenraDex-Tools-" + Guid.NewGuid().ToString("N"));
+            prjDir = ServerFixture.ProjectFolder("FenraDex-Tools-");
             config.GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { prjDir });
             name = "图集" + Guid.NewGuid().ToString("N").Substring(0, 6);
             srcDir = Path.Combine(Path.GetTempPath(), "FenraDex-Src-" + Guid.NewGuid().ToString("N"));

@@ -72,7 +72,7 @@ namespace FenraDexServer
         }
 
         /// <summary>The model row by its DataID or by its table name (DeleteDataView is also called with "Worktask_User").</summary>
-        static JObject Model(string dataId)
+        internal static JObject Model(string dataId)
         {
             return dataId == null ? null : Models.Rows.FirstOrDefault(m => Store.Same(m["DataID"], dataId) || Store.Same(m["Model"]["TableName"], dataId));
         }

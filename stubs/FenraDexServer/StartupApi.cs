@@ -99,18 +99,21 @@ namespace FenraDexServer
         }
 
         /// <summary>
-        /// A stored view named by dataId (the table dv_<dataId> in the data folder, so no other table is reachable), narrowed by the filter: a WHERE
+        /// A stored view named by dataId (the table dv_<dataId> in the data folder), else the data model's table, narrowed by the filter: a WHERE
         /// fragment ("and UserID={UserID}", "name='x'") with {name}/@name bound from params, or a sort ("X ASC").
         /// </summary>
         static Reply View(Req r, Func<IEnumerable<JObject>, string[], Reply> answer)
         {
             string dataId = r["dataId"];
             if (string.IsNullOrEmpty(dataId)) return Api.Fail("缺少参数 dataId");
-            if (!Store.Exists("dv_" + dataId)) return Api.Fail("数据模型不存在: " + dataId);
+            // Else a data model's rows (table datamodels: its table, narrowed by its query, in its order), e.g. an advanced search's.
+            JObject model = Store.Exists("dv_" + dataId) ? null : DataModelApi.Model(dataId);
+            if (model == null && !Store.Exists("dv_" + dataId)) return Api.Fail("数据模型不存在: " + dataId);
             if (r["ReplaceWhere"] == "1") return Api.Fail("数据模型 " + dataId + " 不支持整句查询");
-            Tbl t = Store.T("dv_" + dataId);
+            Tbl t = Store.T(model == null ? "dv_" + dataId : Store.Str(model["Table"]));
+            string where = model == null ? "" : Store.Str(model["Where"]) ?? "", order = model == null ? "" : Store.Str(model["OrderBy"]) ?? "";
             string filter = (r["filter"] ?? "").Trim();
-            if (filter.Length == 0) return answer(t.Rows, Api.Cols(t));
+            if (filter.Length == 0 && where.Length == 0) return answer(t.Rows, Api.Cols(t));
 
             Dictionary<string, string> ps = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             if (!string.IsNullOrEmpty(r["params"]) && r["params"] != "null")
@@ -121,20 +124,22 @@ namespace FenraDexServer
                     if (name != null) ps[name] = Store.Str(p["value"] ?? p["OldValue"]);
                 }
             }
+            bool sort = Regex.IsMatch(filter, @"^([\w\[\]]+\s+(asc|desc)\s*,?\s*)+$", RegexOptions.IgnoreCase);
+            filter = Regex.Replace(filter, @"^and\s+", "", RegexOptions.IgnoreCase);
+            filter = sort || filter.Length == 0 ? where : where.Length == 0 ? filter : "(" + where + ") AND (" + filter + ")";
+            order = sort ? (r["filter"] ?? "").Trim() : order;
             filter = Regex.Replace(filter, @"\{(\w+)\}|@(\w+)", m =>
             {
                 string v;
                 string key = m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value;
                 return ps.TryGetValue(key, out v) ? "'" + (v ?? "").Replace("'", "''") + "'" : m.Value;
             });
-            filter = Regex.Replace(filter, @"^and\s+", "", RegexOptions.IgnoreCase);
 
             DataTable dt = ToDataTable(t);
             DataRow[] found;
             try
             {
-                found = Regex.IsMatch(filter, @"^([\w\[\]]+\s+(asc|desc)\s*,?\s*)+$", RegexOptions.IgnoreCase)
-                    ? dt.Select("", filter) : dt.Select(filter);
+                found = dt.Select(filter, order);
             }
             catch (Exception ex)
             {

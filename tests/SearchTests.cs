@@ -1,0 +1,107 @@
+extern alias plugin;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+using FrmAdvResult = plugin::SYNEVAN.FenraDex.Forms.FrmAdvResult;
+using UCAdvItem = plugin::SYNEVAN.FenraDex.Forms.UCAdvItem;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// Search and data-module jobs, started as the CAD menu's module rows start them (CadApp.ExecuteMenuCommand: the module row
+    /// becomes the current navigation row, its tag runs through ProjectMenu.ExecuteCmd2).
+    /// </summary>
+    [Collection("host")]
+    public class SearchTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        private const string StandardsDataID = "6e2c9a41-3b7d-4f05-8a1e-5d9c0b7f2a63";
+        private readonly HostFixture host;
+
+        public SearchTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        [Fact]
+        public void TopAdvSearchShowsTheModelsRowsThatMatchTheTypedCondition()
+        {
+            host.SignIn();
+            FrmAdvResult frm = null;
+            try
+            {
+                // A menu row naming a model the server doesn't have: the command's own message.
+                host.Post(() => RunMenuRow("TopAdvSearch", "no-such-model", "规范查询"));
+                Assert.Equal("未找到数据实体 no-such-model,请检查服务器数据库", LastBox());
+
+                // The 规范 model: the window shows its search column; 防火 typed, 查询: the matching row.
+                host.Post(() => RunMenuRow("TopAdvSearch", StandardsDataID, "规范查询"));
+                frm = (FrmAdvResult)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmAdvResult && f.Visible), "the search window");
+                Assert.Equal("规范查询", host.OnUi(() => frm.Text));
+                var items = host.OnUi(() => All(frm).OfType<UCAdvItem>().ToArray());
+                Assert.Equal(new[] { "名称：" }, host.OnUi(() => items.Select(i => Field<Label>(i, "labName").Text).ToArray()));
+                host.OnUi(() => Field<TextBox>(items[0], "txtValue").Text = "防火");
+                host.OnUi(() => { Field<Button>(frm, "btnSearch").PerformClick(); return 0; });
+                var view = HostFixture.WaitFor(() => host.OnUi(() => All(frm).OfType<DataGridView>().FirstOrDefault(g => g.RowCount > 0)), "the result rows");
+                Assert.Equal(new[] { "建筑设计防火规范" }, host.OnUi(() =>
+                {
+                    int i = view.Columns.Cast<DataGridViewColumn>().First(c => c.Visible && c.HeaderText == "名称").Index;
+                    return view.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => Convert.ToString(r.Cells[i].FormattedValue)).ToArray();
+                }));
+            }
+            finally
+            {
+                host.OnUi(() =>
+                {
+                    frm?.Dispose();
+                    ((System.Collections.IDictionary)PlugIn("Commands.TopAdvSearch").GetField("frms", Any).GetValue(null)).Clear();
+                    PlugIn("CADExt.CadApp").GetField("s_CurrentNavRow", Any).SetValue(null, null);
+                    return 0;
+                });
+            }
+        }
+
+        /// <summary>Runs a module row of the CAD menu as CadApp.ExecuteMenuCommand does; the row is one of the server's modules with the menu's columns.</summary>
+        internal static void RunMenuRow(string tag, string moduleData, string caption)
+        {
+            var modules = (DataSet)PlugIn("DataService").GetMethod("GetCadModules", new[] { typeof(bool) }).Invoke(null, new object[] { false });
+            DataTable table = modules.Tables[0].Copy();
+            table.Columns.Add("EZ_MODULEID");
+            table.Columns.Add("CATALOG_MAP_NAME_FIELD");
+            DataRow row = table.Select("CaptionCN='规范'")[0];
+            row["EZ_MODULEID"] = moduleData;
+            row["CATALOG_MAP_NAME_FIELD"] = caption;
+            PlugIn("CADExt.CadApp").GetField("s_CurrentNavRow", Any).SetValue(null, row);
+            PlugIn("ProjectMenu").GetMethod("ExecuteCmd2", Any).Invoke(null, new object[] { new ToolStripMenuItem(caption) { Tag = tag, Name = row["ModuleID"].ToString() }, tag, row });
+        }
+
+        /// <summary>The text of the last of the message boxes that open now (a failed server call shows its own first).</summary>
+        private string LastBox()
+        {
+            string text = host.CloseMessageBox();
+            System.Threading.Thread.Sleep(500);
+            while (HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm") != null) text = host.CloseMessageBox();
+            return text;
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, Any).GetValue(owner);
+        }
+
+        private static IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+        }
+
+        private static Type PlugIn(string name)
+        {
+            return typeof(BIMProjectPanel).Assembly.GetType("SYNEVAN.FenraDex." + name, true);
+        }
+    }
+}

@@ -20,9 +20,10 @@ namespace FenraDex.Tests
         /// <summary>The seed's project 示例项目.</summary>
         public const string Project = "3f6d2b8a-1c4e-4a57-9b2d-6e0f8c1a2b34";
 
-        public static BIMProjectPanel Open(out PaletteSet palette)
+        public static BIMProjectPanel Open(out PaletteSet palette, Action<DataTable> addModules = null)
         {
             var modules = (DataSet)PlugIn("DataService").GetMethod("GetCadModules", new[] { typeof(bool) }).Invoke(null, new object[] { true });
+            addModules?.Invoke(modules.Tables[0]);
             var projects = new BIMProjectPanel();
             palette = new PaletteSet("FenraDex") { Visible = true, Dock = DockSides.Right };
             palette.Add("FenraDex", projects);

@@ -2,12 +2,19 @@ extern alias plugin;
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Autodesk.AutoCAD.Windows;
+using DevExpress.XtraEditors;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+using EZDiskArchPanel = plugin::SYNEVAN.FenraDex.Forms.EZDiskArchPanel;
 using FrmAdvResult = plugin::SYNEVAN.FenraDex.Forms.FrmAdvResult;
+using FrmDiskArchBorrowFile = plugin::SYNEVAN.FenraDex.Forms.FrmDiskArchBorrowFile;
 using UCAdvItem = plugin::SYNEVAN.FenraDex.Forms.UCAdvItem;
 
 namespace FenraDex.Tests
@@ -64,6 +71,72 @@ namespace FenraDex.Tests
                     return 0;
                 });
             }
+        }
+
+        [Fact]
+        public void TheDiskTabListsTheProjectsFoldersAndFilesAndTheBorrowBoxBecomesABorrowRequest()
+        {
+            host.SignIn();
+            PaletteSet palette = null;
+            BIMProjectPanel panel = null;
+            Process browser = null;
+            try
+            {
+                // A disk-archive module (itemjson PLOT) among the server's modules: its tab in the palette.
+                panel = host.OnUi(() => Palette.Open(out palette, t =>
+                {
+                    DataRow m = t.NewRow();
+                    m["ModuleID"] = "M90"; m["CaptionCN"] = "档案云盘"; m["ModuleType"] = "module_list"; m["ModuleUIType"] = "tab"; m["OrderBy"] = 9; m["itemjson"] = "PLOT";
+                    t.Rows.Add(m);
+                }));
+                TabPage page = host.OnUi(() => panel.TabCtr.TabPages.Cast<TabPage>().First(p => p.Text == "档案云盘"));
+                host.Post(() => panel.TabCtr.SelectedTab = page);
+                var disk = HostFixture.WaitFor(() => host.OnUi(() => All(page).OfType<EZDiskArchPanel>().FirstOrDefault()), "the disk panel");
+                var tree = Field<TreeView>(disk, "tvFolder");
+                Assert.Equal(new[] { "示例项目" }, host.OnUi(() => tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
+
+                // The project and its folder opened: the folders and the folder's files.
+                TreeNode folder = host.OnUi(() => { tree.Nodes[0].Expand(); return tree.Nodes[0].Nodes[0]; });
+                Assert.Equal("设计成果", host.OnUi(() => folder.Text));
+                host.OnUi(() => { folder.Expand(); return 0; });
+                Assert.Equal(new[] { "施工图", "A-101.dwg", "设计说明.docx" }, host.OnUi(() => folder.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
+
+                // The borrow box's button shows its two files; the borrow window lists them.
+                var search = Field<ButtonEdit>(disk, "txtSearch");
+                Assert.Equal("借用2件", host.OnUi(() => search.Properties.Buttons[1].Caption));
+                host.OnUi(() => typeof(Control).GetMethod("OnClick", Any).Invoke(All(search).First(b => b.Tag == search.Properties.Buttons[1]), new object[] { EventArgs.Empty }));
+                var frm = (FrmDiskArchBorrowFile)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmDiskArchBorrowFile && f.Visible), "the borrow window");
+                Assert.Equal(2, host.OnUi(() => Field<DataGridView>(frm, "dgvList").RowCount));
+
+                // Nothing ticked, 借用档案: the window's own message; all ticked: the request reaches the server, the box is empty.
+                host.OnUi(() =>
+                {
+                    var list = Field<DataGridView>(frm, "dgvList");
+                    list.CurrentCell = list.Rows[0].Cells[Field<DataGridViewColumn>(frm, "colFileName").Index];
+                    return Field<CheckBox>(frm, "chkSelected").Checked = false;
+                });
+                host.Post(() => Field<Button>(frm, "btnAppendFile").PerformClick());
+                Assert.Equal("没有需要借用的文档", host.CloseMessageBox());
+                host.OnUi(() => Field<CheckBox>(frm, "chkSelected").Checked = true);
+                host.Post(() => Field<Button>(frm, "btnAppendFile").PerformClick());
+                // The request's page opens in the browser program; the server holds the request and the box is empty.
+                browser = HostFixture.WaitFor(() => Process.GetProcesses().FirstOrDefault(p => CommandLine(p).Contains("DiskArchBorrow.aspx")), "the borrow request's page");
+                Assert.Contains(host.Server.BaseUrl + "/BecauseApp/DiskArch/DiskArchBorrow.aspx?", CommandLine(browser));
+                JObject request = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "diskborrows.json")))["rows"].Last;
+                Assert.Equal("1,2", (string)request["archfileids"]);
+                HostFixture.WaitFor(() => host.OnUi(() => search.Properties.Buttons[1].Caption) == "暂无", "the emptied borrow box");
+            }
+            finally
+            {
+                browser?.Kill();
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmDiskArchBorrowFile)?.Close(); BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+            }
+        }
+
+        private static string CommandLine(Process p)
+        {
+            try { return File.ReadAllText("/proc/" + p.Id + "/cmdline").Replace('\0', ' '); }
+            catch (IOException) { return ""; }
         }
 
         /// <summary>Runs a module row of the CAD menu as CadApp.ExecuteMenuCommand does; the row is one of the server's modules with the menu's columns.</summary>

@@ -2312,6 +2312,9 @@ namespace SYNEVAN.FenraDex.Forms
             this.tvFolder.SelectedImageIndex = 0;
             this.tvFolder.Size = new System.Drawing.Size(299, 396);
             this.tvFolder.TabIndex = 1;
+            this.tvFolder.BeforeExpand += new System.Windows.Forms.TreeViewCancelEventHandler(this.tvFolder_BeforeExpand);
+            this.tvFolder.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.tvFolder_NodeMouseClick);
+            this.tvFolder.NodeMouseDoubleClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.tvFolder_NodeMouseDoubleClick);
             // 
             // txtSearch
             // 

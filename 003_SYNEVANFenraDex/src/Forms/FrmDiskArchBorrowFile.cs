@@ -77,6 +77,8 @@ namespace SYNEVAN.FenraDex.Forms
                     return;
                 }
                 DataRow dr = _Context.Tables[0].Rows[b.RowIndex];
+                // The column added above holds no size (DBNull): the cell stays empty.
+                if (dr["filesize"] == DBNull.Value) return;
                 // Bytes are shown as megabytes with two decimals. For example, 1572864 becomes
                 // "1.50 MB".
                 b.Value = (Convert.ToDouble(dr["filesize"])/ (1024.0 * 1024)).ToString("0.00")+" MB";
@@ -133,7 +135,7 @@ namespace SYNEVAN.FenraDex.Forms
                     // relation id. Without one, the dialog just closes.
                     if (dicDat.ContainsKey("flowchartTaskRelationID"))
                     {
-                        string webUrl = WebService.Url + "BecauseApp/DiskArch/DiskArchBorrow.aspx";
+                        string webUrl = WebService.Url + "/BecauseApp/DiskArch/DiskArchBorrow.aspx";
                         List<string> lstParam = new List<string>();
                         lstParam.Add("customerId=YOUR_CUSTOMER_ID");
                         lstParam.Add("flowchartTaskRelationID=" + dicDat["flowchartTaskRelationID"]?.ToString());

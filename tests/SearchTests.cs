@@ -13,6 +13,9 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
 using EZDiskArchPanel = plugin::SYNEVAN.FenraDex.Forms.EZDiskArchPanel;
+using EZTreeViewPanel = plugin::SYNEVAN.FenraDex.Forms.EZTreeViewPanel;
+using FrmSearch = plugin::SYNEVAN.FenraDex.Forms.FrmSearch;
+using FrmSearchResult = plugin::SYNEVAN.FenraDex.Forms.FrmSearchResult;
 using FrmAdvResult = plugin::SYNEVAN.FenraDex.Forms.FrmAdvResult;
 using FrmDiskArchBorrowFile = plugin::SYNEVAN.FenraDex.Forms.FrmDiskArchBorrowFile;
 using UCAdvItem = plugin::SYNEVAN.FenraDex.Forms.UCAdvItem;
@@ -130,6 +133,55 @@ namespace FenraDex.Tests
             {
                 browser?.Kill();
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmDiskArchBorrowFile)?.Close(); BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+            }
+        }
+
+        [Fact]
+        public void TheTreeModuleShowsTheModelsTreeAndItsSearchListsTheMatchingNodes()
+        {
+            host.SignIn();
+            PaletteSet palette = null;
+            BIMProjectPanel panel = null;
+            try
+            {
+                // A tree module (DisplayMode TreeView) over the model 标准图集 among the server's modules: its tab shows the model's tree.
+                panel = host.OnUi(() => Palette.Open(out palette, t =>
+                {
+                    foreach (string c in new[] { "DATA_TAG", "DATA_OPTIONS", "DATA_NAME" }) t.Columns.Add(c);
+                    DataRow m = t.NewRow();
+                    m["ModuleID"] = "M91"; m["CaptionCN"] = "标准图集"; m["ModuleType"] = "module_list"; m["ModuleUIType"] = "tab"; m["OrderBy"] = 9; m["DisplayMode"] = "TreeView";
+                    m["DATA_TAG"] = "7b3e5c10-4d2a-4e8f-9a61-3c5d7e9f1b20"; m["DATA_OPTIONS"] = ""; m["DATA_NAME"] = "标准图集";
+                    t.Rows.Add(m);
+                }));
+                TabPage page = host.OnUi(() => panel.TabCtr.TabPages.Cast<TabPage>().First(p => p.Text == "标准图集"));
+                host.Post(() => panel.TabCtr.SelectedTab = page);
+                var treePanel = HostFixture.WaitFor(() => host.OnUi(() => All(page).OfType<EZTreeViewPanel>().FirstOrDefault()), "the tree module");
+                var tree = Field<TreeView>(treePanel, "trvSolution");
+                HostFixture.WaitFor(() => host.OnUi(() => tree.Nodes.Count) > 0, "the tree's nodes");
+                Assert.Equal(new[] { "建筑图集", "结构图集" }, host.OnUi(() => tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
+                Assert.Equal(new[] { "楼梯", "门窗" }, host.OnUi(() => tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
+
+                // 查找 with no keyword: the window's own message; then 门: the result lists the matching node with its path.
+                host.OnUi(() => { Field<ToolStripButton>(treePanel, "btnSearch").PerformClick(); return 0; });
+                var search = (FrmSearch)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSearch && f.Visible), "the search window");
+                host.Post(() => Field<Button>(search, "btnSearch").PerformClick());
+                Assert.Equal("请先输入查找的关键字。", host.CloseMessageBox());
+                host.OnUi(() => Field<TextBox>(search, "txtInput").Text = "门");
+                host.Post(() => Field<Button>(search, "btnSearch").PerformClick());
+                var result = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSearchResult && f.Visible || f.GetType().Name == "MessageBoxForm"), "the search result");
+                Assert.True(result is FrmSearchResult, result is FrmSearchResult ? null : host.CloseMessageBox());
+                Assert.Equal(new[] { "门窗 建筑图集\\门窗" }, host.OnUi(() => Field<ListView>((FrmSearchResult)result, "_lvResult").Items.Cast<ListViewItem>()
+                    .Select(i => i.SubItems[0].Text + " " + i.SubItems[1].Text).ToArray()));
+            }
+            finally
+            {
+                host.OnUi(() =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f is FrmSearch || f is FrmSearchResult).ToArray()) f.Dispose();
+                    BIMProjectPanel.Close();
+                    palette?.Dispose();
+                    return 0;
+                });
             }
         }
 

@@ -1,7 +1,7 @@
 // Small working replacement of the product's document server: the cloud / archive disk of Service/DiskService.asmx over tables
 // diskfolders (the projects and their folders: id, pid, proj_id, name, type), diskfiles (the files in them), diskperms (the global
 // permissions: name, action, users) and diskborrows (the borrow requests made from the user's borrow box, the stored view
-// dv_f0047432-2c75-4e48-aefb-12ed6f47504d).
+// dv_f0047432-2c75-4e48-aefb-12ed6f47504d); and the tree modules' archive-borrow modules (GetArchBorrowModule, table archborrowmodules).
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
@@ -18,6 +18,7 @@ namespace FenraDexServer
 
         public static void Register()
         {
+            Api.On("GetArchBorrowModule", r => Api.Rows(Store.T("archborrowmodules").Where(m => Store.Same(m["pmoduleid"], r["pmoduleid"])), Api.Cols(Store.T("archborrowmodules"))));
             // The global permissions: {"action":["userid",...]} per permission name.
             Api.On("DiskService.asmx|GetArchGlobalPermission", r =>
             {

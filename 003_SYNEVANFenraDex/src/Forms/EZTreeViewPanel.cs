@@ -267,6 +267,8 @@ namespace SYNEVAN.FenraDex.Forms
                     // replaces m_DataSet first, so they are never added twice.
                     m_DataSet.Tables[0].Columns.Add(DesignConst.DATASET_ICON, typeof(string));
                     m_DataSet.Tables[0].Columns.Add(DesignConst.DATASET_LOADED, typeof(bool));
+                    m_DataSet.Tables[0].Columns.Add(DesignConst.DATA_SOURCE, typeof(object));
+                    m_DataSet.Tables[0].Columns.Add(DesignConst.DATASET_ISFOLDER, typeof(bool));
                     CreateTreeNodes(null);
                 }
             }
@@ -710,6 +712,8 @@ namespace SYNEVAN.FenraDex.Forms
                     {
                         subDataSet.Tables[0].Columns.Add(DesignConst.DATASET_ICON, typeof(string));
                         subDataSet.Tables[0].Columns.Add(DesignConst.DATASET_LOADED, typeof(bool));
+                        subDataSet.Tables[0].Columns.Add(DesignConst.DATA_SOURCE, typeof(object));
+                        subDataSet.Tables[0].Columns.Add(DesignConst.DATASET_ISFOLDER, typeof(bool));
                         // 删除子节点
                         DataRow[] deleteRows = m_DataSet.Tables[0].Select(string.Format("{0} = '{1}'", PIDField, dr[IDField]));
                         foreach (var deleteRow in deleteRows)

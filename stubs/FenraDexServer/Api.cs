@@ -38,6 +38,7 @@ namespace FenraDexServer
             SessionApi.Register();
             PrintApi.Register();
             WorkflowApi.Register();
+            DiskApi.Register();
         }
 
         public static Reply Dispatch(Req r)

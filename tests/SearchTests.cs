@@ -1,0 +1,232 @@
+extern alias plugin;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.Windows;
+using DevExpress.XtraEditors;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+using EZDiskArchPanel = plugin::SYNEVAN.FenraDex.Forms.EZDiskArchPanel;
+using EZTreeViewPanel = plugin::SYNEVAN.FenraDex.Forms.EZTreeViewPanel;
+using FrmSearch = plugin::SYNEVAN.FenraDex.Forms.FrmSearch;
+using FrmSearchResult = plugin::SYNEVAN.FenraDex.Forms.FrmSearchResult;
+using FrmAdvResult = plugin::SYNEVAN.FenraDex.Forms.FrmAdvResult;
+using FrmDiskArchBorrowFile = plugin::SYNEVAN.FenraDex.Forms.FrmDiskArchBorrowFile;
+using UCAdvItem = plugin::SYNEVAN.FenraDex.Forms.UCAdvItem;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// Search and data-module jobs, started as the CAD menu's module rows start them (CadApp.ExecuteMenuCommand: the module row
+    /// becomes the current navigation row, its tag runs through ProjectMenu.ExecuteCmd2).
+    /// </summary>
+    [Collection("host")]
+    public class SearchTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        private const string StandardsDataID = "6e2c9a41-3b7d-4f05-8a1e-5d9c0b7f2a63";
+        private readonly HostFixture host;
+
+        public SearchTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        [Fact]
+        public void TopAdvSearchShowsTheModelsRowsThatMatchTheTypedCondition()
+        {
+            host.SignIn();
+            FrmAdvResult frm = null;
+            try
+            {
+                // A menu row naming a model the server doesn't have: the command's own message.
+                host.Post(() => RunMenuRow("TopAdvSearch", "no-such-model", "规范查询"));
+                Assert.Equal("未找到数据实体 no-such-model,请检查服务器数据库", LastBox());
+
+                // The 规范 model: the window shows its search column; 防火 typed, 查询: the matching row.
+                host.Post(() => RunMenuRow("TopAdvSearch", StandardsDataID, "规范查询"));
+                frm = (FrmAdvResult)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmAdvResult && f.Visible), "the search window");
+                Assert.Equal("规范查询", host.OnUi(() => frm.Text));
+                var items = host.OnUi(() => All(frm).OfType<UCAdvItem>().ToArray());
+                Assert.Equal(new[] { "名称：" }, host.OnUi(() => items.Select(i => Field<Label>(i, "labName").Text).ToArray()));
+                host.OnUi(() => Field<TextBox>(items[0], "txtValue").Text = "防火");
+                host.OnUi(() => { Field<Button>(frm, "btnSearch").PerformClick(); return 0; });
+                var view = HostFixture.WaitFor(() => host.OnUi(() => All(frm).OfType<DataGridView>().FirstOrDefault(g => g.RowCount > 0)), "the result rows");
+                Assert.Equal(new[] { "建筑设计防火规范" }, host.OnUi(() =>
+                {
+                    int i = view.Columns.Cast<DataGridViewColumn>().First(c => c.Visible && c.HeaderText == "名称").Index;
+                    return view.Rows.Cast<DataGridViewRow>().Where(r => !r.IsNewRow).Select(r => Convert.ToString(r.Cells[i].FormattedValue)).ToArray();
+                }));
+            }
+            finally
+            {
+                host.OnUi(() =>
+                {
+                    frm?.Dispose();
+                    ((System.Collections.IDictionary)PlugIn("Commands.TopAdvSearch").GetField("frms", Any).GetValue(null)).Clear();
+                    PlugIn("CADExt.CadApp").GetField("s_CurrentNavRow", Any).SetValue(null, null);
+                    return 0;
+                });
+            }
+        }
+
+        [Fact]
+        public void TheDiskTabListsTheProjectsFoldersAndFilesAndTheBorrowBoxBecomesABorrowRequest()
+        {
+            host.SignIn();
+            PaletteSet palette = null;
+            BIMProjectPanel panel = null;
+            Process browser = null;
+            try
+            {
+                // A disk-archive module (itemjson PLOT) among the server's modules: its tab in the palette.
+                panel = host.OnUi(() => Palette.Open(out palette, t =>
+                {
+                    DataRow m = t.NewRow();
+                    m["ModuleID"] = "M90"; m["CaptionCN"] = "档案云盘"; m["ModuleType"] = "module_list"; m["ModuleUIType"] = "tab"; m["OrderBy"] = 9; m["itemjson"] = "PLOT";
+                    t.Rows.Add(m);
+                }));
+                TabPage page = host.OnUi(() => panel.TabCtr.TabPages.Cast<TabPage>().First(p => p.Text == "档案云盘"));
+                host.Post(() => panel.TabCtr.SelectedTab = page);
+                var disk = HostFixture.WaitFor(() => host.OnUi(() => All(page).OfType<EZDiskArchPanel>().FirstOrDefault()), "the disk panel");
+                var tree = Field<TreeView>(disk, "tvFolder");
+                Assert.Equal(new[] { "示例项目" }, host.OnUi(() => tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
+
+                // The project and its folder opened: the folders and the folder's files.
+                TreeNode folder = host.OnUi(() => { tree.Nodes[0].Expand(); return tree.Nodes[0].Nodes[0]; });
+                Assert.Equal("设计成果", host.OnUi(() => folder.Text));
+                host.OnUi(() => { folder.Expand(); return 0; });
+                Assert.Equal(new[] { "施工图", "A-101.dwg", "设计说明.docx" }, host.OnUi(() => folder.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
+
+                // The borrow box's button shows its two files; the borrow window lists them.
+                var search = Field<ButtonEdit>(disk, "txtSearch");
+                Assert.Equal("借用2件", host.OnUi(() => search.Properties.Buttons[1].Caption));
+                host.OnUi(() => typeof(Control).GetMethod("OnClick", Any).Invoke(All(search).First(b => b.Tag == search.Properties.Buttons[1]), new object[] { EventArgs.Empty }));
+                var frm = (FrmDiskArchBorrowFile)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmDiskArchBorrowFile && f.Visible), "the borrow window");
+                Assert.Equal(2, host.OnUi(() => Field<DataGridView>(frm, "dgvList").RowCount));
+
+                // Nothing ticked, 借用档案: the window's own message; all ticked: the request reaches the server, the box is empty.
+                host.OnUi(() =>
+                {
+                    var list = Field<DataGridView>(frm, "dgvList");
+                    list.CurrentCell = list.Rows[0].Cells[Field<DataGridViewColumn>(frm, "colFileName").Index];
+                    return Field<CheckBox>(frm, "chkSelected").Checked = false;
+                });
+                host.Post(() => Field<Button>(frm, "btnAppendFile").PerformClick());
+                Assert.Equal("没有需要借用的文档", host.CloseMessageBox());
+                host.OnUi(() => Field<CheckBox>(frm, "chkSelected").Checked = true);
+                host.Post(() => Field<Button>(frm, "btnAppendFile").PerformClick());
+                // The request's page opens in the browser program; the server holds the request and the box is empty.
+                browser = HostFixture.WaitFor(() => Process.GetProcesses().FirstOrDefault(p => CommandLine(p).Contains("DiskArchBorrow.aspx")), "the borrow request's page");
+                Assert.Contains(host.Server.BaseUrl + "/BecauseApp/DiskArch/DiskArchBorrow.aspx?", CommandLine(browser));
+                JObject request = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "diskborrows.json")))["rows"].Last;
+                Assert.Equal("1,2", (string)request["archfileids"]);
+                HostFixture.WaitFor(() => host.OnUi(() => search.Properties.Buttons[1].Caption) == "暂无", "the emptied borrow box");
+            }
+            finally
+            {
+                browser?.Kill();
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmDiskArchBorrowFile)?.Close(); BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+            }
+        }
+
+        [Fact]
+        public void TheTreeModuleShowsTheModelsTreeAndItsSearchListsTheMatchingNodes()
+        {
+            host.SignIn();
+            PaletteSet palette = null;
+            BIMProjectPanel panel = null;
+            try
+            {
+                // A tree module (DisplayMode TreeView) over the model 标准图集 among the server's modules: its tab shows the model's tree.
+                panel = host.OnUi(() => Palette.Open(out palette, t =>
+                {
+                    foreach (string c in new[] { "DATA_TAG", "DATA_OPTIONS", "DATA_NAME" }) t.Columns.Add(c);
+                    DataRow m = t.NewRow();
+                    m["ModuleID"] = "M91"; m["CaptionCN"] = "标准图集"; m["ModuleType"] = "module_list"; m["ModuleUIType"] = "tab"; m["OrderBy"] = 9; m["DisplayMode"] = "TreeView";
+                    m["DATA_TAG"] = "7b3e5c10-4d2a-4e8f-9a61-3c5d7e9f1b20"; m["DATA_OPTIONS"] = ""; m["DATA_NAME"] = "标准图集";
+                    t.Rows.Add(m);
+                }));
+                TabPage page = host.OnUi(() => panel.TabCtr.TabPages.Cast<TabPage>().First(p => p.Text == "标准图集"));
+                host.Post(() => panel.TabCtr.SelectedTab = page);
+                var treePanel = HostFixture.WaitFor(() => host.OnUi(() => All(page).OfType<EZTreeViewPanel>().FirstOrDefault()), "the tree module");
+                var tree = Field<TreeView>(treePanel, "trvSolution");
+                HostFixture.WaitFor(() => host.OnUi(() => tree.Nodes.Count) > 0, "the tree's nodes");
+                Assert.Equal(new[] { "建筑图集", "结构图集" }, host.OnUi(() => tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
+                Assert.Equal(new[] { "楼梯", "门窗" }, host.OnUi(() => tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
+
+                // 查找 with no keyword: the window's own message; then 门: the result lists the matching node with its path.
+                host.OnUi(() => { Field<ToolStripButton>(treePanel, "btnSearch").PerformClick(); return 0; });
+                var search = (FrmSearch)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSearch && f.Visible), "the search window");
+                host.Post(() => Field<Button>(search, "btnSearch").PerformClick());
+                Assert.Equal("请先输入查找的关键字。", host.CloseMessageBox());
+                host.OnUi(() => Field<TextBox>(search, "txtInput").Text = "门");
+                host.Post(() => Field<Button>(search, "btnSearch").PerformClick());
+                var result = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSearchResult && f.Visible || f.GetType().Name == "MessageBoxForm"), "the search result");
+                Assert.True(result is FrmSearchResult, result is FrmSearchResult ? null : host.CloseMessageBox());
+                Assert.Equal(new[] { "门窗 建筑图集\\门窗" }, host.OnUi(() => Field<ListView>((FrmSearchResult)result, "_lvResult").Items.Cast<ListViewItem>()
+                    .Select(i => i.SubItems[0].Text + " " + i.SubItems[1].Text).ToArray()));
+            }
+            finally
+            {
+                host.OnUi(() =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f is FrmSearch || f is FrmSearchResult).ToArray()) f.Dispose();
+                    BIMProjectPanel.Close();
+                    palette?.Dispose();
+                    return 0;
+                });
+            }
+        }
+
+        private static string CommandLine(Process p)
+        {
+            try { return File.ReadAllText("/proc/" + p.Id + "/cmdline").Replace('\0', ' '); }
+            catch (IOException) { return ""; }
+        }
+
+        /// <summary>Runs a module row of the CAD menu as CadApp.ExecuteMenuCommand does; the row is one of the server's modules with the menu's columns.</summary>
+        internal static void RunMenuRow(string tag, string moduleData, string caption)
+        {
+            var modules = (DataSet)PlugIn("DataService").GetMethod("GetCadModules", new[] { typeof(bool) }).Invoke(null, new object[] { false });
+            DataTable table = modules.Tables[0].Copy();
+            table.Columns.Add("EZ_MODULEID");
+            table.Columns.Add("CATALOG_MAP_NAME_FIELD");
+            DataRow row = table.Select("CaptionCN='规范'")[0];
+            row["EZ_MODULEID"] = moduleData;
+            row["CATALOG_MAP_NAME_FIELD"] = caption;
+            PlugIn("CADExt.CadApp").GetField("s_CurrentNavRow", Any).SetValue(null, row);
+            PlugIn("ProjectMenu").GetMethod("ExecuteCmd2", Any).Invoke(null, new object[] { new ToolStripMenuItem(caption) { Tag = tag, Name = row["ModuleID"].ToString() }, tag, row });
+        }
+
+        /// <summary>The text of the last of the message boxes that open now (a failed server call shows its own first).</summary>
+        private string LastBox()
+        {
+            string text = host.CloseMessageBox();
+            System.Threading.Thread.Sleep(500);
+            while (HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm") != null) text = host.CloseMessageBox();
+            return text;
+        }
+
+        private static T Field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, Any).GetValue(owner);
+        }
+
+        private static IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+        }
+
+        private static Type PlugIn(string name)
+        {
+            return typeof(BIMProjectPanel).Assembly.GetType("SYNEVAN.FenraDex." + name, true);
+        }
+    }
+}

@@ -69,7 +69,7 @@ namespace FenraDex.Tests
         }
 
         /// <summary>Locks the drawing (downloaded) and opens it from the tree; returns its local path, the open drawing's name.</summary>
-        private string LockAndOpen(Func<Form> box)
+        internal string LockAndOpen(Func<Form> box)
         {
             string local = host.OnUi(() => projects.DesignPanel.GetFilePath(node));
             Run("锁定", "LockFile", node);

@@ -32,10 +32,10 @@ namespace SYNEVAN.FenraDex
                 else
                 {
                     parentPath = parentPath.ToLower();
-                    // Only a path whose second character is "\" is stripped of the project
+                    // Only a path whose second character is "\" (or a rooted Unix path) is stripped of the project
                     // directory; anything else is stored as given. Lowercasing both sides makes
                     // the Replace case-insensitive, so the stored path is lowercase.
-                    if (filePath.Substring(1, 1).Equals("\\"))
+                    if (filePath.Substring(1, 1).Equals("\\") || filePath.StartsWith("/"))
                     {
                         newPath = filePath.ToLower().Replace(parentPath, String.Empty);
                         // The project name folder is removed as well, so the record path is

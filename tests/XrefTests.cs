@@ -107,6 +107,44 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void TheXrefEditorUnloadsReloadsAndDetachesTheDrawingsXref()
+        {
+            ci.SetUp();
+            try
+            {
+                // 编辑参照 on a drawing without xrefs: refused.
+                string local = ci.LockAndOpen(box);
+                ci.Run("编辑参照", "EditFileXrefs", ci.node);
+                Assert.Equal("该文件没有参照关系！", host.CloseMessageBox());
+
+                // A drawing beside it attached as an xref of the open drawing.
+                string xref = Path.Combine(Path.GetDirectoryName(local), "XR-" + ci.name);
+                host.OnUi(() =>
+                {
+                    using (var db = new Database(true, true)) { CheckInTests.AddText(db, "XREF"); db.SaveAs(xref, DwgVersion.Current); }
+                    Document doc = CadApplication.DocumentManager.MdiActiveDocument;
+                    using (doc.LockDocument()) doc.Database.AttachXref(xref, "XR");
+                    return 0;
+                });
+                ci.Run("编辑参照", "EditFileXrefs", ci.node);
+                Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmEditFileXrefs"), "the xref editor");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Assert.Equal("XR-" + Path.GetFileNameWithoutExtension(ci.name), host.OnUi(() => ((TreeView)frm.GetType().GetField("treeView1", Any).GetValue(frm)).Nodes[0].Text));
+                foreach (var step in new[] { new[] { "btnUnloadFile", "卸载", "XR|Unloaded" }, new[] { "btnReloadFile", "重载", "XR|Resolved" }, new[] { "btnDetachFile", "拆离", null } })
+                {
+                    host.Post(((Button)frm.GetType().GetField(step[0], Any).GetValue(frm)).PerformClick);
+                    Assert.Equal(step[1] + "完成", host.CloseMessageBox());
+                    Assert.Equal(step[2] == null ? new string[0] : new[] { step[2] }, XrefStates());
+                }
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f.GetType().Name == "FrmEditFileXrefs")?.Close(); CloseDocuments(); return 0; });
+                ci.TearDown();
+            }
+        }
+
         /// <summary>CheckInTests' set-up, and a reference drawing on the server in 设计参考区, whose root is in the tree.</summary>
         private void SetUp()
         {
@@ -148,6 +186,21 @@ namespace FenraDex.Tests
                     var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
                     return blocks.Cast<ObjectId>().Select(id => (BlockTableRecord)tr.GetObject(id, OpenMode.ForRead))
                         .Where(b => b.IsFromExternalReference || b.IsFromOverlayReference).Select(b => b.Name + "|" + Path.GetFileName(b.PathName)).ToArray();
+                }
+            });
+        }
+
+        /// <summary>The xref blocks of the active drawing: name and status.</summary>
+        private string[] XrefStates()
+        {
+            return host.OnUi(() =>
+            {
+                Database db = CadApplication.DocumentManager.MdiActiveDocument.Database;
+                using (Transaction tr = db.TransactionManager.StartTransaction())
+                {
+                    var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
+                    return blocks.Cast<ObjectId>().Select(id => (BlockTableRecord)tr.GetObject(id, OpenMode.ForRead))
+                        .Where(b => b.XrefStatus != XrefStatus.NotAnXref).Select(b => b.Name + "|" + b.XrefStatus).ToArray();
                 }
             });
         }

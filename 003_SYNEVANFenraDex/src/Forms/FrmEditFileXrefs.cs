@@ -344,7 +344,8 @@ namespace SYNEVAN.FenraDex.Forms
             var key = "DWG";
             // Type 2 gets the SOURCE image, types 3 to 5 get FOLDER, and everything else gets DWG.
             // These keys must match the names given to imageList1.
-            var type = Convert.ToInt32(row["type"]);
+            // The xref table (CadUtility.CreateEmptyXrefDataSet) has no type column: its rows are drawings.
+            var type = row.Table.Columns.Contains("type") ? Convert.ToInt32(row["type"]) : 1;
             if (type == 2)
             {
                 key = "SOURCE";
@@ -370,22 +371,22 @@ namespace SYNEVAN.FenraDex.Forms
         /// <param name="parentNode"></param>
         private void AddFileTreeNode(DataSet ds, TreeNode parentNode)
         {
-            // Root rows have an empty "parent". A child row's "parent" must equal its parent
-            // node's Name, which is set to that row's path.
+            // Root rows have an empty "parent_xref_name". A child row's "parent_xref_name" must equal its parent
+            // node's Name, which is set to that row's xref_name.
             string parentName = parentNode == null ? string.Empty : parentNode.Name;
             TreeNodeCollection currentNodeCollection = parentNode == null ? this.treeView1.Nodes : parentNode.Nodes;
             // The whole table is scanned once per node, so each row is found under whichever
             // node's path it names.
             foreach (DataRow row in ds.Tables[0].Rows)
             {
-                if (row["parent"].ToString() == parentName)
+                if (row["parent_xref_name"].ToString() == parentName)
                 {
                     TreeNode childNode = new TreeNode();
                     childNode.Tag = row;
-                    childNode.Name = row["path"].ToString();
+                    childNode.Name = row["xref_name"].ToString();
                     // Text is the file name without folder or extension, e.g. "C:\x\Plan.dwg"
                     // becomes "Plan". Filtering and the FILENAME prefix both rely on this text.
-                    childNode.Text = System.IO.Path.GetFileNameWithoutExtension(row["path"].ToString()).Trim();
+                    childNode.Text = System.IO.Path.GetFileNameWithoutExtension(row["fullpath"].ToString()).Trim();
                     childNode.ImageKey = GetImageKey(row);
                     childNode.SelectedImageKey = childNode.ImageKey;
                     childNode.ContextMenuStrip = this.contextMenuStrip1;
@@ -510,7 +511,7 @@ namespace SYNEVAN.FenraDex.Forms
             DataSet ds = null;
             TreeNode selectedNode = this.treeView1.SelectedNode;
             DataRow row = selectedNode.Tag as DataRow;
-            var tempDs = m_CadKit.GetLayers(row["path"].ToString());
+            var tempDs = m_CadKit.GetLayers(row["fullpath"].ToString());
             foreach (DataRow layerRow in tempDs.Tables[0].Rows)
             {
                 layerRow["FILENAME"] = selectedNode.Text + "_" + layerRow["NAME"].ToString();
@@ -672,13 +673,13 @@ namespace SYNEVAN.FenraDex.Forms
             DataRow row = this.GetFileTreeSelectedTagRow();
             // The code is read as Int32 and widened to long, so a value outside the Int32 range
             // throws here.
-            return Convert.ToInt32(row["code"]);
+            return Convert.ToInt32(row["xref_blockrecord_handle"]);
         }
 
         private string GetSelectedFileXrefPath()
         {
             DataRow row = this.GetFileTreeSelectedTagRow();
-            return Convert.ToString(row["path"]);
+            return Convert.ToString(row["fullpath"]);
         }
 
         private void menuItemVisibiledOnly_Click()

@@ -75,7 +75,7 @@ namespace Autodesk.AutoCAD.Colors
             }
             if (index >= 250 && index <= 255)
             {
-                int g = 51 + (index - 250) * 41;
+                int g = 51 + (index - 250) * 40;
                 return System.Drawing.Color.FromArgb(g, g, g);
             }
             if (index < 10 || index > 249) return System.Drawing.Color.Black;

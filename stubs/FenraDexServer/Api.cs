@@ -34,6 +34,7 @@ namespace FenraDexServer
             SignApi.Register();
             SheetApi.Register();
             ProjectApi.Register();
+            DrawingTools2Api.Register();
         }
 
         public static Reply Dispatch(Req r)

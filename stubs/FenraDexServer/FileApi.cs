@@ -19,7 +19,7 @@ namespace FenraDexServer
             "File_State", "Status", "Locker", "LockUser", "IsLocked", "AppVerifying", "DataTag", "UserID", "USER_ID", "User_ID", "CreatedBy", "createBy",
             "UpdateTime", "FileDate", "WorkID", "DrawType", "NDTaskID", "DOCUMENTTYPEID", "File_FullPath", "FILE_PATH", "SPEC_NAME", "FileCountInPage",
             "is_delete", "BarCode", "PlotAffixID", "eViewAffixID", "ViewPic", "PropertyInfo", "Description", "RollBackFlag", "proj_id",
-            "CfType", "BIMAffixid", "SplitAffixID", "FileGuid", "LocalVersion", "ServerVersion", "LocalCatalogDir", "SaveFileFolder" };
+            "CfType", "BIMAffixid", "SplitAffixID", "FileGuid", "LocalVersion", "ServerVersion", "LocalCatalogDir", "SaveFileFolder", "PrjGuid" };
         static readonly string[] DataCols = FileCols.Concat(new[] { "_ERRORCOUNT", "ATTR_NAME", "ATTR_VALUE", "__DrawType", "__DrawRemark" }).ToArray();
         static readonly string[] VerCols = { "id", "UID_FILE", "FileID", "versionno", "VersionNo", "archversion", "affixid", "AffixID", "c_norName",
             "FileName", "FILENAME", "fileExt", "sys_filepath", "filehashId", "FileAbstract", "FileSize", "IsAdd", "svBackFlag", "FileStatus",
@@ -153,7 +153,7 @@ namespace FenraDexServer
                 ["NDTaskID"] = "", ["DOCUMENTTYPEID"] = "", ["File_FullPath"] = path, ["FILE_PATH"] = path, ["SPEC_NAME"] = "", ["FileCountInPage"] = 1,
                 ["is_delete"] = Store.Int(f["Status"]) == 1 ? 0 : 1, ["BarCode"] = Store.Str(f["BarCode"]) ?? "", ["PlotAffixID"] = Store.Str(f["PlotAffixID"]) ?? "",
                 ["eViewAffixID"] = Store.Str(f["eViewAffixID"]) ?? "", ["ViewPic"] = Store.Str(f["ViewPic"]) ?? "", ["PropertyInfo"] = Store.Str(f["PropertyInfo"]) ?? "",
-                ["Description"] = Store.Str(f["Description"]) ?? "", ["RollBackFlag"] = Store.Int(f["RollBackFlag"]), ["proj_id"] = Store.Str(f["proj_id"]),
+                ["Description"] = Store.Str(f["Description"]) ?? "", ["RollBackFlag"] = Store.Int(f["RollBackFlag"]), ["proj_id"] = Store.Str(f["proj_id"]), ["PrjGuid"] = Store.Str(f["proj_id"]),
                 ["CfType"] = Store.Str(f["FileType"]) ?? "", ["BIMAffixid"] = "", ["SplitAffixID"] = "",
                 ["FileGuid"] = id, ["LocalVersion"] = ver, ["ServerVersion"] = ver, ["LocalCatalogDir"] = user, ["SaveFileFolder"] = path,
                 ["_ERRORCOUNT"] = 0, ["ATTR_NAME"] = "", ["ATTR_VALUE"] = "", ["__DrawType"] = Store.Str(f["DrawType"]) ?? "", ["__DrawRemark"] = ""
@@ -236,7 +236,7 @@ namespace FenraDexServer
         static Reply Update(Req r)
         {
             if (r.Dt == null) return Api.Fail("UpdateFileInfo 缺少参数");
-            string id = r.Get("fileid", "File_id");
+            string id = r.Get("fileid", "File_id", "ToFileID");
             JObject f = id == null ? null : Files.Find("ID", id);
             if (f == null) return Api.Fail("文件不存在: " + id);
             foreach (JProperty p in r.Dt.Properties())

@@ -5,7 +5,10 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
+using Autodesk.AutoCAD.DatabaseServices;
+using Newtonsoft.Json.Linq;
 using FrmCreateBuiltDrawing = plugin::SYNEVAN.FenraDex.Forms.FrmCreateBuiltDrawing;
+using FrmUserSelectFiles = plugin::SYNEVAN.FenraDex.Forms.FrmUserSelectFiles;
 
 namespace FenraDex.Tests
 {
@@ -53,6 +56,58 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmCreateBuiltDrawing)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void ElementTextsOfTheTickedDrawingAreCountedIntoTheDataModelAndItsCopyUploaded()
+        {
+            ci.SetUp();
+            System.Diagnostics.Process browser = null;
+            try
+            {
+                // The settings' cache as FrmLogin fills it after sign-in (org_table, org_tablemenu: the seed's element-count models).
+                CheckInTests.PlugIn("BIMConfig").GetMethod("InitConfigCache", Any).Invoke(null, null);
+                // The local drawing holds the element text KM1 twice (prefix KM of the seed) and one other text.
+                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                host.OnUi(() =>
+                {
+                    System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(local));
+                    using (var db = new Database(true, true)) { CheckInTests.AddText(db, "KM1"); CheckInTests.AddText(db, "KM1"); CheckInTests.AddText(db, "B-2"); db.SaveAs(local, DwgVersion.Current); }
+                    ci.tree.SelectedNode = ci.node.Parent;
+                    return 0;
+                });
+                ci.Run("元器件统计", "DWAmount", host.OnUi(() => ci.node.Parent));
+                var frm = (FrmUserSelectFiles)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmUserSelectFiles), "the file picker");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Func<string, object> field = n => typeof(FrmUserSelectFiles).GetField(n, Any).GetValue(frm);
+                host.Post(() => ((Button)field("btnOK")).PerformClick());
+                Assert.Equal("请勾选文件或文件件。", host.CloseMessageBox());
+                host.Post(() =>
+                {
+                    foreach (TreeNode n in ((TreeView)field("treeView")).Nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(n.Nodes.Cast<TreeNode>()))) n.Checked = n.Text == ci.name;
+                    ((Button)field("btnOK")).PerformClick();
+                });
+                // The counts go to the server as the run's row and its item rows, and the run's data form opens in the browser program.
+                string items = System.IO.Path.Combine(host.Server.DataDir, "dv_eps_amount_items.json");
+                // KM1 has no element drawing on the server (its matrixptr is empty), so no element block is placed beside the copy.
+                Assert.Equal("文件下载失败。", host.CloseMessageBox());
+                HostFixture.WaitFor(() => box() != null || System.IO.File.Exists(items) && System.IO.File.ReadAllText(items).Contains(ci.name), "the counted items");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                JObject item = (JObject)JObject.Parse(System.IO.File.ReadAllText(items))["rows"].Last;
+                Assert.Equal(new[] { ci.name, "KM1", "2" }, new[] { "file", "name", "amount" }.Select(c => item[c].ToString()));
+                JObject run = (JObject)JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(host.Server.DataDir, "dv_eps_amount.json")))["rows"].Last;
+                Assert.Equal(run["amount_id"].ToString(), item["amount_id"].ToString());
+                HostFixture.WaitFor(() => (browser = System.Diagnostics.Process.GetProcesses().FirstOrDefault(p => ModuleTests.CommandLine(p).Contains("keyval=" + run["amount_id"]))) != null, "the browser program");
+                // The counted drawing's copy (<name>_hhmmss.dwg) is on the server beside it.
+                string files = host.Server.Post("FileService.asmx", new NameValueCollection { { "m", "GetFileData2" }, { "catalogID", "1" }, { "BIMToken", ci.token } });
+                Assert.Contains(System.IO.Path.GetFileNameWithoutExtension(ci.name) + "_", files);
+            }
+            finally
+            {
+                browser?.Kill();
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmUserSelectFiles)?.Close(); return 0; });
                 ci.TearDown();
             }
         }

@@ -109,7 +109,7 @@ namespace FenraDex.Tests
             });
         }
 
-        private static string CommandLine(Process p)
+        internal static string CommandLine(Process p)
         {
             try { return File.ReadAllText("/proc/" + p.Id + "/cmdline").Replace('\0', ' '); }
             catch (IOException) { return ""; }

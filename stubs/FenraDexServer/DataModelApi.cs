@@ -98,7 +98,8 @@ namespace FenraDexServer
             if (string.IsNullOrEmpty(r["params"]) || r["params"] == "null") yield break;
             foreach (JObject p in JArray.Parse(r["params"]).Children<JObject>())
             {
-                if (Store.Str(p["autoset"] ?? p["AutoSet"]) == "1") yield return new KeyValuePair<string, string>(Store.Str(p["name"] ?? p["Name"]), Store.Str(p["value"] ?? p["OldValue"]));
+                string set = Store.Str(p["autoset"] ?? p["AutoSet"]);
+                if (set == "1" || set == "是") yield return new KeyValuePair<string, string>(Store.Str(p["name"] ?? p["Name"]), Store.Str(p["value"] ?? p["OldValue"]));
             }
         }
 

@@ -26,6 +26,21 @@ namespace FenraDexServer
                 return Api.Rows(new[] { new JObject { ["filename"] = name, ["fileflag"] = flag, ["filepath"] = Path.Combine(dir, name) } },
                     new[] { "filename", "fileflag", "filepath" });
             });
+
+            // The org's element code prefixes and elements (DWAmount), and a data model's key column.
+            Api.On("GetEpsBimElementPrefixs", r => OfOrg("epsbimprefixes", r));
+            Api.On("GetEpsBimElements", r => OfOrg("epsbimelements", r));
+            Api.On("GetPrimaryKey", r =>
+            {
+                JObject m = Store.T("datamodels").Find("DataID", r["dataId"]);
+                return m == null ? Api.Fail("数据模型不存在: " + r["dataId"]) : Api.Ok(m["Model"]["PrimaryKey"]);
+            });
+        }
+
+        static Reply OfOrg(string table, Req r)
+        {
+            Tbl t = Store.T(table);
+            return Api.Rows(t.Where(x => Store.Same(x["orguid"], r["orguid"])), Api.Cols(t));
         }
     }
 }

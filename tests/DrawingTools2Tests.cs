@@ -8,6 +8,7 @@ using Xunit;
 using Autodesk.AutoCAD.DatabaseServices;
 using Newtonsoft.Json.Linq;
 using FrmCreateBuiltDrawing = plugin::SYNEVAN.FenraDex.Forms.FrmCreateBuiltDrawing;
+using FrmCreateComponent = plugin::SYNEVAN.FenraDex.Forms.FrmCreateComponent;
 using FrmUserSelectFiles = plugin::SYNEVAN.FenraDex.Forms.FrmUserSelectFiles;
 
 namespace FenraDex.Tests
@@ -70,14 +71,8 @@ namespace FenraDex.Tests
                 // The settings' cache as FrmLogin fills it after sign-in (org_table, org_tablemenu: the seed's element-count models).
                 CheckInTests.PlugIn("BIMConfig").GetMethod("InitConfigCache", Any).Invoke(null, null);
                 // The local drawing holds the element text KM1 twice (prefix KM of the seed) and one other text.
-                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
-                host.OnUi(() =>
-                {
-                    System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(local));
-                    using (var db = new Database(true, true)) { CheckInTests.AddText(db, "KM1"); CheckInTests.AddText(db, "KM1"); CheckInTests.AddText(db, "B-2"); db.SaveAs(local, DwgVersion.Current); }
-                    ci.tree.SelectedNode = ci.node.Parent;
-                    return 0;
-                });
+                Local("KM1", "KM1", "B-2");
+                host.OnUi(() => ci.tree.SelectedNode = ci.node.Parent);
                 ci.Run("元器件统计", "DWAmount", host.OnUi(() => ci.node.Parent));
                 var frm = (FrmUserSelectFiles)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmUserSelectFiles), "the file picker");
                 Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
@@ -110,6 +105,52 @@ namespace FenraDex.Tests
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmUserSelectFiles)?.Close(); return 0; });
                 ci.TearDown();
             }
+        }
+
+        [Fact]
+        public void AComponentExtractedFromTheDrawingIsUploadedAndRecordedAsItsSubFile()
+        {
+            ci.SetUp();
+            try
+            {
+                // The drawing's local copy, as the user keeps it.
+                Local("A-101");
+                host.OnUi(() => ci.tree.SelectedNode = ci.node);
+                ci.Run("提取构件", "CreateComponent", ci.node);
+                var frm = (FrmCreateComponent)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmCreateComponent), "the component window");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Func<string, Control> field = n => (Control)typeof(FrmCreateComponent).GetField(n, Any).GetValue(frm);
+                // All layers kept; an empty component name is refused.
+                host.Post(() => { ((RadioButton)field("Rb_IgnoreLayers")).Checked = true; field("cbox_SaveFilePath").Text = ""; ((Button)field("btn_Confirm")).PerformClick(); });
+                Assert.Equal("请输入构件名称。", host.CloseMessageBox());
+                string comp = "C-" + ci.name;
+                host.Post(() => { field("cbox_SaveFilePath").Text = System.IO.Path.GetFileNameWithoutExtension(comp); ((Button)field("btn_Confirm")).PerformClick(); });
+                string subfiles = System.IO.Path.Combine(host.Server.DataDir, "subfiles.json");
+                HostFixture.WaitFor(() => box() != null || JObject.Parse(System.IO.File.ReadAllText(subfiles))["rows"].Any(x => x["FileID"].ToString() == ci.fileID.ToString()), "the component's sub-file row");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                JObject sub = (JObject)JObject.Parse(System.IO.File.ReadAllText(subfiles))["rows"].Last;
+                Assert.Equal(ci.fileID.ToString(), sub["FileID"].ToString());
+                // The component is a new drawing on the server, a copy of the drawing.
+                System.Data.DataRow row = ci.Row((int)sub["SubFileID"]);
+                Assert.Equal(comp, row["FileName"].ToString());
+                string stored = System.IO.Path.Combine(host.Server.DataDir, "files", row["AffixID"].ToString());
+                HostFixture.WaitFor(() => System.IO.File.Exists(stored), "the queued upload");
+                Assert.Contains("A-101", ci.Texts(stored));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmCreateComponent)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        /// <summary>Writes the drawing's local copy with the texts.</summary>
+        private string Local(params string[] texts)
+        {
+            string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(local));
+            host.OnUi(() => { using (var db = new Database(true, true)) { foreach (string t in texts) CheckInTests.AddText(db, t); db.SaveAs(local, DwgVersion.Current); } return 0; });
+            return local;
         }
     }
 }

@@ -27,6 +27,28 @@ namespace FenraDexServer
                     new[] { "filename", "fileflag", "filepath" });
             });
 
+            // The drawing's reference tree (DataUtility.GetXrefReferences): a row per link from table xrefs, the drawing's and
+            // its references' in turn, with the referenced drawing's project path.
+            Api.On("GetXRefs", r =>
+            {
+                var rows = new System.Collections.Generic.List<JObject>();
+                var todo = new System.Collections.Generic.Queue<string>(new[] { r["fileid"] });
+                var seen = new System.Collections.Generic.HashSet<string>();
+                while (todo.Count > 0)
+                {
+                    string id = todo.Dequeue();
+                    if (!seen.Add(id)) continue;
+                    foreach (JObject x in Store.T("xrefs").Where(x => Store.Same(x["FileID"], id)))
+                    {
+                        JObject f = FileApi.Live().FirstOrDefault(y => Store.Same(y["ID"], Store.Str(x["XrefFileID"])));
+                        if (f == null) continue;
+                        rows.Add(new JObject { ["parentreffileid"] = Store.Int(id), ["xreffileid"] = f["ID"], ["refpath"] = FileApi.PathOf(f) });
+                        todo.Enqueue(Store.Str(f["ID"]));
+                    }
+                }
+                return Api.Rows(rows, new[] { "parentreffileid", "xreffileid", "refpath" });
+            });
+
             // The org's element code prefixes and elements (DWAmount), and a data model's key column.
             Api.On("GetEpsBimElementPrefixs", r => OfOrg("epsbimprefixes", r));
             Api.On("GetEpsBimElements", r => OfOrg("epsbimelements", r));

@@ -154,7 +154,7 @@ namespace FenraDexServer
                 ["is_delete"] = Store.Int(f["Status"]) == 1 ? 0 : 1, ["BarCode"] = Store.Str(f["BarCode"]) ?? "", ["PlotAffixID"] = Store.Str(f["PlotAffixID"]) ?? "",
                 ["eViewAffixID"] = Store.Str(f["eViewAffixID"]) ?? "", ["ViewPic"] = Store.Str(f["ViewPic"]) ?? "", ["PropertyInfo"] = Store.Str(f["PropertyInfo"]) ?? "",
                 ["Description"] = Store.Str(f["Description"]) ?? "", ["RollBackFlag"] = Store.Int(f["RollBackFlag"]), ["proj_id"] = Store.Str(f["proj_id"]), ["PrjGuid"] = Store.Str(f["proj_id"]),
-                ["CfType"] = Store.Str(f["FileType"]) ?? "", ["BIMAffixid"] = "", ["SplitAffixID"] = "",
+                ["CfType"] = Store.Int(f["CfType"]), ["BIMAffixid"] = "", ["SplitAffixID"] = "",
                 ["FileGuid"] = id, ["LocalVersion"] = ver, ["ServerVersion"] = ver, ["LocalCatalogDir"] = user, ["SaveFileFolder"] = path,
                 ["_ERRORCOUNT"] = 0, ["ATTR_NAME"] = "", ["ATTR_VALUE"] = "", ["__DrawType"] = Store.Str(f["DrawType"]) ?? "", ["__DrawRemark"] = ""
             };

@@ -1,0 +1,68 @@
+// Small working replacement of the product's document server: the drawing tools' methods (built / modified drawings'
+// next free name, element counts, end products, drawing names and numbers) over the stored tables.
+using System;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace FenraDexServer
+{
+    static class DrawingTools2Api
+    {
+        public static void Register()
+        {
+            // The next free name beside a drawing for its modified copy: <name>-M<n><ext>, n counting the project's
+            // drawings of that folder that already carry a flag.
+            Api.On("GetModifiedFileName", r =>
+            {
+                string rel = (r["oldRelativePath"] ?? "").Replace('/', '\\').Trim('\\');
+                string dir = (Path.GetDirectoryName(rel) ?? "").Trim('\\'), stem = Path.GetFileNameWithoutExtension(rel), ext = Path.GetExtension(rel);
+                var taken = FileApi.Live().Where(f => Store.Same(f["proj_id"], r["oldProjectId"]))
+                    .Select(FileApi.PathOf).Where(p => string.Equals((Path.GetDirectoryName(p) ?? "").Trim('\\'), dir, StringComparison.OrdinalIgnoreCase))
+                    .Select(Path.GetFileName).ToList();
+                int n = 1;
+                while (taken.Any(t => string.Equals(t, stem + "-M" + n + ext, StringComparison.OrdinalIgnoreCase))) n++;
+                string flag = "M" + n, name = stem + "-" + flag + ext;
+                return Api.Rows(new[] { new JObject { ["filename"] = name, ["fileflag"] = flag, ["filepath"] = Path.Combine(dir, name) } },
+                    new[] { "filename", "fileflag", "filepath" });
+            });
+
+            // The drawing's reference tree (DataUtility.GetXrefReferences): a row per link from table xrefs, the drawing's and
+            // its references' in turn, with the referenced drawing's project path.
+            Api.On("GetXRefs", r =>
+            {
+                var rows = new System.Collections.Generic.List<JObject>();
+                var todo = new System.Collections.Generic.Queue<string>(new[] { r["fileid"] });
+                var seen = new System.Collections.Generic.HashSet<string>();
+                while (todo.Count > 0)
+                {
+                    string id = todo.Dequeue();
+                    if (!seen.Add(id)) continue;
+                    foreach (JObject x in Store.T("xrefs").Where(x => Store.Same(x["FileID"], id)))
+                    {
+                        JObject f = FileApi.Live().FirstOrDefault(y => Store.Same(y["ID"], Store.Str(x["XrefFileID"])));
+                        if (f == null) continue;
+                        rows.Add(new JObject { ["parentreffileid"] = Store.Int(id), ["xreffileid"] = f["ID"], ["refpath"] = FileApi.PathOf(f) });
+                        todo.Enqueue(Store.Str(f["ID"]));
+                    }
+                }
+                return Api.Rows(rows, new[] { "parentreffileid", "xreffileid", "refpath" });
+            });
+
+            // The org's element code prefixes and elements (DWAmount), and a data model's key column.
+            Api.On("GetEpsBimElementPrefixs", r => OfOrg("epsbimprefixes", r));
+            Api.On("GetEpsBimElements", r => OfOrg("epsbimelements", r));
+            Api.On("GetPrimaryKey", r =>
+            {
+                JObject m = Store.T("datamodels").Find("DataID", r["dataId"]);
+                return m == null ? Api.Fail("数据模型不存在: " + r["dataId"]) : Api.Ok(m["Model"]["PrimaryKey"]);
+            });
+        }
+
+        static Reply OfOrg(string table, Req r)
+        {
+            Tbl t = Store.T(table);
+            return Api.Rows(t.Where(x => Store.Same(x["orguid"], r["orguid"])), Api.Cols(t));
+        }
+    }
+}

@@ -1,0 +1,156 @@
+extern alias plugin;
+using System;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+using Autodesk.AutoCAD.DatabaseServices;
+using Newtonsoft.Json.Linq;
+using FrmCreateBuiltDrawing = plugin::SYNEVAN.FenraDex.Forms.FrmCreateBuiltDrawing;
+using FrmCreateComponent = plugin::SYNEVAN.FenraDex.Forms.FrmCreateComponent;
+using FrmUserSelectFiles = plugin::SYNEVAN.FenraDex.Forms.FrmUserSelectFiles;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// Drawing tools (jobs F7–F12): run as their menu rows run them, on a drawing that CheckInTests' set-up puts on the
+    /// server and in the tree.
+    /// </summary>
+    [Collection("host")]
+    public class DrawingTools2Tests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        private readonly HostFixture host;
+        private readonly CheckInTests ci;
+        private readonly Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
+
+        public DrawingTools2Tests(HostFixture host)
+        {
+            this.host = host;
+            ci = new CheckInTests(host);
+        }
+
+        [Fact]
+        public void ABuiltDrawingIsCopiedFromTheCheckedDrawingAndUploaded()
+        {
+            ci.SetUp();
+            try
+            {
+                // The check area's root stands in the tree beside the work area, as the project's roots are loaded.
+                host.OnUi(() => { ci.tree.Nodes.Add(Palette.CatalogNode(ci.projects, 6)); ci.tree.SelectedNode = ci.node; return 0; });
+                ci.Run("生成构造柱图", "CreateBuiltDrawing", ci.node);
+                var frm = (FrmCreateBuiltDrawing)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmCreateBuiltDrawing), "the built-drawing window");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Func<string, object> field = n => typeof(FrmCreateBuiltDrawing).GetField(n, Any).GetValue(frm);
+                // The selected drawing comes ticked; an empty name is refused.
+                host.Post(() => ((Button)field("btnOK")).PerformClick());
+                Assert.Equal("没有输入图纸名称！", host.CloseMessageBox());
+                host.Post(() => { ((TextBox)field("txtDrawingType")).Text = "构造柱"; ((Button)field("btnOK")).PerformClick(); });
+                Assert.Equal("生成构造柱图已完成！", host.CloseMessageBox());
+                string files = host.Server.Post("FileService.asmx", new NameValueCollection { { "m", "GetFileData2" }, { "catalogID", "1" }, { "BIMToken", ci.token } });
+                // The copy, under the server's next modified name, is on the server beside the drawing and in the local folder.
+                string built = System.IO.Path.GetFileNameWithoutExtension(ci.name) + "-M1.dwg";
+                Assert.Contains(built, files);
+                Assert.Contains("A-101", ci.Texts(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node))), built)));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmCreateBuiltDrawing)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void ElementTextsOfTheTickedDrawingAreCountedIntoTheDataModelAndItsCopyUploaded()
+        {
+            ci.SetUp();
+            System.Diagnostics.Process browser = null;
+            try
+            {
+                // The settings' cache as FrmLogin fills it after sign-in (org_table, org_tablemenu: the seed's element-count models).
+                CheckInTests.PlugIn("BIMConfig").GetMethod("InitConfigCache", Any).Invoke(null, null);
+                // The local drawing holds the element text KM1 twice (prefix KM of the seed) and one other text.
+                Local("KM1", "KM1", "B-2");
+                host.OnUi(() => ci.tree.SelectedNode = ci.node.Parent);
+                ci.Run("元器件统计", "DWAmount", host.OnUi(() => ci.node.Parent));
+                var frm = (FrmUserSelectFiles)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmUserSelectFiles), "the file picker");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Func<string, object> field = n => typeof(FrmUserSelectFiles).GetField(n, Any).GetValue(frm);
+                host.Post(() => ((Button)field("btnOK")).PerformClick());
+                Assert.Equal("请勾选文件或文件件。", host.CloseMessageBox());
+                host.Post(() =>
+                {
+                    foreach (TreeNode n in ((TreeView)field("treeView")).Nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(n.Nodes.Cast<TreeNode>()))) n.Checked = n.Text == ci.name;
+                    ((Button)field("btnOK")).PerformClick();
+                });
+                // The counts go to the server as the run's row and its item rows, and the run's data form opens in the browser program.
+                string items = System.IO.Path.Combine(host.Server.DataDir, "dv_eps_amount_items.json");
+                // KM1 has no element drawing on the server (its matrixptr is empty), so no element block is placed beside the copy.
+                Assert.Equal("文件下载失败。", host.CloseMessageBox());
+                HostFixture.WaitFor(() => box() != null || System.IO.File.Exists(items) && System.IO.File.ReadAllText(items).Contains(ci.name), "the counted items");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                JObject item = (JObject)JObject.Parse(System.IO.File.ReadAllText(items))["rows"].Last;
+                Assert.Equal(new[] { ci.name, "KM1", "2" }, new[] { "file", "name", "amount" }.Select(c => item[c].ToString()));
+                JObject run = (JObject)JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(host.Server.DataDir, "dv_eps_amount.json")))["rows"].Last;
+                Assert.Equal(run["amount_id"].ToString(), item["amount_id"].ToString());
+                HostFixture.WaitFor(() => (browser = System.Diagnostics.Process.GetProcesses().FirstOrDefault(p => ModuleTests.CommandLine(p).Contains("keyval=" + run["amount_id"]))) != null, "the browser program");
+                // The counted drawing's copy (<name>_hhmmss.dwg) is on the server beside it.
+                string files = host.Server.Post("FileService.asmx", new NameValueCollection { { "m", "GetFileData2" }, { "catalogID", "1" }, { "BIMToken", ci.token } });
+                Assert.Contains(System.IO.Path.GetFileNameWithoutExtension(ci.name) + "_", files);
+            }
+            finally
+            {
+                browser?.Kill();
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmUserSelectFiles)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void AComponentExtractedFromTheDrawingIsUploadedAndRecordedAsItsSubFile()
+        {
+            ci.SetUp();
+            try
+            {
+                // The drawing's local copy, as the user keeps it.
+                Local("A-101");
+                host.OnUi(() => ci.tree.SelectedNode = ci.node);
+                ci.Run("提取构件", "CreateComponent", ci.node);
+                var frm = (FrmCreateComponent)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmCreateComponent), "the component window");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Func<string, Control> field = n => (Control)typeof(FrmCreateComponent).GetField(n, Any).GetValue(frm);
+                // All layers kept; an empty component name is refused.
+                host.Post(() => { ((RadioButton)field("Rb_IgnoreLayers")).Checked = true; field("cbox_SaveFilePath").Text = ""; ((Button)field("btn_Confirm")).PerformClick(); });
+                Assert.Equal("请输入构件名称。", host.CloseMessageBox());
+                string comp = "C-" + ci.name;
+                host.Post(() => { field("cbox_SaveFilePath").Text = System.IO.Path.GetFileNameWithoutExtension(comp); ((Button)field("btn_Confirm")).PerformClick(); });
+                string subfiles = System.IO.Path.Combine(host.Server.DataDir, "subfiles.json");
+                HostFixture.WaitFor(() => box() != null || JObject.Parse(System.IO.File.ReadAllText(subfiles))["rows"].Any(x => x["FileID"].ToString() == ci.fileID.ToString()), "the component's sub-file row");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                JObject sub = (JObject)JObject.Parse(System.IO.File.ReadAllText(subfiles))["rows"].Last;
+                Assert.Equal(ci.fileID.ToString(), sub["FileID"].ToString());
+                // The component is a new drawing on the server, a copy of the drawing.
+                System.Data.DataRow row = ci.Row((int)sub["SubFileID"]);
+                Assert.Equal(comp, row["FileName"].ToString());
+                string stored = System.IO.Path.Combine(host.Server.DataDir, "files", row["AffixID"].ToString());
+                HostFixture.WaitFor(() => System.IO.File.Exists(stored), "the queued upload");
+                Assert.Contains("A-101", ci.Texts(stored));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmCreateComponent)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        /// <summary>Writes the drawing's local copy with the texts.</summary>
+        private string Local(params string[] texts)
+        {
+            string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(local));
+            host.OnUi(() => { using (var db = new Database(true, true)) { foreach (string t in texts) CheckInTests.AddText(db, t); db.SaveAs(local, DwgVersion.Current); } return 0; });
+            return local;
+        }
+    }
+}

@@ -50,7 +50,7 @@ namespace FenraDex.Tests
                 Assert.Equal("生成构造柱图已完成！", host.CloseMessageBox());
                 string files = host.Server.Post("FileService.asmx", new NameValueCollection { { "m", "GetFileData2" }, { "catalogID", "1" }, { "BIMToken", ci.token } });
                 // The copy, under the server's next modified name, is on the server beside the drawing and in the local folder.
-                string built = System.IO.Path.GetFileNameWithoutExtension(ci.name) + "-M1.dwg";
+                string built = System.IO.Path.GetFileNameWithoutExtension(ci.name) + "-修改1.dwg";
                 Assert.Contains(built, files);
                 Assert.Contains("A-101", ci.Texts(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node))), built)));
             }

@@ -1,5 +1,5 @@
-// Small working replacement of the product's document server: the drawing tools' methods (built / modified drawings'
-// next free name, element counts, end products, drawing names and numbers) over the stored tables.
+// Small working replacement of the product's document server: the drawing tools' methods (a drawing's xrefs, element
+// prefixes and elements, a data model's primary key) over the stored tables.
 using System;
 using System.IO;
 using System.Linq;
@@ -13,19 +13,6 @@ namespace FenraDexServer
         {
             // The next free name beside a drawing for its modified copy: <name>-M<n><ext>, n counting the project's
             // drawings of that folder that already carry a flag.
-            Api.On("GetModifiedFileName", r =>
-            {
-                string rel = (r["oldRelativePath"] ?? "").Replace('/', '\\').Trim('\\');
-                string dir = (Path.GetDirectoryName(rel) ?? "").Trim('\\'), stem = Path.GetFileNameWithoutExtension(rel), ext = Path.GetExtension(rel);
-                var taken = FileApi.Live().Where(f => Store.Same(f["proj_id"], r["oldProjectId"]))
-                    .Select(FileApi.PathOf).Where(p => string.Equals((Path.GetDirectoryName(p) ?? "").Trim('\\'), dir, StringComparison.OrdinalIgnoreCase))
-                    .Select(Path.GetFileName).ToList();
-                int n = 1;
-                while (taken.Any(t => string.Equals(t, stem + "-M" + n + ext, StringComparison.OrdinalIgnoreCase))) n++;
-                string flag = "M" + n, name = stem + "-" + flag + ext;
-                return Api.Rows(new[] { new JObject { ["filename"] = name, ["fileflag"] = flag, ["filepath"] = Path.Combine(dir, name) } },
-                    new[] { "filename", "fileflag", "filepath" });
-            });
 
             // The drawing's reference tree (DataUtility.GetXrefReferences): a row per link from table xrefs, the drawing's and
             // its references' in turn, with the referenced drawing's project path.

@@ -465,6 +465,42 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void APhasesDrawingsAreCopiedToTheCatalogChosenInTheSelectWindow()
+        {
+            ci.SetUp();
+            TreeNode phase = host.OnUi(() => ci.node.Parent.Nodes.Cast<TreeNode>().First(n => n.Text == "建筑"));
+            System.Data.DataRow row = host.OnUi(() => ((plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel.DesignNodeTag)phase.Tag).CatalogDataRow);
+            try
+            {
+                // 复制分期 on a drawing under no 子项 folder: refused; then 建筑, as a 子项 with a drawing, to 结构 as the select window offers it.
+                ci.Run("复制分期", "CopyPhaseFiles", ci.node);
+                Assert.Equal("请选择“子项”目录", host.CloseMessageBox());
+                string name = "PH-" + ci.name;
+                host.Server.Call(ci.token, "EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 2, ["@FileName"] = name, ["@ThumbAffixID"] = host.Server.Upload(ci.token, name, File.ReadAllBytes(Path.Combine(Path.GetTempPath(), ci.name))) });
+                host.OnUi(() => { row["NodeType"] = "子项"; ci.tree.Nodes.Add(Palette.CatalogNode(ci.projects, 5)); return 0; });
+                ci.Run("复制分期", "CopyPhaseFiles", phase);
+                Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmSelectCatalog" && f.Visible), "the catalog window");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                host.OnUi(() =>
+                {
+                    var tv = (TreeView)frm.GetType().GetField("tvCatalogs", Any).GetValue(frm);
+                    tv.SelectedNode = tv.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "结构");
+                    return 0;
+                });
+                host.Post(((Button)frm.GetType().GetField("btnOK", Any).GetValue(frm)).PerformClick);
+                ci.Answer(box, "复制到这个目录下");
+                // The phase's drawing is downloaded at its version; under Mono its joined path has no '\' before the phase folder (README).
+                Assert.Equal("没有可以修改路径的参照图文件", host.CloseMessageBox());
+                Assert.Contains("A-101", ci.Texts(Path.Combine(host.OnUi(() => ci.projects.DesignPanel.GetDirectoryPath(phase)), name)));
+            }
+            finally
+            {
+                host.OnUi(() => { row["NodeType"] = "2"; HostFixture.OpenForm(f => f.GetType().Name == "FrmSelectCatalog")?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
         /// <summary>A form post to the file service; returns the reply.</summary>
         private string Post(string m, NameValueCollection form)
         {

@@ -231,7 +231,7 @@ namespace SYNEVAN.FenraDex.Commands
                     int currentVersion = -1;
                     string localWorkAreaFilePath = null;
                     int fileObjectId = Convert.ToInt32(row["ObjectId"]);
-                    int version = Convert.ToInt32(row["Version"]);
+                    int version = Convert.ToInt32(row["CurrentVersion"]);
                     bool isExtRef = row["IsExtRef"].ToString() == "1";
 
                     string localFilePath = System.IO.Path.Combine(sourceWorkAreaPath, row["FileRelativePath"].ToString());

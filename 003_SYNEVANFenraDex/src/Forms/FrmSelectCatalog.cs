@@ -11,6 +11,7 @@ namespace SYNEVAN.FenraDex.Forms
     public partial class FrmSelectCatalog : BaseForm
     {
         private readonly List<string> m_Filter;
+        private TreeNode m_Selected; // kept at OK: under Mono a closed window's tree has no selection
 
         /// <summary>
         /// 确认提示，后接所选目录的路径；为空时不提示
@@ -22,7 +23,7 @@ namespace SYNEVAN.FenraDex.Forms
         /// </summary>
         public TreeNode SelectedNode
         {
-            get { return tvCatalogs.SelectedNode == null ? null : tvCatalogs.SelectedNode.Tag as TreeNode; }
+            get { return m_Selected ?? (tvCatalogs.SelectedNode == null ? null : tvCatalogs.SelectedNode.Tag as TreeNode); }
         }
 
         /// <param name="rootNode">可选目录的根节点</param>
@@ -69,6 +70,7 @@ namespace SYNEVAN.FenraDex.Forms
             }
             if (!string.IsNullOrEmpty(ConfirmMsgFormat) && BIMHelper.ShowQuestion(this, ConfirmMsgFormat + node.FullPath) != DialogResult.Yes)
                 return;
+            m_Selected = node;
             this.DialogResult = DialogResult.OK;
             this.Close();
         }

@@ -501,6 +501,35 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void KeepAllLatestDownloadsTheDrawingsCheckedInTheSelectWindow()
+        {
+            ci.SetUp();
+            try
+            {
+                // 保留所有最新版本图纸 (die's tag) on the catalog: OK with none checked is refused; then the drawing checked comes down.
+                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                TreeNode catalog = host.OnUi(() => ci.node.Parent);
+                host.OnUi(() => ci.tree.SelectedNode = catalog);
+                ci.Run("保留所有最新版本图纸", "CatalogGetLatest", catalog);
+                var frm = (FrmUserSelectFiles)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmUserSelectFiles && f.Visible), "the select window");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Button ok = host.OnUi(() => (Button)typeof(FrmUserSelectFiles).GetField("btnOK", Any).GetValue(frm));
+                host.Post(ok.PerformClick);
+                Assert.Equal("没有选择可更新的文件！", host.CloseMessageBox());
+                host.OnUi(() => Check(frm, "treeView", ci.name));
+                host.Post(ok.PerformClick);
+                HostFixture.WaitFor(() => box() != null || File.Exists(local), "the download");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Assert.Contains("A-101", ci.Texts(local));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmUserSelectFiles)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
         /// <summary>A form post to the file service; returns the reply.</summary>
         private string Post(string m, NameValueCollection form)
         {

@@ -89,16 +89,7 @@ namespace FenraDex.Tests
                 Lock();
 
                 // 批量删除 on the catalog: OK with nothing checked is refused; then the locked drawing checked, OK, Yes.
-                TreeNode catalog = host.OnUi(() => ci.node.Parent);
-                host.OnUi(() => ci.tree.SelectedNode = catalog);
-                ci.Run("批量删除", "BatchDeleteFile", catalog);
-                var frm = (FrmUserSelectFiles)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmUserSelectFiles && f.Visible), "the batch delete window");
-                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
-                Button ok = host.OnUi(() => (Button)typeof(FrmUserSelectFiles).GetField("btnOK", Any).GetValue(frm));
-                host.Post(ok.PerformClick);
-                Assert.Equal("没有选择可以删除的文件！", host.CloseMessageBox());
-                host.OnUi(() => Check(frm, "treeView", ci.name));
-                host.Post(ok.PerformClick);
+                SelectFiles("批量删除", "BatchDeleteFile", "没有选择可以删除的文件！");
                 ci.Answer(box, "确定要删除吗？");
                 Assert.Equal("已删除选择的文件！", host.CloseMessageBox());
                 Assert.Contains("\"results\":-1", Post("GetLatestVersionNo", new NameValueCollection { { "fileID", ci.fileID.ToString() } }));
@@ -509,16 +500,7 @@ namespace FenraDex.Tests
             {
                 // 保留所有最新版本图纸 (die's tag) on the catalog: OK with none checked is refused; then the drawing checked comes down.
                 string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
-                TreeNode catalog = host.OnUi(() => ci.node.Parent);
-                host.OnUi(() => ci.tree.SelectedNode = catalog);
-                ci.Run("保留所有最新版本图纸", "CatalogGetLatest", catalog);
-                var frm = (FrmUserSelectFiles)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmUserSelectFiles && f.Visible), "the select window");
-                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
-                Button ok = host.OnUi(() => (Button)typeof(FrmUserSelectFiles).GetField("btnOK", Any).GetValue(frm));
-                host.Post(ok.PerformClick);
-                Assert.Equal("没有选择可更新的文件！", host.CloseMessageBox());
-                host.OnUi(() => Check(frm, "treeView", ci.name));
-                host.Post(ok.PerformClick);
+                SelectFiles("保留所有最新版本图纸", "CatalogGetLatest", "没有选择可更新的文件！");
                 HostFixture.WaitFor(() => box() != null || File.Exists(local), "the download");
                 Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
                 Assert.Contains("A-101", ci.Texts(local));
@@ -528,6 +510,21 @@ namespace FenraDex.Tests
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmUserSelectFiles)?.Close(); return 0; });
                 ci.TearDown();
             }
+        }
+
+        /// <summary>The job on the set-up's catalog: its file window's OK with none checked gives the refusal; then OK with the drawing checked.</summary>
+        private void SelectFiles(string text, string tag, string refusal)
+        {
+            TreeNode catalog = host.OnUi(() => ci.node.Parent);
+            host.OnUi(() => ci.tree.SelectedNode = catalog);
+            ci.Run(text, tag, catalog);
+            var frm = (FrmUserSelectFiles)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmUserSelectFiles && f.Visible), "the file window");
+            Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+            Button ok = host.OnUi(() => (Button)typeof(FrmUserSelectFiles).GetField("btnOK", Any).GetValue(frm));
+            host.Post(ok.PerformClick);
+            Assert.Equal(refusal, host.CloseMessageBox());
+            host.OnUi(() => Check(frm, "treeView", ci.name));
+            host.Post(ok.PerformClick);
         }
 
         /// <summary>A form post to the file service; returns the reply.</summary>

@@ -512,6 +512,38 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void ADrawingReferencedAsXrefOrInARunningWorkflowIsNotDeleted()
+        {
+            ci.SetUp();
+            try
+            {
+                // Another drawing references the set-up's one, as AddFileXRefs records it: 删除 shows the referencing drawing and 放弃删除 keeps it.
+                host.OnUi(() => ci.tree.SelectedNode = ci.node);
+                Lock();
+                int other = (int)host.Server.Call(ci.token, "EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 2, ["@FileName"] = "X-" + ci.name, ["@ThumbAffixID"] = "" });
+                CheckInTests.PlugIn("DataUtility").GetMethod("AddFileXRefs", Any).Invoke(null, new object[] { other, new System.Collections.Generic.Dictionary<int, string> { { ci.fileID, ci.name } } });
+                ci.Run("删除", "DeleteFile", ci.node);
+                ci.Answer(box, "删除之后不可恢复");
+                Form refs = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmXRefFiles" && f.Visible), "the referencing drawings");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                host.OnUi(() => { ((Button)refs.GetType().GetField("btnCancel", Any).GetValue(refs)).PerformClick(); return 0; });
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f == refs && f.Visible) == null, "the window closed");
+                Assert.DoesNotContain("\"results\":-1", Post("GetLatestVersionNo", new NameValueCollection { { "fileID", ci.fileID.ToString() } }));
+
+                // The drawing in a running flow's task (a process-file row of the data model 流程文件): 删除 is refused.
+                var ps = new JArray(new[] { new[] { "LinkFileID", ci.fileID.ToString() }, new[] { "FILE_STATE", "运行中" } }.Select(p => new JObject { ["Name"] = p[0], ["OldValue"] = p[1], ["AutoSet"] = "1" }));
+                host.Server.Post("DataModelHandler.ashx", new NameValueCollection { { "m", "CreateDataViewRow" }, { "dataId", "c2a94e61-3f0d-4b7a-8e15-6d9b2f4a7c30" }, { "autoSave", "1" }, { "params", ps.ToString() }, { "BIMToken", ci.token } });
+                ci.Run("删除", "DeleteFile", ci.node);
+                Assert.Equal("文件【" + ci.name + "】正在参与锁定工作流，不允许删除，请先从工作流中删除该文件！", host.CloseMessageBox());
+                Assert.DoesNotContain("\"results\":-1", Post("GetLatestVersionNo", new NameValueCollection { { "fileID", ci.fileID.ToString() } }));
+            }
+            finally
+            {
+                ci.TearDown();
+            }
+        }
+
         /// <summary>The job on the set-up's catalog: its file window's OK with none checked gives the refusal; then OK with the drawing checked.</summary>
         private void SelectFiles(string text, string tag, string refusal)
         {

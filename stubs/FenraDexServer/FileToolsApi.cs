@@ -12,8 +12,19 @@ namespace FenraDexServer
     {
         public static void Register()
         {
-            // A file takes part in a running workflow while a wfprocessfiles row holds it unfinished.
-            Api.On("CheckUsingInWorkflow", r => Api.Ok(Store.T("wfprocessfiles").Rows.Count(w => Store.Same(w["FileID"], r["fileid"]) && Store.Int(w["Finished"]) == 0)));
+            // A file takes part in a running workflow while a wfprocessfiles row holds it (LinkFileID) in a running flow.
+            Api.On("CheckUsingInWorkflow", r => Api.Ok(Store.T("wfprocessfiles").Rows.Count(w => Store.Same(w["LinkFileID"], r["fileid"]) && Store.Same(w["FILE_STATE"], "运行中"))));
+            // A drawing's xrefs as the plug-in read them from the open drawing (xreffiles: rows of xreffileid, refpath) replace its rows.
+            Api.On("InsertXRefFiles", r =>
+            {
+                Tbl xrefs = Store.T("xrefs");
+                JObject f = FileApi.Live().FirstOrDefault(x => Store.Same(x["ID"], r["fileid"]));
+                xrefs.Rows.RemoveAll(x => Store.Same(x["FileID"], r["fileid"]));
+                foreach (JObject x in JArray.Parse(r["xreffiles"] ?? "[]"))
+                    xrefs.Add(new JObject { ["ID"] = xrefs.NextId("ID"), ["proj_id"] = f == null ? null : f["proj_id"], ["FileID"] = r.Int("fileid", 0), ["XrefFileID"] = Store.Int(x["xreffileid"]), ["IsNew"] = 1 });
+                xrefs.Save();
+                return Api.Ok(true);
+            });
             // The drawings that reference the given ones as xrefs, with their path and their designer.
             Api.On("GetXRefFileRefUsers", r =>
             {

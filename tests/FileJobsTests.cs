@@ -89,16 +89,7 @@ namespace FenraDex.Tests
                 Lock();
 
                 // 批量删除 on the catalog: OK with nothing checked is refused; then the locked drawing checked, OK, Yes.
-                TreeNode catalog = host.OnUi(() => ci.node.Parent);
-                host.OnUi(() => ci.tree.SelectedNode = catalog);
-                ci.Run("批量删除", "BatchDeleteFile", catalog);
-                var frm = (FrmUserSelectFiles)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmUserSelectFiles && f.Visible), "the batch delete window");
-                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
-                Button ok = host.OnUi(() => (Button)typeof(FrmUserSelectFiles).GetField("btnOK", Any).GetValue(frm));
-                host.Post(ok.PerformClick);
-                Assert.Equal("没有选择可以删除的文件！", host.CloseMessageBox());
-                host.OnUi(() => Check(frm, "treeView", ci.name));
-                host.Post(ok.PerformClick);
+                SelectFiles("批量删除", "BatchDeleteFile", "没有选择可以删除的文件！");
                 ci.Answer(box, "确定要删除吗？");
                 Assert.Equal("已删除选择的文件！", host.CloseMessageBox());
                 Assert.Contains("\"results\":-1", Post("GetLatestVersionNo", new NameValueCollection { { "fileID", ci.fileID.ToString() } }));
@@ -463,6 +454,109 @@ namespace FenraDex.Tests
             {
                 ci.TearDown();
             }
+        }
+
+        [Fact]
+        public void APhasesDrawingsAreCopiedToTheCatalogChosenInTheSelectWindow()
+        {
+            ci.SetUp();
+            TreeNode phase = host.OnUi(() => ci.node.Parent.Nodes.Cast<TreeNode>().First(n => n.Text == "建筑"));
+            System.Data.DataRow row = host.OnUi(() => ((plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel.DesignNodeTag)phase.Tag).CatalogDataRow);
+            try
+            {
+                // 复制分期 on a drawing under no 子项 folder: refused; then 建筑, as a 子项 with a drawing, to 结构 as the select window offers it.
+                ci.Run("复制分期", "CopyPhaseFiles", ci.node);
+                Assert.Equal("请选择“子项”目录", host.CloseMessageBox());
+                string name = "PH-" + ci.name;
+                host.Server.Call(ci.token, "EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 2, ["@FileName"] = name, ["@ThumbAffixID"] = host.Server.Upload(ci.token, name, File.ReadAllBytes(Path.Combine(Path.GetTempPath(), ci.name))) });
+                host.OnUi(() => { row["NodeType"] = "子项"; ci.tree.Nodes.Add(Palette.CatalogNode(ci.projects, 5)); return 0; });
+                ci.Run("复制分期", "CopyPhaseFiles", phase);
+                Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmSelectCatalog" && f.Visible), "the catalog window");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                host.OnUi(() =>
+                {
+                    var tv = (TreeView)frm.GetType().GetField("tvCatalogs", Any).GetValue(frm);
+                    tv.SelectedNode = tv.Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == "结构");
+                    return 0;
+                });
+                host.Post(((Button)frm.GetType().GetField("btnOK", Any).GetValue(frm)).PerformClick);
+                ci.Answer(box, "复制到这个目录下");
+                // The phase's drawing is downloaded at its version; under Mono its joined path has no '\' before the phase folder (README).
+                Assert.Equal("没有可以修改路径的参照图文件", host.CloseMessageBox());
+                Assert.Contains("A-101", ci.Texts(Path.Combine(host.OnUi(() => ci.projects.DesignPanel.GetDirectoryPath(phase)), name)));
+            }
+            finally
+            {
+                host.OnUi(() => { row["NodeType"] = "2"; HostFixture.OpenForm(f => f.GetType().Name == "FrmSelectCatalog")?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void KeepAllLatestDownloadsTheDrawingsCheckedInTheSelectWindow()
+        {
+            ci.SetUp();
+            try
+            {
+                // 保留所有最新版本图纸 (die's tag) on the catalog: OK with none checked is refused; then the drawing checked comes down.
+                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                SelectFiles("保留所有最新版本图纸", "CatalogGetLatest", "没有选择可更新的文件！");
+                HostFixture.WaitFor(() => box() != null || File.Exists(local), "the download");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Assert.Contains("A-101", ci.Texts(local));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmUserSelectFiles)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void ADrawingReferencedAsXrefOrInARunningWorkflowIsNotDeleted()
+        {
+            ci.SetUp();
+            try
+            {
+                // Another drawing references the set-up's one, as AddFileXRefs records it: 删除 shows the referencing drawing and 放弃删除 keeps it.
+                host.OnUi(() => ci.tree.SelectedNode = ci.node);
+                Lock();
+                int other = (int)host.Server.Call(ci.token, "EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 2, ["@FileName"] = "X-" + ci.name, ["@ThumbAffixID"] = "" });
+                CheckInTests.PlugIn("DataUtility").GetMethod("AddFileXRefs", Any).Invoke(null, new object[] { other, new System.Collections.Generic.Dictionary<int, string> { { ci.fileID, ci.name } } });
+                ci.Run("删除", "DeleteFile", ci.node);
+                ci.Answer(box, "删除之后不可恢复");
+                Form refs = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmXRefFiles" && f.Visible), "the referencing drawings");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                host.OnUi(() => { ((Button)refs.GetType().GetField("btnCancel", Any).GetValue(refs)).PerformClick(); return 0; });
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f == refs && f.Visible) == null, "the window closed");
+                Assert.DoesNotContain("\"results\":-1", Post("GetLatestVersionNo", new NameValueCollection { { "fileID", ci.fileID.ToString() } }));
+
+                // The drawing in a running flow's task (a process-file row of the data model 流程文件): 删除 is refused.
+                var ps = new JArray(new[] { new[] { "LinkFileID", ci.fileID.ToString() }, new[] { "FILE_STATE", "运行中" } }.Select(p => new JObject { ["Name"] = p[0], ["OldValue"] = p[1], ["AutoSet"] = "1" }));
+                host.Server.Post("DataModelHandler.ashx", new NameValueCollection { { "m", "CreateDataViewRow" }, { "dataId", "c2a94e61-3f0d-4b7a-8e15-6d9b2f4a7c30" }, { "autoSave", "1" }, { "params", ps.ToString() }, { "BIMToken", ci.token } });
+                ci.Run("删除", "DeleteFile", ci.node);
+                Assert.Equal("文件【" + ci.name + "】正在参与锁定工作流，不允许删除，请先从工作流中删除该文件！", host.CloseMessageBox());
+                Assert.DoesNotContain("\"results\":-1", Post("GetLatestVersionNo", new NameValueCollection { { "fileID", ci.fileID.ToString() } }));
+            }
+            finally
+            {
+                ci.TearDown();
+            }
+        }
+
+        /// <summary>The job on the set-up's catalog: its file window's OK with none checked gives the refusal; then OK with the drawing checked.</summary>
+        private void SelectFiles(string text, string tag, string refusal)
+        {
+            TreeNode catalog = host.OnUi(() => ci.node.Parent);
+            host.OnUi(() => ci.tree.SelectedNode = catalog);
+            ci.Run(text, tag, catalog);
+            var frm = (FrmUserSelectFiles)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmUserSelectFiles && f.Visible), "the file window");
+            Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+            Button ok = host.OnUi(() => (Button)typeof(FrmUserSelectFiles).GetField("btnOK", Any).GetValue(frm));
+            host.Post(ok.PerformClick);
+            Assert.Equal(refusal, host.CloseMessageBox());
+            host.OnUi(() => Check(frm, "treeView", ci.name));
+            host.Post(ok.PerformClick);
         }
 
         /// <summary>A form post to the file service; returns the reply.</summary>

@@ -32,6 +32,7 @@ namespace FenraDexServer
             FormsApi.Register();
             BlockApi.Register();
             SignApi.Register();
+            DrawingToolsApi.Register();
         }
 
         public static Reply Dispatch(Req r)

@@ -1,0 +1,181 @@
+extern alias plugin;
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// Drawing tools (jobs-003.md §4 F1–F6) started as their menu rows start them, through ProjectMenu.ExecuteCmd.
+    /// </summary>
+    [Collection("host")]
+    public class DrawingToolsTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        private readonly HostFixture host;
+
+        public DrawingToolsTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        /// <summary>
+        /// 制作图块: the library tree from the server; a new template with no title is refused; then one saved from a block
+        /// picked in the open drawing, with one parameter row; then deleted with its rows.
+        /// </summary>
+        [Fact]
+        public void ABlockTemplatePickedFromTheDrawingIsSavedAndDeleted()
+        {
+            host.SignIn();
+            string dwg = Drawing("F1");
+            Form frm = null;
+            try
+            {
+                Run("制作图块", "CreateBlock");
+                frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmCreateBlock"), "the make-block window");
+                TreeView tree = Field<TreeView>(frm, "tsv_Template");
+                Assert.Equal("SYNEVAN/1/标准图签", host.OnUi(() => tree.Nodes[0].Text + "/" + tree.Nodes[0].Nodes[0].Text + "/" + tree.Nodes[0].Nodes[0].Nodes[0].Text));
+
+                Click(frm, "tsbAddBlock");
+                Click(frm, "tsbSave", post: true);
+                Assert.Equal("显示名称为空,不能保存.", host.CloseMessageBox());
+
+                // The block picked in the drawing (by its handle on the host's prompt) gives its name and extents.
+                Click(frm, "btnSelectBlock", post: true);
+                Answer(Handle(dwg));
+                HostFixture.WaitFor(() => host.OnUi(() => Field<Control>(frm, "txtBlockName").Text) == "TK-F1", "the picked block");
+                Assert.Equal("10,20,430,317", host.OnUi(() => Field<Control>(frm, "txtBlockLocation").Text));
+                host.OnUi(() =>
+                {
+                    foreach (var f in new[] { "txtBlockTitle|A3图框", "cmbProductCorp|SYNEVAN", "txtCADFileName|TK-F1.dwg" })
+                    {
+                        Field<Control>(frm, f.Split('|')[0]).Text = f.Split('|')[1];
+                    }
+                    Field<ComboBox>(frm, "cmbAddWidthFontName").SelectedIndex = 0;
+                    Field<ComboBox>(frm, "cmbProductLine").SelectedIndex = 1;
+                    return 0;
+                });
+                Click(frm, "tsbAddRow");
+                Click(frm, "tsbSave", post: true);
+                Assert.Equal("保存成功", host.CloseMessageBox());
+                JObject saved = Rows("blocktemplates").Single(r => (string)r["blockName"] == "TK-F1");
+                Assert.Equal("A3图框|2|10,20,430,317", saved["blockTitle"] + "|" + saved["productLine"] + "|" + saved["AddWidthBlockValue"]);
+                Assert.Single(Rows("blocktemplateuses"), r => (string)r["useBlockTemplateID"] == (string)saved["rownumber"]);
+
+                // 删除块 on the new template picked in the tree: asked, then gone with its parameter rows.
+                host.OnUi(() => tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "2").Nodes[0]);
+                Click(frm, "tsbDelete", post: true);
+                Answer(HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm"), "the question"), "确定要删除吗?");
+                HostFixture.WaitFor(() => !Rows("blocktemplates").Any(r => (string)r["blockName"] == "TK-F1"), "the deleted template");
+                Assert.Empty(Rows("blocktemplateuses"));
+            }
+            finally
+            {
+                host.OnUi(() => { frm?.Close(); Close(dwg); return 0; });
+            }
+        }
+
+        /// <summary>A drawing opened in the host with a block TK-F1 (a 420×297 frame) inserted at 10,20.</summary>
+        private string Drawing(string tag)
+        {
+            string file = Path.Combine(ServerFixture.RepoRoot, "bin", "DrawingTools-" + Guid.NewGuid().ToString("N"), tag + ".dwg");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            host.OnUi(() =>
+            {
+                using (var db = new Database(true, true))
+                {
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
+                        var tk = new BlockTableRecord { Name = "TK-" + tag };
+                        ObjectId id = blocks.Add(tk);
+                        tr.AddNewlyCreatedDBObject(tk, true);
+                        tk.AppendEntity(new Line(new Point3d(0, 0, 0), new Point3d(420, 297, 0)));
+                        var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
+                        model.AppendEntity(new BlockReference(new Point3d(10, 20, 0), id));
+                        tr.Commit();
+                    }
+                    db.SaveAs(file, DwgVersion.Current);
+                }
+                PlugIn("CADExt.CadUtility").GetMethod("OpenDocument", new[] { typeof(string) }).Invoke(null, new object[] { file });
+                return 0;
+            });
+            return file;
+        }
+
+        /// <summary>The hex handle of the drawing's first block reference.</summary>
+        private string Handle(string dwg)
+        {
+            return host.OnUi(() =>
+            {
+                Database db = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
+                using (Transaction tr = db.TransactionManager.StartTransaction())
+                {
+                    var model = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForRead);
+                    return model.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<BlockReference>().First().Handle.ToString();
+                }
+            });
+        }
+
+        /// <summary>A table of the server's data folder.</summary>
+        private JObject[] Rows(string table)
+        {
+            return JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, table + ".json")))["rows"].Children<JObject>().ToArray();
+        }
+
+        /// <summary>Answers Yes to the question box, which must say the words.</summary>
+        private void Answer(Form q, string words)
+        {
+            host.OnUi(() =>
+            {
+                Assert.Contains(words, (string)q.GetType().GetField("msgbox_text", Any).GetValue(q));
+                q.Controls.OfType<Button>().First(b => b.DialogResult == DialogResult.Yes || b.Text.Contains("Yes")).PerformClick();
+                return 0;
+            });
+        }
+
+        private void Close(string dwg)
+        {
+            PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { dwg });
+            Directory.Delete(Path.GetDirectoryName(dwg), true);
+        }
+
+        /// <summary>Answers the host's command-line prompt as a typed line and Enter do.</summary>
+        private void Answer(string text)
+        {
+            Form main = host.MainForm;
+            HostFixture.WaitFor(() => (bool)main.GetType().GetField("m_promptActive", Any).GetValue(main), "the host's prompt");
+            host.OnUi(() => { main.GetType().GetField("m_answer", Any).SetValue(main, text); main.GetType().GetField("m_answered", Any).SetValue(main, true); return 0; });
+        }
+
+        private void Run(string text, string tag)
+        {
+            host.Post(() => PlugIn("ProjectMenu").GetMethods(Any).First(m => m.Name == "ExecuteCmd" && m.GetParameters().Length == 5)
+                .Invoke(null, new object[] { new ToolStripMenuItem(text), tag, tag, null, null }));
+        }
+
+        private void Click(Form frm, string name, bool post = false)
+        {
+            object c = frm.GetType().GetField(name, Any).GetValue(frm);
+            Action a = () => { if (c is ToolStripItem) ((ToolStripItem)c).PerformClick(); else ((Button)c).PerformClick(); };
+            if (post) host.Post(a); else host.OnUi(() => { a(); return 0; });
+        }
+
+        private static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, Any).GetValue(o);
+        }
+
+        private static Type PlugIn(string name)
+        {
+            return typeof(BIMDesignPanel).Assembly.GetType("SYNEVAN.FenraDex." + name, true);
+        }
+    }
+}

@@ -82,8 +82,56 @@ namespace FenraDex.Tests
             }
         }
 
+        /// <summary>
+        /// 插入图框 on a locked drawing of the tree: the title-block templates and their attribute rows with the server's default
+        /// values; an empty scale is refused; with scale and rotation given the template file is downloaded and imported, where
+        /// the host's registry key is looked for under a name cut at a hidden separator (CadUtility.12.cs:403): no key, the
+        /// insert stops with the exception's message (README).
+        /// </summary>
+        [Fact]
+        public void ATitleBlockIsFilledFromTheServerAndStopsAtTheHostsRegistryKey()
+        {
+            var ci = new CheckInTests(host);
+            ci.SetUp();
+            Form frm = null;
+            string tk = Drawing("A3", open: false);
+            try
+            {
+                Lock(ci);
+                ci.Upload("TK-A3.dwg", File.ReadAllBytes(tk));
+                ci.Run("插入图框", "InsertBlock", ci.node);
+                frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmInsertBlock" || f.GetType().Name == "MessageBoxForm"), "the insert-block window");
+                TreeView tv = Field<TreeView>(frm, "tvCadTemplate");
+                host.OnUi(() => tv.SelectedNode = tv.Nodes[0].Nodes[0].Nodes[0]);
+                DataGridView grid = Field<DataGridView>(frm, "dgvProperty");
+                Assert.Equal("图名=一层平面图", host.OnUi(() => string.Join(";", grid.Rows.Cast<DataGridViewRow>().Select(r => ((System.Data.DataRowView)r.DataBoundItem).Row)
+                    .Select(r => r["PropertyName"] + "=" + r[r["ColumnName_ValueField"].ToString()]))));
+                Click(frm, "btnPickPoint", post: true);
+                Assert.Equal("比例必须为数字！", host.CloseMessageBox());
+                host.OnUi(() => { Field<Control>(frm, "cboScaleDenominator").Text = "100"; return Field<Control>(frm, "cboRotation").Text = "0"; });
+                Click(frm, "btnPickPoint", post: true);
+                Assert.Equal("Object reference not set to an instance of an object", host.CloseMessageBox());
+            }
+            finally
+            {
+                host.OnUi(() => { frm?.Close(); PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { ci.projects.DesignPanel.GetFilePath(ci.node) }); return 0; });
+                Directory.Delete(Path.GetDirectoryName(tk), true);
+                ci.TearDown();
+            }
+        }
+
+        private void Lock(CheckInTests ci)
+        {
+            Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
+            string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+            ci.Run("锁定", "LockFile", ci.node);
+            ci.Answer(box, "锁定");
+            HostFixture.WaitFor(() => box() != null || ci.Row(ci.fileID)["LockUser"].ToString() == "10001" && File.Exists(local), "the lock and the download");
+            Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+        }
+
         /// <summary>A drawing opened in the host with a block TK-F1 (a 420×297 frame) inserted at 10,20.</summary>
-        private string Drawing(string tag)
+        private string Drawing(string tag, bool open = true)
         {
             string file = Path.Combine(ServerFixture.RepoRoot, "bin", "DrawingTools-" + Guid.NewGuid().ToString("N"), tag + ".dwg");
             Directory.CreateDirectory(Path.GetDirectoryName(file));
@@ -104,7 +152,7 @@ namespace FenraDex.Tests
                     }
                     db.SaveAs(file, DwgVersion.Current);
                 }
-                PlugIn("CADExt.CadUtility").GetMethod("OpenDocument", new[] { typeof(string) }).Invoke(null, new object[] { file });
+                if (open) PlugIn("CADExt.CadUtility").GetMethod("OpenDocument", new[] { typeof(string) }).Invoke(null, new object[] { file });
                 return 0;
             });
             return file;

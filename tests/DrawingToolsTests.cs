@@ -120,6 +120,61 @@ namespace FenraDex.Tests
             }
         }
 
+        /// <summary>
+        /// 拆图 on a drawing of the tree: opened, with no frame, the code asks for one; with a frame of the block library inserted
+        /// in it, reading the frames stops where their columns are named by hidden strings (CadUtility.4.cs:162, logged), so the
+        /// code finds no frame and asks again (README).
+        /// </summary>
+        [Fact]
+        public void SplittingADrawingStopsAtTheFramesHiddenColumnNames()
+        {
+            var ci = new CheckInTests(host);
+            ci.SetUp();
+            string local = null;
+            try
+            {
+                Lock(ci);
+                local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                ci.Run("拆图", "SplitDrawing", ci.node);
+                Assert.Equal("请在DWG文件中插入布局（Tab页），然后在拆图功能中选取布局。", host.CloseMessageBox());
+                Assert.Equal(local, host.OnUi(() => Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Name));
+                host.OnUi(() =>
+                {
+                    Database db = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
+                    using (Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.LockDocument()) AddFrame(db, "TK-A3");
+                    return 0;
+                });
+                ci.Run("拆图", "SplitDrawing", ci.node);
+                Assert.Equal("请在DWG文件中插入布局（Tab页），然后在拆图功能中选取布局。", host.CloseMessageBox());
+            }
+            finally
+            {
+                if (local != null) host.OnUi(() => PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { local }));
+                ci.TearDown();
+            }
+        }
+
+        /// <summary>
+        /// 生成主图 on a catalog: its filter window selects the block list by a hidden string (FrmFilterMainDrawing.cs:30), so the
+        /// selection fails before any template is listed (README).
+        /// </summary>
+        [Fact]
+        public void CreatingAMainDrawingStopsAtTheFilterWindowsHiddenBlockFilter()
+        {
+            var ci = new CheckInTests(host);
+            ci.SetUp();
+            try
+            {
+                ci.Run("生成主图", "CreateMainDrawing", ci.node.Parent);
+                Assert.Equal("Filter expression '1801847' does not evaluate to a Boolean term.", host.CloseMessageBox());
+                Assert.Null(HostFixture.OpenForm(f => f.GetType().Name == "FrmCreateMainDrawing"));
+            }
+            finally
+            {
+                ci.TearDown();
+            }
+        }
+
         private void Lock(CheckInTests ci)
         {
             Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
@@ -139,23 +194,29 @@ namespace FenraDex.Tests
             {
                 using (var db = new Database(true, true))
                 {
-                    using (Transaction tr = db.TransactionManager.StartTransaction())
-                    {
-                        var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
-                        var tk = new BlockTableRecord { Name = "TK-" + tag };
-                        ObjectId id = blocks.Add(tk);
-                        tr.AddNewlyCreatedDBObject(tk, true);
-                        tk.AppendEntity(new Line(new Point3d(0, 0, 0), new Point3d(420, 297, 0)));
-                        var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
-                        model.AppendEntity(new BlockReference(new Point3d(10, 20, 0), id));
-                        tr.Commit();
-                    }
+                    AddFrame(db, "TK-" + tag);
                     db.SaveAs(file, DwgVersion.Current);
                 }
                 if (open) PlugIn("CADExt.CadUtility").GetMethod("OpenDocument", new[] { typeof(string) }).Invoke(null, new object[] { file });
                 return 0;
             });
             return file;
+        }
+
+        /// <summary>Adds a block (a 420×297 frame) to the drawing and inserts it at 10,20.</summary>
+        private static void AddFrame(Database db, string name)
+        {
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
+                var tk = new BlockTableRecord { Name = name };
+                ObjectId id = blocks.Add(tk);
+                tr.AddNewlyCreatedDBObject(tk, true);
+                tk.AppendEntity(new Line(new Point3d(0, 0, 0), new Point3d(420, 297, 0)));
+                var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
+                model.AppendEntity(new BlockReference(new Point3d(10, 20, 0), id));
+                tr.Commit();
+            }
         }
 
         /// <summary>The hex handle of the drawing's first block reference.</summary>

@@ -175,6 +175,48 @@ namespace FenraDex.Tests
             }
         }
 
+        /// <summary>
+        /// 图纸目录 on a catalog: the directory templates from the server; 重新加载 with no drawing chosen is refused; with the
+        /// catalog's drawing (a frame added to its local copy) chosen, the server's rows come back and reading its frames stops
+        /// at their hidden column names (CadUtility.4.cs:162, logged, README): no frame is found.
+        /// </summary>
+        [Fact]
+        public void TheDrawingDirectoryListsTemplatesAndStopsAtTheFramesHiddenColumnNames()
+        {
+            var ci = new CheckInTests(host);
+            ci.SetUp();
+            Form frm = null;
+            try
+            {
+                Lock(ci);
+                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                host.OnUi(() =>
+                {
+                    using (var db = new Database(false, true))
+                    {
+                        db.ReadDwgFile(local, FileShare.ReadWrite, true, null);
+                        AddFrame(db, "TK-A3");
+                        db.SaveAs(local, DwgVersion.Current);
+                    }
+                    return 0;
+                });
+                ci.Run("图纸目录", "CreateDwgDirectory", ci.node.Parent);
+                frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmCreateDwgDirectory"), "the directory window");
+                Assert.Equal("图纸目录A4", host.OnUi(() => Field<Control>(frm, "comboBoxType").Text));
+                Click(frm, "buttonFind", post: true);
+                Assert.Equal("请选择图纸", host.CloseMessageBox());
+                TreeView files = Field<TreeView>(frm, "treeViewFileNodes");
+                host.OnUi(() => files.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()).Concat(files.Nodes.Cast<TreeNode>()).First(n => n.Text == ci.name).Checked = true);
+                Click(frm, "buttonFind", post: true);
+                Assert.Equal("选中的图纸中没有图框信息", host.CloseMessageBox());
+            }
+            finally
+            {
+                host.OnUi(() => { frm?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
         private void Lock(CheckInTests ci)
         {
             Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");

@@ -2,6 +2,8 @@
 // template library of the make-block window (blocktemplates: GetAllBlockCorpName, GetAllBlockNames, GetBlockName,
 // GetBlockTemplate, SaveBlockTemplateEx, DeleteDataBlockTemplate, and the plug-in's block list com.bim.cad.getblocks; its parameter rows blocktemplateuses: GetUseTemplate,
 // SaveBlockTemplateUse, DeleteBlockTemplateUse) and the server's fonts (sysfonts: GetServerSysFonts on SignService.asmx).
+// The drawing directory's templates (dwgdirviews: ALIAS_D_COL_TER_CAD_VIEW; their specs dwgdirspecs: ..._SPEC) and the
+// chosen drawings of a catalog (GetDrawings4EditFrameProperties over the files table).
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -22,6 +24,13 @@ namespace FenraDexServer
 
         public static void Register()
         {
+            Api.On("ALIAS_D_COL_TER_CAD_VIEW", r => Api.Rows(Store.T("dwgdirviews").Rows, Api.Cols(Store.T("dwgdirviews"))));
+            Api.On("ALIAS_D_COL_TER_CAD_VIEW_SPEC", r => Api.Rows(Store.T("dwgdirspecs").Where(v => Store.Same(v["VIEW_NAME"], r["VIEW_NAME"])), Api.Cols(Store.T("dwgdirspecs"))));
+            Api.On("GetDrawings4EditFrameProperties", r =>
+            {
+                string[] ids = (r["allFiles"] ?? "").Split(',');
+                return Api.Rows(Store.T("files").Where(f => Store.Same(f["CatalogID"], r["catalogid"]) && ids.Contains(Store.Str(f["ID"]))), Api.Cols(Store.T("files")));
+            });
             Api.On("GetServerSysFonts", r => Api.RowsT(Store.T("sysfonts").Rows, new[] { "fontDisplayName", "fontname" }));
             Api.On("GetAllBlockCorpName", r => Api.RowsT(Blocks.Rows.OrderBy(b => Store.Int(b["sortNum"])), Api.Cols(Blocks)));
             // The plug-in's block list: block_type is the template's product type (1–3: catalogue blocks).

@@ -217,6 +217,40 @@ namespace FenraDex.Tests
             }
         }
 
+        /// <summary>
+        /// 新建表格文件 on the root is refused with the code's message; on 建筑 its report sheet's data form opens in the browser
+        /// program, with the progress-report page as its destination.
+        /// </summary>
+        [Fact]
+        public void AReportSheetOpensItsDataFormInTheBrowser()
+        {
+            var ci = new CheckInTests(host);
+            ci.SetUp();
+            System.Diagnostics.Process browser = null;
+            try
+            {
+                ci.Run("新建表格文件", "CreateSheetFile", ci.node.Parent);
+                Assert.Equal("此节点不能新建表格文件\n请在“子项”或“工业设计”上新建", host.CloseMessageBox());
+                TreeNode building = host.OnUi(() => Palette.CatalogNode(ci.projects, 2));
+                ci.Run("新建表格文件", "CreateSheetFile", building);
+                string token = (string)PlugIn("WebService").GetField("s_Token", Any).GetValue(null);
+                HostFixture.WaitFor(() => (browser = System.Diagnostics.Process.GetProcesses().FirstOrDefault(p => CommandLine(p).Contains("token=" + token))) != null, "the browser program");
+                Assert.Contains("/bimsystem/dataform.aspx?dataid=9d3e5b2a-7c41-4f8e-a0b6-3e2f1c5d7a90&userid=10001&mode=add&", CommandLine(browser));
+                Assert.Contains("AutoCAD_ProgressReportManagement.aspx&catalogId=2&nextUrl=/bimsystem/report/progressreport.aspx", CommandLine(browser));
+            }
+            finally
+            {
+                browser?.Kill();
+                ci.TearDown();
+            }
+        }
+
+        private static string CommandLine(System.Diagnostics.Process p)
+        {
+            try { return File.ReadAllText("/proc/" + p.Id + "/cmdline").Replace('\0', ' '); }
+            catch (IOException) { return ""; }
+        }
+
         private void Lock(CheckInTests ci)
         {
             Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");

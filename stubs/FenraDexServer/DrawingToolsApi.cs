@@ -3,7 +3,8 @@
 // GetBlockTemplate, SaveBlockTemplateEx, DeleteDataBlockTemplate, and the plug-in's block list com.bim.cad.getblocks; its parameter rows blocktemplateuses: GetUseTemplate,
 // SaveBlockTemplateUse, DeleteBlockTemplateUse) and the server's fonts (sysfonts: GetServerSysFonts on SignService.asmx).
 // The drawing directory's templates (dwgdirviews: ALIAS_D_COL_TER_CAD_VIEW; their specs dwgdirspecs: ..._SPEC) and the
-// chosen drawings of a catalog (GetDrawings4EditFrameProperties over the files table).
+// chosen drawings of a catalog (GetDrawings4EditFrameProperties over the files table). The report sheet's data model of a
+// catalog (sheetfiletypes: GetNewSheetFileInfo).
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -31,6 +32,7 @@ namespace FenraDexServer
                 string[] ids = (r["allFiles"] ?? "").Split(',');
                 return Api.Rows(Store.T("files").Where(f => Store.Same(f["CatalogID"], r["catalogid"]) && ids.Contains(Store.Str(f["ID"]))), Api.Cols(Store.T("files")));
             });
+            Api.On("GetNewSheetFileInfo", r => Api.Rows(Store.T("sheetfiletypes").Where(t => Store.Same(t["CatalogID"], r["catalogid"])), new[] { "ObjectId" }));
             Api.On("GetServerSysFonts", r => Api.RowsT(Store.T("sysfonts").Rows, new[] { "fontDisplayName", "fontname" }));
             Api.On("GetAllBlockCorpName", r => Api.RowsT(Blocks.Rows.OrderBy(b => Store.Int(b["sortNum"])), Api.Cols(Blocks)));
             // The plug-in's block list: block_type is the template's product type (1–3: catalogue blocks).

@@ -188,18 +188,7 @@ namespace FenraDex.Tests
             Form frm = null;
             try
             {
-                Lock(ci);
-                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
-                host.OnUi(() =>
-                {
-                    using (var db = new Database(false, true))
-                    {
-                        db.ReadDwgFile(local, FileShare.ReadWrite, true, null);
-                        AddFrame(db, "TK-A3");
-                        db.SaveAs(local, DwgVersion.Current);
-                    }
-                    return 0;
-                });
+                LockWithFrame(ci);
                 ci.Run("图纸目录", "CreateDwgDirectory", ci.node.Parent);
                 frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmCreateDwgDirectory"), "the directory window");
                 Assert.Equal("图纸目录A4", host.OnUi(() => Field<Control>(frm, "comboBoxType").Text));
@@ -249,6 +238,52 @@ namespace FenraDex.Tests
         {
             try { return File.ReadAllText("/proc/" + p.Id + "/cmdline").Replace('\0', ' '); }
             catch (IOException) { return ""; }
+        }
+
+        /// <summary>
+        /// 批量更新图块 on a catalog: its window lists the catalog's drawings; with the drawing (a frame added to its local copy)
+        /// checked, 下一步 shows the info panel, whose grid stays empty: no frame's attributes are read (README).
+        /// </summary>
+        [Fact]
+        public void BatchUpdatingBlocksListsTheDrawingsAndShowsNoFrameAttributes()
+        {
+            var ci = new CheckInTests(host);
+            ci.SetUp();
+            Form frm = null;
+            try
+            {
+                LockWithFrame(ci);
+                host.OnUi(() => ci.tree.SelectedNode = ci.node.Parent);
+                ci.Run("批量更新图块", "BatchUpdateDwgBlock", ci.node.Parent);
+                frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmBatchUpdateDwg"), "the batch window");
+                TreeView files = Field<TreeView>(frm, "tvFiles");
+                host.OnUi(() => files.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()).First(n => n.Text == ci.name).Checked = true);
+                Click(frm, "btnNext", post: true);
+                HostFixture.WaitFor(() => host.OnUi(() => Field<Control>(frm, "pnlDwgInfo").Visible), "the info panel");
+                Assert.Equal(0, host.OnUi(() => Field<DataGridView>(frm, "dgvDwgInfo").Rows.Count));
+            }
+            finally
+            {
+                host.OnUi(() => { frm?.Close(); PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { ci.projects.DesignPanel.GetFilePath(ci.node) }); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        /// <summary>Locks the tree's drawing (downloaded) and adds a frame of the block library to its local copy.</summary>
+        private void LockWithFrame(CheckInTests ci)
+        {
+            Lock(ci);
+            string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+            host.OnUi(() =>
+            {
+                using (var db = new Database(false, true))
+                {
+                    db.ReadDwgFile(local, FileShare.ReadWrite, true, null);
+                    AddFrame(db, "TK-A3");
+                    db.SaveAs(local, DwgVersion.Current);
+                }
+                return 0;
+            });
         }
 
         private void Lock(CheckInTests ci)

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -13,6 +14,7 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
 using EZDiskArchPanel = plugin::SYNEVAN.FenraDex.Forms.EZDiskArchPanel;
+using EZGridViewPanel = plugin::SYNEVAN.FenraDex.Forms.EZGridViewPanel;
 using EZTreeViewPanel = plugin::SYNEVAN.FenraDex.Forms.EZTreeViewPanel;
 using FrmSearch = plugin::SYNEVAN.FenraDex.Forms.FrmSearch;
 using FrmSearchResult = plugin::SYNEVAN.FenraDex.Forms.FrmSearchResult;
@@ -183,6 +185,58 @@ namespace FenraDex.Tests
                     return 0;
                 });
             }
+        }
+
+        [Fact]
+        public void TheRowsDataFormSavedAndClosedRefreshesTheRowFromTheServer()
+        {
+            host.SignIn();
+            PaletteSet palette = null;
+            BIMProjectPanel panel = null;
+            Process browser = null;
+            try
+            {
+                panel = host.OnUi(() => Palette.Open(out palette));
+                TabPage page = host.OnUi(() => panel.TabCtr.TabPages.Cast<TabPage>().First(p => p.Text == "规范"));
+                host.Post(() => panel.TabCtr.SelectedTab = page);
+                var grid = HostFixture.WaitFor(() => host.OnUi(() => All(page).OfType<EZGridViewPanel>().FirstOrDefault()), "the module's grid");
+                var view = (DataGridView)All(grid.DevGridControl).First(c => c is DataGridView);
+                HostFixture.WaitFor(() => host.OnUi(() => view.RowCount == 2), "the rows in the grid");
+
+                // The second row's link opens its data form in the browser program; the form saves a new 名称 and closes.
+                host.Post(() =>
+                {
+                    view.CurrentCell = view.Rows[1].Cells[0];
+                    typeof(DataGridView).GetMethod("OnCellMouseClick", Any).Invoke(view, new object[]
+                        { new DataGridViewCellMouseEventArgs(0, 1, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+                    typeof(Control).GetMethod("OnClick", Any).Invoke(view.Controls.OfType<HyperLinkEdit>().First().Controls[0], new object[] { EventArgs.Empty });
+                });
+                browser = HostFixture.WaitFor(() => Process.GetProcesses().FirstOrDefault(p => CommandLine(p).Contains("mode=edit&keyval=2&")), "the data form");
+                SaveTitle(2, "混凝土结构设计规范(2015年版)");
+                browser.Kill();
+
+                // The closed form's row is read again from the server (OpenDataEntity1): the grid shows the saved name.
+                int col = host.OnUi(() => view.Columns.Cast<DataGridViewColumn>().First(c => c.Visible && c.HeaderText == "名称").Index);
+                HostFixture.WaitFor(() => host.OnUi(() => Convert.ToString(view.Rows[1].Cells[col].FormattedValue)) == "混凝土结构设计规范(2015年版)", "the refreshed row");
+            }
+            finally
+            {
+                if (browser != null && !browser.HasExited) browser.Kill();
+                SaveTitle(2, "混凝土结构设计规范");
+                host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+            }
+        }
+
+        /// <summary>Stores a 规范 row's 名称 as the data form's save does (UpdateDataView).</summary>
+        private void SaveTitle(int id, string title)
+        {
+            string token = host.Server.Login();
+            string reply = host.Server.Post("bimsystem/DataModelHandler.ashx", new NameValueCollection
+            {
+                { "m", "UpdateDataView" }, { "dataId", StandardsDataID }, { "BIMToken", token },
+                { "updateXML", new JObject { ["Table"] = new JArray(new JObject { ["id"] = id, ["title"] = title, ["datarowstate"] = 16 }) }.ToString() }
+            });
+            Assert.Contains("\"ok\":true", reply);
         }
 
         private static string CommandLine(Process p)

@@ -39,6 +39,7 @@ namespace FenraDexServer
             PrintApi.Register();
             WorkflowApi.Register();
             DiskApi.Register();
+            DataEntityApi.Register();
         }
 
         public static Reply Dispatch(Req r)

@@ -1,6 +1,7 @@
 // Small working replacement of the product's document server: one record of a data model on DataModelHandler.ashx
-// (OpenDataEntity1 by its key, OpenDataEntity2 by its row_guid) and the model's table and key names (GetTableName, GetPrimaryKey),
-// over the models of table datamodels (DataModelApi).
+// (OpenDataEntity1 by its key, OpenDataEntity2 by its row_guid), a detail model's rows under a master row (OpenDataView1, by the
+// master model's Details: DetailColumns holds the master's key), the model's table and key names (GetTableName, GetPrimaryKey),
+// over the models of table datamodels (DataModelApi); and the archive borrow requests of FrmArchBorrow2 (table archborrowflows).
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -12,6 +13,23 @@ namespace FenraDexServer
         {
             Api.On("OpenDataEntity1", r => Entity(r, m => Store.Str(m["Model"]["PrimaryKey"]), r["keyValue"]));
             Api.On("OpenDataEntity2", r => Entity(r, m => "row_guid", r["row_guid"]));
+            Api.On("OpenDataView1", r =>
+            {
+                JObject m = DataModelApi.Model(r["dataId"]), pm = DataModelApi.Model(r["pdataId"]);
+                if (m == null || pm == null) return Api.Fail("数据模型不存在: " + r["dataId"] + " " + r["pdataId"]);
+                JToken detail = (pm["Model"]["Details"] ?? new JArray()).FirstOrDefault(d => Store.Same(d["DataID"], r["dataId"]));
+                if (detail == null) return Api.Fail("不是明细模型: " + r["dataId"]);
+                Tbl t = Store.T(Store.Str(m["Table"]));
+                return Api.Rows(t.Where(x => Store.Same(x[Store.Str(detail["DetailColumns"])], r["pkeyValue"])), Api.Cols(t));
+            });
+            Api.On("DataService.CreateArchBorrowFlow", r =>
+            {
+                Tbl flows = Store.T("archborrowflows");
+                int id = flows.NextId("id");
+                flows.Add(new JObject { ["id"] = id, ["dataid"] = r["dataid"], ["pdms_pfids"] = r["pdms_pfids"], ["eps_fileids"] = r["eps_fileids"], ["UserID"] = r.UserID, ["CreateTime"] = Store.Now() });
+                flows.Save();
+                return Api.Ok(id);
+            });
             Api.On("GetTableName", r => Name(r, "TableName"));
             Api.On("GetPrimaryKey", r => Name(r, "PrimaryKey"));
         }

@@ -84,20 +84,11 @@ namespace FenraDex.Tests
         {
             host.SignIn();
             PaletteSet palette = null;
-            BIMProjectPanel panel = null;
             Process browser = null;
             try
             {
                 // A disk-archive module (itemjson PLOT) among the server's modules: its tab in the palette.
-                panel = host.OnUi(() => Palette.Open(out palette, t =>
-                {
-                    DataRow m = t.NewRow();
-                    m["ModuleID"] = "M90"; m["CaptionCN"] = "档案云盘"; m["ModuleType"] = "module_list"; m["ModuleUIType"] = "tab"; m["OrderBy"] = 9; m["itemjson"] = "PLOT";
-                    t.Rows.Add(m);
-                }));
-                TabPage page = host.OnUi(() => panel.TabCtr.TabPages.Cast<TabPage>().First(p => p.Text == "档案云盘"));
-                host.Post(() => panel.TabCtr.SelectedTab = page);
-                var disk = HostFixture.WaitFor(() => host.OnUi(() => All(page).OfType<EZDiskArchPanel>().FirstOrDefault()), "the disk panel");
+                var disk = OpenDisk(out palette);
                 var tree = Field<TreeView>(disk, "tvFolder");
                 Assert.Equal(new[] { "示例项目" }, host.OnUi(() => tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
 
@@ -180,6 +171,41 @@ namespace FenraDex.Tests
                     palette?.Dispose();
                     return 0;
                 });
+            }
+        }
+
+        [Fact]
+        public void AFileUploadedIntoADiskFolderIsStoredAndListedInIt()
+        {
+            host.SignIn();
+            PaletteSet palette = null;
+            string file = Path.Combine(Directory.CreateDirectory(ServerFixture.ProjectFolder("disk")).FullName, "会议纪要.txt");
+            File.WriteAllText(file, "第一次设计协调会");
+            try
+            {
+                var disk = OpenDisk(out palette);
+                var tree = Field<TreeView>(disk, "tvFolder");
+                TreeNode folder = host.OnUi(() => { tree.Nodes[0].Expand(); tree.Nodes[0].Nodes[0].Expand(); return tree.SelectedNode = tree.Nodes[0].Nodes[0]; });
+
+                // 上传文件 on 设计成果, the file chosen in the file dialog: the server stores it in the folder, the folder lists it.
+                host.Post(() => Field<ToolStripMenuItem>(disk, "Menu_AppendArch_CliViz").PerformClick());
+                Form dialog = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "DialogForm"), "the file dialog");
+                host.OnUi(() =>
+                {
+                    object owner = dialog.GetType().GetField("owner", Any).GetValue(dialog);
+                    ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Any).GetValue(owner)).Text = file;
+                    ((Button)typeof(FileDialog).GetField("openSaveButton", Any).GetValue(owner)).PerformClick();
+                    return 0;
+                });
+                HostFixture.WaitFor(() => host.OnUi(() => tree.SelectedNode.Nodes.Cast<TreeNode>().Any(n => n.Text == "会议纪要.txt")), "the uploaded file in the folder");
+                JObject row = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "diskfiles.json")))["rows"].Last;
+                Assert.Equal(new[] { "会议纪要.txt", "11" }, new[] { (string)row["file_name"], (string)row["folder_id"] });
+                Assert.Equal("第一次设计协调会", File.ReadAllText(Path.Combine(host.Server.DataDir, "files", (string)row["affix_id"])));
+            }
+            finally
+            {
+                Directory.Delete(Path.GetDirectoryName(file), true);
+                host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
             }
         }
 
@@ -271,6 +297,22 @@ namespace FenraDex.Tests
                 { "updateXML", new JObject { ["Table"] = new JArray(new JObject { ["id"] = id, ["title"] = title, ["datarowstate"] = 16 }) }.ToString() }
             });
             Assert.Contains("\"ok\":true", reply);
+        }
+
+        /// <summary>The palette with a disk-archive module (itemjson PLOT) among the server's modules, its tab chosen.</summary>
+        private EZDiskArchPanel OpenDisk(out PaletteSet palette)
+        {
+            PaletteSet set = null;
+            BIMProjectPanel panel = host.OnUi(() => Palette.Open(out set, t =>
+            {
+                DataRow m = t.NewRow();
+                m["ModuleID"] = "M90"; m["CaptionCN"] = "档案云盘"; m["ModuleType"] = "module_list"; m["ModuleUIType"] = "tab"; m["OrderBy"] = 9; m["itemjson"] = "PLOT";
+                t.Rows.Add(m);
+            }));
+            palette = set;
+            TabPage page = host.OnUi(() => panel.TabCtr.TabPages.Cast<TabPage>().First(p => p.Text == "档案云盘"));
+            host.Post(() => panel.TabCtr.SelectedTab = page);
+            return HostFixture.WaitFor(() => host.OnUi(() => All(page).OfType<EZDiskArchPanel>().FirstOrDefault()), "the disk panel");
         }
 
         /// <summary>The palette with a tree module (DisplayMode TreeView) over the model 标准图集 (or dataID) among the server's modules, its tab chosen.</summary>

@@ -41,6 +41,7 @@ namespace FenraDexServer
             DiskApi.Register();
             DrawingTools2Api.Register();
             DrawingToolsApi.Register();
+            DataEntityApi.Register();
         }
 
         public static Reply Dispatch(Req r)

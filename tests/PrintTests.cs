@@ -8,11 +8,13 @@ using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
+using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Windows;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using CadApplication = Autodesk.AutoCAD.ApplicationServices.Application;
 using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
 using FrmDownloadPlotFiles = plugin::SYNEVAN.FenraDex.Forms.FrmDownloadPlotFiles;
@@ -166,6 +168,38 @@ namespace FenraDex.Tests
                     foreach (System.Data.DataRow r in queued.Select("groupname LIKE '%生成修改稿'")) r.Delete();
                     queued.AcceptChanges();
                     Queue.GetMethod("SaveFileSet", Type.EmptyTypes).Invoke(null, null);
+                    return 0;
+                });
+                Finish();
+            }
+        }
+
+        /// <summary>出图状态 (UpdatePlotStatus) on a drawing: the drawing is opened in the host and its stored statuses read; its title
+        /// blocks are not listed (hidden column names, README), so OK says none is selected.</summary>
+        [Fact]
+        public void UpdatePlotStatusOpensTheDrawingAndAsksForATitleBlock()
+        {
+            string tag = Start();
+            AddFile(2, "S-" + tag + ".dwg", Drawing("S"));
+            TreeNode catalog = WithFiles(Catalogs(1, 2));
+            TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "S-" + tag + ".dwg"));
+            string local = host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(node));
+            Directory.CreateDirectory(Path.GetDirectoryName(local));
+            File.WriteAllBytes(local, Drawing("S"));
+            Form frm = Open("出图状态", "UpdatePlotStatus", node, f => f.GetType().Name == "FrmUpdatePlotStatus");
+            try
+            {
+                HostFixture.WaitFor(() => host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().Any(d => d.Name == local)), "the drawing open in the host");
+                host.Post(() => ((Button)Field(frm, "btnOK")).PerformClick());
+                Assert.Equal("没有选中的图框！", host.CloseMessageBox());
+            }
+            finally
+            {
+                Close(frm);
+                host.OnUi(() =>
+                {
+                    foreach (Document d in CadApplication.DocumentManager.Cast<Document>().Where(d => d.Name == local).ToList())
+                        typeof(DocumentCollection).GetMethod("Close", Any).Invoke(CadApplication.DocumentManager, new object[] { d, false, null });
                     return 0;
                 });
                 Finish();

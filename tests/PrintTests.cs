@@ -162,14 +162,39 @@ namespace FenraDex.Tests
             finally
             {
                 Close(frm);
-                host.OnUi(() =>
-                {
-                    var queued = (System.Data.DataTable)Queue.GetMethod("GetFileSet", Type.EmptyTypes).Invoke(null, null);
-                    foreach (System.Data.DataRow r in queued.Select("groupname LIKE '%生成修改稿'")) r.Delete();
-                    queued.AcceptChanges();
-                    Queue.GetMethod("SaveFileSet", Type.EmptyTypes).Invoke(null, null);
-                    return 0;
-                });
+                Unqueue("生成修改稿");
+                Finish();
+            }
+        }
+
+        /// <summary>升版 (CreateUpgradedDwg) on a drawing: without a drawing name the window asks for one; with one, a copy under the
+        /// server's next upgraded name is uploaded, the drawing voided (renamed with the void suffix, draw type 2 and the name).</summary>
+        [Fact]
+        public void CreateUpgradedDwgUploadsTheUpgradeAndVoidsTheDrawing()
+        {
+            string tag = Start();
+            int id = AddFile(2202, "U-" + tag + ".dwg", Drawing("U-" + tag));
+            Catalogs(1, 2);
+            TreeNode catalog = WithFiles(Catalogs(2201, 2202));
+            TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "U-" + tag + ".dwg"));
+            Form frm = Open("升版", "CreateUpgradedDwg", node, f => f.GetType().Name == "FrmCreateUpgradedDwg");
+            try
+            {
+                host.Post(() => ((Button)Field(frm, "btnOk")).PerformClick());
+                Assert.Equal("没有输入图纸名称！", host.CloseMessageBox());
+                // Collapsed first: under Mono, the job's collapse of an expanded node waits forever for an X event while the progress
+                // window's own thread reads the events (README).
+                host.OnUi(() => { catalog.Collapse(); return 0; });
+                host.Post(() => { ((TextBox)Field(frm, "txtDrawingType")).Text = "改了轴网"; ((Button)Field(frm, "btnOk")).PerformClick(); });
+                Assert.Equal("升版已完成！", host.CloseMessageBox());
+                JObject row = Row(id);
+                Assert.Equal(new[] { "U-" + tag + "-作废.dwg", "2", "改了轴网" }, new[] { "FileName", "draw_type", "draw_remark" }.Select(c => (string)row[c]));
+                Assert.Contains(Rows(), f => (string)f["FileName"] == "U-" + tag + "-升版1.dwg");
+            }
+            finally
+            {
+                Close(frm);
+                Unqueue("升版");
                 Finish();
             }
         }
@@ -189,7 +214,8 @@ namespace FenraDex.Tests
             Form frm = Open("出图状态", "UpdatePlotStatus", node, f => f.GetType().Name == "FrmUpdatePlotStatus");
             try
             {
-                HostFixture.WaitFor(() => host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().Any(d => d.Name == local)), "the drawing open in the host");
+                HostFixture.WaitFor(() => host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().Any(d => d.Name == local)
+                    && ((DataGridView)Field(frm, "dgvPlotStatus")).DataSource != null && ((Button)Field(frm, "btnOK")).CanSelect), "the drawing open in the host and its list");
                 host.Post(() => ((Button)Field(frm, "btnOK")).PerformClick());
                 Assert.Equal("没有选中的图框！", host.CloseMessageBox());
             }
@@ -223,6 +249,19 @@ namespace FenraDex.Tests
         {
             host.OnUi(() => { frm.Close(); frm.Dispose(); return 0; });
             Assert.Null(HostFixture.OpenForm(f => f == frm));
+        }
+
+        /// <summary>Removes the job's rows (by the queue's group name) from the upload queue's list.</summary>
+        private void Unqueue(string job)
+        {
+            host.OnUi(() =>
+            {
+                var queued = (System.Data.DataTable)Queue.GetMethod("GetFileSet", Type.EmptyTypes).Invoke(null, null);
+                foreach (System.Data.DataRow r in queued.Select("groupname LIKE '%" + job + "'")) r.Delete();
+                queued.AcceptChanges();
+                Queue.GetMethod("SaveFileSet", Type.EmptyTypes).Invoke(null, null);
+                return 0;
+            });
         }
 
         private void Finish()

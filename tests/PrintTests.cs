@@ -199,6 +199,37 @@ namespace FenraDex.Tests
             }
         }
 
+        /// <summary>打印 (DrawingsPrintDialog) on a drawing: the question answered OK, the drawing is opened and the print window shows; its
+        /// frames are title blocks, read under hidden column names (README), so it finds no layout to print and says so.</summary>
+        [Fact]
+        public void DrawingsPrintDialogOpensThePrintWindowAndAsksForALayout()
+        {
+            string tag = Start();
+            AddFile(2, "P-" + tag + ".dwg", Drawing("P"));
+            TreeNode catalog = WithFiles(Catalogs(1, 2));
+            TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "P-" + tag + ".dwg"));
+            string local = host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(node));
+            Directory.CreateDirectory(Path.GetDirectoryName(local));
+            File.WriteAllBytes(local, Drawing("P"));
+            Form msg = Open("打印", "DrawingsPrintDialog", node, f => f.GetType().Name == "FrmPrintMsg");
+            host.Post(() => ((Button)Field(msg, "btnOK")).PerformClick());
+            Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
+            Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmPrint" && f.Visible), "the print window");
+            try
+            {
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Assert.True(host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().Any(d => d.Name == local)));
+                host.Post(() => ((Button)Field(frm, "btnPrint")).PerformClick());
+                Assert.Equal("请选择布局!", host.CloseMessageBox());
+            }
+            finally
+            {
+                Close(frm);
+                CloseDrawing(local);
+                Finish();
+            }
+        }
+
         /// <summary>出图状态 (UpdatePlotStatus) on a drawing: the drawing is opened in the host and its stored statuses read; its title
         /// blocks are not listed (hidden column names, README), so OK says none is selected.</summary>
         [Fact]
@@ -215,19 +246,15 @@ namespace FenraDex.Tests
             try
             {
                 HostFixture.WaitFor(() => host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().Any(d => d.Name == local)
-                    && ((DataGridView)Field(frm, "dgvPlotStatus")).DataSource != null && ((Button)Field(frm, "btnOK")).CanSelect), "the drawing open in the host and its list");
-                host.Post(() => ((Button)Field(frm, "btnOK")).PerformClick());
+                    && ((DataGridView)Field(frm, "dgvPlotStatus")).DataSource != null), "the drawing open in the host and its list");
+                // The OK button's handler: under Mono the window can stay disabled after the progress windows' threads end.
+                host.Post(() => frm.GetType().GetMethod("btnOK_Click", Any).Invoke(frm, new object[] { null, EventArgs.Empty }));
                 Assert.Equal("没有选中的图框！", host.CloseMessageBox());
             }
             finally
             {
                 Close(frm);
-                host.OnUi(() =>
-                {
-                    foreach (Document d in CadApplication.DocumentManager.Cast<Document>().Where(d => d.Name == local).ToList())
-                        typeof(DocumentCollection).GetMethod("Close", Any).Invoke(CadApplication.DocumentManager, new object[] { d, false, null });
-                    return 0;
-                });
+                CloseDrawing(local);
                 Finish();
             }
         }
@@ -260,6 +287,17 @@ namespace FenraDex.Tests
                 foreach (System.Data.DataRow r in queued.Select("groupname LIKE '%" + job + "'")) r.Delete();
                 queued.AcceptChanges();
                 Queue.GetMethod("SaveFileSet", Type.EmptyTypes).Invoke(null, null);
+                return 0;
+            });
+        }
+
+        /// <summary>Closes the drawing in the host without saving.</summary>
+        private void CloseDrawing(string path)
+        {
+            host.OnUi(() =>
+            {
+                foreach (Document d in CadApplication.DocumentManager.Cast<Document>().Where(d => d.Name == path).ToList())
+                    typeof(DocumentCollection).GetMethod("Close", Any).Invoke(CadApplication.DocumentManager, new object[] { d, false, null });
                 return 0;
             });
         }

@@ -230,6 +230,75 @@ namespace FenraDex.Tests
             }
         }
 
+        /// <summary>批量打印 (BatchDwgPrint) and 批量归档 (BatchDwgToArc) on a drawing: each opens the batch window, whose OK without a printer
+        /// asks for one.</summary>
+        [Fact]
+        public void BatchDwgPrintAndToArcOpenTheBatchWindowAndAskForAPrinter()
+        {
+            string tag = Start();
+            AddFile(2, "B-" + tag + ".dwg", Drawing("B"));
+            TreeNode catalog = WithFiles(Catalogs(1, 2));
+            TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "B-" + tag + ".dwg"));
+            try
+            {
+                foreach (string job in new[] { "BatchDwgPrint", "BatchDwgToArc" })
+                {
+                    Form frm = Open(job, job, node, f => f.GetType().Name == "FrmBatchDwgPrint");
+                    try
+                    {
+                        host.Post(() => ((Button)Field(frm, "btnOK")).PerformClick());
+                        Assert.Equal("请选择打印机！", host.CloseMessageBox());
+                    }
+                    finally
+                    {
+                        Close(frm);
+                    }
+                }
+            }
+            finally
+            {
+                Finish();
+            }
+        }
+
+        /// <summary>签名流程 (CreateSignFileFlow): on the host's new drawing, never saved, the print workflow's settings are read and the
+        /// drawing is refused as no file.</summary>
+        [Fact]
+        public void CreateSignFileFlowRefusesAnUnsavedDrawing()
+        {
+            Start();
+            TreeNode catalog = Catalogs(1, 2);
+            try
+            {
+                host.Post(() => Execute("签名流程", "CreateSignFileFlow", catalog));
+                Assert.StartsWith("指定的文件不存在!", host.CloseMessageBox());
+            }
+            finally
+            {
+                Finish();
+            }
+        }
+
+        /// <summary>匹配打印文件 (MatchPlotFiles) on a catalog: the folder picker of the printed files opens; cancelled, no match window follows.</summary>
+        [Fact]
+        public void MatchPlotFilesAsksForTheFolder()
+        {
+            Start();
+            TreeNode catalog = Catalogs(1, 2);
+            try
+            {
+                host.Post(() => Execute("匹配打印文件", "MatchPlotFiles", catalog));
+                Form picker = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.Text == "Browse For Folder" && f.Visible), "the folder picker");
+                host.OnUi(() => { picker.Close(); return 0; });
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f == picker) == null, "the picker closed");
+                Assert.Null(HostFixture.OpenForm(f => f.GetType().Name == "FrmMatchPlotFiles"));
+            }
+            finally
+            {
+                Finish();
+            }
+        }
+
         /// <summary>出图状态 (UpdatePlotStatus) on a drawing: the drawing is opened in the host and its stored statuses read; its title
         /// blocks are not listed (hidden column names, README), so OK says none is selected.</summary>
         [Fact]

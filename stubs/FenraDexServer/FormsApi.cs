@@ -224,7 +224,7 @@ namespace FenraDexServer
         }
 
         /// <summary>The flow setting of a kind for a menu (navigation guid), else the kind's general one (Menu empty).</summary>
-        static Reply Flow(string kind, string menu, string[] cols)
+        internal static Reply Flow(string kind, string menu, string[] cols)
         {
             List<JObject> rows = Store.T("flowsettings").Where(f => Store.Same(f["Kind"], kind)).ToList();
             List<JObject> mine = rows.Where(f => !string.IsNullOrEmpty(menu) && Store.Same(f["Menu"], menu)).ToList();

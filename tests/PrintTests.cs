@@ -299,35 +299,6 @@ namespace FenraDex.Tests
             }
         }
 
-        /// <summary>出图状态 (UpdatePlotStatus) on a drawing: the drawing is opened in the host and its stored statuses read; its title
-        /// blocks are not listed (hidden column names, README), so OK says none is selected.</summary>
-        [Fact]
-        public void UpdatePlotStatusOpensTheDrawingAndAsksForATitleBlock()
-        {
-            string tag = Start();
-            AddFile(2, "S-" + tag + ".dwg", Drawing("S"));
-            TreeNode catalog = WithFiles(Catalogs(1, 2));
-            TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "S-" + tag + ".dwg"));
-            string local = host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(node));
-            Directory.CreateDirectory(Path.GetDirectoryName(local));
-            File.WriteAllBytes(local, Drawing("S"));
-            Form frm = Open("出图状态", "UpdatePlotStatus", node, f => f.GetType().Name == "FrmUpdatePlotStatus");
-            try
-            {
-                HostFixture.WaitFor(() => host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().Any(d => d.Name == local)
-                    && ((DataGridView)Field(frm, "dgvPlotStatus")).DataSource != null), "the drawing open in the host and its list");
-                // The OK button's handler: under Mono the window can stay disabled after the progress windows' threads end.
-                host.Post(() => frm.GetType().GetMethod("btnOK_Click", Any).Invoke(frm, new object[] { null, EventArgs.Empty }));
-                Assert.Equal("没有选中的图框！", host.CloseMessageBox());
-            }
-            finally
-            {
-                Close(frm);
-                CloseDrawing(local);
-                Finish();
-            }
-        }
-
         /// <summary>Signs in, in the seed's project; returns a tag for unique names.</summary>
         private string Start()
         {

@@ -168,6 +168,34 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void AllOfACatalogsDrawingsAreDeleted()
+        {
+            SetUp();
+            try
+            {
+                TreeNode node = Import();
+                host.OnUi(() => { tree.SelectedNode = node; Reload(node); return 0; });
+                // 删除所有图纸: OK with nothing checked (its own message), then all checked, confirmed.
+                Run("删除所有图纸(&A)", "BatchDeleteFile", node);
+                Form pick = HostFixture.WaitFor(() => Box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmUserSelectFiles" && f.Visible), "the files to delete");
+                Assert.True(Box() == null, Box() == null ? null : host.CloseMessageBox());
+                Action ok = () => host.Post(() => pick.GetType().GetMethod("btnOK_Click", Any).Invoke(pick, new object[] { null, EventArgs.Empty }));
+                ok();
+                Assert.Equal("没有选择可以删除的文件！", host.CloseMessageBox());
+                host.OnUi(() => Field<CheckBox>(pick, "chkAll").Checked = true);
+                ok();
+                Answer("确定要删除吗");
+                Assert.Equal("已删除选择的文件！", host.CloseMessageBox());
+                Assert.Empty(FilesOf(CatalogID(name)));
+                Assert.Empty(host.OnUi(() => node.Nodes.Cast<TreeNode>().Where(n => n.Text.EndsWith(".dwg")).ToArray()));
+            }
+            finally
+            {
+                TearDown();
+            }
+        }
+
         /// <summary>Signed in in the seed's project with a local project folder, the palette and its 设计工作区 root loaded.</summary>
         private void SetUp()
         {

@@ -196,6 +196,41 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void TheViewFiltersHideAndShowTheirRoots()
+        {
+            SetUp();
+            try
+            {
+                // The whole tree, as the project's refresh loads it into the project's local folder; then the "···" menu opened.
+                Func<string> roots = () => host.OnUi(() => string.Join(",", tree.Nodes.Cast<TreeNode>().Select(n => n.Text)));
+                host.OnUi(() =>
+                {
+                    Directory.CreateDirectory((string)typeof(BIMDesignPanel).GetProperty("ProjectDirectoryPath").GetValue(projects.DesignPanel));
+                    projects.DesignPanel.ReflashProjectTree();
+                    typeof(BIMDesignPanel).GetMethod("djn", Any).Invoke(projects.DesignPanel, new object[] { null, null });
+                    return 0;
+                });
+                Assert.Equal("设计工作区,校审区,设计参考区,快捷区", roots());
+                Func<string, ToolStripMenuItem> item = f => host.OnUi(() => Field<ToolStripMenuItem>(projects.DesignPanel, f));
+                Assert.Equal("校审 校审区,完成图 设计参考区", item("dfe").Text + "," + item("dfd").Text);
+                foreach (string f in new[] { "dfe", "dfd" }) host.OnUi(() => { item(f).PerformClick(); return 0; });
+                Assert.Equal("设计工作区,快捷区", roots());
+                foreach (string f in new[] { "dfe", "dfd" }) host.OnUi(() => { item(f).PerformClick(); return 0; });
+                Assert.Equal("校审区,设计参考区,设计工作区,快捷区", roots());
+                // 只显示协同: the tree reloaded for the collaboration catalogs, then for all again.
+                host.OnUi(() => { item("dfc").PerformClick(); return 0; });
+                Assert.Equal("2", Field<string>(projects.DesignPanel, "ddt"));
+                host.OnUi(() => { item("dfc").PerformClick(); return 0; });
+                Assert.Null(Field<string>(projects.DesignPanel, "ddt"));
+                Assert.Equal("设计工作区,校审区,设计参考区,快捷区", roots());
+            }
+            finally
+            {
+                TearDown();
+            }
+        }
+
         /// <summary>Signed in in the seed's project with a local project folder, the palette and its 设计工作区 root loaded.</summary>
         private void SetUp()
         {

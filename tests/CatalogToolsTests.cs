@@ -202,15 +202,10 @@ namespace FenraDex.Tests
             SetUp();
             try
             {
-                // The whole tree, as the project's refresh loads it into the project's local folder; then the "···" menu opened.
+                // The whole tree; then the "···" menu opened.
                 Func<string> roots = () => host.OnUi(() => string.Join(",", tree.Nodes.Cast<TreeNode>().Select(n => n.Text)));
-                host.OnUi(() =>
-                {
-                    Directory.CreateDirectory((string)typeof(BIMDesignPanel).GetProperty("ProjectDirectoryPath").GetValue(projects.DesignPanel));
-                    projects.DesignPanel.ReflashProjectTree();
-                    typeof(BIMDesignPanel).GetMethod("djn", Any).Invoke(projects.DesignPanel, new object[] { null, null });
-                    return 0;
-                });
+                LoadTree();
+                host.OnUi(() => typeof(BIMDesignPanel).GetMethod("djn", Any).Invoke(projects.DesignPanel, new object[] { null, null }));
                 Assert.Equal("设计工作区,校审区,设计参考区,快捷区", roots());
                 Func<string, ToolStripMenuItem> item = f => host.OnUi(() => Field<ToolStripMenuItem>(projects.DesignPanel, f));
                 Assert.Equal("校审 校审区,完成图 设计参考区", item("dfe").Text + "," + item("dfd").Text);
@@ -229,6 +224,58 @@ namespace FenraDex.Tests
             {
                 TearDown();
             }
+        }
+
+        [Fact]
+        public void ACatalogIsAddedToTheShortcutAreaAndRemoved()
+        {
+            SetUp();
+            try
+            {
+                LoadTree();
+                var dea = Field<ContextMenuStrip>(projects.DesignPanel, "dea");
+                // The catalog menu's local items, as built for the selected node; one of them clicked.
+                Action<TreeNode, string> click = (node, text) => host.Post(() =>
+                {
+                    tree.SelectedNode = node;
+                    dea.Items.Clear();
+                    typeof(BIMDesignPanel).GetMethod("AppendCatalogExtraMenuItems", Any).Invoke(projects.DesignPanel, new object[] { node });
+                    dea.Items.Cast<ToolStripItem>().First(i => i.Text == text).PerformClick();
+                });
+                TreeNode shortcuts = Field<TreeNode>(projects.DesignPanel, "m_ShortcutNode");
+                TreeNode work = host.OnUi(() => tree.Nodes.Cast<TreeNode>().First(n => n.Text == "设计工作区"));
+                host.OnUi(() => { if (work.Nodes.Cast<TreeNode>().All(n => n.Text != "建筑")) Reload(work); return 0; });
+                click(host.OnUi(() => work.Nodes.Cast<TreeNode>().First(n => n.Text == "建筑")), "添加快捷方式");
+                Form input = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmInput" && f.Visible), "the shortcut's name");
+                host.OnUi(() => Field<TextBox>(input, "Input").Text = " ");
+                host.Post(() => Field<Button>(input, "btnOK").PerformClick());
+                Assert.StartsWith("请输入", host.CloseMessageBox());
+                host.OnUi(() => Field<TextBox>(input, "Input").Text = "我的建筑");
+                host.Post(() => Field<Button>(input, "btnOK").PerformClick());
+                HostFixture.WaitFor(() => host.OnUi(() => shortcuts.Nodes.Count) == 1, "the shortcut in the tree");
+                Assert.Equal(new[] { "10001:2:我的建筑" }, Table("shortcuts").Select(r => r["UserID"] + ":" + r["CatalogID"] + ":" + r["FolderName"]).ToArray());
+
+                // 删除快捷方式 on the shortcut (the area opened, which reloads it from the server), confirmed.
+                click(host.OnUi(() => { shortcuts.Expand(); return shortcuts.Nodes[0]; }), "删除快捷方式");
+                Answer("确定要删除该快捷方式吗");
+                HostFixture.WaitFor(() => host.OnUi(() => shortcuts.Nodes.Count) == 0, "the shortcut removed from the tree");
+                Assert.Empty(Table("shortcuts"));
+            }
+            finally
+            {
+                TearDown();
+            }
+        }
+
+        /// <summary>The whole tree, as the project's refresh loads it into the project's local folder.</summary>
+        private void LoadTree()
+        {
+            host.OnUi(() =>
+            {
+                Directory.CreateDirectory((string)typeof(BIMDesignPanel).GetProperty("ProjectDirectoryPath").GetValue(projects.DesignPanel));
+                projects.DesignPanel.ReflashProjectTree();
+                return 0;
+            });
         }
 
         /// <summary>Signed in in the seed's project with a local project folder, the palette and its 设计工作区 root loaded.</summary>

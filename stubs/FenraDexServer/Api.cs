@@ -40,8 +40,6 @@ namespace FenraDexServer
             WorkflowApi.Register();
             DiskApi.Register();
             DrawingTools2Api.Register();
-            DrawingToolsApi.Register();
-            DataEntityApi.Register();
         }
 
         public static Reply Dispatch(Req r)

@@ -1,5 +1,5 @@
 // Small working replacement of the product's document server: the drawing tools' methods (a drawing's xrefs, element
-// prefixes and elements) over the stored tables.
+// prefixes and elements, a data model's primary key) over the stored tables.
 using System;
 using System.IO;
 using System.Linq;
@@ -39,6 +39,11 @@ namespace FenraDexServer
             // The org's element code prefixes and elements (DWAmount), and a data model's key column.
             Api.On("GetEpsBimElementPrefixs", r => OfOrg("epsbimprefixes", r));
             Api.On("GetEpsBimElements", r => OfOrg("epsbimelements", r));
+            Api.On("GetPrimaryKey", r =>
+            {
+                JObject m = Store.T("datamodels").Find("DataID", r["dataId"]);
+                return m == null ? Api.Fail("数据模型不存在: " + r["dataId"]) : Api.Ok(m["Model"]["PrimaryKey"]);
+            });
         }
 
         static Reply OfOrg(string table, Req r)

@@ -26,7 +26,7 @@ namespace SYNEVAN.FenraDex.Commands
         string reportguid;
         string reportname;
         string reporttemplate;
-        private BIMSession CMD = BIMSession.Create();
+        private BIMSession CMD;
 
         public override void Run(object sender)
         {
@@ -39,7 +39,7 @@ namespace SYNEVAN.FenraDex.Commands
                 BIMHelper.ShowMessage(BIMHelper.ExistPrintingMsg); return;
             }
 
-            // CMD is the session made with the command.
+            // CMD is never assigned here, so it must be set before Run is called.
             filepath= CMD.GetCurrentDwgPath();
 
             if (string.IsNullOrEmpty(filepath))

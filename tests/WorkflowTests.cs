@@ -189,6 +189,62 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void ADataNodesMenuOffersItsModelsWorkflowsAndStartsOneUpToTheFlowService()
+        {
+            host.SignIn();
+            PaletteSet palette = null;
+            BIMProjectPanel projects = null;
+            TreeNode pageNode = null;
+            Func<string, ToolStripMenuItem> menu = title => host.OnUi(() =>
+            {
+                // The tree's right click on the data node: the menu prepared with the workflows of the page's model (wfdata's: seed).
+                TreeNode data = pageNode.Nodes.Cast<TreeNode>().First(n => n.Text == title);
+                Palette.Tree(projects).SelectedNode = data;
+                typeof(BIMDesignPanel).GetMethod("PrepareDataNodeMenu", Any).Invoke(projects.DesignPanel, null);
+                return data.ContextMenuStrip.Items.OfType<ToolStripMenuItem>().Single(i => i.Name.StartsWith("WorkflowMenu_"));
+            });
+            try
+            {
+                host.OnUi(() =>
+                {
+                    projects = Palette.OpenInProject(out palette);
+                    TreeNode root = Palette.CatalogNode(projects, 1);
+                    Palette.Tree(projects).Nodes.Add(root);
+                    root.Expand();
+                    // A page node of the model (an entity row of the catalog) with two data rows: its placeholder cleared and the rows
+                    // added as its load adds them; expanded, it keeps its view permission.
+                    var page = new DataTable();
+                    foreach (string c in new[] { "DwgName", "ArcAttachFileID", "TableName" }) page.Columns.Add(c);
+                    page.Rows.Add("协同提资", "", "5d0e7c1a-8b24-4f3e-9a61-2c7f0b9e4d18");
+                    typeof(BIMDesignPanel).GetMethod("CreateEntityCatalogTreeNode", Any).Invoke(projects.DesignPanel, new object[] { root, page.Rows[0] });
+                    pageNode = root.Nodes.Cast<TreeNode>().Last();
+                    pageNode.Nodes.Clear();
+                    var rows = new DataTable();
+                    foreach (string c in new[] { "Title", "DataID", "DATA_PERM" }) rows.Columns.Add(c);
+                    rows.Rows.Add("提资单1", "1", "all");
+                    rows.Rows.Add("提资单2", "2", "add");
+                    foreach (DataRow r in rows.Rows)
+                    {
+                        typeof(BIMDesignPanel).GetMethod("CreateNewProjectPageNode", Any).Invoke(projects.DesignPanel, new object[] { pageNode, r, "Title" });
+                    }
+                    pageNode.Expand();
+                    return 0;
+                });
+                // A row the user may not modify: the item is there, disabled; one he may: enabled, once, and its click asks the flow
+                // service to start the flow (the handler has no catch: the exception reaches the host's loop).
+                Assert.False(host.OnUi(() => menu("提资单2").Enabled));
+                ToolStripMenuItem item = menu("提资单1");
+                Assert.Equal(new object[] { "协同提资流程", "coop-flow-1", true }, host.OnUi(() => new object[] { item.Text, item.Tag, item.Enabled }));
+                Exception stop = host.OnUi(() => { try { item.PerformClick(); return null; } catch (Exception e) { return e; } });
+                Assert.Contains("不支持的方法", stop?.Message);
+            }
+            finally
+            {
+                host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+            }
+        }
+
         /// <summary>Runs the command as a menu row runs it, on the node.</summary>
         private void Run(string text, string tag, TreeNode node)
         {

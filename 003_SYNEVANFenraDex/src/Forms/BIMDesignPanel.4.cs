@@ -77,11 +77,11 @@ namespace SYNEVAN.FenraDex.Forms
                     ToolStripMenuItem menuItem = new ToolStripMenuItem();
                     // The "WorkflowMenu_" prefix is what RemoveWorkflowMenuItems matches on. Every
                     // item added here must keep it, or it will survive the next opening.
-                    menuItem.Name = string.Format("WorkflowMenu_{0}", row["WorkflowID"]);
-                    menuItem.Text = string.Format("{0}", row["WorkflowName"]);
+                    menuItem.Name = string.Format("WorkflowMenu_{0}", row["flow_id"]);
+                    menuItem.Text = string.Format("{0}", row["flow_name"]);
                     // The workflow ID is stored as a string in Tag, and the click handler reads it
                     // back from there.
-                    menuItem.Tag = Convert.ToString(row["WorkflowID"]);
+                    menuItem.Tag = Convert.ToString(row["flow_id"]);
                     menuItem.Click += new EventHandler(WorkflowMenuItem_Click);
                     menuItem.Enabled = enabled;
                     contextMenuStrip1.Items.Add(menuItem);

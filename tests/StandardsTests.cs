@@ -149,6 +149,33 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void TheSealDictionaryListsTheServersSealsAndDeletesOne()
+        {
+            host.SignIn();
+            string token = host.Server.Login(), code = "Seal_" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            host.Server.Call(token, "CDExistsSealInsert", new JObject { ["Sealid"] = code, ["Sealname"] = "png", ["Checkflag"] = 0 });
+            Form frm = Open("上传签名", "UploadSignFile", "FrmUploadSign");
+            var grid = Field<DataGridView>(frm, "dataGridView1");
+            Func<string[]> codes = () => host.OnUi(() => grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["SealCode"].Value.ToString()).ToArray());
+            try
+            {
+                // 印章管理: the seal listed with its allowed type; selected, 删除 answered Yes: gone from the server and the grid.
+                host.OnUi(() => Field<TabControl>(frm, "tabControl1").SelectedTab = Field<TabPage>(frm, "tabPage2"));
+                Assert.Equal("png", host.OnUi(() => grid.Rows[Array.IndexOf(codes(), code)].Cells["SealFileName"].Value.ToString()));
+                host.OnUi(() => grid.Rows[Array.IndexOf(codes(), code)].Selected = true);
+                host.Post(() => Field<ToolStripButton>(frm, "btnDelete").PerformClick());
+                Answer("Yes");
+                HostFixture.WaitFor(() => !Table("seals").Any(s => (string)s["Sealid"] == code), "the seal gone from the server");
+                Assert.DoesNotContain(code, codes());
+            }
+            finally
+            {
+                host.OnUi(() => { frm.Close(); return 0; });
+                host.Server.Call(token, "DeleteSealDic", new JObject { ["sealid"] = code });
+            }
+        }
+
         /// <summary>Runs the command as its menu row runs it and waits for its window.</summary>
         private Form Open(string caption, string tag, string form)
         {

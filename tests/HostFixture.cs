@@ -55,6 +55,10 @@ namespace FenraDex.Tests
             // Initialize says in a message box that the Xdelta3 helper program is missing (not in the tree).
             CloseMessageBox();
             WaitFor(() => Output.Contains(".Initialize done"), "Initialize");
+            // Mono's X11 driver and libgdiplus now and then crash the process, or stop the host's UI thread for good, under
+            // the plug-in's progress windows, each of which runs its own UI thread: the jobs run here with them off, by the
+            // plug-in's own switch (Progress.s_Disable, which FrmOneKeyBringup sets for its runs).
+            Assembly.Load("SYNEVAN.FenraDex").GetType("SYNEVAN.FenraDex.Progress", true).GetField("s_Disable").SetValue(null, true);
         }
 
         public ServerFixture Server { get; private set; }

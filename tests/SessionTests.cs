@@ -359,6 +359,33 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void TheUsageMonitorSendsTheActiveMinutesToTheServer()
+        {
+            host.SignIn();
+            string token = host.Server.Login();
+            Action<string, string> config = (code, value) => host.Server.Post("DataModelHandler.ashx", new NameValueCollection
+                { { "m", "CDBIMConfigUpdate" }, { "Catalog", "PLUGIN" }, { "Parament", code }, { "ValueOfParam", value }, { "BIMToken", token } });
+            Type monitor = typeof(CadApp).Assembly.GetType("SYNEVAN.FenraDex.MonitorService", true);
+            string records = Path.Combine(host.Server.DataDir, "centerrecords.json");
+            try
+            {
+                // Monitoring on, a report after one active minute: the host's 10-second timer ticks six times with the user active.
+                config("cadActiveFile", "1");
+                config("cadActiveFileInterval", "1");
+                monitor.GetMethod("ClearCache").Invoke(null, null);
+                for (int i = 0; i < 6; i++)
+                    host.OnUi(() => typeof(CadApp).GetMethod("MonitorTimer_Tick", Any).Invoke(Field("s_Instance"), new object[] { null, EventArgs.Empty }));
+                HostFixture.WaitFor(() => File.Exists(records) && File.ReadAllText(records).Contains("\"Seconds\": 60"), "the monitor's report on the server");
+            }
+            finally
+            {
+                config("cadActiveFile", "0");
+                config("cadActiveFileInterval", "10");
+                monitor.GetMethod("ClearCache").Invoke(null, null);
+            }
+        }
+
         /// <summary>Opens the settings as the menu's settings row does (CadApp.ShowSysConfig).</summary>
         private FrmSysConfig OpenSettings()
         {

@@ -3,17 +3,21 @@
  * export that the plug-in calls through P/Invoke. Under Mono on Linux there is no Windows window manager,
  * registry or recycle bin: the plug-in's settings file maps those DLL names to this library (<dllmap>).
  *  - window functions: there are no Win32 windows to find, focus or message, so they find nothing and do nothing;
+ *    the foreground window is taken as one of this process's (the only program on its display);
+ *  - GetLastInputInfo: no input devices are read, so the last input is taken as now (the user counts as active);
  *  - SHFileOperation: FO_DELETE deletes the files or folders named (there is no recycle bin);
  *  - RegOpenKeyEx: there is no registry, so every key is "not found";
  *  - acedTrans: the host stand-in has no user coordinate system or view twist, so every coordinate system is
  *    the world's and the point is copied.
  * Build: gcc -shared -fPIC -o bin/libwin32stub.so stubs/Win32/win32.c
  */
-#define _XOPEN_SOURCE 700
+#define _GNU_SOURCE
 #include <ftw.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <string.h>
+#include <time.h>
+#include <unistd.h>
 
 typedef void *HWND;
 
@@ -28,10 +32,17 @@ void SwitchToThisWindow(HWND h, int altTab) { }
 int EnableWindow(HWND h, int enable) { return 0; }
 HWND SetFocus(HWND h) { return 0; }
 int ReleaseCapture(void) { return 1; }
-HWND GetForegroundWindow(void) { return 0; }
-int GetWindowThreadProcessId(HWND h, int *pid) { if (pid) *pid = 0; return 0; }
+HWND GetForegroundWindow(void) { return (HWND)1; }
+int GetWindowThreadProcessId(HWND h, int *pid) { if (pid) *pid = h ? getpid() : 0; return h ? 1 : 0; }
 int LockWorkStation(void) { return 0; }
-int GetLastInputInfo(void *info) { return 0; }
+/* LASTINPUTINFO { cbSize; dwTime }: dwTime in the tick count's milliseconds, as Environment.TickCount reads them. */
+int GetLastInputInfo(uint32_t *info)
+{
+    struct timespec now;
+    clock_gettime(CLOCK_MONOTONIC_COARSE, &now);
+    info[1] = (uint32_t)(now.tv_sec * 1000 + now.tv_nsec / 1000000);
+    return 1;
+}
 unsigned GetLastError(void) { return 0; }
 
 int RegOpenKeyEx(uintptr_t root, const char *sub, unsigned opts, int sam, void **result)

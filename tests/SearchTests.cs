@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -13,11 +14,13 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
 using EZDiskArchPanel = plugin::SYNEVAN.FenraDex.Forms.EZDiskArchPanel;
+using EZGridViewPanel = plugin::SYNEVAN.FenraDex.Forms.EZGridViewPanel;
 using EZTreeViewPanel = plugin::SYNEVAN.FenraDex.Forms.EZTreeViewPanel;
 using FrmSearch = plugin::SYNEVAN.FenraDex.Forms.FrmSearch;
 using FrmSearchResult = plugin::SYNEVAN.FenraDex.Forms.FrmSearchResult;
 using FrmAdvResult = plugin::SYNEVAN.FenraDex.Forms.FrmAdvResult;
 using FrmDiskArchBorrowFile = plugin::SYNEVAN.FenraDex.Forms.FrmDiskArchBorrowFile;
+using FrmArchBorrow2 = plugin::SYNEVAN.FenraDex.Forms.FrmArchBorrow2;
 using UCAdvItem = plugin::SYNEVAN.FenraDex.Forms.UCAdvItem;
 
 namespace FenraDex.Tests
@@ -81,20 +84,11 @@ namespace FenraDex.Tests
         {
             host.SignIn();
             PaletteSet palette = null;
-            BIMProjectPanel panel = null;
             Process browser = null;
             try
             {
                 // A disk-archive module (itemjson PLOT) among the server's modules: its tab in the palette.
-                panel = host.OnUi(() => Palette.Open(out palette, t =>
-                {
-                    DataRow m = t.NewRow();
-                    m["ModuleID"] = "M90"; m["CaptionCN"] = "档案云盘"; m["ModuleType"] = "module_list"; m["ModuleUIType"] = "tab"; m["OrderBy"] = 9; m["itemjson"] = "PLOT";
-                    t.Rows.Add(m);
-                }));
-                TabPage page = host.OnUi(() => panel.TabCtr.TabPages.Cast<TabPage>().First(p => p.Text == "档案云盘"));
-                host.Post(() => panel.TabCtr.SelectedTab = page);
-                var disk = HostFixture.WaitFor(() => host.OnUi(() => All(page).OfType<EZDiskArchPanel>().FirstOrDefault()), "the disk panel");
+                var disk = OpenDisk(out palette);
                 var tree = Field<TreeView>(disk, "tvFolder");
                 Assert.Equal(new[] { "示例项目" }, host.OnUi(() => tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
 
@@ -137,31 +131,99 @@ namespace FenraDex.Tests
         }
 
         [Fact]
+        public void TheTreeModulesFilesAddedToTheBorrowListBecomeAnArchiveBorrowRequest()
+        {
+            host.SignIn();
+            PaletteSet palette = null;
+            int[] browsers = Process.GetProcesses().Where(p => CommandLine(p).Contains("EzBrowser.exe")).Select(p => p.Id).ToArray();
+            try
+            {
+                // The model 图集借阅 (the 标准图集 tree) has an archive borrow module (mode 2) on the server.
+                var treePanel = OpenTreeModule(out palette, "5a8c1e93-2b7d-4f60-9e14-6d3b8a0c7f52");
+                var tree = Field<TreeView>(treePanel, "trvSolution");
+                var add = Field<ToolStripMenuItem>(treePanel, "mtgArchBorrow");
+                var borrow = Field<ToolStripButton>(treePanel, "btnArchBorrow");
+                HostFixture.WaitFor(() => host.OnUi(() => tree.Nodes.Count) > 0, "the tree's nodes");
+
+                // 添加到 with no node chosen: the panel's own message; with 建筑图集 chosen: its folders' files join the borrow list.
+                host.OnUi(() => tree.SelectedNode = null);
+                host.Post(() => add.PerformClick());
+                Assert.Equal("请先选择节点！", host.CloseMessageBox());
+                host.OnUi(() => { tree.SelectedNode = tree.Nodes[0]; add.PerformClick(); return 0; });
+                Assert.Equal("(+2)", host.OnUi(() => borrow.Text));
+
+                // The borrow form lists the two files; 确定: the request reaches the server (the flow's page then opens), the list is empty.
+                host.Post(() => borrow.PerformClick());
+                var frm = (FrmArchBorrow2)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmArchBorrow2 && f.Visible), "the borrow form");
+                Assert.Equal(2, host.OnUi(() => Field<DataGridView>(frm, "dgv_arch_borrow").RowCount));
+                host.Post(() => Field<Button>(frm, "btn_ok").PerformClick());
+                HostFixture.WaitFor(() => host.OnUi(() => borrow.Text) == "(+0)", "the emptied borrow list");
+                JObject request = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "archborrowflows.json")))["rows"].Last;
+                Assert.Equal(new[] { "d3f1a7c2-8e4b-4a9d-b5c6-7e2f0a1b9c84", "501,502" }, new[] { (string)request["dataid"], (string)request["pdms_pfids"] });
+            }
+            finally
+            {
+                foreach (Process p in Process.GetProcesses().Where(p => CommandLine(p).Contains("EzBrowser.exe") && !browsers.Contains(p.Id))) p.Kill();
+                host.OnUi(() =>
+                {
+                    HostFixture.OpenForm(f => f is FrmArchBorrow2)?.Dispose();
+                    BIMProjectPanel.Close();
+                    palette?.Dispose();
+                    return 0;
+                });
+            }
+        }
+
+        [Fact]
+        public void AFileUploadedIntoADiskFolderIsStoredAndListedInIt()
+        {
+            host.SignIn();
+            PaletteSet palette = null;
+            string file = Path.Combine(Directory.CreateDirectory(ServerFixture.ProjectFolder("disk")).FullName, "会议纪要.txt");
+            File.WriteAllText(file, "第一次设计协调会");
+            try
+            {
+                var disk = OpenDisk(out palette);
+                var tree = Field<TreeView>(disk, "tvFolder");
+                TreeNode folder = host.OnUi(() => { tree.Nodes[0].Expand(); tree.Nodes[0].Nodes[0].Expand(); return tree.SelectedNode = tree.Nodes[0].Nodes[0]; });
+
+                // 上传文件 on 设计成果, the file chosen in the file dialog: the server stores it in the folder, the folder lists it.
+                host.Post(() => Field<ToolStripMenuItem>(disk, "Menu_AppendArch_CliViz").PerformClick());
+                Form dialog = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "DialogForm"), "the file dialog");
+                host.OnUi(() =>
+                {
+                    object owner = dialog.GetType().GetField("owner", Any).GetValue(dialog);
+                    ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Any).GetValue(owner)).Text = file;
+                    ((Button)typeof(FileDialog).GetField("openSaveButton", Any).GetValue(owner)).PerformClick();
+                    return 0;
+                });
+                HostFixture.WaitFor(() => host.OnUi(() => tree.SelectedNode.Nodes.Cast<TreeNode>().Any(n => n.Text == "会议纪要.txt")), "the uploaded file in the folder");
+                JObject row = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "diskfiles.json")))["rows"].Last;
+                Assert.Equal(new[] { "会议纪要.txt", "11" }, new[] { (string)row["file_name"], (string)row["folder_id"] });
+                Assert.Equal("第一次设计协调会", File.ReadAllText(Path.Combine(host.Server.DataDir, "files", (string)row["affix_id"])));
+            }
+            finally
+            {
+                Directory.Delete(Path.GetDirectoryName(file), true);
+                host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+            }
+        }
+
+        [Fact]
         public void TheTreeModuleShowsTheModelsTreeAndItsSearchListsTheMatchingNodes()
         {
             host.SignIn();
             PaletteSet palette = null;
-            BIMProjectPanel panel = null;
             try
             {
                 // A tree module (DisplayMode TreeView) over the model 标准图集 among the server's modules: its tab shows the model's tree.
-                panel = host.OnUi(() => Palette.Open(out palette, t =>
-                {
-                    foreach (string c in new[] { "DATA_TAG", "DATA_OPTIONS", "DATA_NAME" }) t.Columns.Add(c);
-                    DataRow m = t.NewRow();
-                    m["ModuleID"] = "M91"; m["CaptionCN"] = "标准图集"; m["ModuleType"] = "module_list"; m["ModuleUIType"] = "tab"; m["OrderBy"] = 9; m["DisplayMode"] = "TreeView";
-                    m["DATA_TAG"] = "7b3e5c10-4d2a-4e8f-9a61-3c5d7e9f1b20"; m["DATA_OPTIONS"] = ""; m["DATA_NAME"] = "标准图集";
-                    t.Rows.Add(m);
-                }));
-                TabPage page = host.OnUi(() => panel.TabCtr.TabPages.Cast<TabPage>().First(p => p.Text == "标准图集"));
-                host.Post(() => panel.TabCtr.SelectedTab = page);
-                var treePanel = HostFixture.WaitFor(() => host.OnUi(() => All(page).OfType<EZTreeViewPanel>().FirstOrDefault()), "the tree module");
+                var treePanel = OpenTreeModule(out palette);
                 var tree = Field<TreeView>(treePanel, "trvSolution");
                 HostFixture.WaitFor(() => host.OnUi(() => tree.Nodes.Count) > 0, "the tree's nodes");
                 Assert.Equal(new[] { "建筑图集", "结构图集" }, host.OnUi(() => tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
                 Assert.Equal(new[] { "楼梯", "门窗" }, host.OnUi(() => tree.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
 
-                // 查找 with no keyword: the window's own message; then 门: the result lists the matching node with its path.
+                // 查找 with no keyword: the window's own message; then 门: the result lists the matching folder and its folder's files with their paths.
                 host.OnUi(() => { Field<ToolStripButton>(treePanel, "btnSearch").PerformClick(); return 0; });
                 var search = (FrmSearch)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSearch && f.Visible), "the search window");
                 host.Post(() => Field<Button>(search, "btnSearch").PerformClick());
@@ -170,7 +232,7 @@ namespace FenraDex.Tests
                 host.Post(() => Field<Button>(search, "btnSearch").PerformClick());
                 var result = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSearchResult && f.Visible || f.GetType().Name == "MessageBoxForm"), "the search result");
                 Assert.True(result is FrmSearchResult, result is FrmSearchResult ? null : host.CloseMessageBox());
-                Assert.Equal(new[] { "门窗 建筑图集\\门窗" }, host.OnUi(() => Field<ListView>((FrmSearchResult)result, "_lvResult").Items.Cast<ListViewItem>()
+                Assert.Equal(new[] { "门窗 建筑图集\\门窗", "12J609-防火门窗.pdf 建筑图集\\门窗\\12J609-防火门窗.pdf", "16J607-建筑节能门窗.pdf 建筑图集\\门窗\\16J607-建筑节能门窗.pdf" }, host.OnUi(() => Field<ListView>((FrmSearchResult)result, "_lvResult").Items.Cast<ListViewItem>()
                     .Select(i => i.SubItems[0].Text + " " + i.SubItems[1].Text).ToArray()));
             }
             finally
@@ -183,6 +245,92 @@ namespace FenraDex.Tests
                     return 0;
                 });
             }
+        }
+
+        [Fact]
+        public void TheRowsDataFormSavedAndClosedRefreshesTheRowFromTheServer()
+        {
+            host.SignIn();
+            PaletteSet palette = null;
+            BIMProjectPanel panel = null;
+            Process browser = null;
+            try
+            {
+                panel = host.OnUi(() => Palette.Open(out palette));
+                TabPage page = host.OnUi(() => panel.TabCtr.TabPages.Cast<TabPage>().First(p => p.Text == "规范"));
+                host.Post(() => panel.TabCtr.SelectedTab = page);
+                var grid = HostFixture.WaitFor(() => host.OnUi(() => All(page).OfType<EZGridViewPanel>().FirstOrDefault()), "the module's grid");
+                var view = (DataGridView)All(grid.DevGridControl).First(c => c is DataGridView);
+                HostFixture.WaitFor(() => host.OnUi(() => view.RowCount == 2), "the rows in the grid");
+
+                // The second row's link opens its data form in the browser program; the form saves a new 名称 and closes.
+                host.Post(() =>
+                {
+                    view.CurrentCell = view.Rows[1].Cells[0];
+                    typeof(DataGridView).GetMethod("OnCellMouseClick", Any).Invoke(view, new object[]
+                        { new DataGridViewCellMouseEventArgs(0, 1, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+                    typeof(Control).GetMethod("OnClick", Any).Invoke(view.Controls.OfType<HyperLinkEdit>().First().Controls[0], new object[] { EventArgs.Empty });
+                });
+                browser = HostFixture.WaitFor(() => Process.GetProcesses().FirstOrDefault(p => CommandLine(p).Contains("mode=edit&keyval=2&")), "the data form");
+                SaveTitle(2, "混凝土结构设计规范(2015年版)");
+                browser.Kill();
+
+                // The closed form's row is read again from the server (OpenDataEntity1): the grid shows the saved name.
+                int col = host.OnUi(() => view.Columns.Cast<DataGridViewColumn>().First(c => c.Visible && c.HeaderText == "名称").Index);
+                HostFixture.WaitFor(() => host.OnUi(() => Convert.ToString(view.Rows[1].Cells[col].FormattedValue)) == "混凝土结构设计规范(2015年版)", "the refreshed row");
+            }
+            finally
+            {
+                if (browser != null && !browser.HasExited) browser.Kill();
+                SaveTitle(2, "混凝土结构设计规范");
+                host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+            }
+        }
+
+        /// <summary>Stores a 规范 row's 名称 as the data form's save does (UpdateDataView).</summary>
+        private void SaveTitle(int id, string title)
+        {
+            string token = host.Server.Login();
+            string reply = host.Server.Post("bimsystem/DataModelHandler.ashx", new NameValueCollection
+            {
+                { "m", "UpdateDataView" }, { "dataId", StandardsDataID }, { "BIMToken", token },
+                { "updateXML", new JObject { ["Table"] = new JArray(new JObject { ["id"] = id, ["title"] = title, ["datarowstate"] = 16 }) }.ToString() }
+            });
+            Assert.Contains("\"ok\":true", reply);
+        }
+
+        /// <summary>The palette with a disk-archive module (itemjson PLOT) among the server's modules, its tab chosen.</summary>
+        private EZDiskArchPanel OpenDisk(out PaletteSet palette)
+        {
+            PaletteSet set = null;
+            BIMProjectPanel panel = host.OnUi(() => Palette.Open(out set, t =>
+            {
+                DataRow m = t.NewRow();
+                m["ModuleID"] = "M90"; m["CaptionCN"] = "档案云盘"; m["ModuleType"] = "module_list"; m["ModuleUIType"] = "tab"; m["OrderBy"] = 9; m["itemjson"] = "PLOT";
+                t.Rows.Add(m);
+            }));
+            palette = set;
+            TabPage page = host.OnUi(() => panel.TabCtr.TabPages.Cast<TabPage>().First(p => p.Text == "档案云盘"));
+            host.Post(() => panel.TabCtr.SelectedTab = page);
+            return HostFixture.WaitFor(() => host.OnUi(() => All(page).OfType<EZDiskArchPanel>().FirstOrDefault()), "the disk panel");
+        }
+
+        /// <summary>The palette with a tree module (DisplayMode TreeView) over the model 标准图集 (or dataID) among the server's modules, its tab chosen.</summary>
+        private EZTreeViewPanel OpenTreeModule(out PaletteSet palette, string dataID = "7b3e5c10-4d2a-4e8f-9a61-3c5d7e9f1b20")
+        {
+            PaletteSet set = null;
+            BIMProjectPanel panel = host.OnUi(() => Palette.Open(out set, t =>
+            {
+                foreach (string c in new[] { "DATA_TAG", "DATA_OPTIONS", "DATA_NAME" }) t.Columns.Add(c);
+                DataRow m = t.NewRow();
+                m["ModuleID"] = "M91"; m["CaptionCN"] = "标准图集"; m["ModuleType"] = "module_list"; m["ModuleUIType"] = "tab"; m["OrderBy"] = 9; m["DisplayMode"] = "TreeView";
+                m["DATA_TAG"] = dataID; m["DATA_OPTIONS"] = ""; m["DATA_NAME"] = "标准图集";
+                t.Rows.Add(m);
+            }));
+            palette = set;
+            TabPage page = host.OnUi(() => panel.TabCtr.TabPages.Cast<TabPage>().First(p => p.Text == "标准图集"));
+            host.Post(() => panel.TabCtr.SelectedTab = page);
+            return HostFixture.WaitFor(() => host.OnUi(() => All(page).OfType<EZTreeViewPanel>().FirstOrDefault()), "the tree module");
         }
 
         private static string CommandLine(Process p)

@@ -313,7 +313,7 @@ namespace SYNEVAN.FenraDex
         {
             string value = BIMConfig.GetBIMValue("cloud_disk_upload_ext");
             if (string.IsNullOrEmpty(value))
-                value = ".dwg,.rvt,.max,.dgn,.ifc,.nwd,.png,.mp4,.mpg,.jpg,.jpeg,.gif,.doc,.docx,.xls,.xlsx,.ppt,.pptx,.ewp,.pdf,.zip,.rar,.txt";
+                value = "dwg,rvt,max,dgn,ifc,nwd,png,mp4,mpg,jpg,jpeg,gif,doc,docx,xls,xlsx,ppt,pptx,ewp,pdf,zip,rar,txt";
             // The list is lower-cased before splitting, so entries compare against the lower-cased
             // extension taken in CheckUploadFiles.
             return DataUtility.Split(value.ToLower(), ',');

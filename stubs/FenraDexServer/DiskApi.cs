@@ -1,7 +1,7 @@
 // Small working replacement of the product's document server: the cloud / archive disk of Service/DiskService.asmx over tables
 // diskfolders (the projects and their folders: id, pid, proj_id, name, type), diskfiles (the files in them), diskperms (the global
 // permissions: name, action, users) and diskborrows (the borrow requests made from the user's borrow box, the stored view
-// dv_f0047432-2c75-4e48-aefb-12ed6f47504d); and the tree modules' archive-borrow modules (GetArchBorrowModule, table archborrowmodules).
+// dv_f0047432-2c75-4e48-aefb-12ed6f47504d), the files uploaded into a folder (UserAPI.ashx app/net/file/docload); and the tree modules' archive-borrow modules (GetArchBorrowModule, table archborrowmodules).
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
@@ -49,6 +49,23 @@ namespace FenraDexServer
                 {
                     ["Field_File_ID"] = f["file_id"], ["file_id"] = f["file_id"], ["Field_File_Name"] = f["file_name"], ["Field_File_Creator_Name"] = f["creator"], ["upload_id"] = f["affix_id"]
                 }), FileCols));
+            // A file uploaded into the folder catalogID: stored under a new affix id, listed among the folder's files; with fn: the stored file.
+            Api.On("app/net/file/docload", r =>
+            {
+                if (r.FileBytes == null && r["fn"] != null) return new Reply { Body = System.IO.File.ReadAllBytes(Store.BlobPath(r["fn"])) };
+                JObject folder = Store.T("diskfolders").Find("id", r["catalogID"]);
+                if (folder == null || r.FileBytes == null) return Api.Fail("没有上传的文件或文件夹: " + r["catalogID"]);
+                string affixid = System.Guid.NewGuid().ToString();
+                System.IO.File.WriteAllBytes(Store.BlobPath(affixid), r.FileBytes);
+                Tbl files = Store.T("diskfiles");
+                files.Add(new JObject
+                {
+                    ["file_id"] = files.NextId("file_id"), ["folder_id"] = r["catalogID"], ["proj_id"] = folder["proj_id"], ["file_name"] = System.IO.Path.GetFileName(r.FileName),
+                    ["affix_id"] = affixid, ["creator"] = r.User == null ? "" : r.User["UserName"]
+                });
+                files.Save();
+                return Api.Ok(affixid);
+            });
             // The project's tree permissions, none stored: the project file menu shows its borrow item only.
             Api.On("DiskService.asmx|GetArtTreePermission", r => Reply.Json(new JObject { ["ok"] = true }));
             // A borrow request of the user's borrow-box rows: stored as a flow, the rows leave the box.

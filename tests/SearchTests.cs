@@ -117,7 +117,7 @@ namespace FenraDex.Tests
                 host.OnUi(() => Field<CheckBox>(frm, "chkSelected").Checked = true);
                 host.Post(() => Field<Button>(frm, "btnAppendFile").PerformClick());
                 // The request's page opens in the browser program; the server holds the request and the box is empty.
-                browser = HostFixture.WaitFor(() => Process.GetProcesses().FirstOrDefault(p => CommandLine(p).Contains("DiskArchBorrow.aspx")), "the borrow request's page");
+                browser = HostFixture.WaitFor(() => Browsers("DiskArchBorrow.aspx").FirstOrDefault(), "the borrow request's page");
                 Assert.Contains(host.Server.BaseUrl + "/BecauseApp/DiskArch/DiskArchBorrow.aspx?", CommandLine(browser));
                 JObject request = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "diskborrows.json")))["rows"].Last;
                 Assert.Equal("1,2", (string)request["archfileids"]);
@@ -125,7 +125,7 @@ namespace FenraDex.Tests
             }
             finally
             {
-                browser?.Kill();
+                Kill(browser);
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmDiskArchBorrowFile)?.Close(); BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
             }
         }
@@ -135,7 +135,7 @@ namespace FenraDex.Tests
         {
             host.SignIn();
             PaletteSet palette = null;
-            int[] browsers = Process.GetProcesses().Where(p => CommandLine(p).Contains("EzBrowser.exe")).Select(p => p.Id).ToArray();
+            int[] browsers = Browsers("").Select(p => p.Id).ToArray();
             try
             {
                 // The model 图集借阅 (the 标准图集 tree) has an archive borrow module (mode 2) on the server.
@@ -163,7 +163,7 @@ namespace FenraDex.Tests
             }
             finally
             {
-                foreach (Process p in Process.GetProcesses().Where(p => CommandLine(p).Contains("EzBrowser.exe") && !browsers.Contains(p.Id))) p.Kill();
+                foreach (Process p in Browsers("").Where(p => !browsers.Contains(p.Id))) Kill(p);
                 host.OnUi(() =>
                 {
                     HostFixture.OpenForm(f => f is FrmArchBorrow2)?.Dispose();
@@ -271,9 +271,9 @@ namespace FenraDex.Tests
                         { new DataGridViewCellMouseEventArgs(0, 1, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
                     typeof(Control).GetMethod("OnClick", Any).Invoke(view.Controls.OfType<HyperLinkEdit>().First().Controls[0], new object[] { EventArgs.Empty });
                 });
-                browser = HostFixture.WaitFor(() => Process.GetProcesses().FirstOrDefault(p => CommandLine(p).Contains("mode=edit&keyval=2&")), "the data form");
+                browser = HostFixture.WaitFor(() => Browsers("mode=edit&keyval=2&").FirstOrDefault(), "the data form");
                 SaveTitle(2, "混凝土结构设计规范(2015年版)");
-                browser.Kill();
+                Kill(browser);
 
                 // The closed form's row is read again from the server (OpenDataEntity1): the grid shows the saved name.
                 int col = host.OnUi(() => view.Columns.Cast<DataGridViewColumn>().First(c => c.Visible && c.HeaderText == "名称").Index);
@@ -281,7 +281,7 @@ namespace FenraDex.Tests
             }
             finally
             {
-                if (browser != null && !browser.HasExited) browser.Kill();
+                Kill(browser);
                 SaveTitle(2, "混凝土结构设计规范");
                 host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
             }
@@ -331,6 +331,19 @@ namespace FenraDex.Tests
             TabPage page = host.OnUi(() => panel.TabCtr.TabPages.Cast<TabPage>().First(p => p.Text == "标准图集"));
             host.Post(() => panel.TabCtr.SelectedTab = page);
             return HostFixture.WaitFor(() => host.OnUi(() => All(page).OfType<EZTreeViewPanel>().FirstOrDefault()), "the tree module");
+        }
+
+        /// <summary>This tree's browser programs whose command line holds part (other trees' tests may run theirs meanwhile).</summary>
+        private static Process[] Browsers(string part)
+        {
+            string bin = Path.Combine(ServerFixture.RepoRoot, "bin") + "/";
+            return Process.GetProcesses().Where(p => { string c = CommandLine(p); return c.Contains(bin) && c.Contains("EzBrowser.exe") && c.Contains(part); }).ToArray();
+        }
+
+        private static void Kill(Process p)
+        {
+            try { p?.Kill(); }
+            catch (InvalidOperationException) { } // already ended
         }
 
         private static string CommandLine(Process p)

@@ -38,7 +38,7 @@ namespace SYNEVAN.FenraDex.Forms
         private DataRow m_DataRow = null;                           // 原始数据
         private bool m_SetPrjValues = false;                        // 是否设置工程标准值
         private DataRow m_ArchBorrowModule = null;                  // 建筑专业借用模块
-        private List<DataRow> m_ArchFileList = new List<DataRow>();               // 建筑专业文件列表
+        private List<DataRow> m_ArchFileList = new List<DataRow>(); // 建筑专业文件列表
         /// <summary>
         /// 数据集
         /// </summary>

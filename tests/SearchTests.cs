@@ -175,11 +175,11 @@ namespace FenraDex.Tests
         }
 
         [Fact]
-        public void AFileUploadedIntoADiskFolderIsStoredAndListedInIt()
+        public void AFileUploadedIntoADiskFolderIsListedDownloadedAndDeleted()
         {
             host.SignIn();
             PaletteSet palette = null;
-            string file = Path.Combine(Directory.CreateDirectory(ServerFixture.ProjectFolder("disk")).FullName, "会议纪要.txt");
+            string dir = Directory.CreateDirectory(ServerFixture.ProjectFolder("disk")).FullName, file = Path.Combine(dir, "会议纪要.txt");
             File.WriteAllText(file, "第一次设计协调会");
             try
             {
@@ -189,24 +189,45 @@ namespace FenraDex.Tests
 
                 // 上传文件 on 设计成果, the file chosen in the file dialog: the server stores it in the folder, the folder lists it.
                 host.Post(() => Field<ToolStripMenuItem>(disk, "Menu_AppendArch_CliViz").PerformClick());
-                Form dialog = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "DialogForm"), "the file dialog");
-                host.OnUi(() =>
-                {
-                    object owner = dialog.GetType().GetField("owner", Any).GetValue(dialog);
-                    ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Any).GetValue(owner)).Text = file;
-                    ((Button)typeof(FileDialog).GetField("openSaveButton", Any).GetValue(owner)).PerformClick();
-                    return 0;
-                });
-                HostFixture.WaitFor(() => host.OnUi(() => tree.SelectedNode.Nodes.Cast<TreeNode>().Any(n => n.Text == "会议纪要.txt")), "the uploaded file in the folder");
+                ChooseFile(file);
+                TreeNode added = HostFixture.WaitFor(() => host.OnUi(() => folder.Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == "会议纪要.txt")), "the uploaded file in the folder");
                 JObject row = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "diskfiles.json")))["rows"].Last;
                 Assert.Equal(new[] { "会议纪要.txt", "11" }, new[] { (string)row["file_name"], (string)row["folder_id"] });
                 Assert.Equal("第一次设计协调会", File.ReadAllText(Path.Combine(host.Server.DataDir, "files", (string)row["affix_id"])));
+
+                // 下载原始文件, saved as 下载.txt: the stored file there.
+                host.OnUi(() => tree.SelectedNode = added);
+                host.Post(() => Field<ToolStripMenuItem>(disk, "Menu_FileDownloadOrig").PerformClick());
+                ChooseFile(Path.Combine(dir, "下载.txt"));
+                Assert.Equal("下载完成！", host.CloseMessageBox());
+                Assert.Equal("第一次设计协调会", File.ReadAllText(Path.Combine(dir, "下载.txt")));
+
+                // 删除, answered OK: the file leaves the folder on the server and in the tree.
+                host.Post(() => Field<ToolStripMenuItem>(disk, "Menu_FileDelete").PerformClick());
+                Form question = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm"), "the question");
+                host.OnUi(() => { All(question).OfType<Button>().First(b => b.Text.Replace("&", "") == "OK").PerformClick(); return 0; });
+                HostFixture.WaitFor(() => host.OnUi(() => added.TreeView == null), "the deleted file's node gone");
+                Assert.DoesNotContain("会议纪要.txt", File.ReadAllText(Path.Combine(host.Server.DataDir, "diskfiles.json")));
             }
             finally
             {
-                Directory.Delete(Path.GetDirectoryName(file), true);
+                Directory.Delete(dir, true);
                 host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
             }
+        }
+
+        /// <summary>Types the path into the open/save file dialog that opens now and presses its button.</summary>
+        private void ChooseFile(string path)
+        {
+            Form dialog = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "DialogForm" || f.GetType().Name == "MessageBoxForm"), "the file dialog");
+            Assert.True(dialog.GetType().Name == "DialogForm", dialog.GetType().Name == "DialogForm" ? null : host.CloseMessageBox());
+            host.OnUi(() =>
+            {
+                object owner = dialog.GetType().GetField("owner", Any).GetValue(dialog);
+                ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Any).GetValue(owner)).Text = path;
+                ((Button)typeof(FileDialog).GetField("openSaveButton", Any).GetValue(owner)).PerformClick();
+                return 0;
+            });
         }
 
         [Fact]

@@ -13,7 +13,7 @@ namespace FenraDexServer
     static class TransferApi
     {
         static Tbl SysFiles { get { return Store.T("sysfiles"); } }
-        static readonly string[] SysCols = { "affixid", "c_norName", "filepath", "filehashId", "sys_filesize", "c_fileExt", "affixname", "CreateTime" };
+        static readonly string[] SysCols = { "affixid", "c_norName", "filepath", "filehashId", "sys_filesize", "c_fileExt", "affixname", "CreateTime", "file_name", "file_type", "file_size" };
 
         public static void Register()
         {
@@ -22,7 +22,12 @@ namespace FenraDexServer
             Api.On("UserAPI.ashx|file_download", Download);
             Api.On("FileExists", r => Api.Ok(Stored(r["affixid"]) ? new FileInfo(Store.BlobPath(r["affixid"])).Length : 0L));
             Api.On("GetFileComputeFileAbstract", r => Api.Ok(Stored(r["affixid"]) ? Md5(File.ReadAllBytes(Store.BlobPath(r["affixid"]))) : null));
-            Api.On("GetSysFileInfo", r => { JObject s = SysFile(r["affixid"]); return Api.Rows(s == null ? new JObject[0] : new[] { s }, SysCols); });
+            // The disk panel reads the record as file_name, file_type (no dot) and file_size.
+            Api.On("GetSysFileInfo", r =>
+            {
+                JObject s = SysFile(r["affixid"]);
+                return Api.Rows(s == null ? new JObject[0] : new[] { new JObject(s) { ["file_name"] = s["c_norName"], ["file_type"] = (Store.Str(s["c_fileExt"]) ?? "").TrimStart('.'), ["file_size"] = s["sys_filesize"] } }, SysCols);
+            });
             Api.On("GetSysFilePath", r => Api.Ok(Field(r["affixid"], "filepath")));
             Api.On("GetFileName", r => Api.Ok(Field(r["affixid"], "c_norName")));
             Api.On("GetFileType", r => Api.Ok(Field(r["affixid"], "c_fileExt")));
@@ -50,7 +55,7 @@ namespace FenraDexServer
 
         static string Field(string affixid, string col) { JObject s = SysFile(affixid); return s == null ? null : Store.Str(s[col]); }
 
-        static string Md5(byte[] data) { using (MD5 md5 = MD5.Create()) return Convert.ToBase64String(md5.ComputeHash(data)); }
+        internal static string Md5(byte[] data) { using (MD5 md5 = MD5.Create()) return Convert.ToBase64String(md5.ComputeHash(data)); }
 
         /// <summary>The reply the client's upload reads: {"Result", "IsMsg", "Msg"}.</summary>
         static Reply UploadReply(bool ok, string msg)
@@ -96,7 +101,7 @@ namespace FenraDexServer
             return UploadReply(true, null);
         }
 
-        static void Register(string affixid, string name, string sysPath, long size, string md5, string user)
+        internal static void Register(string affixid, string name, string sysPath, long size, string md5, string user)
         {
             SysFiles.Rows.RemoveAll(s => Store.Same(s["affixid"], affixid));
             SysFiles.Add(new JObject

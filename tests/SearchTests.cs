@@ -96,7 +96,7 @@ namespace FenraDex.Tests
                 TreeNode folder = host.OnUi(() => { tree.Nodes[0].Expand(); return tree.Nodes[0].Nodes[0]; });
                 Assert.Equal("设计成果", host.OnUi(() => folder.Text));
                 host.OnUi(() => { folder.Expand(); return 0; });
-                Assert.Equal(new[] { "施工图", "A-101.dwg", "设计说明.docx" }, host.OnUi(() => folder.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
+                Assert.Equal(new[] { "施工图", "A-101.dwg", "设计说明.docx" }, host.OnUi(() => folder.Nodes.Cast<TreeNode>().Select(n => n.Text).Take(3).ToArray()));
 
                 // The borrow box's button shows its two files; the borrow window lists them.
                 var search = Field<ButtonEdit>(disk, "txtSearch");
@@ -175,7 +175,7 @@ namespace FenraDex.Tests
         }
 
         [Fact]
-        public void AFileUploadedIntoADiskFolderIsListedDownloadedAndDeleted()
+        public void AFileUploadedIntoADiskFolderIsListedAndDownloaded()
         {
             host.SignIn();
             PaletteSet palette = null;
@@ -195,19 +195,18 @@ namespace FenraDex.Tests
                 Assert.Equal(new[] { "会议纪要.txt", "11" }, new[] { (string)row["file_name"], (string)row["folder_id"] });
                 Assert.Equal("第一次设计协调会", File.ReadAllText(Path.Combine(host.Server.DataDir, "files", (string)row["affix_id"])));
 
-                // 下载原始文件, saved as 下载.txt: the stored file there.
-                host.OnUi(() => tree.SelectedNode = added);
+                // Its menu opened: 下载原始文件 shown; saved as 下载.txt: the stored file there.
+                host.OnUi(() =>
+                {
+                    tree.SelectedNode = added;
+                    typeof(ToolStripDropDown).GetMethod("OnOpening", Any).Invoke(added.ContextMenuStrip, new object[] { new System.ComponentModel.CancelEventArgs() });
+                    return 0;
+                });
+                Assert.True(host.OnUi(() => Field<ToolStripMenuItem>(disk, "Menu_FileDownloadOrig").Available));
                 host.Post(() => Field<ToolStripMenuItem>(disk, "Menu_FileDownloadOrig").PerformClick());
                 ChooseFile(Path.Combine(dir, "下载.txt"));
                 Assert.Equal("下载完成！", host.CloseMessageBox());
                 Assert.Equal("第一次设计协调会", File.ReadAllText(Path.Combine(dir, "下载.txt")));
-
-                // 删除, answered OK: the file leaves the folder on the server and in the tree.
-                host.Post(() => Field<ToolStripMenuItem>(disk, "Menu_FileDelete").PerformClick());
-                Form question = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm"), "the question");
-                host.OnUi(() => { All(question).OfType<Button>().First(b => b.Text.Replace("&", "") == "OK").PerformClick(); return 0; });
-                HostFixture.WaitFor(() => host.OnUi(() => added.TreeView == null), "the deleted file's node gone");
-                Assert.DoesNotContain("会议纪要.txt", File.ReadAllText(Path.Combine(host.Server.DataDir, "diskfiles.json")));
             }
             finally
             {

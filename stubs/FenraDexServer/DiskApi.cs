@@ -1,7 +1,7 @@
 // Small working replacement of the product's document server: the cloud / archive disk of Service/DiskService.asmx over tables
 // diskfolders (the projects and their folders: id, pid, proj_id, name, type), diskfiles (the files in them), diskperms (the global
 // permissions: name, action, users) and diskborrows (the borrow requests made from the user's borrow box, the stored view
-// dv_f0047432-2c75-4e48-aefb-12ed6f47504d), the files uploaded into a folder (UserAPI.ashx app/net/file/docload, kept as stored files too) and deleted (DeleteBIMFile); and the tree modules' archive-borrow modules (GetArchBorrowModule, table archborrowmodules).
+// dv_f0047432-2c75-4e48-aefb-12ed6f47504d), the files uploaded into a folder (UserAPI.ashx app/net/file/docload, kept as stored files too); and the tree modules' archive-borrow modules (GetArchBorrowModule, table archborrowmodules).
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
@@ -43,7 +43,7 @@ namespace FenraDexServer
                     ["Field_Folder_Name"] = f["name"], ["Field_Folder_Type"] = f["type"], ["Field_Proj_ID"] = f["proj_id"]
                 }), FolderCols);
             });
-            // Field_File_ID is the stored file's id (ArchNodeTag.AffixID: the download reads it), file_id the row's (the delete).
+            // Field_File_ID is the stored file's id (ArchNodeTag.AffixID: the download reads it), file_id the row's.
             Api.On("DiskService.asmx|GetCloudDiskFiles", r => Api.RowsT(Store.T("diskfiles")
                 .Where(f => Store.Same(f["folder_id"], r["folderid"]) && Store.Same(f["proj_id"], r["proj_id"]))
                 .Select(f => new JObject
@@ -68,15 +68,6 @@ namespace FenraDexServer
                 });
                 files.Save();
                 return Api.Ok(affixid);
-            });
-            // A folder's file deleted: its row leaves the folder.
-            Api.On("DiskService.asmx|DeleteBIMFile", r =>
-            {
-                Tbl files = Store.T("diskfiles");
-                int n = files.Rows.RemoveAll(f => Store.Same(f["file_id"], r["fileid"]) && Store.Same(f["folder_id"], r["folderid"]));
-                if (n == 0) return Api.Fail("文件不存在: " + r["fileid"]);
-                files.Save();
-                return Api.Ok(true);
             });
             // The project's tree permissions, none stored: the project file menu shows its borrow item only.
             Api.On("DiskService.asmx|GetArtTreePermission", r => Reply.Json(new JObject { ["ok"] = true }));

@@ -1,6 +1,7 @@
 extern alias plugin;
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -13,6 +14,7 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+using PrjInitInfo = plugin::SYNEVAN.FenraDex.PrjInitInfo;
 
 namespace FenraDex.Tests
 {
@@ -26,6 +28,7 @@ namespace FenraDex.Tests
         private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
         private readonly HostFixture host;
         private Type config;
+        private object projID;
         private string prjDir, srcDir, name;
         private PaletteSet palette;
         private BIMProjectPanel projects;
@@ -168,10 +171,139 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void AllOfACatalogsDrawingsAreDeleted()
+        {
+            SetUp();
+            try
+            {
+                TreeNode node = Import();
+                host.OnUi(() => { tree.SelectedNode = node; Reload(node); return 0; });
+                // 删除所有图纸: OK with nothing checked (its own message), then all checked, confirmed.
+                Run("删除所有图纸(&A)", "BatchDeleteFile", node);
+                Form pick = HostFixture.WaitFor(() => Box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmUserSelectFiles" && f.Visible), "the files to delete");
+                Assert.True(Box() == null, Box() == null ? null : host.CloseMessageBox());
+                Action ok = () => host.Post(() => pick.GetType().GetMethod("btnOK_Click", Any).Invoke(pick, new object[] { null, EventArgs.Empty }));
+                ok();
+                Assert.Equal("没有选择可以删除的文件！", host.CloseMessageBox());
+                host.OnUi(() => Field<CheckBox>(pick, "chkAll").Checked = true);
+                ok();
+                Answer("确定要删除吗");
+                Assert.Equal("已删除选择的文件！", host.CloseMessageBox());
+                Assert.Empty(FilesOf(CatalogID(name)));
+                Assert.Empty(host.OnUi(() => node.Nodes.Cast<TreeNode>().Where(n => n.Text.EndsWith(".dwg")).ToArray()));
+            }
+            finally
+            {
+                TearDown();
+            }
+        }
+
+        [Fact]
+        public void TheViewFiltersHideAndShowTheirRoots()
+        {
+            SetUp();
+            // In the seed's second project (one work area), with check, finished, plot and built roots put on the server.
+            const string second = "9c41e7d2-5b3a-4f68-8e1d-2a7b6c0f3d95";
+            string token = host.Server.Login();
+            Func<string, NameValueCollection> call = m => new NameValueCollection { { "m", m }, { "BIMToken", token } };
+            var added = new List<string>();
+            Func<string, ToolStripMenuItem> item = f => host.OnUi(() => Field<ToolStripMenuItem>(projects.DesignPanel, f));
+            try
+            {
+                foreach (var r in new[] { "校审区:4", "设计参考区:1", "图纸发布:9", "竣工图:8" }.Select(r => r.Split(':')))
+                    added.Add((string)JObject.Parse(host.Server.Post("DataModelHandler.ashx", new NameValueCollection(call("InsertCatalogData"))
+                        { { "pCatalogID", "0" }, { "catalogName", r[0] }, { "prjGuid", second }, { "catalogType", r[1] } }))["results"]);
+                PlugIn("WebService").GetProperty("s_Proj_id", Any).SetValue(null, second);
+                host.OnUi(() =>
+                {
+                    Field<Control>(projects.DesignPanel, "PrjName").Text = "滨江办公楼";
+                    return projects.PrjInitInfo = new PrjInitInfo(second) { PrjName = "滨江办公楼", PrjCode = "P2026-002" };
+                });
+                // The whole tree; then the "···" menu opened.
+                Func<string> roots = () => host.OnUi(() => string.Join(",", tree.Nodes.Cast<TreeNode>().Select(n => n.Text)));
+                LoadTree();
+                host.OnUi(() => typeof(BIMDesignPanel).GetMethod("djn", Any).Invoke(projects.DesignPanel, new object[] { null, null }));
+                Assert.Equal("设计工作区,校审区,设计参考区,图纸发布,竣工图,快捷区", roots());
+                Assert.Equal("校审 校审区,完成图 设计参考区", item("dfe").Text + "," + item("dfd").Text);
+                foreach (string f in new[] { "dfe", "dfd" }) host.OnUi(() => { item(f).PerformClick(); return 0; });
+                Assert.Equal("设计工作区,快捷区", roots());
+                foreach (string f in new[] { "dfe", "dfd" }) host.OnUi(() => { item(f).PerformClick(); return 0; });
+                Assert.Equal("校审区,设计参考区,设计工作区,图纸发布,竣工图,快捷区", roots());
+                // 只显示协同: the tree reloaded for the collaboration catalogs, then for all again.
+                host.OnUi(() => { item("dfc").PerformClick(); return 0; });
+                Assert.Equal("2", Field<string>(projects.DesignPanel, "ddt"));
+                host.OnUi(() => { item("dfc").PerformClick(); return 0; });
+                Assert.Null(Field<string>(projects.DesignPanel, "ddt"));
+                Assert.Equal("设计工作区,校审区,设计参考区,图纸发布,竣工图,快捷区", roots());
+            }
+            finally
+            {
+                foreach (string f in new[] { "dfc", "dfd", "dfe" }) host.OnUi(() => item(f).Checked = false);
+                foreach (string id in added) host.Server.Post("DataModelHandler.ashx", new NameValueCollection(call("DeleteCatalog")) { { "catalogID", id } });
+                TearDown();
+            }
+        }
+
+        [Fact]
+        public void ACatalogIsAddedToTheShortcutAreaAndRemoved()
+        {
+            SetUp();
+            try
+            {
+                LoadTree();
+                var dea = Field<ContextMenuStrip>(projects.DesignPanel, "dea");
+                // The catalog menu's local items, as built for the selected node; one of them clicked.
+                Action<TreeNode, string> click = (node, text) => host.Post(() =>
+                {
+                    tree.SelectedNode = node;
+                    dea.Items.Clear();
+                    typeof(BIMDesignPanel).GetMethod("AppendCatalogExtraMenuItems", Any).Invoke(projects.DesignPanel, new object[] { node });
+                    dea.Items.Cast<ToolStripItem>().First(i => i.Text == text).PerformClick();
+                });
+                TreeNode shortcuts = Field<TreeNode>(projects.DesignPanel, "m_ShortcutNode");
+                TreeNode work = host.OnUi(() => tree.Nodes.Cast<TreeNode>().First(n => n.Text == "设计工作区"));
+                host.OnUi(() => { if (work.Nodes.Cast<TreeNode>().All(n => n.Text != "建筑")) Reload(work); return 0; });
+                click(host.OnUi(() => work.Nodes.Cast<TreeNode>().First(n => n.Text == "建筑")), "添加快捷方式");
+                Form input = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmInput" && f.Visible), "the shortcut's name");
+                host.OnUi(() => Field<TextBox>(input, "Input").Text = " ");
+                host.Post(() => Field<Button>(input, "btnOK").PerformClick());
+                Assert.StartsWith("请输入", host.CloseMessageBox());
+                host.OnUi(() => Field<TextBox>(input, "Input").Text = "我的建筑");
+                host.Post(() => Field<Button>(input, "btnOK").PerformClick());
+                HostFixture.WaitFor(() => host.OnUi(() => shortcuts.Nodes.Count) == 1, "the shortcut in the tree");
+                Assert.Equal(new[] { "10001:2:我的建筑" }, Table("shortcuts").Select(r => r["UserID"] + ":" + r["CatalogID"] + ":" + r["FolderName"]).ToArray());
+
+                // 删除快捷方式 on the shortcut (the area opened, which reloads it from the server), confirmed.
+                click(host.OnUi(() => { shortcuts.Expand(); return shortcuts.Nodes[0]; }), "删除快捷方式");
+                Answer("确定要删除该快捷方式吗");
+                HostFixture.WaitFor(() => host.OnUi(() => shortcuts.Nodes.Count) == 0, "the shortcut removed from the tree");
+                Assert.Empty(Table("shortcuts"));
+            }
+            finally
+            {
+                // A shortcut left by a failed step would show in every later tree's 快捷区.
+                host.Server.Post("DataModelHandler.ashx", new NameValueCollection { { "m", "delFldr" }, { "prjGuid", "10001" }, { "catalogid", "2" }, { "BIMToken", host.Server.Login() } });
+                TearDown();
+            }
+        }
+
+        /// <summary>The whole tree, as the project's refresh loads it into the project's local folder.</summary>
+        private void LoadTree()
+        {
+            host.OnUi(() =>
+            {
+                Directory.CreateDirectory((string)typeof(BIMDesignPanel).GetProperty("ProjectDirectoryPath").GetValue(projects.DesignPanel));
+                projects.DesignPanel.ReflashProjectTree();
+                return 0;
+            });
+        }
+
         /// <summary>Signed in in the seed's project with a local project folder, the palette and its 设计工作区 root loaded.</summary>
         private void SetUp()
         {
             host.SignIn();
+            projID = PlugIn("WebService").GetProperty("s_Proj_id", Any).GetValue(null);
             PlugIn("WebService").GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
             config = PlugIn("BIMConfig");
             // Outside the temp folders, whose files are not uploaded.
@@ -206,6 +338,7 @@ namespace FenraDex.Tests
             });
             ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
             config.GetField("s_initPath", Any).SetValue(null, null);
+            PlugIn("WebService").GetProperty("s_Proj_id", Any).SetValue(null, projID);
             foreach (string d in new[] { prjDir, srcDir }) if (Directory.Exists(d)) Directory.Delete(d, true);
         }
 

@@ -131,6 +131,7 @@ namespace SYNEVAN.FenraDex.Forms
 					ddh.Text = rootNode == m_ShortcutNode ? "保留所有最新版本图纸(&K)" : "保留所有更新的图纸(&K)";
 					ddh.Click += die;
 					dea.Items.Add(ddh);
+					dea.Items.Add("删除快捷方式", null, mmiDeleteShortcut_Click).Tag = CommandItems.Tag.DeleteShortcut;
 					// A root catalog (no parent) gets the item disabled.
 					ddh.Enabled = catalogNode.Parent != null;
 				}
@@ -155,6 +156,7 @@ namespace SYNEVAN.FenraDex.Forms
 						ddg.Text = "删除所有图纸(&A)";
 						ddg.Click += did;
 						dea.Items.Add(ddg);
+						dea.Items.Add("添加快捷方式", null, mmiAddShortcut_Click);
 						ddg.Enabled = catalogNode.Parent != null && !(rootNode == m_ShortcutNode);
 					}
 				}

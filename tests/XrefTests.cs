@@ -4,12 +4,15 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Data;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using CadApplication = Autodesk.AutoCAD.ApplicationServices.Application;
 using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
+using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+using PrjInitInfo = plugin::SYNEVAN.FenraDex.PrjInitInfo;
 using FrmInsertExternalRef = plugin::SYNEVAN.FenraDex.Forms.FrmInsertExternalRef;
 
 namespace FenraDex.Tests
@@ -108,9 +111,9 @@ namespace FenraDex.Tests
         }
 
         [Fact]
-        public void TheXrefEditorUnloadsReloadsAndDetachesTheDrawingsXref()
+        public void TheXrefEditorUnloadsReloadsAndDetachesTheXrefAndOffersTheReplacements()
         {
-            ci.SetUp();
+            SetUp();
             try
             {
                 // 编辑参照 on a drawing without xrefs: refused.
@@ -131,18 +134,139 @@ namespace FenraDex.Tests
                 Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmEditFileXrefs"), "the xref editor");
                 Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
                 Assert.Equal("XR-" + Path.GetFileNameWithoutExtension(ci.name), host.OnUi(() => ((TreeView)frm.GetType().GetField("treeView1", Any).GetValue(frm)).Nodes[0].Text));
-                foreach (var step in new[] { new[] { "btnUnloadFile", "卸载", "XR|Unloaded" }, new[] { "btnReloadFile", "重载", "XR|Resolved" }, new[] { "btnDetachFile", "拆离", null } })
+                foreach (var step in new[] { new[] { "btnUnloadFile", "卸载", "XR|Unloaded" }, new[] { "btnReloadFile", "重载", "XR|Resolved" }, new[] { "btnEditPath", null, "XR|Resolved" }, new[] { "btnDetachFile", "拆离", null } })
                 {
                     host.Post(((Button)frm.GetType().GetField(step[0], Any).GetValue(frm)).PerformClick);
-                    Assert.Equal(step[1] + "完成", host.CloseMessageBox());
+                    if (step[1] == null)
+                    {
+                        // 替换: the pick window lists the reference area's drawings and refuses no choice; left with 取消 (under Mono a
+                        // closed dialog's tree forgets its selection, so the pick can't reach the replace: README).
+                        Form pick = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmSelectXrefs"), "the pick window");
+                        Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                        Func<string, object> field = n => host.OnUi(() => pick.GetType().GetField(n, Any).GetValue(pick));
+                        host.Post(((Button)field("btnOK")).PerformClick);
+                        Assert.Equal("请选择文件.", host.CloseMessageBox());
+                        host.OnUi(() => ((RadioButton)field("btn_xref")).Checked = true);
+                        Assert.Equal("设计参考区", host.OnUi(() => Find(((TreeView)field("tvFiles")).Nodes, refName)?.Parent.Text));
+                        host.Post(((Button)field("btnCancel")).PerformClick);
+                        HostFixture.WaitFor(() => host.OnUi(() => pick.IsDisposed), "the pick window closed");
+                    }
+                    else Assert.Equal(step[1] + "完成", host.CloseMessageBox());
                     Assert.Equal(step[2] == null ? new string[0] : new[] { step[2] }, XrefStates());
                 }
             }
             finally
             {
-                host.OnUi(() => { HostFixture.OpenForm(f => f.GetType().Name == "FrmEditFileXrefs")?.Close(); CloseDocuments(); return 0; });
+                host.OnUi(() => { HostFixture.OpenForm(f => f.GetType().Name == "FrmSelectXrefs")?.Close(); HostFixture.OpenForm(f => f.GetType().Name == "FrmEditFileXrefs")?.Close(); CloseDocuments(); return 0; });
                 ci.TearDown();
             }
+        }
+
+        [Fact]
+        public void TheReferenceCheckListsTheOpenDrawingsMissingReference()
+        {
+            SetUp();
+            try
+            {
+                // 检查参照 on a drawing without xrefs: none.
+                ci.LockAndOpen(box);
+                Settle();
+                ci.Run("检查参照", "CheckExtRefFile", ci.node);
+                Assert.Equal("无外部参照", host.CloseMessageBox());
+                // The reference drawing (not downloaded) attached and recorded on the server as the drawing's xref.
+                string refLocal = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(refNode));
+                host.OnUi(() => { Document doc = CadApplication.DocumentManager.MdiActiveDocument; using (doc.LockDocument()) doc.Database.AttachXref(refLocal, "XR"); return 0; });
+                ci.Call("InsertXRefFiles", new JObject { ["fileid"] = ci.fileID, ["xreffiles"] = new JArray(new JObject { ["xreffileid"] = refID }).ToString() });
+                ci.Run("检查参照", "CheckExtRefFile", ci.node);
+                Assert.Equal(refName + "|1", Listed());
+                // Here the command stops: it reads a column FILEID that the check's table (the drawing's xref table) lacks.
+                Assert.Equal("Cannot find column [FILEID].", host.CloseMessageBox());
+                // Saved, closed and opened again from the tree: the plug-in checks the drawing's references by itself.
+                host.Command("QSAVE");
+                host.OnUi(() => { CloseReferenceLists(); CloseDocuments(); return 0; });
+                host.Post(() => typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", Any).Invoke(ci.tree, new object[] { new TreeNodeMouseClickEventArgs(ci.node, MouseButtons.Left, 2, 0, 0) }));
+                Assert.Equal(refName + "|1", Listed());
+            }
+            finally
+            {
+                host.OnUi(() => { CloseReferenceLists(); CloseDocuments(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void TheCollaborationUpdaterShowsAndDownloadsTheNewReferenceDrawing()
+        {
+            SetUp();
+            try
+            {
+                // The drawing checked out to the user on the server, and its new xref link.
+                ci.Call("UpdateFileInfo", new JObject { ["fileid"] = ci.fileID, ["LockUser"] = "10001" });
+                ci.Call("InsertXRefFiles", new JObject { ["fileid"] = ci.fileID, ["xreffiles"] = new JArray(new JObject { ["xreffileid"] = refID }).ToString() });
+                // 协同管理 stands among the design module's side buttons: the palette again with one (a row under it), in the project.
+                host.OnUi(() =>
+                {
+                    BIMProjectPanel.Close();
+                    ci.palette.Dispose();
+                    ci.projects = Palette.Open(out ci.palette, t => { DataRow m = t.Rows.Add(); m["ModuleID"] = m["ModuleType"] = "myfiles"; m["ParentModuleID"] = m["PMID"] = "M01"; m["CaptionCN"] = "我的文件"; m["ModuleUIType"] = m["DataType"] = "list"; });
+                    ((Control)typeof(BIMDesignPanel).GetField("PrjName", Any).GetValue(ci.projects.DesignPanel)).Text = "示例项目";
+                    ci.projects.PrjInitInfo = new PrjInitInfo(Palette.Project) { PrjName = "示例项目", PrjCode = "P2026-001" };
+                    return 0;
+                });
+                // The palette's check (ShowBimPanel) turns it red; its click shows the updater: the project, its two branches.
+                Button btn = host.OnUi(() => Controls(ci.projects).OfType<Button>().First(b => b.Text == "协同管理"));
+                host.OnUi(() => { ci.projects.CheckXrefButton(); return 0; });
+                HostFixture.WaitFor(() => host.OnUi(() => btn.ForeColor == System.Drawing.Color.Red), "the red button");
+                host.OnUi(() => { btn.PerformClick(); return 0; });
+                TreeView tv = host.OnUi(() => Controls(ci.projects).OfType<TreeView>().First(t => t.Name == "tvXrefFiles"));
+                Assert.Equal("[P2026-001]示例项目:待处理参照更新,全部参照更新", host.OnUi(() => tv.Nodes[0].Text + ":" + string.Join(",", tv.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text))));
+                // 全部参照更新 lists the reference drawing by its area, missing here; its users: the checked-out drawing.
+                TreeNode all = host.OnUi(() => tv.Nodes[0].Nodes[1]);
+                TreeNode xref = host.OnUi(() => { all.Expand(); all.Nodes[0].Expand(); return all.Nodes[0].Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == refName); });
+                Assert.True(xref != null, host.OnUi(() => string.Join(";", all.Nodes.Cast<TreeNode>().Select(n => n.Text + ":" + string.Join(",", n.Nodes.Cast<TreeNode>().Select(c => c.Text))))));
+                Assert.Equal("设计参考区|" + refName + "|本地文件不存在", host.OnUi(() => all.Nodes[0].Text + "|" + xref.Text + "|" + xref.ToolTipText));
+                Assert.Equal(new[] { "设计工作区\\" + ci.name }, host.OnUi(() => { xref.Expand(); return xref.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray(); }));
+                // A double click downloads it and opens it.
+                host.Post(() => typeof(TreeView).GetMethod("OnNodeMouseDoubleClick", Any).Invoke(tv, new object[] { new TreeNodeMouseClickEventArgs(xref, MouseButtons.Left, 2, 0, 0) }));
+                HostFixture.WaitFor(() => box() != null || host.OnUi(() => Path.GetFileName(CadApplication.DocumentManager.MdiActiveDocument?.Name ?? "") == refName), "the reference drawing open");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Assert.Contains("XREF", ci.Texts(host.OnUi(() => CadApplication.DocumentManager.MdiActiveDocument.Name)));
+                Assert.EndsWith("状态：同步", host.OnUi(() => xref.ToolTipText));
+            }
+            finally
+            {
+                host.OnUi(() => { CloseDocuments(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        /// <summary>The reference list's first row, once it shows: path and state (1: to download or upload).</summary>
+        private string Listed()
+        {
+            Form frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmExternalRefs") ?? box(), "the reference list");
+            Assert.True(box() == null || frm != box(), box() == null ? null : host.CloseMessageBox());
+            return host.OnUi(() =>
+            {
+                DataRow row = ((DataSet)frm.GetType().GetField("_dsExtRefs", Any).GetValue(frm)).Tables[0].Rows[0];
+                return Path.GetFileName(row["fullpath"].ToString()) + "|" + row["refState"];
+            });
+        }
+
+        private static void CloseReferenceLists()
+        {
+            Form f;
+            while ((f = HostFixture.OpenForm(x => x.GetType().Name == "FrmExternalRefs")) != null) f.Dispose();
+        }
+
+        /// <summary>Waits out the reference check that the plug-in runs 2 s after a project drawing opens (CadApp.Document_Created).</summary>
+        private static void Settle()
+        {
+            System.Threading.Thread.Sleep(2500);
+        }
+
+        private static System.Collections.Generic.IEnumerable<Control> Controls(Control c)
+        {
+            return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(Controls(x)));
         }
 
         /// <summary>CheckInTests' set-up, and a reference drawing on the server in 设计参考区, whose root is in the tree.</summary>

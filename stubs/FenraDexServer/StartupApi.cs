@@ -33,7 +33,10 @@ namespace FenraDexServer
             }
 
             Api.On("GetProjects", r => Api.Rows(OrgProjects(r).Where(p => string.IsNullOrEmpty(r["filterstring"])
-                || (Store.Str(p["PrjName"]) + " " + Store.Str(p["PrjCode"])).IndexOf(r["filterstring"], StringComparison.OrdinalIgnoreCase) >= 0), Api.Cols(Projects)));
+                || (Store.Str(p["PrjName"]) + " " + Store.Str(p["PrjCode"])).IndexOf(r["filterstring"], StringComparison.OrdinalIgnoreCase) >= 0)
+                // The collaboration updater (BIMXrefsUpdator) reads the project under cProj_id/iproid, its code as iTeamPath, and itypeid.
+                .Select(p => new JObject(p) { ["cProj_id"] = p["PrjGuid"], ["iproid"] = p["PrjGuid"], ["iTeamPath"] = p["PrjCode"], ["itypeid"] = "" }),
+                Api.Cols(Projects).Concat(new[] { "cProj_id", "iproid", "iTeamPath", "itypeid" }).ToArray()));
             Api.On("GetProjectsByProId", r =>
             {
                 JObject p = OrgProjects(r).FirstOrDefault(x => Store.Same(x["PrjGuid"], r["proj_id"]));

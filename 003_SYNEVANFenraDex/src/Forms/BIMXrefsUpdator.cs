@@ -586,14 +586,14 @@ namespace SYNEVAN.FenraDex.Forms
         private void AddRoot(string s_Proj_id)
         {
             BIMDesignPanel BIMPanel = BIMDesignPanel.Instance;
-            // The id is concatenated into the filter expression, so it must be numeric text.
+            // The id (a project guid, as WebService.s_Proj_id holds it) is quoted in the filter expression.
             // Projects that have no xref data get no root.
-            DataRow[] rows1 = allProjectDS.Tables[0].Select("iProj_id=" + s_Proj_id + "");//图纸所在项目
+            DataRow[] rows1 = allProjectDS.Tables[0].Select("iProj_id='" + s_Proj_id + "'");//图纸所在项目
             if (rows1.Length == 0)
                 return;
             // Assumes the project also appears in myProjectDS. rows2[0] throws when no row
             // matches.
-            DataRow[] rows2 = myProjectDS.Tables[0].Select("iproid=" + s_Proj_id + "");
+            DataRow[] rows2 = myProjectDS.Tables[0].Select("iproid='" + s_Proj_id + "'");
             DataRow row2 = rows2[0];
             string iTeamPath = row2["iTeamPath"].ToString();
             string prjName = row2["prjName"].ToString();

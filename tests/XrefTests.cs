@@ -217,7 +217,7 @@ namespace FenraDex.Tests
                 Button btn = host.OnUi(() => Controls(ci.projects).OfType<Button>().First(b => b.Text == "协同管理"));
                 host.OnUi(() => { ci.projects.CheckXrefButton(); return 0; });
                 HostFixture.WaitFor(() => host.OnUi(() => btn.ForeColor == System.Drawing.Color.Red), "the red button");
-                host.OnUi(() => { btn.PerformClick(); return 0; });
+                host.OnUi(() => typeof(Control).GetMethod("OnClick", Any).Invoke(btn, new object[] { EventArgs.Empty }));
                 TreeView tv = host.OnUi(() => Controls(ci.projects).OfType<TreeView>().First(t => t.Name == "tvXrefFiles"));
                 Assert.Equal("[P2026-001]示例项目:待处理参照更新,全部参照更新", host.OnUi(() => tv.Nodes[0].Text + ":" + string.Join(",", tv.Nodes[0].Nodes.Cast<TreeNode>().Select(n => n.Text))));
                 // 全部参照更新 lists the reference drawing by its area, missing here; its users: the checked-out drawing.

@@ -170,7 +170,10 @@ namespace FenraDex.Tests
             {
                 // 检查参照 on a drawing without xrefs: none.
                 ci.LockAndOpen(box);
-                Settle();
+                // The reference check that the plug-in runs 2 s after a project drawing opens (CadApp.Document_Created) passes, off.
+                System.Threading.Thread.Sleep(2500);
+                // The check is off until a batch job turns it on again (BIMHelper.mm: README); on as they turn it on.
+                CheckInTests.PlugIn("BIMHelper").GetMethod("EnableCheckExtRefFiles").Invoke(null, new object[] { true });
                 ci.Run("检查参照", "CheckExtRefFile", ci.node);
                 Assert.Equal("无外部参照", host.CloseMessageBox());
                 // The reference drawing (not downloaded) attached and recorded on the server as the drawing's xref.
@@ -189,6 +192,7 @@ namespace FenraDex.Tests
             }
             finally
             {
+                CheckInTests.PlugIn("BIMHelper").GetMethod("EnableCheckExtRefFiles").Invoke(null, new object[] { false });
                 host.OnUi(() => { CloseReferenceLists(); CloseDocuments(); return 0; });
                 ci.TearDown();
             }
@@ -256,12 +260,6 @@ namespace FenraDex.Tests
         {
             Form f;
             while ((f = HostFixture.OpenForm(x => x.GetType().Name == "FrmExternalRefs")) != null) f.Dispose();
-        }
-
-        /// <summary>Waits out the reference check that the plug-in runs 2 s after a project drawing opens (CadApp.Document_Created).</summary>
-        private static void Settle()
-        {
-            System.Threading.Thread.Sleep(2500);
         }
 
         private static System.Collections.Generic.IEnumerable<Control> Controls(Control c)

@@ -231,8 +231,8 @@ namespace SYNEVAN.FenraDex
         }
 
         /// <summary>
-        /// The check runs while it is on (it starts on; the batch jobs turn it off and on again
-        /// through EnableCheckExtRefFiles) and the add-in panel exists. Later code relies on this to use BIMDesignPanel.Instance without a
+        /// The check runs only when it has been enabled through EnableCheckExtRefFiles and the
+        /// add-in panel exists. Later code relies on this to use BIMDesignPanel.Instance without a
         /// null check.
         /// </summary>
         static public bool DoCheckExtRefFiles

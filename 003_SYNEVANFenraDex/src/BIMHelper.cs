@@ -43,7 +43,7 @@ namespace SYNEVAN.FenraDex
         const string c_MessageCaption = "协同提示";
         public static Dictionary<int, string> s_BarCodeList = new Dictionary<int, string>();
         static object s_syncObject = new object();
-        static bool mm = true;
+        static bool mm;
         const string c_CompareDwgTitle = "图纸比对";
         const string c_CompareDwgPrompt = "选择要比对的DWG文件";
         internal static string s_cadAppFolder;

@@ -41,6 +41,7 @@ namespace FenraDexServer
             DiskApi.Register();
             DrawingTools2Api.Register();
             DataEntityApi.Register();
+            XrefApi.Register();
         }
 
         public static Reply Dispatch(Req r)

@@ -8,11 +8,13 @@ using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
+using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Windows;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using CadApplication = Autodesk.AutoCAD.ApplicationServices.Application;
 using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
 using FrmDownloadPlotFiles = plugin::SYNEVAN.FenraDex.Forms.FrmDownloadPlotFiles;
@@ -160,14 +162,139 @@ namespace FenraDex.Tests
             finally
             {
                 Close(frm);
-                host.OnUi(() =>
+                Unqueue("生成修改稿");
+                Finish();
+            }
+        }
+
+        /// <summary>升版 (CreateUpgradedDwg) on a drawing: without a drawing name the window asks for one; with one, a copy under the
+        /// server's next upgraded name is uploaded, the drawing voided (renamed with the void suffix, draw type 2 and the name).</summary>
+        [Fact]
+        public void CreateUpgradedDwgUploadsTheUpgradeAndVoidsTheDrawing()
+        {
+            string tag = Start();
+            int id = AddFile(2202, "U-" + tag + ".dwg", Drawing("U-" + tag));
+            Catalogs(1, 2);
+            TreeNode catalog = WithFiles(Catalogs(2201, 2202));
+            TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "U-" + tag + ".dwg"));
+            Form frm = Open("升版", "CreateUpgradedDwg", node, f => f.GetType().Name == "FrmCreateUpgradedDwg");
+            try
+            {
+                host.Post(() => ((Button)Field(frm, "btnOk")).PerformClick());
+                Assert.Equal("没有输入图纸名称！", host.CloseMessageBox());
+                // Collapsed first: under Mono, the job's collapse of an expanded node waits forever for an X event while the progress
+                // window's own thread reads the events (README).
+                host.OnUi(() => { catalog.Collapse(); return 0; });
+                host.Post(() => { ((TextBox)Field(frm, "txtDrawingType")).Text = "改了轴网"; ((Button)Field(frm, "btnOk")).PerformClick(); });
+                Assert.Equal("升版已完成！", host.CloseMessageBox());
+                JObject row = Row(id);
+                Assert.Equal(new[] { "U-" + tag + "-作废.dwg", "2", "改了轴网" }, new[] { "FileName", "draw_type", "draw_remark" }.Select(c => (string)row[c]));
+                Assert.Contains(Rows(), f => (string)f["FileName"] == "U-" + tag + "-升版1.dwg");
+            }
+            finally
+            {
+                Close(frm);
+                Unqueue("升版");
+                Finish();
+            }
+        }
+
+        /// <summary>打印 (DrawingsPrintDialog) on a drawing: the question answered OK, the drawing is opened and the print window shows; its
+        /// frames are title blocks, read under hidden column names (README), so it finds no layout to print and says so.</summary>
+        [Fact]
+        public void DrawingsPrintDialogOpensThePrintWindowAndAsksForALayout()
+        {
+            string tag = Start();
+            AddFile(2, "P-" + tag + ".dwg", Drawing("P"));
+            TreeNode catalog = WithFiles(Catalogs(1, 2));
+            TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "P-" + tag + ".dwg"));
+            string local = host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(node));
+            Directory.CreateDirectory(Path.GetDirectoryName(local));
+            File.WriteAllBytes(local, Drawing("P"));
+            Form msg = Open("打印", "DrawingsPrintDialog", node, f => f.GetType().Name == "FrmPrintMsg");
+            host.Post(() => ((Button)Field(msg, "btnOK")).PerformClick());
+            Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
+            Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmPrint" && f.Visible), "the print window");
+            try
+            {
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Assert.True(host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().Any(d => d.Name == local)));
+                host.Post(() => ((Button)Field(frm, "btnPrint")).PerformClick());
+                Assert.Equal("请选择布局!", host.CloseMessageBox());
+            }
+            finally
+            {
+                Close(frm);
+                CloseDrawing(local);
+                Finish();
+            }
+        }
+
+        /// <summary>批量打印 (BatchDwgPrint) and 批量归档 (BatchDwgToArc) on a drawing: each opens the batch window, whose OK without a printer
+        /// asks for one.</summary>
+        [Fact]
+        public void BatchDwgPrintAndToArcOpenTheBatchWindowAndAskForAPrinter()
+        {
+            string tag = Start();
+            AddFile(2, "B-" + tag + ".dwg", Drawing("B"));
+            TreeNode catalog = WithFiles(Catalogs(1, 2));
+            TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "B-" + tag + ".dwg"));
+            try
+            {
+                foreach (string job in new[] { "BatchDwgPrint", "BatchDwgToArc" })
                 {
-                    var queued = (System.Data.DataTable)Queue.GetMethod("GetFileSet", Type.EmptyTypes).Invoke(null, null);
-                    foreach (System.Data.DataRow r in queued.Select("groupname LIKE '%生成修改稿'")) r.Delete();
-                    queued.AcceptChanges();
-                    Queue.GetMethod("SaveFileSet", Type.EmptyTypes).Invoke(null, null);
-                    return 0;
-                });
+                    Form frm = Open(job, job, node, f => f.GetType().Name == "FrmBatchDwgPrint");
+                    try
+                    {
+                        host.Post(() => ((Button)Field(frm, "btnOK")).PerformClick());
+                        Assert.Equal("请选择打印机！", host.CloseMessageBox());
+                    }
+                    finally
+                    {
+                        Close(frm);
+                    }
+                }
+            }
+            finally
+            {
+                Finish();
+            }
+        }
+
+        /// <summary>签名流程 (CreateSignFileFlow): on the host's new drawing, never saved, the print workflow's settings are read and the
+        /// drawing is refused as no file.</summary>
+        [Fact]
+        public void CreateSignFileFlowRefusesAnUnsavedDrawing()
+        {
+            Start();
+            TreeNode catalog = Catalogs(1, 2);
+            try
+            {
+                host.Post(() => Execute("签名流程", "CreateSignFileFlow", catalog));
+                Assert.StartsWith("指定的文件不存在!", host.CloseMessageBox());
+            }
+            finally
+            {
+                Finish();
+            }
+        }
+
+        /// <summary>匹配打印文件 (MatchPlotFiles) on a catalog: the folder picker of the printed files opens; cancelled, no match window follows.</summary>
+        [Fact]
+        public void MatchPlotFilesAsksForTheFolder()
+        {
+            Start();
+            TreeNode catalog = Catalogs(1, 2);
+            try
+            {
+                host.Post(() => Execute("匹配打印文件", "MatchPlotFiles", catalog));
+                Form picker = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.Text == "Browse For Folder" && f.Visible), "the folder picker");
+                host.OnUi(() => { picker.Close(); return 0; });
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f == picker) == null, "the picker closed");
+                Assert.Null(HostFixture.OpenForm(f => f.GetType().Name == "FrmMatchPlotFiles"));
+            }
+            finally
+            {
                 Finish();
             }
         }
@@ -189,6 +316,30 @@ namespace FenraDex.Tests
         {
             host.OnUi(() => { frm.Close(); frm.Dispose(); return 0; });
             Assert.Null(HostFixture.OpenForm(f => f == frm));
+        }
+
+        /// <summary>Removes the job's rows (by the queue's group name) from the upload queue's list.</summary>
+        private void Unqueue(string job)
+        {
+            host.OnUi(() =>
+            {
+                var queued = (System.Data.DataTable)Queue.GetMethod("GetFileSet", Type.EmptyTypes).Invoke(null, null);
+                foreach (System.Data.DataRow r in queued.Select("groupname LIKE '%" + job + "'")) r.Delete();
+                queued.AcceptChanges();
+                Queue.GetMethod("SaveFileSet", Type.EmptyTypes).Invoke(null, null);
+                return 0;
+            });
+        }
+
+        /// <summary>Closes the drawing in the host without saving.</summary>
+        private void CloseDrawing(string path)
+        {
+            host.OnUi(() =>
+            {
+                foreach (Document d in CadApplication.DocumentManager.Cast<Document>().Where(d => d.Name == path).ToList())
+                    typeof(DocumentCollection).GetMethod("Close", Any).Invoke(CadApplication.DocumentManager, new object[] { d, false, null });
+                return 0;
+            });
         }
 
         private void Finish()

@@ -1,6 +1,6 @@
 // Small working replacement of the product's document server: the plot-area methods of printing (issue #22): the names of
 // a drawing's modified, upgraded and voided copies, free in the drawing's folder of the project; the files that printing
-// hands to workflows (table wfprocessfiles).
+// hands to workflows (table wfprocessfiles); the print workflow's settings; the title blocks' plot statuses (table plotstatus).
 using System;
 using System.IO;
 using System.Linq;
@@ -18,6 +18,13 @@ namespace FenraDexServer
             // A drawing path (below the project) with a workflow's file: > 0.
             Api.On("CheckIsExistsWfProc", r => Api.Ok(WfFiles.Where(f => Store.Same(f["prjguid"], r["proj_id"])
                 && string.Equals(Store.Str(f["destpath"]).Trim('\\'), (r["destpath"] ?? "").Trim('\\'), StringComparison.OrdinalIgnoreCase)).Count()));
+            // The print workflow's settings (table flowsettings, kind Print).
+            Api.On("GetToPrintSetFlow2", r => FormsApi.Flow("Print", r["navGuid"], new[] { "is_create_cloud_workflow", "can_edit_createflow_option", "is_create_plt",
+                "can_edit_createplt", "is_createview", "can_edit_createview", "workflowguid", "workflowid", "printopts", "createplt_checked", "createview_checked",
+                "printtype", "createflow_checked", "sop_checked", "my_node_type", "EZ_MODULEID", "EZ_FORMID", "BIZTYPE" }));
+            // The title blocks' plot statuses stored for a file (table plotstatus).
+            Api.On("FileService.GetPlotStatus", r => Api.Rows(Store.T("plotstatus").Where(p => Store.Same(p["fileId"], r["fileId"])),
+                new[] { "drawingName", "drawingNo", "drawingStatus", "plotStatus" }));
         }
 
         static Tbl WfFiles { get { return Store.T("wfprocessfiles"); } }

@@ -26,7 +26,7 @@ namespace SYNEVAN.FenraDex.Commands
         string reportguid;
         string reportname;
         string reporttemplate;
-        private BIMSession CMD;
+        private BIMSession CMD = BIMSession.Create();
 
         public override void Run(object sender)
         {
@@ -39,7 +39,7 @@ namespace SYNEVAN.FenraDex.Commands
                 BIMHelper.ShowMessage(BIMHelper.ExistPrintingMsg); return;
             }
 
-            // CMD is never assigned here, so it must be set before Run is called.
+            // CMD is the session made with the command.
             filepath= CMD.GetCurrentDwgPath();
 
             if (string.IsNullOrEmpty(filepath))

@@ -8,7 +8,8 @@ using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
-using Autodesk.AutoCAD.ApplicationServices;
+using Document = Autodesk.AutoCAD.ApplicationServices.Document;
+using DocumentCollection = Autodesk.AutoCAD.ApplicationServices.DocumentCollection;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Windows;
@@ -32,6 +33,8 @@ namespace FenraDex.Tests
         private readonly HostFixture host;
         private string token, prjDir;
         private PaletteSet palette;
+        private List<Form> forms;
+        private List<Document> drawings;
         private TreeView tree;
 
         public PrintTests(HostFixture host)
@@ -43,15 +46,14 @@ namespace FenraDex.Tests
         [Fact]
         public void DownloadPlotPrintFilesCopiesTheCatalogsPrintFilesToTheChosenFolder()
         {
-            string tag = Start();
-            AddFile(2, "JZ-" + tag + ".pdf", Encoding.UTF8.GetBytes("%PDF " + tag));
-            AddFile(2, "JZ-" + tag + ".dwg", Drawing("JZ"));
-            TreeNode catalog = Catalogs(1, 2);
-            string folder = Path.Combine(Path.GetTempPath(), "plot-" + tag);
+            string tag = Start(), folder = Path.Combine(Path.GetTempPath(), "plot-" + tag);
             Directory.CreateDirectory(folder);
-            var frm = (FrmDownloadPlotFiles)Open("下载打印文件", "DownloadPlotPrintFiles", catalog, f => f is FrmDownloadPlotFiles);
             try
             {
+                AddFile(2, "JZ-" + tag + ".pdf", Encoding.UTF8.GetBytes("%PDF " + tag));
+                AddFile(2, "JZ-" + tag + ".dwg", Drawing("JZ"));
+                TreeNode catalog = Catalogs(1, 2);
+                var frm = (FrmDownloadPlotFiles)Open("下载打印文件", "DownloadPlotPrintFiles", catalog, f => f is FrmDownloadPlotFiles);
                 var files = (TreeView)Field(frm, "treeViewFile");
                 string[] paths = host.OnUi(() => Flatten(files.Nodes).Where(n => n.Checked && n.Nodes.Count == 0).Select(n => n.Text).ToArray());
                 Assert.Contains("JZ-" + tag + ".pdf", paths);
@@ -65,7 +67,6 @@ namespace FenraDex.Tests
             }
             finally
             {
-                Close(frm);
                 Finish();
                 Directory.Delete(folder, true);
             }
@@ -76,13 +77,13 @@ namespace FenraDex.Tests
         public void MergeDrawingsMergesTheTickedDrawingIntoTheSelectedOne()
         {
             string tag = Start();
-            AddFile(2, "A-" + tag + ".dwg", Drawing("A-" + tag));
-            AddFile(2, "B-" + tag + ".dwg", Drawing("B-" + tag));
-            TreeNode catalog = WithFiles(Catalogs(1, 2));
-            TreeNode a = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "A-" + tag + ".dwg"));
-            var frm = Open("合并图纸", "MergeDrawings", a, f => f.GetType().Name == "FrmMergeDrawings");
             try
             {
+                AddFile(2, "A-" + tag + ".dwg", Drawing("A-" + tag));
+                AddFile(2, "B-" + tag + ".dwg", Drawing("B-" + tag));
+                TreeNode catalog = WithFiles(Catalogs(1, 2));
+                TreeNode a = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "A-" + tag + ".dwg"));
+                var frm = Open("合并图纸", "MergeDrawings", a, f => f.GetType().Name == "FrmMergeDrawings");
                 var files = (CheckedListBox)Field(frm, "clbFiles");
                 host.Post(() => ((Button)Field(frm, "btnOK")).PerformClick());
                 Assert.Equal("请勾选要合并的图纸！", host.CloseMessageBox());
@@ -93,7 +94,6 @@ namespace FenraDex.Tests
             }
             finally
             {
-                Close(frm);
                 Finish();
             }
         }
@@ -104,18 +104,18 @@ namespace FenraDex.Tests
         public void DeletePlotFileVoidsTheDrawingOnTheServerAndRenamesIt()
         {
             string tag = Start();
-            AddFile(2, "D-" + tag + ".pdf", Encoding.UTF8.GetBytes("%PDF"));
-            int id = AddFile(2, "D-" + tag + ".dwg", Drawing("D"));
-            TreeNode catalog = WithFiles(Catalogs(1, 2));
-            Func<string, TreeNode> file = name => host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == name));
-            host.Post(() => Execute("作废", "DeletePlotFile", file("D-" + tag + ".pdf")));
-            Assert.Equal("PDF文件不允许作废。", host.CloseMessageBox());
-            string local = host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(file("D-" + tag + ".dwg")));
-            Directory.CreateDirectory(Path.GetDirectoryName(local));
-            File.WriteAllBytes(local, Drawing("D"));
-            Form frm = Open("作废", "DeletePlotFile", file("D-" + tag + ".dwg"), f => f.GetType().Name == "FrmDeletePlotFile");
             try
             {
+                AddFile(2, "D-" + tag + ".pdf", Encoding.UTF8.GetBytes("%PDF"));
+                int id = AddFile(2, "D-" + tag + ".dwg", Drawing("D"));
+                TreeNode catalog = WithFiles(Catalogs(1, 2));
+                Func<string, TreeNode> file = name => host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == name));
+                host.Post(() => Execute("作废", "DeletePlotFile", file("D-" + tag + ".pdf")));
+                Assert.Equal("PDF文件不允许作废。", host.CloseMessageBox());
+                string local = host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(file("D-" + tag + ".dwg")));
+                Directory.CreateDirectory(Path.GetDirectoryName(local));
+                File.WriteAllBytes(local, Drawing("D"));
+                Form frm = Open("作废", "DeletePlotFile", file("D-" + tag + ".dwg"), f => f.GetType().Name == "FrmDeletePlotFile");
                 host.Post(() => ((Button)Field(frm, "btnOK")).PerformClick());
                 Assert.Equal("没有输入作废原因！", host.CloseMessageBox());
                 host.Post(() => { ((TextBox)Field(frm, "txtRemark")).Text = "方案取消"; ((Button)Field(frm, "btnOK")).PerformClick(); });
@@ -128,7 +128,6 @@ namespace FenraDex.Tests
             }
             finally
             {
-                Close(frm);
                 Finish();
             }
         }
@@ -139,13 +138,13 @@ namespace FenraDex.Tests
         public void CreateModifiedDwgUploadsALinkedModifiedCopy()
         {
             string tag = Start();
-            int id = AddFile(2202, "M-" + tag + ".dwg", Drawing("M-" + tag));
-            Catalogs(1, 2);
-            TreeNode catalog = WithFiles(Catalogs(2201, 2202));
-            TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "M-" + tag + ".dwg"));
-            Form frm = Open("生成修改稿", "CreateModifiedDwg", node, f => f.GetType().Name == "FrmCreateModifiedDwg");
             try
             {
+                int id = AddFile(2202, "M-" + tag + ".dwg", Drawing("M-" + tag));
+                Catalogs(1, 2);
+                TreeNode catalog = WithFiles(Catalogs(2201, 2202));
+                TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "M-" + tag + ".dwg"));
+                Form frm = Open("生成修改稿", "CreateModifiedDwg", node, f => f.GetType().Name == "FrmCreateModifiedDwg");
                 host.Post(() => ((Button)Field(frm, "btnOk")).PerformClick());
                 Assert.Equal("没有输入图纸名称！", host.CloseMessageBox());
                 host.Post(() => { ((TextBox)Field(frm, "txtDrawingType")).Text = "改了轴网"; ((Button)Field(frm, "btnOk")).PerformClick(); });
@@ -161,7 +160,6 @@ namespace FenraDex.Tests
             }
             finally
             {
-                Close(frm);
                 Unqueue("生成修改稿");
                 Finish();
             }
@@ -173,13 +171,13 @@ namespace FenraDex.Tests
         public void CreateUpgradedDwgUploadsTheUpgradeAndVoidsTheDrawing()
         {
             string tag = Start();
-            int id = AddFile(2202, "U-" + tag + ".dwg", Drawing("U-" + tag));
-            Catalogs(1, 2);
-            TreeNode catalog = WithFiles(Catalogs(2201, 2202));
-            TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "U-" + tag + ".dwg"));
-            Form frm = Open("升版", "CreateUpgradedDwg", node, f => f.GetType().Name == "FrmCreateUpgradedDwg");
             try
             {
+                int id = AddFile(2202, "U-" + tag + ".dwg", Drawing("U-" + tag));
+                Catalogs(1, 2);
+                TreeNode catalog = WithFiles(Catalogs(2201, 2202));
+                TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "U-" + tag + ".dwg"));
+                Form frm = Open("升版", "CreateUpgradedDwg", node, f => f.GetType().Name == "FrmCreateUpgradedDwg");
                 host.Post(() => ((Button)Field(frm, "btnOk")).PerformClick());
                 Assert.Equal("没有输入图纸名称！", host.CloseMessageBox());
                 // Collapsed first: under Mono, the job's collapse of an expanded node waits forever for an X event while the progress
@@ -193,7 +191,6 @@ namespace FenraDex.Tests
             }
             finally
             {
-                Close(frm);
                 Unqueue("升版");
                 Finish();
             }
@@ -205,27 +202,23 @@ namespace FenraDex.Tests
         public void DrawingsPrintDialogOpensThePrintWindowAndAsksForALayout()
         {
             string tag = Start();
-            AddFile(2, "P-" + tag + ".dwg", Drawing("P"));
-            TreeNode catalog = WithFiles(Catalogs(1, 2));
-            TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "P-" + tag + ".dwg"));
-            string local = host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(node));
-            Directory.CreateDirectory(Path.GetDirectoryName(local));
-            File.WriteAllBytes(local, Drawing("P"));
-            Form msg = Open("打印", "DrawingsPrintDialog", node, f => f.GetType().Name == "FrmPrintMsg");
-            host.Post(() => ((Button)Field(msg, "btnOK")).PerformClick());
-            Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
-            Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmPrint" && f.Visible), "the print window");
             try
             {
-                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                AddFile(2, "P-" + tag + ".dwg", Drawing("P"));
+                TreeNode catalog = WithFiles(Catalogs(1, 2));
+                TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "P-" + tag + ".dwg"));
+                string local = host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(node));
+                Directory.CreateDirectory(Path.GetDirectoryName(local));
+                File.WriteAllBytes(local, Drawing("P"));
+                Form msg = Open("打印", "DrawingsPrintDialog", node, f => f.GetType().Name == "FrmPrintMsg");
+                host.Post(() => ((Button)Field(msg, "btnOK")).PerformClick());
+                Form frm = Await("the print window", f => f.GetType().Name == "FrmPrint");
                 Assert.True(host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().Any(d => d.Name == local)));
-                host.Post(() => ((Button)Field(frm, "btnPrint")).PerformClick());
+                Click(frm, "btOk_Click");
                 Assert.Equal("请选择布局!", host.CloseMessageBox());
             }
             finally
             {
-                Close(frm);
-                CloseDrawing(local);
                 Finish();
             }
         }
@@ -236,23 +229,17 @@ namespace FenraDex.Tests
         public void BatchDwgPrintAndToArcOpenTheBatchWindowAndAskForAPrinter()
         {
             string tag = Start();
-            AddFile(2, "B-" + tag + ".dwg", Drawing("B"));
-            TreeNode catalog = WithFiles(Catalogs(1, 2));
-            TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "B-" + tag + ".dwg"));
             try
             {
+                AddFile(2, "B-" + tag + ".dwg", Drawing("B"));
+                TreeNode catalog = WithFiles(Catalogs(1, 2));
+                TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "B-" + tag + ".dwg"));
                 foreach (string job in new[] { "BatchDwgPrint", "BatchDwgToArc" })
                 {
                     Form frm = Open(job, job, node, f => f.GetType().Name == "FrmBatchDwgPrint");
-                    try
-                    {
-                        host.Post(() => ((Button)Field(frm, "btnOK")).PerformClick());
-                        Assert.Equal("请选择打印机！", host.CloseMessageBox());
-                    }
-                    finally
-                    {
-                        Close(frm);
-                    }
+                    host.Post(() => ((Button)Field(frm, "btnOK")).PerformClick());
+                    Assert.Equal("请选择打印机！", host.CloseMessageBox());
+                    Close(frm);
                 }
             }
             finally
@@ -267,9 +254,9 @@ namespace FenraDex.Tests
         public void CreateSignFileFlowRefusesAnUnsavedDrawing()
         {
             Start();
-            TreeNode catalog = Catalogs(1, 2);
             try
             {
+                TreeNode catalog = Catalogs(1, 2);
                 host.Post(() => Execute("签名流程", "CreateSignFileFlow", catalog));
                 Assert.StartsWith("指定的文件不存在!", host.CloseMessageBox());
             }
@@ -284,9 +271,9 @@ namespace FenraDex.Tests
         public void MatchPlotFilesAsksForTheFolder()
         {
             Start();
-            TreeNode catalog = Catalogs(1, 2);
             try
             {
+                TreeNode catalog = Catalogs(1, 2);
                 host.Post(() => Execute("匹配打印文件", "MatchPlotFiles", catalog));
                 Form picker = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.Text == "Browse For Folder" && f.Visible), "the folder picker");
                 host.OnUi(() => { picker.Close(); return 0; });
@@ -299,9 +286,37 @@ namespace FenraDex.Tests
             }
         }
 
+        /// <summary>出图状态 (UpdatePlotStatus) on a drawing: the drawing is opened in the host and its stored statuses read; its title
+        /// blocks are not listed (hidden column names, README), so OK says none is selected.</summary>
+        [Fact]
+        public void UpdatePlotStatusOpensTheDrawingAndAsksForATitleBlock()
+        {
+            string tag = Start();
+            try
+            {
+                AddFile(2, "S-" + tag + ".dwg", Drawing("S"));
+                TreeNode catalog = WithFiles(Catalogs(1, 2));
+                TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "S-" + tag + ".dwg"));
+                string local = host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(node));
+                Directory.CreateDirectory(Path.GetDirectoryName(local));
+                File.WriteAllBytes(local, Drawing("S"));
+                Form frm = Open("出图状态", "UpdatePlotStatus", node, f => f.GetType().Name == "FrmUpdatePlotStatus");
+                HostFixture.WaitFor(() => host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().Any(d => d.Name == local)
+                    && ((DataGridView)Field(frm, "dgvPlotStatus")).DataSource != null), "the drawing open in the host and its list");
+                Click(frm, "btnOK_Click");
+                Assert.Equal("没有选中的图框！", host.CloseMessageBox());
+            }
+            finally
+            {
+                Finish();
+            }
+        }
+
         /// <summary>Signs in, in the seed's project; returns a tag for unique names.</summary>
         private string Start()
         {
+            forms = Application.OpenForms.Cast<Form>().ToList();
+            drawings = host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().ToList());
             host.SignIn();
             PlugIn("WebService").GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
             token = host.Server.Login();
@@ -331,20 +346,23 @@ namespace FenraDex.Tests
             });
         }
 
-        /// <summary>Closes the drawing in the host without saving.</summary>
-        private void CloseDrawing(string path)
-        {
-            host.OnUi(() =>
-            {
-                foreach (Document d in CadApplication.DocumentManager.Cast<Document>().Where(d => d.Name == path).ToList())
-                    typeof(DocumentCollection).GetMethod("Close", Any).Invoke(CadApplication.DocumentManager, new object[] { d, false, null });
-                return 0;
-            });
-        }
-
+        /// <summary>Closes what the job left open: its message boxes and windows, newest first (each on its own thread), then the drawings
+        /// it opened, unsaved, and the palette.</summary>
         private void Finish()
         {
-            host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); tree = null; return 0; });
+            foreach (Form f in Application.OpenForms.Cast<Form>().Reverse().Except(forms).ToList())
+            {
+                try { f.Invoke((Action)(() => { f.Close(); f.Dispose(); })); } catch (Exception) { }
+            }
+            host.OnUi(() =>
+            {
+                foreach (Document d in CadApplication.DocumentManager.Cast<Document>().Except(drawings).ToList())
+                    typeof(DocumentCollection).GetMethod("Close", Any).Invoke(CadApplication.DocumentManager, new object[] { d, false, null });
+                BIMProjectPanel.Close();
+                palette?.Dispose();
+                tree = null;
+                return 0;
+            });
             Type config = PlugIn("BIMConfig");
             ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
             config.GetField("s_initPath", Any).SetValue(null, null);
@@ -447,8 +465,14 @@ namespace FenraDex.Tests
         private Form Open(string caption, string tag, TreeNode node, Func<Form, bool> match)
         {
             host.Post(() => Execute(caption, tag, node));
+            return Await("the " + caption + " window", match);
+        }
+
+        /// <summary>The window once it shows (a message box instead fails).</summary>
+        private Form Await(string what, Func<Form, bool> match)
+        {
             Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
-            Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => match(f) && f.Visible), "the " + caption + " window");
+            Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => match(f) && f.Visible), what);
             Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
             return frm;
         }
@@ -482,6 +506,12 @@ namespace FenraDex.Tests
         }
 
         private static Type Queue { get { return PlugIn("Forms.FrmUploadQueue"); } }
+
+        /// <summary>Runs a button's click handler: under Mono a window can stay disabled after the progress windows' own threads end.</summary>
+        private void Click(Form frm, string handler)
+        {
+            host.Post(() => frm.GetType().GetMethod(handler, Any).Invoke(frm, new object[] { null, EventArgs.Empty }));
+        }
 
         private static object Field(object o, string name)
         {

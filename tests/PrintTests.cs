@@ -358,6 +358,9 @@ namespace FenraDex.Tests
             {
                 foreach (Document d in CadApplication.DocumentManager.Cast<Document>().Except(drawings).ToList())
                     typeof(DocumentCollection).GetMethod("Close", Any).Invoke(CadApplication.DocumentManager, new object[] { d, false, null });
+                // Under Mono the progress windows' own threads can leave the host's window disabled (the next test's windows then
+                // stay disabled).
+                host.MainForm.Enabled = true;
                 BIMProjectPanel.Close();
                 palette?.Dispose();
                 tree = null;

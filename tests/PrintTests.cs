@@ -8,11 +8,14 @@ using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
+using Document = Autodesk.AutoCAD.ApplicationServices.Document;
+using DocumentCollection = Autodesk.AutoCAD.ApplicationServices.DocumentCollection;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Autodesk.AutoCAD.Windows;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using CadApplication = Autodesk.AutoCAD.ApplicationServices.Application;
 using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
 using FrmDownloadPlotFiles = plugin::SYNEVAN.FenraDex.Forms.FrmDownloadPlotFiles;
@@ -30,6 +33,8 @@ namespace FenraDex.Tests
         private readonly HostFixture host;
         private string token, prjDir;
         private PaletteSet palette;
+        private List<Form> forms;
+        private List<Document> drawings;
         private TreeView tree;
 
         public PrintTests(HostFixture host)
@@ -41,15 +46,14 @@ namespace FenraDex.Tests
         [Fact]
         public void DownloadPlotPrintFilesCopiesTheCatalogsPrintFilesToTheChosenFolder()
         {
-            string tag = Start();
-            AddFile(2, "JZ-" + tag + ".pdf", Encoding.UTF8.GetBytes("%PDF " + tag));
-            AddFile(2, "JZ-" + tag + ".dwg", Drawing("JZ"));
-            TreeNode catalog = Catalogs(1, 2);
-            string folder = Path.Combine(Path.GetTempPath(), "plot-" + tag);
+            string tag = Start(), folder = Path.Combine(Path.GetTempPath(), "plot-" + tag);
             Directory.CreateDirectory(folder);
-            var frm = (FrmDownloadPlotFiles)Open("下载打印文件", "DownloadPlotPrintFiles", catalog, f => f is FrmDownloadPlotFiles);
             try
             {
+                AddFile(2, "JZ-" + tag + ".pdf", Encoding.UTF8.GetBytes("%PDF " + tag));
+                AddFile(2, "JZ-" + tag + ".dwg", Drawing("JZ"));
+                TreeNode catalog = Catalogs(1, 2);
+                var frm = (FrmDownloadPlotFiles)Open("下载打印文件", "DownloadPlotPrintFiles", catalog, f => f is FrmDownloadPlotFiles);
                 var files = (TreeView)Field(frm, "treeViewFile");
                 string[] paths = host.OnUi(() => Flatten(files.Nodes).Where(n => n.Checked && n.Nodes.Count == 0).Select(n => n.Text).ToArray());
                 Assert.Contains("JZ-" + tag + ".pdf", paths);
@@ -63,7 +67,6 @@ namespace FenraDex.Tests
             }
             finally
             {
-                Close(frm);
                 Finish();
                 Directory.Delete(folder, true);
             }
@@ -74,13 +77,13 @@ namespace FenraDex.Tests
         public void MergeDrawingsMergesTheTickedDrawingIntoTheSelectedOne()
         {
             string tag = Start();
-            AddFile(2, "A-" + tag + ".dwg", Drawing("A-" + tag));
-            AddFile(2, "B-" + tag + ".dwg", Drawing("B-" + tag));
-            TreeNode catalog = WithFiles(Catalogs(1, 2));
-            TreeNode a = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "A-" + tag + ".dwg"));
-            var frm = Open("合并图纸", "MergeDrawings", a, f => f.GetType().Name == "FrmMergeDrawings");
             try
             {
+                AddFile(2, "A-" + tag + ".dwg", Drawing("A-" + tag));
+                AddFile(2, "B-" + tag + ".dwg", Drawing("B-" + tag));
+                TreeNode catalog = WithFiles(Catalogs(1, 2));
+                TreeNode a = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "A-" + tag + ".dwg"));
+                var frm = Open("合并图纸", "MergeDrawings", a, f => f.GetType().Name == "FrmMergeDrawings");
                 var files = (CheckedListBox)Field(frm, "clbFiles");
                 host.Post(() => ((Button)Field(frm, "btnOK")).PerformClick());
                 Assert.Equal("请勾选要合并的图纸！", host.CloseMessageBox());
@@ -91,7 +94,6 @@ namespace FenraDex.Tests
             }
             finally
             {
-                Close(frm);
                 Finish();
             }
         }
@@ -102,18 +104,18 @@ namespace FenraDex.Tests
         public void DeletePlotFileVoidsTheDrawingOnTheServerAndRenamesIt()
         {
             string tag = Start();
-            AddFile(2, "D-" + tag + ".pdf", Encoding.UTF8.GetBytes("%PDF"));
-            int id = AddFile(2, "D-" + tag + ".dwg", Drawing("D"));
-            TreeNode catalog = WithFiles(Catalogs(1, 2));
-            Func<string, TreeNode> file = name => host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == name));
-            host.Post(() => Execute("作废", "DeletePlotFile", file("D-" + tag + ".pdf")));
-            Assert.Equal("PDF文件不允许作废。", host.CloseMessageBox());
-            string local = host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(file("D-" + tag + ".dwg")));
-            Directory.CreateDirectory(Path.GetDirectoryName(local));
-            File.WriteAllBytes(local, Drawing("D"));
-            Form frm = Open("作废", "DeletePlotFile", file("D-" + tag + ".dwg"), f => f.GetType().Name == "FrmDeletePlotFile");
             try
             {
+                AddFile(2, "D-" + tag + ".pdf", Encoding.UTF8.GetBytes("%PDF"));
+                int id = AddFile(2, "D-" + tag + ".dwg", Drawing("D"));
+                TreeNode catalog = WithFiles(Catalogs(1, 2));
+                Func<string, TreeNode> file = name => host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == name));
+                host.Post(() => Execute("作废", "DeletePlotFile", file("D-" + tag + ".pdf")));
+                Assert.Equal("PDF文件不允许作废。", host.CloseMessageBox());
+                string local = host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(file("D-" + tag + ".dwg")));
+                Directory.CreateDirectory(Path.GetDirectoryName(local));
+                File.WriteAllBytes(local, Drawing("D"));
+                Form frm = Open("作废", "DeletePlotFile", file("D-" + tag + ".dwg"), f => f.GetType().Name == "FrmDeletePlotFile");
                 host.Post(() => ((Button)Field(frm, "btnOK")).PerformClick());
                 Assert.Equal("没有输入作废原因！", host.CloseMessageBox());
                 host.Post(() => { ((TextBox)Field(frm, "txtRemark")).Text = "方案取消"; ((Button)Field(frm, "btnOK")).PerformClick(); });
@@ -126,7 +128,6 @@ namespace FenraDex.Tests
             }
             finally
             {
-                Close(frm);
                 Finish();
             }
         }
@@ -137,13 +138,13 @@ namespace FenraDex.Tests
         public void CreateModifiedDwgUploadsALinkedModifiedCopy()
         {
             string tag = Start();
-            int id = AddFile(2202, "M-" + tag + ".dwg", Drawing("M-" + tag));
-            Catalogs(1, 2);
-            TreeNode catalog = WithFiles(Catalogs(2201, 2202));
-            TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "M-" + tag + ".dwg"));
-            Form frm = Open("生成修改稿", "CreateModifiedDwg", node, f => f.GetType().Name == "FrmCreateModifiedDwg");
             try
             {
+                int id = AddFile(2202, "M-" + tag + ".dwg", Drawing("M-" + tag));
+                Catalogs(1, 2);
+                TreeNode catalog = WithFiles(Catalogs(2201, 2202));
+                TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "M-" + tag + ".dwg"));
+                Form frm = Open("生成修改稿", "CreateModifiedDwg", node, f => f.GetType().Name == "FrmCreateModifiedDwg");
                 host.Post(() => ((Button)Field(frm, "btnOk")).PerformClick());
                 Assert.Equal("没有输入图纸名称！", host.CloseMessageBox());
                 host.Post(() => { ((TextBox)Field(frm, "txtDrawingType")).Text = "改了轴网"; ((Button)Field(frm, "btnOk")).PerformClick(); });
@@ -159,15 +160,154 @@ namespace FenraDex.Tests
             }
             finally
             {
-                Close(frm);
-                host.OnUi(() =>
+                Unqueue("生成修改稿");
+                Finish();
+            }
+        }
+
+        /// <summary>升版 (CreateUpgradedDwg) on a drawing: without a drawing name the window asks for one; with one, a copy under the
+        /// server's next upgraded name is uploaded, the drawing voided (renamed with the void suffix, draw type 2 and the name).</summary>
+        [Fact]
+        public void CreateUpgradedDwgUploadsTheUpgradeAndVoidsTheDrawing()
+        {
+            string tag = Start();
+            try
+            {
+                int id = AddFile(2202, "U-" + tag + ".dwg", Drawing("U-" + tag));
+                Catalogs(1, 2);
+                TreeNode catalog = WithFiles(Catalogs(2201, 2202));
+                TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "U-" + tag + ".dwg"));
+                Form frm = Open("升版", "CreateUpgradedDwg", node, f => f.GetType().Name == "FrmCreateUpgradedDwg");
+                host.Post(() => ((Button)Field(frm, "btnOk")).PerformClick());
+                Assert.Equal("没有输入图纸名称！", host.CloseMessageBox());
+                // Collapsed first: under Mono, the job's collapse of an expanded node waits forever for an X event while the progress
+                // window's own thread reads the events (README).
+                host.OnUi(() => { catalog.Collapse(); return 0; });
+                host.Post(() => { ((TextBox)Field(frm, "txtDrawingType")).Text = "改了轴网"; ((Button)Field(frm, "btnOk")).PerformClick(); });
+                Assert.Equal("升版已完成！", host.CloseMessageBox());
+                JObject row = Row(id);
+                Assert.Equal(new[] { "U-" + tag + "-作废.dwg", "2", "改了轴网" }, new[] { "FileName", "draw_type", "draw_remark" }.Select(c => (string)row[c]));
+                Assert.Contains(Rows(), f => (string)f["FileName"] == "U-" + tag + "-升版1.dwg");
+            }
+            finally
+            {
+                Unqueue("升版");
+                Finish();
+            }
+        }
+
+        /// <summary>打印 (DrawingsPrintDialog) on a drawing: the question answered OK, the drawing is opened and the print window shows; its
+        /// frames are title blocks, read under hidden column names (README), so it finds no layout to print and says so.</summary>
+        [Fact]
+        public void DrawingsPrintDialogOpensThePrintWindowAndAsksForALayout()
+        {
+            string tag = Start();
+            try
+            {
+                AddFile(2, "P-" + tag + ".dwg", Drawing("P"));
+                TreeNode catalog = WithFiles(Catalogs(1, 2));
+                TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "P-" + tag + ".dwg"));
+                string local = host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(node));
+                Directory.CreateDirectory(Path.GetDirectoryName(local));
+                File.WriteAllBytes(local, Drawing("P"));
+                Form msg = Open("打印", "DrawingsPrintDialog", node, f => f.GetType().Name == "FrmPrintMsg");
+                host.Post(() => ((Button)Field(msg, "btnOK")).PerformClick());
+                Form frm = Await("the print window", f => f.GetType().Name == "FrmPrint");
+                Assert.True(host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().Any(d => d.Name == local)));
+                Click(frm, "btOk_Click");
+                Assert.Equal("请选择布局!", host.CloseMessageBox());
+            }
+            finally
+            {
+                Finish();
+            }
+        }
+
+        /// <summary>批量打印 (BatchDwgPrint) and 批量归档 (BatchDwgToArc) on a drawing: each opens the batch window, whose OK without a printer
+        /// asks for one.</summary>
+        [Fact]
+        public void BatchDwgPrintAndToArcOpenTheBatchWindowAndAskForAPrinter()
+        {
+            string tag = Start();
+            try
+            {
+                AddFile(2, "B-" + tag + ".dwg", Drawing("B"));
+                TreeNode catalog = WithFiles(Catalogs(1, 2));
+                TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "B-" + tag + ".dwg"));
+                foreach (string job in new[] { "BatchDwgPrint", "BatchDwgToArc" })
                 {
-                    var queued = (System.Data.DataTable)Queue.GetMethod("GetFileSet", Type.EmptyTypes).Invoke(null, null);
-                    foreach (System.Data.DataRow r in queued.Select("groupname LIKE '%生成修改稿'")) r.Delete();
-                    queued.AcceptChanges();
-                    Queue.GetMethod("SaveFileSet", Type.EmptyTypes).Invoke(null, null);
-                    return 0;
-                });
+                    Form frm = Open(job, job, node, f => f.GetType().Name == "FrmBatchDwgPrint");
+                    host.Post(() => ((Button)Field(frm, "btnOK")).PerformClick());
+                    Assert.Equal("请选择打印机！", host.CloseMessageBox());
+                    Close(frm);
+                }
+            }
+            finally
+            {
+                Finish();
+            }
+        }
+
+        /// <summary>签名流程 (CreateSignFileFlow): on the host's new drawing, never saved, the print workflow's settings are read and the
+        /// drawing is refused as no file.</summary>
+        [Fact]
+        public void CreateSignFileFlowRefusesAnUnsavedDrawing()
+        {
+            Start();
+            try
+            {
+                TreeNode catalog = Catalogs(1, 2);
+                host.Post(() => Execute("签名流程", "CreateSignFileFlow", catalog));
+                Assert.StartsWith("指定的文件不存在!", host.CloseMessageBox());
+            }
+            finally
+            {
+                Finish();
+            }
+        }
+
+        /// <summary>匹配打印文件 (MatchPlotFiles) on a catalog: the folder picker of the printed files opens; cancelled, no match window follows.</summary>
+        [Fact]
+        public void MatchPlotFilesAsksForTheFolder()
+        {
+            Start();
+            try
+            {
+                TreeNode catalog = Catalogs(1, 2);
+                host.Post(() => Execute("匹配打印文件", "MatchPlotFiles", catalog));
+                Form picker = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.Text == "Browse For Folder" && f.Visible), "the folder picker");
+                host.OnUi(() => { picker.Close(); return 0; });
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f == picker) == null, "the picker closed");
+                Assert.Null(HostFixture.OpenForm(f => f.GetType().Name == "FrmMatchPlotFiles"));
+            }
+            finally
+            {
+                Finish();
+            }
+        }
+
+        /// <summary>出图状态 (UpdatePlotStatus) on a drawing: the drawing is opened in the host and its stored statuses read; its title
+        /// blocks are not listed (hidden column names, README), so OK says none is selected.</summary>
+        [Fact]
+        public void UpdatePlotStatusOpensTheDrawingAndAsksForATitleBlock()
+        {
+            string tag = Start();
+            try
+            {
+                AddFile(2, "S-" + tag + ".dwg", Drawing("S"));
+                TreeNode catalog = WithFiles(Catalogs(1, 2));
+                TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "S-" + tag + ".dwg"));
+                string local = host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(node));
+                Directory.CreateDirectory(Path.GetDirectoryName(local));
+                File.WriteAllBytes(local, Drawing("S"));
+                Form frm = Open("出图状态", "UpdatePlotStatus", node, f => f.GetType().Name == "FrmUpdatePlotStatus");
+                HostFixture.WaitFor(() => host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().Any(d => d.Name == local)
+                    && ((DataGridView)Field(frm, "dgvPlotStatus")).DataSource != null), "the drawing open in the host and its list");
+                Click(frm, "btnOK_Click");
+                Assert.Equal("没有选中的图框！", host.CloseMessageBox());
+            }
+            finally
+            {
                 Finish();
             }
         }
@@ -175,6 +315,8 @@ namespace FenraDex.Tests
         /// <summary>Signs in, in the seed's project; returns a tag for unique names.</summary>
         private string Start()
         {
+            forms = Application.OpenForms.Cast<Form>().ToList();
+            drawings = host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().ToList());
             host.SignIn();
             PlugIn("WebService").GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
             token = host.Server.Login();
@@ -191,9 +333,39 @@ namespace FenraDex.Tests
             Assert.Null(HostFixture.OpenForm(f => f == frm));
         }
 
+        /// <summary>Removes the job's rows (by the queue's group name) from the upload queue's list.</summary>
+        private void Unqueue(string job)
+        {
+            host.OnUi(() =>
+            {
+                var queued = (System.Data.DataTable)Queue.GetMethod("GetFileSet", Type.EmptyTypes).Invoke(null, null);
+                foreach (System.Data.DataRow r in queued.Select("groupname LIKE '%" + job + "'")) r.Delete();
+                queued.AcceptChanges();
+                Queue.GetMethod("SaveFileSet", Type.EmptyTypes).Invoke(null, null);
+                return 0;
+            });
+        }
+
+        /// <summary>Closes what the job left open: its message boxes and windows, newest first (each on its own thread), then the drawings
+        /// it opened, unsaved, and the palette.</summary>
         private void Finish()
         {
-            host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); tree = null; return 0; });
+            foreach (Form f in Application.OpenForms.Cast<Form>().Reverse().Except(forms).ToList())
+            {
+                try { f.Invoke((Action)(() => { f.Close(); f.Dispose(); })); } catch (Exception) { }
+            }
+            host.OnUi(() =>
+            {
+                foreach (Document d in CadApplication.DocumentManager.Cast<Document>().Except(drawings).ToList())
+                    typeof(DocumentCollection).GetMethod("Close", Any).Invoke(CadApplication.DocumentManager, new object[] { d, false, null });
+                // Under Mono the progress windows' own threads can leave the host's window disabled (the next test's windows then
+                // stay disabled).
+                host.MainForm.Enabled = true;
+                BIMProjectPanel.Close();
+                palette?.Dispose();
+                tree = null;
+                return 0;
+            });
             Type config = PlugIn("BIMConfig");
             ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
             config.GetField("s_initPath", Any).SetValue(null, null);
@@ -296,8 +468,14 @@ namespace FenraDex.Tests
         private Form Open(string caption, string tag, TreeNode node, Func<Form, bool> match)
         {
             host.Post(() => Execute(caption, tag, node));
+            return Await("the " + caption + " window", match);
+        }
+
+        /// <summary>The window once it shows (a message box instead fails).</summary>
+        private Form Await(string what, Func<Form, bool> match)
+        {
             Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
-            Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => match(f) && f.Visible), "the " + caption + " window");
+            Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => match(f) && f.Visible), what);
             Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
             return frm;
         }
@@ -331,6 +509,12 @@ namespace FenraDex.Tests
         }
 
         private static Type Queue { get { return PlugIn("Forms.FrmUploadQueue"); } }
+
+        /// <summary>Runs a button's click handler: under Mono a window can stay disabled after the progress windows' own threads end.</summary>
+        private void Click(Form frm, string handler)
+        {
+            host.Post(() => frm.GetType().GetMethod(handler, Any).Invoke(frm, new object[] { null, EventArgs.Empty }));
+        }
 
         private static object Field(object o, string name)
         {

@@ -481,9 +481,12 @@ namespace FenraDex.Tests
                 });
                 host.Post(((Button)frm.GetType().GetField("btnOK", Any).GetValue(frm)).PerformClick);
                 ci.Answer(box, "复制到这个目录下");
-                // The phase's drawing is downloaded at its version; under Mono its joined path has no '\' before the phase folder (README).
-                Assert.Equal("没有可以修改路径的参照图文件", host.CloseMessageBox());
+                // The phase's drawing is downloaded at its version, copied into 结构's folder and uploaded into 结构; then the
+                // type update names the copy by the source's version number, 0, which is no file (README).
+                Assert.Equal("拷贝失败：文件不存在: 0", host.CloseMessageBox());
                 Assert.Contains("A-101", ci.Texts(Path.Combine(host.OnUi(() => ci.projects.DesignPanel.GetDirectoryPath(phase)), name)));
+                Assert.Contains("A-101", ci.Texts(Path.Combine(host.OnUi(() => ci.projects.DesignPanel.GetDirectoryPath(phase.Parent.Nodes.Cast<TreeNode>().First(n => n.Text == "结构"))), name)));
+                Assert.Contains(name, Post("GetFileData2", new NameValueCollection { { "catalogID", "3" } }));
             }
             finally
             {

@@ -234,7 +234,7 @@ namespace SYNEVAN.FenraDex.Commands
                     int version = Convert.ToInt32(row["CurrentVersion"]);
                     bool isExtRef = row["IsExtRef"].ToString() == "1";
 
-                    string localFilePath = System.IO.Path.Combine(sourceWorkAreaPath, row["FileRelativePath"].ToString());
+                    string localFilePath = sourceWorkAreaPath + "\\" + row["FileRelativePath"].ToString();
 
                     // The target path swaps the source folder segment for the target one. The
                     // work-area folder is tried first, then the xref mirror; files under neither
@@ -374,7 +374,7 @@ namespace SYNEVAN.FenraDex.Commands
 
                     string fileName = row["ServerPath"].ToString();
 
-                    string objectPath = row["LocalPath"].ToString();
+                    string objectPath = row["ServerPath"].ToString();
                     string badName = null;
 
                     //选中节点

@@ -113,6 +113,74 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void ADesignerAnswersTheReviewPointOfAMarkerBlock()
+        {
+            var ci = new CheckInTests(host);
+            Form designer = null;
+            try
+            {
+                // The designer's own drawing, held by them; a reviewer's (张伟) marker block in it and its point on the server (bim_echeckrecords).
+                ci.SetUp();
+                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                Run("锁定", "LockFile", ci.node);
+                host.OnUi(() => { HostFixture.WaitFor(box, "the lock question").Controls.OfType<Button>().First(b => b.Text.Contains("Yes")).PerformClick(); return 0; });
+                HostFixture.WaitFor(() => box() != null || File.Exists(local), "the download");
+                Assert.True(box() == null, box() == null ? null : Message());
+                Open(local);
+                string handle = host.OnUi(() =>
+                {
+                    Database db = CadApplication.DocumentManager.MdiActiveDocument.Database;
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        ((LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForWrite)).Add(new LayerTableRecord { Name = "张伟_ECheck" });
+                        var marker = new BlockTableRecord { Name = "张伟_ECheck_1" };
+                        ObjectId id = ((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite)).Add(marker);
+                        marker.AppendEntity(new DBText { TextString = "尺寸标注缺失" });
+                        var br = new BlockReference(new Autodesk.AutoCAD.Geometry.Point3d(50, 25, 0), id) { Layer = "张伟_ECheck" };
+                        ((BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForWrite)).AppendEntity(br);
+                        tr.Commit();
+                        return br.Handle.ToString();
+                    }
+                });
+                var point = new JObject { ["linkfileid"] = ci.fileID, ["linkfilename"] = ci.name, ["colname"] = "张伟_ECheck_1", ["oper_checkname"] = "张伟_ECheck_1", ["oper_whopass"] = "10002",
+                    ["oper_state"] = 1, ["colprops"] = 2, ["colvalues"] = "尺寸标注缺失", ["colprops_new"] = "", ["colvalues_new"] = "", ["datarowstate"] = 4 };
+                Records("UpdateDataView", new NameValueCollection { { "updateXML", new JObject { ["Table"] = new JArray(point) }.ToString() } });
+
+                // 修改校审点 (EditECheckPoint): the marker picked, the designer's window on its point; saved without an answer, the code's own message.
+                Run("修改校审点", "EditECheckPoint", ci.node);
+                Answer(handle);
+                designer = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmDesigner" && f.Visible), "the designer's window");
+                Assert.True(box() == null, box() == null ? null : Message());
+                Control panel = designer.Controls.Find("pnlCheckPoint", true)[0].Controls[0];
+                Func<string, Control> control = n => (Control)panel.GetType().GetField(n, Any).GetValue(panel);
+                host.Post(((Button)control("btn_save")).PerformClick);
+                Assert.Contains("必须填写意见说明", Message());
+
+                // Answered 问题点已修改 with a note: stored on the point.
+                host.OnUi(() => { ((RadioButton)control("rdo_revised")).Checked = true; control("txt_commit").Text = "已补尺寸"; return 0; });
+                host.Post(((Button)control("btn_save")).PerformClick);
+                Assert.Equal("校审数据已成功保存!", Message());
+                JObject stored = (JObject)JObject.Parse(Records("OpenDataView", new NameValueCollection()))["results"]["Table"].Single();
+                Assert.Equal("1", (string)stored["colprops_new"]);
+                Assert.Equal("已补尺寸", (string)stored["colvalues_new"]);
+            }
+            finally
+            {
+                host.OnUi(() => { designer?.Dispose(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        /// <summary>A call of the data model of the review points that the designer's and checker's windows list (_ECHECKRECORD_).</summary>
+        private string Records(string m, NameValueCollection form)
+        {
+            form.Add("m", m);
+            form.Add("dataId", "_ECHECKRECORD_");
+            form.Add("BIMToken", host.Server.Login());
+            return host.Server.Post("DataModelHandler.ashx", form);
+        }
+
         private void Open(string file)
         {
             host.OnUi(() => PlugIn("CADExt.CadUtility").GetMethod("OpenDocument", new[] { typeof(string) }).Invoke(null, new object[] { file }));

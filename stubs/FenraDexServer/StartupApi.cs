@@ -109,10 +109,12 @@ namespace FenraDexServer
             // Else a data model's rows (table datamodels: its table, narrowed by its query, in its order), e.g. an advanced search's.
             JObject model = Store.Exists("dv_" + dataId) ? null : DataModelApi.Model(dataId);
             if (model == null && !Store.Exists("dv_" + dataId)) return Api.Fail("数据模型不存在: " + dataId);
-            if (r["ReplaceWhere"] == "1") return Api.Fail("数据模型 " + dataId + " 不支持整句查询");
+            if (r["ReplaceWhere"] == "1" && model == null) return Api.Fail("数据模型 " + dataId + " 不支持整句查询");
             Tbl t = Store.T(model == null ? "dv_" + dataId : Store.Str(model["Table"]));
             string where = model == null ? "" : Store.Str(model["Where"]) ?? "", order = model == null ? "" : Store.Str(model["OrderBy"]) ?? "";
             string filter = (r["filter"] ?? "").Trim();
+            // ReplaceWhere: the filter is the model's whole condition, or its whole query (select * from its table where … order by …).
+            if (r["ReplaceWhere"] == "1") filter = ECheckPointApi.Where(model, filter, ref order, out where);
             if (filter.Length == 0 && where.Length == 0) return answer(t.Rows, Api.Cols(t));
 
             Dictionary<string, string> ps = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
@@ -121,7 +123,7 @@ namespace FenraDexServer
                 foreach (JObject p in JArray.Parse(r["params"]).Children<JObject>())
                 {
                     string name = Store.Str(p["name"] ?? p["Name"]);
-                    if (name != null) ps[name] = Store.Str(p["value"] ?? p["OldValue"]);
+                    if (name != null) ps[name.TrimStart('@')] = Store.Str(p["value"] ?? p["OldValue"]);
                 }
             }
             bool sort = Regex.IsMatch(filter, @"^([\w\[\]]+\s+(asc|desc)\s*,?\s*)+$", RegexOptions.IgnoreCase);

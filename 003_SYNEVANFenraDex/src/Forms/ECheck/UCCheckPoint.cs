@@ -171,7 +171,7 @@ namespace SYNEVAN.FenraDex.Forms.ECheck
         /// <summary>
         /// 检查点列表按文件过滤条件
         /// </summary>
-        private const string m_defaultDataFilter = "((@fileid>0 and (bim_echeckrecords.linkfileid=@fileid or bim_echeckrecords.linkfileid in (select fileid from bim_files where fromfileid=@fileid))) or ((@fileid<=0 or bim_echeckrecords.linkfileid<=0) and bim_echeckrecords.linkfilename=@filename))";
+        private const string m_defaultDataFilter = " and ((@fileid>0 and (bim_echeckrecords.linkfileid=@fileid or bim_echeckrecords.linkfileid in (select fileid from bim_files where fromfileid=@fileid))) or ((@fileid<=0 or bim_echeckrecords.linkfileid<=0) and bim_echeckrecords.linkfilename=@filename))";
         /// <summary>
         /// 流程任务状态缓存
         /// </summary>

@@ -19,7 +19,8 @@ namespace FenraDex.Tests
 {
     /// <summary>
     /// Review points (校审点) on a drawing of another designer (张伟) that the reviewer holds locked in the work area:
-    /// adding one (AddECheckPoint), removing the review layers (RemoveEChecks2) and the drawing's check list (ViewDwgCheckList).
+    /// adding one (AddECheckPoint), removing the review layers (RemoveEChecks2), the drawing's check list (ViewDwgCheckList) and submitting (SubmitECheckPoints);
+    /// and the designer answering a point on its marker block (EditECheckPoint).
     /// </summary>
     [Collection("host")]
     public class ECheckPointTests
@@ -34,7 +35,7 @@ namespace FenraDex.Tests
         }
 
         [Fact]
-        public void ReviewPointsAreAddedUpToTheHiddenVersionRemovedAndListed()
+        public void ReviewPointsAreAddedUpToTheHiddenVersionRemovedListedAndSubmitted()
         {
             Type ws = PlugIn("WebService"), config = PlugIn("BIMConfig");
             host.SignIn();
@@ -58,6 +59,7 @@ namespace FenraDex.Tests
                 return 0;
             });
             string local = host.OnUi(() => projects.DesignPanel.GetFilePath(node));
+            string blank = Path.Combine((string)PlugIn("BIMHelper").GetProperty("DesignDirectory", Any).GetValue(null), "2007new.dwg");
             try
             {
                 // 锁定: the drawing downloaded and held by the reviewer.
@@ -97,6 +99,33 @@ namespace FenraDex.Tests
                 Answer("100,50");
                 Answer("120,60");
                 Assert.StartsWith("规划指标检查出错。", Message());
+
+                // 提交校审点 (SubmitECheckPoints) of 张伟's drawing: the reviewer's marker on their layer, asked for a remark, its layer's drawing uploaded
+                // (into a blank drawing as the product ships it, 2007new.dwg) and submitted: the point joins the new round.
+                host.OnUi(() =>
+                {
+                    Database db = CadApplication.DocumentManager.MdiActiveDocument.Database;
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        var marker = new BlockTableRecord { Name = "管理员_ECheck_1" };
+                        ObjectId id = ((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite)).Add(marker);
+                        marker.AppendEntity(new DBText { TextString = "尺寸标注缺失" });
+                        ((BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForWrite))
+                            .AppendEntity(new BlockReference(new Autodesk.AutoCAD.Geometry.Point3d(50, 25, 0), id) { Layer = "管理员_ECheck" });
+                        tr.Commit();
+                    }
+                    using (var db2 = new Database(true, true)) db2.SaveAs(blank, DwgVersion.Current);
+                    return 0;
+                });
+                Run("提交校审点", "SubmitECheckPoints", node);
+                Form remark = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmERemark" && f.Visible), "the remark");
+                Assert.True(box() == null, box() == null ? null : Message());
+                host.Post(() => { remark.Controls.Find("txtRemark", true)[0].Text = "第一轮"; ((Button)remark.Controls.Find("btnOK", true)[0]).PerformClick(); });
+                Func<JToken> point = () => JObject.Parse(host.Server.Post("DataModelHandler.ashx", new NameValueCollection { { "m", "OpenDataView" }, { "dataId", "1501826481221" },
+                    { "filter", "LinkBlockName='管理员_ECheck_1'" }, { "BIMToken", token } }))["results"]["Table"][0];
+                int round = 0;
+                HostFixture.WaitFor(() => box() != null || int.TryParse((string)point()["SubmitId"], out round) && round > 0, "the submission");
+                Assert.True(box() == null, box() == null ? null : Message());
             }
             finally
             {
@@ -110,6 +139,7 @@ namespace FenraDex.Tests
                 ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
                 config.GetField("s_initPath", Any).SetValue(null, null);
                 if (Directory.Exists(prjDir)) Directory.Delete(prjDir, true);
+                File.Delete(blank);
             }
         }
 

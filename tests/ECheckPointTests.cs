@@ -14,12 +14,13 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+using FrmUploadQueue = plugin::SYNEVAN.FenraDex.Forms.FrmUploadQueue;
 
 namespace FenraDex.Tests
 {
     /// <summary>
     /// Review points (校审点) on a drawing of another designer (张伟) that the reviewer holds locked in the work area:
-    /// adding one (AddECheckPoint), removing the review layers (RemoveEChecks2), the drawing's check list (ViewDwgCheckList) and submitting (SubmitECheckPoints);
+    /// adding one (AddECheckPoint), removing the review layers (RemoveEChecks2), the drawing's check list (ViewDwgCheckList), submitting (SubmitECheckPoints) and the submissions (ShowWfCheckItems);
     /// and the designer answering a point on its marker block (EditECheckPoint).
     /// </summary>
     [Collection("host")]
@@ -56,6 +57,7 @@ namespace FenraDex.Tests
                 typeof(BIMDesignPanel).GetMethods(Any).First(m => m.Name == "CreateChildCatalogTreeView" && m.GetParameters().Length == 5)
                     .Invoke(projects.DesignPanel, new object[] { root, EventArgs.Empty, false, true, false });
                 node = root.Nodes.Cast<TreeNode>().First(n => n.Text == name);
+                PlugIn("Forms.FrmUploadQueue").GetMethod("StartQueue", Any).Invoke(null, null);
                 return 0;
             });
             string local = host.OnUi(() => projects.DesignPanel.GetFilePath(node));
@@ -101,7 +103,7 @@ namespace FenraDex.Tests
                 Assert.StartsWith("规划指标检查出错。", Message());
 
                 // 提交校审点 (SubmitECheckPoints) of 张伟's drawing: the reviewer's marker on their layer, asked for a remark, its layer's drawing uploaded
-                // (into a blank drawing as the product ships it, 2007new.dwg) and submitted: the point joins the new round.
+                // (into a blank drawing as the product ships it, 2007new.dwg) and submitted: the point joins the new round. Before it, 查看校审 finds none.
                 host.OnUi(() =>
                 {
                     Database db = CadApplication.DocumentManager.MdiActiveDocument.Database;
@@ -117,6 +119,8 @@ namespace FenraDex.Tests
                     using (var db2 = new Database(true, true)) db2.SaveAs(blank, DwgVersion.Current);
                     return 0;
                 });
+                Run("查看校审", "ShowWfCheckItems", node);
+                Assert.Equal("没有校审提资条目。", Message());
                 Run("提交校审点", "SubmitECheckPoints", node);
                 Form remark = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmERemark" && f.Visible), "the remark");
                 Assert.True(box() == null, box() == null ? null : Message());
@@ -126,12 +130,36 @@ namespace FenraDex.Tests
                 int round = 0;
                 HostFixture.WaitFor(() => box() != null || int.TryParse((string)point()["SubmitId"], out round) && round > 0, "the submission");
                 Assert.True(box() == null, box() == null ? null : Message());
+
+                // 查看校审 (ShowWfCheckItems) once the queue has sent the layer drawing: the file's submissions listed by layer and remark; OK with none
+                // chosen, the code's message; the round chosen, its layer drawing is brought into the drawing, up to the text styles' check, which stops
+                // at the CAD version's registry key (ECheckPoint.CheckTextStyle → DwgHelper.GetCadFontDirPaths).
+                HostFixture.WaitFor(() => host.OnUi(() => FrmUploadQueue.GetFileSet().Select("uploadtype = '上传' AND state IN ('等待', '上传中')").Length == 0), "the queued uploads");
+                Run("查看校审", "ShowWfCheckItems", node);
+                Form submits = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmESubmits" && f.Visible), "the submissions");
+                Assert.True(box() == null, box() == null ? null : Message());
+                var rounds = (TreeView)submits.GetType().GetField("treeView1", Any).GetValue(submits);
+                Assert.Matches("^管理员_ECheck_Copy__\\d+\\(管理员\\) .+ 第一轮$", host.OnUi(() => rounds.Nodes[0].Nodes[0].Text));
+                Button ok = (Button)submits.GetType().GetField("okBtn", Any).GetValue(submits);
+                host.Post(ok.PerformClick);
+                Assert.Equal("没有选择数据", Message());
+                host.OnUi(() => { rounds.Nodes[0].Checked = true; return 0; });
+                host.Post(ok.PerformClick);
+                Assert.Equal("Object reference not set to an instance of an object", Message());
             }
             finally
             {
+                // The submission's layer drawing that the upload queue took is sent; the queue's list cleared as 删除全部 clears it.
+                HostFixture.WaitFor(() => host.OnUi(() => FrmUploadQueue.GetFileSet().Select("uploadtype = '上传' AND state IN ('等待', '上传中')").Length == 0), "the queued uploads");
                 host.OnUi(() =>
                 {
-                    HostFixture.OpenForm(f => f.GetType().Name == "FrmDwgCheckList")?.Close();
+                    foreach (System.Data.DataRow row in FrmUploadQueue.GetFileSet().Select("state <> '上传中'")) typeof(FrmUploadQueue).GetMethod("DeleteQueueFile", Any).Invoke(null, new object[] { row });
+                    FrmUploadQueue.SaveFileSet();
+                    return 0;
+                });
+                host.OnUi(() =>
+                {
+                    foreach (string form in new[] { "FrmDwgCheckList", "FrmERemark", "FrmESubmits" }) HostFixture.OpenForm(f => f.GetType().Name == form)?.Close();
                     BIMProjectPanel.Close();
                     palette?.Dispose();
                     return 0;

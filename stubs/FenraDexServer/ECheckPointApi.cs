@@ -1,5 +1,5 @@
 // Small working replacement of the product's document server: the review points of Check/CheckService.asmx over table
-// echeck_points (fw_echeck_points): a drawing's check list (GetDwgCheckList), the points of review layers (GetECheckPoints), a layer's submission (AddECheckSubmit); and the whole queries (ReplaceWhere) that the
+// echeck_points (fw_echeck_points): a drawing's check list (GetDwgCheckList), the points of review layers (GetECheckPoints), a layer's submission (AddECheckSubmit), a file's submissions (GetECheckSubmits, GetECheckSubmits2), a work item's step (GetWfTask); and the whole queries (ReplaceWhere) that the
 // review-point callers send for a data model's table (OpenDataView over fw_echeck_points, bim_echeckrecords).
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -17,6 +17,24 @@ namespace FenraDexServer
             Api.On("GetDwgCheckList", r => Api.Rows(Points.Where(p => Store.Same(p["CheckFileID"], r["FileID"]) && Store.Int(p["IsDelete"]) == 0)
                 .OrderBy(p => Store.Str(p["AddTime"])), new[] { "id", "LinkBlockName", "text", "Check_UserName", "AddTime", "yzBIM_ProofStatus" }));
             Api.On("AddECheckSubmit", AddSubmit);
+            // A file's submissions, newest first (the work item's only when Id is given; by the designer's/checker's status when given), as FrmESubmits
+            // and the layer import read them (a submission copies no template: no SYSTEMID): the reviewer's layer and name, remark, time, the uploaded layer drawing (file_name) and the round (record_id).
+            Api.On("GetECheckSubmits", r => Api.Rows(Store.T("echeck_submits").Where(s => Store.Same(s["CheckFileID"], r["WorkFileId"])
+                && (r["Id"] == null || Store.Same(s["workitemId"], r["Id"])) && (r["ModifyStatus"] == null || Store.Same(s["ModifyStatus"], r["ModifyStatus"]))
+                && (r["VerifyStatus"] == null || Store.Same(s["VerifyStatus"], r["VerifyStatus"]))).OrderByDescending(s => Store.Int(s["Id"])).Select(s => new JObject
+                {
+                    ["CheckHandoverId"] = s["Id"], ["DSFCheckHandoverId"] = s["Id"], ["record_id"] = s["Id"], ["Remark"] = s["SubmitLayer"], ["FullName"] = s["SubmitUserName"],
+                    ["RequestInfo"] = s["SubmitRemark"], ["CheckContent"] = s["SubmitRemark"], ["PutForwardTime"] = s["SubmitTime"], ["ReceiptTime"] = s["SubmitTime"],
+                    ["AnnotationStatus"] = s["ModifyStatus"], ["HonoraryStatus"] = s["VerifyStatus"], ["Colspec"] = "", ["Colaxis"] = 0,
+                    ["file_name"] = s["SubmitAffixid"], ["Paper_System"] = s["SubmitUserName"], ["Check_UserName"] = s["SubmitUserName"], ["FA_ID"] = s["workitemId"], ["_sourcetablename"] = "", ["SYSTEMID"] = ""
+                }), new[] { "CheckHandoverId", "DSFCheckHandoverId", "record_id", "Remark", "FullName", "RequestInfo", "CheckContent", "PutForwardTime", "ReceiptTime",
+                    "AnnotationStatus", "HonoraryStatus", "Colspec", "Colaxis", "file_name", "Paper_System", "Check_UserName", "FA_ID", "_sourcetablename", "SYSTEMID" }));
+            // The submissions on the given files (submitIds), as the layer import reads them: the file and the reviewer's layer.
+            Api.On("GetECheckSubmits2", r => Api.Rows(Store.T("echeck_submits").Where(s => (r["submitIds"] ?? "").Split(',').Contains(Store.Str(s["CheckFileID"])))
+                .Select(s => new JObject { ["Id"] = s["Id"], ["file_id"] = s["CheckFileID"], ["Check_UserName"] = s["SubmitLayer"] }), new[] { "Id", "file_id", "Check_UserName" }));
+            // A work item's step (its process file's task; none outside a flow), for the colour of an imported review layer.
+            Api.On("GetWfTask", r => Api.Rows(Store.T("wfprocessfiles").Where(p => Store.Same(p["workitemid"], r["TaskID"]))
+                .Select(p => new JObject { ["ActivityID"] = p["TaskName"], ["ActivityName"] = p["TaskName"] }), new[] { "ActivityID", "ActivityName" }));
             // The live points on the given review layers of a checked file (a marker block is named after its layer, "<layer>_<n>"), as the
             // submission reads them: BlockName, its layer as Check_UserName, its answer as Status, its step as wf_node_name.
             Api.On("GetECheckPoints", r =>

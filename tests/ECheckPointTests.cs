@@ -230,6 +230,58 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void ADrawingOfTheCheckAreaOpensWithItsLayersLocked()
+        {
+            // 设计校审区 (catalog type 4) in the design tree; a drawing of it opened in the host: the opening hook (CadApp.Document_Created) locks its layers.
+            Type config = PlugIn("BIMConfig");
+            host.SignIn();
+            PlugIn("WebService").GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
+            string prjDir = ServerFixture.ProjectFolder("FenraDex-ECheckArea-");
+            config.GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { prjDir });
+            PaletteSet palette = null;
+            try
+            {
+                string file = host.OnUi(() =>
+                {
+                    BIMProjectPanel projects = Palette.OpenInProject(out palette);
+                    TreeNode root = Palette.CatalogNode(projects, 6);
+                    Palette.Tree(projects).Nodes.Add(root);
+                    return projects.DesignPanel.PrjNameDirectory + "\\" + root.Text + "\\EC-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".dwg";
+                });
+                host.OnUi(() =>
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(file.Replace('\\', '/')));
+                    using (var db = new Database(true, true))
+                    {
+                        using (Transaction tr = db.TransactionManager.StartTransaction())
+                        {
+                            ((LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForWrite)).Add(new LayerTableRecord { Name = "A-WALL" });
+                            tr.Commit();
+                        }
+                        db.SaveAs(file, DwgVersion.Current);
+                    }
+                    return 0;
+                });
+                Open(file);
+                Func<bool[]> locks = () => host.OnUi(() =>
+                {
+                    Database db = CadApplication.DocumentManager.MdiActiveDocument.Database;
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                        return ((LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForRead)).Cast<ObjectId>().Select(id => ((LayerTableRecord)tr.GetObject(id, OpenMode.ForRead)).IsLocked).ToArray();
+                });
+                HostFixture.WaitFor(() => locks().All(l => l), "the layers locked; " + string.Join(",", locks()));
+                Assert.Equal(2, locks().Length);
+            }
+            finally
+            {
+                host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+                ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
+                config.GetField("s_initPath", Any).SetValue(null, null);
+                if (Directory.Exists(prjDir)) Directory.Delete(prjDir, true);
+            }
+        }
+
         /// <summary>A call of the data model of the review points that the designer's and checker's windows list (_ECHECKRECORD_).</summary>
         private string Records(string m, NameValueCollection form)
         {

@@ -21,7 +21,7 @@ namespace FenraDex.Tests
     /// <summary>
     /// Review points (校审点) on a drawing of another designer (张伟) that the reviewer holds locked in the work area:
     /// adding one (AddECheckPoint), removing the review layers (RemoveEChecks2), the drawing's check list (ViewDwgCheckList), submitting (SubmitECheckPoints) and the submissions (ShowWfCheckItems);
-    /// and the designer answering a point on its marker block (EditECheckPoint).
+    /// the designer answering a point on its marker block (EditECheckPoint); a check-area drawing opened with its layers locked.
     /// </summary>
     [Collection("host")]
     public class ECheckPointTests

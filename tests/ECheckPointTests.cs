@@ -14,12 +14,14 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+using FrmUploadQueue = plugin::SYNEVAN.FenraDex.Forms.FrmUploadQueue;
 
 namespace FenraDex.Tests
 {
     /// <summary>
     /// Review points (校审点) on a drawing of another designer (张伟) that the reviewer holds locked in the work area:
-    /// adding one (AddECheckPoint), removing the review layers (RemoveEChecks2) and the drawing's check list (ViewDwgCheckList).
+    /// adding one (AddECheckPoint), removing the review layers (RemoveEChecks2), the drawing's check list (ViewDwgCheckList), submitting (SubmitECheckPoints) and the submissions (ShowWfCheckItems);
+    /// the designer answering a point on its marker block (EditECheckPoint); a check-area drawing opened with its layers locked.
     /// </summary>
     [Collection("host")]
     public class ECheckPointTests
@@ -34,7 +36,7 @@ namespace FenraDex.Tests
         }
 
         [Fact]
-        public void ReviewPointsAreAddedUpToTheHiddenVersionRemovedAndListed()
+        public void ReviewPointsAreAddedUpToTheHiddenVersionRemovedListedAndSubmitted()
         {
             Type ws = PlugIn("WebService"), config = PlugIn("BIMConfig");
             host.SignIn();
@@ -55,9 +57,11 @@ namespace FenraDex.Tests
                 typeof(BIMDesignPanel).GetMethods(Any).First(m => m.Name == "CreateChildCatalogTreeView" && m.GetParameters().Length == 5)
                     .Invoke(projects.DesignPanel, new object[] { root, EventArgs.Empty, false, true, false });
                 node = root.Nodes.Cast<TreeNode>().First(n => n.Text == name);
+                PlugIn("Forms.FrmUploadQueue").GetMethod("StartQueue", Any).Invoke(null, null);
                 return 0;
             });
             string local = host.OnUi(() => projects.DesignPanel.GetFilePath(node));
+            string blank = Path.Combine((string)PlugIn("BIMHelper").GetProperty("DesignDirectory", Any).GetValue(null), "2007new.dwg");
             try
             {
                 // 锁定: the drawing downloaded and held by the reviewer.
@@ -97,12 +101,65 @@ namespace FenraDex.Tests
                 Answer("100,50");
                 Answer("120,60");
                 Assert.StartsWith("规划指标检查出错。", Message());
+
+                // 提交校审点 (SubmitECheckPoints) of 张伟's drawing: the reviewer's marker on their layer, asked for a remark, its layer's drawing uploaded
+                // (into a blank drawing as the product ships it, 2007new.dwg) and submitted: the point joins the new round. Before it, 查看校审 finds none.
+                host.OnUi(() =>
+                {
+                    Database db = CadApplication.DocumentManager.MdiActiveDocument.Database;
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        var marker = new BlockTableRecord { Name = "管理员_ECheck_1" };
+                        ObjectId id = ((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite)).Add(marker);
+                        marker.AppendEntity(new DBText { TextString = "尺寸标注缺失" });
+                        ((BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForWrite))
+                            .AppendEntity(new BlockReference(new Autodesk.AutoCAD.Geometry.Point3d(50, 25, 0), id) { Layer = "管理员_ECheck" });
+                        tr.Commit();
+                    }
+                    using (var db2 = new Database(true, true)) db2.SaveAs(blank, DwgVersion.Current);
+                    return 0;
+                });
+                Run("查看校审", "ShowWfCheckItems", node);
+                Assert.Equal("没有校审提资条目。", Message());
+                Run("提交校审点", "SubmitECheckPoints", node);
+                Form remark = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmERemark" && f.Visible), "the remark");
+                Assert.True(box() == null, box() == null ? null : Message());
+                host.Post(() => { remark.Controls.Find("txtRemark", true)[0].Text = "第一轮"; ((Button)remark.Controls.Find("btnOK", true)[0]).PerformClick(); });
+                Func<JToken> point = () => JObject.Parse(host.Server.Post("DataModelHandler.ashx", new NameValueCollection { { "m", "OpenDataView" }, { "dataId", "1501826481221" },
+                    { "filter", "LinkBlockName='管理员_ECheck_1'" }, { "BIMToken", token } }))["results"]["Table"][0];
+                int round = 0;
+                HostFixture.WaitFor(() => box() != null || int.TryParse((string)point()["SubmitId"], out round) && round > 0, "the submission");
+                Assert.True(box() == null, box() == null ? null : Message());
+
+                // 查看校审 (ShowWfCheckItems) once the queue has sent the layer drawing: the file's submissions listed by layer and remark; OK with none
+                // chosen, the code's message; the round chosen, its layer drawing is brought into the drawing, up to the text styles' check, which stops
+                // at the CAD version's registry key (ECheckPoint.CheckTextStyle → DwgHelper.GetCadFontDirPaths).
+                HostFixture.WaitFor(() => host.OnUi(() => FrmUploadQueue.GetFileSet().Select("uploadtype = '上传' AND state IN ('等待', '上传中')").Length == 0), "the queued uploads");
+                Run("查看校审", "ShowWfCheckItems", node);
+                Form submits = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmESubmits" && f.Visible), "the submissions");
+                Assert.True(box() == null, box() == null ? null : Message());
+                var rounds = (TreeView)submits.GetType().GetField("treeView1", Any).GetValue(submits);
+                Assert.Matches("^管理员_ECheck_Copy__\\d+\\(管理员\\) .+ 第一轮$", host.OnUi(() => rounds.Nodes[0].Nodes[0].Text));
+                Button ok = (Button)submits.GetType().GetField("okBtn", Any).GetValue(submits);
+                host.Post(ok.PerformClick);
+                Assert.Equal("没有选择数据", Message());
+                host.OnUi(() => { rounds.Nodes[0].Checked = true; return 0; });
+                host.Post(ok.PerformClick);
+                Assert.Equal("Object reference not set to an instance of an object", Message());
             }
             finally
             {
+                // The submission's layer drawing that the upload queue took is sent; the queue's list cleared as 删除全部 clears it.
+                HostFixture.WaitFor(() => host.OnUi(() => FrmUploadQueue.GetFileSet().Select("uploadtype = '上传' AND state IN ('等待', '上传中')").Length == 0), "the queued uploads");
                 host.OnUi(() =>
                 {
-                    HostFixture.OpenForm(f => f.GetType().Name == "FrmDwgCheckList")?.Close();
+                    foreach (System.Data.DataRow row in FrmUploadQueue.GetFileSet().Select("state <> '上传中'")) typeof(FrmUploadQueue).GetMethod("DeleteQueueFile", Any).Invoke(null, new object[] { row });
+                    FrmUploadQueue.SaveFileSet();
+                    return 0;
+                });
+                host.OnUi(() =>
+                {
+                    foreach (string form in new[] { "FrmDwgCheckList", "FrmERemark", "FrmESubmits" }) HostFixture.OpenForm(f => f.GetType().Name == form)?.Close();
                     BIMProjectPanel.Close();
                     palette?.Dispose();
                     return 0;
@@ -110,7 +167,128 @@ namespace FenraDex.Tests
                 ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
                 config.GetField("s_initPath", Any).SetValue(null, null);
                 if (Directory.Exists(prjDir)) Directory.Delete(prjDir, true);
+                File.Delete(blank);
             }
+        }
+
+        [Fact]
+        public void ADesignerAnswersTheReviewPointOfAMarkerBlock()
+        {
+            var ci = new CheckInTests(host);
+            Form designer = null;
+            try
+            {
+                // The designer's own drawing, held by them; a reviewer's (张伟) marker block in it and its point on the server (bim_echeckrecords).
+                ci.SetUp();
+                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                Run("锁定", "LockFile", ci.node);
+                host.OnUi(() => { HostFixture.WaitFor(box, "the lock question").Controls.OfType<Button>().First(b => b.Text.Contains("Yes")).PerformClick(); return 0; });
+                HostFixture.WaitFor(() => box() != null || File.Exists(local), "the download");
+                Assert.True(box() == null, box() == null ? null : Message());
+                Open(local);
+                string handle = host.OnUi(() =>
+                {
+                    Database db = CadApplication.DocumentManager.MdiActiveDocument.Database;
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        ((LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForWrite)).Add(new LayerTableRecord { Name = "张伟_ECheck" });
+                        var marker = new BlockTableRecord { Name = "张伟_ECheck_1" };
+                        ObjectId id = ((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite)).Add(marker);
+                        marker.AppendEntity(new DBText { TextString = "尺寸标注缺失" });
+                        var br = new BlockReference(new Autodesk.AutoCAD.Geometry.Point3d(50, 25, 0), id) { Layer = "张伟_ECheck" };
+                        ((BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForWrite)).AppendEntity(br);
+                        tr.Commit();
+                        return br.Handle.ToString();
+                    }
+                });
+                var point = new JObject { ["linkfileid"] = ci.fileID, ["linkfilename"] = ci.name, ["colname"] = "张伟_ECheck_1", ["oper_checkname"] = "张伟_ECheck_1", ["oper_whopass"] = "10002",
+                    ["oper_state"] = 1, ["colprops"] = 2, ["colvalues"] = "尺寸标注缺失", ["colprops_new"] = "", ["colvalues_new"] = "", ["datarowstate"] = 4 };
+                Records("UpdateDataView", new NameValueCollection { { "updateXML", new JObject { ["Table"] = new JArray(point) }.ToString() } });
+
+                // 修改校审点 (EditECheckPoint): the marker picked, the designer's window on its point; saved without an answer, the code's own message.
+                Run("修改校审点", "EditECheckPoint", ci.node);
+                Answer(handle);
+                designer = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmDesigner" && f.Visible), "the designer's window");
+                Assert.True(box() == null, box() == null ? null : Message());
+                Control panel = designer.Controls.Find("pnlCheckPoint", true)[0].Controls[0];
+                Func<string, Control> control = n => (Control)panel.GetType().GetField(n, Any).GetValue(panel);
+                host.Post(((Button)control("btn_save")).PerformClick);
+                Assert.Contains("必须填写意见说明", Message());
+
+                // Answered 问题点已修改 with a note: stored on the point.
+                host.OnUi(() => { ((RadioButton)control("rdo_revised")).Checked = true; control("txt_commit").Text = "已补尺寸"; return 0; });
+                host.Post(((Button)control("btn_save")).PerformClick);
+                Assert.Equal("校审数据已成功保存!", Message());
+                JObject stored = (JObject)JObject.Parse(Records("OpenDataView", new NameValueCollection()))["results"]["Table"].Single();
+                Assert.Equal("1", (string)stored["colprops_new"]);
+                Assert.Equal("已补尺寸", (string)stored["colvalues_new"]);
+            }
+            finally
+            {
+                host.OnUi(() => { designer?.Dispose(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void ADrawingOfTheCheckAreaOpensWithItsLayersLocked()
+        {
+            // 设计校审区 (catalog type 4) in the design tree; a drawing of it opened in the host: the opening hook (CadApp.Document_Created) locks its layers.
+            Type config = PlugIn("BIMConfig");
+            host.SignIn();
+            PlugIn("WebService").GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
+            string prjDir = ServerFixture.ProjectFolder("FenraDex-ECheckArea-");
+            config.GetMethod("SetFenraDexInitPath", Any).Invoke(null, new object[] { prjDir });
+            PaletteSet palette = null;
+            try
+            {
+                string file = host.OnUi(() =>
+                {
+                    BIMProjectPanel projects = Palette.OpenInProject(out palette);
+                    TreeNode root = Palette.CatalogNode(projects, 6);
+                    Palette.Tree(projects).Nodes.Add(root);
+                    return projects.DesignPanel.PrjNameDirectory + "\\" + root.Text + "\\EC-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".dwg";
+                });
+                host.OnUi(() =>
+                {
+                    Directory.CreateDirectory(Path.GetDirectoryName(file.Replace('\\', '/')));
+                    using (var db = new Database(true, true))
+                    {
+                        using (Transaction tr = db.TransactionManager.StartTransaction())
+                        {
+                            ((LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForWrite)).Add(new LayerTableRecord { Name = "A-WALL" });
+                            tr.Commit();
+                        }
+                        db.SaveAs(file, DwgVersion.Current);
+                    }
+                    return 0;
+                });
+                Open(file);
+                Func<bool[]> locks = () => host.OnUi(() =>
+                {
+                    Database db = CadApplication.DocumentManager.MdiActiveDocument.Database;
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                        return ((LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForRead)).Cast<ObjectId>().Select(id => ((LayerTableRecord)tr.GetObject(id, OpenMode.ForRead)).IsLocked).ToArray();
+                });
+                HostFixture.WaitFor(() => locks().All(l => l), "the layers locked; " + string.Join(",", locks()));
+                Assert.Equal(2, locks().Length);
+            }
+            finally
+            {
+                host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
+                ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
+                config.GetField("s_initPath", Any).SetValue(null, null);
+                if (Directory.Exists(prjDir)) Directory.Delete(prjDir, true);
+            }
+        }
+
+        /// <summary>A call of the data model of the review points that the designer's and checker's windows list (_ECHECKRECORD_).</summary>
+        private string Records(string m, NameValueCollection form)
+        {
+            form.Add("m", m);
+            form.Add("dataId", "_ECHECKRECORD_");
+            form.Add("BIMToken", host.Server.Login());
+            return host.Server.Post("DataModelHandler.ashx", form);
         }
 
         private void Open(string file)

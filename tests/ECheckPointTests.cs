@@ -61,7 +61,6 @@ namespace FenraDex.Tests
                 return 0;
             });
             string local = host.OnUi(() => projects.DesignPanel.GetFilePath(node));
-            string blank = Path.Combine((string)PlugIn("BIMHelper").GetProperty("DesignDirectory", Any).GetValue(null), "2007new.dwg");
             try
             {
                 // 锁定: the drawing downloaded and held by the reviewer.
@@ -116,7 +115,6 @@ namespace FenraDex.Tests
                             .AppendEntity(new BlockReference(new Autodesk.AutoCAD.Geometry.Point3d(50, 25, 0), id) { Layer = "管理员_ECheck" });
                         tr.Commit();
                     }
-                    using (var db2 = new Database(true, true)) db2.SaveAs(blank, DwgVersion.Current);
                     return 0;
                 });
                 Run("查看校审", "ShowWfCheckItems", node);
@@ -167,7 +165,6 @@ namespace FenraDex.Tests
                 ((Microsoft.Win32.RegistryKey)config.GetMethod("GetFenraDexRegistryKey", Any).Invoke(null, new object[] { true })).DeleteValue("initpath", false);
                 config.GetField("s_initPath", Any).SetValue(null, null);
                 if (Directory.Exists(prjDir)) Directory.Delete(prjDir, true);
-                File.Delete(blank);
             }
         }
 

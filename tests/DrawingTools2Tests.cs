@@ -10,6 +10,8 @@ using Newtonsoft.Json.Linq;
 using FrmCreateBuiltDrawing = plugin::SYNEVAN.FenraDex.Forms.FrmCreateBuiltDrawing;
 using FrmCreateComponent = plugin::SYNEVAN.FenraDex.Forms.FrmCreateComponent;
 using FrmUserSelectFiles = plugin::SYNEVAN.FenraDex.Forms.FrmUserSelectFiles;
+using FrmUpdateDrawingNames = plugin::SYNEVAN.FenraDex.Forms.FrmUpdateDrawingNames;
+using FrmUpdateDrawingNos = plugin::SYNEVAN.FenraDex.Forms.FrmUpdateDrawingNos;
 
 namespace FenraDex.Tests
 {
@@ -140,6 +142,42 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmCreateComponent)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void DrawingNamesAndNumbersAreReadFromTheTickedDrawingsFrames()
+        {
+            ci.SetUp();
+            try
+            {
+                Local("A-101");
+                host.OnUi(() => ci.tree.SelectedNode = ci.node.Parent);
+                // Each window lists the folder's drawings; nothing ticked is refused; the ticked drawing's frames are read
+                // (a drawing without a frame: the frames' columns are hidden keys, CadUtility.4.cs:163, so no frame is read).
+                foreach (var job in new[] { new[] { "发送图纸名称", "UpdateDrawingName", "_treeView", "_btnDownloadCsv", "请选择至少一个图纸文件！", "没有发现名称需要修改的图纸！" },
+                    new[] { "更新图号", "UpdateDrawingNo", "treeView1", "showNextPageBtn", "没有选择设计专业，请选择！", "没有图框可更新！" } })
+                {
+                    ci.Run(job[0], job[1], host.OnUi(() => ci.node.Parent));
+                    Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmUpdateDrawingNames || f is FrmUpdateDrawingNos), "the " + job[1] + " window");
+                    Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                    Func<string, object> field = n => frm.GetType().GetField(n, Any).GetValue(frm);
+                    foreach (string tick in new[] { null, ci.name })
+                    {
+                        host.Post(() =>
+                        {
+                            foreach (TreeNode n in ((TreeView)field(job[2])).Nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(n.Nodes.Cast<TreeNode>()))) n.Checked = n.Text == tick;
+                            ((Button)field(job[3])).PerformClick();
+                        });
+                        Assert.Equal(job[tick == null ? 4 : 5], host.CloseMessageBox());
+                    }
+                    host.OnUi(() => { frm.Close(); return 0; });
+                }
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmUpdateDrawingNames || f is FrmUpdateDrawingNos)?.Close(); return 0; });
                 ci.TearDown();
             }
         }

@@ -12,6 +12,7 @@ using FrmCreateComponent = plugin::SYNEVAN.FenraDex.Forms.FrmCreateComponent;
 using FrmUserSelectFiles = plugin::SYNEVAN.FenraDex.Forms.FrmUserSelectFiles;
 using FrmUpdateDrawingNames = plugin::SYNEVAN.FenraDex.Forms.FrmUpdateDrawingNames;
 using FrmUpdateDrawingNos = plugin::SYNEVAN.FenraDex.Forms.FrmUpdateDrawingNos;
+using FrmSubmitComponent = plugin::SYNEVAN.FenraDex.Forms.FrmSubmitComponent;
 
 namespace FenraDex.Tests
 {
@@ -178,6 +179,41 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmUpdateDrawingNames || f is FrmUpdateDrawingNos)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void AComponentIsSubmittedFromItsWindow()
+        {
+            ci.SetUp();
+            try
+            {
+                Local("A-101");
+                // The reference area's root stands in the tree beside the work area, as the project's roots are loaded.
+                host.OnUi(() => { ci.tree.Nodes.Add(Palette.CatalogNode(ci.projects, 5)); ci.tree.SelectedNode = ci.node; return 0; });
+                ci.Run("提交构件", "SubmitComponent", ci.node);
+                // The selected drawing comes ticked, but its references are listed by columns (PrjFolderName…) that
+                // GetXrefReferences doesn't give (FrmSubmitComponent.cs:970).
+                const string refs = "获取引用文件出错：Cannot find column PrjFolderName.";
+                Assert.Equal(refs, host.CloseMessageBox());
+                var frm = (FrmSubmitComponent)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSubmitComponent), "the component submit window");
+                Func<string, object> field = n => typeof(FrmSubmitComponent).GetField(n, Any).GetValue(frm);
+                // Nothing ticked is refused; the ticked drawing is submitted.
+                foreach (string tick in new[] { null, ci.name })
+                {
+                    host.Post(() =>
+                    {
+                        foreach (TreeNode n in ((TreeView)field("gvFilesTree")).Nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(n.Nodes.Cast<TreeNode>()))) n.Checked = n.Text == tick;
+                        ((Button)field("btnOk")).PerformClick();
+                    });
+                    if (tick != null) Assert.Equal(refs, host.CloseMessageBox());
+                    Assert.Equal(tick == null ? "还没有检出图纸" : "图纸提交成功", host.CloseMessageBox());
+                }
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmSubmitComponent)?.Close(); return 0; });
                 ci.TearDown();
             }
         }

@@ -1,5 +1,6 @@
 // Small working replacement of the product's document server: the drawing tools' methods (a drawing's xrefs, element
-// prefixes and elements, a data model's primary key) over the stored tables.
+// prefixes and elements, a data model's primary key, the component flow, a copy's drawing type) over the
+// stored tables.
 using System;
 using System.IO;
 using System.Linq;
@@ -11,9 +12,6 @@ namespace FenraDexServer
     {
         public static void Register()
         {
-            // The next free name beside a drawing for its modified copy: <name>-M<n><ext>, n counting the project's
-            // drawings of that folder that already carry a flag.
-
             // The drawing's reference tree (DataUtility.GetXrefReferences): a row per link from table xrefs, the drawing's and
             // its references' in turn, with the referenced drawing's project path.
             Api.On("GetXRefs", r =>
@@ -43,6 +41,18 @@ namespace FenraDexServer
             {
                 JObject m = Store.T("datamodels").Find("DataID", r["dataId"]);
                 return m == null ? Api.Fail("数据模型不存在: " + r["dataId"]) : Api.Ok(m["Model"]["PrimaryKey"]);
+            });
+            // The component flow of a menu (FrmSubmitComponent): table flowsettings, kind ComponentSet, as the other flows.
+            Api.On("GetToComponentSetFlowAll", r => FormsApi.Flow("ComponentSet", r["MenuID"], new[] { "DataID", "FlowID", "IsCreateFlow",
+                "CanEditCreateFlowOption", "CreateFlowChecked", "SopChecked", "MyNodeType", "ez_moduleid", "ez_formid", "biztype" }));
+            // A submitted copy takes its source's drawing type.
+            Api.On("CopyFileDrawType", r =>
+            {
+                JObject from = FileApi.Files.Find("ID", r["fromFileID"]), to = FileApi.Files.Find("ID", r["toFileID"]);
+                if (from == null || to == null) return Api.Fail("文件不存在: " + (from == null ? r["fromFileID"] : r["toFileID"]));
+                FileApi.Files.Set(to, "DrawType", from["DrawType"]);
+                FileApi.Files.Save();
+                return Api.Ok(true);
             });
         }
 

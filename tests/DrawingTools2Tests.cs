@@ -13,6 +13,7 @@ using FrmUserSelectFiles = plugin::SYNEVAN.FenraDex.Forms.FrmUserSelectFiles;
 using FrmUpdateDrawingNames = plugin::SYNEVAN.FenraDex.Forms.FrmUpdateDrawingNames;
 using FrmUpdateDrawingNos = plugin::SYNEVAN.FenraDex.Forms.FrmUpdateDrawingNos;
 using FrmSubmitComponent = plugin::SYNEVAN.FenraDex.Forms.FrmSubmitComponent;
+using FrmSelectSubFiles = plugin::SYNEVAN.FenraDex.Forms.FrmSelectSubFiles;
 
 namespace FenraDex.Tests
 {
@@ -139,10 +140,36 @@ namespace FenraDex.Tests
                 string stored = System.IO.Path.Combine(host.Server.DataDir, "files", row["AffixID"].ToString());
                 HostFixture.WaitFor(() => System.IO.File.Exists(stored), "the queued upload");
                 Assert.Contains("A-101", ci.Texts(stored));
+
+                // UpdateComponent lists the drawing's components; one not checked out by the user is refused, one checked out is
+                // made again from the drawing as it is now.
+                Local("A-101", "A-102");
+                foreach (string locker in new[] { "", "10001" })
+                {
+                    ci.Call("UpdateFileInfo", new JObject { ["@fileid"] = sub["SubFileID"], ["@locker"] = locker });
+                    ci.Run("更新构件", "UpdateComponent", ci.node);
+                    HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmSelectSubFiles), "the components list");
+                    Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                    var list = (FrmSelectSubFiles)HostFixture.OpenForm(f => f is FrmSelectSubFiles);
+                    Func<string, object> item = n => typeof(FrmSelectSubFiles).GetField(n, Any).GetValue(list);
+                    Assert.Equal(comp, host.OnUi(() => ((DataGridView)item("dgvFiles")).Rows[0].Cells["filename"].Value.ToString()));
+                    host.Post(() =>
+                    {
+                        ((DataGridView)item("dgvFiles")).Rows[0].Cells[((DataGridViewColumn)item("colCheck")).Index].Value = true;
+                        ((Button)item("btnOK")).PerformClick();
+                    });
+                    if (locker != "") break;
+                    Assert.StartsWith("文件: 【" + comp + "】\n 未经登记借出与更新", host.CloseMessageBox());
+                    host.OnUi(() => { list.Close(); return 0; });
+                }
+                // The component is made again from the drawing in the local folder; its upload by path then stops under Mono:
+                // Path.Combine joins the server path with '/' (BIMFile.cs:177), the server finds no such file, and adding it anew is refused.
+                Assert.Equal("操作失败：文件已存在: " + comp, host.CloseMessageBox());
+                Assert.Contains("A-102", ci.Texts(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node))), comp)));
             }
             finally
             {
-                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmCreateComponent)?.Close(); return 0; });
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmCreateComponent)?.Close(); HostFixture.OpenForm(f => f is FrmSelectSubFiles)?.Close(); return 0; });
                 ci.TearDown();
             }
         }

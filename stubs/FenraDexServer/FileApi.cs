@@ -20,7 +20,7 @@ namespace FenraDexServer
             "UpdateTime", "FileDate", "WorkID", "DrawType", "NDTaskID", "DOCUMENTTYPEID", "File_FullPath", "FILE_PATH", "SPEC_NAME", "FileCountInPage",
             "is_delete", "BarCode", "PlotAffixID", "eViewAffixID", "ViewPic", "PropertyInfo", "Description", "RollBackFlag", "proj_id",
             "CfType", "BIMAffixid", "SplitAffixID", "FileGuid", "LocalVersion", "ServerVersion", "LocalCatalogDir", "SaveFileFolder", "filepath", "XrefDataID", "CheckDataID",
-            "DWFormat", "PrjGuid", "file_id", "file_ver_no", "user_id", "LocalPath" };
+            "DWFormat", "PrjGuid", "file_id", "file_ver_no", "user_id", "LocalPath", "gc_user_id" };
         static readonly string[] DataCols = FileCols.Concat(new[] { "_ERRORCOUNT", "ATTR_NAME", "ATTR_VALUE", "__DrawType", "__DrawRemark" }).ToArray();
         static readonly string[] VerCols = { "id", "UID_FILE", "FileID", "versionno", "VersionNo", "archversion", "affixid", "AffixID", "c_norName",
             "FileName", "FILENAME", "fileExt", "sys_filepath", "filehashId", "FileAbstract", "FileSize", "IsAdd", "svBackFlag", "FileStatus",
@@ -163,7 +163,7 @@ namespace FenraDexServer
                 ["CfType"] = Store.Int(f["CfType"]), ["BIMAffixid"] = "", ["SplitAffixID"] = "",
                 ["FileGuid"] = id, ["LocalVersion"] = ver, ["ServerVersion"] = ver, ["LocalCatalogDir"] = user, ["SaveFileFolder"] = path,
                 ["filepath"] = path, ["XrefDataID"] = f["XrefDataID"], ["CheckDataID"] = f["CheckDataID"], ["file_id"] = id, ["file_ver_no"] = ver, ["user_id"] = holder,
-                ["LocalPath"] = path,
+                ["LocalPath"] = path, ["gc_user_id"] = lockUser,
                 ["_ERRORCOUNT"] = 0, ["ATTR_NAME"] = "", ["ATTR_VALUE"] = "", ["__DrawType"] = Store.Str(f["DrawType"]) ?? "", ["__DrawRemark"] = "",
                 ["DWFormat"] = name != null && name.EndsWith(".pdf", StringComparison.OrdinalIgnoreCase) ? "0" : ""
             };

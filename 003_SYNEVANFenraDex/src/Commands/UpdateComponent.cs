@@ -189,7 +189,7 @@ namespace SYNEVAN.FenraDex.Commands
             List<string> lstDwgLayers = DataUtility.Split(fileRow[comp_layers.gc_layers].ToString());
             foreach (DataRow dr in componentLayersDT.Tables[0].Rows)
             {
-                string layerName = dr[comp_layers.gc_layers].ToString().ToUpper();
+                string layerName = dr["name"].ToString().ToUpper();
                 if (!lstDwgLayers.Contains(layerName))
                 {
                     returnedValue.Add(layerName);

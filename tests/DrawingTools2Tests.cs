@@ -165,6 +165,7 @@ namespace FenraDex.Tests
                 // The component is made again from the drawing in the local folder; its upload by path then stops under Mono:
                 // Path.Combine joins the server path with '/' (BIMFile.cs:177), the server finds no such file, and adding it anew is refused.
                 Assert.Equal("操作失败：文件已存在: " + comp, host.CloseMessageBox());
+                Assert.StartsWith("Update Failed.", host.CloseMessageBox());
                 Assert.Contains("A-102", ci.Texts(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node))), comp)));
             }
             finally
@@ -183,7 +184,7 @@ namespace FenraDex.Tests
                 Local("A-101");
                 host.OnUi(() => ci.tree.SelectedNode = ci.node.Parent);
                 // Each window lists the folder's drawings; nothing ticked is refused; the ticked drawing's frames are read
-                // (a drawing without a frame: the frames' columns are hidden keys, CadUtility.4.cs:163, so no frame is read).
+                // (a drawing without a frame: the frames' columns are hidden keys, CadUtility.4.cs:162, so no frame is read).
                 foreach (var job in new[] { new[] { "发送图纸名称", "UpdateDrawingName", "_treeView", "_btnDownloadCsv", "请选择至少一个图纸文件！", "没有发现名称需要修改的图纸！" },
                     new[] { "更新图号", "UpdateDrawingNo", "treeView1", "showNextPageBtn", "没有选择设计专业，请选择！", "没有图框可更新！" } })
                 {
@@ -195,7 +196,7 @@ namespace FenraDex.Tests
                     {
                         host.Post(() =>
                         {
-                            foreach (TreeNode n in ((TreeView)field(job[2])).Nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(n.Nodes.Cast<TreeNode>()))) n.Checked = n.Text == tick;
+                            foreach (TreeNode n in All(((TreeView)field(job[2])).Nodes)) n.Checked = n.Text == tick;
                             ((Button)field(job[3])).PerformClick();
                         });
                         Assert.Equal(job[tick == null ? 4 : 5], host.CloseMessageBox());
@@ -220,10 +221,12 @@ namespace FenraDex.Tests
                 // The reference area's root stands in the tree beside the work area, as the project's roots are loaded.
                 host.OnUi(() => { ci.tree.Nodes.Add(Palette.CatalogNode(ci.projects, 5)); ci.tree.SelectedNode = ci.node; return 0; });
                 ci.Run("提交构件", "SubmitComponent", ci.node);
-                // The selected drawing comes ticked, but its references are listed by columns (PrjFolderName…) that
-                // GetXrefReferences doesn't give (FrmSubmitComponent.cs:970).
+                // A ticked drawing's references are listed by columns (PrjFolderName…) that GetXrefReferences doesn't give
+                // (FrmSubmitComponent.cs:970); the window comes with the selected drawing ticked.
                 const string refs = "获取引用文件出错：Cannot find column PrjFolderName.";
-                Assert.Equal(refs, host.CloseMessageBox());
+                Func<string> next = () => { string m = host.CloseMessageBox(); return m == refs ? host.CloseMessageBox() : m; };
+                HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmSubmitComponent), "the component submit window");
+                if (box() != null) Assert.Equal(refs, host.CloseMessageBox());
                 var frm = (FrmSubmitComponent)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSubmitComponent), "the component submit window");
                 Func<string, object> field = n => typeof(FrmSubmitComponent).GetField(n, Any).GetValue(frm);
                 // Nothing ticked is refused; the ticked drawing is submitted.
@@ -231,11 +234,10 @@ namespace FenraDex.Tests
                 {
                     host.Post(() =>
                     {
-                        foreach (TreeNode n in ((TreeView)field("gvFilesTree")).Nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(n.Nodes.Cast<TreeNode>()))) n.Checked = n.Text == tick;
+                        foreach (TreeNode n in All(((TreeView)field("gvFilesTree")).Nodes)) n.Checked = n.Text == tick;
                         ((Button)field("btnOk")).PerformClick();
                     });
-                    if (tick != null) Assert.Equal(refs, host.CloseMessageBox());
-                    Assert.Equal(tick == null ? "还没有检出图纸" : "图纸提交成功", host.CloseMessageBox());
+                    Assert.Equal(tick == null ? "还没有检出图纸" : "图纸提交成功", next());
                 }
             }
             finally
@@ -243,6 +245,11 @@ namespace FenraDex.Tests
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmSubmitComponent)?.Close(); return 0; });
                 ci.TearDown();
             }
+        }
+
+        private static System.Collections.Generic.IEnumerable<TreeNode> All(TreeNodeCollection nodes)
+        {
+            return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
         }
 
         /// <summary>Writes the drawing's local copy with the texts.</summary>

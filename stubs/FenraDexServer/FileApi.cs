@@ -20,7 +20,7 @@ namespace FenraDexServer
             "UpdateTime", "FileDate", "WorkID", "DrawType", "NDTaskID", "DOCUMENTTYPEID", "File_FullPath", "FILE_PATH", "SPEC_NAME", "FileCountInPage",
             "is_delete", "BarCode", "PlotAffixID", "eViewAffixID", "ViewPic", "PropertyInfo", "Description", "RollBackFlag", "proj_id",
             "CfType", "BIMAffixid", "SplitAffixID", "FileGuid", "LocalVersion", "ServerVersion", "LocalCatalogDir", "SaveFileFolder", "filepath", "XrefDataID", "CheckDataID",
-            "DWFormat", "PrjGuid", "file_id", "file_ver_no", "user_id", "LocalPath", "gc_user_id" };
+            "DWFormat", "PrjGuid", "file_id", "file_ver_no", "user_id" };
         static readonly string[] DataCols = FileCols.Concat(new[] { "_ERRORCOUNT", "ATTR_NAME", "ATTR_VALUE", "__DrawType", "__DrawRemark" }).ToArray();
         static readonly string[] VerCols = { "id", "UID_FILE", "FileID", "versionno", "VersionNo", "archversion", "affixid", "AffixID", "c_norName",
             "FileName", "FILENAME", "fileExt", "sys_filepath", "filehashId", "FileAbstract", "FileSize", "IsAdd", "svBackFlag", "FileStatus",
@@ -39,7 +39,14 @@ namespace FenraDexServer
             Api.On("GetFileData4", r => ByFile(r["fileID"], FileCols));
             Api.On("GetFileUpdateTime", r => ByFile(r["fileID"], new[] { "FileID", "UpdateTime" }));
             Api.On("GetFileData5", r => Api.Rows(Files.Where(f => (r.Flag("includeDisabled") || Store.Int(f["Status"]) == 1)
-                && Store.Same(f["proj_id"], r["prjguid"]) && Same(PathOf(f), r["fullpath"])).Select(View), FileCols));
+                && Store.Same(f["proj_id"], r["prjguid"]) && Same(PathOf(f), r["fullpath"])).Select(f =>
+                {
+                    // GetFileRow's readers: its project path (CheckLockFileChanged) and a component's locker (UpdateComponent).
+                    JObject v = View(f);
+                    v["LocalPath"] = v["File_FullPath"];
+                    v["gc_user_id"] = v["LockUser"];
+                    return v;
+                }), FileCols.Concat(new[] { "LocalPath", "gc_user_id" }).ToArray()));
             Api.On("GetFileData6", r => Api.Rows(Live().Where(f => Store.Same(f["proj_id"], r["prjguid"])
                 && PathOf(f).StartsWith((r["fullPathPrefix"] ?? "").Trim('\\'), StringComparison.OrdinalIgnoreCase)).Select(View), FileCols));
             Api.On("GetProcessFileDataSet", r => Api.Rows(Files.Where(f => (r.Flag("IncludeDeleted") || Store.Int(f["Status"]) == 1)
@@ -163,7 +170,6 @@ namespace FenraDexServer
                 ["CfType"] = Store.Int(f["CfType"]), ["BIMAffixid"] = "", ["SplitAffixID"] = "",
                 ["FileGuid"] = id, ["LocalVersion"] = ver, ["ServerVersion"] = ver, ["LocalCatalogDir"] = user, ["SaveFileFolder"] = path,
                 ["filepath"] = path, ["XrefDataID"] = f["XrefDataID"], ["CheckDataID"] = f["CheckDataID"], ["file_id"] = id, ["file_ver_no"] = ver, ["user_id"] = holder,
-                ["LocalPath"] = path, ["gc_user_id"] = lockUser,
                 ["_ERRORCOUNT"] = 0, ["ATTR_NAME"] = "", ["ATTR_VALUE"] = "", ["__DrawType"] = Store.Str(f["DrawType"]) ?? "", ["__DrawRemark"] = "",
                 ["DWFormat"] = name != null && name.EndsWith(".pdf", StringComparison.OrdinalIgnoreCase) ? "0" : ""
             };

@@ -10,6 +10,10 @@ using Newtonsoft.Json.Linq;
 using FrmCreateBuiltDrawing = plugin::SYNEVAN.FenraDex.Forms.FrmCreateBuiltDrawing;
 using FrmCreateComponent = plugin::SYNEVAN.FenraDex.Forms.FrmCreateComponent;
 using FrmUserSelectFiles = plugin::SYNEVAN.FenraDex.Forms.FrmUserSelectFiles;
+using FrmUpdateDrawingNames = plugin::SYNEVAN.FenraDex.Forms.FrmUpdateDrawingNames;
+using FrmUpdateDrawingNos = plugin::SYNEVAN.FenraDex.Forms.FrmUpdateDrawingNos;
+using FrmSubmitComponent = plugin::SYNEVAN.FenraDex.Forms.FrmSubmitComponent;
+using FrmSelectSubFiles = plugin::SYNEVAN.FenraDex.Forms.FrmSelectSubFiles;
 
 namespace FenraDex.Tests
 {
@@ -136,12 +140,116 @@ namespace FenraDex.Tests
                 string stored = System.IO.Path.Combine(host.Server.DataDir, "files", row["AffixID"].ToString());
                 HostFixture.WaitFor(() => System.IO.File.Exists(stored), "the queued upload");
                 Assert.Contains("A-101", ci.Texts(stored));
+
+                // UpdateComponent lists the drawing's components; one not checked out by the user is refused, one checked out is
+                // made again from the drawing as it is now.
+                Local("A-101", "A-102");
+                foreach (string locker in new[] { "", "10001" })
+                {
+                    ci.Call("UpdateFileInfo", new JObject { ["@fileid"] = sub["SubFileID"], ["@locker"] = locker });
+                    ci.Run("更新构件", "UpdateComponent", ci.node);
+                    HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmSelectSubFiles), "the components list");
+                    Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                    var list = (FrmSelectSubFiles)HostFixture.OpenForm(f => f is FrmSelectSubFiles);
+                    Func<string, object> item = n => typeof(FrmSelectSubFiles).GetField(n, Any).GetValue(list);
+                    Assert.Equal(comp, host.OnUi(() => ((DataGridView)item("dgvFiles")).Rows[0].Cells["filename"].Value.ToString()));
+                    host.Post(() =>
+                    {
+                        ((DataGridView)item("dgvFiles")).Rows[0].Cells[((DataGridViewColumn)item("colCheck")).Index].Value = true;
+                        ((Button)item("btnOK")).PerformClick();
+                    });
+                    if (locker != "") break;
+                    Assert.StartsWith("文件: 【" + comp + "】\n 未经登记借出与更新", host.CloseMessageBox());
+                    host.OnUi(() => { list.Close(); return 0; });
+                }
+                // The component is made again from the drawing in the local folder; its upload by path then stops under Mono:
+                // Path.Combine joins the server path with '/' (BIMFile.cs:177), the server finds no such file, and adding it anew is refused.
+                Assert.Equal("操作失败：文件已存在: " + comp, host.CloseMessageBox());
+                Assert.StartsWith("Update Failed.", host.CloseMessageBox());
+                Assert.Contains("A-102", ci.Texts(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node))), comp)));
             }
             finally
             {
-                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmCreateComponent)?.Close(); return 0; });
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmCreateComponent)?.Close(); HostFixture.OpenForm(f => f is FrmSelectSubFiles)?.Close(); return 0; });
                 ci.TearDown();
             }
+        }
+
+        [Fact]
+        public void DrawingNamesAndNumbersAreReadFromTheTickedDrawingsFrames()
+        {
+            ci.SetUp();
+            try
+            {
+                Local("A-101");
+                host.OnUi(() => ci.tree.SelectedNode = ci.node.Parent);
+                // Each window lists the folder's drawings; nothing ticked is refused; the ticked drawing's frames are read
+                // (a drawing without a frame: the frames' columns are hidden keys, CadUtility.4.cs:162, so no frame is read).
+                foreach (var job in new[] { new[] { "发送图纸名称", "UpdateDrawingName", "_treeView", "_btnDownloadCsv", "请选择至少一个图纸文件！", "没有发现名称需要修改的图纸！" },
+                    new[] { "更新图号", "UpdateDrawingNo", "treeView1", "showNextPageBtn", "没有选择设计专业，请选择！", "没有图框可更新！" } })
+                {
+                    ci.Run(job[0], job[1], host.OnUi(() => ci.node.Parent));
+                    Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmUpdateDrawingNames || f is FrmUpdateDrawingNos), "the " + job[1] + " window");
+                    Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                    Func<string, object> field = n => frm.GetType().GetField(n, Any).GetValue(frm);
+                    foreach (string tick in new[] { null, ci.name })
+                    {
+                        host.Post(() =>
+                        {
+                            foreach (TreeNode n in All(((TreeView)field(job[2])).Nodes)) n.Checked = n.Text == tick;
+                            ((Button)field(job[3])).PerformClick();
+                        });
+                        Assert.Equal(job[tick == null ? 4 : 5], host.CloseMessageBox());
+                    }
+                    host.OnUi(() => { frm.Close(); return 0; });
+                }
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmUpdateDrawingNames || f is FrmUpdateDrawingNos)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void AComponentIsSubmittedFromItsWindow()
+        {
+            ci.SetUp();
+            try
+            {
+                Local("A-101");
+                // The reference area's root stands in the tree beside the work area, as the project's roots are loaded.
+                host.OnUi(() => { ci.tree.Nodes.Add(Palette.CatalogNode(ci.projects, 5)); ci.tree.SelectedNode = ci.node; return 0; });
+                ci.Run("提交构件", "SubmitComponent", ci.node);
+                // A ticked drawing's references are listed by columns (PrjFolderName…) that GetXrefReferences doesn't give
+                // (FrmSubmitComponent.cs:970); the window comes with the selected drawing ticked.
+                const string refs = "获取引用文件出错：Cannot find column PrjFolderName.";
+                Func<string> next = () => { string m = host.CloseMessageBox(); return m == refs ? host.CloseMessageBox() : m; };
+                HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmSubmitComponent), "the component submit window");
+                if (box() != null) Assert.Equal(refs, host.CloseMessageBox());
+                var frm = (FrmSubmitComponent)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSubmitComponent), "the component submit window");
+                Func<string, object> field = n => typeof(FrmSubmitComponent).GetField(n, Any).GetValue(frm);
+                // Nothing ticked is refused; the ticked drawing is submitted.
+                foreach (string tick in new[] { null, ci.name })
+                {
+                    host.Post(() =>
+                    {
+                        foreach (TreeNode n in All(((TreeView)field("gvFilesTree")).Nodes)) n.Checked = n.Text == tick;
+                        ((Button)field("btnOk")).PerformClick();
+                    });
+                    Assert.Equal(tick == null ? "还没有检出图纸" : "图纸提交成功", next());
+                }
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmSubmitComponent)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<TreeNode> All(TreeNodeCollection nodes)
+        {
+            return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));
         }
 
         /// <summary>Writes the drawing's local copy with the texts.</summary>

@@ -39,7 +39,14 @@ namespace FenraDexServer
             Api.On("GetFileData4", r => ByFile(r["fileID"], FileCols));
             Api.On("GetFileUpdateTime", r => ByFile(r["fileID"], new[] { "FileID", "UpdateTime" }));
             Api.On("GetFileData5", r => Api.Rows(Files.Where(f => (r.Flag("includeDisabled") || Store.Int(f["Status"]) == 1)
-                && Store.Same(f["proj_id"], r["prjguid"]) && Same(PathOf(f), r["fullpath"])).Select(View), FileCols));
+                && Store.Same(f["proj_id"], r["prjguid"]) && Same(PathOf(f), r["fullpath"])).Select(f =>
+                {
+                    // GetFileRow's readers: its project path (CheckLockFileChanged) and a component's locker (UpdateComponent).
+                    JObject v = View(f);
+                    v["LocalPath"] = v["File_FullPath"];
+                    v["gc_user_id"] = v["LockUser"];
+                    return v;
+                }), FileCols.Concat(new[] { "LocalPath", "gc_user_id" }).ToArray()));
             Api.On("GetFileData6", r => Api.Rows(Live().Where(f => Store.Same(f["proj_id"], r["prjguid"])
                 && PathOf(f).StartsWith((r["fullPathPrefix"] ?? "").Trim('\\'), StringComparison.OrdinalIgnoreCase)).Select(View), FileCols));
             Api.On("GetProcessFileDataSet", r => Api.Rows(Files.Where(f => (r.Flag("IncludeDeleted") || Store.Int(f["Status"]) == 1)

@@ -35,17 +35,22 @@ namespace FenraDex.Tests
             // An attachment upload as EZGridViewPanel makes it: a BIMFile uploads in the background, i.e. queues the file.
             var args = new object[] { null, src, "dataid-1", "fkField", "7", null, null };
             BIMDesignPanel panel = null;
+            // The row is read in the same call on the UI thread, before the queue timer (which other tests' palettes start) can tick there.
+            string affixid = null, queued = null, state = null;
+            DataRow row = null;
             Assert.True(host.OnUi(() =>
             {
                 panel = new BIMDesignPanel(); // the palette's panel, whose progress bar the queue timer updates
                 object file = Activator.CreateInstance(PlugIn("BIMFile"), "正在上传文件");
-                return (bool)file.GetType().GetMethods().First(m => m.Name == "Upload1" && m.GetParameters().Length == 7).Invoke(file, args);
+                if (!(bool)file.GetType().GetMethods().First(m => m.Name == "Upload1" && m.GetParameters().Length == 7).Invoke(file, args)) return false;
+                affixid = (string)args[5];
+                row = FrmUploadQueue.GetFileSet().Rows.Cast<DataRow>().Single(r => ((string)r["params"]).Contains(affixid));
+                state = (string)row["state"];
+                Assert.False(File.Exists(Path.Combine(host.Server.DataDir, "files", affixid)));
+                queued = Directory.GetFiles(FrmUploadQueue.QueueDirectory, Path.GetFileName(src), SearchOption.AllDirectories).Single();
+                return true;
             }), (string)args[6]);
-            string affixid = (string)args[5];
-            DataRow row = host.OnUi(() => FrmUploadQueue.GetFileSet().Rows.Cast<DataRow>().Single(r => ((string)r["params"]).Contains(affixid)));
-            Assert.Equal("等待", row["state"]);
-            Assert.False(File.Exists(Path.Combine(host.Server.DataDir, "files", affixid)));
-            string queued = Directory.GetFiles(FrmUploadQueue.QueueDirectory, Path.GetFileName(src), SearchOption.AllDirectories).Single();
+            Assert.Equal("等待", state);
 
             // The queue timer's tick (started by StartQueue from the palette) takes the row and uploads it on a worker.
             MethodInfo tick = typeof(FrmUploadQueue).GetMethod("s_Timer_Tick", Any);

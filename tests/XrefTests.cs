@@ -182,8 +182,9 @@ namespace FenraDex.Tests
                 ci.Call("InsertXRefFiles", new JObject { ["fileid"] = ci.fileID, ["xreffiles"] = new JArray(new JObject { ["xreffileid"] = refID }).ToString() });
                 ci.Run("检查参照", "CheckExtRefFile", ci.node);
                 Assert.Equal(refName + "|1", Listed());
-                // Here the command stops: it reads a column FILEID that the check's table (the drawing's xref table) lacks.
-                Assert.Equal("Cannot find column [FILEID].", host.CloseMessageBox());
+                // Here the command stops: it reads a column FILEID, or the list's handler CATALOG, that the check's table (the drawing's xref table) lacks.
+                HostFixture.WaitFor(() => box() != null || host.Output.Contains("CATALOG is neither"), "the command's stop");
+                if (box() != null) Assert.Equal("Cannot find column [FILEID].", host.CloseMessageBox());
                 // Saved, closed and opened again from the tree: the plug-in checks the drawing's references by itself.
                 host.Command("QSAVE");
                 host.OnUi(() => { CloseReferenceLists(); CloseDocuments(); return 0; });

@@ -111,7 +111,7 @@ namespace FenraDex.Tests
         }
 
         [Fact]
-        public void TheXrefEditorUnloadsReloadsAndDetachesTheXrefAndOffersTheReplacements()
+        public void TheXrefEditorUnloadsReloadsReplacesAndDetachesTheXref()
         {
             SetUp();
             try
@@ -127,29 +127,39 @@ namespace FenraDex.Tests
                 {
                     using (var db = new Database(true, true)) { CheckInTests.AddText(db, "XREF"); db.SaveAs(xref, DwgVersion.Current); }
                     Document doc = CadApplication.DocumentManager.MdiActiveDocument;
-                    using (doc.LockDocument()) doc.Database.AttachXref(xref, "XR");
+                    using (doc.LockDocument())
+                    using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
+                    {
+                        // Placed at 10,20 in model space, as an insert places it.
+                        ObjectId id = doc.Database.AttachXref(xref, "XR");
+                        ((BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(doc.Database.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForWrite))
+                            .AppendEntity(new BlockReference(new Autodesk.AutoCAD.Geometry.Point3d(10, 20, 0), id));
+                        tr.Commit();
+                    }
                     return 0;
                 });
                 ci.Run("编辑参照", "EditFileXrefs", ci.node);
                 Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmEditFileXrefs"), "the xref editor");
                 Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
                 Assert.Equal("XR-" + Path.GetFileNameWithoutExtension(ci.name), host.OnUi(() => ((TreeView)frm.GetType().GetField("treeView1", Any).GetValue(frm)).Nodes[0].Text));
-                foreach (var step in new[] { new[] { "btnUnloadFile", "卸载", "XR|Unloaded" }, new[] { "btnReloadFile", "重载", "XR|Resolved" }, new[] { "btnEditPath", null, "XR|Resolved" }, new[] { "btnDetachFile", "拆离", null } })
+                foreach (var step in new[] { new[] { "btnUnloadFile", "卸载", "XR|Unloaded" }, new[] { "btnReloadFile", "重载", "XR|Resolved" }, new[] { "btnEditPath", null, Path.GetFileNameWithoutExtension(refName) + "|Resolved" }, new[] { "btnDetachFile", "拆离", null } })
                 {
                     host.Post(((Button)frm.GetType().GetField(step[0], Any).GetValue(frm)).PerformClick);
                     if (step[1] == null)
                     {
-                        // 替换: the pick window lists the reference area's drawings and refuses no choice; left with 取消 (under Mono a
-                        // closed dialog's tree forgets its selection, so the pick can't reach the replace: README).
+                        // 替换: the pick window lists the reference area's drawings and refuses no choice; the picked drawing replaces XR.
                         Form pick = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmSelectXrefs"), "the pick window");
                         Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
                         Func<string, object> field = n => host.OnUi(() => pick.GetType().GetField(n, Any).GetValue(pick));
                         host.Post(((Button)field("btnOK")).PerformClick);
                         Assert.Equal("请选择文件.", host.CloseMessageBox());
                         host.OnUi(() => ((RadioButton)field("btn_xref")).Checked = true);
-                        Assert.Equal("设计参考区", host.OnUi(() => Find(((TreeView)field("tvFiles")).Nodes, refName)?.Parent.Text));
-                        host.Post(((Button)field("btnCancel")).PerformClick);
-                        HostFixture.WaitFor(() => host.OnUi(() => pick.IsDisposed), "the pick window closed");
+                        TreeView files = (TreeView)field("tvFiles");
+                        Assert.Equal("设计参考区", host.OnUi(() => Find(files.Nodes, refName)?.Parent.Text));
+                        host.Post(() => { files.SelectedNode = Find(files.Nodes, refName); ((Button)field("btnOK")).PerformClick(); });
+                        Assert.Equal("替换完成", host.CloseMessageBox());
+                        // XR's placement now refers to the picked drawing, by its path relative to the drawing, as an overlay.
+                        Assert.Equal(new[] { "../设计参考区/" + refName + "|True|10,20" }, Placed());
                     }
                     else Assert.Equal(step[1] + "完成", host.CloseMessageBox());
                     Assert.Equal(step[2] == null ? new string[0] : new[] { step[2] }, XrefStates());
@@ -308,6 +318,22 @@ namespace FenraDex.Tests
                     var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
                     return blocks.Cast<ObjectId>().Select(id => (BlockTableRecord)tr.GetObject(id, OpenMode.ForRead))
                         .Where(b => b.IsFromExternalReference || b.IsFromOverlayReference).Select(b => b.Name + "|" + Path.GetFileName(b.PathName)).ToArray();
+                }
+            });
+        }
+
+        /// <summary>The active drawing's placed xrefs: path as stored, overlay, position.</summary>
+        private string[] Placed()
+        {
+            return host.OnUi(() =>
+            {
+                Database db = CadApplication.DocumentManager.MdiActiveDocument.Database;
+                using (Transaction tr = db.TransactionManager.StartTransaction())
+                {
+                    var model = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForRead);
+                    return model.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<BlockReference>()
+                        .Select(r => new { r, b = (BlockTableRecord)tr.GetObject(r.BlockTableRecord, OpenMode.ForRead) })
+                        .Select(x => x.b.PathName + "|" + x.b.IsFromOverlayReference + "|" + x.r.Position.X + "," + x.r.Position.Y).ToArray();
                 }
             });
         }

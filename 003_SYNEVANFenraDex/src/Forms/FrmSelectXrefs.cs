@@ -16,6 +16,7 @@ namespace SYNEVAN.FenraDex.Forms
         private DataSet dataSet;
         private bool stopExpend;
         private bool _WorkArea;
+        private TreeNode _selectedNode; // kept at OK: under Mono a closed window's tree has no selection
 
         private IContainer components = null;
         private Panel panelBottom;
@@ -331,7 +332,7 @@ namespace SYNEVAN.FenraDex.Forms
         /// <returns></returns>
         public string GetSelectedPath()
         {
-            TreeNode node = tvFiles.SelectedNode;
+            TreeNode node = _selectedNode ?? tvFiles.SelectedNode;
             // The result is null when nothing is selected.
             return node == null ? null : GetFilePath(node);
         }
@@ -351,6 +352,7 @@ namespace SYNEVAN.FenraDex.Forms
                 BIMHelper.ShowMessage("请选择文件.");
                 return;
             }
+            _selectedNode = selectedNode;
             this.DialogResult = DialogResult.OK;
             this.Close();
         }

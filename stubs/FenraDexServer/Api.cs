@@ -40,6 +40,7 @@ namespace FenraDexServer
             WorkflowApi.Register();
             DiskApi.Register();
             DrawingTools2Api.Register();
+            DrawingToolsApi.Register();
         }
 
         public static Reply Dispatch(Req r)

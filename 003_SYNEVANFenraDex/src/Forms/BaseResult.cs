@@ -2,6 +2,6 @@ namespace SYNEVAN.FenraDex.Forms
 {
     public static class BaseResult
     {
-        public const string ATTR_ID = "ATTR_ID";
+        public const string ATTR_ID = "ID";
     }
 }

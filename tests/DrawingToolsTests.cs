@@ -1,0 +1,401 @@
+extern alias plugin;
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.AutoCAD.DatabaseServices;
+using Autodesk.AutoCAD.Geometry;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
+
+namespace FenraDex.Tests
+{
+    /// <summary>
+    /// Drawing tools (jobs-003.md §4 F1–F6) started as their menu rows start them, through ProjectMenu.ExecuteCmd.
+    /// </summary>
+    [Collection("host")]
+    public class DrawingToolsTests
+    {
+        private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        private readonly HostFixture host;
+
+        public DrawingToolsTests(HostFixture host)
+        {
+            this.host = host;
+        }
+
+        /// <summary>
+        /// 制作图块: the library tree from the server; a new template with no title is refused; then one saved from a block
+        /// picked in the open drawing, with one parameter row; then deleted with its rows.
+        /// </summary>
+        [Fact]
+        public void ABlockTemplatePickedFromTheDrawingIsSavedAndDeleted()
+        {
+            host.SignIn();
+            string dwg = Drawing("F1");
+            Form frm = null;
+            try
+            {
+                Run("制作图块", "CreateBlock");
+                frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmCreateBlock"), "the make-block window");
+                TreeView tree = Field<TreeView>(frm, "tsv_Template");
+                Assert.Equal("SYNEVAN/1/标准图签", host.OnUi(() => tree.Nodes[0].Text + "/" + tree.Nodes[0].Nodes[0].Text + "/" + tree.Nodes[0].Nodes[0].Nodes[0].Text));
+
+                Click(frm, "tsbAddBlock");
+                Click(frm, "tsbSave", post: true);
+                Assert.Equal("显示名称为空,不能保存.", host.CloseMessageBox());
+
+                // The block picked in the drawing (by its handle on the host's prompt) gives its name and extents.
+                Click(frm, "btnSelectBlock", post: true);
+                Answer(Handle(dwg));
+                HostFixture.WaitFor(() => host.OnUi(() => Field<Control>(frm, "txtBlockName").Text) == "TK-F1", "the picked block");
+                Assert.Equal("10,20,430,317", host.OnUi(() => Field<Control>(frm, "txtBlockLocation").Text));
+                host.OnUi(() =>
+                {
+                    foreach (var f in new[] { "txtBlockTitle|A3图框", "cmbProductCorp|SYNEVAN", "txtCADFileName|TK-F1.dwg" })
+                    {
+                        Field<Control>(frm, f.Split('|')[0]).Text = f.Split('|')[1];
+                    }
+                    Field<ComboBox>(frm, "cmbAddWidthFontName").SelectedIndex = 0;
+                    Field<ComboBox>(frm, "cmbProductLine").SelectedIndex = 1;
+                    return 0;
+                });
+                Click(frm, "tsbAddRow");
+                Click(frm, "tsbSave", post: true);
+                Assert.Equal("保存成功", host.CloseMessageBox());
+                JObject saved = Rows("blocktemplates").Single(r => (string)r["blockName"] == "TK-F1");
+                Assert.Equal("A3图框|2|10,20,430,317", saved["blockTitle"] + "|" + saved["productLine"] + "|" + saved["AddWidthBlockValue"]);
+                Assert.Single(Rows("blocktemplateuses"), r => (string)r["useBlockTemplateID"] == (string)saved["rownumber"]);
+
+                // 删除块 on the new template picked in the tree: asked, then gone with its parameter rows.
+                host.OnUi(() => tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "2").Nodes[0]);
+                Click(frm, "tsbDelete", post: true);
+                Answer(HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm"), "the question"), "确定要删除吗?");
+                HostFixture.WaitFor(() => !Rows("blocktemplates").Any(r => (string)r["blockName"] == "TK-F1"), "the deleted template");
+                Assert.Empty(Rows("blocktemplateuses"));
+            }
+            finally
+            {
+                host.OnUi(() => { frm?.Close(); Close(dwg); return 0; });
+            }
+        }
+
+        /// <summary>
+        /// 插入图框 on a locked drawing of the tree: the title-block templates and their attribute rows with the server's default
+        /// values; an empty scale is refused; with scale and rotation given the template file is downloaded and imported, where
+        /// the host's registry key is looked for under a name cut at a hidden separator (CadUtility.12.cs:403): no key, the
+        /// insert stops with the exception's message (README).
+        /// </summary>
+        [Fact]
+        public void ATitleBlockIsFilledFromTheServerAndStopsAtTheHostsRegistryKey()
+        {
+            var ci = new CheckInTests(host);
+            ci.SetUp();
+            Form frm = null;
+            string tk = Drawing("A3", open: false);
+            try
+            {
+                Lock(ci);
+                ci.Upload("TK-A3.dwg", File.ReadAllBytes(tk));
+                ci.Run("插入图框", "InsertBlock", ci.node);
+                frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmInsertBlock" || f.GetType().Name == "MessageBoxForm"), "the insert-block window");
+                TreeView tv = Field<TreeView>(frm, "tvCadTemplate");
+                host.OnUi(() => tv.SelectedNode = tv.Nodes[0].Nodes[0].Nodes[0]);
+                DataGridView grid = Field<DataGridView>(frm, "dgvProperty");
+                Assert.Equal("图名=一层平面图", host.OnUi(() => string.Join(";", grid.Rows.Cast<DataGridViewRow>().Select(r => ((System.Data.DataRowView)r.DataBoundItem).Row)
+                    .Select(r => r["PropertyName"] + "=" + r[r["ColumnName_ValueField"].ToString()]))));
+                Click(frm, "btnPickPoint", post: true);
+                Assert.Equal("比例必须为数字！", host.CloseMessageBox());
+                host.OnUi(() => { Field<Control>(frm, "cboScaleDenominator").Text = "100"; return Field<Control>(frm, "cboRotation").Text = "0"; });
+                Click(frm, "btnPickPoint", post: true);
+                Assert.Equal("Object reference not set to an instance of an object", host.CloseMessageBox());
+            }
+            finally
+            {
+                host.OnUi(() => { frm?.Close(); PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { ci.projects.DesignPanel.GetFilePath(ci.node) }); return 0; });
+                Directory.Delete(Path.GetDirectoryName(tk), true);
+                ci.TearDown();
+            }
+        }
+
+        /// <summary>
+        /// 拆图 on a drawing of the tree: opened, with no frame, the code asks for one; with a frame of the block library inserted
+        /// in it, reading the frames stops where their columns are named by hidden strings (CadUtility.4.cs:162, logged), so the
+        /// code finds no frame and asks again (README).
+        /// </summary>
+        [Fact]
+        public void SplittingADrawingStopsAtTheFramesHiddenColumnNames()
+        {
+            var ci = new CheckInTests(host);
+            ci.SetUp();
+            string local = null;
+            try
+            {
+                Lock(ci);
+                local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                ci.Run("拆图", "SplitDrawing", ci.node);
+                Assert.Equal("请在DWG文件中插入布局（Tab页），然后在拆图功能中选取布局。", host.CloseMessageBox());
+                Assert.Equal(local, host.OnUi(() => Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Name));
+                host.OnUi(() =>
+                {
+                    Database db = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
+                    using (Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.LockDocument()) AddFrame(db, "TK-A3");
+                    return 0;
+                });
+                ci.Run("拆图", "SplitDrawing", ci.node);
+                Assert.Equal("请在DWG文件中插入布局（Tab页），然后在拆图功能中选取布局。", host.CloseMessageBox());
+            }
+            finally
+            {
+                if (local != null) host.OnUi(() => PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { local }));
+                ci.TearDown();
+            }
+        }
+
+        /// <summary>
+        /// 生成主图 on a catalog: its filter window selects the block list by a hidden string (FrmFilterMainDrawing.cs:30), so the
+        /// selection fails before any template is listed (README).
+        /// </summary>
+        [Fact]
+        public void CreatingAMainDrawingStopsAtTheFilterWindowsHiddenBlockFilter()
+        {
+            var ci = new CheckInTests(host);
+            ci.SetUp();
+            try
+            {
+                ci.Run("生成主图", "CreateMainDrawing", ci.node.Parent);
+                Assert.Equal("Filter expression '1801847' does not evaluate to a Boolean term.", host.CloseMessageBox());
+                Assert.Null(HostFixture.OpenForm(f => f.GetType().Name == "FrmCreateMainDrawing"));
+            }
+            finally
+            {
+                ci.TearDown();
+            }
+        }
+
+        /// <summary>
+        /// 图纸目录 on a catalog: the directory templates from the server; 重新加载 with no drawing chosen is refused; with the
+        /// catalog's drawing (a frame added to its local copy) chosen, the server's rows come back and reading its frames stops
+        /// at their hidden column names (CadUtility.4.cs:162, logged, README): no frame is found.
+        /// </summary>
+        [Fact]
+        public void TheDrawingDirectoryListsTemplatesAndStopsAtTheFramesHiddenColumnNames()
+        {
+            var ci = new CheckInTests(host);
+            ci.SetUp();
+            Form frm = null;
+            try
+            {
+                LockWithFrame(ci);
+                ci.Run("图纸目录", "CreateDwgDirectory", ci.node.Parent);
+                frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmCreateDwgDirectory"), "the directory window");
+                Assert.Equal("图纸目录A4", host.OnUi(() => Field<Control>(frm, "comboBoxType").Text));
+                Click(frm, "buttonFind", post: true);
+                Assert.Equal("请选择图纸", host.CloseMessageBox());
+                TreeView files = Field<TreeView>(frm, "treeViewFileNodes");
+                host.OnUi(() => files.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()).Concat(files.Nodes.Cast<TreeNode>()).First(n => n.Text == ci.name).Checked = true);
+                Click(frm, "buttonFind", post: true);
+                Assert.Equal("选中的图纸中没有图框信息", host.CloseMessageBox());
+            }
+            finally
+            {
+                host.OnUi(() => { frm?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        /// <summary>
+        /// 新建表格文件 on the root is refused with the code's message; on 建筑 its report sheet's data form opens in the browser
+        /// program, with the progress-report page as its destination.
+        /// </summary>
+        [Fact]
+        public void AReportSheetOpensItsDataFormInTheBrowser()
+        {
+            var ci = new CheckInTests(host);
+            ci.SetUp();
+            System.Diagnostics.Process browser = null;
+            try
+            {
+                ci.Run("新建表格文件", "CreateSheetFile", ci.node.Parent);
+                Assert.Equal("此节点不能新建表格文件\n请在“子项”或“工业设计”上新建", host.CloseMessageBox());
+                TreeNode building = host.OnUi(() => Palette.CatalogNode(ci.projects, 2));
+                ci.Run("新建表格文件", "CreateSheetFile", building);
+                string token = (string)PlugIn("WebService").GetField("s_Token", Any).GetValue(null);
+                HostFixture.WaitFor(() => (browser = System.Diagnostics.Process.GetProcesses().FirstOrDefault(p => CommandLine(p).Contains("token=" + token))) != null, "the browser program");
+                Assert.Contains("/bimsystem/dataform.aspx?dataid=9d3e5b2a-7c41-4f8e-a0b6-3e2f1c5d7a90&userid=10001&mode=add&", CommandLine(browser));
+                Assert.Contains("AutoCAD_ProgressReportManagement.aspx&catalogId=2&nextUrl=/bimsystem/report/progressreport.aspx", CommandLine(browser));
+            }
+            finally
+            {
+                browser?.Kill();
+                ci.TearDown();
+            }
+        }
+
+        private static string CommandLine(System.Diagnostics.Process p)
+        {
+            try { return File.ReadAllText("/proc/" + p.Id + "/cmdline").Replace('\0', ' '); }
+            catch (IOException) { return ""; }
+        }
+
+        /// <summary>
+        /// 批量更新图块 on a catalog: its window lists the catalog's drawings; with the drawing (a frame added to its local copy)
+        /// checked, 下一步 shows the info panel, whose grid stays empty: no frame's attributes are read (README).
+        /// </summary>
+        [Fact]
+        public void BatchUpdatingBlocksListsTheDrawingsAndShowsNoFrameAttributes()
+        {
+            var ci = new CheckInTests(host);
+            ci.SetUp();
+            Form frm = null;
+            try
+            {
+                LockWithFrame(ci);
+                host.OnUi(() => ci.tree.SelectedNode = ci.node.Parent);
+                ci.Run("批量更新图块", "BatchUpdateDwgBlock", ci.node.Parent);
+                frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmBatchUpdateDwg"), "the batch window");
+                TreeView files = Field<TreeView>(frm, "tvFiles");
+                host.OnUi(() => files.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()).First(n => n.Text == ci.name).Checked = true);
+                Click(frm, "btnNext", post: true);
+                HostFixture.WaitFor(() => host.OnUi(() => Field<Control>(frm, "pnlDwgInfo").Visible), "the info panel");
+                Assert.Equal(0, host.OnUi(() => Field<DataGridView>(frm, "dgvDwgInfo").Rows.Count));
+            }
+            finally
+            {
+                host.OnUi(() => { frm?.Close(); PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { ci.projects.DesignPanel.GetFilePath(ci.node) }); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        /// <summary>Locks the tree's drawing (downloaded) and adds a frame of the block library to its local copy.</summary>
+        private void LockWithFrame(CheckInTests ci)
+        {
+            Lock(ci);
+            string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+            host.OnUi(() =>
+            {
+                using (var db = new Database(false, true))
+                {
+                    db.ReadDwgFile(local, FileShare.ReadWrite, true, null);
+                    AddFrame(db, "TK-A3");
+                    db.SaveAs(local, DwgVersion.Current);
+                }
+                return 0;
+            });
+        }
+
+        private void Lock(CheckInTests ci)
+        {
+            Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
+            string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+            ci.Run("锁定", "LockFile", ci.node);
+            ci.Answer(box, "锁定");
+            HostFixture.WaitFor(() => box() != null || ci.Row(ci.fileID)["LockUser"].ToString() == "10001" && File.Exists(local), "the lock and the download");
+            Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+        }
+
+        /// <summary>A drawing opened in the host with a block TK-F1 (a 420×297 frame) inserted at 10,20.</summary>
+        private string Drawing(string tag, bool open = true)
+        {
+            string file = Path.Combine(ServerFixture.RepoRoot, "bin", "DrawingTools-" + Guid.NewGuid().ToString("N"), tag + ".dwg");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            host.OnUi(() =>
+            {
+                using (var db = new Database(true, true))
+                {
+                    AddFrame(db, "TK-" + tag);
+                    db.SaveAs(file, DwgVersion.Current);
+                }
+                if (open) PlugIn("CADExt.CadUtility").GetMethod("OpenDocument", new[] { typeof(string) }).Invoke(null, new object[] { file });
+                return 0;
+            });
+            return file;
+        }
+
+        /// <summary>Adds a block (a 420×297 frame) to the drawing and inserts it at 10,20.</summary>
+        private static void AddFrame(Database db, string name)
+        {
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
+                var tk = new BlockTableRecord { Name = name };
+                ObjectId id = blocks.Add(tk);
+                tr.AddNewlyCreatedDBObject(tk, true);
+                tk.AppendEntity(new Line(new Point3d(0, 0, 0), new Point3d(420, 297, 0)));
+                var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
+                model.AppendEntity(new BlockReference(new Point3d(10, 20, 0), id));
+                tr.Commit();
+            }
+        }
+
+        /// <summary>The hex handle of the drawing's first block reference.</summary>
+        private string Handle(string dwg)
+        {
+            return host.OnUi(() =>
+            {
+                Database db = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
+                using (Transaction tr = db.TransactionManager.StartTransaction())
+                {
+                    var model = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForRead);
+                    return model.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<BlockReference>().First().Handle.ToString();
+                }
+            });
+        }
+
+        /// <summary>A table of the server's data folder.</summary>
+        private JObject[] Rows(string table)
+        {
+            return JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, table + ".json")))["rows"].Children<JObject>().ToArray();
+        }
+
+        /// <summary>Answers Yes to the question box, which must say the words.</summary>
+        private void Answer(Form q, string words)
+        {
+            host.OnUi(() =>
+            {
+                Assert.Contains(words, (string)q.GetType().GetField("msgbox_text", Any).GetValue(q));
+                q.Controls.OfType<Button>().First(b => b.DialogResult == DialogResult.Yes || b.Text.Contains("Yes")).PerformClick();
+                return 0;
+            });
+        }
+
+        private void Close(string dwg)
+        {
+            PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { dwg });
+            Directory.Delete(Path.GetDirectoryName(dwg), true);
+        }
+
+        /// <summary>Answers the host's command-line prompt as a typed line and Enter do.</summary>
+        private void Answer(string text)
+        {
+            Form main = host.MainForm;
+            HostFixture.WaitFor(() => (bool)main.GetType().GetField("m_promptActive", Any).GetValue(main), "the host's prompt");
+            host.OnUi(() => { main.GetType().GetField("m_answer", Any).SetValue(main, text); main.GetType().GetField("m_answered", Any).SetValue(main, true); return 0; });
+        }
+
+        private void Run(string text, string tag)
+        {
+            host.Post(() => PlugIn("ProjectMenu").GetMethods(Any).First(m => m.Name == "ExecuteCmd" && m.GetParameters().Length == 5)
+                .Invoke(null, new object[] { new ToolStripMenuItem(text), tag, tag, null, null }));
+        }
+
+        private void Click(Form frm, string name, bool post = false)
+        {
+            object c = frm.GetType().GetField(name, Any).GetValue(frm);
+            Action a = () => { if (c is ToolStripItem) ((ToolStripItem)c).PerformClick(); else ((Button)c).PerformClick(); };
+            if (post) host.Post(a); else host.OnUi(() => { a(); return 0; });
+        }
+
+        private static T Field<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, Any).GetValue(o);
+        }
+
+        private static Type PlugIn(string name)
+        {
+            return typeof(BIMDesignPanel).Assembly.GetType("SYNEVAN.FenraDex." + name, true);
+        }
+    }
+}

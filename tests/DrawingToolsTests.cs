@@ -78,26 +78,30 @@ namespace FenraDex.Tests
             }
             finally
             {
+                CancelPrompt();
                 host.OnUi(() => { frm?.Close(); Close(dwg); return 0; });
             }
         }
 
         /// <summary>
         /// 插入图框 on a locked drawing of the tree: the title-block templates and their attribute rows with the server's default
-        /// values; an empty scale is refused; with scale and rotation given the template file is downloaded and imported, where
-        /// the host's registry key is looked for under a name cut at a hidden separator (CadUtility.12.cs:403): no key, the
-        /// insert stops with the exception's message (README).
+        /// values; an empty scale is refused; with scale and rotation given the template file is downloaded and imported. The
+        /// session's first product check reads the host's registry key under a name cut at a hidden separator
+        /// (CadUtility.12.cs:403): no key, the insert stops with the exception's message (README); the check keeps its state,
+        /// so the next pick goes on: the frame is placed at the point typed at the host's prompt.
         /// </summary>
         [Fact]
-        public void ATitleBlockIsFilledFromTheServerAndStopsAtTheHostsRegistryKey()
+        public void ATitleBlockIsFilledFromTheServerAndInsertedAtThePickedPoint()
         {
             var ci = new CheckInTests(host);
             ci.SetUp();
             Form frm = null;
             string tk = Drawing("A3", open: false);
+            string local = null;
             try
             {
                 Lock(ci);
+                local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
                 ci.Upload("TK-A3.dwg", File.ReadAllBytes(tk));
                 ci.Run("插入图框", "InsertBlock", ci.node);
                 frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmInsertBlock" || f.GetType().Name == "MessageBoxForm"), "the insert-block window");
@@ -109,12 +113,32 @@ namespace FenraDex.Tests
                 Click(frm, "btnPickPoint", post: true);
                 Assert.Equal("比例必须为数字！", host.CloseMessageBox());
                 host.OnUi(() => { Field<Control>(frm, "cboScaleDenominator").Text = "100"; return Field<Control>(frm, "cboRotation").Text = "0"; });
+                // The product check as the plug-in starts it (CadUtility's static set-up), not yet read in this session.
+                PlugIn("CADExt.CadUtility").GetField("s_stateCount", Any).SetValue(null, -1);
                 Click(frm, "btnPickPoint", post: true);
                 Assert.Equal("Object reference not set to an instance of an object", host.CloseMessageBox());
+                Click(frm, "btnPickPoint", post: true);
+                Answer("100,50");
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f == frm) == null || HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm") != null, "the inserted frame");
+                Assert.True(HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm") == null, HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm") == null ? null : host.CloseMessageBox());
+                // The frame stands at the typed point in the drawing, its block holding the title's value.
+                Assert.Equal("TK-A3@100,50:一层平面图", host.OnUi(() =>
+                {
+                    Database db = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        var model = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForRead);
+                        BlockReference br = model.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<BlockReference>().Single();
+                        var tk = (BlockTableRecord)tr.GetObject(br.BlockTableRecord, OpenMode.ForRead);
+                        return br.Name + "@" + br.Position.X + "," + br.Position.Y + ":" + string.Join(",", tk.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<MText>().Select(t => t.Contents));
+                    }
+                }));
             }
             finally
             {
-                host.OnUi(() => { frm?.Close(); PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { ci.projects.DesignPanel.GetFilePath(ci.node) }); return 0; });
+                CancelPrompt();
+                host.OnUi(() => { HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm")?.Close(); frm?.Close(); return 0; });
+                if (local != null) host.OnUi(() => PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { local }));
                 Directory.Delete(Path.GetDirectoryName(tk), true);
                 ci.TearDown();
             }
@@ -373,6 +397,13 @@ namespace FenraDex.Tests
             Form main = host.MainForm;
             HostFixture.WaitFor(() => (bool)main.GetType().GetField("m_promptActive", Any).GetValue(main), "the host's prompt");
             host.OnUi(() => { main.GetType().GetField("m_answer", Any).SetValue(main, text); main.GetType().GetField("m_answered", Any).SetValue(main, true); return 0; });
+        }
+
+        /// <summary>Cancels a prompt left waiting on the host's command line, as Esc does.</summary>
+        private void CancelPrompt()
+        {
+            Form main = host.MainForm;
+            host.OnUi(() => { if ((bool)main.GetType().GetField("m_promptActive", Any).GetValue(main)) main.GetType().GetField("m_answered", Any).SetValue(main, true); return 0; });
         }
 
         private void Run(string text, string tag)

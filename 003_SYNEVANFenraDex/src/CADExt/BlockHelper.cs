@@ -294,9 +294,9 @@ namespace SYNEVAN.FenraDex.CADExt
             object dwg_locker = DwgLocker.GetGlobalLocker(db);
             lock (dwg_locker)
             {
-                // TILEMODE is turned into text and compared against the layout names. A match is
-                // found only if a layout key equals that text, and otherwise null is returned.
-                string spacename = Application.GetSystemVariable("TileMode").ToString();
+                // The current tab's name (CTAB) is compared against the layout names; with no
+                // match, null is returned.
+                string spacename = Application.GetSystemVariable("CTAB").ToString();
                 DBDictionary layoutDict = (DBDictionary)tr.GetObject(db.LayoutDictionaryId, op);
                 BlockTableRecord btr = null;
                 foreach (DBDictionaryEntry dictEntry in layoutDict)

@@ -117,6 +117,7 @@ namespace FenraDex.Tests
                 PlugIn("CADExt.CadUtility").GetField("s_stateCount", Any).SetValue(null, -1);
                 Click(frm, "btnPickPoint", post: true);
                 Assert.Equal("Object reference not set to an instance of an object", host.CloseMessageBox());
+                HostFixture.WaitFor(() => host.OnUi(() => frm.Visible && Field<Button>(frm, "btnPickPoint").CanSelect), "the insert-block window shown again");
                 Click(frm, "btnPickPoint", post: true);
                 Answer("100,50");
                 HostFixture.WaitFor(() => HostFixture.OpenForm(f => f == frm) == null || HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm") != null, "the inserted frame");
@@ -395,7 +396,9 @@ namespace FenraDex.Tests
         private void Answer(string text)
         {
             Form main = host.MainForm;
-            HostFixture.WaitFor(() => (bool)main.GetType().GetField("m_promptActive", Any).GetValue(main), "the host's prompt");
+            Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
+            HostFixture.WaitFor(() => box() != null || (bool)main.GetType().GetField("m_promptActive", Any).GetValue(main), "the host's prompt");
+            Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
             host.OnUi(() => { main.GetType().GetField("m_answer", Any).SetValue(main, text); main.GetType().GetField("m_answered", Any).SetValue(main, true); return 0; });
         }
 

@@ -78,8 +78,8 @@ namespace FenraDex.Tests
             }
             finally
             {
-                CancelPrompt();
-                host.OnUi(() => { frm?.Close(); Close(dwg); return 0; });
+                Tidy(frm);
+                host.OnUi(() => { Close(dwg); return 0; });
             }
         }
 
@@ -137,8 +137,7 @@ namespace FenraDex.Tests
             }
             finally
             {
-                CancelPrompt();
-                host.OnUi(() => { HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm")?.Close(); frm?.Close(); return 0; });
+                Tidy(frm);
                 if (local != null) host.OnUi(() => PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { local }));
                 Directory.Delete(Path.GetDirectoryName(tk), true);
                 ci.TearDown();
@@ -174,6 +173,7 @@ namespace FenraDex.Tests
             }
             finally
             {
+                Tidy(null);
                 if (local != null) host.OnUi(() => PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { local }));
                 ci.TearDown();
             }
@@ -196,6 +196,7 @@ namespace FenraDex.Tests
             }
             finally
             {
+                Tidy(null);
                 ci.TearDown();
             }
         }
@@ -226,7 +227,7 @@ namespace FenraDex.Tests
             }
             finally
             {
-                host.OnUi(() => { frm?.Close(); return 0; });
+                Tidy(frm);
                 ci.TearDown();
             }
         }
@@ -255,6 +256,7 @@ namespace FenraDex.Tests
             finally
             {
                 browser?.Kill();
+                Tidy(null);
                 ci.TearDown();
             }
         }
@@ -289,7 +291,8 @@ namespace FenraDex.Tests
             }
             finally
             {
-                host.OnUi(() => { frm?.Close(); PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { ci.projects.DesignPanel.GetFilePath(ci.node) }); return 0; });
+                Tidy(frm);
+                host.OnUi(() => { PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { ci.projects.DesignPanel.GetFilePath(ci.node) }); return 0; });
                 ci.TearDown();
             }
         }
@@ -402,11 +405,18 @@ namespace FenraDex.Tests
             host.OnUi(() => { main.GetType().GetField("m_answer", Any).SetValue(main, text); main.GetType().GetField("m_answered", Any).SetValue(main, true); return 0; });
         }
 
-        /// <summary>Cancels a prompt left waiting on the host's command line, as Esc does.</summary>
-        private void CancelPrompt()
+        /// <summary>What a failed step leaves: a prompt waiting on the host's command line (cancelled as Esc does), message boxes, the window.</summary>
+        private void Tidy(Form frm)
         {
             Form main = host.MainForm;
             host.OnUi(() => { if ((bool)main.GetType().GetField("m_promptActive", Any).GetValue(main)) main.GetType().GetField("m_answered", Any).SetValue(main, true); return 0; });
+            Form box;
+            for (int i = 0; i < 5 && (box = HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm")) != null; i++)
+            {
+                host.OnUi(() => { box.Close(); return 0; });
+                System.Threading.Thread.Sleep(100);
+            }
+            host.OnUi(() => { frm?.Close(); return 0; });
         }
 
         private void Run(string text, string tag)

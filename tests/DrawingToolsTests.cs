@@ -137,6 +137,9 @@ namespace FenraDex.Tests
             }
             finally
             {
+                // The insert's values, kept as the next window's defaults, go with the rest.
+                PropertyInfo last = frm?.GetType().GetProperty("LatestInsertBlockInfoFile", Any);
+                if (last != null) File.Delete((string)last.GetValue(frm));
                 Tidy(frm);
                 if (local != null) host.OnUi(() => PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { local }));
                 Directory.Delete(Path.GetDirectoryName(tk), true);

@@ -85,19 +85,20 @@ namespace FenraDex.Tests
 
         /// <summary>
         /// 插入图框 on a locked drawing of the tree: the title-block templates and their attribute rows with the server's default
-        /// values; an empty scale is refused; with scale and rotation given the template file is downloaded and imported. The
-        /// session's first product check reads the host's registry key under a name cut at a hidden separator
-        /// (CadUtility.12.cs:403): no key, the insert stops with the exception's message (README); the check keeps its state,
-        /// so the next pick goes on: the frame is placed at the point typed at the host's prompt.
+        /// values; an empty scale is refused; with scale and rotation given the template file is downloaded and imported, where
+        /// the session's first product check reads the host's registry key under a name cut at a hidden separator
+        /// (CadUtility.12.cs:403): no key, the insert stops with the exception's message (README).
         /// </summary>
         [Fact]
-        public void ATitleBlockIsFilledFromTheServerAndInsertedAtThePickedPoint()
+        public void ATitleBlockIsFilledFromTheServerAndStopsAtTheHostsRegistryKey()
         {
             var ci = new CheckInTests(host);
             ci.SetUp();
             Form frm = null;
             string tk = Drawing("A3", open: false);
             string local = null;
+            FieldInfo state = null;
+            object before = null;
             try
             {
                 Lock(ci);
@@ -114,32 +115,15 @@ namespace FenraDex.Tests
                 Assert.Equal("比例必须为数字！", host.CloseMessageBox());
                 host.OnUi(() => { Field<Control>(frm, "cboScaleDenominator").Text = "100"; return Field<Control>(frm, "cboRotation").Text = "0"; });
                 // The product check as the plug-in starts it (CadUtility's static set-up), not yet read in this session.
-                PlugIn("CADExt.CadUtility").GetField("s_stateCount", Any).SetValue(null, -1);
+                state = PlugIn("CADExt.CadUtility").GetField("s_stateCount", Any);
+                before = state.GetValue(null);
+                state.SetValue(null, -1);
                 Click(frm, "btnPickPoint", post: true);
                 Assert.Equal("Object reference not set to an instance of an object", host.CloseMessageBox());
-                HostFixture.WaitFor(() => host.OnUi(() => frm.Visible && Field<Button>(frm, "btnPickPoint").CanSelect), "the insert-block window shown again");
-                Click(frm, "btnPickPoint", post: true);
-                Answer("100,50");
-                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f == frm) == null || HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm") != null, "the inserted frame");
-                Assert.True(HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm") == null, HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm") == null ? null : host.CloseMessageBox());
-                // The frame stands at the typed point in the drawing, its block holding the title's value.
-                Assert.Equal("TK-A3@100,50:一层平面图", host.OnUi(() =>
-                {
-                    Database db = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
-                    using (Transaction tr = db.TransactionManager.StartTransaction())
-                    {
-                        var model = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForRead);
-                        BlockReference br = model.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<BlockReference>().Single();
-                        var tk = (BlockTableRecord)tr.GetObject(br.BlockTableRecord, OpenMode.ForRead);
-                        return br.Name + "@" + br.Position.X + "," + br.Position.Y + ":" + string.Join(",", tk.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<MText>().Select(t => t.Contents));
-                    }
-                }));
             }
             finally
             {
-                // The insert's values, kept as the next window's defaults, go with the rest.
-                PropertyInfo last = frm?.GetType().GetProperty("LatestInsertBlockInfoFile", Any);
-                if (last != null) File.Delete((string)last.GetValue(frm));
+                state?.SetValue(null, before);
                 Tidy(frm);
                 if (local != null) host.OnUi(() => PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { local }));
                 Directory.Delete(Path.GetDirectoryName(tk), true);

@@ -127,7 +127,7 @@ namespace FenraDex.Tests
                 Tidy(frm);
                 if (local != null) host.OnUi(() => PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { local }));
                 Directory.Delete(Path.GetDirectoryName(tk), true);
-                ci.TearDown();
+                TearDown(ci);
             }
         }
 
@@ -162,7 +162,7 @@ namespace FenraDex.Tests
             {
                 Tidy(null);
                 if (local != null) host.OnUi(() => PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { local }));
-                ci.TearDown();
+                TearDown(ci);
             }
         }
 
@@ -184,7 +184,7 @@ namespace FenraDex.Tests
             finally
             {
                 Tidy(null);
-                ci.TearDown();
+                TearDown(ci);
             }
         }
 
@@ -215,7 +215,7 @@ namespace FenraDex.Tests
             finally
             {
                 Tidy(frm);
-                ci.TearDown();
+                TearDown(ci);
             }
         }
 
@@ -244,7 +244,7 @@ namespace FenraDex.Tests
             {
                 browser?.Kill();
                 Tidy(null);
-                ci.TearDown();
+                TearDown(ci);
             }
         }
 
@@ -280,8 +280,15 @@ namespace FenraDex.Tests
             {
                 Tidy(frm);
                 host.OnUi(() => { PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { ci.projects.DesignPanel.GetFilePath(ci.node) }); return 0; });
-                ci.TearDown();
+                TearDown(ci);
             }
+        }
+
+        /// <summary>CheckInTests' tear-down; the set-up's drawing then deleted on the server (Status 0), so that the tree grows no further.</summary>
+        private static void TearDown(CheckInTests ci)
+        {
+            ci.TearDown();
+            ci.Call("UpdateFileInfo", new JObject { ["@fileid"] = ci.fileID, ["@Status"] = 0 });
         }
 
         /// <summary>Locks the tree's drawing (downloaded) and adds a frame of the block library to its local copy.</summary>

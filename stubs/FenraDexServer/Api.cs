@@ -42,6 +42,7 @@ namespace FenraDexServer
             DrawingTools2Api.Register();
             DataEntityApi.Register();
             XrefApi.Register();
+            DrawingToolsApi.Register();
         }
 
         public static Reply Dispatch(Req r)

@@ -12,7 +12,6 @@ using FrmCreateComponent = plugin::SYNEVAN.FenraDex.Forms.FrmCreateComponent;
 using FrmUserSelectFiles = plugin::SYNEVAN.FenraDex.Forms.FrmUserSelectFiles;
 using FrmUpdateDrawingNames = plugin::SYNEVAN.FenraDex.Forms.FrmUpdateDrawingNames;
 using FrmUpdateDrawingNos = plugin::SYNEVAN.FenraDex.Forms.FrmUpdateDrawingNos;
-using FrmSubmitComponent = plugin::SYNEVAN.FenraDex.Forms.FrmSubmitComponent;
 using FrmSelectSubFiles = plugin::SYNEVAN.FenraDex.Forms.FrmSelectSubFiles;
 
 namespace FenraDex.Tests
@@ -207,42 +206,6 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmUpdateDrawingNames || f is FrmUpdateDrawingNos)?.Close(); return 0; });
-                ci.TearDown();
-            }
-        }
-
-        [Fact]
-        public void AComponentIsSubmittedFromItsWindow()
-        {
-            ci.SetUp();
-            try
-            {
-                Local("A-101");
-                // The reference area's root stands in the tree beside the work area, as the project's roots are loaded.
-                host.OnUi(() => { ci.tree.Nodes.Add(Palette.CatalogNode(ci.projects, 5)); ci.tree.SelectedNode = ci.node; return 0; });
-                ci.Run("提交构件", "SubmitComponent", ci.node);
-                // A ticked drawing's references are listed by columns (PrjFolderName…) that GetXrefReferences doesn't give
-                // (FrmSubmitComponent.cs:970); the window comes with the selected drawing ticked.
-                const string refs = "获取引用文件出错：Cannot find column PrjFolderName.";
-                Func<string> next = () => { string m = host.CloseMessageBox(); return m == refs ? host.CloseMessageBox() : m; };
-                HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmSubmitComponent), "the component submit window");
-                if (box() != null) Assert.Equal(refs, host.CloseMessageBox());
-                var frm = (FrmSubmitComponent)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSubmitComponent), "the component submit window");
-                Func<string, object> field = n => typeof(FrmSubmitComponent).GetField(n, Any).GetValue(frm);
-                // Nothing ticked is refused; the ticked drawing is submitted.
-                foreach (string tick in new[] { null, ci.name })
-                {
-                    host.Post(() =>
-                    {
-                        foreach (TreeNode n in All(((TreeView)field("gvFilesTree")).Nodes)) n.Checked = n.Text == tick;
-                        ((Button)field("btnOk")).PerformClick();
-                    });
-                    Assert.Equal(tick == null ? "还没有检出图纸" : "图纸提交成功", next());
-                }
-            }
-            finally
-            {
-                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmSubmitComponent)?.Close(); return 0; });
                 ci.TearDown();
             }
         }

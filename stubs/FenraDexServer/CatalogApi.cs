@@ -25,7 +25,7 @@ namespace FenraDexServer
             Api.On("GetProjectDwgCatalog", r => Api.Rows(Roots(r.Get("PrjGuid")).Select(View), CatCols));
             Api.On("GetMultiTabRootCatalogNodes", r => Api.Rows(Roots(r["prjguid"])
                 .Where(c => r.Int("catalogtype") < 0 || Store.Int(c["CatalogType"]) == r.Int("catalogtype")).Select(View), MultiTabCols));
-            Api.On("GetDwgChildrenCatalog", r => Children(r["CatalogID"]));
+            Api.On("GetDwgChildrenCatalog", r => Children(r["CatalogID"], r.Int("PageID")));
             Api.On("GetMultiTabChildrenCatalogNodes", r => Children(r["catalogid"]));
             Api.On("CDBIMGetCatalogList3", r => Children(r["Pcatalog_ID"]));
             Api.On("CDBIMGetCatalogList", r => Children(r["Pcatalog_ID"]));
@@ -87,10 +87,18 @@ namespace FenraDexServer
             return Live().Where(c => Store.Int(c["P_ID"]) == 0 && Store.Same(c["proj_id"], prjGuid)).OrderBy(c => Store.Int(c["SeqNo"])).ThenBy(c => Store.Int(c["ID"]));
         }
 
-        static Reply Children(string pid)
+        /// <summary>
+        /// The catalog's sub-catalogs; with its entity rows (table catalogentities: a data model's page node, filed under the catalog or
+        /// under one of its pages, PageID) as a second table. A page (PageID &gt;= 0) holds only its entity rows.
+        /// </summary>
+        static Reply Children(string pid, int page = -1)
         {
             if (Find(pid) == null) return Api.Fail("目录不存在: " + pid);
-            return Api.Rows(Live().Where(c => Store.Same(c["P_ID"], pid)).OrderBy(c => Store.Int(c["SeqNo"])).ThenBy(c => Store.Int(c["ID"])).Select(View), CatCols);
+            IEnumerable<JObject> cats = Live().Where(c => page < 0 && Store.Same(c["P_ID"], pid)).OrderBy(c => Store.Int(c["SeqNo"])).ThenBy(c => Store.Int(c["ID"])).Select(View);
+            Tbl ents = Store.T("catalogentities");
+            List<JObject> es = ents.Where(e => Store.Same(e["CatalogID"], pid) && Store.Int(e["PageID"], -1) == page).ToList();
+            if (es.Count == 0) return Api.Rows(cats, CatCols);
+            return Reply.Json(new JObject { ["ok"] = true, ["results"] = new JObject { ["Table"] = Api.Pick(cats, CatCols), ["Table1"] = Api.Pick(es, Api.Cols(ents)) } });
         }
 
         static Reply One(string id)

@@ -1,7 +1,7 @@
 // Small working replacement of the product's document server: one record of a data model on DataModelHandler.ashx
 // (OpenDataEntity1 by its key, OpenDataEntity2 by its row_guid), a detail model's rows under a master row (OpenDataView1, by the
-// master model's Details: DetailColumns holds the master's key), the model's table name (GetTableName),
-// over the models of table datamodels (DataModelApi); and the archive borrow requests of FrmArchBorrow2 (table archborrowflows).
+// master model's Details: DetailColumns holds the master's key), the model's table name (GetTableName), the detail's link to its master
+// (GetForeignKey) and its title column (GetTitleField), over the models of table datamodels (DataModelApi); and the archive borrow requests of FrmArchBorrow2 (table archborrowflows).
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -31,6 +31,20 @@ namespace FenraDexServer
                 return Api.Ok(id);
             });
             Api.On("GetTableName", r => Name(r, "TableName"));
+            // A detail model's link to its master (the design tree's page nodes): the master's column and the detail's, from the master's Details.
+            Api.On("GetForeignKey", r =>
+            {
+                JObject pm = DataModelApi.Model(r["pdataId"]);
+                JToken detail = pm == null ? null : (pm["Model"]["Details"] ?? new JArray()).FirstOrDefault(d => Store.Same(d["DataID"], r["dataId"]));
+                if (detail == null) return Api.Fail("不是明细模型: " + r["pdataId"] + " " + r["dataId"]);
+                return Reply.Json(new JObject { ["ok"] = true, ["masterField"] = detail["MasterColumns"], ["detailField"] = detail["DetailColumns"] });
+            });
+            // The model's title column (its row's TitleField), or none.
+            Api.On("GetTitleField", r =>
+            {
+                JObject m = DataModelApi.Model(r["dataId"]);
+                return m == null ? Api.Fail("数据模型不存在: " + r["dataId"]) : Api.Ok(m["TitleField"]);
+            });
         }
 
         static Reply Entity(Req r, System.Func<JObject, string> column, string value)

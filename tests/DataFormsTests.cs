@@ -1,18 +1,26 @@
 extern alias plugin;
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.Windows;
+using DevExpress.XtraEditors;
+using DevExpress.XtraTreeList;
 using Xunit;
+using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+using EZGridViewPanel = plugin::SYNEVAN.FenraDex.Forms.EZGridViewPanel;
+using FrmDicGridView = plugin::SYNEVAN.FenraDex.Forms.FrmDicGridView;
+using FrmDicTreeView = plugin::SYNEVAN.FenraDex.Forms.FrmDicTreeView;
+using FrmTeamUsers = plugin::SYNEVAN.FenraDex.Forms.FrmTeamUsers;
 
 namespace FenraDex.Tests
 {
     /// <summary>
     /// Data-model jobs of the design tree and the module grids: a catalog's page node with its detail rows, the grid's dictionary
-    /// pickers.
+    /// pickers of the team window's grid.
     /// </summary>
     [Collection("host")]
     public class DataFormsTests
@@ -61,6 +69,109 @@ namespace FenraDex.Tests
             {
                 host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
             }
+        }
+
+        [Fact]
+        public void TheTeamGridsDictionaryButtonsPickARoleAndADepartmentIntoTheRow()
+        {
+            host.SignIn();
+            PlugIn("WebService").GetProperty("s_Proj_id", Any).SetValue(null, Palette.Project);
+            Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
+            // The team window of 建筑 (task 101) as SetTeamUsers.Run opens it; its 角色 and 部门 columns are dictionary columns (DicPopup).
+            host.Post(() =>
+            {
+                var info = (DataSet)PlugIn("DataUtility").GetMethod("GetCatalogInfo", Any, null, new[] { typeof(int) }, null).Invoke(null, new object[] { 2 });
+                var node = new TreeNode("建筑");
+                new BIMDesignPanel.DesignNodeTag(node) { CatalogDataRow = info.Tables[0].Rows[0] };
+                var f = new FrmTeamUsers(node) { Text = "设置项目成员" };
+                f.LoadData();
+                f.Show();
+            });
+            var frm = (FrmTeamUsers)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmTeamUsers), "the team window");
+            Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+            var grid = (EZGridViewPanel)Field(frm, "gridView");
+            try
+            {
+                var view = (DataGridView)All(grid.DevGridControl).First(c => c is DataGridView);
+                HostFixture.WaitFor(() => host.OnUi(() => view.RowCount == 2), "the members");
+
+                // The first member's 角色: its button opens the list of the model 角色 (FrmDicGridView); 校对人 ticked, OK.
+                Button(view, "角色");
+                var list = (FrmDicGridView)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmDicGridView), "the role list");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                var rows = (DataGridView)All(list.EZGridView.DevGridControl).First(c => c is DataGridView);
+                HostFixture.WaitFor(() => host.OnUi(() => rows.RowCount == 3), "the roles");
+                Click(rows, Array.IndexOf(Column(rows, "角色"), "校对人"), host.OnUi(() => rows.Columns.Cast<DataGridViewColumn>().First(c => c.Name == "checkcolumn").Index));
+                host.OnUi(() => { ((Button)Field(list, "OkBtn")).PerformClick(); return 0; });
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmDicGridView) == null && Column(view, "角色")[0] == "校对人", "校对人 in the row");
+
+                // Its 部门: the department tree (FrmDicTreeView); OK with none checked is refused, 结构所 checked is taken.
+                Button(view, "部门");
+                var dic = (FrmDicTreeView)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmDicTreeView), "the department tree");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                var tree = (TreeView)((TreeList)Field(dic, "treeListView")).Controls[0];
+                Assert.Equal(new[] { "建筑所", "结构所" }, host.OnUi(() => tree.Nodes.Cast<TreeNode>().Select(n => n.Text.Trim()).ToArray()));
+                host.Post(() => ((Button)Field(dic, "buttonOK")).PerformClick());
+                Assert.Equal("请至少选择一个行", host.CloseMessageBox());
+                host.OnUi(() =>
+                {
+                    var at = new MouseEventArgs(MouseButtons.Left, 1, tree.Nodes[1].Bounds.X + 5, tree.Nodes[1].Bounds.Y + 5, 0);
+                    typeof(Control).GetMethod("OnMouseDown", Any).Invoke(tree, new object[] { at });
+                    typeof(Control).GetMethod("OnMouseClick", Any).Invoke(tree, new object[] { at });
+                    ((Button)Field(dic, "buttonOK")).PerformClick();
+                    return 0;
+                });
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmDicTreeView) == null && Column(view, "部门")[0] == "结构所", "结构所 in the row");
+
+                // The row holds both values (its 保存 is the team job's, TeamUsersTests).
+                Assert.Equal(new[] { "校对人", "结构所" }, host.OnUi(() => new[] { grid.DevGridView.GetDataRow(0)["User_Role"].ToString(), grid.DevGridView.GetDataRow(0)["User_dept"].ToString() }));
+            }
+            finally
+            {
+                host.OnUi(() =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f is FrmDicGridView || f is FrmDicTreeView).ToArray()) f.Close();
+                    // The cell's editor closed first (it would take the focus back while the window goes).
+                    grid.DevGridView.GetType().GetMethod("CloseEditor", Any).Invoke(grid.DevGridView, new object[] { false });
+                    frm.Close();
+                    return 0;
+                });
+            }
+        }
+
+        /// <summary>A click on the first row's cell under the header opens its editor; its button is clicked (the picker may open modal).</summary>
+        private void Button(DataGridView view, string header)
+        {
+            int col = host.OnUi(() => view.Columns.Cast<DataGridViewColumn>().First(c => c.Visible && c.HeaderText == header).Index);
+            Click(view, 0, col);
+            var edit = HostFixture.WaitFor(() => host.OnUi(() => view.Controls.OfType<ButtonEdit>().FirstOrDefault(e => e.Visible && e.Bounds.IntersectsWith(view.GetCellDisplayRectangle(col, 0, false)))), "the cell's editor");
+            Control button = host.OnUi(() => All(edit).First(c => c.GetType().Name == "EditorButtonControl"));
+            host.Post(() => typeof(Control).GetMethod("OnClick", Any).Invoke(button, new object[] { EventArgs.Empty }));
+        }
+
+        private void Click(DataGridView view, int row, int col)
+        {
+            host.OnUi(() =>
+            {
+                view.CurrentCell = view.Rows[row].Cells[col];
+                typeof(DataGridView).GetMethod("OnCellMouseClick", Any).Invoke(view, new object[]
+                    { new DataGridViewCellMouseEventArgs(col, row, 5, 5, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+                return 0;
+            });
+        }
+
+        private string[] Column(DataGridView grid, string header)
+        {
+            return host.OnUi(() =>
+            {
+                int i = grid.Columns.Cast<DataGridViewColumn>().First(c => c.Visible && c.HeaderText == header).Index;
+                return grid.Rows.Cast<DataGridViewRow>().Select(r => Convert.ToString(r.Cells[i].FormattedValue)).ToArray();
+            });
+        }
+
+        private static object Field(object o, string name)
+        {
+            return o.GetType().GetField(name, Any).GetValue(o);
         }
 
         private static IEnumerable<Control> All(Control parent)

@@ -1183,7 +1183,7 @@ namespace SYNEVAN.FenraDex
             DataRow[] r = null;
             DataSet ds = DataService.OpenDataView(DataService.c_dept_dataid);
             using (SYNEVAN.FenraDex.Forms.FrmDicTreeView frm = new Forms.FrmDicTreeView(
-                ds.Tables[0], "name", "parent_id", "row_guid", "row_guid",
+                ds.Tables[0], "name", "parent_id", "row_guid", c_dept_dataid,
                 multiSelect, checkedIds))
             {
                 frm.Text = formTitle;

@@ -1,13 +1,17 @@
 extern alias plugin;
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Data;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.AutoCAD.Windows;
 using DevExpress.XtraEditors;
 using DevExpress.XtraTreeList;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
@@ -26,6 +30,7 @@ namespace FenraDex.Tests
     public class DataFormsTests
     {
         private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+        private const string AtlasFilesDataID = "9c4d2e71-5a3b-4c8d-b1e6-2f7a8d9c0e31";
         private readonly HostFixture host;
 
         public DataFormsTests(HostFixture host)
@@ -40,6 +45,8 @@ namespace FenraDex.Tests
             // The settings that sign-in reads: the master model (MasterDataID).
             host.OnUi(() => PlugIn("BIMConfig").GetMethod("InitConfigCache", Any).Invoke(null, null));
             PaletteSet palette = null;
+            Process browser = null;
+            string added = null;
             try
             {
                 // 设计工作区 expanded, then 结构: its entity row (the seed's 门窗图集, a row of the master model 标准图集) is a page node.
@@ -64,9 +71,30 @@ namespace FenraDex.Tests
                 HostFixture.WaitFor(() => box() != null || host.OnUi(() => page.Nodes.Count > 0 && page.Nodes[0].Text != ""), "the page's rows");
                 Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
                 Assert.Equal(new[] { "12J609-防火门窗.pdf", "16J607-建筑节能门窗.pdf" }, host.OnUi(() => page.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
+
+                // Its menu's 新增 opens the detail model's add form in the browser program, linked to the master row (GetForeignKey);
+                // the form stores a row (CreateDataViewRow) and closes: the page node is loaded again with it.
+                host.Post(() =>
+                {
+                    page.TreeView.SelectedNode = page;
+                    page.ContextMenuStrip.Items.Cast<ToolStripItem>().First(i => i.Text == "新增").PerformClick();
+                });
+                HostFixture.WaitFor(() => box() != null || Browsers("mode=add&fkfld=atlas_pk&fkval=3&").Any(), "the add form");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                browser = Browsers("mode=add&fkfld=atlas_pk&fkval=3&").First();
+                Assert.Contains("dataform.aspx?dataid=" + AtlasFilesDataID + "&", ModuleTests.CommandLine(browser));
+                JObject made = JObject.Parse(host.Server.Post("bimsystem/DataModelHandler.ashx", new NameValueCollection { { "m", "CreateDataViewRow" },
+                    { "dataId", AtlasFilesDataID }, { "fkfld", "atlas_pk" }, { "fkval", "3" }, { "autoSave", "1" }, { "BIMToken", host.Server.Login() },
+                    { "params", new JArray(new JObject { ["Name"] = "file_name", ["OldValue"] = "13J602-门窗节点.pdf", ["AutoSet"] = "1" }).ToString() } }));
+                added = (string)made["results"]["Table"][0]["id"];
+                browser.Kill();
+                HostFixture.WaitFor(() => host.OnUi(() => page.Nodes.Cast<TreeNode>().Any(n => n.Text == "13J602-门窗节点.pdf")), "the new row under the page");
             }
             finally
             {
+                try { browser?.Kill(); } catch (InvalidOperationException) { } // already ended
+                if (added != null) host.Server.Post("bimsystem/DataModelHandler.ashx", new NameValueCollection { { "m", "DeleteDataView" },
+                    { "dataId", AtlasFilesDataID }, { "keyValue", added }, { "BIMToken", host.Server.Login() } });
                 host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
             }
         }
@@ -172,6 +200,13 @@ namespace FenraDex.Tests
         private static object Field(object o, string name)
         {
             return o.GetType().GetField(name, Any).GetValue(o);
+        }
+
+        /// <summary>This tree's browser programs whose command line holds part.</summary>
+        private static Process[] Browsers(string part)
+        {
+            string bin = Path.Combine(ServerFixture.RepoRoot, "bin") + "/";
+            return Process.GetProcesses().Where(p => { string c = ModuleTests.CommandLine(p); return c.Contains(bin) && c.Contains("EzBrowser.exe") && c.Contains(part); }).ToArray();
         }
 
         private static IEnumerable<Control> All(Control parent)

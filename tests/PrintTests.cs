@@ -266,19 +266,48 @@ namespace FenraDex.Tests
             }
         }
 
-        /// <summary>匹配打印文件 (MatchPlotFiles) on a catalog: the folder picker of the printed files opens; cancelled, no match window follows.</summary>
+        /// <summary>匹配打印文件 (MatchPlotFiles) on a catalog: the folder picker's plot files are listed beside the catalog's drawings;
+        /// Finish without a pair asks for one; same-name matching pairs the PDF with its drawing. The upload then stops: the drawing's
+        /// server path has no "/VDFS" root to cut from (FrmMatchPlotFiles.cs:590, README).</summary>
         [Fact]
-        public void MatchPlotFilesAsksForTheFolder()
+        public void MatchPlotFilesPairsThePlotFileWithItsDrawing()
         {
-            Start();
+            string tag = Start();
             try
             {
-                TreeNode catalog = Catalogs(1, 2);
+                AddFile(4, "JZ-" + tag + ".dwg", Drawing("JZ"));
+                TreeNode catalog = WithFiles(Catalogs(1, 2, 4));
+                string folder = Directory.CreateDirectory(Path.Combine(prjDir, "plot")).FullName;
+                File.WriteAllText(Path.Combine(folder, "JZ-" + tag + ".pdf"), "%PDF");
+                File.WriteAllText(Path.Combine(folder, "Q-" + tag + ".plt"), "PLT");
                 host.Post(() => Execute("匹配打印文件", "MatchPlotFiles", catalog));
                 Form picker = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.Text == "Browse For Folder" && f.Visible), "the folder picker");
-                host.OnUi(() => { picker.Close(); return 0; });
-                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f == picker) == null, "the picker closed");
-                Assert.Null(HostFixture.OpenForm(f => f.GetType().Name == "FrmMatchPlotFiles"));
+                host.OnUi(() =>
+                {
+                    object dialog = picker.GetType().GetField("owner", Any).GetValue(picker);
+                    typeof(FolderBrowserDialog).GetField("selectedPath", Any).SetValue(dialog, folder);
+                    return picker.DialogResult = DialogResult.OK;
+                });
+                Form frm = Await("the match window", f => f.GetType().Name == "FrmMatchPlotFiles");
+                Func<string, string[]> files = t => host.OnUi(() => Flatten(((TreeView)Field(frm, t)).Nodes).Where(n => n.Nodes.Count == 0).Select(n => n.Text).OrderBy(n => n).ToArray());
+                Assert.Equal(new[] { "JZ-" + tag + ".pdf", "Q-" + tag + ".plt" }, files("treeView1"));
+                Assert.Equal(new[] { "JZ-" + tag + ".dwg" }, files("treeView3"));
+                Click(frm, "btnFinish_Click");
+                Assert.Equal("请添加出图文件关联关系！", host.CloseMessageBox());
+                Click(frm, "SameFileNameMatch");
+                Assert.Equal("匹配数量：1！", host.CloseMessageBox());
+                var pair = host.OnUi(() => ((System.Data.DataTable)Field(frm, "_dtmatch")).Rows[0].ItemArray.Skip(2).Take(2).Cast<string>().ToArray());
+                Assert.EndsWith("JZ-" + tag + ".pdf", pair[0]);
+                Assert.EndsWith("JZ-" + tag + ".dwg", pair[1]);
+                Click(frm, "btnFinish_Click");
+                Form q = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm"), "the question");
+                host.OnUi(() =>
+                {
+                    Assert.Equal("政务上传确定如此目录关联关系吗？", Field(q, "msgbox_text"));
+                    q.Controls.OfType<Button>().First(b => b.Text.Contains("Yes")).PerformClick();
+                    return 0;
+                });
+                Assert.StartsWith("上传文件发生异常：", host.CloseMessageBox());
             }
             finally
             {

@@ -190,9 +190,12 @@ namespace SYNEVAN.FenraDex.Forms {
 			this.treeView1.ImageList = this.treeView3.ImageList;
 			this._dtmatch.Rows.Clear();
 			this.AddDirectoryToTree(this._linkFilePath, null);
+			// The drawings side: the catalog node the job runs on, with its files (nothing filled this tree).
+			this.treeView3.Nodes.Add((TreeNode)this.kit.CurrentNode.Clone());
 
 			// 展开
 			this.treeView1.ExpandAll();
+			this.treeView3.ExpandAll();
 		}
 
 		/// <summary>

@@ -307,7 +307,7 @@ namespace FenraDex.Tests
                     q.Controls.OfType<Button>().First(b => b.Text.Contains("Yes")).PerformClick();
                     return 0;
                 });
-                Assert.StartsWith("上传文件发生异常：", host.CloseMessageBox());
+                Assert.StartsWith("上传文件发生异常：StartIndex cannot be less than zero", host.CloseMessageBox());
             }
             finally
             {

@@ -268,7 +268,7 @@ namespace FenraDex.Tests
 
         /// <summary>匹配打印文件 (MatchPlotFiles) on a catalog: the folder picker's plot files are listed beside the catalog's drawings;
         /// Finish without a pair asks for one; same-name matching pairs the PDF with its drawing. The upload then stops: the drawing's
-        /// server path has no "/VDFS" root to cut from (FrmMatchPlotFiles.cs:590, README).</summary>
+        /// server path has no "/VDFS" root to cut from (FrmMatchPlotFiles.cs:593, README).</summary>
         [Fact]
         public void MatchPlotFilesPairsThePlotFileWithItsDrawing()
         {

@@ -13,6 +13,7 @@ using FrmUserSelectFiles = plugin::SYNEVAN.FenraDex.Forms.FrmUserSelectFiles;
 using FrmUpdateDrawingNames = plugin::SYNEVAN.FenraDex.Forms.FrmUpdateDrawingNames;
 using FrmUpdateDrawingNos = plugin::SYNEVAN.FenraDex.Forms.FrmUpdateDrawingNos;
 using FrmSelectSubFiles = plugin::SYNEVAN.FenraDex.Forms.FrmSelectSubFiles;
+using FrmOneKeyBringup = plugin::SYNEVAN.FenraDex.Forms.FrmOneKeyBringup;
 
 namespace FenraDex.Tests
 {
@@ -206,6 +207,35 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmUpdateDrawingNames || f is FrmUpdateDrawingNos)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void OneKeyBringupListsTheOtherSpecsOfTheDrawing()
+        {
+            ci.SetUp();
+            try
+            {
+                Local("A-101");
+                host.OnUi(() => ci.tree.SelectedNode = ci.node);
+                ci.Run("一键提资", "OneKeyBringup", ci.node);
+                var frm = (FrmOneKeyBringup)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmOneKeyBringup), "the bring-up window");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Func<string, object> field = n => typeof(FrmOneKeyBringup).GetField(n, Any).GetValue(frm);
+                var specs = (System.Data.DataView)host.OnUi(() => ((Control)field("gridControl1")).GetType().GetProperty("DataSource").GetValue(field("gridControl1")));
+                Assert.Equal(new[] { "建筑", "结构" }, specs.Cast<System.Data.DataRowView>().Select(v => v["FROM_FILE_DATASET_NAME"].ToString()));
+                host.Post(() => { foreach (System.Data.DataRowView v in specs) v["flag"] = false; ((Button)field("buttonOk")).PerformClick(); });
+                Assert.Equal("请至少选中一张图纸。", host.CloseMessageBox());
+                host.Post(() => { specs[1]["flag"] = true; ((Button)field("buttonOk")).PerformClick(); });
+                // The copy for 结构 is made in that spec's folder; its local path is checked by BIMHelper.CheckFileFullPath, which splits
+                // at '\' only (BIMHelper.3.cs:366), so under Mono the project folder's '/' are dropped and the copy's folder is not found.
+                Assert.StartsWith("一键提资出现异常。错误信息：Could not find a part of the path", host.CloseMessageBox());
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmOneKeyBringup)?.Close(); return 0; });
+                CheckInTests.PlugIn("Progress").GetField("s_Disable").SetValue(null, true);
                 ci.TearDown();
             }
         }

@@ -1,5 +1,5 @@
 // Small working replacement of the product's document server: the drawing tools' methods (a drawing's xrefs, element
-// prefixes and elements, a data model's primary key, the component flow, a copy's drawing type) over the
+// prefixes and elements, a data model's primary key, the component flow, a copy's drawing type, the other specs) over the
 // stored tables.
 using System;
 using System.IO;
@@ -53,6 +53,24 @@ namespace FenraDexServer
                 FileApi.Files.Set(to, "DrawType", from["DrawType"]);
                 FileApi.Files.Save();
                 return Api.Ok(true);
+            });
+            // The specs that a drawing hands its conditions to (FrmOneKeyBringup): every spec of echeck_specs but the
+            // discipline of the drawing's catalog (the spec named in its catalog path), as the window's spec rows; a spec's
+            // target folder (from_file_dataset_id) is its catalog in the drawing's area, file_ext empty (the name is made).
+            Api.On("GetOrtherSpecs", r =>
+            {
+                JObject c = CatalogApi.Find(r["catalogid"]);
+                if (c == null) return Api.Fail("目录不存在: " + r["catalogid"]);
+                string[] path = CatalogApi.PathOf(c).Split('\\');
+                JObject root = CatalogApi.RootOf(c);
+                Func<JToken, string> folder = n => CatalogApi.PathOf(CatalogApi.Descendants(Store.Int(root["ID"])).FirstOrDefault(x => Store.Same(x["CatalogName"], n)) ?? root);
+                return Api.Rows(Store.T("echeck_specs").Where(sp => !path.Contains(Store.Str(sp["SpecName"]))).Select(sp => new JObject
+                {
+                    ["from_file_dataset_id"] = folder(sp["SpecName"]), ["file_ext"] = "", ["from_file_dataset_name"] = sp["SpecName"], ["from_file_filter_rule"] = sp["SpecCode"],
+                    ["code"] = sp["SpecCode"], ["NAMEABBR"] = sp["SpecCode"], ["rule_id"] = "", ["rule_code"] = "", ["rule_desc"] = "",
+                    ["base_suffix"] = "", ["entity_ids"] = "", ["csh_text"] = "", ["zip_affix_id"] = 0
+                }), new[] { "from_file_dataset_id", "file_ext", "from_file_dataset_name", "from_file_filter_rule", "code", "NAMEABBR", "rule_id",
+                    "rule_code", "rule_desc", "base_suffix", "entity_ids", "csh_text", "zip_affix_id" });
             });
         }
 

@@ -45,7 +45,7 @@ namespace SYNEVAN.FenraDex.Forms
         private string submitDirectory;
         private StringBuilder sbOfFileID;
         private StringBuilder sbOfVersionNo;
-        private DataTable replaceDwgRemarkTable;
+        private DataTable replaceDwgRemarkTable = DataUtility.CreateReplaceDwgRemark();
         private string fileNamePrefix;
         private string fileNameSuffix;
         private List<int> showTJMCValueList;
@@ -516,8 +516,8 @@ namespace SYNEVAN.FenraDex.Forms
                 bool createPrint = false;
                 this.btnSubmit.Enabled = false;
 
-                // The replacement remark table is expected to exist before submit; it is cleared
-                // so remarks from a previous run are not saved again.
+                // The replacement remark table is cleared so remarks from a previous run are not
+                // saved again.
                 this.replaceDwgRemarkTable.Rows.Clear();
 
                 this._bimFile = new BIMFile(this.Text);

@@ -63,23 +63,42 @@ namespace FenraDex.Tests
                     return 0;
                 });
                 Click(frm, "tsbAddRow");
+                // The template's drawing, as the browse button (btnSelectCADDocument) takes it from its file window.
+                host.OnUi(() => Field<Control>(frm, "btnSelectCADDocument").Tag = dwg);
+                // The parameter row's spacing area, left of the origin (the lengthening's source).
+                host.OnUi(() => ((System.Data.DataView)Field<object>(frm, "gridControl1").GetType().GetProperty("DataSource").GetValue(Field<object>(frm, "gridControl1"))).Table.Rows[0]["spaceHeight"] = "-300,0,0,-100,297,0");
                 Click(frm, "tsbSave", post: true);
                 Assert.Equal("保存成功", host.CloseMessageBox());
                 JObject saved = Rows("blocktemplates").Single(r => (string)r["blockName"] == "TK-F1");
                 Assert.Equal("A3图框|2|10,20,430,317", saved["blockTitle"] + "|" + saved["productLine"] + "|" + saved["AddWidthBlockValue"]);
                 Assert.Single(Rows("blocktemplateuses"), r => (string)r["useBlockTemplateID"] == (string)saved["rownumber"]);
 
-                // 删除块 on the new template picked in the tree: asked, then gone with its parameter rows.
-                host.OnUi(() => tree.SelectedNode = tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "2").Nodes[0]);
-                Click(frm, "tsbDelete", post: true);
-                Answer(HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm"), "the question"), "确定要删除吗?");
-                HostFixture.WaitFor(() => !Rows("blocktemplates").Any(r => (string)r["blockName"] == "TK-F1"), "the deleted template");
+                // 生成加长块 on the new template: copied on the server under the longer name, its drawing's block widened.
+                Func<int, TreeNode> node = i => tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "2").Nodes[i];
+                host.OnUi(() => tree.SelectedNode = node(0));
+                Click(frm, "tsbAddLength", post: true);
+                Form len = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmAddLenBlock"), "the length window");
+                host.OnUi(() => { Field<NumericUpDown>(len, "numLeng").Value = 2; Field<Button>(len, "btnOK").PerformClick(); return 0; });
+                Assert.Equal("保存成功", host.CloseMessageBox());
+                JObject copy = Rows("blocktemplates").Single(r => (string)r["blockName"] == "TK-F1_2");
+                Assert.Equal("A3图框_2|TK-F1.dwg_2|-410,20,430,317", copy["blockTitle"] + "|" + copy["fileName"] + "|" + copy["AddWidthBlockValue"]);
+                Assert.Single(Rows("blocktemplateuses"), r => (string)r["useBlockTemplateID"] == (string)copy["rownumber"]);
+
+                // 删除块 on the templates picked in the tree: asked, then gone with their parameter rows.
+                foreach (int i in new[] { 1, 0 })
+                {
+                    host.OnUi(() => tree.SelectedNode = node(i));
+                    Click(frm, "tsbDelete", post: true);
+                    Answer(HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm"), "the question"), "确定要删除吗?");
+                }
+                HostFixture.WaitFor(() => !Rows("blocktemplates").Any(r => ((string)r["blockName"]).StartsWith("TK-F1")), "the deleted templates");
                 Assert.Empty(Rows("blocktemplateuses"));
             }
             finally
             {
                 Tidy(frm);
-                host.OnUi(() => { Close(dwg); return 0; });
+                host.OnUi(() => { Close(dwg); return PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[]
+                    { Path.Combine((string)PlugIn("BIMHelper").GetProperty("TempDirectory").GetValue(null), "TK-F1.dwg_2.dwg") }); });
             }
         }
 
@@ -318,7 +337,7 @@ namespace FenraDex.Tests
             Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
         }
 
-        /// <summary>A drawing opened in the host with a block TK-F1 (a 420×297 frame) inserted at 10,20.</summary>
+        /// <summary>A drawing (2007 format, as block templates must be) opened in the host with a block TK-&lt;tag&gt; (a 420×297 frame) inserted at 10,20.</summary>
         private string Drawing(string tag, bool open = true)
         {
             string file = Path.Combine(ServerFixture.RepoRoot, "bin", "DrawingTools-" + Guid.NewGuid().ToString("N"), tag + ".dwg");
@@ -328,7 +347,7 @@ namespace FenraDex.Tests
                 using (var db = new Database(true, true))
                 {
                     AddFrame(db, "TK-" + tag);
-                    db.SaveAs(file, DwgVersion.Current);
+                    db.SaveAs(file, DwgVersion.AC1021);
                 }
                 if (open) PlugIn("CADExt.CadUtility").GetMethod("OpenDocument", new[] { typeof(string) }).Invoke(null, new object[] { file });
                 return 0;
@@ -336,7 +355,7 @@ namespace FenraDex.Tests
             return file;
         }
 
-        /// <summary>Adds a block (a 420×297 frame) to the drawing and inserts it at 10,20.</summary>
+        /// <summary>Adds a block (a 420×297 frame of four lines) to the drawing and inserts it at 10,20.</summary>
         private static void AddFrame(Database db, string name)
         {
             using (Transaction tr = db.TransactionManager.StartTransaction())
@@ -345,7 +364,8 @@ namespace FenraDex.Tests
                 var tk = new BlockTableRecord { Name = name };
                 ObjectId id = blocks.Add(tk);
                 tr.AddNewlyCreatedDBObject(tk, true);
-                tk.AppendEntity(new Line(new Point3d(0, 0, 0), new Point3d(420, 297, 0)));
+                var c = new[] { new Point3d(0, 0, 0), new Point3d(420, 0, 0), new Point3d(420, 297, 0), new Point3d(0, 297, 0) };
+                for (int i = 0; i < 4; i++) tk.AppendEntity(new Line(c[i], c[(i + 1) % 4]));
                 var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
                 model.AppendEntity(new BlockReference(new Point3d(10, 20, 0), id));
                 tr.Commit();

@@ -1,6 +1,6 @@
 // Small working replacement of the product's document server: the drawing tools' methods on DataModelHandler.ashx. The block
 // template library of the make-block window (blocktemplates: GetAllBlockCorpName, GetAllBlockNames, GetBlockName,
-// GetBlockTemplate, SaveBlockTemplateEx, DeleteDataBlockTemplate, and the plug-in's block list com.bim.cad.getblocks; its parameter rows blocktemplateuses: GetUseTemplate,
+// GetBlockTemplate, SaveBlockTemplateEx, DeleteDataBlockTemplate, CopyBlockTemplate, and the plug-in's block list com.bim.cad.getblocks; its parameter rows blocktemplateuses: GetUseTemplate,
 // SaveBlockTemplateUse, DeleteBlockTemplateUse) and the server's fonts (sysfonts: GetServerSysFonts on SignService.asmx).
 // The drawing directory's templates (dwgdirviews: ALIAS_D_COL_TER_CAD_VIEW; their specs dwgdirspecs: ..._SPEC) and the
 // chosen drawings of a catalog (GetDrawings4EditFrameProperties over the files table). The report sheet's data model of a
@@ -47,7 +47,20 @@ namespace FenraDexServer
                 JObject b = Blocks.Find("blockName", r["block_name"]);
                 return Api.Ok(b == null ? null : b["rownumber"]);
             });
-            Api.On("GetBlockTemplate", r => Api.RowsT(Blocks.Where(b => Store.Same(b["rownumber"], r["rownumber"])), Api.Cols(Blocks)));
+            Api.On("GetBlockTemplate", r => Api.RowsT(Blocks.Where(b => Store.Same(b["rownumber"], r["rownumber"])).Select(b => new JObject(b) { ["spaceHeight"] = Space(b) }),
+                Api.Cols(Blocks).Concat(new[] { "spaceHeight" }).ToArray()));
+            // 生成加长块: the template copied under the new title and block name, with its parameter rows.
+            Api.On("DataService.CopyBlockTemplate", r =>
+            {
+                JObject from = Blocks.Find("rownumber", r["templateid"]);
+                if (from == null) return Api.Rows(new JObject[0], Api.Cols(Blocks));
+                JObject copy = Blocks.Add(new JObject(from) { ["rownumber"] = Blocks.NextId("rownumber"), ["blockTitle"] = r["templateName"], ["blockName"] = r["blockName"] });
+                foreach (JObject u in Uses.Where(u => Store.Same(u["useBlockTemplateID"], from["rownumber"])).ToList())
+                    Uses.Add(new JObject(u) { ["useDefineID"] = Uses.NextId("useDefineID"), ["useBlockTemplateID"] = copy["rownumber"] });
+                Blocks.Save();
+                Uses.Save();
+                return Api.Rows(new[] { copy }, Api.Cols(Blocks));
+            });
             Api.On("SaveBlockTemplateEx", r => Api.Ok(Save(Blocks, "rownumber", r, r.Flag("forceUpdate"), SavedAs)));
             Api.On("DeleteDataBlockTemplate", r =>
             {
@@ -65,6 +78,12 @@ namespace FenraDexServer
                 Uses.Save();
                 return Api.Ok();
             });
+        }
+
+        /// <summary>A template's spacing area (the lengthening's source): the one its parameter rows define.</summary>
+        static string Space(JObject b)
+        {
+            return Uses.Where(u => Store.Same(u["useBlockTemplateID"], b["rownumber"])).Select(u => Store.Str(u["spaceHeight"])).FirstOrDefault(v => !string.IsNullOrEmpty(v)) ?? "";
         }
 
         /// <summary>Inserts (new id) or updates the row of the `datatable` parameters; returns its id, 0 when the row to update is gone.</summary>

@@ -174,7 +174,8 @@ namespace Autodesk.AutoCAD.ApplicationServices
             if (IsReadOnly && (fileName == null || string.Equals(fileName, Name, StringComparison.OrdinalIgnoreCase)))
                 throw new Runtime.Exception(Runtime.ErrorStatus.NotOpenForWrite, "drawing is read-only");
             string target = fileName ?? Name;
-            Database.SaveAs(target, DwgVersion.Current);
+            // A save keeps the file's format.
+            Database.SaveAs(target, Database.m_version == null ? DwgVersion.Current : (DwgVersion)Enum.Parse(typeof(DwgVersion), Database.m_version));
             Name = NameOf(target, Database.Filename);
             m_modified = false;
             Application.DocumentManager.OnChanged();

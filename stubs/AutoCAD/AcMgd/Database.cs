@@ -32,6 +32,8 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal string m_currentLayout = ModelLayoutName;
 
         private string m_filename = string.Empty;
+        /// <summary>The DWG version code an older-format SaveAs gave the file (its first bytes); null: the current format.</summary>
+        internal string m_version;
 
         /// <summary>Raised when objects are added, erased or changed through the stand-in (the host refreshes its listing).</summary>
         internal event EventHandler Modified;
@@ -312,6 +314,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             string full = Path.GetFullPath(fileName);
             string dir = Path.GetDirectoryName(full);
             if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
+            m_version = version == DwgVersion.Current ? null : version.ToString();
             DrawingFile.Write(this, full);
             m_filename = full;
         }

@@ -1,6 +1,6 @@
 // Stand-in for the CAD host's drawing file reader/writer. The stand-in saves drawings in its own text format:
 //
-//   ACAD-STANDIN-DRAWING 1                      first line; any other file (a real .dwg) is not read
+//   ACAD-STANDIN-DRAWING 1                      first line (after the version code of an older-format SaveAs); any other file (a real .dwg) is not read
 //   H <name>=<value>                            header values of the Database (fields m_...)
 //   O <handle> <type>                           starts an object: its handle and class (Autodesk.AutoCAD.DatabaseServices...)
 //   F <name>=<value>                            one field of that object
@@ -57,7 +57,7 @@ namespace Autodesk.AutoCAD
                 return o != null && o.Database == db ? o.Handle.Value : 0;
             };
             var sb = new StringBuilder();
-            sb.AppendLine(Magic);
+            sb.AppendLine(string.IsNullOrEmpty(db.m_version) ? Magic : db.m_version + " " + Magic);
             foreach (var f in typeof(Database).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.StartsWith("m_") && !f.IsInitOnly))
             {
                 if (f.FieldType == typeof(string) && f.Name == "m_filename") continue;
@@ -84,7 +84,7 @@ namespace Autodesk.AutoCAD
             string[] lines;
             try { lines = File.ReadAllLines(fileName, Encoding.UTF8); }
             catch (IOException) { return false; }
-            if (lines.Length == 0 || lines[0] != Magic) return false;
+            if (lines.Length == 0 || !lines[0].EndsWith(Magic)) return false;
 
             // Pass 1: create the objects so that handles can be turned into ids.
             var objects = new List<KeyValuePair<DBObject, List<string>>>();

@@ -151,7 +151,7 @@ namespace FenraDex.Tests
         }
 
         /// <summary>
-        /// 拆图 on a drawing of the tree: opened, with no frame, the code asks for one; with a frame of the block library inserted
+        /// 拆图框 on a drawing of the tree only opens it. 拆图 on it: with no frame, the code asks for one; with a frame of the block library inserted
         /// in it, reading the frames stops where their columns are named by hidden strings (CadUtility.4.cs:162, logged), so the
         /// code finds no frame and asks again (README).
         /// </summary>
@@ -165,9 +165,15 @@ namespace FenraDex.Tests
             {
                 Lock(ci);
                 local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                // 拆图框 (SplitFigure) opens the drawing, and its after-open step is empty: that is all it does.
+                Func<string> active = () => host.OnUi(() => Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument?.Name);
+                Assert.NotEqual(local, active());
+                ci.Run("拆图框", "SplitFigure", ci.node);
+                HostFixture.WaitFor(() => active() == local, "the opened drawing");
+                Assert.Null(HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm"));
                 ci.Run("拆图", "SplitDrawing", ci.node);
                 Assert.Equal("请在DWG文件中插入布局（Tab页），然后在拆图功能中选取布局。", host.CloseMessageBox());
-                Assert.Equal(local, host.OnUi(() => Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Name));
+                Assert.Equal(local, active());
                 host.OnUi(() =>
                 {
                     Database db = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;

@@ -175,7 +175,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
                 throw new Runtime.Exception(Runtime.ErrorStatus.NotOpenForWrite, "drawing is read-only");
             string target = fileName ?? Name;
             // A save keeps the file's format.
-            Database.SaveAs(target, Database.m_version == null ? DwgVersion.Current : (DwgVersion)Enum.Parse(typeof(DwgVersion), Database.m_version));
+            Database.SaveAs(target, string.IsNullOrEmpty(Database.m_version) ? DwgVersion.Current : (DwgVersion)Enum.Parse(typeof(DwgVersion), Database.m_version));
             Name = NameOf(target, Database.Filename);
             m_modified = false;
             Application.DocumentManager.OnChanged();

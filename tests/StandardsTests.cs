@@ -150,19 +150,54 @@ namespace FenraDex.Tests
         }
 
         [Fact]
-        public void TheSealDictionaryListsTheServersSealsAndDeletesOne()
+        public void TheSealDictionaryListsAddsEditsAndDeletesSeals()
         {
             host.SignIn();
-            string token = host.Server.Login(), code = "Seal_" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            string token = host.Server.Login(), code = "Seal_" + Guid.NewGuid().ToString("N").Substring(0, 6), added = null;
             host.Server.Call(token, "CDExistsSealInsert", new JObject { ["Sealid"] = code, ["Sealname"] = "png", ["Checkflag"] = 0 });
             Form frm = Open("上传签名", "UploadSignFile", "FrmUploadSign");
             var grid = Field<DataGridView>(frm, "dataGridView1");
             Func<string[]> codes = () => host.OnUi(() => grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["SealCode"].Value.ToString()).ToArray());
+            string png = Path.Combine(Path.GetTempPath(), "印章-" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".png"), pfx = Path.ChangeExtension(png, ".pfx");
+            using (var bmp = new System.Drawing.Bitmap(60, 60)) bmp.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            File.WriteAllText(pfx, "certificate");
             try
             {
-                // 印章管理: the seal listed with its allowed type; selected, 删除 answered Yes: gone from the server and the grid.
+                // 印章管理: the seal listed with its allowed type.
                 host.OnUi(() => Field<TabControl>(frm, "tabControl1").SelectedTab = Field<TabPage>(frm, "tabPage2"));
                 Assert.Equal("png", host.OnUi(() => grid.Rows[Array.IndexOf(codes(), code)].Cells["SealFileName"].Value.ToString()));
+
+                // 创建: a new code, its type typed; its image and certificate cells' 编辑 buttons upload the files and store the row.
+                host.OnUi(() => { Field<ToolStripButton>(frm, "btnCreate").PerformClick(); return 0; });
+                added = codes().Last();
+                int row = codes().Length - 1;
+                host.OnUi(() => grid.Rows[row].Cells["SealFileName"].Value = "png");
+                foreach (var step in new[] { new[] { "SealFile", png, "上传成功" }, new[] { "SealCertFile", pfx, "上传证书成功" } })
+                {
+                    Button edit = host.OnUi(() => { grid.CurrentCell = grid.Rows[row].Cells[step[0]]; return grid.Controls.OfType<Button>().LastOrDefault(b => b.Name == "btn_Edit"); });
+                    host.Post(() => edit.PerformClick());
+                    ChooseFile(step[1]);
+                    Assert.StartsWith(step[2], host.CloseMessageBox());
+                    // Esc, as a user leaves the cell: Mono's grid would write the editor's unchanged text back on leaving.
+                    host.OnUi(() => grid.CancelEdit());
+                }
+                JObject seal = Table("seals").Single(s => (string)s["Sealid"] == added);
+                Assert.Equal("png", (string)seal["Sealname"]);
+                Assert.Equal(File.ReadAllBytes(png), File.ReadAllBytes(Path.Combine(host.Server.DataDir, "files", (string)seal["Affixid"])));
+                Assert.Equal(File.ReadAllBytes(pfx), File.ReadAllBytes(Path.Combine(host.Server.DataDir, "files", (string)seal["Certaffixid"])));
+
+                // Edited: made the default without a certificate password, then with one, 保存.
+                host.OnUi(() => { grid.CurrentCell = grid.Rows[row].Cells["SealCode"]; grid.Rows[row].Cells["IsDefault"].Value = true; return 0; });
+                host.Post(() => Field<ToolStripButton>(frm, "btnSubmit").PerformClick());
+                Assert.Equal("默认印章的证书密码不能为空", host.CloseMessageBox());
+                host.OnUi(() => grid.Rows[row].Cells["SealCertPasswd"].Value = "secret");
+                host.Post(() => Field<ToolStripButton>(frm, "btnSubmit").PerformClick());
+                Assert.StartsWith("保存成功", host.CloseMessageBox());
+                seal = Table("seals").Single(s => (string)s["Sealid"] == added);
+                Assert.Equal(new[] { "1", "secret", "png" }, new[] { (string)seal["Checkflag"], (string)seal["Certpwd"], (string)seal["Sealname"] });
+                Assert.False(string.IsNullOrEmpty((string)seal["Affixid"]) || string.IsNullOrEmpty((string)seal["Certaffixid"]));
+
+                // The first seal selected, 删除 answered Yes: gone from the server and the grid.
                 host.OnUi(() => grid.Rows[Array.IndexOf(codes(), code)].Selected = true);
                 host.Post(() => Field<ToolStripButton>(frm, "btnDelete").PerformClick());
                 Answer("Yes");
@@ -172,7 +207,9 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { frm.Close(); return 0; });
-                host.Server.Call(token, "DeleteSealDic", new JObject { ["sealid"] = code });
+                foreach (string c in new[] { code, added }) host.Server.Call(token, "DeleteSealDic", new JObject { ["sealid"] = c });
+                File.Delete(png);
+                File.Delete(pfx);
             }
         }
 

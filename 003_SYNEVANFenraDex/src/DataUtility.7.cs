@@ -69,14 +69,14 @@ namespace SYNEVAN.FenraDex
 
             foreach (DataRow dr in ds.Tables[0].Rows)
             {
-                // A DBNull usercheck counts as unchecked instead of failing the conversion.
-                bool checkflag = (dr["usercheck"] != DBNull.Value && Convert.ToBoolean(dr["usercheck"]));
+                // A DBNull IsDefault counts as unchecked instead of failing the conversion.
+                bool checkflag = (dr["IsDefault"] != DBNull.Value && Convert.ToBoolean(dr["IsDefault"]));
                 // The purpose column is optional in the incoming table. When it is missing, null
                 // is passed, and SaveSealDic turns that into the default purpose.
                 string purpose=dr.Table.Columns.Contains("purpose")?dr["purpose"].ToString():null;
-                SaveSealDic(dr["signid"].ToString(), dr["signname"].ToString(), dr["signaffixid"].ToString(), checkflag, dr["certaffixid"].ToString(), dr["certpassword"].ToString(),purpose);
+                SaveSealDic(dr["SealCode"].ToString(), dr["SealFileName"].ToString(), dr["signaffixid"].ToString(), checkflag, dr["CertFile"].ToString(), dr["CertPwd"].ToString(),purpose);
                 // Each row writes two records: the seal itself, and then its link to the cell id.
-                SaveSealInPropertyDic(dr["cell_id"].ToString(), dr["signid"].ToString());
+                SaveSealInPropertyDic(dr["cell_id"].ToString(), dr["SealCode"].ToString());
             }
         }
         internal static void AddFileLog(int fileid, int worktype,string fullname)

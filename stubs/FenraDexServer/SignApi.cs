@@ -13,9 +13,8 @@ namespace FenraDexServer
         static Tbl SignFiles { get { return Store.T("signfiles"); } }
         static Tbl Seals { get { return Store.T("seals"); } }
         static readonly string[] SignCols = { "ID", "Type", "IsDefault", "FileName", "CreateTime", "CreateUser", "CertFileName", "DocId", "SpecName" };
-        /// <summary>The seal dictionary under the names the window's grid and its save read.</summary>
-        static readonly string[] SealCols = { "SealCode", "SealFileName", "SealFile", "SealCertFile", "SealCertPasswd", "IsDefault", "CertFile", "CertPwd",
-            "signid", "signname", "signaffixid", "usercheck", "certaffixid", "certpassword", "cell_id", "purpose" };
+        /// <summary>The seal dictionary under the names that the window (its grid, uploads and save, DataUtility.SaveSealsDic) reads.</summary>
+        static readonly string[] SealCols = { "SealCode", "SealFileName", "signaffixid", "UploadFile", "CertFile", "CertFileName", "CertPwd", "IsDefault", "userid", "cell_id", "purpose" };
 
         public static void Register()
         {
@@ -62,6 +61,14 @@ namespace FenraDexServer
             Api.On("ExistSealDic", r => Api.Ok(Seals.Where(s => Store.Same(s["Sealid"], r["sealid"])).Count()));
             Api.On("CDExistsSealInsert", r => SaveSeal(r, new JObject()));
             Api.On("CDExistsSealUpdate", r => SaveSeal(r, Seals.Find("Sealid", r["Sealid"])));
+            Api.On("CDExistsSealInsertCert", r => SaveCert(r, new JObject()));
+            Api.On("CDExistsSealUpdateCert", r => SaveCert(r, Seals.Find("Sealid", r["Sealid"])));
+            Api.On("GetSignCertConfig", r =>
+            {
+                JObject cfg = new JObject();
+                foreach (JObject c in Store.T("config").Where(c => Store.Same(c["MODULE_NAME"], "SIGNCERT"))) cfg[Store.Str(c["PARAM_CODE"])] = Store.Str(c["PARAM_VALUE"]);
+                return Reply.Json(new JObject { ["ok"] = true, ["results"] = JValue.CreateNull(), ["ResultCertContent"] = cfg.ToString(Newtonsoft.Json.Formatting.None) });
+            });
             Api.On("DeleteSealDic", r => { Seals.Rows.RemoveAll(s => Store.Same(s["Sealid"], r["sealid"])); Seals.Save(); return Api.Ok(1); });
             Api.On("ExistSealInPropertyDic", r => Api.Ok(Seals.Where(s => Store.Same(s["CellID"], r["sealid"]) && !string.IsNullOrEmpty(Store.Str(s["CellID"]))).Count()));
             Api.On("InsertSealInPropertyDic", LinkSeal);
@@ -72,10 +79,9 @@ namespace FenraDexServer
         {
             return new JObject
             {
-                ["SealCode"] = s["Sealid"], ["SealFileName"] = s["Sealname"], ["SealFile"] = s["Affixid"], ["SealCertFile"] = s["Certaffixid"], ["SealCertPasswd"] = s["Certpwd"],
-                ["IsDefault"] = Store.Int(s["Checkflag"]) == 1 ? "1" : "", ["CertFile"] = s["Certaffixid"], ["CertPwd"] = s["Certpwd"],
-                ["signid"] = s["Sealid"], ["signname"] = s["Sealname"], ["signaffixid"] = s["Affixid"], ["usercheck"] = Store.Int(s["Checkflag"]) == 1,
-                ["certaffixid"] = s["Certaffixid"], ["certpassword"] = s["Certpwd"], ["cell_id"] = s["CellID"], ["purpose"] = s["Purpose"]
+                ["SealCode"] = s["Sealid"], ["SealFileName"] = s["Sealname"], ["signaffixid"] = s["Affixid"], ["UploadFile"] = FileName(s["Affixid"]),
+                ["CertFile"] = s["Certaffixid"], ["CertFileName"] = FileName(s["Certaffixid"]), ["CertPwd"] = s["Certpwd"],
+                ["IsDefault"] = Store.Int(s["Checkflag"]) == 1 ? (JToken)true : null, ["userid"] = s["User_id"], ["cell_id"] = s["CellID"], ["purpose"] = s["Purpose"]
             };
         }
 
@@ -87,6 +93,24 @@ namespace FenraDexServer
             {
                 Seals.Set(seal, c, r[c] ?? "");
             }
+            if (!Seals.Rows.Contains(seal)) Seals.Add(seal);
+            Seals.Save();
+            return Api.Ok(1);
+        }
+
+        static string FileName(JToken affixid)
+        {
+            JObject file = TransferApi.SysFile(Store.Str(affixid));
+            return file == null ? null : Store.Str(file["c_norName"]);
+        }
+
+        /// <summary>A seal's certificate (.pfx) stored alone; a seal that is not yet in the dictionary is added with it.</summary>
+        static Reply SaveCert(Req r, JObject seal)
+        {
+            if (seal == null) return Api.Fail("印章不存在: " + r["Sealid"]);
+            if (TransferApi.SysFile(r["Certaffixid"]) == null) return Api.Fail("证书文件未上传: " + r["Certaffixid"]);
+            Seals.Set(seal, "Sealid", r["Sealid"]);
+            Seals.Set(seal, "Certaffixid", r["Certaffixid"]);
             if (!Seals.Rows.Contains(seal)) Seals.Add(seal);
             Seals.Save();
             return Api.Ok(1);

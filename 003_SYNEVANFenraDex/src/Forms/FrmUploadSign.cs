@@ -597,7 +597,7 @@ namespace SYNEVAN.FenraDex.Forms
                         // id. Otherwise nothing changes and no message is shown.
                         if (!string.IsNullOrEmpty(docId))
                         {
-                            dr.Row["DocID"] = docId;
+                            dr.Row["signaffixid"] = docId;
 
                             dr.Row["UploadFile"] = System.IO.Path.GetFileName(dialog.FileName);
 
@@ -754,9 +754,9 @@ namespace SYNEVAN.FenraDex.Forms
                 var dgv = dataGridView1;
                 var c = dgv.Columns[e.ColumnIndex];
 
-                bool is_affixid = string.Equals(c.DataPropertyName, "AFFIXID");
+                bool is_affixid = string.Equals(c.DataPropertyName, "signaffixid");
 
-                bool is_certAffixid = string.Equals(c.DataPropertyName, "CERT_AFFIXID");
+                bool is_certAffixid = string.Equals(c.DataPropertyName, "CertFile");
 
                 // The displayed rectangle of the cell places a 40-pixel edit button against the
                 // cell's right edge.
@@ -1246,14 +1246,14 @@ namespace SYNEVAN.FenraDex.Forms
             // 
             // SealFile
             // 
-            this.SealFile.DataPropertyName = "SealFile";
+            this.SealFile.DataPropertyName = "signaffixid";
             this.SealFile.HeaderText = "印章图片";
             this.SealFile.Name = "SealFile";
             this.SealFile.Width = 200;
             // 
             // SealCertFile
             // 
-            this.SealCertFile.DataPropertyName = "SealCertFile";
+            this.SealCertFile.DataPropertyName = "CertFile";
             this.SealCertFile.HeaderText = "证书文件 [.pfx]";
             this.SealCertFile.Name = "SealCertFile";
             this.SealCertFile.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.Programmatic;
@@ -1261,7 +1261,7 @@ namespace SYNEVAN.FenraDex.Forms
             // 
             // SealCertPasswd
             // 
-            this.SealCertPasswd.DataPropertyName = "SealCertPasswd";
+            this.SealCertPasswd.DataPropertyName = "CertPwd";
             this.SealCertPasswd.HeaderText = "证书文件密码";
             this.SealCertPasswd.Name = "SealCertPasswd";
             this.SealCertPasswd.SortMode = System.Windows.Forms.DataGridViewColumnSortMode.Programmatic;

@@ -460,15 +460,19 @@ namespace FenraDex.Tests
         public void APhasesDrawingsAreCopiedToTheCatalogChosenInTheSelectWindow()
         {
             ci.SetUp();
-            TreeNode phase = host.OnUi(() => ci.node.Parent.Nodes.Cast<TreeNode>().First(n => n.Text == "建筑"));
+            TreeNode root = host.OnUi(() => ci.node.Parent), phase = host.OnUi(() => root.Nodes.Cast<TreeNode>().First(n => n.Text == "建筑"));
+            Func<string, string> dir = t => host.OnUi(() => ci.projects.DesignPanel.GetDirectoryPath(root.Nodes.Cast<TreeNode>().First(n => n.Text == t)));
             System.Data.DataRow row = host.OnUi(() => ((plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel.DesignNodeTag)phase.Tag).CatalogDataRow);
+            string name = "PH-" + ci.name;
+            Func<int, JToken[]> rows = c => JObject.Parse(Post("GetFileData2", new NameValueCollection { { "catalogID", c.ToString() } }))["results"]["Table"].Where(f => (string)f["FileName"] == name).ToArray();
             try
             {
                 // 复制分期 on a drawing under no 子项 folder: refused; then 建筑, as a 子项 with a drawing, to 结构 as the select window offers it.
                 ci.Run("复制分期", "CopyPhaseFiles", ci.node);
                 Assert.Equal("请选择“子项”目录", host.CloseMessageBox());
-                string name = "PH-" + ci.name;
-                host.Server.Call(ci.token, "EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 2, ["@FileName"] = name, ["@ThumbAffixID"] = host.Server.Upload(ci.token, name, File.ReadAllBytes(Path.Combine(Path.GetTempPath(), ci.name))) });
+                // The phase's drawing is held by another user and has a drawing type.
+                JToken src = host.Server.Call(ci.token, "EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 2, ["@FileName"] = name, ["@ThumbAffixID"] = host.Server.Upload(ci.token, name, File.ReadAllBytes(Path.Combine(Path.GetTempPath(), ci.name))) });
+                ci.Call("UpdateFileInfo", new JObject { ["@fileid"] = src, ["@LockUser"] = "10002", ["@DrawType"] = "平面图" });
                 host.OnUi(() => { row["NodeType"] = "子项"; ci.tree.Nodes.Add(Palette.CatalogNode(ci.projects, 5)); return 0; });
                 ci.Run("复制分期", "CopyPhaseFiles", phase);
                 Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmSelectCatalog" && f.Visible), "the catalog window");
@@ -481,15 +485,16 @@ namespace FenraDex.Tests
                 });
                 host.Post(((Button)frm.GetType().GetField("btnOK", Any).GetValue(frm)).PerformClick);
                 ci.Answer(box, "复制到这个目录下");
-                // The phase's drawing is downloaded at its version, copied into 结构's folder and uploaded into 结构; then the
-                // type update names the copy by the source's version number, 0, which is no file (README).
-                Assert.Equal("拷贝失败：文件不存在: 0", host.CloseMessageBox());
-                Assert.Contains("A-101", ci.Texts(Path.Combine(host.OnUi(() => ci.projects.DesignPanel.GetDirectoryPath(phase)), name)));
-                Assert.Contains("A-101", ci.Texts(Path.Combine(host.OnUi(() => ci.projects.DesignPanel.GetDirectoryPath(phase.Parent.Nodes.Cast<TreeNode>().First(n => n.Text == "结构"))), name)));
-                Assert.Contains(name, Post("GetFileData2", new NameValueCollection { { "catalogID", "3" } }));
+                // The phase's drawing is downloaded at its version, copied into 结构's folder and uploaded into 结构, where the copy
+                // is locked to the source's holder and takes its drawing type.
+                Assert.Equal("拷贝成功", host.CloseMessageBox());
+                Assert.Contains("A-101", ci.Texts(Path.Combine(dir("建筑"), name)));
+                Assert.Contains("A-101", ci.Texts(Path.Combine(dir("结构"), name)));
+                Assert.Equal("10002|平面图", string.Join(";", rows(3).Select(f => f["LockUser"] + "|" + f["DrawType"])));
             }
             finally
             {
+                foreach (JToken f in rows(2).Concat(rows(3))) ci.Call("UpdateFileInfo", new JObject { ["@fileid"] = f["FileID"], ["@LockUser"] = "" });
                 host.OnUi(() => { row["NodeType"] = "2"; HostFixture.OpenForm(f => f.GetType().Name == "FrmSelectCatalog")?.Close(); return 0; });
                 ci.TearDown();
             }

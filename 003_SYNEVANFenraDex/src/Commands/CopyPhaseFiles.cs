@@ -401,7 +401,7 @@ namespace SYNEVAN.FenraDex.Commands
                 {
                     pro.Next();
 
-                    int fileObjectId = Convert.ToInt32(row["CurrentVersion"]);
+                    int fileObjectId = Convert.ToInt32(row["Version"]);
                     string fileUser = row["FileUser"].ToString();
 
                     // A file checked out by another user is re-locked to that user in the copy.
@@ -424,7 +424,7 @@ namespace SYNEVAN.FenraDex.Commands
                     {
                         // Finds the matching file in the source by swapping the target folder back
                         // for the source folder in the uploaded file's relative path.
-                        string relativePath = extRefFileRow["FileRelativePath"].ToString().Replace(sourceCatalogPath, targetCatalogPath);
+                        string relativePath = extRefFileRow["FileRelativePath"].ToString().Replace(targetCatalogPath, sourceCatalogPath);
                         DataRow orignalExtRefFileRow = DataUtility.GetFileRow(projectId, relativePath, true);
 
                         if (orignalExtRefFileRow != null)

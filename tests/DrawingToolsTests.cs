@@ -104,32 +104,38 @@ namespace FenraDex.Tests
 
         /// <summary>
         /// 插入图框 on a locked drawing of the tree: the title-block templates and their attribute rows with the server's default
-        /// values; an empty scale is refused; with scale and rotation given the template file is downloaded and imported, where
-        /// the session's first product check reads the host's registry key under a name cut at a hidden separator
-        /// (CadUtility.12.cs:403): no key, the insert stops with the exception's message (README).
+        /// values and its serial number (GetDrawingCustomPropertyValues); an empty scale is refused; with scale and rotation given
+        /// the template file is downloaded and imported, where the session's first product check reads the host's registry key
+        /// under a name cut at a hidden separator (CadUtility.12.cs:403): no key, the insert stops with the exception's message
+        /// (README). The check's answer is kept, so the next insert goes on: the block placed at the picked point, its texts
+        /// the window's values (one of them edited) and the serial.
         /// </summary>
         [Fact]
-        public void ATitleBlockIsFilledFromTheServerAndStopsAtTheHostsRegistryKey()
+        public void ATitleBlockIsInsertedWithTheServersValuesAfterTheFirstRegistryStop()
         {
             var ci = new CheckInTests(host);
             ci.SetUp();
             Form frm = null;
             string tk = Drawing("A3", open: false);
-            string local = null;
+            string local = null, dir = null;
             FieldInfo state = null;
             object before = null;
             try
             {
                 Lock(ci);
+                // The settings as sign-in loads them (the seed numbers drawings: USE_CUSTOM_PROPERTYVALUES).
+                host.OnUi(() => PlugIn("BIMConfig").GetMethod("InitConfigCache").Invoke(null, null));
                 local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
                 ci.Upload("TK-A3.dwg", File.ReadAllBytes(tk));
                 ci.Run("插入图框", "InsertBlock", ci.node);
                 frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmInsertBlock" || f.GetType().Name == "MessageBoxForm"), "the insert-block window");
+                dir = host.OnUi(() => (string)frm.GetType().GetProperty("BlocksParentDir", Any).GetValue(frm));
                 TreeView tv = Field<TreeView>(frm, "tvCadTemplate");
                 host.OnUi(() => tv.SelectedNode = tv.Nodes[0].Nodes[0].Nodes[0]);
                 DataGridView grid = Field<DataGridView>(frm, "dgvProperty");
-                Assert.Equal("图名=一层平面图", host.OnUi(() => string.Join(";", grid.Rows.Cast<DataGridViewRow>().Select(r => ((System.Data.DataRowView)r.DataBoundItem).Row)
-                    .Select(r => r["PropertyName"] + "=" + r[r["ColumnName_ValueField"].ToString()]))));
+                Func<int, System.Data.DataRow> row = i => host.OnUi(() => ((System.Data.DataRowView)grid.Rows[i].DataBoundItem).Row);
+                Assert.Equal("图名=一层平面图;图号=JS-001", host.OnUi(() => string.Join(";", Enumerable.Range(0, grid.Rows.Count).Select(row)
+                    .Select(r => r["PropertyName"] + "=" + r["PropertyValue"]))));
                 Click(frm, "btnPickPoint", post: true);
                 Assert.Equal("比例必须为数字！", host.CloseMessageBox());
                 host.OnUi(() => { Field<Control>(frm, "cboScaleDenominator").Text = "100"; return Field<Control>(frm, "cboRotation").Text = "0"; });
@@ -139,12 +145,29 @@ namespace FenraDex.Tests
                 state.SetValue(null, -1);
                 Click(frm, "btnPickPoint", post: true);
                 Assert.Equal("Object reference not set to an instance of an object", host.CloseMessageBox());
+
+                host.OnUi(() => row(0)["PropertyValue"] = "二层平面图");
+                Click(frm, "btnPickPoint", post: true);
+                Answer("100,50");
+                HostFixture.WaitFor(() => host.OnUi(() => frm.IsDisposed), "the insert");
+                Assert.Equal("TK-A3@(100,50,0)/baselayer:二层平面图,JS-001", host.OnUi(() =>
+                {
+                    Database db = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        var model = (BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForRead);
+                        BlockReference br = model.Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<BlockReference>().Single();
+                        var texts = ((BlockTableRecord)tr.GetObject(br.BlockTableRecord, OpenMode.ForRead)).Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<MText>();
+                        return br.Name + "@" + br.Position + "/" + br.Layer + ":" + string.Join(",", texts.Select(t => t.Contents));
+                    }
+                }));
             }
             finally
             {
                 state?.SetValue(null, before);
                 Tidy(frm);
                 if (local != null) host.OnUi(() => PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { local }));
+                if (dir != null && Directory.Exists(dir)) Directory.Delete(dir, true);
                 Directory.Delete(Path.GetDirectoryName(tk), true);
                 TearDown(ci);
             }

@@ -101,7 +101,8 @@ namespace SYNEVAN.FenraDex
         internal const string Define30 = "Define30";
         internal const string Define40 = "Define40";
         internal const string Define50 = "Define50";
-        internal const string ValueField30 = "ValueField30";
+        // The first position's text is the property's value, the column that the insert window edits (PropertyName.PropertyValue).
+        internal const string ValueField30 = "PropertyValue";
         internal const string ValueField40 = "ValueField40";
         internal const string ValueField50 = "ValueField50";
         internal const string Proerty30Width = "Proerty30Width";

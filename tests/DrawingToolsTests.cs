@@ -104,7 +104,7 @@ namespace FenraDex.Tests
 
         /// <summary>
         /// 插入图框 on a locked drawing of the tree: the title-block templates and their attribute rows with the server's default
-        /// values and its serial number (GetDrawingCustomPropertyValues); an empty scale is refused; with scale and rotation given
+        /// values and its serial number (GetDrawingCustomPropertyValues), one picked from its dictionary; an empty scale is refused; with scale and rotation given
         /// the template file is downloaded and imported, where the session's first product check reads the host's registry key
         /// under a name cut at a hidden separator (CadUtility.12.cs:403): no key, the insert stops with the exception's message
         /// (README). The check's answer is kept, so the next insert goes on: the block placed at the picked point, its texts
@@ -134,8 +134,16 @@ namespace FenraDex.Tests
                 host.OnUi(() => tv.SelectedNode = tv.Nodes[0].Nodes[0].Nodes[0]);
                 DataGridView grid = Field<DataGridView>(frm, "dgvProperty");
                 Func<int, System.Data.DataRow> row = i => host.OnUi(() => ((System.Data.DataRowView)grid.Rows[i].DataBoundItem).Row);
-                Assert.Equal("图名=一层平面图;图号=JS-001", host.OnUi(() => string.Join(";", Enumerable.Range(0, grid.Rows.Count).Select(row)
+                Assert.Equal("图名=一层平面图;专业=;图号=JS-001", host.OnUi(() => string.Join(";", Enumerable.Range(0, grid.Rows.Count).Select(row)
                     .Select(r => r["PropertyName"] + "=" + r["PropertyValue"]))));
+                // 专业 is picked from its dictionary (the server's disciplines, OpenDicDataView) in the cell's drop-down list.
+                host.OnUi(() => { grid.CurrentCell = grid.Rows[1].Cells[1]; return grid.BeginEdit(false); });
+                host.OnUi(() =>
+                {
+                    ComboBox list = grid.Controls.OfType<ComboBox>().Single();
+                    return list.SelectedIndex = list.Items.Cast<System.Data.DataRowView>().ToList().FindIndex(v => (string)v["cfg_spec"] == "结构");
+                });
+                Assert.Equal("结构", host.OnUi(() => row(1)["PropertyValue"]));
                 Click(frm, "btnPickPoint", post: true);
                 Assert.Equal("比例必须为数字！", host.CloseMessageBox());
                 host.OnUi(() => { Field<Control>(frm, "cboScaleDenominator").Text = "100"; return Field<Control>(frm, "cboRotation").Text = "0"; });
@@ -150,7 +158,7 @@ namespace FenraDex.Tests
                 Click(frm, "btnPickPoint", post: true);
                 Answer("100,50");
                 HostFixture.WaitFor(() => host.OnUi(() => frm.IsDisposed), "the insert");
-                Assert.Equal("TK-A3@(100,50,0)/baselayer:二层平面图,JS-001", host.OnUi(() =>
+                Assert.Equal("TK-A3@(100,50,0)/baselayer:二层平面图,结构,JS-001", host.OnUi(() =>
                 {
                     Database db = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Database;
                     using (Transaction tr = db.TransactionManager.StartTransaction())
@@ -304,7 +312,7 @@ namespace FenraDex.Tests
 
         /// <summary>
         /// 批量更新图块 on a catalog: its window lists the catalog's drawings; with the drawing (a frame added to its local copy)
-        /// checked, 下一步 shows the info panel, whose grid stays empty: no frame's attributes are read (README).
+        /// checked, 下一步 shows the info panel, whose grid stays empty: no frame's attributes are read (README), so 确定 writes nothing.
         /// </summary>
         [Fact]
         public void BatchUpdatingBlocksListsTheDrawingsAndShowsNoFrameAttributes()
@@ -323,6 +331,11 @@ namespace FenraDex.Tests
                 Click(frm, "btnNext", post: true);
                 HostFixture.WaitFor(() => host.OnUi(() => Field<Control>(frm, "pnlDwgInfo").Visible), "the info panel");
                 Assert.Equal(0, host.OnUi(() => Field<DataGridView>(frm, "dgvDwgInfo").Rows.Count));
+                Assert.Null(HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm"));
+                // 确定 finds no frame's rows to write (FrmBatchUpdateDwg.cs:307) and refuses with its blank message.
+                Click(frm, "btnOK", post: true);
+                Assert.Equal("", host.CloseMessageBox());
+                Assert.False(host.OnUi(() => frm.IsDisposed));
             }
             finally
             {

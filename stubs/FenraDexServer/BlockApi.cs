@@ -17,7 +17,8 @@ namespace FenraDexServer
         static readonly string[] TreeCols = { "cateogry", "desingn_phase", "sysmlinecount", "spno", "title", "status" };
         static readonly string[] TemplateCols = { "templateID", "templateNumber", "templateName", "designMan", "ManagePercent", "fileUrl",
             "extents", "direction", "blockName", "displayVersion", "Required", "DicDataFilter" };
-        static readonly string[] DefaultCols = { "PropertyEN", "PropertyName", "PropertyValue", "Required", "MapType", "DicDataFilter" };
+        static readonly string[] DefaultCols = { "PropertyEN", "PropertyName", "PropertyValue", "Required", "MapType", "DicDataFilter", "EditType", "DicDataID",
+            "DicValueMember", "DicDisplayMember" };
 
         public static void Register()
         {

@@ -267,15 +267,15 @@ namespace FenraDex.Tests
         }
 
         /// <summary>匹配打印文件 (MatchPlotFiles) on a catalog: the folder picker's plot files are listed beside the catalog's drawings;
-        /// Finish without a pair asks for one; same-name matching pairs the PDF with its drawing. The upload then stops: the drawing's
-        /// server path has no "/VDFS" root to cut from (FrmMatchPlotFiles.cs:593, README).</summary>
+        /// Finish without a pair asks for one; same-name matching pairs the PDF with its drawing; Finish, confirmed, uploads the PDF and
+        /// records it on the server with the spec and the drawing's path, linked to the drawing (no workflow in the seed's settings).</summary>
         [Fact]
         public void MatchPlotFilesPairsThePlotFileWithItsDrawing()
         {
             string tag = Start();
             try
             {
-                AddFile(4, "JZ-" + tag + ".dwg", Drawing("JZ"));
+                int id = AddFile(4, "JZ-" + tag + ".dwg", Drawing("JZ"));
                 TreeNode catalog = WithFiles(Catalogs(1, 2, 4));
                 string folder = Directory.CreateDirectory(Path.Combine(prjDir, "plot")).FullName;
                 File.WriteAllText(Path.Combine(folder, "JZ-" + tag + ".pdf"), "%PDF");
@@ -307,10 +307,20 @@ namespace FenraDex.Tests
                     q.Controls.OfType<Button>().First(b => b.Text.Contains("Yes")).PerformClick();
                     return 0;
                 });
-                Assert.StartsWith("上传文件发生异常：StartIndex cannot be less than zero", host.CloseMessageBox());
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm") != null || host.OnUi(() => !frm.Visible), "the match window closed");
+                Assert.Null(HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm") == null ? null : host.CloseMessageBox());
+                JObject m = ((JArray)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "matchplotfiles.json")))["rows"]).Cast<JObject>()
+                    .Single(r => (int)r["matchLinkFileId"] == id);
+                Assert.Equal(new[] { "JZ-" + tag + ".pdf", "WGYL/设计工作区/建筑/平面图" }, new[] { (string)m["matchFileName"], ((string)m["matchFilePath"]).Replace('\\', '/') });
+                // The PDF's bytes go up through the background upload queue.
+                host.OnUi(() => { Queue.GetMethod("StartQueue").Invoke(null, null); return 0; });
+                string stored = Path.Combine(host.Server.DataDir, "files", (string)m["matchAffixid"]);
+                HostFixture.WaitFor(() => File.Exists(stored), "the queued upload");
+                Assert.Equal("%PDF", File.ReadAllText(stored));
             }
             finally
             {
+                Unqueue("匹配打印文件");
                 Finish();
             }
         }

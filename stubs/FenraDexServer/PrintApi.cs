@@ -1,6 +1,7 @@
 // Small working replacement of the product's document server: the plot-area methods of printing (issue #22): the names of
 // a drawing's modified, upgraded and voided copies, free in the drawing's folder of the project; the files that printing
-// hands to workflows (table wfprocessfiles); the print workflow's settings; the title blocks' plot statuses (table plotstatus).
+// hands to workflows (table wfprocessfiles); the print workflow's settings; the title blocks' plot statuses (table plotstatus);
+// the plot files matched to drawings (table matchplotfiles).
 using System;
 using System.IO;
 using System.Linq;
@@ -25,9 +26,35 @@ namespace FenraDexServer
             // The title blocks' plot statuses stored for a file (table plotstatus).
             Api.On("FileService.GetPlotStatus", r => Api.Rows(Store.T("plotstatus").Where(p => Store.Same(p["fileId"], r["fileId"])),
                 new[] { "drawingName", "drawingNo", "drawingStatus", "plotStatus" }));
+            Api.On("DataService.CreatePlotMatchFile", r => AddMatch(r, null));
+            Api.On("DataService.AddMatchPlotFile", r => string.IsNullOrEmpty(r["dataEntity"]) ? Api.Fail("缺少资料实例") : AddMatch(r, r["dataEntity"]));
+            Api.On("DataService.DeleteMatchPlotFiles", r =>
+            {
+                if (string.IsNullOrEmpty(r["dataEntity"])) return Api.Fail("缺少资料实例");
+                MatchFiles.Rows.RemoveAll(m => Store.Same(m["dataEntity"], r["dataEntity"]));
+                MatchFiles.Save();
+                return Api.Ok();
+            });
         }
 
         static Tbl WfFiles { get { return Store.T("wfprocessfiles"); } }
+        static Tbl MatchFiles { get { return Store.T("matchplotfiles"); } }
+
+        /// <summary>A plot file matched to a drawing (table matchplotfiles): its file posted for upload, its name and path, the drawing's catalog
+        /// path and file/version; under a workflow's data entity, or standalone (empty entity).</summary>
+        static Reply AddMatch(Req r, string entity)
+        {
+            if (string.IsNullOrEmpty(r["matchAffixid"]) || Store.T("sysfiles").Find("affixid", r["matchAffixid"]) == null) return Api.Fail("出图文件未上传: " + r["matchAffixid"]);
+            if (r.Int("matchLinkFileId") > 0 && !FileApi.Live().Any(f => Store.Same(f["ID"], r["matchLinkFileId"]))) return Api.Fail("文件不存在: " + r["matchLinkFileId"]);
+            var row = new JObject { ["ID"] = MatchFiles.NextId("ID"), ["dataEntity"] = entity ?? "", ["proj_id"] = r["proj_id"], ["userid"] = r["userid"] ?? r.UserID };
+            foreach (string c in new[] { "matchAffixid", "matchFileName", "matchFilePath", "matchFileType", "matchCatalogPath", "matchRemark" }) row[c] = r[c] ?? "";
+            row["matchLinkFileId"] = r.Int("matchLinkFileId");
+            row["matchLinkVersionNo"] = r.Int("matchLinkVersionNo");
+            row["CreateTime"] = Store.Now();
+            MatchFiles.Add(row);
+            MatchFiles.Save();
+            return Api.Ok();
+        }
 
         /// <summary>
         /// The file's name with the flag before its extension ({0}: the first number giving a name no live file of the

@@ -588,9 +588,9 @@ namespace SYNEVAN.FenraDex.Forms {
 				ftpPath = Path.GetDirectoryName(ftpPath);
 			}
 
-			// The description is the spec, then the server path from "/VDFS" on, then the catalog
-			// file name; a path without "/VDFS" makes IndexOf return -1 and Substring throw.
-			strShortDesc = linkSpec + ftpPath.Substring(ftpPath.IndexOf("/VDFS")) + "/" + fileNode.Text; // 文件描述
+			// The description is the spec, then the drawing's server path (GetFtpPath, below the
+			// project), then the catalog file name.
+			strShortDesc = linkSpec + "/" + ftpPath + "/" + fileNode.Text; // 文件描述
 
 			bool bSuccess = file.Upload(null, linkFilePath, ref strValue, ref strDesc); // 上传文件
 			if (!bSuccess) {

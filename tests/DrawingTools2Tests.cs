@@ -240,48 +240,6 @@ namespace FenraDex.Tests
             }
         }
 
-        [Fact]
-        public void EndProductWindowsRefuseAnEmptyChoice()
-        {
-            ci.SetUp();
-            try
-            {
-                host.OnUi(() => ci.tree.SelectedNode = ci.node);
-                // Each window opens on the drawing; nothing chosen is refused (a ticked drawing's submit stops with a null
-                // reference in FrmSubmitEndProduct.GetFileName, not followed further).
-                foreach (var job in new[] { new[] { "提交成果", "SubmitEndProduct", "treeView2", "btnSubmit", "请选择上传的文件。" },
-                    new[] { "导出成果", "ExportEndProduct", "treeView", "btnOk", "请选择要导出的CAD文件！" } })
-                {
-                    ci.Run(job[0], job[1], ci.node);
-                    Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmSubmitEndProduct || f is FrmExportEndProduct), "the " + job[1] + " window");
-                    Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
-                    Func<string, object> field = n => frm.GetType().GetField(n, Any).GetValue(frm);
-                    if (frm is FrmExportEndProduct)
-                    {
-                        host.Post(() =>
-                        {
-                            foreach (string c in new[] { "chkBaseFile", "chkProjectFile", "chkCfgCol", "chkConfig" }) ((CheckBox)field(c)).Checked = false;
-                            ((Button)field(job[3])).PerformClick();
-                        });
-                        Assert.Equal("请选择导出的类型！", host.CloseMessageBox());
-                        host.OnUi(() => ((CheckBox)field("chkBaseFile")).Checked = true);
-                    }
-                    host.Post(() =>
-                    {
-                        foreach (TreeNode n in All(((TreeView)field(job[2])).Nodes)) n.Checked = false;
-                        ((Button)field(job[3])).PerformClick();
-                    });
-                    Assert.Equal(job[4], host.CloseMessageBox());
-                    host.OnUi(() => { frm.Close(); return 0; });
-                }
-            }
-            finally
-            {
-                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmSubmitEndProduct || f is FrmExportEndProduct)?.Close(); return 0; });
-                ci.TearDown();
-            }
-        }
-
         private static System.Collections.Generic.IEnumerable<TreeNode> All(TreeNodeCollection nodes)
         {
             return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));

@@ -43,6 +43,7 @@ namespace FenraDexServer
             DataEntityApi.Register();
             XrefApi.Register();
             DrawingToolsApi.Register();
+            EndProductApi.Register();
         }
 
         public static Reply Dispatch(Req r)

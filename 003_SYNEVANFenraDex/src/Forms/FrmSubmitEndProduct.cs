@@ -523,6 +523,7 @@ namespace SYNEVAN.FenraDex.Forms
                 this._bimFile = new BIMFile(this.Text);
 
                 this.showTJMCValueList = new List<int>();
+                this.dataEntityIDCache = new Dictionary<string, string>();
                 if (cbCreatePrintFile.Visible && cbCreatePrintFile.Checked)
                 {
                     createPrint = true;

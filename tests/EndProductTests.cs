@@ -110,6 +110,45 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void ATickedDrawingIsExportedToTheChosenFolder()
+        {
+            ci.SetUp();
+            string folder = ServerFixture.ProjectFolder("FenraDex-Export-");
+            Exception shown = null;
+            try
+            {
+                // Run on the work area's root, whose drawings the window lists.
+                TreeNode root = host.OnUi(() => ci.tree.SelectedNode = ci.node.Parent);
+                ci.Run("导出成果", "ExportEndProduct", root);
+                var frm = (FrmExportEndProduct)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmExportEndProduct), "the export window");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Func<string, object> field = n => typeof(FrmExportEndProduct).GetField(n, Any).GetValue(frm);
+                host.Post(() =>
+                {
+                    foreach (TreeNode n in All(((TreeView)field("treeView")).Nodes)) n.Checked = n.Text == ci.name;
+                    try { ((Button)field("btnOk")).PerformClick(); } catch (Exception ex) { shown = ex; }
+                });
+                // The folder is chosen in the picker; the drawing, not in the local folder yet, is downloaded and copied there under
+                // the root's name. Then the folder is opened in a file manager, which Mono finds none of here (README).
+                Form picker = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.Text == "Browse For Folder" && f.Visible), "the folder picker");
+                host.OnUi(() =>
+                {
+                    typeof(FolderBrowserDialog).GetField("selectedPath", Any).SetValue(picker.GetType().GetField("owner", Any).GetValue(picker), folder);
+                    return picker.DialogResult = DialogResult.OK;
+                });
+                HostFixture.WaitFor(() => shown != null || HostFixture.OpenForm(f => f is FrmExportEndProduct) == null, "the export");
+                Assert.True(shown == null || shown.StackTrace.Contains("Process.Start"), shown?.ToString());
+                Assert.Equal(File.ReadAllBytes(Path.Combine(Path.GetTempPath(), ci.name)), File.ReadAllBytes(Path.Combine(folder, root.Text, ci.name)));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmExportEndProduct)?.Close(); return 0; });
+                ci.TearDown();
+                if (Directory.Exists(folder)) Directory.Delete(folder, true);
+            }
+        }
+
         private static System.Collections.Generic.IEnumerable<TreeNode> All(TreeNodeCollection nodes)
         {
             return nodes.Cast<TreeNode>().SelectMany(n => new[] { n }.Concat(All(n.Nodes)));

@@ -37,6 +37,11 @@ namespace FenraDex.Tests
             try
             {
                 host.OnUi(() => ci.tree.SelectedNode = ci.node);
+                // In the base version, the submit is refused while the drawing's work item has no reviewer.
+                CheckInTests.PlugIn("WebService").GetField("s_isBaseVersion", Any).SetValue(null, true);
+                ci.Run("提交成果", "SubmitEndProduct", ci.node);
+                Assert.Equal("未设置参与提交成果的人员！", host.CloseMessageBox());
+                CheckInTests.PlugIn("WebService").GetField("s_isBaseVersion", Any).SetValue(null, false);
                 // Each window opens on the drawing; nothing chosen is refused.
                 foreach (var job in new[] { new[] { "提交成果", "SubmitEndProduct", "treeView2", "btnSubmit", "请选择上传的文件。" },
                     new[] { "导出成果", "ExportEndProduct", "treeView", "btnOk", "请选择要导出的CAD文件！" } })
@@ -66,6 +71,7 @@ namespace FenraDex.Tests
             }
             finally
             {
+                CheckInTests.PlugIn("WebService").GetField("s_isBaseVersion", Any).SetValue(null, false);
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmSubmitEndProduct || f is FrmExportEndProduct)?.Close(); return 0; });
                 ci.TearDown();
             }

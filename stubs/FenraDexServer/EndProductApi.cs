@@ -1,5 +1,6 @@
 // Small working replacement of the product's document server: the end products' methods (提交成果, FrmSubmitEndProduct):
-// a drawing's version marked as an end product, and its submitted copy in the check area, linked to that version.
+// a drawing's version marked as an end product, its submitted copy in the check area, linked to that version, and in the
+// base version whether the work item has reviewers.
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -9,6 +10,9 @@ namespace FenraDexServer
     {
         public static void Register()
         {
+            // The members of the project's work item (table worktask_user) in a review role (校对, 审核, 审定: a role naming 校 or 审).
+            Api.On("ExistsCheckRoleUsers", r => Api.Ok(Store.T("worktask_user").Rows.Count(u => Store.Same(u["Proj_id"], r["proj_id"])
+                && Store.Same(u["Workitem_id"], r["taskid"]) && !string.IsNullOrEmpty(Store.Str(u["User_ID"])) && (Store.Str(u["User_Role"]) ?? "").IndexOfAny(new[] { '校', '审' }) >= 0)));
             // The version is an end product of the category (table epversions: one row a file and version).
             Api.On("SetFileIsEPVersion", r =>
             {

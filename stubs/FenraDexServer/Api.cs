@@ -44,6 +44,7 @@ namespace FenraDexServer
             XrefApi.Register();
             DrawingToolsApi.Register();
             InsertBlockApi.Register();
+            EndProductApi.Register();
         }
 
         public static Reply Dispatch(Req r)

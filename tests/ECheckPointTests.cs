@@ -183,21 +183,7 @@ namespace FenraDex.Tests
                 HostFixture.WaitFor(() => box() != null || File.Exists(local), "the download");
                 Assert.True(box() == null, box() == null ? null : Message());
                 Open(local);
-                string handle = host.OnUi(() =>
-                {
-                    Database db = CadApplication.DocumentManager.MdiActiveDocument.Database;
-                    using (Transaction tr = db.TransactionManager.StartTransaction())
-                    {
-                        ((LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForWrite)).Add(new LayerTableRecord { Name = "张伟_ECheck" });
-                        var marker = new BlockTableRecord { Name = "张伟_ECheck_1" };
-                        ObjectId id = ((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite)).Add(marker);
-                        marker.AppendEntity(new DBText { TextString = "尺寸标注缺失" });
-                        var br = new BlockReference(new Autodesk.AutoCAD.Geometry.Point3d(50, 25, 0), id) { Layer = "张伟_ECheck" };
-                        ((BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForWrite)).AppendEntity(br);
-                        tr.Commit();
-                        return br.Handle.ToString();
-                    }
-                });
+                string handle = Marker("张伟_ECheck_1");
                 var point = new JObject { ["linkfileid"] = ci.fileID, ["linkfilename"] = ci.name, ["colname"] = "张伟_ECheck_1", ["oper_checkname"] = "张伟_ECheck_1", ["oper_whopass"] = "10002",
                     ["oper_state"] = 1, ["colprops"] = 2, ["colvalues"] = "尺寸标注缺失", ["colprops_new"] = "", ["colvalues_new"] = "", ["datarowstate"] = 4 };
                 Records("UpdateDataView", new NameValueCollection { { "updateXML", new JObject { ["Table"] = new JArray(point) }.ToString() } });
@@ -216,13 +202,62 @@ namespace FenraDex.Tests
                 host.OnUi(() => { ((RadioButton)control("rdo_revised")).Checked = true; control("txt_commit").Text = "已补尺寸"; return 0; });
                 host.Post(((Button)control("btn_save")).PerformClick);
                 Assert.Equal("校审数据已成功保存!", Message());
-                JObject stored = (JObject)JObject.Parse(Records("OpenDataView", new NameValueCollection()))["results"]["Table"].Single();
+                JObject stored = (JObject)JObject.Parse(Records("OpenDataView", new NameValueCollection { { "filter", "linkfileid=" + ci.fileID } }))["results"]["Table"].Single();
                 Assert.Equal("1", (string)stored["colprops_new"]);
                 Assert.Equal("已补尺寸", (string)stored["colvalues_new"]);
             }
             finally
             {
                 host.OnUi(() => { designer?.Dispose(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void AReviewerAnswersTheirPointOnTheMarkerOfADrawingItsDesignerHolds()
+        {
+            var ci = new CheckInTests(host);
+            Form checker = null;
+            try
+            {
+                // The reviewer's (管理员) copy of a drawing that its designer 张伟 holds (a real-time check); the reviewer's marker in it, its point
+                // stored as the add step stores it (fw_echeck_points) and its record for the windows (bim_echeckrecords): 不通过-able (colprops 2).
+                ci.SetUp();
+                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                Run("锁定", "LockFile", ci.node);
+                host.OnUi(() => { HostFixture.WaitFor(box, "the lock question").Controls.OfType<Button>().First(b => b.Text.Contains("Yes")).PerformClick(); return 0; });
+                HostFixture.WaitFor(() => box() != null || File.Exists(local), "the download");
+                Assert.True(box() == null, box() == null ? null : Message());
+                host.OnUi(() => PlugIn("DataUtility").GetMethod("UpdateToLock", Any, null, new[] { typeof(int), typeof(string) }, null).Invoke(null, new object[] { ci.fileID, "10002" }));
+                Open(local);
+                string handle = Marker("管理员_ECheck_2");
+                host.OnUi(() => PlugIn("CheckService").GetMethod("AddECheckPoint", Any).Invoke(null, new object[] { null, 1, "尺寸标注缺失", 1, 2, ci.fileID, 1, "管理员_ECheck_2", ci.name, null, null, null, "{}", null, -1 }));
+                var point = new JObject { ["linkfileid"] = ci.fileID, ["linkfilename"] = ci.name, ["colname"] = "管理员_ECheck_2", ["oper_checkname"] = "管理员_ECheck_2", ["oper_whopass"] = "10001",
+                    ["oper_wftaskprop"] = 2111, ["oper_state"] = 1, ["colprops"] = 2, ["colvalues"] = "尺寸标注缺失", ["datarowstate"] = 4 };
+                Records("UpdateDataView", new NameValueCollection { { "updateXML", new JObject { ["Table"] = new JArray(point) }.ToString() } });
+
+                // 修改校审点 (EditECheckPoint): the marker picked, the checker's window on its point; 不通过 without a note, the code's own message.
+                Run("修改校审点", "EditECheckPoint", ci.node);
+                Answer(handle);
+                checker = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmChecker" && f.Visible), "the checker's window");
+                Assert.True(box() == null, box() == null ? null : Message());
+                Control panel = checker.Controls.Find("pnlCheckPoint", true)[0].Controls[0];
+                Func<string, Control> control = n => (Control)panel.GetType().GetField(n, Any).GetValue(panel);
+                host.OnUi(() => { ((RadioButton)control("rdo_uapss")).Checked = true; control("txt_check_value").Text = ""; return 0; });
+                host.Post(((Button)control("btn_save")).PerformClick);
+                Assert.Equal("您选择的意见类型为\"不通过\"，必须填写意见说明！", Message());
+
+                // With the note: stored on the record.
+                host.OnUi(() => { control("txt_check_value").Text = "标注仍缺"; return 0; });
+                host.Post(((Button)control("btn_save")).PerformClick);
+                Assert.Equal("校审数据已成功保存!", Message());
+                JObject stored = (JObject)JObject.Parse(Records("OpenDataView", new NameValueCollection { { "filter", "linkfileid=" + ci.fileID } }))["results"]["Table"].Single();
+                Assert.Equal("2", (string)stored["oper_colprop"]);
+                Assert.Equal("标注仍缺", (string)stored["colvalues"]);
+            }
+            finally
+            {
+                host.OnUi(() => { checker?.Dispose(); return 0; });
                 ci.TearDown();
             }
         }
@@ -286,6 +321,27 @@ namespace FenraDex.Tests
             form.Add("dataId", "_ECHECKRECORD_");
             form.Add("BIMToken", host.Server.Login());
             return host.Server.Post("DataModelHandler.ashx", form);
+        }
+
+        /// <summary>A reviewer's marker block (&lt;layer&gt;_&lt;n&gt;, its point's text in it) on their review layer in the active drawing; its handle.</summary>
+        private string Marker(string name)
+        {
+            string layer = name.Remove(name.LastIndexOf('_'));
+            return host.OnUi(() =>
+            {
+                Database db = CadApplication.DocumentManager.MdiActiveDocument.Database;
+                using (Transaction tr = db.TransactionManager.StartTransaction())
+                {
+                    ((LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForWrite)).Add(new LayerTableRecord { Name = layer });
+                    var marker = new BlockTableRecord { Name = name };
+                    ObjectId id = ((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite)).Add(marker);
+                    marker.AppendEntity(new DBText { TextString = "尺寸标注缺失" });
+                    var br = new BlockReference(new Autodesk.AutoCAD.Geometry.Point3d(50, 25, 0), id) { Layer = layer };
+                    ((BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForWrite)).AppendEntity(br);
+                    tr.Commit();
+                    return br.Handle.ToString();
+                }
+            });
         }
 
         private void Open(string file)

@@ -21,7 +21,7 @@ namespace FenraDex.Tests
     /// <summary>
     /// Review points (校审点) on a drawing of another designer (张伟) that the reviewer holds locked in the work area:
     /// adding one (AddECheckPoint), removing the review layers (RemoveEChecks2), the drawing's check list (ViewDwgCheckList), submitting (SubmitECheckPoints) and the submissions (ShowWfCheckItems);
-    /// the designer answering a point on its marker block (EditECheckPoint); a check-area drawing opened with its layers locked.
+    /// the designer and the reviewer answering a point on its marker block (EditECheckPoint); a check-area drawing opened with its layers locked.
     /// </summary>
     [Collection("host")]
     public class ECheckPointTests
@@ -220,8 +220,8 @@ namespace FenraDex.Tests
             Form checker = null;
             try
             {
-                // The reviewer's (管理员) copy of a drawing that its designer 张伟 holds (a real-time check); the reviewer's marker in it, its point
-                // stored as the add step stores it (fw_echeck_points) and its record for the windows (bim_echeckrecords): 不通过-able (colprops 2).
+                // The reviewer's (管理员) copy of a drawing that its designer 张伟 holds (a real-time check); the reviewer's marker in it, not yet among
+                // the server's points (fw_echeck_points), and its record for the windows (bim_echeckrecords) with the reviewer's text (colprops 2).
                 ci.SetUp();
                 string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
                 Run("锁定", "LockFile", ci.node);
@@ -231,16 +231,18 @@ namespace FenraDex.Tests
                 host.OnUi(() => PlugIn("DataUtility").GetMethod("UpdateToLock", Any, null, new[] { typeof(int), typeof(string) }, null).Invoke(null, new object[] { ci.fileID, "10002" }));
                 Open(local);
                 string handle = Marker("管理员_ECheck_2");
-                host.OnUi(() => PlugIn("CheckService").GetMethod("AddECheckPoint", Any).Invoke(null, new object[] { null, 1, "尺寸标注缺失", 1, 2, ci.fileID, 1, "管理员_ECheck_2", ci.name, null, null, null, "{}", null, -1 }));
                 var point = new JObject { ["linkfileid"] = ci.fileID, ["linkfilename"] = ci.name, ["colname"] = "管理员_ECheck_2", ["oper_checkname"] = "管理员_ECheck_2", ["oper_whopass"] = "10001",
                     ["oper_wftaskprop"] = 2111, ["oper_state"] = 1, ["colprops"] = 2, ["colvalues"] = "尺寸标注缺失", ["datarowstate"] = 4 };
                 Records("UpdateDataView", new NameValueCollection { { "updateXML", new JObject { ["Table"] = new JArray(point) }.ToString() } });
 
-                // 修改校审点 (EditECheckPoint): the marker picked, the checker's window on its point; 不通过 without a note, the code's own message.
+                // 修改校审点 (EditECheckPoint): the marker picked, its point stored from the drawing, the checker's window on it; 不通过 without a note, the code's own message.
                 Run("修改校审点", "EditECheckPoint", ci.node);
                 Answer(handle);
                 checker = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmChecker" && f.Visible), "the checker's window");
                 Assert.True(box() == null, box() == null ? null : Message());
+                JToken stored = JObject.Parse(host.Server.Post("DataModelHandler.ashx", new NameValueCollection { { "m", "OpenDataView" }, { "dataId", "1501826481221" },
+                    { "filter", "LinkFileID=" + ci.fileID }, { "BIMToken", ci.token } }))["results"]["Table"].Single();
+                Assert.Equal("管理员_ECheck_2 尺寸标注缺失", stored["LinkBlockName"] + " " + stored["text"]);
                 Control panel = checker.Controls.Find("pnlCheckPoint", true)[0].Controls[0];
                 Func<string, Control> control = n => (Control)panel.GetType().GetField(n, Any).GetValue(panel);
                 host.OnUi(() => { ((RadioButton)control("rdo_uapss")).Checked = true; control("txt_check_value").Text = ""; return 0; });
@@ -251,7 +253,7 @@ namespace FenraDex.Tests
                 host.OnUi(() => { control("txt_check_value").Text = "标注仍缺"; return 0; });
                 host.Post(((Button)control("btn_save")).PerformClick);
                 Assert.Equal("校审数据已成功保存!", Message());
-                JObject stored = (JObject)JObject.Parse(Records("OpenDataView", new NameValueCollection { { "filter", "linkfileid=" + ci.fileID } }))["results"]["Table"].Single();
+                stored = JObject.Parse(Records("OpenDataView", new NameValueCollection { { "filter", "linkfileid=" + ci.fileID } }))["results"]["Table"].Single();
                 Assert.Equal("2", (string)stored["oper_colprop"]);
                 Assert.Equal("标注仍缺", (string)stored["colvalues"]);
             }
@@ -335,7 +337,7 @@ namespace FenraDex.Tests
                     ((LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForWrite)).Add(new LayerTableRecord { Name = layer });
                     var marker = new BlockTableRecord { Name = name };
                     ObjectId id = ((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite)).Add(marker);
-                    marker.AppendEntity(new DBText { TextString = "尺寸标注缺失" });
+                    marker.AppendEntity(new MText { Contents = "尺寸标注缺失" });
                     var br = new BlockReference(new Autodesk.AutoCAD.Geometry.Point3d(50, 25, 0), id) { Layer = layer };
                     ((BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForWrite)).AppendEntity(br);
                     tr.Commit();

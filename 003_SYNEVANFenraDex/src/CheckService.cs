@@ -679,7 +679,7 @@ namespace SYNEVAN.FenraDex
             DataSet dbPoints = CheckService.GetAllECheckPoints(null, linkfileid, linkfilename, null, dbFields, false, true, blockNames);
             foreach (DataRow row in dwgCheckPoints.Rows)
             {
-                string errorText = row["ErrorText"].ToString();
+                string errorText = row["TextContents"].ToString();
                 string blockName = row["BlockName"].ToString();
                 // Drawing points with no error text are never uploaded or compared.
                 if(string.IsNullOrEmpty(errorText))

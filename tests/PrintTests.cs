@@ -19,6 +19,7 @@ using CadApplication = Autodesk.AutoCAD.ApplicationServices.Application;
 using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
 using FrmDownloadPlotFiles = plugin::SYNEVAN.FenraDex.Forms.FrmDownloadPlotFiles;
+using EZSopGridView = plugin::SYNEVAN.FenraDex.Forms.EZSopGridView;
 
 namespace FenraDex.Tests
 {
@@ -268,11 +269,14 @@ namespace FenraDex.Tests
 
         /// <summary>匹配打印文件 (MatchPlotFiles) on a catalog: the folder picker's plot files are listed beside the catalog's drawings;
         /// Finish without a pair asks for one; same-name matching pairs the PDF with its drawing; Finish, confirmed, uploads the PDF and
-        /// records it on the server with the spec and the drawing's path, linked to the drawing (no workflow in the seed's settings).</summary>
+        /// records it on the server with the spec and the drawing's path, linked to the drawing (no workflow in the seed's settings).
+        /// Under the menu whose flow setting creates the match-plot flow, Finish asks for the SOP entry, makes the flow's data entity
+        /// with the entry and the catalog's work-item path, records the PDF under it and stops at the flow service (README).</summary>
         [Fact]
         public void MatchPlotFilesPairsThePlotFileWithItsDrawing()
         {
             string tag = Start();
+            FieldInfo navRow = PlugIn("CADExt.CadApp").GetField("s_CurrentNavRow", Any);
             try
             {
                 int id = AddFile(4, "JZ-" + tag + ".dwg", Drawing("JZ"));
@@ -280,46 +284,70 @@ namespace FenraDex.Tests
                 string folder = Directory.CreateDirectory(Path.Combine(prjDir, "plot")).FullName;
                 File.WriteAllText(Path.Combine(folder, "JZ-" + tag + ".pdf"), "%PDF");
                 File.WriteAllText(Path.Combine(folder, "Q-" + tag + ".plt"), "PLT");
-                host.Post(() => Execute("匹配打印文件", "MatchPlotFiles", catalog));
-                Form picker = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.Text == "Browse For Folder" && f.Visible), "the folder picker");
-                host.OnUi(() =>
+                Func<Form> open = () =>
                 {
-                    object dialog = picker.GetType().GetField("owner", Any).GetValue(picker);
-                    typeof(FolderBrowserDialog).GetField("selectedPath", Any).SetValue(dialog, folder);
-                    return picker.DialogResult = DialogResult.OK;
-                });
-                Form frm = Await("the match window", f => f.GetType().Name == "FrmMatchPlotFiles");
-                Func<string, string[]> files = t => host.OnUi(() => Flatten(((TreeView)Field(frm, t)).Nodes).Where(n => n.Nodes.Count == 0).Select(n => n.Text).OrderBy(n => n).ToArray());
+                    host.Post(() => Execute("匹配打印文件", "MatchPlotFiles", catalog));
+                    Form picker = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.Text == "Browse For Folder" && f.Visible), "the folder picker");
+                    host.OnUi(() =>
+                    {
+                        object dialog = picker.GetType().GetField("owner", Any).GetValue(picker);
+                        typeof(FolderBrowserDialog).GetField("selectedPath", Any).SetValue(dialog, folder);
+                        return picker.DialogResult = DialogResult.OK;
+                    });
+                    return Await("the match window", f => f.GetType().Name == "FrmMatchPlotFiles" && f.Visible);
+                };
+                Action<Form> finish = frm =>
+                {
+                    Click(frm, "SameFileNameMatch");
+                    Assert.Equal("匹配数量：1！", host.CloseMessageBox());
+                    Click(frm, "btnFinish_Click");
+                    Form q = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm"), "the question");
+                    host.OnUi(() =>
+                    {
+                        Assert.Equal("政务上传确定如此目录关联关系吗？", Field(q, "msgbox_text"));
+                        q.Controls.OfType<Button>().First(b => b.Text.Contains("Yes")).PerformClick();
+                        return 0;
+                    });
+                };
+                Form match = open();
+                Func<string, string[]> files = t => host.OnUi(() => Flatten(((TreeView)Field(match, t)).Nodes).Where(n => n.Nodes.Count == 0).Select(n => n.Text).OrderBy(n => n).ToArray());
                 Assert.Equal(new[] { "JZ-" + tag + ".pdf", "Q-" + tag + ".plt" }, files("treeView1"));
                 Assert.Equal(new[] { "JZ-" + tag + ".dwg" }, files("treeView3"));
-                Click(frm, "btnFinish_Click");
+                Click(match, "btnFinish_Click");
                 Assert.Equal("请添加出图文件关联关系！", host.CloseMessageBox());
-                Click(frm, "SameFileNameMatch");
-                Assert.Equal("匹配数量：1！", host.CloseMessageBox());
-                var pair = host.OnUi(() => ((System.Data.DataTable)Field(frm, "_dtmatch")).Rows[0].ItemArray.Skip(2).Take(2).Cast<string>().ToArray());
-                Assert.EndsWith("JZ-" + tag + ".pdf", pair[0]);
-                Assert.EndsWith("JZ-" + tag + ".dwg", pair[1]);
-                Click(frm, "btnFinish_Click");
-                Form q = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm"), "the question");
-                host.OnUi(() =>
-                {
-                    Assert.Equal("政务上传确定如此目录关联关系吗？", Field(q, "msgbox_text"));
-                    q.Controls.OfType<Button>().First(b => b.Text.Contains("Yes")).PerformClick();
-                    return 0;
-                });
-                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm") != null || host.OnUi(() => !frm.Visible), "the match window closed");
+                finish(match);
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm") != null || host.OnUi(() => !match.Visible), "the match window closed");
                 Assert.Null(HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm") == null ? null : host.CloseMessageBox());
-                JObject m = ((JArray)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "matchplotfiles.json")))["rows"]).Cast<JObject>()
-                    .Single(r => (int)r["matchLinkFileId"] == id);
-                Assert.Equal(new[] { "JZ-" + tag + ".pdf", "WGYL/设计工作区/建筑/平面图" }, new[] { (string)m["matchFileName"], ((string)m["matchFilePath"]).Replace('\\', '/') });
+                Func<string, IEnumerable<JObject>> table = t => ((JArray)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, t + ".json")))["rows"]).Cast<JObject>();
+                JObject m = table("matchplotfiles").Single(r => (int)r["matchLinkFileId"] == id);
+                Assert.Equal(new[] { "JZ-" + tag + ".pdf", "WGYL/设计工作区/建筑/平面图", "" }, new[] { "matchFileName", "matchFilePath", "dataEntity" }.Select(c => ((string)m[c]).Replace('\\', '/')));
                 // The PDF's bytes go up through the background upload queue.
                 host.OnUi(() => { Queue.GetMethod("StartQueue").Invoke(null, null); return 0; });
                 string stored = Path.Combine(host.Server.DataDir, "files", (string)m["matchAffixid"]);
                 HostFixture.WaitFor(() => File.Exists(stored), "the queued upload");
                 Assert.Equal("%PDF", File.ReadAllText(stored));
+
+                // The CAD menu's row (CadApp.ExecuteMenuCommand sets it): the seed's menu wf-matchplot creates the flow, its box ticked.
+                var menus = new System.Data.DataTable();
+                menus.Columns.Add("CommandID");
+                menus.Rows.Add("wf-matchplot");
+                navRow.SetValue(null, menus.Rows[0]);
+                match = open();
+                finish(match);
+                Form sop = Await("the SOP window", f => f.GetType().Name == "FrmSelectSop");
+                host.Post(() =>
+                {
+                    ((EZSopGridView)((Control)Field(sop, "pnl_content")).Controls[0]).SOPGridCtr.DataSource.Tables[0].Rows[0]["checkcolumn"] = "true";
+                    ((Button)Field(sop, "btn_ok")).PerformClick();
+                });
+                Assert.Contains("不支持的方法", host.CloseMessageBox());
+                JObject entity = table("matchplotdata").Last();
+                Assert.Equal(new[] { "sop-101-1", "4", "示例项目/建筑专业设计" }, new[] { "sopvalues", "catalogid", "gantt_path" }.Select(c => ((string)entity[c]).Replace('\\', '/')));
+                Assert.Equal("JZ-" + tag + ".pdf", (string)table("matchplotfiles").Single(r => (string)r["dataEntity"] == (string)entity["dataid"])["matchFileName"]);
             }
             finally
             {
+                navRow.SetValue(null, null);
                 Unqueue("匹配打印文件");
                 Finish();
             }

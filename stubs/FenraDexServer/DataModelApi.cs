@@ -35,6 +35,7 @@ namespace FenraDexServer
             Api.On("DeleteDataView", Delete);
             // The model's workflows (DataService.GetDataWorkflow; the data form opens in the first one's workflow): table dataflows.
             Api.On("GetDataWorkflow", r => Api.Rows(Store.T("dataflows").Where(f => Store.Same(f["DataID"], r["dataId"])), new[] { "flow_id", "flow_name" }));
+            Api.On("ExistsPermModel", r => Api.Ok(Model(r["dataId"]) == null ? "0" : "1"));
 
             Api.On("DataService.GetTaskAndTeamUserRow", r =>
             {
@@ -200,7 +201,7 @@ namespace FenraDexServer
 
         /// <summary>
         /// newcount new rows of the model's table with their keys (the next numbers, or new GUIDs for a text key), fkfld = fkval,
-        /// the autoset global parameters and the model's Fill columns, other columns 0 or ""; autoSave=1 stores them, else the client
+        /// the autoset global parameters, the a.&lt;column&gt; ones and the model's Fill columns, other columns 0 or ""; autoSave=1 stores them, else the client
         /// saves them with UpdateDataView.
         /// </summary>
         static Reply Create(Req r)
@@ -222,6 +223,8 @@ namespace FenraDexServer
                 row[pk] = intKey ? (JToken)(next + i) : Guid.NewGuid().ToString();
                 if (!string.IsNullOrEmpty(r["fkfld"]) && t.Columns.Contains(r["fkfld"])) row[r["fkfld"]] = r["fkval"] ?? "";
                 foreach (KeyValuePair<string, string> p in AutoSet(r)) if (t.Columns.Contains(p.Key)) row[p.Key] = p.Value;
+                // a.<column>: a column of the model's table (alias a), as the data entities' parameters name them.
+                foreach (KeyValuePair<string, string> p in Params(r)) if (p.Key.StartsWith("a.") && t.Columns.Contains(p.Key.Substring(2))) row[p.Key.Substring(2)] = p.Value ?? "";
                 foreach (JProperty f in (m["Fill"] as JObject ?? new JObject()).Properties())
                 {
                     string from = Store.Str(f.Value);

@@ -1,7 +1,7 @@
 // Small working replacement of the product's document server: the plot-area methods of printing (issue #22): the names of
 // a drawing's modified, upgraded and voided copies, free in the drawing's folder of the project; the files that printing
 // hands to workflows (table wfprocessfiles); the print workflow's settings; the title blocks' plot statuses (table plotstatus);
-// the plot files matched to drawings (table matchplotfiles).
+// the plot files matched to drawings (table matchplotfiles), the work item's plan path and the SOP entries' predecessors.
 using System;
 using System.IO;
 using System.Linq;
@@ -34,6 +34,23 @@ namespace FenraDexServer
                 MatchFiles.Rows.RemoveAll(m => Store.Same(m["dataEntity"], r["dataEntity"]));
                 MatchFiles.Save();
                 return Api.Ok();
+            });
+            // The work item's path in its project's plan (a match-plot flow's data entity keeps it): the project, then the task.
+            Api.On("DataService.GetGanttTaskPath", r =>
+            {
+                JObject task = Store.T("tasks").Find("taskid", r["taskid"]);
+                if (task == null) return Api.Fail("任务不存在: " + r["taskid"]);
+                JObject prj = Store.T("projects").Find("PrjGuid", Store.Str(task["proj_id"]));
+                return Api.Ok((prj == null ? "" : Store.Str(prj["PrjName"]) + "\\") + Store.Str(task["Workitem_name"]));
+            });
+            // The SOP entries' unfinished predecessors (table sops, DepGuids): a question, or empty when none.
+            Api.On("DataService.CheckDepTasks", r =>
+            {
+                Tbl sops = Store.T("sops");
+                var open = (r["taskids"] ?? "").Split(',').Select(id => sops.Find("row_guid", id.Trim())).Where(s => s != null)
+                    .SelectMany(s => (Store.Str(s["DepGuids"]) ?? "").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                    .Select(id => sops.Find("row_guid", id.Trim())).Where(d => d != null && Store.Int(d["Finished"]) != 1).Select(d => Store.Str(d["sop_name"])).Distinct();
+                return Api.Ok(open.Any() ? "前置任务未完成：" + string.Join("、", open) + "，是否继续？" : "");
             });
         }
 

@@ -117,6 +117,43 @@ namespace FenraDex.Tests
         }
 
         [Fact]
+        public void WithTheSubmitBoxTickedTheDrawingStopsAtItsDataEntity()
+        {
+            ci.SetUp();
+            try
+            {
+                host.OnUi(() => { ci.tree.Nodes.Add(Palette.CatalogNode(ci.projects, 6)); ci.tree.SelectedNode = ci.node; return 0; });
+                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+                Directory.CreateDirectory(Path.GetDirectoryName(local));
+                File.Copy(Path.Combine(Path.GetTempPath(), ci.name), local);
+                ci.Run("提交成果", "SubmitEndProduct", ci.node);
+                var frm = (FrmSubmitEndProduct)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmSubmitEndProduct), "the submit window");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Func<string, object> field = n => typeof(FrmSubmitEndProduct).GetField(n, Any).GetValue(frm);
+                // The box (提交成果) stands ticked: the flow setting has no data model, so the file counts as completed.
+                Assert.True(host.OnUi(() => ((CheckBox)field("cbSubmitFile")).Visible && ((CheckBox)field("cbSubmitFile")).Checked));
+                host.Post(() =>
+                {
+                    foreach (TreeNode n in All(((TreeView)field("treeView2")).Nodes)) n.Checked = n.Text == ci.name;
+                    ((Button)field("btnSubmit")).PerformClick();
+                });
+                // The drawing's new version is uploaded; then its workflow data entity is asked for with the data model that
+                // InitWf clears for a completed file, and the server knows no such model: no entity, no process file, no copy.
+                Assert.Equal("上传失败。数据模型不存在: ", host.CloseMessageBox());
+                Func<string, JToken[]> rows = t => File.Exists(Path.Combine(host.Server.DataDir, t + ".json"))
+                    ? JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, t + ".json")))["rows"].ToArray() : new JToken[0];
+                Assert.Equal("1", rows("files").Single(f => (int)f["ID"] == ci.fileID)["VersionNo"].ToString());
+                Assert.DoesNotContain(rows("files"), f => f["LinkFileID"]?.ToString() == ci.fileID.ToString());
+                Assert.DoesNotContain(rows("wfprocessfiles"), p => p["LinkFileID"]?.ToString() == ci.fileID.ToString());
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmSubmitEndProduct)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
         public void ATickedDrawingIsExportedToTheChosenFolder()
         {
             ci.SetUp();

@@ -224,27 +224,65 @@ namespace FenraDex.Tests
             }
         }
 
-        /// <summary>批量打印 (BatchDwgPrint) and 批量归档 (BatchDwgToArc) on a drawing: each opens the batch window, whose OK without a printer
-        /// asks for one.</summary>
+        /// <summary>批量打印 (BatchDwgPrint) and 批量归档 (BatchDwgToArc) on a drawing, in a tree with its check area. Print: the printer box
+        /// lists the host's plot devices; OK without a printer asks for one; with a printer, its paper and a style, OK keeps them as the next
+        /// defaults, downloads and opens the drawing, finds no frame (README) and closes, plotting nothing. Archive (the seed's archive flow
+        /// ticked): OK without a ticked drawing asks for one; with it, the drawing is uploaded, the flow's data entity made, the drawing (its
+        /// upload) handed to it, and the job stops at the flow service (README).</summary>
         [Fact]
-        public void BatchDwgPrintAndToArcOpenTheBatchWindowAndAskForAPrinter()
+        public void BatchDwgPrintAndToArcRunToTheFramesAndTheFlowService()
         {
             string tag = Start();
+            Type setting = PlugIn("BIMSetting");
             try
             {
-                AddFile(2, "B-" + tag + ".dwg", Drawing("B"));
+                int id = AddFile(2, "B-" + tag + ".dwg", Drawing("B"));
+                Catalogs(6);
                 TreeNode catalog = WithFiles(Catalogs(1, 2));
                 TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "B-" + tag + ".dwg"));
-                foreach (string job in new[] { "BatchDwgPrint", "BatchDwgToArc" })
-                {
-                    Form frm = Open(job, job, node, f => f.GetType().Name == "FrmBatchDwgPrint");
-                    host.Post(() => ((Button)Field(frm, "btnOK")).PerformClick());
-                    Assert.Equal("请选择打印机！", host.CloseMessageBox());
-                    Close(frm);
-                }
+                string local = host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(node));
+                Form frm = Open("批量打印", "BatchDwgPrint", node, f => f.GetType().Name == "FrmBatchDwgPrint");
+                Func<string, ComboBox> box = n => (ComboBox)Field(frm, n);
+                Assert.Equal(new[] { "None", "DWG To PDF.pc3", "PublishToWeb PNG.pc3", "Text Plotter.pc3" }, host.OnUi(() => box("cboPrinter").Items.Cast<string>().ToArray()));
+                Click(frm, "btnOK_Click");
+                Assert.Equal("请选择打印机！", host.CloseMessageBox());
+                host.OnUi(() => box("cboPrinter").Text = "DWG To PDF.pc3");
+                host.OnUi(() => box("cboPrintStyle").Text = "monochrome.ctb");
+                Assert.Equal("ISO full bleed A4 (297.00 x 210.00 MM)|ISO_full_bleed_A4_(297.00_x_210.00_MM)", host.OnUi(() => box("cboPaperSize").Text));
+                Click(frm, "btnOK_Click");
+                HostFixture.WaitFor(() => !host.OnUi(() => frm.Visible), "the batch window closed");
+                Close(frm);
+                Assert.Equal("DWG To PDF.pc3", host.OnUi(() => setting.GetMethod("GetSetting", new[] { typeof(string), typeof(string) }).Invoke(null, new object[] { "Print", "DefaultPrinter" })));
+                Assert.True(File.Exists(local));
+                Assert.False(host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().Any(d => d.Name == local)));
+                Assert.Equal("", (string)Row(id)["PlotAffixID"]);
+
+                frm = Open("批量归档", "BatchDwgToArc", node, f => f.GetType().Name == "FrmBatchDwgPrint");
+                Action<bool> tick = on => host.OnUi(() => Flatten(((TreeView)Field(frm, "dgvDwgs")).Nodes).All(n => (n.Checked = on) == on));
+                tick(false);
+                Click(frm, "btnOK_Click");
+                Assert.Equal("请选择图纸！", host.CloseMessageBox());
+                tick(true);
+                Exception stop = null;
+                host.Post(() => { try { frm.GetType().GetMethod("btnOK_Click", Any).Invoke(frm, new object[] { null, EventArgs.Empty }); } catch (TargetInvocationException e) { stop = e.InnerException; } });
+                HostFixture.WaitFor(() => stop != null, "the flow service");
+                Assert.Contains("不支持的方法", stop.Message);
+                Close(frm);
+                Func<string, IEnumerable<JObject>> table = t => ((JArray)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, t + ".json")))["rows"]).Cast<JObject>();
+                JObject handed = table("wfprocessfiles").Single(r => (int)r["LinkFileID"] == id);
+                Assert.Equal(new[] { "B-" + tag + ".dwg", "设计工作区/建筑/B-" + tag + ".dwg", (string)Row(id)["AffixID"] }, new[] { "FileName", "destpath", "AffixID" }.Select(c => ((string)handed[c]).Replace('\\', '/')));
+                Assert.Contains(table("wfdata"), r => (string)r["dataid"] == (string)handed["DATA_ID"]);
             }
             finally
             {
+                // The window's choices kept as the next defaults (BIMSetting names Print, ShowView) are dropped.
+                host.OnUi(() =>
+                {
+                    var kept = (System.Data.DataTable)setting.GetField("dt", Any).GetValue(null);
+                    foreach (System.Data.DataRow r in kept.Select("name='Print' OR name='ShowView'")) r.Delete();
+                    kept.AcceptChanges();
+                    return setting.GetMethod("SaveSettings", Any).Invoke(null, null);
+                });
                 Finish();
             }
         }

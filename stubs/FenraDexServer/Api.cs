@@ -45,6 +45,7 @@ namespace FenraDexServer
             DrawingToolsApi.Register();
             InsertBlockApi.Register();
             EndProductApi.Register();
+            BatchPrintApi.Register();
         }
 
         public static Reply Dispatch(Req r)

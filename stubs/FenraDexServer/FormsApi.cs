@@ -59,8 +59,8 @@ namespace FenraDexServer
             Api.On("getPrintType", r => Api.Rows(Store.T("printtypes").Rows.OrderBy(t => Store.Str(t["DATA_ID"])).Select(t => new JObject
             {
                 ["GUID"] = t["GUID"], ["TYPENAME"] = t["Name"], ["PRINT_ID"] = t["ID"], ["PRINT_CAPTION"] = t["Name"], ["FLAG"] = t["Flag"], ["ISDELETE"] = t["IsDelete"],
-                ["Cdt_PrintTypeCode"] = t["Code"], ["Cdt_PrintTypeName"] = t["Name"], ["Cdt_Unplotlayer"] = t["Unplotlayer"], ["bar_code_page"] = t["BarCodePage"], ["DATA_ID"] = t["DATA_ID"]
-            }), new[] { "GUID", "TYPENAME", "PRINT_ID", "PRINT_CAPTION", "FLAG", "ISDELETE", "Cdt_PrintTypeCode", "Cdt_PrintTypeName", "Cdt_Unplotlayer", "bar_code_page", "DATA_ID" }));
+                ["Cdt_PrintTypeCode"] = t["Code"], ["Cdt_PrintTypeName"] = t["Name"], ["Cdt_Unplotlayer"] = t["Unplotlayer"], ["bar_code_page"] = t["BarCodePage"], ["ISBARCODEPRINT"] = t["BarCodePage"], ["DATA_ID"] = t["DATA_ID"]
+            }), new[] { "GUID", "TYPENAME", "PRINT_ID", "PRINT_CAPTION", "FLAG", "ISDELETE", "Cdt_PrintTypeCode", "Cdt_PrintTypeName", "Cdt_Unplotlayer", "bar_code_page", "ISBARCODEPRINT", "DATA_ID" }));
             Api.On("GetToSketchPrintSetFlow", r => Flow("SketchPrint", r["navGuid"], SketchCols));
             Api.On("GetToMatchPlotFlow", r => Flow("MatchPlot", r["MenuID"], MatchCols));
 

@@ -1019,6 +1019,7 @@ namespace SYNEVAN.FenraDex.Forms
             fCurrentDwgNode = kit.CurrentNode;
             TreeNode newSelectedNode;
             BIMHelper.CreateBySelectedNode(dgvDwgs, kit.CurrentNode, false, true, false, ".dwg", out newSelectedNode);
+            GetSettingsFromServer();
             InitPrint();
         }
 

@@ -215,6 +215,7 @@ namespace FenraDex.Tests
                 host.Post(() => ((Button)Field(msg, "btnOK")).PerformClick());
                 Form frm = Await("the print window", f => f.GetType().Name == "FrmPrint");
                 Assert.True(host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().Any(d => d.Name == local)));
+                Assert.Contains("DWG To PDF.pc3", host.OnUi(() => ((ComboBox)Field(frm, "comboBoxDeviceName")).Items.Cast<object>().Select(o => o.ToString()).ToArray()));
                 Click(frm, "btOk_Click");
                 Assert.Equal("请选择布局!", host.CloseMessageBox());
             }

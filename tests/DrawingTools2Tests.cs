@@ -217,25 +217,42 @@ namespace FenraDex.Tests
         public void OneKeyBringupListsTheOtherSpecsOfTheDrawing()
         {
             ci.SetUp();
+            // The menu's row as CadApp.ExecuteMenuCommand sets it: its CommandID names the seed's flow setting wf-bringup
+            // (a flow per catalog on the data model wfdata).
+            FieldInfo navRow = CheckInTests.PlugIn("CADExt.CadApp").GetField("s_CurrentNavRow", Any);
             try
             {
                 Local("A-101");
                 host.OnUi(() => ci.tree.SelectedNode = ci.node);
+                var menus = new System.Data.DataTable();
+                menus.Columns.Add("CommandID");
+                menus.Rows.Add("wf-bringup");
+                navRow.SetValue(null, menus.Rows[0]);
                 ci.Run("一键提资", "OneKeyBringup", ci.node);
                 var frm = (FrmOneKeyBringup)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmOneKeyBringup), "the bring-up window");
-                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
                 Func<string, object> field = n => typeof(FrmOneKeyBringup).GetField(n, Any).GetValue(frm);
-                var specs = (System.Data.DataView)host.OnUi(() => ((Control)field("gridControl1")).GetType().GetProperty("DataSource").GetValue(field("gridControl1")));
+                var specs = HostFixture.WaitFor(() => box() != null ? new System.Data.DataView() : (System.Data.DataView)host.OnUi(() => ((Control)field("gridControl1")).GetType().GetProperty("DataSource").GetValue(field("gridControl1"))), "the specs");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
                 Assert.Equal(new[] { "建筑", "结构" }, specs.Cast<System.Data.DataRowView>().Select(v => v["FROM_FILE_DATASET_NAME"].ToString()));
                 host.Post(() => { foreach (System.Data.DataRowView v in specs) v["flag"] = false; ((Button)field("buttonOk")).PerformClick(); });
                 Assert.Equal("请至少选中一张图纸。", host.CloseMessageBox());
-                // A ticked spec's copy then stops under Mono (BIMHelper.CheckFileFullPath splits at '\' only, README); not run here, as
-                // the job's loop turns the progress windows back on (Progress.s_Disable), under which Mono can stop the host.
+                // One spec ticked: the drawing's copy for it is uploaded (disabled) and handed to a new data entity of the flow;
+                // starting the flow then stops at FlowService's hidden method names.
+                host.Post(() => { specs[0]["flag"] = true; ((Button)field("buttonOk")).PerformClick(); });
+                Assert.Contains("不支持的方法", host.CloseMessageBox());
+                JObject p = (JObject)JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(host.Server.DataDir, "wfprocessfiles.json")))["rows"].Last;
+                Assert.Equal("JZ_" + System.IO.Path.GetFileNameWithoutExtension(ci.name) + "JZ.dwg", ci.Row((int)p["LinkFileID"])["FileName"]);
+                Assert.Contains(p["DATA_ID"].ToString(), System.IO.File.ReadAllText(System.IO.Path.Combine(host.Server.DataDir, "wfdata.json")));
             }
             finally
             {
+                navRow.SetValue(null, null);
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmOneKeyBringup)?.Close(); return 0; });
-                CheckInTests.PlugIn("Progress").GetField("s_Disable").SetValue(null, true);
+                // The job turned the progress windows back on; the flow's window has closed before the next test.
+                Type progress = CheckInTests.PlugIn("Progress");
+                progress.GetField("s_Disable").SetValue(null, true);
+                object last = progress.GetField("Instance").GetValue(null);
+                if (last != null) ((System.Threading.Thread)progress.GetField("m_Thread", Any).GetValue(last))?.Join(5000);
                 ci.TearDown();
             }
         }

@@ -174,7 +174,7 @@ namespace SYNEVAN.FenraDex
                         }
                         //----------------------------------------
                         catalogNodeFullPath = Path.Combine(nLocalPrjNameDirectory, catalogFtpPath);
-                        ftpLogicFilePath = Path.Combine(catalogFtpPath, fileName);
+                        ftpLogicFilePath = catalogFtpPath + "\\" + fileName;
 
                         // In the second shared-disk mode, a file under the shared directory is
                         // copied into the local project tree, and the copy is uploaded. The

@@ -43,6 +43,7 @@ namespace FenraDexServer
             DataEntityApi.Register();
             XrefApi.Register();
             DrawingToolsApi.Register();
+            BringupApi.Register();
         }
 
         public static Reply Dispatch(Req r)

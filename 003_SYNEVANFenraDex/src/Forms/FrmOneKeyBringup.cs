@@ -59,7 +59,7 @@ namespace SYNEVAN.FenraDex.Forms
         /// Maps an SOP value to the dataset entity created for it. It is filled in GenerateDocument
         /// and read when starting workflows.
         /// </summary>
-        private Dictionary<string, string> sopWorkflowDatasetIDs;
+        private Dictionary<string, string> sopWorkflowDatasetIDs = new Dictionary<string, string>();
         /// <summary>
         /// Path of the first untrimmed copy made for the current node. Later identical specs copy
         /// from it.
@@ -1548,7 +1548,7 @@ namespace SYNEVAN.FenraDex.Forms
             }
             projBasePathFilter.Add(NewFileProperty);
 
-            NewFileProperty = BIMHelper.CheckFileFullPath(Path.Combine(NewFileProperty, fileExt));
+            NewFileProperty = Path.Combine(localPrjNameDirectory, BIMHelper.CheckFileFullPath(fDataProcessID + "\\" + fileExt));
             BIMHelper.CreateDirectory(Path.GetDirectoryName(NewFileProperty));
             //如果CAD已经打开此文件，则先关闭它
             isOpen = this.autoCADKit.IsDocumentOpen(NewFileProperty);

@@ -143,6 +143,9 @@ namespace FenraDex.Tests
                 HostFixture.WaitFor(() => System.IO.File.Exists(stored), "the queued upload");
                 Assert.Contains("A-101", ci.Texts(stored));
 
+                // The settings as sign-in loads them (UPDATE_FILE_BYINCREMENT: whole uploads, the incremental upload's helper program
+                // is not in the tree).
+                CheckInTests.PlugIn("BIMConfig").GetMethod("InitConfigCache", Any).Invoke(null, null);
                 // UpdateComponent lists the drawing's components; one not checked out by the user is refused, one checked out is
                 // made again from the drawing as it is now.
                 Local("A-101", "A-102");
@@ -164,11 +167,13 @@ namespace FenraDex.Tests
                     Assert.StartsWith("文件: 【" + comp + "】\n 未经登记借出与更新", host.CloseMessageBox());
                     host.OnUi(() => { list.Close(); return 0; });
                 }
-                // The component is made again from the drawing in the local folder; its upload by path then stops under Mono:
-                // Path.Combine joins the server path with '/' (BIMFile.cs:177), the server finds no such file, and adding it anew is refused.
-                Assert.Equal("操作失败：文件已存在: " + comp, host.CloseMessageBox());
-                Assert.StartsWith("Update Failed.", host.CloseMessageBox());
-                Assert.Contains("A-102", ci.Texts(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node))), comp)));
+                // The component is made again from the drawing in the local folder and uploaded as its next version; the list closes.
+                HostFixture.WaitFor(() => box() != null || ci.Row((int)sub["SubFileID"])["VersionNo"].ToString() == "1", "the component's next version");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSelectSubFiles) == null, "the components list to close");
+                stored = System.IO.Path.Combine(host.Server.DataDir, "files", ci.Row((int)sub["SubFileID"])["AffixID"].ToString());
+                HostFixture.WaitFor(() => System.IO.File.Exists(stored), "the queued upload");
+                Assert.Contains("A-102", ci.Texts(stored));
             }
             finally
             {

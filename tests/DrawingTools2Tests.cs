@@ -219,6 +219,67 @@ namespace FenraDex.Tests
         }
 
         [Fact]
+        public void BatchAndConditionBringupsRefuseAnEmptyChoiceAndPublishTheCopyWithoutAFlow()
+        {
+            ci.SetUp();
+            FieldInfo navRow = CheckInTests.PlugIn("CADExt.CadApp").GetField("s_CurrentNavRow", Any);
+            string local = null, wf = System.IO.Path.Combine(host.Server.DataDir, "wfprocessfiles.json");
+            try
+            {
+                // The drawing checked out by the user (the batch lists those), its local copy; the settings as sign-in loads them
+                // (whole uploads); the menu's row naming the flow setting wf-bringup.
+                local = Local("A-101");
+                ci.Call("UpdateFileInfo", new JObject { ["@fileid"] = ci.fileID, ["@locker"] = "10001" });
+                CheckInTests.PlugIn("BIMConfig").GetMethod("InitConfigCache", Any).Invoke(null, null);
+                var menus = new System.Data.DataTable();
+                menus.Columns.Add("CommandID");
+                menus.Rows.Add("wf-bringup");
+                navRow.SetValue(null, menus.Rows[0]);
+                // 批量提资 on the catalog, with the conditions (一键带条件) on the drawing, which it opens first.
+                foreach (TreeNode on in new[] { ci.node.Parent, ci.node })
+                {
+                    host.OnUi(() => ci.tree.SelectedNode = on);
+                    ci.Run("提资", on == ci.node ? "AkeyCarryConditions" : "BatchDwgCarryInfo", on);
+                    var frm = (FrmOneKeyBringup)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmOneKeyBringup), "the bring-up window");
+                    Func<string, object> field = n => typeof(FrmOneKeyBringup).GetField(n, Any).GetValue(frm);
+                    var specs = HostFixture.WaitFor(() => box() != null ? new System.Data.DataView() : (System.Data.DataView)host.OnUi(() => ((Control)field("gridControl1")).GetType().GetProperty("DataSource").GetValue(field("gridControl1"))), "the specs");
+                    Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                    Action<bool> tick = files => host.Post(() =>
+                    {
+                        foreach (TreeNode n in All(((TreeView)field("treeViewPanel1")).Nodes)) n.Checked = files && n.Text == ci.name;
+                        ((Button)field("buttonOk")).PerformClick();
+                    });
+                    host.OnUi(() => { foreach (System.Data.DataRowView v in specs) v["flag"] = false; return 0; });
+                    tick(true);
+                    Assert.Equal("请至少选中一张图纸。", host.CloseMessageBox());
+                    host.OnUi(() => specs[0]["flag"] = true);
+                    if (on != ci.node)
+                    {
+                        tick(false);
+                        Assert.Equal("请至少勾选一个图纸文件。", host.CloseMessageBox());
+                    }
+                    // Without a flow (创建流程 unticked) the copy is published: uploaded under the spec's catalog, no flow entity.
+                    int before = JObject.Parse(System.IO.File.ReadAllText(wf))["rows"].Count();
+                    host.OnUi(() => ((CheckBox)field("chkCreateWF")).Checked = false);
+                    tick(true);
+                    Assert.Equal("开图成功。", host.CloseMessageBox());
+                    Assert.Equal(before, JObject.Parse(System.IO.File.ReadAllText(wf))["rows"].Count());
+                    Assert.Contains("\"JZ_" + System.IO.Path.GetFileNameWithoutExtension(ci.name) + "JZ.dwg\"", System.IO.File.ReadAllText(System.IO.Path.Combine(host.Server.DataDir, "files.json")));
+                    HostFixture.WaitFor(() => HostFixture.OpenForm(f => f == frm) == null, "the bring-up window to close");
+                    CheckInTests.PlugIn("Progress").GetField("s_Disable").SetValue(null, true);
+                }
+            }
+            finally
+            {
+                navRow.SetValue(null, null);
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmOneKeyBringup)?.Close(); return 0; });
+                EndBringup();
+                if (local != null) host.OnUi(() => CheckInTests.PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { local }));
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
         public void OneKeyBringupListsTheOtherSpecsOfTheDrawing()
         {
             ci.SetUp();
@@ -253,11 +314,7 @@ namespace FenraDex.Tests
             {
                 navRow.SetValue(null, null);
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmOneKeyBringup)?.Close(); return 0; });
-                // The job turned the progress windows back on; the flow's window has closed before the next test.
-                Type progress = CheckInTests.PlugIn("Progress");
-                progress.GetField("s_Disable").SetValue(null, true);
-                object last = progress.GetField("Instance").GetValue(null);
-                if (last != null) ((System.Threading.Thread)progress.GetField("m_Thread", Any).GetValue(last))?.Join(5000);
+                EndBringup();
                 ci.TearDown();
             }
         }
@@ -302,6 +359,17 @@ namespace FenraDex.Tests
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmSubmitEndProduct || f is FrmExportEndProduct)?.Close(); return 0; });
                 ci.TearDown();
             }
+        }
+
+        /// <summary>The bring-up turned the progress windows back on: off again, the flow's window closed and the host's window enabled
+        /// again (Mono's progress threads leave it disabled, and the next test's windows with it).</summary>
+        private void EndBringup()
+        {
+            host.OnUi(() => host.MainForm.Enabled = true);
+            Type progress = CheckInTests.PlugIn("Progress");
+            progress.GetField("s_Disable").SetValue(null, true);
+            object last = progress.GetField("Instance").GetValue(null);
+            if (last != null) ((System.Threading.Thread)progress.GetField("m_Thread", Any).GetValue(last))?.Join(5000);
         }
 
         private static System.Collections.Generic.IEnumerable<TreeNode> All(TreeNodeCollection nodes)

@@ -57,7 +57,8 @@ namespace FenraDexServer
             // The specs that a drawing hands its conditions to (FrmOneKeyBringup): every spec of echeck_specs but the
             // discipline of the drawing's catalog (the spec named in its catalog path), as the window's spec rows; a spec's
             // target folder (from_file_dataset_id) is its catalog in the drawing's area, file_ext empty (the name is made).
-            Api.On("GetOrtherSpecs", r =>
+            // The bring-up with conditions (GetOrtherSpecs2) hands them to the same specs.
+            foreach (string m in new[] { "GetOrtherSpecs", "GetOrtherSpecs2" }) Api.On(m, r =>
             {
                 JObject c = CatalogApi.Find(r["catalogid"]);
                 if (c == null) return Api.Fail("目录不存在: " + r["catalogid"]);

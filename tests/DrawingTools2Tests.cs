@@ -283,17 +283,10 @@ namespace FenraDex.Tests
         public void OneKeyBringupListsTheOtherSpecsOfTheDrawing()
         {
             ci.SetUp();
-            // The menu's row as CadApp.ExecuteMenuCommand sets it: its CommandID names the seed's flow setting wf-bringup
-            // (a flow per catalog on the data model wfdata).
-            FieldInfo navRow = CheckInTests.PlugIn("CADExt.CadApp").GetField("s_CurrentNavRow", Any);
             try
             {
                 Local("A-101");
                 host.OnUi(() => ci.tree.SelectedNode = ci.node);
-                var menus = new System.Data.DataTable();
-                menus.Columns.Add("CommandID");
-                menus.Rows.Add("wf-bringup");
-                navRow.SetValue(null, menus.Rows[0]);
                 ci.Run("一键提资", "OneKeyBringup", ci.node);
                 var frm = (FrmOneKeyBringup)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmOneKeyBringup), "the bring-up window");
                 Func<string, object> field = n => typeof(FrmOneKeyBringup).GetField(n, Any).GetValue(frm);
@@ -302,17 +295,16 @@ namespace FenraDex.Tests
                 Assert.Equal(new[] { "建筑", "结构" }, specs.Cast<System.Data.DataRowView>().Select(v => v["FROM_FILE_DATASET_NAME"].ToString()));
                 host.Post(() => { foreach (System.Data.DataRowView v in specs) v["flag"] = false; ((Button)field("buttonOk")).PerformClick(); });
                 Assert.Equal("请至少选中一张图纸。", host.CloseMessageBox());
-                // One spec ticked: the drawing's copy for it is uploaded (disabled) and handed to a new data entity of the flow;
-                // starting the flow then stops at FlowService's hidden method names.
-                host.Post(() => { specs[0]["flag"] = true; ((Button)field("buttonOk")).PerformClick(); });
-                Assert.Contains("不支持的方法", host.CloseMessageBox());
-                JObject p = (JObject)JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(host.Server.DataDir, "wfprocessfiles.json")))["rows"].Last;
-                Assert.Equal("JZ_" + System.IO.Path.GetFileNameWithoutExtension(ci.name) + "JZ.dwg", ci.Row((int)p["LinkFileID"])["FileName"]);
-                Assert.Contains(p["DATA_ID"].ToString(), System.IO.File.ReadAllText(System.IO.Path.Combine(host.Server.DataDir, "wfdata.json")));
+                // One spec ticked, without a flow (创建流程 unticked; with a flow the flow's progress window can stall Mono's host,
+                // README): the drawing's copy for the spec is published, uploaded under the spec's catalog.
+                host.Post(() => { ((CheckBox)field("chkCreateWF")).Checked = false; specs[0]["flag"] = true; ((Button)field("buttonOk")).PerformClick(); });
+                Assert.Equal("开图成功。", host.CloseMessageBox());
+                JObject copy = (JObject)JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(host.Server.DataDir, "files.json")))["rows"].Last;
+                Assert.Equal("JZ_" + System.IO.Path.GetFileNameWithoutExtension(ci.name) + "JZ.dwg", copy["FileName"].ToString());
+                Assert.NotEqual("1", copy["CatalogID"].ToString());
             }
             finally
             {
-                navRow.SetValue(null, null);
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmOneKeyBringup)?.Close(); return 0; });
                 EndBringup();
                 ci.TearDown();

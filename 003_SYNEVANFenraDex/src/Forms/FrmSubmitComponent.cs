@@ -626,7 +626,7 @@ namespace SYNEVAN.FenraDex.Forms
             processBar.Next();
             //
             // 主设计图本身不再单独显示,与其他引用一起处理,这样避免一张图文件下的参照文件名称重复导致无法提交
-            string prjFolderPath = localFilePath.Replace("/" + WorkNode.Text + "/", "/" + RefNode.Text + "/");
+            string prjFolderPath = localFilePath.Replace(@"\" + WorkNode.Text + @"\", @"\" + RefNode.Text + @"\");
             int fileID = SubmitFile(true,
                 localFilePath, nodeTag.GetFileID(), nodeTag.GetLocker(), prjFolderPath,
                 useIsFlow,

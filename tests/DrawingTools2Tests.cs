@@ -143,6 +143,9 @@ namespace FenraDex.Tests
                 HostFixture.WaitFor(() => System.IO.File.Exists(stored), "the queued upload");
                 Assert.Contains("A-101", ci.Texts(stored));
 
+                // The settings as sign-in loads them (UPDATE_FILE_BYINCREMENT: whole uploads, the incremental upload's helper program
+                // is not in the tree).
+                CheckInTests.PlugIn("BIMConfig").GetMethod("InitConfigCache", Any).Invoke(null, null);
                 // UpdateComponent lists the drawing's components; one not checked out by the user is refused, one checked out is
                 // made again from the drawing as it is now.
                 Local("A-101", "A-102");
@@ -164,11 +167,13 @@ namespace FenraDex.Tests
                     Assert.StartsWith("文件: 【" + comp + "】\n 未经登记借出与更新", host.CloseMessageBox());
                     host.OnUi(() => { list.Close(); return 0; });
                 }
-                // The component is made again from the drawing in the local folder; its upload by path then stops under Mono:
-                // Path.Combine joins the server path with '/' (BIMFile.cs:177), the server finds no such file, and adding it anew is refused.
-                Assert.Equal("操作失败：文件已存在: " + comp, host.CloseMessageBox());
-                Assert.StartsWith("Update Failed.", host.CloseMessageBox());
-                Assert.Contains("A-102", ci.Texts(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node))), comp)));
+                // The component is made again from the drawing in the local folder and uploaded as its next version; the list closes.
+                HostFixture.WaitFor(() => box() != null || ci.Row((int)sub["SubFileID"])["VersionNo"].ToString() == "1", "the component's next version");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSelectSubFiles) == null, "the components list to close");
+                stored = System.IO.Path.Combine(host.Server.DataDir, "files", ci.Row((int)sub["SubFileID"])["AffixID"].ToString());
+                HostFixture.WaitFor(() => System.IO.File.Exists(stored), "the queued upload");
+                Assert.Contains("A-102", ci.Texts(stored));
             }
             finally
             {
@@ -214,6 +219,67 @@ namespace FenraDex.Tests
         }
 
         [Fact]
+        public void BatchAndConditionBringupsRefuseAnEmptyChoiceAndPublishTheCopyWithoutAFlow()
+        {
+            ci.SetUp();
+            FieldInfo navRow = CheckInTests.PlugIn("CADExt.CadApp").GetField("s_CurrentNavRow", Any);
+            string local = null, wf = System.IO.Path.Combine(host.Server.DataDir, "wfprocessfiles.json");
+            try
+            {
+                // The drawing checked out by the user (the batch lists those), its local copy; the settings as sign-in loads them
+                // (whole uploads); the menu's row naming the flow setting wf-bringup.
+                local = Local("A-101");
+                ci.Call("UpdateFileInfo", new JObject { ["@fileid"] = ci.fileID, ["@locker"] = "10001" });
+                CheckInTests.PlugIn("BIMConfig").GetMethod("InitConfigCache", Any).Invoke(null, null);
+                var menus = new System.Data.DataTable();
+                menus.Columns.Add("CommandID");
+                menus.Rows.Add("wf-bringup");
+                navRow.SetValue(null, menus.Rows[0]);
+                // 批量提资 on the catalog, with the conditions (一键带条件) on the drawing, which it opens first.
+                foreach (TreeNode on in new[] { ci.node.Parent, ci.node })
+                {
+                    host.OnUi(() => ci.tree.SelectedNode = on);
+                    ci.Run("提资", on == ci.node ? "AkeyCarryConditions" : "BatchDwgCarryInfo", on);
+                    var frm = (FrmOneKeyBringup)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmOneKeyBringup), "the bring-up window");
+                    Func<string, object> field = n => typeof(FrmOneKeyBringup).GetField(n, Any).GetValue(frm);
+                    var specs = HostFixture.WaitFor(() => box() != null ? new System.Data.DataView() : (System.Data.DataView)host.OnUi(() => ((Control)field("gridControl1")).GetType().GetProperty("DataSource").GetValue(field("gridControl1"))), "the specs");
+                    Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                    Action<bool> tick = files => host.Post(() =>
+                    {
+                        foreach (TreeNode n in All(((TreeView)field("treeViewPanel1")).Nodes)) n.Checked = files && n.Text == ci.name;
+                        ((Button)field("buttonOk")).PerformClick();
+                    });
+                    host.OnUi(() => { foreach (System.Data.DataRowView v in specs) v["flag"] = false; return 0; });
+                    tick(true);
+                    Assert.Equal("请至少选中一张图纸。", host.CloseMessageBox());
+                    host.OnUi(() => specs[0]["flag"] = true);
+                    if (on != ci.node)
+                    {
+                        tick(false);
+                        Assert.Equal("请至少勾选一个图纸文件。", host.CloseMessageBox());
+                    }
+                    // Without a flow (创建流程 unticked) the copy is published: uploaded under the spec's catalog, no flow entity.
+                    int before = JObject.Parse(System.IO.File.ReadAllText(wf))["rows"].Count();
+                    host.OnUi(() => ((CheckBox)field("chkCreateWF")).Checked = false);
+                    tick(true);
+                    Assert.Equal("开图成功。", host.CloseMessageBox());
+                    Assert.Equal(before, JObject.Parse(System.IO.File.ReadAllText(wf))["rows"].Count());
+                    Assert.Contains("\"JZ_" + System.IO.Path.GetFileNameWithoutExtension(ci.name) + "JZ.dwg\"", System.IO.File.ReadAllText(System.IO.Path.Combine(host.Server.DataDir, "files.json")));
+                    HostFixture.WaitFor(() => HostFixture.OpenForm(f => f == frm) == null, "the bring-up window to close");
+                    CheckInTests.PlugIn("Progress").GetField("s_Disable").SetValue(null, true);
+                }
+            }
+            finally
+            {
+                navRow.SetValue(null, null);
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmOneKeyBringup)?.Close(); return 0; });
+                EndBringup();
+                if (local != null) host.OnUi(() => CheckInTests.PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { local }));
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
         public void OneKeyBringupListsTheOtherSpecsOfTheDrawing()
         {
             ci.SetUp();
@@ -223,21 +289,37 @@ namespace FenraDex.Tests
                 host.OnUi(() => ci.tree.SelectedNode = ci.node);
                 ci.Run("一键提资", "OneKeyBringup", ci.node);
                 var frm = (FrmOneKeyBringup)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmOneKeyBringup), "the bring-up window");
-                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
                 Func<string, object> field = n => typeof(FrmOneKeyBringup).GetField(n, Any).GetValue(frm);
-                var specs = (System.Data.DataView)host.OnUi(() => ((Control)field("gridControl1")).GetType().GetProperty("DataSource").GetValue(field("gridControl1")));
+                var specs = HostFixture.WaitFor(() => box() != null ? new System.Data.DataView() : (System.Data.DataView)host.OnUi(() => ((Control)field("gridControl1")).GetType().GetProperty("DataSource").GetValue(field("gridControl1"))), "the specs");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
                 Assert.Equal(new[] { "建筑", "结构" }, specs.Cast<System.Data.DataRowView>().Select(v => v["FROM_FILE_DATASET_NAME"].ToString()));
                 host.Post(() => { foreach (System.Data.DataRowView v in specs) v["flag"] = false; ((Button)field("buttonOk")).PerformClick(); });
                 Assert.Equal("请至少选中一张图纸。", host.CloseMessageBox());
-                // A ticked spec's copy then stops under Mono (BIMHelper.CheckFileFullPath splits at '\' only, README); not run here, as
-                // the job's loop turns the progress windows back on (Progress.s_Disable), under which Mono can stop the host.
+                // One spec ticked, without a flow (创建流程 unticked; with a flow the flow's progress window can stall Mono's host,
+                // README): the drawing's copy for the spec is published, uploaded under the spec's catalog.
+                host.Post(() => { ((CheckBox)field("chkCreateWF")).Checked = false; specs[0]["flag"] = true; ((Button)field("buttonOk")).PerformClick(); });
+                Assert.Equal("开图成功。", host.CloseMessageBox());
+                JObject copy = (JObject)JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(host.Server.DataDir, "files.json")))["rows"].Last;
+                Assert.Equal("JZ_" + System.IO.Path.GetFileNameWithoutExtension(ci.name) + "JZ.dwg", copy["FileName"].ToString());
+                Assert.NotEqual("1", copy["CatalogID"].ToString());
             }
             finally
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmOneKeyBringup)?.Close(); return 0; });
-                CheckInTests.PlugIn("Progress").GetField("s_Disable").SetValue(null, true);
+                EndBringup();
                 ci.TearDown();
             }
+        }
+
+        /// <summary>The bring-up turned the progress windows back on: off again, the flow's window closed and the host's window enabled
+        /// again (Mono's progress threads leave it disabled, and the next test's windows with it).</summary>
+        private void EndBringup()
+        {
+            host.OnUi(() => host.MainForm.Enabled = true);
+            Type progress = CheckInTests.PlugIn("Progress");
+            progress.GetField("s_Disable").SetValue(null, true);
+            object last = progress.GetField("Instance").GetValue(null);
+            if (last != null) ((System.Threading.Thread)progress.GetField("m_Thread", Any).GetValue(last))?.Join(5000);
         }
 
         private static System.Collections.Generic.IEnumerable<TreeNode> All(TreeNodeCollection nodes)

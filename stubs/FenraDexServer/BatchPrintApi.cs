@@ -25,7 +25,7 @@ namespace FenraDexServer
             Api.On("AddWfProcessFiles", r =>
             {
                 if (string.IsNullOrEmpty(r["dataEntity"])) return Api.Fail("缺少资料实例");
-                if (!FileApi.Live().Any(f => Store.Same(f["ID"], r["linkfileid"]))) return Api.Fail("文件不存在: " + r["linkfileid"]);
+                if (FileApi.Files.Find("ID", r["linkfileid"]) == null) return Api.Fail("文件不存在: " + r["linkfileid"]);
                 Tbl files = Store.T("wfprocessfiles");
                 var row = new JObject { ["ID"] = files.NextId("ID"), ["LinkFileID"] = r.Int("linkfileid"), ["DATA_ID"] = r["dataEntity"],
                     ["VersionNo"] = r["linkfileversionno"] ?? "", ["FileAbstract"] = r["linkfileabstract"] ?? "", ["FileName"] = r["filename"] ?? "",

@@ -286,6 +286,8 @@ namespace FenraDex.Tests
             try
             {
                 Local("A-101");
+                // The settings as sign-in loads them (whole uploads), whatever test ran before.
+                CheckInTests.PlugIn("BIMConfig").GetMethod("InitConfigCache", Any).Invoke(null, null);
                 host.OnUi(() => ci.tree.SelectedNode = ci.node);
                 ci.Run("一键提资", "OneKeyBringup", ci.node);
                 var frm = (FrmOneKeyBringup)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmOneKeyBringup), "the bring-up window");

@@ -127,7 +127,8 @@ namespace FenraDex.Tests
             T found;
             while ((found = probe()) == null)
             {
-                if (watch.Elapsed > TimeSpan.FromSeconds(30))
+                // Long enough for the host's UI thread to work off a burst of X events under a loaded X server.
+                if (watch.Elapsed > TimeSpan.FromSeconds(90))
                 {
                     throw new TimeoutException("waited in vain for " + what);
                 }

@@ -13,6 +13,7 @@ using FrmUserSelectFiles = plugin::SYNEVAN.FenraDex.Forms.FrmUserSelectFiles;
 using FrmUpdateDrawingNames = plugin::SYNEVAN.FenraDex.Forms.FrmUpdateDrawingNames;
 using FrmUpdateDrawingNos = plugin::SYNEVAN.FenraDex.Forms.FrmUpdateDrawingNos;
 using FrmSelectSubFiles = plugin::SYNEVAN.FenraDex.Forms.FrmSelectSubFiles;
+using FrmSubmitComponent = plugin::SYNEVAN.FenraDex.Forms.FrmSubmitComponent;
 using FrmOneKeyBringup = plugin::SYNEVAN.FenraDex.Forms.FrmOneKeyBringup;
 using FrmSubmitEndProduct = plugin::SYNEVAN.FenraDex.Forms.FrmSubmitEndProduct;
 using FrmExportEndProduct = plugin::SYNEVAN.FenraDex.Forms.FrmExportEndProduct;
@@ -275,6 +276,52 @@ namespace FenraDex.Tests
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmOneKeyBringup)?.Close(); return 0; });
                 EndBringup();
                 if (local != null) host.OnUi(() => CheckInTests.PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { local }));
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
+        public void AComponentIsSubmittedIntoTheReferenceArea()
+        {
+            ci.SetUp();
+            try
+            {
+                // The drawing checked out by the user (on the server and in its node's row, as 锁定 leaves them), its local copy;
+                // the reference area's root stands in the tree beside the work area, as the project's roots are loaded.
+                string local = Local("A-101");
+                ci.Call("UpdateFileInfo", new JObject { ["@fileid"] = ci.fileID, ["@locker"] = "10001" });
+                host.OnUi(() => ((System.Data.DataRow)ci.node.Tag.GetType().GetField("FileDataRow").GetValue(ci.node.Tag))["Locker"] = "10001");
+                host.OnUi(() => { ci.tree.Nodes.Add(Palette.CatalogNode(ci.projects, 5)); ci.tree.SelectedNode = ci.node; return 0; });
+                ci.Run("提交构件", "SubmitComponent", ci.node);
+                // The window comes with the selected drawing ticked; a ticked drawing's references are listed by columns
+                // (PrjFolderName…) that GetXrefReferences doesn't give (FrmSubmitComponent.cs:970), before the window shows.
+                const string refs = "获取引用文件出错：Cannot find column PrjFolderName.";
+                if (HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmSubmitComponent), "the component submit window") == box()) Assert.Equal(refs, host.CloseMessageBox());
+                var frm = (FrmSubmitComponent)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSubmitComponent), "the component submit window");
+                Func<string, object> field = n => typeof(FrmSubmitComponent).GetField(n, Any).GetValue(frm);
+                // Nothing ticked is refused; the ticked drawing is submitted (ticking it lists its references: the message again).
+                foreach (string tick in new[] { null, ci.name })
+                {
+                    host.Post(() =>
+                    {
+                        foreach (TreeNode n in All(((TreeView)field("gvFilesTree")).Nodes)) n.Checked = n.Text == tick;
+                        ((Button)field("btnOk")).PerformClick();
+                    });
+                    if (tick != null) Assert.Equal(refs, host.CloseMessageBox());
+                    Assert.Equal(tick == null ? "还没有检出图纸" : "图纸提交成功", host.CloseMessageBox());
+                }
+                // Its copy is in the local 设计参考区 and on the server under that root, recorded as made from the drawing, shown and
+                // enabled (no flow).
+                Assert.Contains("A-101", ci.Texts(local.Replace(@"\设计工作区\", @"\设计参考区\")));
+                JObject copy = (JObject)JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(host.Server.DataDir, "files.json")))["rows"].Last;
+                Assert.Equal(new[] { ci.name, "5", ci.fileID.ToString(), "提交构件", "0", "1" },
+                    new[] { "FileName", "CatalogID", "FromFileID", "FileAbstract", "isHidden", "Status" }.Select(c => copy[c].ToString()));
+            }
+            finally
+            {
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmSubmitComponent)?.Close(); return 0; });
+                while (box() != null) host.CloseMessageBox();
+                EndBringup();
                 ci.TearDown();
             }
         }

@@ -248,7 +248,7 @@ namespace FenraDex.Tests
                     Action<bool> tick = files => host.Post(() =>
                     {
                         foreach (TreeNode n in All(((TreeView)field("treeViewPanel1")).Nodes)) n.Checked = files && n.Text == ci.name;
-                        ((Button)field("buttonOk")).PerformClick();
+                        Press((Button)field("buttonOk"));
                     });
                     host.OnUi(() => { foreach (System.Data.DataRowView v in specs) v["flag"] = false; return 0; });
                     tick(true);
@@ -305,7 +305,7 @@ namespace FenraDex.Tests
                     host.Post(() =>
                     {
                         foreach (TreeNode n in All(((TreeView)field("gvFilesTree")).Nodes)) n.Checked = n.Text == tick;
-                        ((Button)field("btnOk")).PerformClick();
+                        Press((Button)field("btnOk"));
                     });
                     if (tick != null) Assert.Equal(refs, host.CloseMessageBox());
                     Assert.Equal(tick == null ? "还没有检出图纸" : "图纸提交成功", host.CloseMessageBox());
@@ -342,11 +342,11 @@ namespace FenraDex.Tests
                 var specs = HostFixture.WaitFor(() => box() != null ? new System.Data.DataView() : (System.Data.DataView)host.OnUi(() => ((Control)field("gridControl1")).GetType().GetProperty("DataSource").GetValue(field("gridControl1"))), "the specs");
                 Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
                 Assert.Equal(new[] { "建筑", "结构" }, specs.Cast<System.Data.DataRowView>().Select(v => v["FROM_FILE_DATASET_NAME"].ToString()));
-                host.Post(() => { foreach (System.Data.DataRowView v in specs) v["flag"] = false; ((Button)field("buttonOk")).PerformClick(); });
+                host.Post(() => { foreach (System.Data.DataRowView v in specs) v["flag"] = false; Press((Button)field("buttonOk")); });
                 Assert.Equal("请至少选中一张图纸。", host.CloseMessageBox());
                 // One spec ticked, without a flow (创建流程 unticked; with a flow the flow's progress window can stall Mono's host,
                 // README): the drawing's copy for the spec is published, uploaded under the spec's catalog.
-                host.Post(() => { ((CheckBox)field("chkCreateWF")).Checked = false; specs[0]["flag"] = true; ((Button)field("buttonOk")).PerformClick(); });
+                host.Post(() => { ((CheckBox)field("chkCreateWF")).Checked = false; specs[0]["flag"] = true; Press((Button)field("buttonOk")); });
                 Assert.Equal("开图成功。", host.CloseMessageBox());
                 JObject copy = (JObject)JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(host.Server.DataDir, "files.json")))["rows"].Last;
                 Assert.Equal("JZ_" + System.IO.Path.GetFileNameWithoutExtension(ci.name) + "JZ.dwg", copy["FileName"].ToString());
@@ -369,6 +369,13 @@ namespace FenraDex.Tests
             progress.GetField("s_Disable").SetValue(null, true);
             object last = progress.GetField("Instance").GetValue(null);
             if (last != null) ((System.Threading.Thread)progress.GetField("m_Thread", Any).GetValue(last))?.Join(5000);
+        }
+
+        /// <summary>Runs the button's click: under Mono a window can stay disabled after a message box or the progress windows'
+        /// own threads, and PerformClick then does nothing.</summary>
+        private static void Press(Button button)
+        {
+            typeof(Button).GetMethod("OnClick", Any).Invoke(button, new object[] { EventArgs.Empty });
         }
 
         private static System.Collections.Generic.IEnumerable<TreeNode> All(TreeNodeCollection nodes)

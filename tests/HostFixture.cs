@@ -106,7 +106,12 @@ namespace FenraDex.Tests
 
         public static Form OpenForm(Func<Form, bool> match)
         {
-            return Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(match);
+            // The host's UI thread may open or close a form while this thread copies the list: then it is copied again.
+            while (true)
+            {
+                try { return Application.OpenForms.Cast<Form>().ToArray().FirstOrDefault(match); }
+                catch (InvalidOperationException) { }
+            }
         }
 
         /// <summary>Closes the next message box and returns its text.</summary>

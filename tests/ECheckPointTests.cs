@@ -168,6 +168,17 @@ namespace FenraDex.Tests
             }
         }
 
+        /// <summary>锁定 on the set-up's drawing, answered Yes: it is checked out and downloaded; its local path.</summary>
+        private string Lock(CheckInTests ci)
+        {
+            string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+            Run("锁定", "LockFile", ci.node);
+            host.OnUi(() => { HostFixture.WaitFor(box, "the lock question").Controls.OfType<Button>().First(b => b.Text.Contains("Yes")).PerformClick(); return 0; });
+            HostFixture.WaitFor(() => box() != null || File.Exists(local), "the download");
+            Assert.True(box() == null, box() == null ? null : Message());
+            return local;
+        }
+
         [Fact]
         public void ADesignerAnswersTheReviewPointOfAMarkerBlock()
         {
@@ -177,11 +188,7 @@ namespace FenraDex.Tests
             {
                 // The designer's own drawing, held by them; a reviewer's (张伟) marker block in it and its point on the server (bim_echeckrecords).
                 ci.SetUp();
-                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
-                Run("锁定", "LockFile", ci.node);
-                host.OnUi(() => { HostFixture.WaitFor(box, "the lock question").Controls.OfType<Button>().First(b => b.Text.Contains("Yes")).PerformClick(); return 0; });
-                HostFixture.WaitFor(() => box() != null || File.Exists(local), "the download");
-                Assert.True(box() == null, box() == null ? null : Message());
+                string local = Lock(ci);
                 Open(local);
                 string handle = Marker("张伟_ECheck_1");
                 var point = new JObject { ["linkfileid"] = ci.fileID, ["linkfilename"] = ci.name, ["colname"] = "张伟_ECheck_1", ["oper_checkname"] = "张伟_ECheck_1", ["oper_whopass"] = "10002",
@@ -223,11 +230,7 @@ namespace FenraDex.Tests
                 // The reviewer's (管理员) copy of a drawing that its designer 张伟 holds (a real-time check); the reviewer's marker in it, not yet among
                 // the server's points (fw_echeck_points), and its record for the windows (bim_echeckrecords) with the reviewer's text (colprops 2).
                 ci.SetUp();
-                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
-                Run("锁定", "LockFile", ci.node);
-                host.OnUi(() => { HostFixture.WaitFor(box, "the lock question").Controls.OfType<Button>().First(b => b.Text.Contains("Yes")).PerformClick(); return 0; });
-                HostFixture.WaitFor(() => box() != null || File.Exists(local), "the download");
-                Assert.True(box() == null, box() == null ? null : Message());
+                string local = Lock(ci);
                 host.OnUi(() => PlugIn("DataUtility").GetMethod("UpdateToLock", Any, null, new[] { typeof(int), typeof(string) }, null).Invoke(null, new object[] { ci.fileID, "10002" }));
                 Open(local);
                 string handle = Marker("管理员_ECheck_2");

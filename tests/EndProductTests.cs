@@ -83,16 +83,7 @@ namespace FenraDex.Tests
             ci.SetUp();
             try
             {
-                // The check area's root stands in the tree beside the work area, as the project's roots are loaded.
-                host.OnUi(() => { ci.tree.Nodes.Add(Palette.CatalogNode(ci.projects, 6)); ci.tree.SelectedNode = ci.node; return 0; });
-                // The local copy is the server's latest (the set-up's seed drawing).
-                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
-                Directory.CreateDirectory(Path.GetDirectoryName(local));
-                File.Copy(Path.Combine(Path.GetTempPath(), ci.name), local);
-                ci.Run("提交成果", "SubmitEndProduct", ci.node);
-                var frm = (FrmSubmitEndProduct)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmSubmitEndProduct), "the submit window");
-                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
-                Func<string, object> field = n => typeof(FrmSubmitEndProduct).GetField(n, Any).GetValue(frm);
+                Func<string, object> field = OpenSubmitWindow();
                 host.Post(() =>
                 {
                     foreach (TreeNode n in All(((TreeView)field("treeView2")).Nodes)) n.Checked = n.Text == ci.name;
@@ -122,14 +113,7 @@ namespace FenraDex.Tests
             ci.SetUp();
             try
             {
-                host.OnUi(() => { ci.tree.Nodes.Add(Palette.CatalogNode(ci.projects, 6)); ci.tree.SelectedNode = ci.node; return 0; });
-                string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
-                Directory.CreateDirectory(Path.GetDirectoryName(local));
-                File.Copy(Path.Combine(Path.GetTempPath(), ci.name), local);
-                ci.Run("提交成果", "SubmitEndProduct", ci.node);
-                var frm = (FrmSubmitEndProduct)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmSubmitEndProduct), "the submit window");
-                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
-                Func<string, object> field = n => typeof(FrmSubmitEndProduct).GetField(n, Any).GetValue(frm);
+                Func<string, object> field = OpenSubmitWindow();
                 // The box (提交成果) stands ticked: the flow setting has no data model, so the file counts as completed.
                 Assert.True(host.OnUi(() => ((CheckBox)field("cbSubmitFile")).Visible && ((CheckBox)field("cbSubmitFile")).Checked));
                 host.Post(() =>
@@ -190,6 +174,20 @@ namespace FenraDex.Tests
                 ci.TearDown();
                 if (Directory.Exists(folder)) Directory.Delete(folder, true);
             }
+        }
+
+        /// <summary>Opens 提交成果 on the drawing, its local copy the server's latest (the set-up's seed drawing), with the check area's
+        /// root in the tree beside the work area, as the project's roots are loaded; the window's fields.</summary>
+        private Func<string, object> OpenSubmitWindow()
+        {
+            host.OnUi(() => { ci.tree.Nodes.Add(Palette.CatalogNode(ci.projects, 6)); ci.tree.SelectedNode = ci.node; return 0; });
+            string local = host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node));
+            Directory.CreateDirectory(Path.GetDirectoryName(local));
+            File.Copy(Path.Combine(Path.GetTempPath(), ci.name), local);
+            ci.Run("提交成果", "SubmitEndProduct", ci.node);
+            var frm = (FrmSubmitEndProduct)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmSubmitEndProduct), "the submit window");
+            Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+            return n => typeof(FrmSubmitEndProduct).GetField(n, Any).GetValue(frm);
         }
 
         private static System.Collections.Generic.IEnumerable<TreeNode> All(TreeNodeCollection nodes)

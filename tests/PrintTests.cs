@@ -216,6 +216,12 @@ namespace FenraDex.Tests
                 Form frm = Await("the print window", f => f.GetType().Name == "FrmPrint");
                 Assert.True(host.OnUi(() => CadApplication.DocumentManager.Cast<Document>().Any(d => d.Name == local)));
                 Assert.Contains("DWG To PDF.pc3", host.OnUi(() => ((ComboBox)Field(frm, "comboBoxDeviceName")).Items.Cast<object>().Select(o => o.ToString()).ToArray()));
+                // A device picked (the window enabled: under Mono it can stay disabled) fills the paper box with the device's sizes.
+                ComboBox device = (ComboBox)Field(frm, "comboBoxDeviceName"), media = (ComboBox)Field(frm, "comboBoxMedia");
+                host.OnUi(() => { frm.Enabled = true; return device.SelectedItem = "DWG To PDF.pc3"; });
+                string[] sizes = host.OnUi(() => media.Items.Cast<object>().Select(o => o.ToString()).ToArray());
+                Assert.Contains("ISO full bleed A4 (297.00 x 210.00 MM)", sizes);
+                Assert.DoesNotContain("Letter", sizes);
                 Click(frm, "btOk_Click");
                 Assert.Equal("请选择布局!", host.CloseMessageBox());
             }
@@ -299,6 +305,36 @@ namespace FenraDex.Tests
                 TreeNode catalog = Catalogs(1, 2);
                 host.Post(() => Execute("签名流程", "CreateSignFileFlow", catalog));
                 Assert.StartsWith("指定的文件不存在!", host.CloseMessageBox());
+            }
+            finally
+            {
+                Finish();
+            }
+        }
+
+        /// <summary>签名流程 (CreateSignFileFlow) on a saved project drawing open in the host: the print workflow's settings are read, the
+        /// drawing opened and printed through the print window.</summary>
+        [Fact]
+        public void CreateSignFileFlowPrintsTheOpenDrawing()
+        {
+            string tag = Start();
+            try
+            {
+                AddFile(2, "F-" + tag + ".dwg", Drawing("F"));
+                TreeNode catalog = WithFiles(Catalogs(1, 2));
+                TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "F-" + tag + ".dwg"));
+                string local = host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(node));
+                Directory.CreateDirectory(Path.GetDirectoryName(local));
+                File.WriteAllBytes(local, Drawing("F"));
+                host.OnUi(() => PlugIn("CADExt.CadUtility").GetMethod("OpenDocument", new[] { typeof(string) }).Invoke(null, new object[] { local }));
+                Form msg = Open("签名流程", "CreateSignFileFlow", node, f => f.GetType().Name == "FrmPrintMsg");
+                host.Post(() => ((Button)Field(msg, "btnOK")).PerformClick());
+                Form frm = Await("the print window", f => f.GetType().Name == "FrmPrint");
+                Assert.Equal("签名流程", host.OnUi(() => frm.Text));
+                var flow = (System.Data.DataSet)((System.Collections.Hashtable)Field(frm, "printParams"))["DataReaderType"];
+                Assert.True(flow.Tables[0].Columns.Contains("workflowguid"));
+                Click(frm, "btOk_Click");
+                Assert.Equal("请选择布局!", host.CloseMessageBox());
             }
             finally
             {

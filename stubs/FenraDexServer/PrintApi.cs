@@ -23,6 +23,8 @@ namespace FenraDexServer
             Api.On("GetToPrintSetFlow2", r => FormsApi.Flow("Print", r["navGuid"], new[] { "is_create_cloud_workflow", "can_edit_createflow_option", "is_create_plt",
                 "can_edit_createplt", "is_createview", "can_edit_createview", "workflowguid", "workflowid", "printopts", "createplt_checked", "createview_checked",
                 "printtype", "createflow_checked", "sop_checked", "my_node_type", "EZ_MODULEID", "EZ_FORMID", "BIZTYPE" }));
+            // The print workflow's guid and id (the same rows); the menu only from a green server's client.
+            Api.On("GetToPrintSetFlow", r => FormsApi.Flow("Print", r["NavGuid"], new[] { "workflowguid", "workflowid" }));
             // The title blocks' plot statuses stored for a file (table plotstatus).
             Api.On("FileService.GetPlotStatus", r => Api.Rows(Store.T("plotstatus").Where(p => Store.Same(p["fileId"], r["fileId"])),
                 new[] { "drawingName", "drawingNo", "drawingStatus", "plotStatus" }));

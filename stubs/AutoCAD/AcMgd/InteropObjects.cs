@@ -477,7 +477,7 @@ namespace Autodesk.AutoCAD.Interop
         public bool IsQuiescent { get { return !CommandLine.IsBusy; } }
     }
 
-    internal class ComApplication : AcadApplication
+    public class ComApplication : AcadApplication
     {
         internal readonly ComMenuGroup m_group = new ComMenuGroup();
 
@@ -512,6 +512,9 @@ namespace Autodesk.AutoCAD.Interop
 
         public string Version { get { return (string)Application.GetSystemVariable("ACADVER"); } }
 
+        /// <summary>The host's options, read through dynamic (so the class and its parts are public).</summary>
+        public ComPreferences Preferences { get { return new ComPreferences(); } }
+
         public AcadState GetAcadState() { return new ComState(); }
 
         public void ZoomAll() { ZoomExtents(); }
@@ -538,6 +541,20 @@ namespace Autodesk.AutoCAD.Interop
             };
             doc.Editor.SetCurrentView(v);
         }
+    }
+
+    /// <summary>The host's options (AcadPreferences): only its folders.</summary>
+    public class ComPreferences
+    {
+        public ComPreferencesFiles Files { get { return new ComPreferencesFiles(); } }
+    }
+
+    /// <summary>The folders where the host looks for its plot devices' .pc3 files and its plot styles' .ctb files, beside acad.exe.</summary>
+    public class ComPreferencesFiles
+    {
+        public string PrinterConfigPath { get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plotters"); } }
+
+        public string PrinterStyleSheetPath { get { return Path.Combine(PrinterConfigPath, "Plot Styles"); } }
     }
 
     #region menus and toolbars

@@ -366,12 +366,12 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             }
 
             // 更新数据
-            const string bindingTableName = "SelectedIndex";
+            const string bindingTableName = "Text";
 
             foreach (Binding x in cbo.DataBindings)
             {
-                // Only the SelectedIndex binding is pushed to the data source; other bindings on
-                // the box are left alone.
+                // Only the Text binding (LoadLayout binds the boxes by it) is pushed to the data
+                // source; other bindings on the box are left alone.
                 if (x.PropertyName.Equals(bindingTableName
                     , StringComparison.OrdinalIgnoreCase))
                 {
@@ -397,6 +397,11 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
 
             string fileStyle_col_path = Path.Combine(fileStylePath, comboBoxPlotStyleTable.Text);
             btnEditPlotStyle.Enabled = File.Exists(fileStyle_col_path);
+
+            if (cbo == comboBoxDeviceName)
+            {
+                comboBoxMedia.DataSource = plotSettings.MediaList;
+            }
 
             if (cbo == comboBoxMedia)
             {

@@ -549,7 +549,7 @@ namespace Autodesk.AutoCAD.Interop
         public ComPreferencesFiles Files { get { return new ComPreferencesFiles(); } }
     }
 
-    /// <summary>The folders where the host looks for its plot devices' .pc3 files and its plot styles' .ctb files, beside acad.exe.</summary>
+    /// <summary>The folders of the host's plot device (.pc3) and plot style (.ctb) files, beside acad.exe as AutoCAD keeps them (the stand-in's own devices and styles are built in).</summary>
     public class ComPreferencesFiles
     {
         public string PrinterConfigPath { get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plotters"); } }

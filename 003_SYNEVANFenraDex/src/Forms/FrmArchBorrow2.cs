@@ -49,8 +49,8 @@ namespace SYNEVAN.FenraDex.Forms
 
             if (archBorrowList.Count > 0)
             {
-                // Clone copies the schema without rows, so the source columns such as name and
-                // path come through for binding; the extra columns hold the source row, the remove
+                // Clone copies the schema without rows, so the source columns such as DATASET_PATH and
+                // DATASET_FILEPATH come through for binding; the extra columns hold the source row, the remove
                 // link text and the document type.
                 dt = archBorrowList[0].Table.Clone();
                 dt.Columns.Add("dataRow", typeof(DataRow));
@@ -308,7 +308,7 @@ namespace SYNEVAN.FenraDex.Forms
             // 
             // col_name
             // 
-            this.col_name.DataPropertyName = "name";
+            this.col_name.DataPropertyName = "DATASET_PATH";
             this.col_name.HeaderText = "名称";
             this.col_name.MinimumWidth = 8;
             this.col_name.Name = "col_name";
@@ -317,7 +317,7 @@ namespace SYNEVAN.FenraDex.Forms
             // 
             // col_path
             // 
-            this.col_path.DataPropertyName = "path";
+            this.col_path.DataPropertyName = "DATASET_FILEPATH";
             this.col_path.HeaderText = "路径";
             this.col_path.MinimumWidth = 8;
             this.col_path.Name = "col_path";

@@ -155,7 +155,8 @@ namespace FenraDex.Tests
                 // The borrow form lists the two files; 确定: the request reaches the server (the flow's page then opens), the list is empty.
                 host.Post(() => borrow.PerformClick());
                 var frm = (FrmArchBorrow2)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmArchBorrow2 && f.Visible), "the borrow form");
-                Assert.Equal(2, host.OnUi(() => Field<DataGridView>(frm, "dgv_arch_borrow").RowCount));
+                Assert.Equal(new[] { "12J609-防火门窗.pdf " + Path.Combine("建筑图集\\门窗", "12J609-防火门窗.pdf"), "16J607-建筑节能门窗.pdf " + Path.Combine("建筑图集\\门窗", "16J607-建筑节能门窗.pdf") },
+                    host.OnUi(() => Field<DataGridView>(frm, "dgv_arch_borrow").Rows.Cast<DataGridViewRow>().Select(r => r.Cells["col_name"].FormattedValue + " " + r.Cells["col_path"].FormattedValue).ToArray()));
                 host.Post(() => Field<Button>(frm, "btn_ok").PerformClick());
                 HostFixture.WaitFor(() => host.OnUi(() => borrow.Text) == "(+0)", "the emptied borrow list");
                 JObject request = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "archborrowflows.json")))["rows"].Last;
@@ -175,12 +176,13 @@ namespace FenraDex.Tests
         }
 
         [Fact]
-        public void AFileUploadedIntoADiskFolderIsListedAndDownloaded()
+        public void AFileUploadedIntoADiskFolderIsListedDownloadedAndBorrowed()
         {
             host.SignIn();
             PaletteSet palette = null;
             string dir = Directory.CreateDirectory(ServerFixture.ProjectFolder("disk")).FullName, file = Path.Combine(dir, "会议纪要.txt");
             File.WriteAllText(file, "第一次设计协调会");
+            JObject borrow = null;
             try
             {
                 var disk = OpenDisk(out palette);
@@ -207,9 +209,24 @@ namespace FenraDex.Tests
                 ChooseFile(Path.Combine(dir, "下载.txt"));
                 Assert.Equal("下载完成！", host.CloseMessageBox());
                 Assert.Equal("第一次设计协调会", File.ReadAllText(Path.Combine(dir, "下载.txt")));
+
+                // 借用 from its menu: the borrow box holds it (借用N件, N its rows) and the server stores the borrow; 借用 again: already borrowed.
+                host.Post(() => Field<ToolStripMenuItem>(disk, "Menu_FileBorrow").PerformClick());
+                Assert.Equal("借用成功.", host.CloseMessageBox());
+                var box = (JArray)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "dv_f0047432-2c75-4e48-aefb-12ed6f47504d.json")))["rows"];
+                Assert.Equal("借用" + box.Count + "件", host.OnUi(() => Field<ButtonEdit>(disk, "txtSearch").Properties.Buttons[1].Caption));
+                borrow = (JObject)box.Last;
+                Assert.Equal(new[] { "会议纪要.txt", (string)row["affix_id"] }, new[] { (string)borrow["filename"], (string)borrow["archfileid"] });
+                JObject stored = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "bim_model_file.json")))["rows"].Last;
+                Assert.Equal(new[] { "10001", "示例项目#设计成果", "会议纪要.txt" }, new[] { (string)stored["user_no"], (string)stored["borrow_path"], (string)stored["fileold"] });
+                host.Post(() => Field<ToolStripMenuItem>(disk, "Menu_FileBorrow").PerformClick());
+                Assert.Equal("该文件已经借用.", host.CloseMessageBox());
             }
             finally
             {
+                // The borrow leaves the box (as a request of it), so the box holds its seed rows again.
+                if (borrow != null) host.Server.Post("Service/DiskService.asmx", new NameValueCollection
+                    { { "m", "CreateBorrowingProcess" }, { "borrowfileids", (string)borrow["archfileid"] }, { "BIMToken", host.Server.Login() } });
                 Directory.Delete(dir, true);
                 host.OnUi(() => { BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
             }

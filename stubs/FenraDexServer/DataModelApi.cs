@@ -182,7 +182,8 @@ namespace FenraDexServer
                 else if (state == 4 || state == 16)
                 {
                     // The rows of CreateDataViewRow reach the client unchanged, so a new row comes back modified.
-                    if (stored == null)
+                    bool added = stored == null;
+                    if (added)
                     {
                         stored = t.Add(new JObject { [pk] = string.IsNullOrEmpty(key) ? t.NextId(pk) : row[pk] });
                     }
@@ -191,6 +192,7 @@ namespace FenraDexServer
                         JProperty p = row.Property(c, StringComparison.OrdinalIgnoreCase);
                         if (p != null) stored[c] = p.Value;
                     }
+                    if (added && m["View"] is JObject view) AddToView(view, stored);
                 }
                 else continue;
                 n++;
@@ -238,6 +240,19 @@ namespace FenraDexServer
                 t.Save();
             }
             return Api.Rows(rows, Api.Cols(t));
+        }
+
+        /// <summary>
+        /// The model's View ({"table","key","columns":{"viewColumn":"rowColumn" or a value}}): a stored view over the model's table that
+        /// also holds each added row, its columns under the view's names (e.g. the borrow box over the disk tab's borrowed files).
+        /// </summary>
+        static void AddToView(JObject view, JObject stored)
+        {
+            Tbl v = Store.T(Store.Str(view["table"]));
+            JObject row = new JObject { [Store.Str(view["key"])] = v.NextId(Store.Str(view["key"])) };
+            foreach (JProperty c in ((JObject)view["columns"]).Properties()) row[c.Name] = c.Value.Type == JTokenType.String ? stored[Store.Str(c.Value)] : c.Value;
+            v.Add(row);
+            v.Save();
         }
 
         static Reply Delete(Req r)

@@ -13,7 +13,7 @@ namespace FenraDexServer
     static class TransferApi
     {
         static Tbl SysFiles { get { return Store.T("sysfiles"); } }
-        static readonly string[] SysCols = { "affixid", "c_norName", "filepath", "filehashId", "sys_filesize", "c_fileExt", "affixname", "CreateTime", "file_name", "file_type", "file_size" };
+        static readonly string[] SysCols = { "affixid", "c_norName", "filepath", "filehashId", "sys_filesize", "c_fileExt", "affixname", "CreateTime", "file_name", "file_type", "file_size", "file_attribute" };
 
         public static void Register()
         {
@@ -22,7 +22,7 @@ namespace FenraDexServer
             Api.On("UserAPI.ashx|file_download", Download);
             Api.On("FileExists", r => Api.Ok(Stored(r["affixid"]) ? new FileInfo(Store.BlobPath(r["affixid"])).Length : 0L));
             Api.On("GetFileComputeFileAbstract", r => Api.Ok(Stored(r["affixid"]) ? Md5(File.ReadAllBytes(Store.BlobPath(r["affixid"]))) : null));
-            // The disk panel reads the record as file_name, file_type (no dot) and file_size.
+            // The disk panel reads the record as file_name, file_type (no dot) and file_size; its borrow reads file_attribute (none stored).
             Api.On("GetSysFileInfo", r =>
             {
                 JObject s = SysFile(r["affixid"]);

@@ -268,6 +268,43 @@ namespace FenraDex.Tests
         }
 
         [Fact]
+        public void TheMarkerOfAStoredPointIsSubmittedWithItsLayerDrawing()
+        {
+            var ci = new CheckInTests(host);
+            try
+            {
+                // 张伟's drawing, held by him, open at the reviewer (管理员) with their marker in it whose point is stored as the add step stores it (an earlier text).
+                ci.SetUp();
+                string local = Lock(ci);
+                host.OnUi(() => PlugIn("DataUtility").GetMethod("UpdateToLock", Any, null, new[] { typeof(int), typeof(string) }, null).Invoke(null, new object[] { ci.fileID, "10002" }));
+                Open(local);
+                Marker("管理员_ECheck_3");
+                host.OnUi(() => PlugIn("CheckService").GetMethod("AddECheckPoint", Any).Invoke(null, new object[] { null, 1, "标注缺失", 1, 2, ci.fileID, 1, "管理员_ECheck_3", ci.name, null, null, null, "{}", null, -1 }));
+
+                // 提交校审点 (SubmitECheckPoints) with a remark: a new round on the server, the stored point joins it with the marker's text, its layer drawing uploaded;
+                // the marker's copy layer in the drawing is the round's layer.
+                Run("提交校审点", "SubmitECheckPoints", ci.node);
+                Form remark = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmERemark" && f.Visible), "the remark");
+                Assert.True(box() == null, box() == null ? null : Message());
+                host.Post(() => { remark.Controls.Find("txtRemark", true)[0].Text = "复核"; ((Button)remark.Controls.Find("btnOK", true)[0]).PerformClick(); });
+                Func<JObject> submit = () => (JObject)((JArray)JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "echeck_submits.json")))["rows"])
+                    .LastOrDefault(s => (int)s["CheckFileID"] == ci.fileID);
+                HostFixture.WaitFor(() => box() != null || submit() != null, "the submission");
+                Assert.True(box() == null, box() == null ? null : Message());
+                Assert.Equal("复核 管理员_ECheck_3", submit()["SubmitRemark"] + " " + submit()["ECheckNames"]);
+                JToken point = JObject.Parse(host.Server.Post("DataModelHandler.ashx", new NameValueCollection { { "m", "OpenDataView" }, { "dataId", "1501826481221" },
+                    { "filter", "LinkFileID=" + ci.fileID }, { "BIMToken", ci.token } }))["results"]["Table"].Single();
+                Assert.Equal(submit()["Id"] + " 尺寸标注缺失", point["SubmitId"] + " " + point["text"]);
+                Assert.Equal(new[] { (string)submit()["SubmitLayer"] }, Layers().Where(l => l.StartsWith("管理员_ECheck_Copy__")));
+                HostFixture.WaitFor(() => File.Exists(Path.Combine(host.Server.DataDir, "files", (string)submit()["SubmitAffixid"])), "the uploaded layer drawing");
+            }
+            finally
+            {
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
         public void ADrawingOfTheCheckAreaOpensWithItsLayersLocked()
         {
             // 设计校审区 (catalog type 4) in the design tree; a drawing of it opened in the host: the opening hook (CadApp.Document_Created) locks its layers.

@@ -175,10 +175,11 @@ namespace FenraDex.Tests
                 Assert.Equal(new[] { "建筑平面图校审 - 校对" }, host.OnUi(() => tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
                 Assert.Equal("校对 张工: 请核对轴网尺寸", host.OnUi(() => ((TextBox)panel.GetType().GetField("_AdviceText", Any).GetValue(panel)).Text));
 
-                // The list button's flow list (FrmWfList): the task in 在办箱, taken with OK; the tab shows it again under that caption.
+                // The list button's flow list (FrmWfList): the task in 在办箱 by its number, flow, step, sender, time and project, taken with OK; the tab shows it again under that caption.
                 host.Post(() => panel.GetType().GetMethod("ShowWfList").Invoke(panel, null));
                 Form list = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmWfList" && f.Visible), "the flow list");
                 var grid = (DataGridView)HostFixture.WaitFor(() => host.OnUi(() => All(list).OfType<DataGridView>().FirstOrDefault(g => g.RowCount == 1)), "the task in the list");
+                Assert.Equal("1 建筑平面图校审 校对 张工 2026/03/02 09:30:00 示例项目", host.OnUi(() => string.Join(" ", grid.Rows[0].Cells.Cast<DataGridViewCell>().Select(c => c.FormattedValue))));
                 host.Post(() => ((Button)list.GetType().GetField("m_btOK", Any).GetValue(list)).PerformClick());
                 HostFixture.WaitFor(() => host.OnUi(() => (string)panel.GetType().GetProperty("WfButtonText").GetValue(panel)) == "我发起的流程", "the list's task on the tab");
                 Assert.Equal(new[] { "建筑平面图校审 - 校对" }, host.OnUi(() => tree.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));

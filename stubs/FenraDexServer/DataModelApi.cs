@@ -159,7 +159,7 @@ namespace FenraDexServer
 
         /// <summary>
         /// Saves the rows of the first table of updateXML by their datarowstate (4 added, 16 modified, 8 deleted, 2 unchanged):
-        /// only the stored table's columns are written; an added or modified row not yet stored is added, without a key with the next one.
+        /// only the stored table's columns are written (a column of the model's Names under its stored name); an added or modified row not yet stored is added, without a key with the next one.
         /// </summary>
         static Reply Update(Req r)
         {
@@ -190,6 +190,11 @@ namespace FenraDexServer
                     {
                         JProperty p = row.Property(c, StringComparison.OrdinalIgnoreCase);
                         if (p != null) stored[c] = p.Value;
+                    }
+                    foreach (JProperty a in (m["Names"] as JObject ?? new JObject()).Properties())
+                    {
+                        JProperty p = row.Property(a.Name, StringComparison.OrdinalIgnoreCase);
+                        if (p != null) stored[Store.Str(a.Value)] = p.Value;
                     }
                 }
                 else continue;

@@ -114,11 +114,15 @@ namespace FenraDexServer
             if (model == null && !Store.Exists("dv_" + dataId)) return Api.Fail("数据模型不存在: " + dataId);
             if (r["ReplaceWhere"] == "1" && model == null) return Api.Fail("数据模型 " + dataId + " 不支持整句查询");
             Tbl t = Store.T(model == null ? "dv_" + dataId : Store.Str(model["Table"]));
+            // The model's Names: columns that the client reads under another name than the one they are stored under.
+            JObject names = model == null ? new JObject() : model["Names"] as JObject ?? new JObject();
+            string[] cols = Api.Cols(t).Concat(names.Properties().Select(n => n.Name)).ToArray();
+            Func<JObject, JObject> named = x => { JObject v = (JObject)x.DeepClone(); foreach (JProperty n in names.Properties()) v[n.Name] = x[Store.Str(n.Value)]; return v; };
             string where = model == null ? "" : Store.Str(model["Where"]) ?? "", order = model == null ? "" : Store.Str(model["OrderBy"]) ?? "";
             string filter = (r["filter"] ?? "").Trim();
             // ReplaceWhere: the filter is the model's whole condition, or its whole query (select * from its table where … order by …).
             if (r["ReplaceWhere"] == "1") filter = ECheckPointApi.Where(model, filter, ref order, out where);
-            if (filter.Length == 0 && where.Length == 0) return answer(t.Rows, Api.Cols(t));
+            if (filter.Length == 0 && where.Length == 0) return answer(t.Rows.Select(named), cols);
 
             Dictionary<string, string> ps = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             if (!string.IsNullOrEmpty(r["params"]) && r["params"] != "null")
@@ -150,7 +154,7 @@ namespace FenraDexServer
             {
                 return Api.Fail("数据模型 " + dataId + " 的条件无法执行: " + ex.Message);
             }
-            return answer(found.Select(d => t.Rows[dt.Rows.IndexOf(d)]), Api.Cols(t));
+            return answer(found.Select(d => named(t.Rows[dt.Rows.IndexOf(d)])), cols);
         }
 
         /// <summary>The table as a DataTable, each column typed by its first value.</summary>

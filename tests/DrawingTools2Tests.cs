@@ -220,6 +220,46 @@ namespace FenraDex.Tests
         }
 
         [Fact]
+        public void SyncDwgPropertiesAsksTheServerForTheDrawingsFramePropertiesAndReachesItsFrames()
+        {
+            ci.SetUp();
+            try
+            {
+                // The drawing checked out by the user (the picker lists those), its local copy.
+                Local("A-101");
+                ci.Call("UpdateFileInfo", new JObject { ["@fileid"] = ci.fileID, ["@locker"] = "10001" });
+                // On the drawing, then on its catalog with the drawing ticked in the picker; the warning answered OK. The server's
+                // frame properties (getDwgUpdateFrameProperties, asked by the file row's filedataname) name the drawing, which is
+                // opened; its frames are read by hidden column keys (CadUtility.4.cs:162), so none is found and none is written.
+                foreach (TreeNode on in new[] { ci.node, ci.node.Parent })
+                {
+                    host.OnUi(() => ci.tree.SelectedNode = on);
+                    ci.Run("同步图纸属性", "SyncDwgProperties", on);
+                    if (on != ci.node)
+                    {
+                        var frm = (FrmUserSelectFiles)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmUserSelectFiles), "the file picker");
+                        host.Post(() =>
+                        {
+                            foreach (TreeNode n in All(((TreeView)typeof(FrmUserSelectFiles).GetField("treeView", Any).GetValue(frm)).Nodes)) n.Checked = n.Text == ci.name;
+                            ((Button)typeof(FrmUserSelectFiles).GetField("btnOK", Any).GetValue(frm)).PerformClick();
+                        });
+                    }
+                    Form q = HostFixture.WaitFor(box, "the warning");
+                    Assert.Contains("是否继续检查", host.OnUi(() => (string)q.GetType().GetField("msgbox_text", Any).GetValue(q)));
+                    host.OnUi(() => { q.Controls.OfType<Button>().First(b => b.Text == "OK").PerformClick(); return 0; });
+                    Assert.Equal("修改的图纸属性为空或该图纸内部字段存在重复定义！", host.CloseMessageBox());
+                    Assert.Equal("执行完成。注：填充设计人信息后，要进行图章管理操作。", host.CloseMessageBox());
+                }
+            }
+            finally
+            {
+                while (box() != null) host.CloseMessageBox();
+                host.OnUi(() => { HostFixture.OpenForm(f => f is FrmUserSelectFiles)?.Close(); return 0; });
+                ci.TearDown();
+            }
+        }
+
+        [Fact]
         public void BatchAndConditionBringupsRefuseAnEmptyChoiceAndPublishTheCopyWithoutAFlow()
         {
             ci.SetUp();
@@ -286,10 +326,17 @@ namespace FenraDex.Tests
             ci.SetUp();
             try
             {
-                // The drawing checked out by the user (on the server and in its node's row, as 锁定 leaves them), its local copy;
-                // the reference area's root stands in the tree beside the work area, as the project's roots are loaded.
+                // The drawing in 建筑, checked out by the user (on the server and in its node's row, as 锁定 leaves them), its local
+                // copy; the reference area's root stands in the tree beside the work area, as the project's roots are loaded.
+                ci.Call("UpdateFileInfo", new JObject { ["@fileid"] = ci.fileID, ["@CatalogID"] = 2, ["@locker"] = "10001" });
+                ci.node = host.OnUi(() =>
+                {
+                    TreeNode building = ci.node.Parent.Nodes.Cast<TreeNode>().First(n => n.Text == "建筑");
+                    typeof(plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel).GetMethods(Any).First(m => m.Name == "CreateChildCatalogTreeView" && m.GetParameters().Length == 5)
+                        .Invoke(ci.projects.DesignPanel, new object[] { building, EventArgs.Empty, false, true, false });
+                    return building.Nodes.Cast<TreeNode>().First(n => n.Text == ci.name);
+                });
                 string local = Local("A-101");
-                ci.Call("UpdateFileInfo", new JObject { ["@fileid"] = ci.fileID, ["@locker"] = "10001" });
                 host.OnUi(() => ((System.Data.DataRow)ci.node.Tag.GetType().GetField("FileDataRow").GetValue(ci.node.Tag))["Locker"] = "10001");
                 host.OnUi(() => { ci.tree.Nodes.Add(Palette.CatalogNode(ci.projects, 5)); ci.tree.SelectedNode = ci.node; return 0; });
                 ci.Run("提交构件", "SubmitComponent", ci.node);
@@ -310,12 +357,13 @@ namespace FenraDex.Tests
                     if (tick != null) Assert.Equal(refs, host.CloseMessageBox());
                     Assert.Equal(tick == null ? "还没有检出图纸" : "图纸提交成功", host.CloseMessageBox());
                 }
-                // Its copy is in the local 设计参考区 and on the server under that root, recorded as made from the drawing, shown and
-                // enabled (no flow).
+                // Its copy is in the local 设计参考区\建筑 and on the server in 建筑 under that root, recorded as made from the drawing,
+                // shown and enabled (no flow).
                 Assert.Contains("A-101", ci.Texts(local.Replace(@"\设计工作区\", @"\设计参考区\")));
                 JObject copy = (JObject)JObject.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(host.Server.DataDir, "files.json")))["rows"].Last;
-                Assert.Equal(new[] { ci.name, "5", ci.fileID.ToString(), "提交构件", "0", "1" },
-                    new[] { "FileName", "CatalogID", "FromFileID", "FileAbstract", "isHidden", "Status" }.Select(c => copy[c].ToString()));
+                Assert.Equal(new[] { ci.name, ci.fileID.ToString(), "提交构件", "0", "1" },
+                    new[] { "FileName", "FromFileID", "FileAbstract", "isHidden", "Status" }.Select(c => copy[c].ToString()));
+                Assert.Equal(@"设计参考区\建筑", host.Server.Call(ci.token, "getCatalogFullPath", new JObject { ["@catalogId"] = copy["CatalogID"] }).ToString());
             }
             finally
             {

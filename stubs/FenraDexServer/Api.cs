@@ -46,6 +46,7 @@ namespace FenraDexServer
             InsertBlockApi.Register();
             EndProductApi.Register();
             BatchPrintApi.Register();
+            SyncPropsApi.Register();
         }
 
         public static Reply Dispatch(Req r)

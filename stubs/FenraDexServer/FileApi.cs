@@ -20,7 +20,7 @@ namespace FenraDexServer
             "UpdateTime", "FileDate", "WorkID", "DrawType", "NDTaskID", "DOCUMENTTYPEID", "File_FullPath", "FILE_PATH", "SPEC_NAME", "FileCountInPage",
             "is_delete", "BarCode", "PlotAffixID", "eViewAffixID", "ViewPic", "PropertyInfo", "Description", "RollBackFlag", "proj_id",
             "CfType", "BIMAffixid", "SplitAffixID", "FileGuid", "LocalVersion", "ServerVersion", "LocalCatalogDir", "SaveFileFolder", "filepath", "XrefDataID", "CheckDataID",
-            "DWFormat", "PrjGuid", "file_id", "file_ver_no", "user_id", "receipt", "FileObjectId", "FileRelativePath", "FileVersionType", "FlowStepID", "FileProgressid" };
+            "DWFormat", "PrjGuid", "file_id", "file_ver_no", "user_id", "receipt", "FileObjectId", "FileRelativePath", "FileVersionType", "FlowStepID", "FileProgressid", "filedataname" };
         static readonly string[] DataCols = FileCols.Concat(new[] { "_ERRORCOUNT", "ATTR_NAME", "ATTR_VALUE", "__DrawType", "__DrawRemark" }).ToArray();
         static readonly string[] VerCols = { "id", "UID_FILE", "FileID", "versionno", "VersionNo", "archversion", "affixid", "AffixID", "c_norName",
             "FileName", "FILENAME", "fileExt", "sys_filepath", "filehashId", "FileAbstract", "FileSize", "IsAdd", "svBackFlag", "FileStatus",
@@ -173,7 +173,9 @@ namespace FenraDexServer
                 ["_ERRORCOUNT"] = 0, ["ATTR_NAME"] = "", ["ATTR_VALUE"] = "", ["__DrawType"] = Store.Str(f["DrawType"]) ?? "", ["__DrawRemark"] = "",
                 ["DWFormat"] = name != null && name.EndsWith(".pdf", StringComparison.OrdinalIgnoreCase) ? "0" : "",
                 // Outside a flow the review-point submission (OnlineCheck) takes the file's check name and version from these.
-                ["FlowStepID"] = name, ["FileProgressid"] = ver
+                ["FlowStepID"] = name, ["FileProgressid"] = ver,
+                // The drawing's ids as the frame properties' request sends them (@fileids, DwgProperties.cs:264).
+                ["filedataname"] = id
             };
             return v;
         }

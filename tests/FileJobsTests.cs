@@ -122,6 +122,7 @@ namespace FenraDex.Tests
                 // Its copy in 设计参考区, linked by XrefDataID: located (selected, its folder expanded).
                 string refName = "REF-" + ci.name;
                 int refID = (int)ci.Call("EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 5, ["@FileName"] = refName });
+                ci.Call("EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 5, ["@FileName"] = "NOLINK-" + ci.name });
                 ci.Call("UpdateFileInfo", new JObject { ["@fileid"] = refID, ["@XrefDataID"] = ci.fileID });
                 host.OnUi(() => { ci.projects.DesignPanel.LocateCheckOrXrefAreaFile(ci.node, 1); return 0; });
                 Assert.Equal(refName, host.OnUi(() => ci.tree.SelectedNode?.Text));
@@ -131,6 +132,11 @@ namespace FenraDex.Tests
                 TreeNode refNode = host.OnUi(() => ci.tree.SelectedNode);
                 host.OnUi(() => { ci.projects.DesignPanel.LocateWorkAreaFile(refNode); return 0; });
                 Assert.Same(ci.node, host.OnUi(() => ci.tree.SelectedNode));
+
+                // On a reference drawing linked to none: the code's own message.
+                TreeNode unlinked = host.OnUi(() => refNode.Parent.Nodes.Cast<TreeNode>().First(n => n.Text == "NOLINK-" + ci.name));
+                host.Post(() => ci.projects.DesignPanel.LocateWorkAreaFile(unlinked));
+                Assert.EndsWith("  中不存在对应的文件图纸。", host.CloseMessageBox());
             }
             finally
             {

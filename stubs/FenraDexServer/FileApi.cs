@@ -169,7 +169,7 @@ namespace FenraDexServer
                 ["Description"] = Store.Str(f["Description"]) ?? "", ["RollBackFlag"] = Store.Int(f["RollBackFlag"]), ["proj_id"] = Store.Str(f["proj_id"]), ["PrjGuid"] = Store.Str(f["proj_id"]),
                 ["CfType"] = Store.Int(f["CfType"]), ["BIMAffixid"] = "", ["SplitAffixID"] = "",
                 ["FileGuid"] = id, ["LocalVersion"] = ver, ["ServerVersion"] = ver, ["LocalCatalogDir"] = user, ["SaveFileFolder"] = path,
-                ["filepath"] = path, ["XrefDataID"] = f["XrefDataID"], ["CheckDataID"] = f["CheckDataID"], ["file_id"] = id, ["file_ver_no"] = ver, ["user_id"] = holder, ["FileObjectId"] = id, ["FileRelativePath"] = path, ["FileVersionType"] = Store.Str(f["DrawType"]) ?? "",
+                ["filepath"] = path, ["XrefDataID"] = Store.Int(f["XrefDataID"]), ["CheckDataID"] = f["CheckDataID"], ["file_id"] = id, ["file_ver_no"] = ver, ["user_id"] = holder, ["FileObjectId"] = id, ["FileRelativePath"] = path, ["FileVersionType"] = Store.Str(f["DrawType"]) ?? "",
                 ["_ERRORCOUNT"] = 0, ["ATTR_NAME"] = "", ["ATTR_VALUE"] = "", ["__DrawType"] = Store.Str(f["DrawType"]) ?? "", ["__DrawRemark"] = "",
                 ["DWFormat"] = name != null && name.EndsWith(".pdf", StringComparison.OrdinalIgnoreCase) ? "0" : "",
                 // Outside a flow the review-point submission (OnlineCheck) takes the file's check name and version from these.

@@ -391,9 +391,12 @@ namespace FenraDex.Tests
                 Button ok = host.OnUi(() => { frm.SelectedPath = ""; return All(frm).OfType<Button>().First(b => b.Text == "导出"); });
                 host.Post(ok.PerformClick);
                 Assert.Equal("未设置导出路径", host.CloseMessageBox());
-                // Without 绑定到当前文件: binding deletes a "bind" folder beside the export that nothing makes.
-                host.Post(() => { frm.SelectedPath = export; ((CheckBox)typeof(FrmExportFile).GetField("checkBox1", Any).GetValue(frm)).Checked = false; ok.PerformClick(); });
+                // With 绑定到当前文件 ticked, as by default: exported, bound and logged.
+                Assert.True(host.OnUi(() => ((CheckBox)typeof(FrmExportFile).GetField("checkBox1", Any).GetValue(frm)).Checked));
+                host.Post(() => { frm.SelectedPath = export; ok.PerformClick(); });
                 Assert.Equal("导出成功", host.CloseMessageBox());
+                int logID = JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "cadlogs.json")))["rows"].Last(r => (string)r["Action"] == "导出").Value<int>("LogID");
+                Assert.Contains(JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "cadlogfiles.json")))["rows"], r => (int)r["LogID"] == logID && (int)r["FileID"] == ci.fileID);
                 Assert.Contains("MAIN", ci.Texts(Path.Combine(export, ci.name)));
                 Assert.Contains("XREF", ci.Texts(Path.Combine(export, "Dwgs in Project", "XR-" + ci.name)));
                 // The export's xref paths are re-pointed to Dwgs in Project but not saved: DwgHelper.SaveAs needs the host's save

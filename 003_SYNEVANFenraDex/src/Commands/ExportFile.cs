@@ -79,7 +79,7 @@ namespace SYNEVAN.FenraDex.Commands
 					frm.FileName = SelectedNode.Text;
 					if (frm.ShowDialog() == DialogResult.OK)
 					{
-						// The bind step leaves a "bind" folder beside the export; it is deleted
+						// A "bind" folder beside the export, when there is one, is deleted
 						// only when binding succeeds, so on failure the files stay for a manual
 						// bind.
 						string bindDir = Path.Combine(frm.SelectedPath, "bind");
@@ -93,7 +93,8 @@ namespace SYNEVAN.FenraDex.Commands
 							bool bindOK = CadUtility.BindXrefReferences(dwgFilePath, frm.InsertBind, true);
 							if (bindOK)
 							{
-								FileService.DeleteDirectory(bindDir);
+								if (Directory.Exists(bindDir))
+									FileService.DeleteDirectory(bindDir);
 							}
 							else
 							{

@@ -428,7 +428,8 @@ namespace FenraDex.Tests
                 Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
                 Assert.Contains("A-101", ci.Texts(local));
                 string logs = Path.Combine(host.Server.DataDir, "filelogs.json");
-                HostFixture.WaitFor(() => { try { return JObject.Parse(File.ReadAllText(logs))["rows"].Any(r => (int)r["FileID"] == ci.fileID); } catch (IOException) { return false; } }, "the open in the server's file log");
+                // The open's own row (CDBIMFileLogInsert names the document), not the download's.
+                HostFixture.WaitFor(() => { try { return JObject.Parse(File.ReadAllText(logs))["rows"].Any(r => (int)r["FileID"] == ci.fileID && ((string)r["Fullname"]).EndsWith(ci.name)); } catch (IOException) { return false; } }, "the open in the server's file log");
             }
             finally
             {

@@ -203,7 +203,7 @@ namespace SYNEVAN.FenraDex.CADExt
         /// </summary>
         internal static string BusTrl_LocalPath
         {
-            get { return BIMHelper.DesignDirectory; }
+            get { return BIMConfig.GetFenraDexInitPath(); }
         }
 
         /// <summary>

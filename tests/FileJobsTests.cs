@@ -122,6 +122,7 @@ namespace FenraDex.Tests
                 // Its copy in 设计参考区, linked by XrefDataID: located (selected, its folder expanded).
                 string refName = "REF-" + ci.name;
                 int refID = (int)ci.Call("EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 5, ["@FileName"] = refName });
+                ci.Call("EnterpriseServices.AddFile2", new JObject { ["@CatalogID"] = 5, ["@FileName"] = "NOLINK-" + ci.name });
                 ci.Call("UpdateFileInfo", new JObject { ["@fileid"] = refID, ["@XrefDataID"] = ci.fileID });
                 host.OnUi(() => { ci.projects.DesignPanel.LocateCheckOrXrefAreaFile(ci.node, 1); return 0; });
                 Assert.Equal(refName, host.OnUi(() => ci.tree.SelectedNode?.Text));
@@ -131,6 +132,11 @@ namespace FenraDex.Tests
                 TreeNode refNode = host.OnUi(() => ci.tree.SelectedNode);
                 host.OnUi(() => { ci.projects.DesignPanel.LocateWorkAreaFile(refNode); return 0; });
                 Assert.Same(ci.node, host.OnUi(() => ci.tree.SelectedNode));
+
+                // On a reference drawing linked to none: the code's own message.
+                TreeNode unlinked = host.OnUi(() => refNode.Parent.Nodes.Cast<TreeNode>().First(n => n.Text == "NOLINK-" + ci.name));
+                host.Post(() => ci.projects.DesignPanel.LocateWorkAreaFile(unlinked));
+                Assert.EndsWith("  中不存在对应的文件图纸。", host.CloseMessageBox());
             }
             finally
             {
@@ -385,9 +391,12 @@ namespace FenraDex.Tests
                 Button ok = host.OnUi(() => { frm.SelectedPath = ""; return All(frm).OfType<Button>().First(b => b.Text == "导出"); });
                 host.Post(ok.PerformClick);
                 Assert.Equal("未设置导出路径", host.CloseMessageBox());
-                // Without 绑定到当前文件: binding deletes a "bind" folder beside the export that nothing makes.
-                host.Post(() => { frm.SelectedPath = export; ((CheckBox)typeof(FrmExportFile).GetField("checkBox1", Any).GetValue(frm)).Checked = false; ok.PerformClick(); });
+                // With 绑定到当前文件 ticked, as by default: exported, bound and logged.
+                Assert.True(host.OnUi(() => ((CheckBox)typeof(FrmExportFile).GetField("checkBox1", Any).GetValue(frm)).Checked));
+                host.Post(() => { frm.SelectedPath = export; ok.PerformClick(); });
                 Assert.Equal("导出成功", host.CloseMessageBox());
+                int logID = JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "cadlogs.json")))["rows"].Last(r => (string)r["Action"] == "导出").Value<int>("LogID");
+                Assert.Contains(JObject.Parse(File.ReadAllText(Path.Combine(host.Server.DataDir, "cadlogfiles.json")))["rows"], r => (int)r["LogID"] == logID && (int)r["FileID"] == ci.fileID);
                 Assert.Contains("MAIN", ci.Texts(Path.Combine(export, ci.name)));
                 Assert.Contains("XREF", ci.Texts(Path.Combine(export, "Dwgs in Project", "XR-" + ci.name)));
                 // The export's xref paths are re-pointed to Dwgs in Project but not saved: DwgHelper.SaveAs needs the host's save
@@ -419,7 +428,8 @@ namespace FenraDex.Tests
                 Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
                 Assert.Contains("A-101", ci.Texts(local));
                 string logs = Path.Combine(host.Server.DataDir, "filelogs.json");
-                HostFixture.WaitFor(() => { try { return JObject.Parse(File.ReadAllText(logs))["rows"].Any(r => (int)r["FileID"] == ci.fileID); } catch (IOException) { return false; } }, "the open in the server's file log");
+                // The open's own row (CDBIMFileLogInsert names the document), not the download's.
+                HostFixture.WaitFor(() => { try { return JObject.Parse(File.ReadAllText(logs))["rows"].Any(r => (int)r["FileID"] == ci.fileID && ((string)r["Fullname"]).EndsWith(ci.name)); } catch (IOException) { return false; } }, "the open in the server's file log");
             }
             finally
             {

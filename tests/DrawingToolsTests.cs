@@ -27,8 +27,9 @@ namespace FenraDex.Tests
         }
 
         /// <summary>
-        /// 制作图块: the library tree from the server; a new template with no title is refused; then one saved from a block
-        /// picked in the open drawing, with one parameter row; then deleted with its rows.
+        /// 制作图块 with the palette open: the library tree from the server; a new template with no title is refused; then one saved
+        /// from a block picked in the open drawing, with one parameter row, and the block cache reloaded (com.bim.cad.render); then
+        /// deleted with its rows.
         /// </summary>
         [Fact]
         public void ABlockTemplatePickedFromTheDrawingIsSavedAndDeleted()
@@ -36,8 +37,10 @@ namespace FenraDex.Tests
             host.SignIn();
             string dwg = Drawing("F1");
             Form frm = null;
+            Autodesk.AutoCAD.Windows.PaletteSet palette = null;
             try
             {
+                host.OnUi(() => { Palette.Open(out palette); return PlugIn("BIMConfig").GetMethod("InitConfigCache").Invoke(null, null); });
                 Run("制作图块", "CreateBlock");
                 frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmCreateBlock"), "the make-block window");
                 TreeView tree = Field<TreeView>(frm, "tsv_Template");
@@ -72,9 +75,11 @@ namespace FenraDex.Tests
                 JObject saved = Rows("blocktemplates").Single(r => (string)r["blockName"] == "TK-F1");
                 Assert.Equal("A3图框|2|10,20,430,317", saved["blockTitle"] + "|" + saved["productLine"] + "|" + saved["AddWidthBlockValue"]);
                 Assert.Single(Rows("blocktemplateuses"), r => (string)r["useBlockTemplateID"] == (string)saved["rownumber"]);
+                Func<int, TreeNode> node = i => tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "2").Nodes[i];
+                Assert.Equal("【A3图框】_-", host.OnUi(() => node(0).Text));
+                Assert.Single(host.OnUi(() => ((System.Data.DataTable)PlugIn("CADExt.CadUtility").GetProperty("AllBlockPropertys", Any).GetValue(null)).Select("ExtraKey=" + saved["rownumber"])));
 
                 // 生成加长块 on the new template: copied on the server under the longer name, its drawing's block widened.
-                Func<int, TreeNode> node = i => tree.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == "2").Nodes[i];
                 host.OnUi(() => tree.SelectedNode = node(0));
                 Click(frm, "tsbAddLength", post: true);
                 Form len = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmAddLenBlock"), "the length window");
@@ -89,7 +94,8 @@ namespace FenraDex.Tests
                 {
                     host.OnUi(() => tree.SelectedNode = node(i));
                     Click(frm, "tsbDelete", post: true);
-                    Answer(HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm"), "the question"), "确定要删除吗?");
+                    // The question, not the saved message that closes meanwhile.
+                    Answer(HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm" && ((string)f.GetType().GetField("msgbox_text", Any).GetValue(f)).Contains("删除")), "the question"), "确定要删除吗?");
                 }
                 HostFixture.WaitFor(() => !Rows("blocktemplates").Any(r => ((string)r["blockName"]).StartsWith("TK-F1")), "the deleted templates");
                 Assert.Empty(Rows("blocktemplateuses"));
@@ -97,6 +103,7 @@ namespace FenraDex.Tests
             finally
             {
                 Tidy(frm);
+                host.OnUi(() => { plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel.Close(); palette?.Dispose(); return 0; });
                 host.OnUi(() => { Close(dwg); return PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[]
                     { Path.Combine((string)PlugIn("BIMHelper").GetProperty("TempDirectory").GetValue(null), "TK-F1.dwg_2.dwg") }); });
             }
@@ -311,8 +318,11 @@ namespace FenraDex.Tests
         }
 
         /// <summary>
-        /// 批量更新图块 on a catalog: its window lists the catalog's drawings; with the drawing (a frame added to its local copy)
-        /// checked, 下一步 shows the info panel, whose grid stays empty: no frame's attributes are read (README), so 确定 writes nothing.
+        /// 批量更新图块 on a catalog: its window opens on the list of the catalog's drawings; with the drawing (a frame added to its
+        /// local copy) ticked, 下一步 opens it and reads its frames, which stops at their hidden column names (CadUtility.4.cs:162,
+        /// logged): no frame's attributes are read; it shows the info panel, whose grid stays empty, and the request of its template
+        /// properties, whose parameter names are blank strings (FrmBatchUpdateDwg.cs:125, README), ends in the catch's blank message;
+        /// 确定 writes nothing.
         /// </summary>
         [Fact]
         public void BatchUpdatingBlocksListsTheDrawingsAndShowsNoFrameAttributes()
@@ -323,15 +333,19 @@ namespace FenraDex.Tests
             try
             {
                 LockWithFrame(ci);
+                host.OnUi(() => PlugIn("BIMConfig").GetMethod("InitConfigCache").Invoke(null, null));
                 host.OnUi(() => ci.tree.SelectedNode = ci.node.Parent);
                 ci.Run("批量更新图块", "BatchUpdateDwgBlock", ci.node.Parent);
                 frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmBatchUpdateDwg"), "the batch window");
+                Func<string> shown = () => host.OnUi(() => Field<Control>(frm, "grpFiles").Visible + "/" + Field<Control>(frm, "pnlDwgInfo").Visible);
+                Assert.Equal("True/False", shown());
                 TreeView files = Field<TreeView>(frm, "tvFiles");
                 host.OnUi(() => files.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()).First(n => n.Text == ci.name).Checked = true);
                 Click(frm, "btnNext", post: true);
-                HostFixture.WaitFor(() => host.OnUi(() => Field<Control>(frm, "pnlDwgInfo").Visible), "the info panel");
+                Assert.Equal("", host.CloseMessageBox());
+                Assert.Equal(host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node)), host.OnUi(() => Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Name));
+                Assert.Equal("False/True", shown());
                 Assert.Equal(0, host.OnUi(() => Field<DataGridView>(frm, "dgvDwgInfo").Rows.Count));
-                Assert.Null(HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm"));
                 // 确定 finds no frame's rows to write (FrmBatchUpdateDwg.cs:307) and refuses with its blank message.
                 Click(frm, "btnOK", post: true);
                 Assert.Equal("", host.CloseMessageBox());
@@ -341,6 +355,8 @@ namespace FenraDex.Tests
             {
                 Tidy(frm);
                 host.OnUi(() => { PlugIn("CADExt.CadUtility").GetMethod("Close", new[] { typeof(string) }).Invoke(null, new object[] { ci.projects.DesignPanel.GetFilePath(ci.node) }); return 0; });
+                // The reference check that the job turned on (FrmBatchUpdateDwg.cs:477) off again, as a session starts.
+                PlugIn("BIMHelper").GetMethod("EnableCheckExtRefFiles").Invoke(null, new object[] { false });
                 TearDown(ci);
             }
         }

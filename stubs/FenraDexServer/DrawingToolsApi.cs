@@ -1,7 +1,7 @@
 // Small working replacement of the product's document server: the drawing tools' methods on DataModelHandler.ashx. The block
 // template library of the make-block window (blocktemplates: GetAllBlockCorpName, GetAllBlockNames, GetBlockName,
 // GetBlockTemplate, SaveBlockTemplateEx, DeleteDataBlockTemplate, CopyBlockTemplate, and the plug-in's block list com.bim.cad.getblocks; its parameter rows blocktemplateuses: GetUseTemplate,
-// SaveBlockTemplateUse, DeleteBlockTemplateUse) and the server's fonts (sysfonts: GetServerSysFonts on SignService.asmx).
+// SaveBlockTemplateUse, DeleteBlockTemplateUse, and the plug-in's block properties com.bim.cad.render) and the server's fonts (sysfonts: GetServerSysFonts on SignService.asmx).
 // The drawing directory's templates (dwgdirviews: ALIAS_D_COL_TER_CAD_VIEW; their specs dwgdirspecs: ..._SPEC) and the
 // chosen drawings of a catalog (GetDrawings4EditFrameProperties over the files table). The report sheet's data model of a
 // catalog (sheetfiletypes: GetNewSheetFileInfo).
@@ -39,8 +39,13 @@ namespace FenraDexServer
             Api.On("com.bim.cad.getblocks", r => Api.RowsT(Blocks.Rows.Select(b => new JObject
             {
                 ["block_name"] = b["blockName"], ["block_type"] = Store.Int(b["productType"]), ["block_note"] = b["blockTitle"], ["block_content"] = b["config"],
-                ["blockName"] = b["blockName"], ["blockTitle"] = b["blockTitle"]
-            }), new[] { "block_name", "block_type", "block_note", "block_content", "blockName", "blockTitle" }));
+                ["blockName"] = b["blockName"], ["blockTitle"] = b["blockTitle"], ["ExtraKey"] = b["rownumber"]
+            }), new[] { "block_name", "block_type", "block_note", "block_content", "blockName", "blockTitle", "ExtraKey" }));
+            // The blocks' properties (com.bim.cad.render): a template's parameter rows, keyed as its block (ExtraKey).
+            Api.On("com.bim.cad.render", r => Api.RowsT(Uses.Rows.Select(u => new JObject
+            {
+                ["ExtraKey"] = u["useBlockTemplateID"], ["RET_ATTR_NAME"] = u["useBlockName"], ["RET_ATTR_CAPTION"] = u["ctrlText"]
+            }), new[] { "ExtraKey", "RET_ATTR_NAME", "RET_ATTR_CAPTION" }));
             Api.On("GetAllBlockNames", r => Api.RowsT(Blocks.Rows, new[] { "blockName", "blockTitle", "fileName" }));
             Api.On("GetBlockName", r =>
             {

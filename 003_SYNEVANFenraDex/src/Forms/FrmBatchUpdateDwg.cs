@@ -26,7 +26,7 @@ namespace SYNEVAN.FenraDex.Forms
         private AutoCADKit _cadKit;
         private DataSet _dwgProperties;
         private DataSet _dwgAttributes;
-        private List<TreeNode> _checkedFiles;
+        private List<TreeNode> _checkedFiles = new List<TreeNode>();
 
         private System.ComponentModel.IContainer components;
         private Panel pnlButtons;
@@ -607,6 +607,7 @@ namespace SYNEVAN.FenraDex.Forms
             _selectedNode = selectedNode;
             TreeNode newSelectedNode;
             BIMHelper.CreateBySelectedNode(tvFiles, selectedNode, false, true, false, ".dwg", out newSelectedNode);
+            ShowSelectFiles();
         }
 
         private void InitializeComponent()

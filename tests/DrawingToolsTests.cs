@@ -340,7 +340,14 @@ namespace FenraDex.Tests
                 Func<string> shown = () => host.OnUi(() => Field<Control>(frm, "grpFiles").Visible + "/" + Field<Control>(frm, "pnlDwgInfo").Visible);
                 Assert.Equal("True/False", shown());
                 TreeView files = Field<TreeView>(frm, "tvFiles");
-                host.OnUi(() => files.Nodes.Cast<TreeNode>().SelectMany(n => n.Nodes.Cast<TreeNode>()).First(n => n.Text == ci.name).Checked = true);
+                // The window ticks every drawing of the catalog (FrmBatchUpdateDwg.cs:609); only the test's own stays ticked.
+                host.OnUi(() =>
+                {
+                    Action<TreeNodeCollection> tick = null;
+                    tick = nodes => { foreach (TreeNode n in nodes) { n.Checked = n.Text == ci.name; tick(n.Nodes); } };
+                    tick(files.Nodes);
+                    return 0;
+                });
                 Click(frm, "btnNext", post: true);
                 Assert.Equal("", host.CloseMessageBox());
                 Assert.Equal(host.OnUi(() => ci.projects.DesignPanel.GetFilePath(ci.node)), host.OnUi(() => Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument.Name));

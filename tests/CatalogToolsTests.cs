@@ -14,6 +14,7 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
+using FrmDicGridView = plugin::SYNEVAN.FenraDex.Forms.FrmDicGridView;
 using PrjInitInfo = plugin::SYNEVAN.FenraDex.PrjInitInfo;
 
 namespace FenraDex.Tests
@@ -200,6 +201,56 @@ namespace FenraDex.Tests
         }
 
         [Fact]
+        public void ASubProjectFolderOpensAndItsDrawingsAreCopiedIntoWorkAreaFolders()
+        {
+            SetUp();
+            // A 子项 folder and a target folder of our own in 设计工作区, put on the server.
+            string token = host.Server.Login(), sub = "子项" + name, target = "目标" + name;
+            Func<string, string, string> insert = (folder, nodeType) => (string)JObject.Parse(host.Server.Post("DataModelHandler.ashx", new NameValueCollection
+                { { "m", "InsertCatalogData" }, { "BIMToken", token }, { "pCatalogID", "1" }, { "catalogName", folder }, { "prjGuid", Palette.Project }, { "catalogType", "2" }, { "nodeType", nodeType } }))["results"];
+            var added = new[] { insert(sub, "子项"), insert(target, null) };
+            Func<string, TreeNode> child = t => host.OnUi(() => root.Nodes.Cast<TreeNode>().First(n => n.Text == t));
+            try
+            {
+                // 导入图集 into the 子项 folder; the folder opened again (its drawings' catalog listed, no message).
+                host.OnUi(() => { Reload(root); tree.Nodes.Add(Palette.CatalogNode(projects, 5)); return 0; });
+                Import(child(sub));
+                Assert.Null(Open(child(sub)));
+                Assert.Equal(name, host.OnUi(() => string.Join(",", child(sub).Nodes.Cast<TreeNode>().Select(n => n.Text))));
+
+                // 复制分期 on it into the target folder: the tree refreshed, the copies' folders of the work area's type.
+                Run("复制分期", "CopyPhaseFiles", child(sub));
+                Form frm = HostFixture.WaitFor(() => Box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmSelectCatalog" && f.Visible), "the catalog window");
+                Assert.True(Box() == null, Box() == null ? null : host.CloseMessageBox());
+                host.OnUi(() => Field<TreeView>(frm, "tvCatalogs").SelectedNode = Field<TreeView>(frm, "tvCatalogs").Nodes[0].Nodes.Cast<TreeNode>().First(n => n.Text == target));
+                host.Post(Field<Button>(frm, "btnOK").PerformClick);
+                Answer("复制到这个目录下");
+                Assert.Equal("拷贝成功", host.CloseMessageBox());
+                JObject copy = Catalogs().First(c => (string)c["CatalogName"] == name && (int)c["P_ID"] == int.Parse(added[1]));
+                JObject detail = Catalogs().First(c => (string)c["CatalogName"] == "详图" && (int)c["P_ID"] == (int)copy["ID"]);
+                Assert.Equal("2,2", copy["CatalogType"] + "," + detail["CatalogType"]);
+                Assert.Equal(new[] { "A-1.dwg", "B-2.dwg", "C-3.dwg" }, FilesOf((int)copy["ID"]).Concat(FilesOf((int)detail["ID"])));
+
+                // 添加阶段 on the target folder: the phase folder made opens.
+                host.OnUi(() => tree.SelectedNode = child(target));
+                Run("添加阶段", "AddPhase", child(target));
+                Form pick = HostFixture.WaitFor(() => Box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmDicGridView" && f.Visible), "the phase picker");
+                Assert.True(Box() == null, Box() == null ? null : host.CloseMessageBox());
+                DataRow row = host.OnUi(() => ((FrmDicGridView)pick).EZGridView.DevGridView.GetDataRow(0));
+                host.OnUi(() => { row["checkcolumn"] = "true"; Field<Button>(pick, "OkBtn").PerformClick(); return 0; });
+                TreeNode phase = HostFixture.WaitFor(() => Box() != null ? root : host.OnUi(() => child(target).Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == (string)row["cfg_phase"])), "the phase folder");
+                Assert.True(Box() == null, Box() == null ? null : host.CloseMessageBox());
+                Assert.Equal("ZhuanYe", (string)Catalogs().First(c => (string)c["CatalogName"] == (string)row["cfg_phase"] && (int)c["P_ID"] == int.Parse(added[1]))["NodeType"]);
+                Assert.Null(Open(phase));
+            }
+            finally
+            {
+                foreach (string id in added) host.Server.Post("DataModelHandler.ashx", new NameValueCollection { { "m", "DeleteCatalog" }, { "BIMToken", token }, { "catalogID", id } });
+                TearDown();
+            }
+        }
+
+        [Fact]
         public void TheViewFiltersHideAndShowTheirRoots()
         {
             SetUp();
@@ -223,11 +274,15 @@ namespace FenraDex.Tests
                 // The whole tree; then the "···" menu opened.
                 Func<string> roots = () => host.OnUi(() => string.Join(",", tree.Nodes.Cast<TreeNode>().Select(n => n.Text)));
                 LoadTree();
-                host.OnUi(() => typeof(BIMDesignPanel).GetMethod("djn", Any).Invoke(projects.DesignPanel, new object[] { null, null }));
+                Action open = () => host.OnUi(() => typeof(BIMDesignPanel).GetMethod("djn", Any).Invoke(projects.DesignPanel, new object[] { null, null }));
+                open();
                 Assert.Equal("设计工作区,校审区,设计参考区,图纸发布,竣工图,快捷区", roots());
                 Assert.Equal("校审 校审区,完成图 设计参考区", item("dfe").Text + "," + item("dfd").Text);
                 foreach (string f in new[] { "dfe", "dfd" }) host.OnUi(() => { item(f).PerformClick(); return 0; });
                 Assert.Equal("设计工作区,快捷区", roots());
+                // The menu opened again (twice) with the roots hidden: unticking brings each back.
+                open();
+                open();
                 foreach (string f in new[] { "dfe", "dfd" }) host.OnUi(() => { item(f).PerformClick(); return 0; });
                 Assert.Equal("校审区,设计参考区,设计工作区,图纸发布,竣工图,快捷区", roots());
                 // 只显示协同: the tree reloaded for the collaboration catalogs, then for all again.
@@ -264,18 +319,29 @@ namespace FenraDex.Tests
                 TreeNode shortcuts = Field<TreeNode>(projects.DesignPanel, "m_ShortcutNode");
                 TreeNode work = host.OnUi(() => tree.Nodes.Cast<TreeNode>().First(n => n.Text == "设计工作区"));
                 host.OnUi(() => { if (work.Nodes.Cast<TreeNode>().All(n => n.Text != "建筑")) Reload(work); return 0; });
-                click(host.OnUi(() => work.Nodes.Cast<TreeNode>().First(n => n.Text == "建筑")), "添加快捷方式");
+                click(host.OnUi(() => work.Nodes.Cast<TreeNode>().First(n => n.Text == "结构")), "添加快捷方式");
                 Form input = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmInput" && f.Visible), "the shortcut's name");
                 host.OnUi(() => Field<TextBox>(input, "Input").Text = " ");
                 host.Post(() => Field<Button>(input, "btnOK").PerformClick());
                 Assert.StartsWith("请输入", host.CloseMessageBox());
-                host.OnUi(() => Field<TextBox>(input, "Input").Text = "我的建筑");
+                host.OnUi(() => Field<TextBox>(input, "Input").Text = "结构常用图纸");
                 host.Post(() => Field<Button>(input, "btnOK").PerformClick());
                 HostFixture.WaitFor(() => host.OnUi(() => shortcuts.Nodes.Count) == 1, "the shortcut in the tree");
-                Assert.Equal(new[] { "10001:2:我的建筑" }, Table("shortcuts").Select(r => r["UserID"] + ":" + r["CatalogID"] + ":" + r["FolderName"]).ToArray());
+                Assert.Equal(new[] { "10001:3:结构常用图纸" }, Table("shortcuts").Select(r => r["UserID"] + ":" + r["CatalogID"] + ":" + r["FolderName"]).ToArray());
+                Assert.Equal("结构常用图纸", host.OnUi(() => shortcuts.Nodes[0].Text));
 
-                // 删除快捷方式 on the shortcut (the area opened, which reloads it from the server), confirmed.
-                click(host.OnUi(() => { shortcuts.Expand(); return shortcuts.Nodes[0]; }), "删除快捷方式");
+                // The area opened (which reloads it from the server): the shortcut under its name; 删除快捷方式 from the node's own menu, confirmed.
+                TreeNode shortcut = host.OnUi(() => { shortcuts.Expand(); return shortcuts.Nodes[0]; });
+                Assert.Equal("结构常用图纸", host.OnUi(() => shortcut.Text));
+                // (Mono's Show(control, ...) leaves SourceControl unset, which Windows sets: set as there.)
+                host.Post(() =>
+                {
+                    tree.SelectedNode = shortcut;
+                    typeof(ContextMenuStrip).GetMethod("SetSourceControl", Any).Invoke(shortcut.ContextMenuStrip, new object[] { tree });
+                    shortcut.ContextMenuStrip.Show(tree, 0, 0);
+                });
+                ToolStripItem delete = HostFixture.WaitFor(() => host.OnUi(() => shortcut.ContextMenuStrip.Items.Cast<ToolStripItem>().FirstOrDefault(i => i.Text == "删除快捷方式")), "删除快捷方式 in the node's menu");
+                host.Post(delete.PerformClick);
                 Answer("确定要删除该快捷方式吗");
                 HostFixture.WaitFor(() => host.OnUi(() => shortcuts.Nodes.Count) == 0, "the shortcut removed from the tree");
                 Assert.Empty(Table("shortcuts"));
@@ -283,7 +349,7 @@ namespace FenraDex.Tests
             finally
             {
                 // A shortcut left by a failed step would show in every later tree's 快捷区.
-                host.Server.Post("DataModelHandler.ashx", new NameValueCollection { { "m", "delFldr" }, { "prjGuid", "10001" }, { "catalogid", "2" }, { "BIMToken", host.Server.Login() } });
+                host.Server.Post("DataModelHandler.ashx", new NameValueCollection { { "m", "delFldr" }, { "prjGuid", "10001" }, { "catalogid", "3" }, { "BIMToken", host.Server.Login() } });
                 TearDown();
             }
         }
@@ -343,11 +409,12 @@ namespace FenraDex.Tests
         }
 
         /// <summary>
-        /// 导入图集 on the root: the folder picker's OK with nothing chosen (its own message), then the local folder
+        /// 导入图集 on the root (or the node given): the folder picker's OK with nothing chosen (its own message), then the local folder
         /// name\{A-1,B-2}.dwg, name\详图\C-3.dwg clicked in the picker and OK. Returns the new catalog's node.
         /// </summary>
-        private TreeNode Import()
+        private TreeNode Import(TreeNode at = null)
         {
+            at = at ?? root;
             Directory.CreateDirectory(Path.Combine(srcDir, name, "详图"));
             host.OnUi(() =>
             {
@@ -368,7 +435,8 @@ namespace FenraDex.Tests
                 }
                 return 0;
             });
-            Run("导入图集", "ImportCatalog", root);
+            host.OnUi(() => tree.SelectedNode = at);
+            Run("导入图集", "ImportCatalog", at);
             Form frm = HostFixture.WaitFor(() => Box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmSelectFolders" && f.Visible), "the folder picker");
             Assert.True(Box() == null, Box() == null ? null : host.CloseMessageBox());
             host.Post(() => Field<Button>(frm, "btn_ok").PerformClick());
@@ -383,7 +451,7 @@ namespace FenraDex.Tests
             });
             host.Post(() => Field<Button>(frm, "btn_ok").PerformClick());
             Assert.Equal("图集导入成功!", host.CloseMessageBox());
-            return host.OnUi(() => root.Nodes.Cast<TreeNode>().First(n => n.Text == name));
+            return host.OnUi(() => at.Nodes.Cast<TreeNode>().First(n => n.Text == name));
         }
 
         /// <summary>Loads the node's children from the server as the tree's refresh does.</summary>
@@ -391,6 +459,14 @@ namespace FenraDex.Tests
         {
             typeof(BIMDesignPanel).GetMethods(Any).First(m => m.Name == "CreateChildCatalogTreeView" && m.GetParameters().Length == 5)
                 .Invoke(projects.DesignPanel, new object[] { node, EventArgs.Empty, false, true, false });
+        }
+
+        /// <summary>Reloads the node as Reload does, posted; returns the message it shows, or null.</summary>
+        private string Open(TreeNode node)
+        {
+            host.Post(() => Reload(node));
+            host.OnUi(() => 0);
+            return Box() == null ? null : host.CloseMessageBox();
         }
 
         /// <summary>Answers Yes/OK to the next question, which must contain the words.</summary>

@@ -695,7 +695,7 @@ namespace SYNEVAN.FenraDex
                         if (drs.Length > 0)
                         {
                             check_status = drs[0]["CHECK_STATUS"].ToString();
-                            cur_catalogID = Convert.ToInt32(drs[0]["CATALOG_ID"]);
+                            cur_catalogID = Convert.ToInt32(drs[0]["LEVEL_STAR_PHASE"]);
                             catalogID = Convert.ToInt32(drs[0]["CATALOG_ID"]);
                             // A null LOCAL_FILE is treated as -1, so it is not a local file.
                             local_file = Convert.ToInt32(drs[0]["LOCAL_FILE"] == DBNull.Value ? (object)(-1) : drs[0]["LOCAL_FILE"]) == 1;

@@ -56,7 +56,7 @@ namespace FenraDexServer
                 JObject c = Find(Store.Str(s["CatalogID"]));
                 if (c == null || (r["prjGuid"] != null && !Store.Same(c["proj_id"], r["prjGuid"]))) return null;
                 JObject v = View(c);
-                v["CatlogTitle"] = v["Title"] = s["FolderName"];
+                v["CatlogTitle"] = v["Title"] = v["CatalogType"] = s["FolderName"];
                 return v;
             }).Where(v => v != null), CatCols));
             // The client sends the user under @catalogID (InsertFldr) and @prjGuid (delFldr).

@@ -598,6 +598,7 @@ namespace SYNEVAN.FenraDex.Forms
                     TreeNode tn = CreateCatalogTreeNode(((DesignNodeTag)node.Tag).CatalogDataRow);
                     if (tn != null)
                     {
+                        tn.Text = code;
                         m_ShortcutNode.Nodes.Add(tn);
                     }
                 }

@@ -116,7 +116,7 @@ namespace SYNEVAN.FenraDex.Forms
 
         private void djn(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            PanelVisiableChanged();
+            CheckPrjMenuPermision();
         }
         #endregion
 

@@ -307,7 +307,7 @@ namespace SYNEVAN.FenraDex.Forms
                 int nodeType = -1;
                 if (CatalogDataRow != null)
                 {
-                    nodeType = Convert.ToInt32(CatalogDataRow["NodeType"]);
+                    nodeType = Convert.ToInt32(CatalogDataRow["CategoryID"]);
                 }
                 else if (FileDataRow != null)
                 {

@@ -943,7 +943,7 @@ namespace SYNEVAN.FenraDex.Forms
             treeNode.Text = text;
             treeNode.ImageKey = "subdir";
             treeNode.SelectedImageKey = treeNode.ImageKey;
-            treeNode.ContextMenuStrip = CatalogContextMenu;
+            treeNode.ContextMenuStrip = dea;
             DesignNodeTag tag = new DesignNodeTag(treeNode);
             tag.CatalogDataRow = row;
             treeNode.Tag = tag;

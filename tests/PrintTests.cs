@@ -143,7 +143,7 @@ namespace FenraDex.Tests
             {
                 int id = AddFile(2202, "M-" + tag + ".dwg", Drawing("M-" + tag));
                 Catalogs(1, 2);
-                TreeNode catalog = WithFiles(Catalogs(2201, 2202));
+                TreeNode catalog = WithFiles(Catalogs(6, 2202));
                 TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "M-" + tag + ".dwg"));
                 Form frm = Open("生成修改稿", "CreateModifiedDwg", node, f => f.GetType().Name == "FrmCreateModifiedDwg");
                 host.Post(() => ((Button)Field(frm, "btnOk")).PerformClick());
@@ -176,7 +176,7 @@ namespace FenraDex.Tests
             {
                 int id = AddFile(2202, "U-" + tag + ".dwg", Drawing("U-" + tag));
                 Catalogs(1, 2);
-                TreeNode catalog = WithFiles(Catalogs(2201, 2202));
+                TreeNode catalog = WithFiles(Catalogs(6, 2202));
                 TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "U-" + tag + ".dwg"));
                 Form frm = Open("升版", "CreateUpgradedDwg", node, f => f.GetType().Name == "FrmCreateUpgradedDwg");
                 host.Post(() => ((Button)Field(frm, "btnOk")).PerformClick());

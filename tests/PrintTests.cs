@@ -205,12 +205,8 @@ namespace FenraDex.Tests
             string tag = Start();
             try
             {
-                AddFile(2, "P-" + tag + ".dwg", Drawing("P"));
-                TreeNode catalog = WithFiles(Catalogs(1, 2));
-                TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "P-" + tag + ".dwg"));
-                string local = host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(node));
-                Directory.CreateDirectory(Path.GetDirectoryName(local));
-                File.WriteAllBytes(local, Drawing("P"));
+                string local;
+                TreeNode node = LocalDrawing("P-" + tag, out local);
                 Form msg = Open("打印", "DrawingsPrintDialog", node, f => f.GetType().Name == "FrmPrintMsg");
                 host.Post(() => ((Button)Field(msg, "btnOK")).PerformClick());
                 Form frm = Await("the print window", f => f.GetType().Name == "FrmPrint");
@@ -312,6 +308,18 @@ namespace FenraDex.Tests
             }
         }
 
+        /// <summary>A drawing of 建筑 on the server, its node in the tree and its local copy.</summary>
+        private TreeNode LocalDrawing(string name, out string local)
+        {
+            AddFile(2, name + ".dwg", Drawing(name.Substring(0, 1)));
+            TreeNode catalog = WithFiles(Catalogs(1, 2));
+            TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == name + ".dwg"));
+            local = host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(node));
+            Directory.CreateDirectory(Path.GetDirectoryName(local));
+            File.WriteAllBytes(local, Drawing(name.Substring(0, 1)));
+            return node;
+        }
+
         /// <summary>签名流程 (CreateSignFileFlow) on a saved project drawing open in the host: the print workflow's settings are read, the
         /// drawing opened and printed through the print window.</summary>
         [Fact]
@@ -320,12 +328,8 @@ namespace FenraDex.Tests
             string tag = Start();
             try
             {
-                AddFile(2, "F-" + tag + ".dwg", Drawing("F"));
-                TreeNode catalog = WithFiles(Catalogs(1, 2));
-                TreeNode node = host.OnUi(() => catalog.Nodes.Cast<TreeNode>().First(n => n.Text == "F-" + tag + ".dwg"));
-                string local = host.OnUi(() => BIMDesignPanel.Instance.GetFilePath(node));
-                Directory.CreateDirectory(Path.GetDirectoryName(local));
-                File.WriteAllBytes(local, Drawing("F"));
+                string local;
+                TreeNode node = LocalDrawing("F-" + tag, out local);
                 host.OnUi(() => PlugIn("CADExt.CadUtility").GetMethod("OpenDocument", new[] { typeof(string) }).Invoke(null, new object[] { local }));
                 Form msg = Open("签名流程", "CreateSignFileFlow", node, f => f.GetType().Name == "FrmPrintMsg");
                 host.Post(() => ((Button)Field(msg, "btnOK")).PerformClick());

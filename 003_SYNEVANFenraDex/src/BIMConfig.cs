@@ -313,10 +313,10 @@ namespace SYNEVAN.FenraDex
         /// </summary>
         public static String GetFenraDexInitPath() {
             String initpath = null;
-            if (!String.IsNullOrEmpty(s_initPath)) {
+            String defaultInitPath = GetDefaultInitPath();
+            if (String.IsNullOrEmpty(defaultInitPath) && !String.IsNullOrEmpty(s_initPath)) {
                 return s_initPath;
             }
-            String defaultInitPath = GetDefaultInitPath();
             Microsoft.Win32.RegistryKey regKey = GetFenraDexRegistryKey(false);
             Object val = regKey.GetValue(@"initpath");
             initpath = val == null ? null : val.ToString();

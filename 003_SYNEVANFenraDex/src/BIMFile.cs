@@ -318,9 +318,8 @@ namespace SYNEVAN.FenraDex
                     try
                     {
                         // Only the temporary copy made for the second shared-disk mode is deleted,
-                        // and only when backups are off. Then the whole local directory of its
-                        // root catalog is removed recursively, together with anything else it
-                        // holds.
+                        // and only when backups are off. Then the directories it leaves empty are
+                        // removed, up to and including the local directory of its root catalog.
                         if (!String.IsNullOrEmpty(sharedPath) &&
                             BIMHelper.IsShareDiskMode2 && NoBackupFiles)
                         {
@@ -332,9 +331,14 @@ namespace SYNEVAN.FenraDex
                             {
                                 string rootCatPath = BIMHelper.GetText(root);
                                 string fullpath = Path.Combine(nLocalPrjNameDirectory, rootCatPath);
-                                if (Directory.Exists(fullpath))
+                                string dir = Path.GetDirectoryName(sharedPath);
+                                while (!String.IsNullOrEmpty(dir) &&
+                                    dir.StartsWith(fullpath, StringComparison.OrdinalIgnoreCase) &&
+                                    Directory.Exists(dir) &&
+                                    Directory.GetFileSystemEntries(dir).Length == 0)
                                 {
-                                    Directory.Delete(fullpath, true);
+                                    Directory.Delete(dir, false);
+                                    dir = Path.GetDirectoryName(dir);
                                 }
                             }
                         }
@@ -987,7 +991,7 @@ namespace SYNEVAN.FenraDex
                 {
                     panel.ReflashFileNode(fileFullName);
                 }
-                BIMHelper.SetFileLocalVersion(fileID, latestVersion);
+                BIMHelper.SetFileLocalVersion(fileID, versionNo);
                 if (downloadXRefs)
                     CheckAndDownloadXrefFiles(fileID, fileFullName, false, checkedXrefList);
             }

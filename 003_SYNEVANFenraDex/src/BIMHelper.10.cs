@@ -144,9 +144,9 @@ namespace SYNEVAN.FenraDex
                 // name a column "is_ready".
                 if (dgv.Columns[e.ColumnIndex].Name == "is_ready")
                 {
-                    // Convert.ToInt32 turns DBNull into 0, so null and any value other than 1 both
+                    // A database null and any value other than 1 both
                     // display as blank.
-                    if (Convert.ToInt32(dgv.Rows[e.RowIndex].Cells[e.ColumnIndex].Value) == 1)
+                    if (!(dgv.Rows[e.RowIndex].Cells[e.ColumnIndex].Value is DBNull) && Convert.ToInt32(dgv.Rows[e.RowIndex].Cells[e.ColumnIndex].Value) == 1)
                     {
                         e.Value = "是";
                     }
@@ -741,13 +741,13 @@ namespace SYNEVAN.FenraDex
                 extractRule = extractRule.Replace("${" + row[ColumnName.cpt_cp_mean].ToString().ToLower() + "}", row[ColumnName.cpt_cp_value].ToString().Trim());
             }
             // Strips any ${...} token left after substitution, so rule keys with no matching
-            // property vanish. Each pass cuts from the first "${" to the first "}"; if a stray "}"
-            // comes before the "${", that span is removed instead. The loop stops once either
-            // marker is gone, so "${" with no closing brace is kept.
-            while (extractRule.IndexOf("${") >= 0 && extractRule.IndexOf("}") > 0)
+            // property vanish. Each pass cuts from the first "${" to the first "}" after it; a
+            // stray "}" before the "${" is kept. The loop stops once no "}" follows the first
+            // "${", so "${" with no closing brace is kept.
+            while (extractRule.IndexOf("${") >= 0 && extractRule.IndexOf("}", extractRule.IndexOf("${")) > 0)
             {
                 int start = extractRule.IndexOf("${");
-                int end = extractRule.IndexOf("}");
+                int end = extractRule.IndexOf("}", start);
                 string tempStart = start > 0 ? extractRule.Substring(0, start) : "";
                 string tempEnd = end < extractRule.Length - 1 ? extractRule.Substring(end + 1) : "";
 

@@ -412,7 +412,7 @@ namespace SYNEVAN.FenraDex
 
         static void DoShutdown(string arguments)
         {
-            ProcessStartInfo processStartInfo = new ProcessStartInfo("shutdown.exe");
+            ProcessStartInfo processStartInfo = new ProcessStartInfo("shutdown.exe", arguments);
             processStartInfo.UseShellExecute = false;
             processStartInfo.RedirectStandardInput = true;
             processStartInfo.RedirectStandardOutput = true;

@@ -114,6 +114,10 @@ namespace SYNEVAN.FenraDex
                             IntPtr ct = FindWindow(null, "比较工具（Compare Tool v2016.0.0.0）");
                             if (ct == IntPtr.Zero)
                             {
+                                ct = FindWindow(null, "比较工具（Compare Tool v2014.0.0.0）");
+                            }
+                            if (ct == IntPtr.Zero)
+                            {
                                 continue;
                             }
                             SetForegroundWindow(ct);
@@ -227,8 +231,8 @@ namespace SYNEVAN.FenraDex
 
             form.Browser.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler((s, e) =>
             {
-                // documentCompleted and formClosed are marshalled through bpp here, so bpp must
-                // not be null when either handler is supplied.
+                // documentCompleted is marshalled through bpp here, so bpp must not be null when
+                // that handler is supplied.
                 if (documentCompleted != null)
                     bpp.BeginInvoke(new MethodInvoker(() =>
                     {
@@ -238,10 +242,17 @@ namespace SYNEVAN.FenraDex
             form.FormClosed += (s, e) =>
             {
                 if (formClosed != null)
+                {
+                    if (bpp == null)
+                    {
+                        formClosed(s, e);
+                        return;
+                    }
                     bpp.BeginInvoke(new MethodInvoker(() =>
                     {
                         formClosed(s, e);
                     }));
+                }
             };
             // Navigation starts only once the form is shown, so the browser control's handle
             // exists.

@@ -30,7 +30,7 @@ namespace SYNEVAN.FenraDex
     public partial class BIMHelper
     {
         /// <summary>
-        /// Errors raised on the pool thread are not caught here; this handler only covers the
+        /// Errors raised on the pool thread are logged there; this handler only covers the
         /// window lookup, the close message and queuing the work item.
         /// </summary>
         public static void CompareTZFile(string baseVersionFile, string compareVersionFile)
@@ -49,14 +49,21 @@ namespace SYNEVAN.FenraDex
                 // thread to keep the CAD command line responsive.
                 ThreadPool.QueueUserWorkItem(delegate
                 {
-                    TryRegCompareOcx(delegate
+                    try
                     {
-                        // The caret before each quote escapes it on the command line, so paths
-                        // with spaces reach the cmp command as one argument each; the trailing
-                        // newline submits the command.
-                        string cmdtext = string.Format("cmp ^\"{0}^\" ^\"{1}^\"\n", baseVersionFile, compareVersionFile);
-                        CadUtility.SendCommand(cmdtext);
-                    });
+                        TryRegCompareOcx(delegate
+                        {
+                            // The caret before each quote escapes it on the command line, so paths
+                            // with spaces reach the cmp command as one argument each; the trailing
+                            // newline submits the command.
+                            string cmdtext = string.Format("cmp ^\"{0}^\" ^\"{1}^\"\n", baseVersionFile, compareVersionFile);
+                            CadUtility.SendCommand(cmdtext);
+                        });
+                    }
+                    catch (System.Exception poolEx)
+                    {
+                        Log.Write(poolEx);
+                    }
                 });
                 // An empty command is sent right away on the calling thread; the cmp command
                 // itself is only sent later from the pool thread.
@@ -146,7 +153,7 @@ namespace SYNEVAN.FenraDex
                 string file_path = Path.Combine(cmpocxPath, Is64Bit? "Register-AMD64" : "Register");
                 string file_fullpath = Path.Combine(file_path, Is64Bit? "compare.ocx" : "compare.ocx");
                 string run_bat = Path.Combine(file_path, "run.bat");
-                string run_bat_text = string.Format("regsvr32 {0} /s", file_fullpath);
+                string run_bat_text = string.Format("regsvr32 \"{0}\" /s", file_fullpath);
                 // Overwrites run.bat every time, so the folder must be writable by the current
                 // user or this throws.
                 File.WriteAllText(run_bat, run_bat_text);
@@ -399,6 +406,10 @@ namespace SYNEVAN.FenraDex
             {
                 string tmppath = System.IO.Path.GetTempPath();
                 string path = System.IO.Path.Combine(tmppath, dirName);
+                if (System.IO.Directory.Exists(path))
+                {
+                    return true;
+                }
                 System.IO.Directory.CreateDirectory(path);
                 System.IO.Directory.Delete(path, true);
                 return true;

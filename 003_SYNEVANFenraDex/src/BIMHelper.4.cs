@@ -399,11 +399,11 @@ namespace SYNEVAN.FenraDex
                 }
             }
             DataRow[] drSubCatalogs = null;
-            // Any id below 1 means the top level, which the query returns as rows whose CATALOG_ID
-            // is null.
+            // Any id below 1 means the top level, which the query returns as rows whose P_ID
+            // is null or 0.
             if (pcatalogid < 1)
             {
-                drSubCatalogs = dtCatalog.Select("CATALOG_ID IS NULL");
+                drSubCatalogs = dtCatalog.Select("P_ID IS NULL OR P_ID=0");
             }
             else
             {

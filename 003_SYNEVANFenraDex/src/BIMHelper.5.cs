@@ -284,12 +284,10 @@ namespace SYNEVAN.FenraDex
 
                     if (fileID > 0)
                     {
-                        // ret maps file id to project-relative path. The path comes from cutting
-                        // prjRoot plus one separator off the lower-cased reference path, so it
-                        // assumes every reference lies under the server project root. A reference
-                        // under the local root or outside the project gives a wrong slice, or
-                        // throws if it is shorter than prjRoot.
-                        ret[fileID] = fileFullName.Substring(prjRoot.Length + 1).Trim(new char[] { '\\' });
+                        // ret maps file id to project-relative path. The path is made relative to
+                        // the server or local project root by GetFtpPath. A reference outside
+                        // both roots keeps its full path.
+                        ret[fileID] = GetFtpPath(fileFullName).Trim(new char[] { '\\' });
                     }
                 }
 
@@ -336,8 +334,8 @@ namespace SYNEVAN.FenraDex
 
                     if (dFileID > 0)
                     {
-                        // Uses the same prjRoot slicing as GetExtRefFiles, so it assumes
-                        // references lie under PrjNameDirectory. If two reference paths resolve to
+                        // Slices prjRoot off the path, so it assumes references lie under
+                        // PrjNameDirectory. If two reference paths resolve to
                         // the same file id, the later one overwrites the earlier.
                         ret[dFileID] = fileFullName.Substring(prjRoot.Length + 1).Trim(new char[] { '\\' });
                     }

@@ -56,7 +56,7 @@ namespace SYNEVAN.FenraDex
                 // Inside a workflow's BIM cache, the main drawing is given the "BIM_<workflow>_"
                 // prefix once. The marker is rewritten to the new name, so later calls find the
                 // prefix and take the else branch instead of copying again.
-                if (path.Contains(@".pc\BIM\BIM_" + workFlowName + "_") && !text.Contains(@"\BIM_" + workFlowName + "_")) {
+                if (path.Contains(@".pc\BIM\BIM_" + workFlowName + "_") && !text.StartsWith(@"BIM_" + workFlowName + "_") && !text.Contains(@"\BIM_" + workFlowName + "_")) {
                     string srcFile = Path.Combine(path, text);
                     string newFileName = @"BIM_" + workFlowName + "_" + text;
                     string newMainFile = Path.Combine(path, newFileName);
@@ -119,13 +119,11 @@ namespace SYNEVAN.FenraDex
                 // UnZip creates.
                 string mainFileIns = Path.Combine(path, "ZfMainFileName.dat");
                 if (!File.Exists(mainFileIns)) {
-                    // The ref argument is the local zipFilePath, so the main file UnZip picks is
-                    // written into that variable and not used here.
-                    UnZip(zipFilePath, ref zipFilePath);
+                    // The main file UnZip picks is written into mainFile.
+                    UnZip(zipFilePath, ref mainFile);
                 }
-                // This is checked again after UnZip, because UnZip may or may not have produced
-                // the marker at this location.
-                if (File.Exists(mainFileIns)) {
+                // The marker next to the zip is read only when UnZip gave no main file.
+                if (mainFile == null && File.Exists(mainFileIns)) {
                     mainFile = File.ReadAllText(mainFileIns);
                     mainFile = Path.Combine(path, mainFile);
                     // The marker's name is rejected if it points outside the zip's folder, and
@@ -223,10 +221,10 @@ namespace SYNEVAN.FenraDex
                 dtDwgInfo.Rows.Clear();
                 dtDwgInfo.Merge(copyTable, false, MissingSchemaAction.Ignore);
 
-                dtDwgInfo.Columns.Remove(tmpField);
                 copyTable.Clear();
                 copyTable.Dispose();
             }
+            dtDwgInfo.Columns.Remove(tmpField);
 
 
             // The "序号" column, when present, is renumbered from 1 in the final row order.
@@ -422,16 +420,16 @@ namespace SYNEVAN.FenraDex
                     setVerticalGroup(dictRows[key]);
                 }
                 if (sbSortExp.Length > 0) {
-                    sbSortExp.Append("angle");
+                    sbSortExp.Append("angle,");
                 }
 
                 // With byLine set, the sort runs column-first (minX before minY). Otherwise it
                 // runs row-first. ascOrder flips both keys together.
                 if (byLine) {
                     if (ascOrder)
-                        sbSortExp.Append(",minX asc,minY asc");
+                        sbSortExp.Append("minX asc,minY asc");
                     else
-                        sbSortExp.Append(",minX desc,minY desc");
+                        sbSortExp.Append("minX desc,minY desc");
                 }
                 else {
                     if (ascOrder)
@@ -554,7 +552,7 @@ namespace SYNEVAN.FenraDex
                                         return null;
                                     }
                                     //保存到属性中...
-                                    rowView.Row["BarCode"] = barCode;
+                                    rowView.Row["BarCode"] = new string[] { barCode };
                                     rowView.Row["Sign"] = new string[] { fileGuid };
                                 }
                                 else {
@@ -590,7 +588,7 @@ namespace SYNEVAN.FenraDex
                                         if (dataRow != null) {
                                             string sealid = dataRow["userid"].ToString();
                                             if (!string.IsNullOrEmpty(sealid)) {
-                                                string downLoadedFile = downLoadSealFile(tmpBarCode, sealid, dataRow["signaffixid"].ToString(), ref errorMessage);
+                                                string downLoadedFile = downLoadSealFile(sealid, dataRow["signaffixid"].ToString(), tmpBarCode, ref errorMessage);
                                                 if (string.IsNullOrEmpty(errorMessage)) {
                                                     rowView.Row["图章URL"] = new string[] { downLoadedFile };
                                                 }

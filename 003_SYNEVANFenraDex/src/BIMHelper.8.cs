@@ -133,12 +133,12 @@ namespace SYNEVAN.FenraDex {
             string first;
             string second;
             if (!string.IsNullOrEmpty(fileName)) {
-                while (fileName.Contains("<") && fileName.Contains(">")) {
+                while (fileName.IndexOf("<") >= 0 && fileName.IndexOf(">", fileName.IndexOf("<")) > 0) {
                     // The loop strips every span from the first "<" up to the first ">" until no
                     // pair is left. With "A-<x>-B" it yields "A--B", which the next step turns
                     // into "A-B".
                     int i = fileName.IndexOf("<");
-                    int j = fileName.IndexOf(">");
+                    int j = fileName.IndexOf(">", i);
                     first = i > 0 ? fileName.Substring(0, i) : "";
                     second = j < fileName.Length - 1 ? fileName.Substring(j + 1) : "";
                     fileName = first + second;
@@ -387,13 +387,13 @@ namespace SYNEVAN.FenraDex {
         static int AppIEMaxVersion() {
             #region
             #endregion
-            // The default applies when the Version value is absent or the major version isn't one
+            // The default applies when no version value is present or the major version isn't one
             // of those listed. A missing Internet Explorer key makes regkey null, and the
             // exception is caught in WriteRegistry.
             int ieVersion = 9999;
             string regpath = @"SOFTWARE\Microsoft\Internet Explorer";
             RegistryKey regkey = Registry.LocalMachine.OpenSubKey(regpath);
-            object ieVer = regkey.GetValue("Version");
+            object ieVer = regkey.GetValue("svcVersion") ?? regkey.GetValue("Version");
             if (ieVer != null) {
                 int intVer = Convert.ToInt32(ieVer.ToString().Split('.')[0]);
                 if (intVer == 8) {

@@ -218,6 +218,11 @@ namespace SYNEVAN.FenraDex
                     c.AfterOpen += new EventHandler<BIMOperator.CallBackEventArgs>(c_AfterClose);
                     c.Open();
                 }
+                else
+                {
+                    m_AutoOpenfiles.RemoveAt(0);
+                    _Close();
+                }
             }
         }
         /// <summary>
@@ -744,7 +749,7 @@ namespace SYNEVAN.FenraDex
             if (fileid > 0)
             {
                 BIMDesignPanel panel = BIMDesignPanel.Instance;
-                bool isWorkArea = panel.IsWorkAreaFile(fileFullName);
+                bool isWorkArea = panel != null && panel.IsWorkAreaFile(fileFullName);
                 bool isCheckOut = fileRow[DataUtility.ColumnName_FileState].ToString() == BIMStateManager.S_CheckOuted;
                 bool isCheckor = isCheckOut && fileRow[DataUtility.ColumnName_FileChecker].ToString() == WebService.s_UserID;
 
@@ -783,7 +788,7 @@ namespace SYNEVAN.FenraDex
         {
             try
             {
-                string dktypecmd = @"*\shell\open\command";
+                string dktypecmd = @"*";
                 // 此应用程序在注册表中的路径
                 string cmdPath = CadApp.s_EXEPath + " \"%1\"";
                 // 程序路径

@@ -554,7 +554,7 @@ namespace SYNEVAN.FenraDex
 
                     DataRow[] values = dsPropertys.Tables[0].Select(
                         string.Format("propertyname='{0}' AND layout='{1}'",
-                        (columns[0]), layoutName));
+                        (columns[0]), sKey));
 
                     // A missing property gets a new row. An existing row is overwritten only when
                     // its value is empty, so values read from the drawing always win over config
@@ -579,7 +579,7 @@ namespace SYNEVAN.FenraDex
                     {
                         value2["propertyname"] = columns[0];
                         value2["value"] = columns[1];
-                        value2["layout"] = layoutName;
+                        value2["layout"] = sKey;
 
                         if (columns[0].Equals("mtext_string", StringComparison.OrdinalIgnoreCase))
                         {
@@ -596,12 +596,12 @@ namespace SYNEVAN.FenraDex
             // The defaults that were found are copied back onto the drawing row.
             if (!string.IsNullOrEmpty(mtext))
             {
-                row["mtext_string"] = mtext;
+                row["mtext_content"] = mtext;
             }
 
             if (!string.IsNullOrEmpty(mtext2))
             {
-                row["mtext_content"] = mtext2;
+                row["mtext_string"] = mtext2;
             }
         }
 
@@ -1464,7 +1464,7 @@ namespace SYNEVAN.FenraDex
                         string signDwgInfo = null;
 
                         //添加防伪标识
-                        string dwgpath = printParams["print_type"].ToString();
+                        string dwgpath = GetHashtableString(printParams, "print_type");
                         bool isPdfType = BIMHelper.CheckIsPdfSignType(dwgpath);
 
                         dsDwgPrintInfo = BIMHelper.GetSignAndBarCodeFiles(isPdfType, isBarCode, fileid, catalogid, unplotlayer,
@@ -1490,8 +1490,7 @@ namespace SYNEVAN.FenraDex
                     // A positive handle picks one viewport or layout row out of the drawing info.
                     // Property rows from any other layout are then dropped, so only that layout's
                     // values reach DoBeforePrint and the plot parameters. If no drawing-info row
-                    // matches the handle, row stays null and the min and max points below are read
-                    // from it.
+                    // matches the handle, nothing is printed.
                     if (handle > 0)
                     {
                         DataRow[] rows = dsDwgInfo.Tables[0].Select(
@@ -1545,6 +1544,11 @@ namespace SYNEVAN.FenraDex
                         // the handle that was actually used.
                         row = dsDwgInfo.Tables[0].Rows[0];
                         handle = Convert.ToInt64(row["handle"]);
+                    }
+
+                    if (row == null)
+                    {
+                        return;
                     }
 
                     double[] startPoint = row["minpoint"] as double[];

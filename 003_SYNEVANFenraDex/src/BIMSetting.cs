@@ -56,9 +56,9 @@ namespace SYNEVAN.FenraDex
                             dt = new DataTable();
                             dt.ReadXml(path);
 
-                            // The backup is copied only after a successful parse, so it always
+                            // The backup is copied only after a parse that yields columns, so it always
                             // holds the last file that could be read.
-                            FileService.CopyFile(path, path2, true);
+                            if (dt.Columns.Count > 0) FileService.CopyFile(path, path2, true);
                         }
                         catch (Exception ex)
                         {

@@ -284,6 +284,7 @@ namespace SYNEVAN.FenraDex
             Dictionary<string, object> args = new Dictionary<string, object>();
             args["pcatalogid"] = pcatalogid;
             object rstObj = WebService.CallObject(BaseVersionServiceUrl, "GetIgnoredPhases", args);
+            if (rstObj == null) { checkedPhases = new List<string>(); ignoredPhases = new List<string>(); topUpPhases = new List<string>(); return; }
             Dictionary<string, string> rstDic = JsonUtil.DeserializeObject<Dictionary<string, string>>(rstObj.ToString());
             // A list whose key is missing from the reply is set to null rather than to an empty
             // list. The ShowSelect methods treat null the same as empty.
@@ -300,6 +301,7 @@ namespace SYNEVAN.FenraDex
             Dictionary<string, object> args = new Dictionary<string, object>();
             args["pcatalogid"] = pcatalogid;
             object rstObj = WebService.CallObject(BaseVersionServiceUrl, "GetIgnoredSpecs", args);
+            if (rstObj == null) { checkedSpecs = new List<string>(); ignoredSpecs = new List<string>(); topUpSpecs = new List<string>(); return; }
             Dictionary<string, string> rstDic = JsonUtil.DeserializeObject<Dictionary<string, string>>(rstObj.ToString());
             // A list whose key is missing from the reply is set to null rather than to an empty
             // list. The ShowSelect methods treat null the same as empty.

@@ -850,11 +850,6 @@ namespace SYNEVAN.FenraDex.CADExt
                     if(dresult == DialogResult.No) {
                         return;
                     }
-                    // The old process file is deleted only after the user agrees, and before the
-                    // new upload.
-                    if(exists) {
-                        DataUtility.DeleteWfProcessFile(wfInstanceId, fileName);
-                    }
                     string fileMd5 = null;
                     string pdfFileKey = null;
                     string dwgFileKey = null;
@@ -872,6 +867,12 @@ namespace SYNEVAN.FenraDex.CADExt
                         // progress window.
                         bimFile.Upload(progress, selFile, serverPath, ref pdfFileKey, ref errMsg);
                     }
+                    if(!string.IsNullOrEmpty(errMsg) || string.IsNullOrEmpty(pdfFileKey)) {
+                        if(!string.IsNullOrEmpty(errMsg)) {
+                            BIMHelper.ShowMessage(errMsg);
+                        }
+                        return;
+                    }
                     using(Progress progress = new Progress(bimFile.UploadStep, StringTable.Get(385892))) {
                         if(BIMHelper.CheckWillZIPFiles(tempDwgFile, null)) {
                             // The zip path may replace dwgFileName through the out parameter. The
@@ -880,6 +881,17 @@ namespace SYNEVAN.FenraDex.CADExt
                         } else {
                             bimFile.Upload(progress, tempDwgFile, serverPath, ref dwgFileKey, ref errMsg);
                         }
+                    }
+                    if(!string.IsNullOrEmpty(errMsg) || string.IsNullOrEmpty(dwgFileKey)) {
+                        if(!string.IsNullOrEmpty(errMsg)) {
+                            BIMHelper.ShowMessage(errMsg);
+                        }
+                        return;
+                    }
+                    // The old process file is deleted only after the user agrees and both uploads
+                    // have succeeded.
+                    if(exists) {
+                        DataUtility.DeleteWfProcessFile(wfInstanceId, fileName);
                     }
                     // Records the PDF and drawing keys on the instance, then registers the PDF for
                     // signing against the new process file id.

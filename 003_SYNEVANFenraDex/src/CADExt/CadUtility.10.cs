@@ -764,6 +764,7 @@ namespace SYNEVAN.FenraDex.CADExt
                             Database dwg = arxDoc.Database;
                             using (DwgTransaction t = new DwgTransaction(dwg, dwgLocker))
                             {
+                                bool filled = false;
                                 try
                                 {
                                     // The frame is rescaled only when neither the X nor the Y
@@ -798,14 +799,17 @@ namespace SYNEVAN.FenraDex.CADExt
                                     #endregion
 
                                     DwgHelper.SetSignLayerIsOff(dwg, t, !BIMHelper.ShowSignValueLayerAlways);
+                                    filled = true;
                                 }
                                 finally
                                 {
                                     t.Commit();
-                                    // Saving happens in the same finally block as the commit, so a
-                                    // drawing that was only partly filled is still written to
-                                    // disk.
-                                    DwgHelper.Save(arxDoc);
+                                    // The drawing is written to disk only when it was filled
+                                    // completely.
+                                    if (filled)
+                                    {
+                                        DwgHelper.Save(arxDoc);
+                                    }
                                 }
                             }
                         }
@@ -813,10 +817,10 @@ namespace SYNEVAN.FenraDex.CADExt
                     catch (System.Exception ex)
                     {
                         CadApp.WriteLog("创建目录页", ex);
+                        return false;
                     }
                 }
-                // The method returns true even when the inner catch logged a failure. It returns
-                // false only on early exits or on errors thrown outside that catch.
+                // The method returns false on early exits and on any logged failure.
                 return true;
             }
             catch

@@ -102,8 +102,10 @@ namespace SYNEVAN.FenraDex.CADExt
                             if (File.Exists(sealfiles[0]))
                             {
                                 // The image is read only to compare its width and height.
-                                System.Drawing.Image img = System.Drawing.Image.FromFile(sealfiles[0]);
-                                isFlag = img.Width > img.Height ? 1 : 2;
+                                using (System.Drawing.Image img = System.Drawing.Image.FromFile(sealfiles[0]))
+                                {
+                                    isFlag = img.Width > img.Height ? 1 : 2;
+                                }
                             }
                         }
                         // At 180 degrees the insertion point moves to the opposite corner, so that

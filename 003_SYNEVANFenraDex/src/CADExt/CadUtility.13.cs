@@ -312,12 +312,11 @@ namespace SYNEVAN.FenraDex.CADExt
 
                 if (restoreValue)
                 {
-                    // The fallback looks up the "SignPer" point of the definition, not
-                    // "InsertPoint". A main value restored here comes from that position inside
-                    // the block.
+                    // The fallback looks up the "InsertPoint" point of the definition. A main
+                    // value restored here comes from that position inside the block.
                     if (DwgHelper.GetPointFromDefine(
                         dr,
-                        "SignPer",
+                        "InsertPoint",
                         ref point3Ds,
                         ref minMaxPoints
                     ))

@@ -236,6 +236,7 @@ namespace  SYNEVAN.FenraDex.CADExt
                                                         file = Path.Combine(prjNameDirectory, xrefPath.Replace(@"\@#$图纸文件%^&\", "").Trim('\\'));
                                                     }
                                                     imageDef.SourceFileName = GetXrefRelativePath(dwgFilePath, ref file, prjNameDirectory);
+                                                    fullPath = file;
                                                     isSucc = true;
                                                 }
                                             }
@@ -244,7 +245,7 @@ namespace  SYNEVAN.FenraDex.CADExt
                                         // matched above. If the relative form differs from the
                                         // stored name, it is written back and the image is
                                         // reloaded. A definition matched above is compared against
-                                        // its new name here, while fullPath still holds the old
+                                        // its new name here, with fullPath holding the new
                                         // location.
                                         string newPath = GetXrefRelativePath(dwgFilePath, ref fullPath, prjNameDirectory);
                                         if (!string.IsNullOrEmpty(newPath) && !newPath.Equals(imageDef.SourceFileName, StringComparison.OrdinalIgnoreCase))
@@ -283,8 +284,8 @@ namespace  SYNEVAN.FenraDex.CADExt
                 }
 
                 // Saving happens after the locker and transaction are disposed, so the file is
-                // written with all changes committed. The autoSave argument is not consulted here.
-                if (isSucc)
+                // written with all changes committed. It is skipped when autoSave is false.
+                if (isSucc && autoSave)
                 {
                     DwgHelper.SaveAs(db, dwgFilePath);
                 }

@@ -192,7 +192,7 @@ namespace SYNEVAN.FenraDex.CADExt
 
                         BIMHelper.SetForegroundWindow(h_my_1);
                         var h_my_0_1_1_4 = FindWindowEx(h_my_1, IntPtr.Zero, "ComboBox", "文件类型(&T):");
-                        var h_my_0_1_1_5 = FindWindowEx(h_my_1, h_my_0_1_1_4, "Edit", null);
+                        var h_my_0_1_1_5 = FindWindowEx(h_my_1, h_my_0_1_1_4, "ComboBox", null);
 
                         int n;
                         n = BIMHelper.SendMessage(h_my_0_1_1_5, 326, 0, null);

@@ -498,7 +498,7 @@ namespace SYNEVAN.FenraDex.CADExt
         internal static bool IsMuLu(DataRow blockRow)
         {
             // A null row maps to type 0, which is not a catalogue.
-            int type = blockRow == null ? 0 : Convert.ToInt32(blockRow["block_type"]);
+            int type = blockRow == null ? 0 : (blockRow["block_type"].ToString() == string.Empty ? 0 : Convert.ToInt32(blockRow["block_type"]));
             return CadUtility.IsMuLu(type);
         }
         internal static bool IsMuLu(int blockType)

@@ -45,7 +45,7 @@ namespace SYNEVAN.FenraDex.CADExt
             dtLines.Columns.Add("Type", typeof(string));
             dtLines.Columns.Add("ColorIndex", typeof(string));
             dtLines.Columns.Add("Layer", typeof(string));
-            dtLines.Columns.Add("Linetype", typeof(double));
+            dtLines.Columns.Add("Linetype", typeof(string));
             dtLines.Columns.Add("LinetypeScale", typeof(double));
             dtLines.Columns.Add("LineWeight", typeof(string));
             dtLines.Columns.Add("Visible", typeof(string));
@@ -65,10 +65,10 @@ namespace SYNEVAN.FenraDex.CADExt
             dtLines.Columns.Add("BulgeSeg1", typeof(double[]));
             dtLines.Columns.Add("DataInfoMask", typeof(double[]));
             dtLines.Columns.Add("DataInfoCover", typeof(string));
-            dtLines.Columns.Add("BlockDefName", typeof(int));
-            dtLines.Columns.Add("BlockDefLayer", typeof(int));
+            dtLines.Columns.Add("BlockDefName", typeof(string));
+            dtLines.Columns.Add("BlockDefLayer", typeof(string));
             dtLines.Columns.Add("BlockInstanceID", typeof(bool));
-            dtLines.Columns.Add("Info_RecordID", typeof(bool));
+            dtLines.Columns.Add("Info_RecordID", typeof(string));
             dtLines.Columns.Add("Info_SegPackWxD", typeof(bool));
             dtLines.Columns.Add("Info_SegPackWyD", typeof(string));
             dtLines.Columns.Add("Column32", typeof(double));

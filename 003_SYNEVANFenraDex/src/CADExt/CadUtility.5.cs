@@ -186,11 +186,12 @@ namespace SYNEVAN.FenraDex.CADExt
                                     dr["isXref"] = isXref ? 1 : 0;
                                     dt.Rows.Add(dr);
 
-                                    // Every listed layer is collected, but the purge runs only
+                                    // Only xref layers are collected, and the purge runs only
                                     // when xref layers exist and the drawing has no xrefs left. In
                                     // that case the stale xref layer rows are dropped and those
                                     // layers are purged.
-                                    purgeList.Add(r.ObjectId);
+                                    if (isXref)
+                                        purgeList.Add(r.ObjectId);
                                 }
 
                                 DataRow[] xrefLayerRows = dt.Select("isXref = 1");
@@ -485,7 +486,7 @@ namespace SYNEVAN.FenraDex.CADExt
                 int sepIndex = prjNameDirectory.TrimEnd('\\').LastIndexOf('\\');
                 if (sepIndex > 0)
                 {
-                    string prefix = "\\" + prjNameDirectory.Substring(sepIndex + 1) + "\\";
+                    string prefix = "\\" + prjNameDirectory.TrimEnd('\\').Substring(sepIndex + 1) + "\\";
                     int prefixIndex = xrefFullPath.ToLower().IndexOf(prefix.ToLower());
                     // A marker found at index 0 is treated as no match, because a path starting
                     // with it has no drive or parent part to replace.

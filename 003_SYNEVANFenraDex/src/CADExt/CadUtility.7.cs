@@ -437,7 +437,7 @@ namespace SYNEVAN.FenraDex.CADExt
                 bool modified = false;
                 // The project folder is used only while the project tab is shown; otherwise the
                 // check starts from an empty string.
-                string prjNameDirectory = BIMHelper.ShowProjectTab ? BIMDesignPanel.Instance.PrjNameDirectory : "";
+                string prjNameDirectory = BIMHelper.ShowProjectTab ? BIMDesignPanel.Instance?.PrjNameDirectory : "";
                 var roots = BIMDesignPanel.Instance?.GetRootNodes();
                 // Without a design panel or its root nodes, nothing is checked. This return
                 // happens before the database is opened.

@@ -500,6 +500,10 @@ namespace SYNEVAN.FenraDex.CADExt
                             }
                         }
                     }
+                    if (autoSave)
+                    {
+                        doc.Save();
+                    }
                 }
                 finally
                 {

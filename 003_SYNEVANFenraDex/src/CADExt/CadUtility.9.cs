@@ -597,12 +597,12 @@ namespace SYNEVAN.FenraDex.CADExt
                                 {
                                     foreach (double[] pt in insertPoints)
                                     {
-                                        // rotate and scale are reassigned on each pass. So for
-                                        // points without a 4th element, the UCS angle is added
-                                        // again for every point and the rotation accumulates.
-                                        rotate = GetInsertBlockRotate(database, rotate, pt);
+                                        // scale is reassigned on each pass. Each point's rotation
+                                        // is derived from the passed rotate, so the UCS angle is
+                                        // applied once per point.
+                                        double ptRotate = GetInsertBlockRotate(database, rotate, pt);
                                         scale = GetInsertBlockScale(scale, pt, block_width, block_height);
-                                        BlockReference block = BlockHelper.InsertBlock(database, transaction, blockName, scale, rotate, pt);
+                                        BlockReference block = BlockHelper.InsertBlock(database, transaction, blockName, scale, ptRotate, pt);
                                         if (block != null)
                                         {
                                             needSetPropertyBlocks.Add(block);

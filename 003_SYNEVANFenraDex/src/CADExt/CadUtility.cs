@@ -148,6 +148,7 @@ namespace SYNEVAN.FenraDex.CADExt
                         IntPtr ptChild_4 = FindWindowEx(ptChild_3, IntPtr.Zero, null, null);
 
                         // Send the Escape key.
+                        PostMessage(ptChild_4, WM_KEYDOWN, (int)Keys.Escape, 0);
                         PostMessage(ptChild_4, 0x0101, (int)Keys.Escape, 0);
                         // Gives the posted Escape a short time to reach the window before the
                         // global lock is released and the next call runs.

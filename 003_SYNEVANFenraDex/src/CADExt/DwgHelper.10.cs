@@ -785,9 +785,8 @@ namespace SYNEVAN.FenraDex.CADExt
                 if (string.IsNullOrEmpty(styleRecord.Font.TypeFace))
                 {
                     #region 检查SHX文件
-                    // When a big font is set, only the big font file is checked and the main SHX
-                    // file is not, so at most one of the two error names comes back from this
-                    // branch.
+                    // The big font file and the main SHX file are each checked, so both error
+                    // names may come back from this branch.
                     if (!string.IsNullOrEmpty(styleRecord.BigFontFileName))
                     {
                         if (!CheckTextFontFile(styleRecord.BigFontFileName, cadFontDirPaths))
@@ -797,7 +796,7 @@ namespace SYNEVAN.FenraDex.CADExt
                             errorBigFontName = System.IO.Path.GetFileNameWithoutExtension(styleRecord.BigFontFileName) + ".shx";
                         }
                     }
-                    else if (!string.IsNullOrEmpty(styleRecord.FileName))
+                    if (!string.IsNullOrEmpty(styleRecord.FileName))
                     {
                         if (!CheckTextFontFile(styleRecord.FileName, cadFontDirPaths))
                         {
@@ -811,8 +810,8 @@ namespace SYNEVAN.FenraDex.CADExt
                     #region 检查系统字体
                     // The face is mapped through GetFontName first, so alias spellings match the
                     // installed name. The list comes from GetWinFonts(true) and is lower case,
-                    // while faces that match no alias are compared as they stand.
-                    if (!winFonts.Contains(GetFontName(styleRecord.Font.TypeFace)))
+                    // so the comparison ignores case.
+                    if (!winFonts.Contains(GetFontName(styleRecord.Font.TypeFace), StringComparer.CurrentCultureIgnoreCase))
                     {
                         errorFontName = styleRecord.Font.TypeFace;
                     }

@@ -495,12 +495,12 @@ namespace SYNEVAN.FenraDex.CADExt
             dr["Year"] = GetFileSaveVersionYear(64);
             table.Rows.Add(dr);
             int year = CadUtility.GetCadYear();
-            // Sorting descending puts the newest allowed format first and the empty row (Year 0)
+            // Sorting ascending puts the empty row (Year 0) first and the newest allowed format
             // last. SetFileSaveVersionName depends on this order.
-            table.DefaultView.Sort = "Year desc";
+            table.DefaultView.Sort = "Year asc";
             // Rows whose year is above the running CAD year are dropped. The Year=0 term keeps the
             // optional empty row. For example, with CadUtility.GetCadYear() returning 2013, the
-            // rows for 2018 are filtered out and 60 (2013) becomes the first row.
+            // rows for 2018 are filtered out and 60 (2013) becomes the last row.
             table.DefaultView.RowFilter = "Year<=" + year.ToString() + " or Year=0";
             DataTable newTable = table.DefaultView.ToTable();
             foreach (DataRow row in newTable.Rows)

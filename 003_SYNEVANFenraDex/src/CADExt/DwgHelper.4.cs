@@ -406,6 +406,8 @@ namespace SYNEVAN.FenraDex.CADExt {
                                             db.ReadDwgFile(dwgFilePath, FileShare.Read, true, null);
                                         }
                                     } catch (System.Exception ex) {
+                                        db.Dispose();
+                                        db = null;
                                         throw ex;
                                     }
                                 }

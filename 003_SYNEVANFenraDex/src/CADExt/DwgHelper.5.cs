@@ -59,7 +59,7 @@ namespace SYNEVAN.FenraDex.CADExt
                                 delEntityIds.Add(p.Id);
                             });
 
-                            foreach (ObjectId pId in delEntityIds)
+                            foreach (ObjectId pId in delEntityIds.Distinct())
                             {
                                 // Objects are reopened for write here because the scan opened them
                                 // for read only. Passing false means an id that has already been
@@ -149,7 +149,7 @@ namespace SYNEVAN.FenraDex.CADExt
                                 delEntityIds.Add(p.Id);
                             });
 
-                            foreach (ObjectId pId in delEntityIds)
+                            foreach (ObjectId pId in delEntityIds.Distinct())
                             {
                                 DBObject dbObj = trans.GetObject(pId, OpenMode.ForWrite, false);
                                 if (dbObj != null)
@@ -590,6 +590,7 @@ namespace SYNEVAN.FenraDex.CADExt
                 {
                     dLocker = new DwgLocker(db.Filename);
                     acTrans = new DwgTransaction(db, dLocker);
+                    isDispose = true;
                 }
                 try
                 {
@@ -613,11 +614,11 @@ namespace SYNEVAN.FenraDex.CADExt
                 }
                 finally
                 {
-                    // isDispose is never set to true, so Commit never runs on a transaction
-                    // created here.
+                    // A transaction created here is committed and disposed.
                     if (isDispose)
                     {
                         acTrans.Commit();
+                        acTrans.Dispose();
                     }
 
                     if (dLocker != null)
@@ -850,8 +851,14 @@ namespace SYNEVAN.FenraDex.CADExt
 
                         // Besides definitions whose SourceFileName matches this image's path
                         // (ignoring case), any definition whose source file does not exist and
-                        // whose name contains "Xref" is removed too. Those definitions are removed
-                        // even if other images still use them.
+                        // whose name contains "Xref" is removed too. A matching definition that
+                        // other images still use is kept; the "Xref" ones are removed even then.
+                        bool pLocked;
+                        if (string.Equals(pRasterDef.SourceFileName, sourcePath, StringComparison.OrdinalIgnoreCase) &&
+                            pRasterDef.GetEntityCount(out pLocked) > 0)
+                        {
+                            continue;
+                        }
                         if (!(string.Equals(pRasterDef.SourceFileName, sourcePath, StringComparison.OrdinalIgnoreCase) ||
                             (!File.Exists(pRasterDef.SourceFileName) && pRasterDef.SourceFileName.Contains(ssym))))
                         {

@@ -264,10 +264,13 @@ namespace SYNEVAN.FenraDex.CADExt
                     {
                         try
                         {
-                            // LayoutManager.Current acts on the active document, not on arxDoc.
+                            // The layout is read from the database of arxDoc, not from the active document.
                             // The lock and transaction only cover the document that was passed in.
-                            LayoutManager layoutMgr = LayoutManager.Current;
-                            ObjectId layoutId = layoutMgr.GetLayoutId(layoutMgr.CurrentLayout);
+                            Database db = arxDoc.Database;
+                            BlockTable bt = trans.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
+                            ObjectId spaceId = db.TileMode ? bt[BlockTableRecord.ModelSpace] : bt[BlockTableRecord.PaperSpace];
+                            BlockTableRecord spaceBtr = trans.GetObject(spaceId, OpenMode.ForRead) as BlockTableRecord;
+                            ObjectId layoutId = spaceBtr.LayoutId;
                             result = layoutId.GetObject(OpenMode.ForRead) as Layout;
                         }
                         finally
@@ -734,14 +737,13 @@ namespace SYNEVAN.FenraDex.CADExt
                 }
                 else if (dbText.HorizontalMode == TextHorizontalMode.TextRight)
                 {
-                    // In right alignment the "min" X is Position.X + width and the "max" X is
-                    // Position.X, so the corners are given as right-then-left. The Extents3d
-                    // constructor receives them in that order.
-                    return new Extents3d(new Point3d(dbText.Position.X + dbText.Height * textString.Length,
-                            dbText.Position.Y,
+                    // In right alignment the text ends at AlignmentPoint, so the box extends
+                    // one width to its left and rises by one Height.
+                    return new Extents3d(new Point3d(dbText.AlignmentPoint.X - dbText.Height * textString.Length,
+                            dbText.AlignmentPoint.Y,
                             0),
-                       new Point3d(dbText.Position.X,
-                            dbText.Position.Y + dbText.Height,
+                       new Point3d(dbText.AlignmentPoint.X,
+                            dbText.AlignmentPoint.Y + dbText.Height,
                             0));
                 }
                 else

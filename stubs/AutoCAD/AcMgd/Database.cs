@@ -81,6 +81,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
         }
 
+        /// <summary>True while model space is the current layout.</summary>
+        public bool TileMode { get { return CurrentSpaceId == ModelSpaceRecord.Id; } }
+
         public Point3d Insbase { get { return m_insbase; } }
         public Point3d Ucsorg { get { return m_ucsorg; } }
         public Vector3d Ucsxdir { get { return m_ucsxdir; } }

@@ -344,7 +344,7 @@ namespace SYNEVAN.FenraDex.CADExt
                                                                      // Converts MText paragraph codes to newlines and
                                                                      // strips grouping braces. Other formatting codes
                                                                      // remain in the string.
-                                                                     value = value.Replace(@"\\P", "\n")
+                                                                     value = value.Replace(@"\P", "\n")
                                                                          .Replace("{", "")
                                                                          .Replace("}", "");
 
@@ -483,6 +483,7 @@ namespace SYNEVAN.FenraDex.CADExt
             {
                 //检查
                 bool isNew = false;
+                bool isNew_dest = false;
                 if (!File.Exists(dwgfilepath_src))
                 {
                     // A missing source copies nothing, and the destination is never opened or
@@ -498,7 +499,7 @@ namespace SYNEVAN.FenraDex.CADExt
 
                         Log.Write2("CopyEntities 开始 GetDatabase");
                         Database db_src = GetDatabase(dwgfilepath_src, out isNew, true);
-                        Database db_dest = GetDatabase(dwgfilepath_dest, out isNew, true);
+                        Database db_dest = GetDatabase(dwgfilepath_dest, out isNew_dest, true);
                         Log.Write2("CopyEntities 结束 GetDatabase");
 
                         List<string> entity_layers = new List<string>();
@@ -753,6 +754,15 @@ namespace SYNEVAN.FenraDex.CADExt
                                         Log.Write2("CopyEntities 结束 保存图纸");
                                     }
 
+                                    if (isNew && db_src != null)
+                                    {
+                                        db_src.Dispose();
+                                    }
+                                    if (isNew_dest && db_dest != null)
+                                    {
+                                        db_dest.Dispose();
+                                    }
+
                                 }
 
 
@@ -826,6 +836,11 @@ namespace SYNEVAN.FenraDex.CADExt
                         // Saved after the transaction has committed, so the appended entities are
                         // included.
                         DwgHelper.SaveAs(db, dwgfilepath);
+                    }
+
+                    if (isNew && db != null)
+                    {
+                        db.Dispose();
                     }
                 }
             }

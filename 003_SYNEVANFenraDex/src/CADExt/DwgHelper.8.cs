@@ -43,9 +43,10 @@ namespace SYNEVAN.FenraDex.CADExt
                         try
                         {
                             DBObjectCollection objSet = new DBObjectCollection();
-                            // Reopen the entity for write through the transaction, because Explode
-                            // on an object opened only for read fails.
-                            Entity explode_ent = (Entity)trans.GetObject(dbObj.ObjectId, OpenMode.ForWrite, false);
+                            // A database entity is reopened for write through the transaction,
+                            // because Explode on an object opened only for read fails. Exploded
+                            // pieces are not in the database and are used as they are.
+                            Entity explode_ent = dbObj.ObjectId.IsNull ? ent : (Entity)trans.GetObject(dbObj.ObjectId, OpenMode.ForWrite, false);
                             if (explode_ent == null)
                             {
                                 return;
@@ -665,7 +666,7 @@ namespace SYNEVAN.FenraDex.CADExt
                             // For a dynamic block that has anonymous variants, the hatches are
                             // read from the reference's anonymous definition, which holds its
                             // current state. Otherwise they are read from the plain definition.
-                            ObjectId btr = blockRefObj.DynamicBlockTableRecord.GetObject(OpenMode.ForRead, false) is BlockTableRecord dynBtr && dynBtr.GetAnonymousBlockIds().Count > 0 ?
+                            ObjectId btr = blockRefObj.DynamicBlockTableRecord.GetObject(OpenMode.ForRead, false) is BlockTableRecord dynBtr && dynBtr.GetAnonymousBlockIds().Count > 0 && !blockRefObj.AnonymousBlockTableRecord.IsNull ?
                                     blockRefObj.AnonymousBlockTableRecord : blockRefObj.BlockTableRecord;
                             BlockTableRecord _btr = (BlockTableRecord)btr.GetObject(OpenMode.ForRead, false);
                             foreach (ObjectId id in _btr)

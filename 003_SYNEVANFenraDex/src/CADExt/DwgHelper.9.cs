@@ -59,11 +59,14 @@ namespace SYNEVAN.FenraDex.CADExt
                         return false;
                     }
                     //创建图像文件的Image对象
-                    System.Drawing.Image img = System.Drawing.Image.FromFile(dwgFilePath);
-                    // Multiplying by 1.0f forces float division. A 300x100 image gives 3.0 and
-                    // passes, while 100x100 gives 1.0 and is rejected. A zero height yields
-                    // Infinity, which is above the maximum and is rejected.
-                    var ratioPic = 1.0f * img.Width / img.Height;
+                    float ratioPic;
+                    using (System.Drawing.Image img = System.Drawing.Image.FromFile(dwgFilePath))
+                    {
+                        // Multiplying by 1.0f forces float division. A 300x100 image gives 3.0 and
+                        // passes, while 100x100 gives 1.0 and is rejected. A zero height yields
+                        // Infinity, which is above the maximum and is rejected.
+                        ratioPic = 1.0f * img.Width / img.Height;
+                    }
                     if (ratioPic < minRatio || ratioPic > maxRatio)
                     {
                         BIMHelper.ShowMessage(txt + "图片尺寸宽高比不能小于：" + minRatio + "或大于：" + maxRatio + "，当前比值： " + ratioPic);
@@ -144,7 +147,7 @@ namespace SYNEVAN.FenraDex.CADExt
                 string error_message = null;
                 // The blocks table is handed over as-is; CheckSignBlockRow reads only its first
                 // row.
-                if (!CheckSignBlockRow(txt, blocks, true, out error_message))
+                if (!CheckSignBlockRow(txt, blocks, signType == 1, out error_message))
                 {
                     BIMHelper.ShowMessage(txt + error_message);
                     return false;
@@ -397,6 +400,9 @@ namespace SYNEVAN.FenraDex.CADExt
             const double bulge = -0.6;
             var w1 = Math.Abs(pt2.X - pt1.X);
             var w2 = Math.Abs(pt2.Y - pt1.Y);
+            var lowerLeft = new Point3d(Math.Min(pt1.X, pt2.X), Math.Min(pt1.Y, pt2.Y), pt1.Z);
+            pt2 = new Point3d(Math.Max(pt1.X, pt2.X), Math.Max(pt1.Y, pt2.Y), pt2.Z);
+            pt1 = lowerLeft;
             // The arc length is the shorter side divided by arcCount. For a 100x40 box with 4
             // arcs, that gives 10, so there are 4 arcs per short side and 10 per long side. An
             // arcCount of 0 gives infinity.
@@ -470,10 +476,15 @@ namespace SYNEVAN.FenraDex.CADExt
         /// <param name="endPoint">终点</param>
         public static void CreatePolylineArc(Polyline polyline, Point2d startPoint, Point2d pointOnArc, Point2d endPoint)
         {
-            // Bulge 0 makes all three vertices straight segments, so pointOnArc becomes a corner
-            // rather than a point on a curve.
-            polyline.AddVertexAt(polyline.NumberOfVertices, startPoint, 0, 0, 0);
-            polyline.AddVertexAt(polyline.NumberOfVertices, pointOnArc, 0, 0, 0);
+            // Each bulge comes from the angle its chord subtends at the third point, so the two
+            // segments follow the circle through all three points.
+            Vector2d toMid = startPoint.GetVectorTo(pointOnArc);
+            Vector2d toEnd = startPoint.GetVectorTo(endPoint);
+            double sign = (toMid.X * toEnd.Y - toMid.Y * toEnd.X) < 0 ? -1 : 1;
+            double bulge1 = sign * Math.Tan(endPoint.GetVectorTo(startPoint).GetAngleTo(endPoint.GetVectorTo(pointOnArc)) / 2);
+            double bulge2 = sign * Math.Tan(toMid.GetAngleTo(toEnd) / 2);
+            polyline.AddVertexAt(polyline.NumberOfVertices, startPoint, bulge1, 0, 0);
+            polyline.AddVertexAt(polyline.NumberOfVertices, pointOnArc, bulge2, 0, 0);
             polyline.AddVertexAt(polyline.NumberOfVertices, endPoint, 0, 0, 0);
         }
 
@@ -551,6 +562,7 @@ namespace SYNEVAN.FenraDex.CADExt
                 BlockReference result = null;
                 Extents3d entityExtent = GetExtents3d(innerEntity);
 
+                bool passedInner = false;
                 foreach (DataRow dr in blocklist.Rows)
                 {
                     try
@@ -562,6 +574,7 @@ namespace SYNEVAN.FenraDex.CADExt
                         // extents and the search would recurse forever.
                         if (blockRef == innerEntity)
                         {
+                            passedInner = true;
                             continue;
                         }
 
@@ -569,7 +582,8 @@ namespace SYNEVAN.FenraDex.CADExt
                         // that follows is logged and the row is skipped.
                         Extents3d blockExt = GetExtents3d(blockRef);
 
-                        if (ContainsExtents(blockExt, entityExtent))
+                        if (ContainsExtents(blockExt, entityExtent) &&
+                            !(passedInner && blockExt.MinPoint == entityExtent.MinPoint && blockExt.MaxPoint == entityExtent.MaxPoint))
                         {
                             result = blockRef;
                             break;
@@ -586,8 +600,8 @@ namespace SYNEVAN.FenraDex.CADExt
                 if (result != null)
                 {
                     // The search climbs outward, one containing block per level, until none
-                    // contains the current one. Two blocks with identical extents would contain
-                    // each other and recurse without end.
+                    // contains the current one. Of two blocks with identical extents, only the
+                    // earlier one in the list counts as containing the later one.
                     BlockReference outerbr = GetOuterBlockReference(blocklist, result);
                     if (outerbr != null)
                     {
@@ -612,10 +626,12 @@ namespace SYNEVAN.FenraDex.CADExt
                 Polyline result = null;
                 Extents3d entityExtent = GetExtents3d(innerEntity);
 
+                bool passedInner = false;
                 foreach (Polyline closedline in closedlines)
                 {
                     if (closedline == innerEntity)
                     {
+                        passedInner = true;
                         continue;
                     }
 
@@ -623,7 +639,8 @@ namespace SYNEVAN.FenraDex.CADExt
 
                     // The first container in list order is taken, not the smallest. The recursion
                     // then climbs outward to the outermost one.
-                    if (ContainsExtents(blockExt, entityExtent))
+                    if (ContainsExtents(blockExt, entityExtent) &&
+                        !(passedInner && blockExt.MinPoint == entityExtent.MinPoint && blockExt.MaxPoint == entityExtent.MaxPoint))
                     {
                         result = closedline;
                         break;

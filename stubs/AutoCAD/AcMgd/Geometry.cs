@@ -17,6 +17,8 @@ namespace Autodesk.AutoCAD.Geometry
 
         public double[] ToArray() { return new[] { m_x, m_y }; }
 
+        public Vector2d GetVectorTo(Point2d p) { return new Vector2d(p.m_x - m_x, p.m_y - m_y); }
+
         public override string ToString() { return string.Format("({0},{1})", m_x, m_y); }
     }
 
@@ -37,6 +39,14 @@ namespace Autodesk.AutoCAD.Geometry
                 double a = Math.Atan2(m_y, m_x);
                 return a < 0 ? a + 2 * Math.PI : a;
             }
+        }
+
+        /// <summary>Unsigned angle between the two vectors, 0..π.</summary>
+        public double GetAngleTo(Vector2d v)
+        {
+            double l = Math.Sqrt((m_x * m_x + m_y * m_y) * (v.m_x * v.m_x + v.m_y * v.m_y));
+            if (l == 0) return 0;
+            return Math.Acos(Math.Max(-1, Math.Min(1, (m_x * v.m_x + m_y * v.m_y) / l)));
         }
     }
 

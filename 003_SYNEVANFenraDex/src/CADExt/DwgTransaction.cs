@@ -102,13 +102,14 @@ namespace SYNEVAN.FenraDex.CADExt
 
         public void Abort()
         {
-            // Only a committed transaction is skipped here, so calling Abort twice still calls the
-            // underlying Abort twice.
+            // An ended transaction is skipped here, and aborting marks it ended so a later Commit
+            // or auto-commit on Dispose does nothing.
             if (tran == null || _bTranCommited)
             {
                 return; // prevents the transaction being aborted twice
             }
 
+            _bTranCommited = true;
             tran.Abort();
         }
 

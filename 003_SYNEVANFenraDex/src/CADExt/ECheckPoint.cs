@@ -1111,7 +1111,7 @@ namespace SYNEVAN.FenraDex.CADExt
                     {
                         // Uses the two-argument SetContents overload whose second argument is a
                         // username prefix.
-                        SetContents(entity as MText, text, textStyle);
+                        SetContents(entity as MText, WebService.s_UserName, text);
                     }
                 }
 
@@ -1300,9 +1300,9 @@ namespace SYNEVAN.FenraDex.CADExt
                             string textStyle = echeckRow["TextStyle"].ToString();
 
                             short colorIndex = GetColorIndex(echeckRow);
-                            // textStyle and textContents are passed into the parameters named text
+                            // textContents and textStyle are passed into the parameters named text
                             // and textStyle in that order.
-                            isSave |= SetECheckLayer(arxDoc.Database, trans, blkRef.ObjectId, colorIndex, textStyle, textContents);
+                            isSave |= SetECheckLayer(arxDoc.Database, trans, blkRef.ObjectId, colorIndex, textContents, textStyle);
                         }
                     }
                     catch (System.Exception e)
@@ -2988,9 +2988,9 @@ namespace SYNEVAN.FenraDex.CADExt
 
                     var location_data = JsonUtil.DeserializeObject<Dictionary<string, object>>(location_str);
                     string blockName = rows[0]["BlockName"].ToString();
-                    // Older location JSON may carry the placement under "Name" instead of
-                    // "BlockName".
-                    string curPoint = location_data.ContainsKey("BlockName") ? location_data["BlockName"].ToString() : location_data["Name"].ToString();
+                    // Older location JSON may carry the placement under "placePoints_str" instead of
+                    // "PlacePointsStr".
+                    string curPoint = location_data.ContainsKey("PlacePointsStr") ? GetDictionaryValue(location_data, "PlacePointsStr") : GetDictionaryValue(location_data, "placePoints_str");
 
                     if (GetDictionaryValue(pt2, "BlockName") != blockName)
                     {
@@ -3357,6 +3357,10 @@ namespace SYNEVAN.FenraDex.CADExt
                                                 // cloning fails partway.
                                                 DwgHelper.SaveAs(db2, dwgPath2, true);
                                             }
+                                        }
+                                        if (isClose2)
+                                        {
+                                            db2.Dispose();
                                         }
                                     }
                                 }

@@ -278,6 +278,10 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 {
                     BIMHelper.ShowMessage(string.Format(eRZaCXgxlW5rtmzd6Q.exnQp0R5l(21707), Path.GetFileName(text)));
                 }
+                if (dataSet == null)
+                {
+                    continue;
+                }
                 // Every freshly read row gets the int column set to 1 before the stored plot
                 // status may overwrite it for files under area checking.
                 dataSet.Tables[0].Columns.Add(eRZaCXgxlW5rtmzd6Q.exnQp0R5l(21757), typeof(int));
@@ -359,9 +363,10 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             gvSealInfo.Visible = (maxData != null && maxData.Tables[0].Select(eRZaCXgxlW5rtmzd6Q.exnQp0R5l(22039)).Length != 0);
             // When the seal grid is hidden, the media group moves next to the specific-files group
             // and takes over the seal grid's width.
-            if (!gvSealInfo.Visible)
+            Point mediaLocation = new Point(gbSpecificFiles.Location.X + gbSpecificFiles.Width + 4, gbSpecificFiles.Location.Y + 4);
+            if (!gvSealInfo.Visible && gbMedia.Location != mediaLocation)
             {
-                gbMedia.Location = new Point(gbSpecificFiles.Location.X + gbSpecificFiles.Width + 4, gbSpecificFiles.Location.Y + 4);
+                gbMedia.Location = mediaLocation;
                 gbMedia.Width += gvSealInfo.Width;
             }
         }

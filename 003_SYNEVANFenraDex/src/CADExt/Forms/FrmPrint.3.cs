@@ -182,7 +182,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                     }
 
                     // 图纸尺寸
-                    if (!string.IsNullOrEmpty(layoutText))
+                    if (!string.IsNullOrEmpty(mediaName))
                     {
                         // Once an earlier step has failed, result is false and every later step
                         // goes to its else branch instead of applying more settings.
@@ -542,8 +542,8 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             DataTable dt = m_currMaxData.Tables[0];
             foreach (DataRowView v in dt.DefaultView)
             {
-                // Convert.ToBoolean treats DBNull as false, so an unset row becomes checked.
-                v.Row["IsChecked"] = !Convert.ToBoolean(v.Row["IsChecked"]);
+                // A DBNull flag counts as false, so an unset row becomes checked.
+                v.Row["IsChecked"] = !(v.Row["IsChecked"] != DBNull.Value && Convert.ToBoolean(v.Row["IsChecked"]));
             }
         }
 
@@ -617,9 +617,11 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             // The resolution, custom style and plot unit fields are copied together when the
             // custom-setting box is switched on, because the values shown in those controls then
             // become the row's values.
-            if ((sender == iib && iib.Checked) || sender == iif || sender == null)
+            double resolutionX;
+            if (((sender == iib && iib.Checked) || sender == iif || sender == null)
+                && double.TryParse(iif.Text.Trim(), out resolutionX))
             {
-                row["ResolutionX"] = Convert.ToDouble(iif.Text.Trim());
+                row["ResolutionX"] = resolutionX;
             }
 
             if ((sender == iib && iib.Checked) || sender == iie || sender == null)
@@ -698,9 +700,10 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 plsw = bmv["MediaName"].ToString();
             }
 
-            // Declining the confirmation returns while the form is still hidden.
+            // Declining the confirmation shows the form again and returns.
             if (!BIMHelper.ShowUnplotlayerConfirm(plsw))
             {
+                this.Show();
                 return;
             }
 
@@ -751,12 +754,19 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                                     Convert.ToInt32(rowV.Row["PlotCopiesNo"]);
                                 // 创建预览
                                 PlotEngine pe = PlotFactory.CreatePreviewEngine((int)PreviewEngineFlags.Plot);
-                                var previewStatus = PlotTools.Plot(doc, pe,
-                                    lt, mPlotSettings, ref fileName,
-                                    1, true, true, false);
-                                // The preview engine is destroyed as soon as the preview ends;
-                                // actual output runs only when the user chose Plot in the preview.
-                                pe.Destroy();
+                                PreviewEndPlotStatus previewStatus;
+                                try
+                                {
+                                    previewStatus = PlotTools.Plot(doc, pe,
+                                        lt, mPlotSettings, ref fileName,
+                                        1, true, true, false);
+                                }
+                                finally
+                                {
+                                    // The preview engine is destroyed as soon as the preview ends;
+                                    // actual output runs only when the user chose Plot in the preview.
+                                    pe.Destroy();
+                                }
 
                                 if (previewStatus == PreviewEndPlotStatus.Plot)
                                 {

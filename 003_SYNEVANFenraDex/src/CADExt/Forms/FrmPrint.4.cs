@@ -247,13 +247,18 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             // Clone copies only the schema, so newSet starts empty.
             DataSet newSet = dataSet.Clone();
             DataRow[] selectedRows = rows;
+            var importedDependIds = new HashSet<long>();
             for (int a = 0; a < selectedRows.Length; a++)
             {
                 var selectedRow = selectedRows[a];
                 long depend_id = Convert.ToInt64(selectedRow["Depend_id"]);
+                if (!importedDependIds.Add(depend_id))
+                {
+                    continue;
+                }
 
-                // All rows sharing a selected row's Depend_id are copied. Two selected rows with
-                // the same Depend_id import that group twice.
+                // All rows sharing a selected row's Depend_id are copied. Each Depend_id group is
+                // imported once, even when several selected rows share it.
                 DataRow[] baseRows = dataSet.Tables[0].Select("Depend_id = " + depend_id.ToString());
                 for (int i = 0; i < baseRows.Length; i++)
                 {

@@ -340,13 +340,21 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                             {
                                 Log.Write2(this.Text + "：删除审查图层");
                                 // Review layers are removed before frames are placed. A failure
-                                // ends the whole run, leaving files that were already unlocked
+                                // ends the whole run, after re-locking files that were already
                                 // unlocked.
                                 ECheckPoint.RemoveECheckLayers(file, false);
                             }
                             catch (Exception ex)
                             {
                                 BIMHelper.ShowMessage(this.Text + "：" + ex.Message);
+                                if (imageFrame != 0)
+                                {
+                                    CadUtility.SetImageFrame(imageFrame);
+                                }
+                                foreach (KeyValuePair<string, List<string>> pair in lockedLayers)
+                                {
+                                    DwgHelper.SetLayersLocked(pair.Key, pair.Value, true);
+                                }
                                 return;
                             }
                             Log.Write2(this.Text + "：解锁图层");
@@ -382,10 +390,18 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                                 string firstLayoutName = fileSet.Tables[0].Rows[0]["LayoutName"].ToString();
                                 bool created = this.OpenOneLayerDwg(file, fileSet, firstLayoutName, fileIndex, startIndex, frameCount, overwrite, stampLayer, ref cancelled);
                                 // When the user cancels seal-frame creation, the whole run stops
-                                // before anything is printed. Files that were already opened keep
-                                // their unlocked layers.
+                                // before anything is printed. Files that were already opened have
+                                // their unlocked layers locked again.
                                 if (cancelled)
                                 {
+                                    if (imageFrame != 0)
+                                    {
+                                        CadUtility.SetImageFrame(imageFrame);
+                                    }
+                                    foreach (KeyValuePair<string, List<string>> pair in lockedLayers)
+                                    {
+                                        DwgHelper.SetLayersLocked(pair.Key, pair.Value, true);
+                                    }
                                     return;
                                 }
                                 // One file that created frames is enough to trigger the reload of

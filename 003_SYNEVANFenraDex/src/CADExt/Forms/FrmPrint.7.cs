@@ -349,7 +349,8 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             // Adds an int sort key taken from the last dot-separated part of DATA_ID. For example,
             // "1.2.15" gives 15, so 15 sorts after 9 rather than before "1.2.2".
             string sortField = "LEVEL123";
-            // Checks ds for null only here. The loop below still dereferences ds.
+            // A null data set leaves nothing to sort.
+            if (ds == null) return;
             if (ds != null && !ds.Tables[0].Columns.Contains(sortField))
             {
                 ds.Tables[0].Columns.Add(sortField, typeof(int));

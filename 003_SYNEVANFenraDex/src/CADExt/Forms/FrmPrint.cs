@@ -725,20 +725,20 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 }
                 else
                 {
-                    sb.Append("RelWFDataID is not null or WFDataID is not null");
+                    sb.Append("(RelWFDataID is not null or WFDataID is not null)");
                 }
             }
             if (designs.Tables[0].Columns.Contains("IsLatestVersion"))
             {
                 StringBuilder sb2 = new StringBuilder();
-                // The quote opened after MKWorkflowState= is closed by the next appended text.
+                // The empty literal after MKWorkflowState= is closed here.
                 // With a phase name this gives "MKWorkflowState='' and PhaseName='X'"; without one
-                // it gives "MKWorkflowState='", which leaves the quote unclosed.
-                sb2.Append("IsLatestVersion=True or MKWorkflowState='");
+                // it gives "MKWorkflowState=''".
+                sb2.Append("IsLatestVersion=True or MKWorkflowState=''");
                 string phaseName = BIMHelper.GetPhaseName(this.CurrentNode);
                 if (string.IsNullOrEmpty(phaseName) == false)
                 {
-                    sb2.Append("' and PhaseName='");
+                    sb2.Append(" and PhaseName='");
                     // Single quotes are doubled so a phase name like O'Neil stays a valid DataView
                     // filter literal.
                     sb2.Append(phaseName.Replace("'", "''"));

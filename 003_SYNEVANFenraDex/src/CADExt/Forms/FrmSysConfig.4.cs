@@ -191,7 +191,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms {
                 DataUtility.SaveBIMConfigValue(ds,X80129168,X80129178,radioButton7.Checked ? X80129216 : X80129210);
                 DataUtility.SaveBIMConfigValue(ds,X80129222,X80129232,tbxMainReinLabelWidth.Text.Trim());
                 DataUtility.SaveBIMConfigValue(ds,X80129274,X80129284,tbxTextExtraLength.Text.Trim());
-                DataUtility.SaveBIMConfigValue(ds,X80129320,X80129330,cb_beamLabelLevelNum.SelectedValue.ToString());
+                DataUtility.SaveBIMConfigValue(ds,X80129320,X80129330,cb_beamLabelLevelNum.SelectedValue == null ? null : cb_beamLabelLevelNum.SelectedValue.ToString());
                 DataUtility.SaveBIMConfigValue(ds,X80129368,X80129378,tbx_beamReadHor.Text.Trim());
                 DataUtility.SaveBIMConfigValue(ds,X80129416,X80129426,cb_ObjectCopy.Checked ? X80129480 : X80129474);
                 DataUtility.SaveBIMConfigValue(ds,X80129486,X80129496,cb_colWallAdjust.Checked ? X80129546 : X80129540);

@@ -226,9 +226,9 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         }
 
         /// <summary>
-        /// Moves a row by rebuilding it: every column value is copied into a new row of the same
-        /// table, the original is removed, and the copy is inserted at newIndex. The copy must be
-        /// taken before the Remove call, while the original row still holds its values.
+        /// Moves a row by swapping values: every column value is copied into a new row of the same
+        /// table, the row at newIndex gives its values to the original, and the copy's values are
+        /// written into the row at newIndex. The copy must be taken before the original is overwritten.
         /// </summary>
         private void MoveUpDown(DataRowView drv, int newIndex)
         {
@@ -244,9 +244,10 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
             {
                 item.Selected = false;
             }
-            newRow.Table.Rows.Remove(drv.Row);
-            drv.Row.Table.Rows.InsertAt(newRow, newIndex);
-            // The grid row at newIndex is taken to be the inserted copy, which assumes grid order
+            DataRow target = drv.Row.Table.Rows[newIndex];
+            drv.Row.ItemArray = target.ItemArray;
+            target.ItemArray = newRow.ItemArray;
+            // The grid row at newIndex is taken to hold the moved values, which assumes grid order
             // follows table order.
             this.dataGridView1.Rows[newIndex].Selected = true;
         }

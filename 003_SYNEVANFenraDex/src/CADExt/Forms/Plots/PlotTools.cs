@@ -171,6 +171,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms.Plots
             catch (Exception ex)
             {
                 Log.Write(ex);
+                AbortPlot(engine, plotDlg);
                 throw new Exception("[1]传递给设备驱动程序的指定文件名无效。");
             }
 
@@ -242,6 +243,9 @@ namespace SYNEVAN.FenraDex.CADExt.Forms.Plots
             // plotted.
             if (isPreview && previewNum >= 1) predLayouts.Add(layouts[previewNum - 1]);
             else predLayouts.AddRange(layouts);
+            var plotStarted = false;
+            try
+            {
             foreach (var layout in predLayouts)
             {
                 var piNew = new Autodesk.AutoCAD.PlottingServices.PlotInfo();
@@ -267,6 +271,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms.Plots
                     if (showProgressDialog)
                         StartPlotProgress(doc, plotDlg, isPreview);
                     engine.BeginPlot(plotDlg, null);
+                    plotStarted = true;
                     engine.BeginDocument(piNew, doc.Name, null, copies, plotToFile, fileName);
                 }
                 if (plotDlg != null)
@@ -297,6 +302,13 @@ namespace SYNEVAN.FenraDex.CADExt.Forms.Plots
                 // bar ends at 99, and with more than 100 layouts it never moves. A preview still
                 // divides by the full count.
                 if (plotDlg != null) plotDlg.PlotProgressPos += 100 / layouts.Count;
+            }
+            }
+            catch
+            {
+                if (plotStarted) AbortPlot(engine, plotDlg);
+                else if (plotDlg != null) plotDlg.Dispose();
+                throw;
             }
             engine.EndDocument(null);
             if (plotDlg != null)
@@ -534,6 +546,13 @@ namespace SYNEVAN.FenraDex.CADExt.Forms.Plots
         }
 
         #region 私有方法
+        private static void AbortPlot(Autodesk.AutoCAD.PlottingServices.PlotEngine engine, Autodesk.AutoCAD.PlottingServices.PlotProgressDialog plotDlg)
+        {
+            try { engine.EndDocument(null); } catch (Exception ex) { Log.Write(ex); }
+            if (plotDlg != null) EndPlotProgress(plotDlg);
+            try { engine.EndPlot(null); } catch (Exception ex) { Log.Write(ex); }
+        }
+
         /// <summary>
         /// Gives the file extension from the validated device configuration, so it only means
         /// anything after Validate has run. The ps parameter is not read.

@@ -12,7 +12,7 @@ namespace SYNEVAN.FenraDex
 
         public override string ToString()
         {
-            return base.ToString();
+            return Name;
         }
     }
 }

@@ -353,6 +353,11 @@ namespace SYNEVAN.FenraDex
             {
                 sql.Append(" and (IsDelete is null or IsDelete=0) ");
             }
+            if (!string.IsNullOrEmpty(dataFilter))
+            {
+                sql.Append(" and ");
+                sql.Append(dataFilter);
+            }
             if (blockNames != null && blockNames.Count > 0)
             {
                 List<string> blockParams = new List<string>();
@@ -365,11 +370,6 @@ namespace SYNEVAN.FenraDex
             else
             {
                 sql.Append(" order by LinkBlockName");
-            }
-            if (!string.IsNullOrEmpty(dataFilter))
-            {
-                sql.Append(" and ");
-                sql.Append(dataFilter);
             }
             ParameterBuilder parameters = new ParameterBuilder();
             parameters.AddParameter("LinkFileID", fileid);
@@ -442,7 +442,7 @@ namespace SYNEVAN.FenraDex
             }
             DataSet created = DataService.CreateDataViewRow("1501826481221", "to_row_guid", to_row_guid, 1, true, parameters.GlobalParams, out message);
             // The status check and the log entry run only when the row was really created. The
-            // method still returns true when creation failed.
+            // method returns false when creation failed.
             if (created != null)
             {
                 // Both calls queue work on the thread pool and return at once. Their errors go
@@ -450,7 +450,7 @@ namespace SYNEVAN.FenraDex
                 CheckECheckSubmitStatus(submitid);
                 AddECheckLog(created.Tables[0].Rows[0], "新增");
             }
-            return true;
+            return created != null;
         }
 
         public static bool DeleteECheckPoint(DataRow checkRow)
@@ -745,7 +745,7 @@ namespace SYNEVAN.FenraDex
 
         public static bool ExistsECheckPoints(int fileid, string blockName)
         {
-            string sql = "SELECT count(*) from fw_echeck_points where (IsDelete is null or IsDelete=0) and LinkFileID = @LinkFileID and LinkBlockName = @LinkBlockName";
+            string sql = "SELECT id from fw_echeck_points where (IsDelete is null or IsDelete=0) and LinkFileID = @LinkFileID and LinkBlockName = @LinkBlockName";
             ParameterBuilder parameters = new ParameterBuilder();
             parameters.AddParameter("LinkFileID", fileid);
             parameters.AddParameter("LinkBlockName", blockName);

@@ -126,7 +126,7 @@ namespace SYNEVAN.FenraDex.Commands
                         {
                             // The local folder is created before the catalog record; if that
                             // fails, no record is written.
-                            bool retval = CreateLocalDirectory(btn.Text, frm.txtName.Text.Trim());
+                            bool retval = CreateLocalDirectory(btn.Text, frm.txtName.Text.Trim(), seledNode);
                             if (retval)
                             {
                                 int catalogID = -1;
@@ -139,7 +139,7 @@ namespace SYNEVAN.FenraDex.Commands
                                 retval = CreateCatalogData(owner, tag.CatalogDataRow, frm.txtName.Text.Trim(), false, 2, out catalogID, ref strMessage);
                                 if (retval)
                                 {
-                                    this.CreateCatalogTreeNode(catalogID);
+                                    this.CreateCatalogTreeNode(catalogID, seledNode);
                                 }
                                 else
                                 {

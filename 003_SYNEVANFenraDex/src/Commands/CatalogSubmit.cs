@@ -16,6 +16,8 @@ namespace SYNEVAN.FenraDex.Commands
         {
             var menu = sender as System.Windows.Forms.ToolStripItem;
             var currentNode = BIMDesignPanel.Instance.CatalogTreeView.SelectedNode;
+            if (currentNode == null)
+                return;
             var tag = currentNode.Tag as BIMDesignPanel.DesignNodeTag;
             int catalogID = tag.GetCatalogID();
 

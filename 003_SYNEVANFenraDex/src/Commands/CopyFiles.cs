@@ -16,6 +16,10 @@ namespace SYNEVAN.FenraDex.Commands
         {
             ToolStripItem menu = sender as ToolStripItem;
             var currentNode = BIMDesignPanel.Instance.CatalogTreeView.SelectedNode;
+            if (currentNode == null)
+            {
+                return;
+            }
             BIMDesignPanel.DesignNodeTag tag = currentNode.Tag as BIMDesignPanel.DesignNodeTag;
 
             // Stays -1 unless the tag carries a catalog row, so the session must accept -1 as "no

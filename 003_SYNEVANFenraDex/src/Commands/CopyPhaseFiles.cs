@@ -216,7 +216,7 @@ namespace SYNEVAN.FenraDex.Commands
             fileList.Columns.Add("ServerPath", typeof(string));
 
             //上传到服务器的版本号
-            fileList.Columns.Add("Version", typeof(int));
+            fileList.Columns.Add("UploadVersion", typeof(int));
 
 
             List<string> fail = new List<string>();
@@ -386,9 +386,18 @@ namespace SYNEVAN.FenraDex.Commands
 
                     //上传文件到服务端目录
                     bimFile.UploadDwgFile(objectPath, parentPath, badName, ref fileObjectId, ref uploadMsg, ref version, ref msg);
-                    // The Version column receives the returned file object ID, and the next region
+
+                    if (fileObjectId < 0)
+                    {
+                        Log.Write2("上传失败：" + objectPath + " " + uploadMsg + " " + msg);
+                        fail.Add(objectPath);
+
+                        continue;
+                    }
+
+                    // The UploadVersion column receives the returned file object ID, and the next region
                     // looks the file up with it. An empty value skips the version update.
-                    row["Version"] = fileObjectId;
+                    row["UploadVersion"] = fileObjectId;
                 }
             }
 
@@ -401,7 +410,12 @@ namespace SYNEVAN.FenraDex.Commands
                 {
                     pro.Next();
 
-                    int fileObjectId = Convert.ToInt32(row["Version"]);
+                    // A failed upload leaves UploadVersion empty, and the row is skipped.
+                    if (row.IsNull("UploadVersion"))
+                    {
+                        continue;
+                    }
+                    int fileObjectId = Convert.ToInt32(row["UploadVersion"]);
                     string fileUser = row["FileUser"].ToString();
 
                     // A file checked out by another user is re-locked to that user in the copy.
@@ -411,7 +425,7 @@ namespace SYNEVAN.FenraDex.Commands
                     }
 
                     //更新文件的版本号
-                    string version = row["Version"].ToString();
+                    string version = row["UploadVersion"].ToString();
 
                     if (string.IsNullOrEmpty(version))
                     {

@@ -51,7 +51,7 @@ namespace SYNEVAN.FenraDex.Commands
             string drawType = plotFileRow[SharedString.PlotFileField_drawType].ToString();
             if (BIMHelper.IsZipFile(extName))
             {
-                references = BIMHelper.GetZipXrefPaths(dwgFilePath);
+                references = BIMHelper.GetZipXrefPaths(dwgFilePath) ?? new List<string>();
                 // The zip's dependencies are not kept in the local plot folder. If none can be
                 // read locally, the zip is downloaded and its references are read from the server.
                 if (references == null || references.Count == 0)
@@ -83,7 +83,7 @@ namespace SYNEVAN.FenraDex.Commands
                             zipFileID = Convert.ToInt32(sourceRow[SharedString.PlotFileField_zipFileId]);
                         }
 
-                        zipFileRow = DataUtility.GetFileRow(toCatalogID);
+                        zipFileRow = DataUtility.GetFileRow(zipFileID);
                     }
 
                     string toFilePath = Path.Combine(panel.LocalPrjNameDirectory, zipFileRow[SharedString.FileField_extName].ToString());
@@ -530,11 +530,16 @@ namespace SYNEVAN.FenraDex.Commands
             ToolStripItem toolItem = sender as ToolStripItem;
             this.menuItemText = toolItem.Text;
 
-            // Falls back to the tree selection. With no selection anywhere, the Tag lookup below
-            // has no node to read.
+            // Falls back to the tree selection. With no selection anywhere, the command returns
+            // quietly.
             if (SelectedNode == null)
             {
                 SelectedNode = BIMDesignPanel.Instance.CatalogTreeView.SelectedNode;
+            }
+
+            if (SelectedNode == null)
+            {
+                return;
             }
 
             DesignNodeTag nodeTag = SelectedNode.Tag as DesignNodeTag;

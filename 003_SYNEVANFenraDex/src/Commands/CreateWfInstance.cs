@@ -21,6 +21,10 @@ namespace SYNEVAN.FenraDex.Commands
             if (SelectedNode == null)
             {
                 SelectedNode = BIMDesignPanel.Instance.CatalogTreeView.SelectedNode;
+                if (SelectedNode == null)
+                {
+                    return;
+                }
             }
 
             SYNEVAN.FenraDex.Forms.BIMDesignPanel.DesignNodeTag designNodeTag = SelectedNode.Tag as SYNEVAN.FenraDex.Forms.BIMDesignPanel.DesignNodeTag;

@@ -182,11 +182,11 @@ namespace SYNEVAN.FenraDex.Commands
                                                     double dScale = 1;
 
                                                     // Scale compares only the X factors. Component 4 and
-                                                    // drawing 2 give 1 - 2/4 = 0.5; component 2 and
+                                                    // drawing 2 give 2/4 = 0.5; component 2 and
                                                     // drawing 4 give 4/2 = 2; equal factors keep 1.
                                                     if (doubles[0] > dwgScale[0])
                                                     {
-                                                        dScale = 1 - dwgScale[0] / doubles[0];
+                                                        dScale = dwgScale[0] / doubles[0];
                                                     }
                                                     else if (doubles[0] < dwgScale[0])
                                                     {

@@ -67,9 +67,10 @@ namespace SYNEVAN.FenraDex.Commands
             }
             else
             {
-                // Drawings from outside the current project use file ID -1 and the path of the
-                // active drawing.
+                // Drawings from outside the current project use file ID -1, catalog ID -1 and the
+                // path of the active drawing.
                 _FileId = -1;
+                _CatalogId = -1;
                 //非当前项目图纸  如从“我的项目”打开的图纸
                 _Filepath = _Kit.GetCurrentDwgPath(); 
 

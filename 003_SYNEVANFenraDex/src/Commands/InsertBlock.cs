@@ -62,6 +62,7 @@ namespace SYNEVAN.FenraDex.Commands
 			{
 				// Outside files keep catalog ID -1 and file ID -1.
 				m_fileID = -1; //外部打开的CAD文件，文件可能不来自图档系统
+				m_catalogID = -1;
 				m_filePath = m_bimExt.GetCurrentDwgPath();
 				if (string.IsNullOrEmpty(m_filePath))
 				{

@@ -53,9 +53,9 @@ namespace SYNEVAN.FenraDex.Commands
                 {
                     if (frm.DialogResult == DialogResult.OK)
                     {
-                        // The selection is read again when the form closes, since the user may
+                        // The node captured when the form opened is used, since the user may
                         // have clicked another node while the modeless form was open.
-                        TreeNode _catalogNode = BIMDesignPanel.Instance.CatalogTreeView.SelectedNode;
+                        TreeNode _catalogNode = catalogNode;
                         string newDirectory = BIMDesignPanel.Instance.GetDirectoryPath(_catalogNode);
                         bool success = UpdateDirectory(btn.Text, newDirectory, frm.txtName.Text.Trim());
 

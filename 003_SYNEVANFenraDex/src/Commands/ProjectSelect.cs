@@ -146,13 +146,14 @@ namespace SYNEVAN.FenraDex.Commands {
                             }
                             catch (Exception ex) {
                                 Log.Write(ex);
+                                return;
                             }
                             m_prjName = updatedPrjName;
                             BIMDesignPanel.Instance.PrjName.Text = updatedPrjName;
                             BIMProjectPanel.Instance.PrjInitInfo.PrjName = updatedPrjName;
-                            // Written to the key without the organisation suffix, unlike
+                            // Written to the key with the organisation suffix, like
                             // SaveLastShowPrjectInfo.
-                            BIMSetting.SetSetting(BIMHelper.BIM_LAST_PROJECT_NAME, updatedPrjName);
+                            BIMSetting.SetSetting(BIMHelper.BIM_LAST_PROJECT_NAME + WebService.s_Orguid, updatedPrjName);
                         }
                         else {
                             // No old folder, or the new folder is already there: set up the

@@ -32,9 +32,9 @@ namespace SYNEVAN.FenraDex.Commands
                         {
                             string openTable = dicPlanningData["open_table"].ToString();
                             string openGUID = dicPlanningData["main_guid"].ToString();
-                            // is_module is inverted: the value "1" passes false and any other
-                            // value passes true.
-                            bool openIsModule = dicPlanningData["is_module"].ToString() != "1";
+                            // is_module: the value "1" passes true and any other
+                            // value passes false.
+                            bool openIsModule = dicPlanningData["is_module"].ToString() == "1";
                             DataService.OpenDataForm(btn.Text, openTable, openGUID, openIsModule);
                         }
                         else

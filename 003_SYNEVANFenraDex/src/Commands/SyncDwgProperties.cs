@@ -23,6 +23,7 @@ namespace SYNEVAN.FenraDex.Commands
         /// to every later file in the same batch.
         /// </summary>
         string _BatchUpdateDwgBlock_Properties = null;
+        bool _BatchPropertiesAsked = false;
 
         public override void Run(object sender)
         {
@@ -183,6 +184,12 @@ namespace SYNEVAN.FenraDex.Commands
         {
             string dwgfile = BIMDesignPanel.Instance.GetFilePath(treeNode);
 
+            if (curIndex == 0)
+            {
+                _BatchPropertiesAsked = false;
+                _BatchUpdateDwgBlock_Properties = null;
+            }
+
             if (!System.IO.File.Exists(dwgfile))
             {
                 return;
@@ -211,11 +218,12 @@ namespace SYNEVAN.FenraDex.Commands
                     dp.Result = true;
                 });
 
-            // The first file opens the interactive update; later files reuse the stored property
-            // set without asking again.
-            if (curIndex == 0)
+            // The first existing file opens the interactive update; later files reuse the stored
+            // property set without asking again.
+            if (!_BatchPropertiesAsked)
             {
                 dwgFileInformation.StartUpdate(treeNode, true);
+                _BatchPropertiesAsked = true;
             }
             else
             {

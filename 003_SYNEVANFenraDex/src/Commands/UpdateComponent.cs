@@ -278,9 +278,9 @@ namespace SYNEVAN.FenraDex.Commands
                 {
                     DwgHelper.PurgeDwgData(destDwgFilePath,true,true);
                 }
-                // Unwanted layers are removed only when the row's layer value is "全部"; any other
-                // value uploads with property info from the main file instead.
-                if (subfileRow[comp_layers.gc_layers].ToString() == "全部")
+                // Unwanted layers are removed only when the row lists its kept layers; an empty
+                // value or "全部" keeps all layers and uploads with property info from the main file.
+                if (subfileRow[comp_layers.gc_layers].ToString() != "" && subfileRow[comp_layers.gc_layers].ToString() != "全部")
                 {
                     if (layerToDelList.Count > 0)
                     {

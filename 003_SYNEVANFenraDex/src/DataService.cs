@@ -193,6 +193,7 @@ namespace SYNEVAN.FenraDex
             // present and not empty. Any part that is missing keeps its default: a null model or
             // roles, and a page size of 50.
             Dictionary<string, object> hs = o as Dictionary<string, object>;
+            if (hs == null) return dm;
             string dataModel1 = hs.ContainsKey("dataModel") ? hs["dataModel"].ToString() : null;
             string userRoles1 = hs.ContainsKey("userRoles") ? hs["userRoles"].ToString() : null;
             string pageSize1 = hs.ContainsKey("pageSize") ? hs["pageSize"].ToString() : null;
@@ -417,7 +418,7 @@ namespace SYNEVAN.FenraDex
                 {
                     DataTable globalparams = pb == null ? null : pb.GlobalParams;
                     ds = OpenDataView(dataid, dicFilter, globalparams);
-                    if (autoEmptyRow)
+                    if (autoEmptyRow && ds != null && ds.Tables.Count > 0)
                     {
                         // When no row has a non-empty display value, one blank row is inserted at
                         // index 0 so a picker bound to this table can show an empty choice. Only
@@ -431,7 +432,7 @@ namespace SYNEVAN.FenraDex
                             ds.Tables[0].Rows.InsertAt(newdr, 0);
                         }
                     }
-                    if (!iscadmodules)
+                    if (!iscadmodules && ds != null)
                         s_dicDataCache[key] = ds;
                 }
             }
@@ -572,11 +573,11 @@ namespace SYNEVAN.FenraDex
             formData["filter"] = dataFilter;
             formData["allfields"] = allfields ? 1 : 0;
             formData["ReplaceWhere"] = replaceWhere ? "1" : "0";
-            // Paging values are sent only when pageIndex is below -1 and pageSize is at least 0.
+            // Paging values are sent only when pageIndex and pageSize are both at least 0.
             // The overloads that pass -1 and -1 therefore never send paging. AdvSearchData sends
-            // pageIndex "-2" on its own, which is the same kind of value as those that pass this
+            // pageIndex "-2" on its own, a value that would not pass this
             // check.
-            if (pageIndex < -1 && pageSize > -1)
+            if (pageIndex > -1 && pageSize > -1)
             {
                 formData["pageSize"] = pageSize;
                 formData["pageIndex"] = pageIndex;
@@ -839,14 +840,14 @@ namespace SYNEVAN.FenraDex
         public static void GetForeignKey(string pdataID, string dataID, out string masterField, out string detailField)
         {
             masterField = null; detailField = null;
-            // Both caches are keyed by the detail data id only, and pdataID is left out. A detail
-            // model linked to two parents therefore reuses whichever parent's fields were looked
-            // up first. The fields are cached only when the call succeeds. On failure both out
-            // values stay null and the next call asks the server again.
-            if (s_masterFieldCache.ContainsKey(dataID))
+            // Both caches are keyed by the parent and detail data ids together, so each parent
+            // keeps its own link fields. The fields are cached only when the call succeeds. On
+            // failure both out values stay null and the next call asks the server again.
+            string cacheKey = pdataID + "|" + dataID;
+            if (s_masterFieldCache.ContainsKey(cacheKey))
             {
-                masterField = s_masterFieldCache[dataID];
-                detailField = s_detailFieldCache[dataID];
+                masterField = s_masterFieldCache[cacheKey];
+                detailField = s_detailFieldCache[cacheKey];
             }
             else
             {
@@ -864,8 +865,8 @@ namespace SYNEVAN.FenraDex
                 {
                     masterField = os["masterField"].ToString();
                     detailField = os["detailField"].ToString();
-                    s_masterFieldCache[dataID] = masterField;
-                    s_detailFieldCache[dataID] = detailField;
+                    s_masterFieldCache[cacheKey] = masterField;
+                    s_detailFieldCache[cacheKey] = detailField;
                 }
             }
         }

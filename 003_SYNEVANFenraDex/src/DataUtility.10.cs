@@ -65,8 +65,8 @@ namespace SYNEVAN.FenraDex
 
             ParameterBuilder pb = new ParameterBuilder();
             pb.AddParameter("printType", printType);
-            pb.AddParameter("proj_id", WebService.s_UserID);
-            pb.AddParameter("ownerid", WebService.s_Proj_id);
+            pb.AddParameter("proj_id", WebService.s_Proj_id);
+            pb.AddParameter("ownerid", WebService.s_UserID);
             pb.AddParameter("plotFullPath", BIMHelper.GetFtpPath(plotFullPath));
             DataSet ds = WebService.CallDataSet(DataService.DataServiceUrl, "DataService.CreateBuiltCatalogPath", pb);
 
@@ -561,8 +561,8 @@ namespace SYNEVAN.FenraDex
         internal static bool CheckUserIsChecker(string proj_id, string userid)
         {
             Dictionary<string, object> dic = new Dictionary<string, object>();
-            dic["proj_id"] = userid;
-            dic["userid"] = proj_id;
+            dic["proj_id"] = proj_id;
+            dic["userid"] = userid;
             return WebService.CallInt(SYNEVAN.FenraDex.CheckService.CheckServiceUrl, "CheckService.CheckUserIsChecker", dic) == 1;
         }
 

@@ -351,7 +351,7 @@ namespace SYNEVAN.FenraDex
                     if (audios.Count > 0)
                     {
                         imgBuilder.Append("{");
-                        imgBuilder.Append(string.Format("\"Type\":\"Audio\",\"FileIDs\"=[\"{0}\"]", Join(audios)));
+                        imgBuilder.Append(string.Format("\"Type\":\"Audio\",\"FileIDs\":[\"{0}\"]", Join(audios)));
                         imgBuilder.Append("}");
                     }
                     if (images.Count > 0)
@@ -361,7 +361,7 @@ namespace SYNEVAN.FenraDex
                             imgBuilder.Append(",");
                         }
                         imgBuilder.Append("{");
-                        imgBuilder.Append(string.Format("\"Type\":\"RichText\",\"FileIDs\"=[\"{0}\"]", Join(images)));
+                        imgBuilder.Append(string.Format("\"Type\":\"RichText\",\"FileIDs\":[\"{0}\"]", Join(images)));
                         imgBuilder.Append("}");
                     }
                     userNotifyDataRow["ImageFileIDs"] = imgBuilder.ToString();

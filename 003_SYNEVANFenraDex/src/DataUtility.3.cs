@@ -57,10 +57,10 @@ namespace SYNEVAN.FenraDex {
             if (string.IsNullOrEmpty(dataids))
                 return ids;
             // Entries are lowercased so that they match the lowercased data id in the checks.
-            // Entries are not trimmed, so "a, b" yields " b", which never matches "b".
+            // Entries are trimmed, so "a, b" yields "b".
             foreach (string _dataid in dataids.Split(',')) {
-                if (!ids.Contains(_dataid))
-                    ids.Add(_dataid.ToLower());
+                if (!ids.Contains(_dataid.Trim().ToLower()))
+                    ids.Add(_dataid.Trim().ToLower());
             }
             return ids;
         }

@@ -204,7 +204,7 @@ namespace SYNEVAN.FenraDex
 
                 // Match is by full path, case-insensitive, against rows already collected; a path
                 // that differs only in letter case counts as the same reference.
-                DataRow[] rowFound = SelectTable(xRefNameTable, "filepath", refpath);
+                DataRow[] rowFound = SelectTable(xRefNameTable, "fullpath", refpath);
 
                 // 如果参照图不在点击中图纸的参照中，作为新的记录加入
                 if (rowFound.Length > 0)

@@ -255,7 +255,7 @@ namespace SYNEVAN.FenraDex
                 Dictionary<string, object> dic = new Dictionary<string, object>();
                 dic["proj_id"] = proj_id;
                 DataSet ds = WebService.CallDataSet(DataService.DataServiceUrl, "GetProjectsByProId", dic);
-                return ds != null ? ds.Tables[0].Rows[0] : null;
+                return ds != null && ds.Tables[0].Rows.Count > 0 ? ds.Tables[0].Rows[0] : null;
             }
             catch (Exception)
             {

@@ -114,6 +114,7 @@ namespace SYNEVAN.FenraDex
             {
                 System.Windows.Forms.MessageBox.Show("请输入数字", "提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
                 bSuccess = false;
+                return bSuccess;
             }
             if (bToRMB)
             {
@@ -173,7 +174,7 @@ namespace SYNEVAN.FenraDex
 
         private static string _convertInt(string sourceDigit, bool bCHS)
         {
-            char[] chars = System.Int64.Parse(sourceDigit).ToString().ToCharArray();
+            char[] chars = System.Int64.Parse(sourceDigit, System.Globalization.NumberStyles.Number).ToString().ToCharArray();
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
             int len = chars.Length - 1;
             char[] number = (bCHS ? gs_numberCHSList2 : gs_numberCHSList1);
@@ -269,11 +270,11 @@ namespace SYNEVAN.FenraDex
                     sb.Append(gs_numberCHSList2[(chars[iChars] - 48)]);
                     sb.Append((gs_subUnitCHSList[iChars]));
                 }
-                if ("零" == sb.ToString().Substring(sb.Length - 2, 2))
+                if ("零" == sb.ToString().Substring(sb.Length - 2, 1))
                 {
                     sb.Remove(sb.Length - 2, 2);
                 }
-                if ("零" == sb.ToString().Substring(0, 2))
+                if (sb.Length > 0 && "零" == sb.ToString().Substring(0, 1))
                 {
                     if (2 == sb.Length)
                     {

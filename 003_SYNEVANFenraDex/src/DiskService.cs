@@ -334,10 +334,10 @@ namespace SYNEVAN.FenraDex
                 foreach (string fn in uploadFiles)
                 {
                     string ext = Path.GetExtension(fn);
-                    // Path.GetExtension returns the leading dot, so Substring(1) strips it before
-                    // the lookup. A file "a.DWG" becomes "dwg" and is matched only if the allow
-                    // list holds "dwg" without a dot.
-                    if (!string.IsNullOrEmpty(ext) && allows.Contains(ext.Substring(1).ToLower()))
+                    // Path.GetExtension returns the leading dot, so the lookup tries the extension
+                    // with and without it. A file "a.DWG" is matched if the allow list holds
+                    // ".dwg" or "dwg".
+                    if (!string.IsNullOrEmpty(ext) && (allows.Contains(ext.ToLower()) || allows.Contains(ext.Substring(1).ToLower())))
                     {
                         fs.Add(fn);
                     }
@@ -369,9 +369,9 @@ namespace SYNEVAN.FenraDex
                 WebService.Call(DiskServiceUrl, "GetDeleteFolderInfo", ps, resultType, out returnValue, out text, out result, out outs);
                 int delFolderCount = 0, delFileCount = 0;
                 if (outs.ContainsKey("delFileCount"))
-                    delFolderCount = Convert.ToInt32(outs["delFileCount"]);
+                    delFileCount = Convert.ToInt32(outs["delFileCount"]);
                 if (outs.ContainsKey("delFolderCount"))
-                    delFileCount = Convert.ToInt32(outs["delFolderCount"]);
+                    delFolderCount = Convert.ToInt32(outs["delFolderCount"]);
                 // All three branches ask the user to confirm; the message only changes which kinds
                 // of item it names as being deleted.
                 if (delFolderCount > 0 && delFileCount > 0)

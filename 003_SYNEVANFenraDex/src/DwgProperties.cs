@@ -161,15 +161,15 @@ namespace SYNEVAN.FenraDex
                 }
                 return;
             }
-            else if (dsResult.Tables.Count == 0)
+            else if (dsResult.Tables.Count == 0 || dsResult.Tables[0].Rows.Count == 0)
             {
                 OnCancelUpdate();
                 return;
             }
 
             DialogResult result = DialogResult.Yes;
-            // Only the first row of the first table is read; a table with no rows throws here,
-            // because only a null DataSet and a missing table are checked above.
+            // Only the first row of the first table is read; a null DataSet, a missing table and
+            // an empty table are handled above.
             DataRow dataRow = dsResult.Tables[0].Rows[0];
             string questionString = dataRow["rstMessage"].ToString();
 
@@ -259,6 +259,7 @@ namespace SYNEVAN.FenraDex
         {
             string errMsg = null;
             m_FileNode = fileNode;
+            m_filepath = BIMDesignPanel.Instance.GetFilePath(fileNode);
             string postName = WebService.s_UserID;
             BIMDesignPanel.DesignNodeTag tag = fileNode.Tag as BIMDesignPanel.DesignNodeTag;
             string filedataname = tag.FileDataRow["filedataname"].ToString();
@@ -364,7 +365,7 @@ namespace SYNEVAN.FenraDex
                     if (isfileOpend)
                     {
                         //当CAD文件执行属性更新后，须保存当前图形
-                        string filePath = BIMDesignPanel.Instance.GetFilePath(m_FileNode);
+                        string filePath = m_filepath;
                         session.Close(filePath);
                     }
                 }
@@ -625,7 +626,10 @@ namespace SYNEVAN.FenraDex
             }
             else
             {
-                m_CadFileList.Clear();
+                if (m_allFileNodes.IndexOf(m_CurrentNode) <= 0)
+                {
+                    m_CadFileList.Clear();
+                }
                 BIMDesignPanel designPanel = BIMDesignPanel.Instance;
                 if (this.IsRealTimeCheck)
                 {

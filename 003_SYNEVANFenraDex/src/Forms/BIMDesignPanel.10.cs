@@ -139,7 +139,7 @@ namespace SYNEVAN.FenraDex.Forms
 					string preWaDirectoryPath = GetPreWaDirectoryPath(waNode);
 					// The preview file is opened only when a previous wa directory exists and the
 					// matched wa node has an empty Name.
-					if (preWaDirectoryPath != "" && string.IsNullOrEmpty(pWaNode.Name))
+					if (preWaDirectoryPath != "" && pWaNode != null && string.IsNullOrEmpty(pWaNode.Name))
 					{
 						ShowPreWaFile(childNode, preWaDirectoryPath);
 						return childNode;

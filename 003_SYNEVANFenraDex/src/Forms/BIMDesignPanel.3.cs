@@ -564,8 +564,11 @@ namespace SYNEVAN.FenraDex.Forms
 			DataRow fileRow = DataUtility.GetFileRow(designNodeTag2.GetFileID());
 			if (designNodeTag.GetCatalogType() == 1)
 			{
-				num = Convert.ToInt32(fileRow["XrefDataID"]);
-				dataRow = DataUtility.GetFileRow(num);
+				if (fileRow["XrefDataID"] != DBNull.Value)
+				{
+					num = Convert.ToInt32(fileRow["XrefDataID"]);
+					dataRow = DataUtility.GetFileRow(num);
+				}
 			}
 			else if (designNodeTag.GetCatalogType() == 4)
 			{

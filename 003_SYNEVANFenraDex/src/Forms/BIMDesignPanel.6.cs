@@ -216,13 +216,12 @@ namespace SYNEVAN.FenraDex.Forms
         /// </summary>
         public int GetFileCatalogType(string fileFullPath)
         {
-            // The result starts at 2 and is never lowered in this method, so a null, empty or
-            // unmatched path yields 2 and the checks guarded by "type <= 0" below never run as the
-            // method stands.
-            int type = 2;
+            // The result starts at 0 so that the check-area and reference checks below run; a
+            // null, empty or unmatched path still yields 2, the work area.
+            int type = 0;
             if (string.IsNullOrEmpty(fileFullPath))
             {
-                return type;
+                return 2;
             }
             //没有路径的文件，默认推入到工作区
             if (fileFullPath.Split('\\').Length == 1)
@@ -251,7 +250,7 @@ namespace SYNEVAN.FenraDex.Forms
                 if (root != null && (fileFullPath.StartsWith(root.Text + BIMConst.PathSeperatorStr) || fileFullPath.Contains(BIMConst.PathSeperatorStr + root.Text + BIMConst.PathSeperatorStr)))
                     return 1;
             }
-            return type;
+            return type > 0 ? type : 2;
         }
 
         /// <summary>

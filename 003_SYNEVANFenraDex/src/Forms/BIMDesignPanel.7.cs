@@ -146,8 +146,8 @@ namespace SYNEVAN.FenraDex.Forms
                                                                     _dr[TblDesignCheckRecord.record_id] = dr[View_ModelAndDrawingEcheckInfo.CHECKRECORD_ID];
                                                                     _dr[TblDesignCheckRecord.CHECK_TITLE] = dr[View_ModelAndDrawingEcheckInfo.CHECK_TITLE];
 
-                                                                    dr[View_ModelAndDrawingEcheckInfo.DOCUMENTID] = BIMHelper.USER_ID.ToString();
-                                                                    dr[View_ModelAndDrawingEcheckInfo.PROJECTID] = BIMHelper.PROJECT_ID;
+                                                                    _dr[View_ModelAndDrawingEcheckInfo.DOCUMENTID] = BIMHelper.USER_ID.ToString();
+                                                                    _dr[View_ModelAndDrawingEcheckInfo.PROJECTID] = BIMHelper.PROJECT_ID;
 
                                                                     List<string> deleted = new List<string> { waTag.GetFileID().ToString() };
                                                                     string msg;

@@ -232,9 +232,9 @@ namespace SYNEVAN.FenraDex.Forms
             {
                 get
                 {
-                    // A null FileCount value would make Convert.ToInt32 return 0, so such a
+                    // A null FileCount value is treated as zero, so such a
                     // catalog counts as empty.
-                    return CatalogDataRow != null && !(Convert.ToInt32(CatalogDataRow["FileCount"]) > 0);
+                    return CatalogDataRow != null && (CatalogDataRow["FileCount"] == DBNull.Value || !(Convert.ToInt32(CatalogDataRow["FileCount"]) > 0));
                 }
             }
 

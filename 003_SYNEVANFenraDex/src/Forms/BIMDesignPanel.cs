@@ -931,7 +931,7 @@ namespace SYNEVAN.FenraDex.Forms
             }
             string dir = Instance.PrjNameDirectory;
             string path2 = row["CatalogName"].ToString().TrimEnd('\\');
-            string path3 = Path.Combine(dir, path2);
+            string path3 = dir == null ? null : Path.Combine(dir, path2);
             if ((BIMHelper.IsShareDiskMode2) && (!Directory.Exists(path3)))
             {   //拉取共享盘模式 加载的目录如果不存在本地则不创建目录
                 return null;

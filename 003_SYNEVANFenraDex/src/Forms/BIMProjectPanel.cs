@@ -202,7 +202,7 @@ namespace SYNEVAN.FenraDex.Forms
 
                 // In share-disk mode 2, any cloud module removes the whole side button panel from
                 // the layout; buttons created later still go into the removed panel.
-                if (sysModuleType == "cloud_drive" || sysModuleType == "cloudDisk" || sysModuleType == "web360")
+                if (sysModuleType == "cloud_drive" || sysModuleType == "clouddisk" || sysModuleType == "web360")
                 {
                     if (BIMHelper.IsShareDiskMode2)
                     {
@@ -325,7 +325,7 @@ namespace SYNEVAN.FenraDex.Forms
                         }
                         else
                         {
-                            Panel wfMainPanel = this.AddTabPages(this.wfPanel, subRows, "WfSelfCmtList", g);
+                            Panel wfMainPanel = this.AddTabPages(this.wfPanel, subRows, "wfselfcmtlist", g);
                             wfPage.Controls.Add(wfMainPanel);
                         }
                         tabPages.Add(wfPage);

@@ -798,7 +798,6 @@ namespace SYNEVAN.FenraDex.Forms
                         {
                             if (File.Exists(fileFullPath))
                             {
-                                node.StateImageKey = IMAGE_KEY_CHECK_IN;
                                 if (isMyXrefs)
                                 {
                                     if (node.Level == LEVEL_XREF)

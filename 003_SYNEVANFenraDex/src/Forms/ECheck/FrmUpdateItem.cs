@@ -371,7 +371,7 @@ namespace SYNEVAN.FenraDex.Forms.ECheck
 
             if (!string.IsNullOrEmpty(jsonExtend))
             {
-                this.recordRow["BIMModelGUID"] = jsonExtend;
+                this.recordRow["EXTEND"] = jsonExtend;
             }
 
             if (!string.IsNullOrEmpty(affixID))
@@ -710,6 +710,7 @@ namespace SYNEVAN.FenraDex.Forms.ECheck
 
                 if (ptCenter == null)
                 {
+                    Show();
                     return;
                 }
 

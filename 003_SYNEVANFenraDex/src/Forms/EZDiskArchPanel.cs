@@ -137,11 +137,11 @@ namespace SYNEVAN.FenraDex.Forms
         bool IsControlType(ArchNodeTag tag, string colName)
         {
             DataTable tab =  _archPermDict.ContainsKey(tag.Proj_ID) ? _archPermDict[tag.Proj_ID] : null;
-            if (tab != null && tab.Columns.Contains(colName))
+            if (tab != null && tab.Columns.Contains(colName) && tab.Rows.Count > 0)
             {
                 // Only the first row of the cached permission table is read, and only the exact
                 // text "1" grants the right. A project with no cached table, or a table without
-                // the column, is treated as not granted. An empty table would throw here.
+                // the column or without rows, is treated as not granted.
                 return tab.Rows[0][colName].ToString() == "1";
             }
             return false;
@@ -482,7 +482,7 @@ namespace SYNEVAN.FenraDex.Forms
 
                 // The separators are added only between entries, so neither string starts with a
                 // delimiter.
-                if (filter.Length > 0) filter.Append("|");
+                if (filter.Length > 0) filter.Append(";");
                 if (allExts.Length > 0) allExts.Append(";");
 
                 // Entries starting with "*" are used as their own pattern. Any other entry is
@@ -497,11 +497,11 @@ namespace SYNEVAN.FenraDex.Forms
                 }
 
                 filter.Append(desc);
-                allExts.Append(desc);
+                allExts.Append(it.StartsWith("*") ? it : "*.dwg");
             }
 
-            // Result shape: "所有支持的类型(descA|descB)|descA;descB". The pipe-joined part is the label,
-            // and the semicolon-joined part is the pattern list the dialog filters on.
+            // Result shape: "所有支持的类型(descA;descB)|patA;patB". The part before the pipe is the label,
+            // and the part after it is the pattern list the dialog filters on.
             return string.Format("所有支持的类型({0})|{1}", filter, allExts);
         }
 
@@ -1282,7 +1282,7 @@ namespace SYNEVAN.FenraDex.Forms
             foreach (TreeNode node in parent.Nodes)
             {
                 ArchNodeTag tag = GetTag(node);
-                if (tag.FileRow != null)
+                if (tag != null && tag.FileRow != null)
                 {
                     if (string.IsNullOrEmpty(upload))
                     {
@@ -1308,7 +1308,7 @@ namespace SYNEVAN.FenraDex.Forms
             foreach (TreeNode node in parent.Nodes)
             {
                 ArchNodeTag tag = GetTag(node);
-                if (tag.FolderRow != null)
+                if (tag != null && tag.FolderRow != null)
                 {
                     ViewFolder(title, node, upload, fns);
                 }

@@ -50,6 +50,12 @@ namespace SYNEVAN.FenraDex.Forms
                 {
                     this.Refresh();
                     this._moduleinfo = moduleinfo;
+                    for (int i = this.Controls.Count - 1; i >= 0; i--)
+                    {
+                        Control oldView = this.Controls[i];
+                        this.Controls.RemoveAt(i);
+                        oldView.Dispose();
+                    }
                     string displaymode = this._moduleinfo["DisplayMode"].ToString();
                     // The archive check runs first, so a disk-archive module shows the archive
                     // view whatever DisplayMode or GridXml say; it is also the only branch that
@@ -58,8 +64,8 @@ namespace SYNEVAN.FenraDex.Forms
                     {
                         EZDiskArchPanel diskArchPanel = new EZDiskArchPanel();
                         diskArchPanel.Dock = DockStyle.Fill;
-                        // Each load adds a new docked child and never removes earlier ones, so
-                        // loading twice stacks views in this panel.
+                        // Each load adds a new docked child; earlier views are removed and
+                        // disposed above, so only one view is shown in this panel.
                         this.Controls.Add(diskArchPanel);
                         BIMProjectPanel.SetBIMPanelBackColor(diskArchPanel);
                         diskArchPanel.Refresh();

@@ -641,7 +641,7 @@ namespace SYNEVAN.FenraDex.Forms
 
                         // 获取节点的数据模型详细信息
                         DataDetailModel dataDetailModel = m_DataModel.getDetailModel(dataID);
-                        string properties = dataDetailModel.Properties;
+                        string properties = dataDetailModel?.Properties;
                         bool isFolder = dataDetailModel != null && dataDetailModel.Properties == DesignConst.DETAIL_PROPERTIES_FORLDER;
                         dr[DesignConst.DATASET_ISFOLDER] = isFolder;
                         // The loaded data model is cached in the row. Later expansions skip this

@@ -118,7 +118,7 @@ namespace SYNEVAN.FenraDex.Forms
 FROM
 (
  select {0}.*  from {0} inner join b_mydrawing m on m.itemid = {0}.id
-inner join b_drawing d on m.DrawingID =d.id and d.TypeID =@KEY
+inner join b_drawing d on m.DrawingID =d.id
 where m.Processor = @OPERATOR AND {0}.GUID_PARENT IS NULL AND m.APP_ID=@APP_ID
 UNION
 select {0}.* from {0} 
@@ -127,6 +127,7 @@ inner join (
             from {0} 
             where IS_FINAL = '0'
             ) b on b.PARENT_GUID = {0}.ID
+inner join b_mydrawing m on m.itemid = {0}.id
 where m.Processor = @OPERATOR AND m.APP_ID=@APP_ID) {0} 
 inner join b_drawingType c on {0}.TypeID=c.id
 inner join b_mydrawing m on m.itemid = {0}.id and m.APP_ID=@APP_ID inner join b_drawing d on m.DrawingID =d.id

@@ -186,8 +186,9 @@ namespace SYNEVAN.FenraDex.Forms
             // ("待办") is its creation time used as the end.
             DataRow lastRow = row.Table.Rows[row.Table.Rows.Count - 1];
             DataRow todoRow = DataUtility.GetValue(lastRow, "STATUS") == "待办" ? lastRow : null;
+            string endTime = todoRow != null ? DataUtility.GetValue(todoRow, "BIRTHTIME") : DataUtility.GetValue(lastRow, "DEAL_TIME");
 
-            ShowDuration(labTotalDuration, birthTime, null, DataUtility.GetValue(todoRow, "BIRTHTIME"));
+            ShowDuration(labTotalDuration, birthTime, null, endTime);
         }
 
         private void ShowStepDuration(DataRow row)

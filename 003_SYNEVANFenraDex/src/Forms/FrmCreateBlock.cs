@@ -1181,7 +1181,7 @@ namespace SYNEVAN.FenraDex.Forms
                 foreach (DataRow row in dt.Rows)
                 {
                     row["useCtrlFlagShow"] = (row["useCtrlFlag"].ToString() == "true");
-                    row["useLocatFlagShow"] = (row["useLocatFlag"].ToString() != "true");
+                    row["useLocatFlagShow"] = (row["useLocatFlag"].ToString() == "true");
                     row["moveWithAddWidthBlockShow"] = (row["moveWithAddWidthBlock"].ToString() == "true");
                     if (row["ctrlAlignment"].ToString().Length == 0)
                     {
@@ -1251,6 +1251,7 @@ namespace SYNEVAN.FenraDex.Forms
                     {
                         double[] curMinPoint = point1 as double[];
                         double[] curMaxPoint = point2 as double[];
+                        autoCadKit.GetMinAndMaxPoint(curMinPoint, curMaxPoint, out curMinPoint, out curMaxPoint);
                         DataRow focusDataRow = dataGridView1.GetDataRow(rowIndex);
                         // Areas are stored as "minX,minY,maxX,maxY", the format GetPointFromDefine
                         // reads back.

@@ -836,18 +836,18 @@ namespace SYNEVAN.FenraDex.Forms
             BIMDesignPanel designPanel = BIMDesignPanel.Instance;
             string fileDir = designPanel.PrjNameDirectory;
             // Option 0 uses the discipline folder of the current node, falling back to the source
-            // folder, and ends the path with a separator. Option 1 uses the source folder. The
+            // folder. Option 1 uses the source folder. The
             // last option uses the folder chosen into tbox_CompFilePath, under the project root.
             if (cbox_RangeFilter.SelectedIndex == 0)
             {
                 TreeNode specNode = designPanel.GetSpecNode(this._autoCADKit.CurrentNode);
                 if (specNode == null)
                 {
-                    dir = Path.GetDirectoryName(this._oldFilePath) + "\\";
+                    dir = Path.GetDirectoryName(this._oldFilePath);
                 }
                 else
                 {
-                    dir = designPanel.GetDirectoryPath(specNode) + "\\";
+                    dir = designPanel.GetDirectoryPath(specNode);
                 }
             }
             else if (cbox_RangeFilter.SelectedIndex == 1)
@@ -861,7 +861,7 @@ namespace SYNEVAN.FenraDex.Forms
                 // When no folder was chosen, dir stays null.
                 if (!string.IsNullOrEmpty(subFileDir))
                 {
-                    dir = Path.GetDirectoryName(subFileDir);
+                    dir = string.Equals(Path.GetExtension(subFileDir), Path.GetExtension(this._oldFilePath), StringComparison.OrdinalIgnoreCase) ? Path.GetDirectoryName(subFileDir) : subFileDir;
                     dir = Path.Combine(fileDir, dir);
                 }
             }
@@ -874,7 +874,7 @@ namespace SYNEVAN.FenraDex.Forms
                     {
                         // Strips the project root and its separator. Example: root "D:\P" and dir
                         // "D:\P\A\B" give "A\B".
-                        dir = dir.Substring(fileDir.Length + 1);
+                        dir = dir.Substring(Math.Min(fileDir.Length + 1, dir.Length));
                     }
                 }
             }

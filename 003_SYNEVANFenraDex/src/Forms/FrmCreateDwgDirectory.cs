@@ -771,6 +771,11 @@ namespace SYNEVAN.FenraDex.Forms
                 DataSet oldDrawingDs = null;
                 DataSet newDrawingDs = null;
 
+                for (int i = 0; i < this.gridViewDwgs.RowCount; i++)
+                {
+                    this.gridViewDwgs.GetDataRow(i)[TZML.RET_TZML_ORDER] = i + 1;
+                }
+
                 DataView dataView = new DataView(_templateDataSet.Tables[1]);
 
                 dataView.Sort = TZML.RET_TZML_ORDER;
@@ -1008,12 +1013,13 @@ namespace SYNEVAN.FenraDex.Forms
 
                         DataSet templateData = oldDrawingList[i];
 
-                        // Every sheet gets its own file. A missing download stops the loop, and
-                        // success keeps the last sheet's result.
+                        // Every sheet gets its own file. A missing download stops the loop and
+                        // counts as a failure.
                         newDwgFilePath = this.CreateDwgDirectoriesFile(templateData, templateTableList[i], pageRowCount, i, newDrawingList.Count, sheetName, dir, out height, ref response);
                         if (string.IsNullOrEmpty(newDwgFilePath) || !System.IO.File.Exists(newDwgFilePath))
                         {
                             response = "新建图纸目录文件失败!";
+                            success = false;
                             break;
                         }
 
@@ -1040,10 +1046,14 @@ namespace SYNEVAN.FenraDex.Forms
                         }
 
                         // A file is uploaded only after it was filled in. An upload failure sets
-                        // success to false, but the loop still goes on to later sheets.
+                        // success to false and stops the loop.
                         if (success)
                         {
                             success = bf.UploadDwgFile(newDwgFilePath, ref response);
+                        }
+                        if (!success)
+                        {
+                            break;
                         }
 
                     }
@@ -1326,8 +1336,8 @@ namespace SYNEVAN.FenraDex.Forms
             #endregion
 
             #region 获取并添加图纸目录信息
-            // Only index 1 and 2 sheets take list rows. The PDF-sign sheet (index 3) leaves
-            // fullDrawingsDs null.
+            // Only index 1 and 2 sheets take list rows. The PDF-sign sheet (index 3) gets an
+            // empty list table.
             if (pageInitIndex == 1 || pageInitIndex == 2)
             {
                 // The reserved row count is worked out once from the first template and then
@@ -1442,6 +1452,11 @@ namespace SYNEVAN.FenraDex.Forms
                 fullDrawingsDs = new DataSet();
 
                 fullDrawingsDs.Tables.Add(filterTable);
+            }
+            else
+            {
+                fullDrawingsDs = new DataSet();
+                fullDrawingsDs.Tables.Add(dv.Table.Clone());
             }
             #endregion
         }
@@ -2030,7 +2045,14 @@ namespace SYNEVAN.FenraDex.Forms
                 // In auto mode every row also gets page info, such as "3/10".
                 if (BIMConfig.IsDwgDirAutoDrawingNo)
                 {
-                    dr[TZML.RET_PAGE_INFO] = (i + 1).ToString() + "/" + rowCount.ToString();
+                    if (dr.Table.Columns.Contains(TZML.RET_PAGE_INFO))
+                    {
+                        dr[TZML.RET_PAGE_INFO] = (i + 1).ToString() + "/" + rowCount.ToString();
+                    }
+                    else if (dr.Table.Columns.Contains(TZML.RET_SHEET_PAGE_INFO))
+                    {
+                        dr[TZML.RET_SHEET_PAGE_INFO] = (i + 1).ToString() + "/" + rowCount.ToString();
+                    }
                 }
             }
             this.gridControlDwgs.RefreshDataSource();

@@ -103,7 +103,7 @@ namespace SYNEVAN.FenraDex.Forms
                 foreach (DataRow row in dsLatestPropertys.Tables[0].Rows)
                 {
                     DataRow[] propertys
-                        = dsPropertys.Tables[0].Select("Code='" + row["PROPERTY_CODE"]?.ToString());
+                        = dsPropertys.Tables[0].Select("Code='" + row["PROPERTY_CODE"]?.ToString() + "'");
                     if (propertys.Length > 0)
                     {
                         propertys[0]["Value"] = row["PROPERTY_VALUE"];
@@ -270,8 +270,8 @@ namespace SYNEVAN.FenraDex.Forms
                 {
                     pre = val;
                     preText = text;
-                    // The same value may not appear twice among the visible rows checked so far.
-                    if (exists.Contains(pre))
+                    // The same non-empty value may not appear twice among the visible rows checked so far.
+                    if (!string.IsNullOrEmpty(pre) && exists.Contains(pre))
                     {
                         BIMHelper.ShowMessage(string.Format("请删除重复输入的【{0}】！", preText));
                         dgv.Focus();
@@ -341,7 +341,7 @@ namespace SYNEVAN.FenraDex.Forms
 
                 // Any answer other than Yes aborts the action. The prompt tells the user to pick
                 // Cancel to replace the existing file instead.
-                if (FrmFile.ExistFile(m_cad.CurrentNode, fileName + ".dwg"))
+                if (FrmFile.ExistFile(m_cad.CurrentNode, Path.GetFileNameWithoutExtension(fileName) + ".dwg"))
                 {
                     DialogResult ret = BIMHelper.ShowQuestion(string.Format("系统发现已存在同名的“{0}”文件，您是否确认要生成重复的文件？\r\n\r\n如果需要替换已有的文件请点击【取消】按钮。",
                         fileName));

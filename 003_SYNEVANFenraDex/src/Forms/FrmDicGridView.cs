@@ -484,7 +484,7 @@ namespace SYNEVAN.FenraDex.Forms
             this.ClearBtn.TabIndex = 1;
             this.ClearBtn.Text = "清空";
             this.ClearBtn.UseVisualStyleBackColor = true;
-            this.ClearBtn.Click += new System.EventHandler(this.CancelEvent);
+            this.ClearBtn.Click += new System.EventHandler(this.ClearEvent);
             this.CancelBtn.Anchor = System.Windows.Forms.AnchorStyles.None;
             this.CancelBtn.ImeMode = System.Windows.Forms.ImeMode.On;
             this.CancelBtn.Location = new System.Drawing.Point(902, 17);
@@ -494,7 +494,7 @@ namespace SYNEVAN.FenraDex.Forms
             this.CancelBtn.TabIndex = 2;
             this.CancelBtn.Text = "关闭";
             this.CancelBtn.UseVisualStyleBackColor = true;
-            this.CancelBtn.Click += new System.EventHandler(this.ClearEvent);
+            this.CancelBtn.Click += new System.EventHandler(this.CancelEvent);
             this.OkBtn.Anchor = System.Windows.Forms.AnchorStyles.None;
             this.OkBtn.ImeMode = System.Windows.Forms.ImeMode.On;
             this.OkBtn.Location = new System.Drawing.Point(592, 17);

@@ -76,7 +76,7 @@ namespace SYNEVAN.FenraDex.Forms
                 {
                     return;
                 }
-                DataRow dr = _Context.Tables[0].Rows[b.RowIndex];
+                DataRow dr = _Context.Tables[0].DefaultView[b.RowIndex].Row;
                 // The column added above holds no size (DBNull): the cell stays empty.
                 if (dr["filesize"] == DBNull.Value) return;
                 // Bytes are shown as megabytes with two decimals. For example, 1572864 becomes

@@ -249,9 +249,10 @@ namespace SYNEVAN.FenraDex.Forms
                         {
                             using (Progress progress = new Progress(s.DownloadStep, "正在下载输入条件(工程设计)"))
                             {
-                                // relativePath keeps its server directory and file name here. The
-                                // other attachment types use only the directory plus a file name.
-                                string fileName = Path.Combine(tempOutPath, relativePath);
+                                // The file keeps its own name under the attachment's directory,
+                                // like the other attachment types.
+                                string name = FileService.GetFileName(projectFile);
+                                string fileName = Path.Combine(Path.Combine(tempOutPath, childPath), name);
                                 flag = s.DownloadCadFile(progress, projectFile, fileName, ref error);
                                 if (flag)
                                 {

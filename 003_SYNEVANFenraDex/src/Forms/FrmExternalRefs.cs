@@ -251,10 +251,11 @@ namespace SYNEVAN.FenraDex.Forms
                             p.Next();
                             string dwgPath = null;
                             string fileName = row["FILE_NAME"].ToString();
-                            bool isDwg = (fileName == "图纸");
-                            // A row whose FILE_NAME is "目录" downloads its own CATALOG path; any
+                            string objectType = row["OBJECT_TYPE"].ToString();
+                            bool isDwg = (objectType == "图纸");
+                            // A row whose OBJECT_TYPE is "目录" downloads its own CATALOG path; any
                             // other row downloads FILE_CATALOG.
-                            string catalog = (fileName == "目录" ? row["CATALOG"].ToString() : row["FILE_CATALOG"].ToString());
+                            string catalog = (objectType == "目录" ? row["CATALOG"].ToString() : row["FILE_CATALOG"].ToString());
                             bool success = file.DownloadDwgFile(catalog, isDwg, false, out dwgPath);
                             if (!success)
                             {

@@ -403,8 +403,12 @@ namespace SYNEVAN.FenraDex.Forms {
 					var specName = BIMHelper.GetSpecName(l);
 					var linkFnDotPart = Path.Combine(Path.GetDirectoryName(l.FullPath), Path.GetFileNameWithoutExtension(l.FullPath));
 					// Takes the drawing number from the first "#" onward; a link file whose path
-					// has no "#" makes IndexOf return -1 and Substring throw.
-					var linkFnDot_pno = linkFnDotPart.Substring(linkFnDotPart.IndexOf("#"));
+					// has no "#" is skipped.
+					var hashIndex = linkFnDotPart.IndexOf("#");
+					if (hashIndex < 0) {
+						continue;
+					}
+					var linkFnDot_pno = linkFnDotPart.Substring(hashIndex);
 					var linkFnDot = linkFnDot_pno;
 					if (string.IsNullOrEmpty(specName) == false) {
 						// With a spec name, e.g. "#ARC_A-101" becomes "A-101", so a catalog file

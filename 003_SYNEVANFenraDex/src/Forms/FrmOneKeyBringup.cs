@@ -560,7 +560,12 @@ namespace SYNEVAN.FenraDex.Forms
                         }
                         else
                         {
-                            rule_code = rule_code.Replace("\'", "\'\'");
+                            string[] ruleNames = rule_code.Split(',');
+                            for (int i = 0; i < ruleNames.Length; i++)
+                            {
+                                ruleNames[i] = "\'" + ruleNames[i].Trim().Trim('\'').Replace("\'", "\'\'") + "\'";
+                            }
+                            rule_code = string.Join(",", ruleNames);
                             DataRow[] items = dsLayers.Tables[0].Select(string.Format("name in ({0})", rule_code));
                             foreach (DataRow dr in items)
                             {

@@ -371,6 +371,11 @@ namespace SYNEVAN.FenraDex.Forms
  }
  
  List<string> qualityIDList = GetQualityPointIDList();
+ if (qualityIDList.Count == 0)
+ {
+ BIMHelper.ShowMessage("未找到匹配的质检点");
+ return;
+ }
  string filter = qualityIDList.Count == 0 ? string.Empty : _ezTreeView.IDField + " IN( '" + DataUtility.Join(qualityIDList, "','") + "' )";
  
  _ezTreeView.CreateTreeNodes(filter);

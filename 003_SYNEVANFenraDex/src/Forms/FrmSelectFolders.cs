@@ -57,7 +57,7 @@ namespace SYNEVAN.FenraDex.Forms
                 {
                     return true;
                 }
-                else if (eNode.Name.StartsWith(eItem.Name) || eItem.Name.StartsWith(eNode.Name))
+                else if (_IsUnderPath(eNode.Name, eItem.Name) || _IsUnderPath(eItem.Name, eNode.Name))
                 {
                     eWillRemoveItems.Add(eItem);
                 }
@@ -69,6 +69,15 @@ namespace SYNEVAN.FenraDex.Forms
                 this.lv_paths.Items.Remove(eItem);
             }
             return false;
+        }
+
+        private static bool _IsUnderPath(string child, string parent)
+        {
+            if (!child.StartsWith(parent, StringComparison.OrdinalIgnoreCase))
+            {
+                return false;
+            }
+            return parent.EndsWith(@"\") || parent.EndsWith("/") || (child.Length > parent.Length && (child[parent.Length] == '\\' || child[parent.Length] == '/'));
         }
 
         private void tv_pathtree_NodeMouseClick(object sender, TreeNodeMouseClickEventArgs e)
@@ -158,9 +167,20 @@ namespace SYNEVAN.FenraDex.Forms
             else
             {
                 startNode.Nodes.Clear();
-                // An unreadable or vanished folder throws here, and nothing in this method catches
-                // it.
-                string[] eDirs = Directory.GetDirectories(startNode.Name);
+                // An unreadable or vanished folder throws here; it is then left without children.
+                string[] eDirs;
+                try
+                {
+                    eDirs = Directory.GetDirectories(startNode.Name);
+                }
+                catch (UnauthorizedAccessException)
+                {
+                    return;
+                }
+                catch (IOException)
+                {
+                    return;
+                }
                 List<string> eDirList = new List<string>();
                 eDirList.AddRange(eDirs);
                 eDirList.Sort();

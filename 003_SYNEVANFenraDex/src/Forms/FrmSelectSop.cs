@@ -63,7 +63,7 @@ namespace SYNEVAN.FenraDex.Forms
                 //要求必填SOP信息则自动关闭
                 this._SOPCHECKED = LangItem.NO;
                 this.btn_ok_Click(null, null);
-                return false;
+                return this.DialogResult != DialogResult.OK;
             }
             else
                 return true;

@@ -746,7 +746,7 @@ namespace SYNEVAN.FenraDex.Forms
                 if (node.Checked)
                 {
                     Dictionary<string, object> tag = node.Tag as Dictionary<string, object>;
-                    if (GetValueFromDictionary(tag, "StartUser") == "1" || GetValueFromDictionary(tag, "NextToRead") == "1" || GetValueFromDictionary(tag, "ScheduleSend") == "1")
+                    if ((GetValueFromDictionary(tag, "StartUser") == "1" || GetValueFromDictionary(tag, "NextToRead") == "1" || GetValueFromDictionary(tag, "ScheduleSend") == "1") && !rootNodes.Contains(node))
                     {
                         rootNodes.Add(node);
                     }

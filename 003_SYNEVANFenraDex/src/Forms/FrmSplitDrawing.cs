@@ -278,6 +278,12 @@ namespace SYNEVAN.FenraDex.Forms
                     {
                         string catalogName = m_Catalog.Text.Trim();
 
+                        if (m_AcadKit.CurrentNode == null)
+                        {
+                            BIMHelper.ShowMessage("请先选择目录节点");
+                            return;
+                        }
+
                         // 父目录路径
                         parentNode = m_AcadKit.CurrentNode.Parent;
                         BIMDesignPanel.DesignNodeTag designNodeTag = m_AcadKit.CurrentNode.Tag as BIMDesignPanel.DesignNodeTag;

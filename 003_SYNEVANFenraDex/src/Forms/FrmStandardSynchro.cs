@@ -18,6 +18,7 @@ namespace SYNEVAN.FenraDex.Forms
         string _cadAppFolder;
         string _localRootFolder;
         string _roamableRootFolder;
+        bool _cancelRequested;
 
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.TabControl definitionTabControl;
@@ -55,8 +56,9 @@ namespace SYNEVAN.FenraDex.Forms
         /// <param name="e"></param>
         private void OnCancelButtonClicked(object sender, System.EventArgs e)
         {
-            // Closing here can take effect only between steps, because DoSynchro holds the UI
-            // thread until it finishes.
+            // Closing here can take effect only between steps, because DoSynchro pumps messages
+            // only before each step and stops when it sees the request.
+            _cancelRequested = true;
             this.DialogResult = DialogResult.Cancel;
             this.Close();
         }
@@ -133,6 +135,12 @@ namespace SYNEVAN.FenraDex.Forms
             StringBuilder noFileBuilder = new StringBuilder();
             foreach (ListViewItem lvi in filterListView.Items)
             {
+                Application.DoEvents();
+                if (_cancelRequested || IsDisposed)
+                {
+                    return;
+                }
+
                 rootFolder = null;
 
                 DataRow synchroRow = lvi.Tag as DataRow;
@@ -155,7 +163,7 @@ namespace SYNEVAN.FenraDex.Forms
                 finally
                 {
                     // Scrolling and repainting happen even if highlighting throws, because the
-                    // loop blocks normal message processing and the list would otherwise not
+                    // loop processes messages only between steps and the list would otherwise not
                     // redraw.
                     filterListView.TopItem = lvi;
                     filterListView.Update();

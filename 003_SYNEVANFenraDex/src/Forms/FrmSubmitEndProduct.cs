@@ -54,6 +54,7 @@ namespace SYNEVAN.FenraDex.Forms
         private string defaultSOPSubjectName;
         private DataSet dsAll;
         private int panelHeight;
+        private int sealPanelHeight;
         private string lastBringupFilePath;
         private string lastBringupPropStr;
         private BIMFile _bimFile;
@@ -406,6 +407,7 @@ namespace SYNEVAN.FenraDex.Forms
 
                 // 调整图框高度
                 this.panelHeight = this.panel1.Height;
+                this.sealPanelHeight = this.panSealInfo.Height;
                 this.treeView2.AfterCheck += new TreeViewEventHandler(this.treeView2_AfterCheck);
 
                 if (BIMConfig.EnableCheckFlowCooperate)
@@ -1473,9 +1475,9 @@ namespace SYNEVAN.FenraDex.Forms
                     List<TreeNode> checkedNodes = new List<TreeNode>();
                     BIMHelper.GetCheckedFiles(this.treeView2, null, ref checkedNodes);
                     CadUtility.ShowSealPropertys(checkedNodes.ToArray(), this.flPnlSealInfo);
-                    // The seal panel doubles in height when any seal options exist and collapses
-                    // to zero otherwise.
-                    this.panSealInfo.Height = this.flPnlSealInfo.Controls.Count > 0 ? this.panSealInfo.Height * 2 : 0;
+                    // The seal panel is twice its original height when any seal options exist and
+                    // collapses to zero otherwise.
+                    this.panSealInfo.Height = this.flPnlSealInfo.Controls.Count > 0 ? this.sealPanelHeight * 2 : 0;
                     this.panel1.Height = this.flPnlSealInfo.Controls.Count == 0 ? this.panelHeight : this.panelHeight + 25;
 
                     int btnLocY = this.flPnlSealInfo.Controls.Count == 0 ? this.cbPDFPrintStamp.Location.Y : this.flPnlSealInfo.Location.Y - 5;
@@ -1820,8 +1822,8 @@ namespace SYNEVAN.FenraDex.Forms
             {
                 foreach (DataRowView row in dataview)
                 {
-                    // Lists unchecked rows whose WF_FLAG is 0, across the filtered view only.
-                    if (!Convert.ToBoolean(row["CHECK_FLAG"]) && row["WF_FLAG"].ToString() == "0" )
+                    // Lists unchecked rows whose WF_FLAG is 1, across the filtered view only.
+                    if (!Convert.ToBoolean(row["CHECK_FLAG"]) && row["WF_FLAG"].ToString() == "1" )
                     {
                         output.Add(row.Row);
                     }
@@ -2154,9 +2156,10 @@ namespace SYNEVAN.FenraDex.Forms
                 List<string> uploadedDirs = new List<string>();
                 bool isSubmit = !string.IsNullOrEmpty(dataEntityID);
                 BIMDesignPanel manager = BIMDesignPanel.Instance;
-                using (Progress progress = new Progress(this.nodes.Count * this.dsFlow.Tables[0].Rows.Count, "上传协同专业文件", false))
+                List<TreeNode> specNodes = isSubmit && !this.autocad.IsUpdateWfFile ? this.nodes : new List<TreeNode> { this.m_CurrentDesignNode };
+                using (Progress progress = new Progress(specNodes.Count * this.dsFlow.Tables[0].Rows.Count, "上传协同专业文件", false))
                 {
-                    foreach (TreeNode node in this.nodes)
+                    foreach (TreeNode node in specNodes)
                     {
                         int infoTaskId = 0;
                         int wfTaskId = 0;
@@ -2292,9 +2295,9 @@ namespace SYNEVAN.FenraDex.Forms
                 else
                 {
                     // Reuses the properties and the file of the previous copy when nothing was
-                    // deleted, so only the first copy in a run pays for the external reference
-                    // check and the property read.
-                    if (string.IsNullOrEmpty(this.lastBringupFilePath) || string.IsNullOrEmpty(this.lastBringupFilePath) && Path.GetFileName(this.lastBringupFilePath).Equals(targetName, StringComparison.OrdinalIgnoreCase))
+                    // deleted and it has the same file name, so repeated copies skip the external
+                    // reference check and the property read.
+                    if (string.IsNullOrEmpty(this.lastBringupFilePath) || !Path.GetFileName(this.lastBringupFilePath).Equals(targetName, StringComparison.OrdinalIgnoreCase))
                     {
                         FrmOneKeyBringup.CheckXrefFiles(prjNameDirectory, srcFileID, sourcePath, targetPath, true, this.cbCheckXrefFiles.Checked);
                         this.lastBringupPropStr = propStr = FrmOneKeyBringup.CheckAndGetPropStr(targetPath, srcFileID, false, true);

@@ -178,7 +178,7 @@ namespace SYNEVAN.FenraDex.Forms
             this.btnCancel.Name = "btnCancel";
             this.btnCancel.Size = new System.Drawing.Size(112, 39);
             this.btnCancel.TabIndex = 1;
-            this.btnCancel.Text = "提交(&S)";
+            this.btnCancel.Text = "取消(&C)";
             this.btnCancel.UseVisualStyleBackColor = true;
             this.btnCancel.Click += new System.EventHandler(this.OnCancel);
             // 

@@ -560,7 +560,7 @@ namespace SYNEVAN.FenraDex.Forms
                                             {
                                                 msg = string.Format("文件：{0}。发生错误：{1}。是否继续处理其他文件", current.Text, msg);
                                                 DialogResult dialogResult = BIMHelper.ShowQuestion(msg);
-                                                if (dialogResult != DialogResult.No)
+                                                if (dialogResult == DialogResult.No)
                                                 {
                                                     break;
                                                 }
@@ -647,6 +647,7 @@ namespace SYNEVAN.FenraDex.Forms
                     // The drawing is opened in CAD when a print PDF is needed or the config
                     // requires properties read from an open document.
                     bool flag4 = flag3 || BIMConfig.GetBIMValue(eViSJiNx9KChZRRPBD.eqXmHMg8VVPy3nYeAo.ePpgcRiyL(308536)) == eViSJiNx9KChZRRPBD.eqXmHMg8VVPy3nYeAo.ePpgcRiyL(308584);
+                    bool flag7 = this.cad.IsDocumentOpen(text);
                     if (flag4)
                     {
                         this.cad.OpenDocument(text);
@@ -672,7 +673,7 @@ namespace SYNEVAN.FenraDex.Forms
                         // with zero or several, the drawing is uploaded without a print file and
                         // the first row below is never read.
                         flag3 = (flag3 && paperDs.Tables[0].Rows.Count == 1);
-                        if (!flag5 && !flag3)
+                        if (!flag7 && !flag3)
                         {
                             this.cad.Close(text);
                         }
@@ -685,7 +686,7 @@ namespace SYNEVAN.FenraDex.Forms
                         // The seals ticked in the seal panel go into the print file.
                         var sealids = CadUtility.GetCheckedSealids(this.flwSealInfo);
                         flag2 = BIMHelper.DoPrintFile(this.cad.FileID, this.cad.CatalogID, text, isBarCode, unplotlayer, this.combPublishName.Text, this.text_PublishSize.Text, this.combPublishStyle.Text, this.checkBoxTotal.Checked, false, paperMargin, viewportRect, sealids, out content2, out content3, out msg);
-                        if (!flag5)
+                        if (!flag7)
                         {
                             this.cad.Close(text);
                         }
@@ -730,7 +731,7 @@ namespace SYNEVAN.FenraDex.Forms
                     {
                         DataUtility.UpdateCadFile(fileID, this.txtRemark.Text, ref msg);
                     }
-                    if (!flag5)
+                    if (!flag7)
                     {
                         this.cad.Close(text);
                     }

@@ -94,7 +94,7 @@ namespace SYNEVAN.FenraDex.Forms
                 {
                     if (row["User_Role"].ToString().Length == 0 && row["User_Type"].ToString().Length > 0)
                     {
-                        row["UpdateLogs"] = 0;
+                        row["User_Role"] = "成员";
                     }
                 }
 

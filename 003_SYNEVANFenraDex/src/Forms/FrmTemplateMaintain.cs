@@ -304,7 +304,7 @@ namespace SYNEVAN.FenraDex.Forms
             this.btnDownload.TabIndex = 0;
             this.btnDownload.Text = "下载(&D)";
             this.btnDownload.UseVisualStyleBackColor = true;
-            this.btnDownload.Click += new System.EventHandler(this.btnQuery_Click);
+            this.btnDownload.Click += new System.EventHandler(this.btnDownload_Click);
             // 
             // btnQuery
             // 

@@ -248,10 +248,17 @@ namespace SYNEVAN.FenraDex.Forms
                             dsCheckedRows.Tables[0].ImportRow(row);
                             // Quotes in the path are doubled so that a path such as O'Neil.dwg
                             // still gives a valid filter expression.
-                            DataRow[] selDrawingRows = _dataSetAttribute.Tables[0].Select(
-CsvTags.DrawingFilePath + "='" +
+                            string selFilter = CsvTags.DrawingFilePath + "='" +
                                 row[CsvTags.DrawingFilePath].ToString().Replace("'", "''") +
-                                "'");
+                                "'";
+                            // Several drawings can share one file, so the drawing order picks the
+                            // record of this drawing when the attribute table carries it.
+                            if (_dataSetAttribute.Tables[0].Columns.Contains(CsvTags.DrawingOrder))
+                            {
+                                selFilter += " and " + CsvTags.DrawingOrder + "='" +
+                                    row[CsvTags.DrawingOrder].ToString().Replace("'", "''") + "'";
+                            }
+                            DataRow[] selDrawingRows = _dataSetAttribute.Tables[0].Select(selFilter);
 
                             // Rows with no attribute record are still kept in dsCheckedRows, but
                             // no attribute is sent for them.

@@ -293,7 +293,7 @@ namespace SYNEVAN.FenraDex.Forms
                             {
                                 continue;
                             }
-                            drs[0]["DrawingNo"] = dr["NewDrawingNo"];
+                            drs[0]["DrawingNo"] = dr["TZMLDrawingNo"];
 
                             dsNewProps.Tables[0].ImportRow(drs[0]);
                         }

@@ -1157,7 +1157,10 @@ namespace SYNEVAN.FenraDex.Forms
                         // The worker count is decremented in the innermost finally, so a failure
                         // while saving or refreshing still frees the slot. Without this, the next
                         // batch would never start.
-                        s_WorkerCount--;
+                        lock (s_QueueLock)
+                        {
+                            s_WorkerCount--;
+                        }
                         WebService.SetThreadProjectID(null);
                     }
                 }
@@ -1478,7 +1481,7 @@ namespace SYNEVAN.FenraDex.Forms
         /// <returns></returns>
         static bool _DoSaveEPDwg(BIMFile bimFile, QueueMethod queueMethod, Dictionary<string, object> upload_ps)
         {
-            if (!queueMethod.ps.ContainsKey(""))
+            if (!queueMethod.ps.ContainsKey("QueueDWGPath"))
             {
                 return true;
             }

@@ -125,7 +125,7 @@ namespace SYNEVAN.FenraDex.Forms
                     ListViewItem item = null;
                     string type = dr["Type"].ToString() == "1" ? "签名" : "印章";
                     string isdefault = dr["IsDefault"].ToString() == "True" ? "是" : "否";
-                    if (listView1.Columns.Contains(colCertFileName))
+                    if (!listView1.Columns.Contains(colCertFileName))
                     {
                         item = new ListViewItem(new string[] { e.Node.Text, dr["FileName"].ToString(), type,
                             isdefault, dr["CreateTime"].ToString(), dr["CreateUser"].ToString() });
@@ -709,7 +709,7 @@ namespace SYNEVAN.FenraDex.Forms
                 string isDefault = dr["IsDefault"].ToString();
                 string certPwd = dr["CertPwd"].ToString().Trim();
 
-                if (!string.IsNullOrEmpty(isDefault) && string.IsNullOrEmpty(certPwd))
+                if (isDefault == "True" && string.IsNullOrEmpty(certPwd))
                 {
                     System.Windows.Forms.MessageBox.Show("默认印章的证书密码不能为空");
                     return;

@@ -285,7 +285,7 @@ namespace SYNEVAN.FenraDex.Forms
                     {
                         // Keeps the text after the marker position. An empty remainder is shown as
                         // 空, so the group label is never blank.
-                        grouptext = ipos == grouptext.Length - 1 ? string.Empty : grouptext.Substring(ipos + 1).Trim();
+                        grouptext = ipos + "区域:".Length >= grouptext.Length ? string.Empty : grouptext.Substring(ipos + "区域:".Length).Trim();
                         if (string.IsNullOrEmpty(grouptext))
                         {
                             grouptext = "空";

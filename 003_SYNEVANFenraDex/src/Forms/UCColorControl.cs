@@ -180,9 +180,18 @@ namespace SYNEVAN.FenraDex.Forms
 
         public Color GetSelectedColor()
         {
-            // This returns null until a color has been set, because the Tag is then empty and the
-            // as-cast yields null.
-            return indexTextBox.Tag as Color;
+            // A valid index typed in the box wins over the stored color. Otherwise this returns
+            // null until a color has been set, because the Tag is then empty and the as-cast
+            // yields null.
+            Color tagged = indexTextBox.Tag as Color;
+            short index;
+            if ((tagged == null || tagged.ColorIndex.ToString() != indexTextBox.Text)
+                && short.TryParse(indexTextBox.Text, out index)
+                && index >= AcadColors.s_min_index && index <= AcadColors.s_max_index)
+            {
+                return AcadColors.GetAcadColor(index);
+            }
+            return tagged;
         }
 
         /// <summary>

@@ -96,9 +96,11 @@ namespace SYNEVAN.FenraDex.Forms
             DataTable dt = new DataTable();
             dt.Columns.Add("图层", typeof(bool));
             dt.Columns.Add("名称", typeof(string));
+            dt.Columns.Add("模板名", typeof(string));
             DataRow dr = dt.NewRow();
             dr["图层"] = true;
             dr["名称"] = string.Empty;
+            dr["模板名"] = string.Empty;
             dt.Rows.Add(dr);
 
             // A one-row table with an empty name serves as the dictionary key. It also becomes
@@ -259,11 +261,11 @@ namespace SYNEVAN.FenraDex.Forms
                     try
                     {
                         // The full-width comma becomes an ASCII comma and all spaces are removed,
-                        // so "A， B" becomes "A,B". The whole string then forms one pattern
+                        // so "A， B" becomes "A,B". Each comma-separated part then forms a pattern
                         // matching names that end with it.
                         filter = filter.Replace("，", ",").Replace(" ", "");
                         StringBuilder filterBuilder = new StringBuilder(
-                            string.Format("图层 like '%{0}'", filter));
+                            "(图层 like '%" + string.Join("' or 图层 like '%", filter.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries)) + "')");
                         if (!string.IsNullOrEmpty(DefaultLayerFilter))
                         {
                             // The default filter is joined with "and", so user input can only
@@ -426,7 +428,8 @@ namespace SYNEVAN.FenraDex.Forms
                         DataRow nr = _Temps.Tables[0].NewRow();
                         nr["模板ID"] = newTempID;
                         nr["模板名"] = templateName;
-                        nr["模板类型"] = WebService.s_UserID;
+                        nr["模板类型"] = _UseType;
+                        nr["用户名"] = WebService.s_UserID;
                         _Temps.Tables[0].Rows.Add(nr);
                         // Setting SelectedValue raises cbTemps_SelectedIndexChanged, which reloads
                         // this template's layers from the service.

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System.Linq;
 using SYNEVAN.FenraDex.Helper;
 using System.Data;
+using System.Text.RegularExpressions;
 
 namespace SYNEVAN.FenraDex.Forms
 {
@@ -138,8 +139,8 @@ namespace SYNEVAN.FenraDex.Forms
             if (this.dsDic != null)
             {
                 // Single quotes are doubled so a name such as O'Brien stays inside the filter
-                // string literal.
-                DataRow[] rows = this.dsDic.Tables[0].Select(string.Format(" BCADSTANDARDDICDICNAME like '%{0}%'", name.Replace("'", "''")));
+                // string literal; '%', '*', '[' and ']' are bracketed so they match literally.
+                DataRow[] rows = this.dsDic.Tables[0].Select(string.Format(" BCADSTANDARDDICDICNAME like '%{0}%'", Regex.Replace(name.Replace("'", "''"), @"[\[\]%*]", "[$0]")));
                 if (rows.Length > 0)
                 {
                     // Collapsing first means only the branch holding the hit is left open.

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Text;
 using System.Windows.Forms;
 using SYNEVAN.FenraDex.Helper;
 
@@ -174,6 +175,32 @@ namespace SYNEVAN.FenraDex.Forms
         }
 
         /// <summary>
+        /// 转义LIKE模式中的特殊字符
+        /// </summary>
+        /// <param name="value"></param>
+        /// <returns></returns>
+        private static string EscapeLikeValue(string value)
+        {
+            StringBuilder sb = new StringBuilder(value.Length);
+            foreach (char c in value)
+            {
+                if (c == '[' || c == ']' || c == '%' || c == '*')
+                {
+                    sb.Append('[').Append(c).Append(']');
+                }
+                else if (c == '\'')
+                {
+                    sb.Append("''");
+                }
+                else
+                {
+                    sb.Append(c);
+                }
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>
         /// 输入框短路按键事件
         /// </summary>
         /// <param name="sender"></param>
@@ -202,7 +229,7 @@ namespace SYNEVAN.FenraDex.Forms
             {
                 // Matches on part of the display name or on the exact login name; single quotes
                 // are doubled so they stay inside the filter literal.
-                DataRow[] rows = this.dsDeptUser.Tables[0].Select(string.Format(" XDESIGNUIUNAME like '%{0}%' or XDESIGNUIUSER='{0}'", name.Replace("'", "''")));
+                DataRow[] rows = this.dsDeptUser.Tables[0].Select(string.Format(" XDESIGNUIUNAME like '%{0}%' or XDESIGNUIUSER='{1}'", EscapeLikeValue(name), name.Replace("'", "''")));
                 if (rows.Length > 0)
                 {
                     this.gv_user.CollapseAll();

@@ -93,7 +93,7 @@ namespace SYNEVAN.FenraDex
                     // The report runs on a pool thread, so the UI tick never waits on DNS, the
                     // registry or the server. A send that fails is not retried, and those seconds
                     // are lost.
-                    System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback((obj) => sendData(activeCadExeName, seconds, activeCadFilePath, proj_id)));
+                    System.Threading.ThreadPool.QueueUserWorkItem(new System.Threading.WaitCallback((obj) => { try { sendData(activeCadExeName, seconds, activeCadFilePath, proj_id); } catch (Exception ex) { Log.Write(ex); } }));
                     // Both counters are reset as soon as the send is queued, so the next report
                     // starts counting from zero whatever the send's outcome.
                     CISrunTimeCache = 0;
@@ -115,6 +115,8 @@ namespace SYNEVAN.FenraDex
             // another program has focus.
             if (!string.Equals(pro.ProcessName, CADExeName, StringComparison.OrdinalIgnoreCase))
                 return;
+            CISrunTime++;
+            CISrunTimeCache++;
 
             // The report fires once active ticks times the tick length reach the configured
             // minutes: 10 minutes at a 5000 ms tick needs 120 ticks.
@@ -145,8 +147,6 @@ namespace SYNEVAN.FenraDex
                 {
                     return;
                 }
-                CISrunTime++;
-                CISrunTimeCache++;
                 CISMonitor();
             }
             catch (Exception er)

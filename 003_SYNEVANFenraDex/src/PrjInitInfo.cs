@@ -107,6 +107,11 @@ namespace SYNEVAN.FenraDex
 
         public bool CheckIsInited()
         {
+            if (BIMHelper.IsLocalDiskMode)
+            {
+                string path = BIMHelper.IsShareDiskMode ? BIMConfig.GetShareDiskNetPath() : BIMConfig.GetFenraDexInitPath();
+                return !string.IsNullOrEmpty(path) || !string.IsNullOrEmpty(BIMSetting.GetSetting("FenraDexInitPath", _prjGuid));
+            }
             return !string.IsNullOrEmpty(Directory);
         }
 

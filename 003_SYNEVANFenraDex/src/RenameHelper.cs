@@ -43,7 +43,7 @@ namespace SYNEVAN.FenraDex
             }
             if (!renameRule.Columns.Contains("切取长度"))
             {
-                renameRule.Columns.Add("切取长度", typeof(bool));
+                renameRule.Columns.Add("切取长度", typeof(int));
             }
             #endregion
             return renameRule;
@@ -90,9 +90,9 @@ namespace SYNEVAN.FenraDex
             string workName = Path.GetFileNameWithoutExtension(fileName);
 
             #region 获取切取原名称的起始位置，并修改切取符后边的起始位置
-            renameRule.Columns.Add("切取起始位置", typeof(int));
-            renameRule.Columns.Add("是否已被切取", typeof(int));
-            renameRule.Columns.Add("切取长度", typeof(int));
+            if (!renameRule.Columns.Contains("切取起始位置")) renameRule.Columns.Add("切取起始位置", typeof(int));
+            if (!renameRule.Columns.Contains("是否已被切取")) renameRule.Columns.Add("是否已被切取", typeof(int));
+            if (!renameRule.Columns.Contains("切取长度")) renameRule.Columns.Add("切取长度", typeof(int));
 
             // Matching runs left to right: each rule is searched for only after the end of the
             // previous match, so rules must be listed in the order their text occurs in the name.
@@ -100,7 +100,7 @@ namespace SYNEVAN.FenraDex
             foreach (DataRow row in renameRule.Rows)
             {
                 var srule = row["名称规则"].ToString().Trim();
-                if (srule == "命令设置")
+                if (srule == "命令设置" || srule == "切取符")
                     continue;
 
                 if (srule == "剩余字符")
@@ -196,7 +196,7 @@ namespace SYNEVAN.FenraDex
 
                 //计算出每一行要切取原名称的实际长度，补充对切取符添加的切取长度只切取切取符的情况
                 int curIndex = Convert.ToInt32(row["切取起始位置"]);
-                int curLng = Convert.ToInt32(row["切取长度"]);
+                int curLng = row["切取长度"] == DBNull.Value ? 0 : Convert.ToInt32(row["切取长度"]);
                 // Rows that were never located, or that have zero length, add nothing to the
                 // output.
                 if (curLng == 0)
@@ -252,6 +252,8 @@ namespace SYNEVAN.FenraDex
             renameRule.DefaultView.Sort = "切取起始位置 asc";
             foreach (DataRowView row in renameRule.DefaultView)
             {
+                if (row["切取起始位置"] == DBNull.Value || row["切取长度"] == DBNull.Value || Convert.ToInt32(row["切取长度"]) == 0)
+                    continue;
                 strBuilder.Append(row["名称规则"].ToString());
             }
             #endregion

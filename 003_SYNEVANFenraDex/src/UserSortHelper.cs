@@ -170,7 +170,7 @@ namespace SYNEVAN.FenraDex
                         if (nodeTag == null) continue;
                         DataRow dr = dt.NewRow();
                         dr["nodeName"] = BIMHelper.GetText(t);
-                        dr["isCatalog"] = nodeTag.FileDataRow == null ? 0 : 1;
+                        dr["isCatalog"] = nodeTag.FileDataRow == null ? 1 : 0;
                         dr["fileExt"] = nodeTag.FileDataRow == null ? "" : Path.GetExtension(t.Text);
                         dr["treeNode"] = t;
                         if (nodeTag.FileDataRow != null || nodeTag.CatalogDataRow != null)

@@ -428,11 +428,11 @@ namespace SYNEVAN.FenraDex
                         {
                             string dt_str = data.ToString();
                             // Some replies wrap the rows as a one-table DataSet. Example:
-                            // {"Table":[{"a":1}]} is cut from the colon, giving :[{"a":1}]}, and
-                            // the last character is then removed, giving :[{"a":1}].
+                            // {"Table":[{"a":1}]} is cut after the colon, giving [{"a":1}]}, and
+                            // the last character is then removed, giving [{"a":1}].
                             if (dt_str.StartsWith("{\"Table\":[") && dt_str.EndsWith("]}"))
                             {
-                                dt_str = dt_str.Substring(dt_str.IndexOf(":"));
+                                dt_str = dt_str.Substring(dt_str.IndexOf(":") + 1);
                                 dt_str = dt_str.Substring(0, dt_str.Length - 1);
                             }
                             data = JsonUtil.DeserializeObject<DataTable>(dt_str);

@@ -90,7 +90,7 @@ namespace SYNEVAN.FenraDex
             List<string> filePathList = new List<string>();
             List<string> emptyDirs = new List<string>();
             GetFileName(zipDirPath, ref filePathList, ref emptyDirs);
-            string strDirName = zipDirPath + @"\";
+            string strDirName = zipDirPath.TrimEnd('\\', '/') + @"\";
             
             if (File.Exists(zipedFile))
             {
@@ -173,7 +173,7 @@ namespace SYNEVAN.FenraDex
                     {
                         if (theEntry.CompressedSize == 0)
                         {
-                            break;
+                            continue;
                         }
                         string entryPath = Path.GetFullPath(unzippath + theEntry.Name);
                         if (!entryPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase))

@@ -168,7 +168,7 @@ namespace RemoteDataClient
                                 // Only the wrapped "Reader" form, which begins with {"Reader":"
                                 // and ends with }", is trimmed here. Any other text goes to the
                                 // deserializer unchanged.
-                                sTable = sTable.Substring(sTable.IndexOf("\":\"{"));
+                                sTable = sTable.Substring(sTable.IndexOf("\":\"{") + 3);
                                 sTable = sTable.Substring(0, sTable.Length - 1);
                             }
                             value = JsonHelper.Deserialize<DataTable>(sTable);

@@ -36,6 +36,8 @@ namespace Startup
                     // responsive. The form is touched only through BeginInvoke.
                     System.Threading.ThreadPool.QueueUserWorkItem((obj) =>
                     {
+                        try
+                        {
                         var currUser = new AppPaths();
                         currUser.RefreshTokenId();
                         frmMain.BeginInvoke(new MethodInvoker(() =>
@@ -45,6 +47,11 @@ namespace Startup
                             // Closing the form ends Application.Run and with it the process.
                             frmMain.Close();
                         }));
+                        }
+                        catch (Exception ex)
+                        {
+                            Logger.DebugInfo("用户身份验证失败：" + ex.Message);
+                        }
                     });
                 }
                 catch (Exception ex)

@@ -68,6 +68,7 @@ namespace ezbrowser.JsExt
                         List<string> keyvalues_all = new List<string>();
                         StringBuilder errmsgs = new StringBuilder();
                         Dictionary<string, object> one_upload_result = null;
+                        Dictionary<string, object> success_result = null;
                         DataTable error_files = new DataTable();
                         string[] filenames = dialog.FileNames;
                         using (Progress progress = new Progress(filenames.Length, "正在上传"))
@@ -87,6 +88,7 @@ namespace ezbrowser.JsExt
                                 }
                                 else
                                 {
+                                    success_result = one_upload_result;
                                     ProcMultiFilesResult(one_upload_result, fileids_all, realnames_all, keyvalues_all, ref original_files);
                                 }
                             }
@@ -102,11 +104,13 @@ namespace ezbrowser.JsExt
                                     one_upload_result = dr["file_uploadinfo"] as Dictionary<string, object>;
                                     if (one_upload_result != null)
                                     {
+                                        success_result = one_upload_result;
                                         ProcMultiFilesResult(one_upload_result, fileids_all, realnames_all, keyvalues_all, ref original_files);
                                     }
                                 }
                             }
                         }
+                        one_upload_result = success_result;
                         if (one_upload_result == null)
                         {
                             one_upload_result = new Dictionary<string, object>();

@@ -47,6 +47,7 @@ namespace FenraDex.Tests
                         ObjectId tkId = blocks.Add(tk);
                         tr.AddNewlyCreatedDBObject(tk, true);
                         tk.AppendEntity(new DBText { TextString = "TB-7", Position = new Point3d(5, 5, 0) });
+                        tk.AppendEntity(new MText { Contents = @"{图号\P说明}", Location = new Point3d(5, 15, 0) });
 
                         var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
                         model.AppendEntity(new DBText { TextString = "KZ1", Layer = "E-TEXT" });
@@ -65,7 +66,9 @@ namespace FenraDex.Tests
             Assert.Contains("KZ1|E-TEXT", rows);
             Assert.Contains("GL1|E-TEXT", rows);
             Assert.Contains("TB-7|TK", rows);
-            Assert.Equal(new[] { "GL1", "KZ1", "TB-7" }, texts.Rows.Cast<DataRow>().Select(r => (string)r["words"]).Distinct().OrderBy(w => w));
+            // An mtext's paragraph code (\P) becomes a line break, its braces go.
+            Assert.Contains("图号\n说明|TK", rows);
+            Assert.Equal(new[] { "GL1", "KZ1", "TB-7", "图号\n说明" }, texts.Rows.Cast<DataRow>().Select(r => (string)r["words"]).Distinct().OrderBy(w => w));
             Directory.Delete(Path.GetDirectoryName(file), true);
         }
     }

@@ -133,6 +133,13 @@ namespace FenraDex.Tests
                 host.OnUi(() => { ((Button)Field(list, "OkBtn")).PerformClick(); return 0; });
                 HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmDicGridView) == null && Column(view, "角色")[0] == "校对人", "校对人 in the row");
 
+                // Opened again and closed with 关闭: the role stays (the close button cancels, it does not clear).
+                Button(view, "角色");
+                list = (FrmDicGridView)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmDicGridView), "the role list");
+                host.OnUi(() => { ((Button)Field(list, "CancelBtn")).PerformClick(); return 0; });
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmDicGridView) == null, "the closed role list");
+                Assert.Equal("校对人", Column(view, "角色")[0]);
+
                 // Its 部门: the department tree (FrmDicTreeView); OK with none checked is refused, 结构所 checked is taken.
                 Button(view, "部门");
                 var dic = (FrmDicTreeView)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmDicTreeView), "the department tree");
@@ -153,6 +160,12 @@ namespace FenraDex.Tests
 
                 // The row holds both values (its 保存 is the team job's, TeamUsersTests).
                 Assert.Equal(new[] { "校对人", "结构所" }, host.OnUi(() => new[] { grid.DevGridView.GetDataRow(0)["User_Role"].ToString(), grid.DevGridView.GetDataRow(0)["User_dept"].ToString() }));
+
+                // 角色 again, 清空: the role is cleared.
+                Button(view, "角色");
+                list = (FrmDicGridView)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmDicGridView), "the role list");
+                host.OnUi(() => { ((Button)Field(list, "ClearBtn")).PerformClick(); return 0; });
+                HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmDicGridView) == null && Column(view, "角色")[0] == "", "the cleared role");
             }
             finally
             {

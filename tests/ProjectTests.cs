@@ -139,6 +139,43 @@ namespace FenraDex.Tests
         }
 
         [Fact]
+        public void AnInitFolderSetOnTheServerIsUsedOverTheUsersOwnOneWhenTheInitFormOpens()
+        {
+            host.SignIn();
+            string token = host.Server.Login();
+            Action<string> defaultInit = v => host.Server.Post("DataModelHandler.ashx", new NameValueCollection
+                { { "m", "CDBIMConfigUpdate" }, { "Catalog", "COMMON" }, { "Parament", "DefaultInitPath" }, { "ValueOfParam", v }, { "BIMToken", token } });
+            string initDir = InitDir(), defaultDir = ServerFixture.ProjectFolder("FenraDex-Default-");
+            PaletteSet palette = null;
+            try
+            {
+                host.OnUi(() => Palette.Open(out palette));
+                // The user's own folder is set (and kept in memory); then the server's default folder (t1ssl DefaultInitPath).
+                defaultInit(defaultDir);
+                host.OnUi(() => PlugIn("BIMConfig").GetMethod("InitConfigCache", Any).Invoke(null, null));
+
+                // 项目初始化: the form shows the default folder (its drive joined with the user's), not the user's own one.
+                host.Post(() => Execute("ProjectInit"));
+                var frm = (FrmInitPrj)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmInitPrj && f.Visible), "the init folder form");
+                Assert.Equal(defaultDir, host.OnUi(() => Field<TextBox>(frm, "txtInitPath").Text));
+            }
+            finally
+            {
+                defaultInit("");
+                host.OnUi(() =>
+                {
+                    PlugIn("BIMConfig").GetMethod("InitConfigCache", Any).Invoke(null, null);
+                    HostFixture.OpenForm(f => f is FrmInitPrj)?.Close();
+                    BIMProjectPanel.Close();
+                    palette?.Dispose();
+                    return 0;
+                });
+                Forget(initDir);
+                if (Directory.Exists(defaultDir)) Directory.Delete(defaultDir, true);
+            }
+        }
+
+        [Fact]
         public void ThePalettesTabsAndSideButtonsOpenWithTheServersModuleRows()
         {
             host.SignIn();

@@ -33,6 +33,7 @@ namespace FenraDex.Tests
             Form frm = Open("源文件维护", "TemplateMaintain", "FrmTemplateMaintain");
             string dwg = Path.Combine(Path.GetTempPath(), "模板-" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".dwt");
             File.WriteAllText(dwg, "template");
+            string saved = Path.Combine(Path.GetTempPath(), "下载-" + Guid.NewGuid().ToString("N").Substring(0, 6) + ".dwg");
             try
             {
                 // 上传 with no file chosen, then with one.
@@ -47,6 +48,14 @@ namespace FenraDex.Tests
                 Assert.Equal("管理员", (string)row["UserName"]);
                 // Its bytes wait in the background upload queue (the queue's own test runs a queued upload).
                 Assert.Contains(host.OnUi(() => FrmUploadQueue.GetFileSet().Select("filepath = '" + dwg + "'")), q => (string)q["params"] == "" || ((string)q["params"]).Contains((string)row["GUID"]));
+
+                // 下载 with it selected, its bytes on the server as the queue would send them: they are saved where the save dialog
+                // says (the folder not opened).
+                File.WriteAllText(Path.Combine(host.Server.DataDir, "files", (string)row["GUID"]), "template");
+                host.Post(() => { list.Items.Cast<ListViewItem>().First(i => i.Text == Path.GetFileName(dwg)).Selected = true; Field<Button>(frm, "btnDownload").PerformClick(); });
+                ChooseFile(saved);
+                Answer("No");
+                Assert.Equal("template", File.ReadAllText(saved));
 
                 // 删除 from the list's menu, answered Yes.
                 host.Post(() => { list.Items.Cast<ListViewItem>().First(i => i.Text == Path.GetFileName(dwg)).Selected = true; Field<ToolStripMenuItem>(frm, "删除ToolStripMenuItem").PerformClick(); });
@@ -67,6 +76,7 @@ namespace FenraDex.Tests
                     return 0;
                 });
                 File.Delete(dwg);
+                File.Delete(saved);
             }
         }
 

@@ -49,7 +49,7 @@ namespace FenraDex.Tests
             SetUp();
             try
             {
-                TreeNode node = Import();
+                TreeNode node = Import(sibling: true);
                 JObject cat = Catalogs().First(c => (string)c["CatalogName"] == name);
                 JObject sub = Catalogs().First(c => (string)c["CatalogName"] == "详图" && (int)c["P_ID"] == (int)cat["ID"]);
                 Assert.Equal(new[] { "A-1.dwg", "B-2.dwg" }, FilesOf((int)cat["ID"]));
@@ -410,9 +410,10 @@ namespace FenraDex.Tests
 
         /// <summary>
         /// 导入图集 on the root (or the node given): the folder picker's OK with nothing chosen (its own message), then the local folder
-        /// name\{A-1,B-2}.dwg, name\详图\C-3.dwg clicked in the picker and OK. Returns the new catalog's node.
+        /// name\{A-1,B-2}.dwg, name\详图\C-3.dwg clicked in the picker (with sibling, after a sibling name-b that is checked and taken
+        /// off again) and OK. Returns the new catalog's node.
         /// </summary>
-        private TreeNode Import(TreeNode at = null)
+        private TreeNode Import(TreeNode at = null, bool sibling = false)
         {
             at = at ?? root;
             Directory.CreateDirectory(Path.Combine(srcDir, name, "详图"));
@@ -446,7 +447,21 @@ namespace FenraDex.Tests
                 var picker = Field<TreeView>(frm, "tv_pathtree");
                 var folder = new TreeNode(name) { Name = Path.Combine(srcDir, name) };
                 picker.Nodes.Add(folder);
+                if (sibling)
+                {
+                    // A sibling whose name starts with the folder's, clicked first: both stay listed; a double click takes it off.
+                    var other = new TreeNode(name + "-b") { Name = Path.Combine(srcDir, name + "-b") };
+                    picker.Nodes.Add(other);
+                    typeof(TreeView).GetMethod("OnNodeMouseClick", Any).Invoke(picker, new object[] { new TreeNodeMouseClickEventArgs(other, MouseButtons.Left, 1, 0, 0) });
+                }
                 typeof(TreeView).GetMethod("OnNodeMouseClick", Any).Invoke(picker, new object[] { new TreeNodeMouseClickEventArgs(folder, MouseButtons.Left, 1, 0, 0) });
+                if (sibling)
+                {
+                    var paths = Field<ListView>(frm, "lv_paths");
+                    Assert.Equal(new[] { name + "-b", name }, paths.Items.Cast<ListViewItem>().Select(i => i.Text));
+                    paths.Items[0].Selected = true;
+                    frm.GetType().GetMethod("lv_paths_DoubleClick", Any).Invoke(frm, new object[] { paths, EventArgs.Empty });
+                }
                 return 0;
             });
             host.Post(() => Field<Button>(frm, "btn_ok").PerformClick());

@@ -218,7 +218,7 @@ namespace SYNEVAN.FenraDex.Commands
             ht["CurWorkArea"] = this.ZDSJ;
             // The flow id is fetched again here; any message it returns is not checked.
             ht["PlotSettingFlow"] = DataUtility.GetToPrintSetFlow(ProjectMenu.CurrentNavGuid, ref flowMessage);//流程标识
-            ht["CurrPlotter"] = this.ZDSJ;
+            ht["CurrPlotter"] = this.PlotID;
             ht["CurrMedia"] = this.CatalogName;
             ht["CurrStyleSheet"] = this.SOPDataID;
             ht["PlotterName"] = this.SopWorkGroupId;

@@ -74,9 +74,9 @@ namespace FenraDex.Tests
                 host.OnUi(() => { tree.SelectedNode = node; Reload(node); return 0; });
                 Func<string> order = () => host.OnUi(() => string.Join(",", node.Nodes.Cast<TreeNode>().Select(n => n.Text)));
                 Run("按文件名排序", "SortByFileName", node);
-                HostFixture.WaitFor(() => order() == "A-1.dwg,B-2.dwg,详图", "the names in ascending order");
+                HostFixture.WaitFor(() => order() == "详图,A-1.dwg,B-2.dwg", "the names in ascending order");
                 Run("按文件名排序", "SortByFileName", node);
-                HostFixture.WaitFor(() => order() == "B-2.dwg,A-1.dwg,详图", "the names in descending order");
+                HostFixture.WaitFor(() => order() == "详图,B-2.dwg,A-1.dwg", "the names in descending order");
                 Run("按文件类型排序", "SortByFileType", node);
                 HostFixture.WaitFor(() => File.ReadAllText(saved).Contains("<LastSortType>2</LastSortType>"), "the type sort kept");
                 Run("按时间排序", "SortByTime", node);

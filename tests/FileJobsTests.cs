@@ -220,12 +220,14 @@ namespace FenraDex.Tests
         {
             ci.SetUp();
             LoadSettings();
-            string outside = Path.Combine(ci.prjDir, "outside"), name = "EXT-" + ci.name, renamed = "RN-" + ci.name;
+            string outside = Path.Combine(ci.prjDir, "outside"), name = "EXT-" + ci.name, renamed = "RN-" + ci.name, rule = null;
             try
             {
                 Directory.CreateDirectory(outside);
                 host.OnUi(() => { using (var db = new Database(true, true)) { CheckInTests.AddText(db, "OUTSIDE"); db.SaveAs(Path.Combine(outside, name), DwgVersion.Current); } return 0; });
                 LastFolder("LastAddExternalFileDir", outside);
+                rule = (string)JObject.Parse(Post("AddFileRenameRule", new NameValueCollection { { "rulesname", "前缀-其余" }, { "rulettype", "2" },
+                    { "body", "[{\"名称规则\":\"ext\"},{\"名称规则\":\"剩余字符\"}]" } }))["results"];
                 TreeNode catalog = host.OnUi(() => ci.node.Parent);
                 host.OnUi(() => ci.tree.SelectedNode = catalog);
 
@@ -235,6 +237,10 @@ namespace FenraDex.Tests
                 var frm = (FrmRenameFiles)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmRenameFiles && f.Visible), "the rename window");
                 Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
                 Button ok = host.OnUi(() => (Button)typeof(FrmRenameFiles).GetField("btnOK", Any).GetValue(frm));
+                // A rule of a keyword and 剩余字符 (the rest kept): the keyword takes the rule's case, the rest stays as it was.
+                ComboBox rules = host.OnUi(() => (ComboBox)typeof(FrmRenameFiles).GetField("cmbRules", Any).GetValue(frm));
+                host.OnUi(() => rules.SelectedItem = rules.Items.OfType<System.Collections.Generic.KeyValuePair<int, string>>().First(i => i.Key.ToString() == rule));
+                Assert.Equal("ext-" + ci.name, host.OnUi(() => frm.GetFiles().Rows[0]["RenameTo"].ToString()));
                 host.Post(() => { frm.GetFiles().Rows[0]["RenameTo"] = ""; ok.PerformClick(); });
                 Assert.Equal("文件名称无效：" + Path.Combine(outside, name), host.CloseMessageBox());
 
@@ -249,6 +255,7 @@ namespace FenraDex.Tests
             finally
             {
                 host.OnUi(() => { HostFixture.OpenForm(f => f is FrmRenameFiles)?.Close(); return 0; });
+                if (rule != null) Post("DeleteFileRenameRule", new NameValueCollection { { "rulesid", rule } });
                 ci.TearDown();
             }
         }

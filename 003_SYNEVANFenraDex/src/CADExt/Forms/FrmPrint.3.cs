@@ -624,9 +624,11 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
                 row["ResolutionX"] = resolutionX;
             }
 
-            if ((sender == iib && iib.Checked) || sender == iie || sender == null)
+            double resolutionY;
+            if (((sender == iib && iib.Checked) || sender == iie || sender == null)
+                && double.TryParse(iie.Text.Trim(), out resolutionY))
             {
-                row["ResolutionY"] = Convert.ToDouble(iie.Text.Trim());
+                row["ResolutionY"] = resolutionY;
             }
 
             if ((sender == iib && iib.Checked) || sender == iid || sender == null)

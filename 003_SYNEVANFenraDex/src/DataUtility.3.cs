@@ -89,8 +89,8 @@ namespace SYNEVAN.FenraDex {
             if (string.IsNullOrEmpty(dataids))
                 return ids;
             foreach (string _dataid in dataids.Split(',')) {
-                if (!ids.Contains(_dataid))
-                    ids.Add(_dataid.ToLower());
+                if (!ids.Contains(_dataid.Trim().ToLower()))
+                    ids.Add(_dataid.Trim().ToLower());
             }
             return ids;
         }
@@ -119,8 +119,8 @@ namespace SYNEVAN.FenraDex {
             if (string.IsNullOrEmpty(dataids))
                 return ids;
             foreach (string _dataid in dataids.Split(',')) {
-                if (!ids.Contains(_dataid))
-                    ids.Add(_dataid.ToLower());
+                if (!ids.Contains(_dataid.Trim().ToLower()))
+                    ids.Add(_dataid.Trim().ToLower());
             }
             return ids;
         }
@@ -149,8 +149,8 @@ namespace SYNEVAN.FenraDex {
             if (string.IsNullOrEmpty(dataids))
                 return ids;
             foreach (string _dataid in dataids.Split(',')) {
-                if (!ids.Contains(_dataid))
-                    ids.Add(_dataid.ToLower());
+                if (!ids.Contains(_dataid.Trim().ToLower()))
+                    ids.Add(_dataid.Trim().ToLower());
             }
             return ids;
         }
@@ -179,8 +179,8 @@ namespace SYNEVAN.FenraDex {
             if (string.IsNullOrEmpty(dataids))
                 return ids;
             foreach (string _dataid in dataids.Split(',')) {
-                if (!ids.Contains(_dataid))
-                    ids.Add(_dataid.ToLower());
+                if (!ids.Contains(_dataid.Trim().ToLower()))
+                    ids.Add(_dataid.Trim().ToLower());
             }
             return ids;
         }
@@ -209,8 +209,8 @@ namespace SYNEVAN.FenraDex {
             if (string.IsNullOrEmpty(dataids))
                 return ids;
             foreach (string _dataid in dataids.Split(',')) {
-                if (!ids.Contains(_dataid))
-                    ids.Add(_dataid.ToLower());
+                if (!ids.Contains(_dataid.Trim().ToLower()))
+                    ids.Add(_dataid.Trim().ToLower());
             }
             return ids;
         }
@@ -239,8 +239,8 @@ namespace SYNEVAN.FenraDex {
             if (string.IsNullOrEmpty(dataids))
                 return ids;
             foreach (string _dataid in dataids.Split(',')) {
-                if (!ids.Contains(_dataid))
-                    ids.Add(_dataid.ToLower());
+                if (!ids.Contains(_dataid.Trim().ToLower()))
+                    ids.Add(_dataid.Trim().ToLower());
             }
             return ids;
         }

@@ -160,8 +160,9 @@ namespace SYNEVAN.FenraDex
                     if (!string.IsNullOrEmpty(searchkey))
                     {
                         // Single quotes are removed and the key is trimmed before it is placed
-                        // inside the quoted LIKE pattern.
-                        searchkey = searchkey.Replace("'", "").Trim();
+                        // inside the quoted LIKE pattern; '%', '*', '[' and ']' are bracketed so
+                        // they match literally.
+                        searchkey = System.Text.RegularExpressions.Regex.Replace(searchkey.Replace("'", "").Trim(), @"[\[\]%*]", "[$0]");
                         if (filter.Length > 0)
                         {
                             filter.Append(" and ");

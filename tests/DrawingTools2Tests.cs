@@ -192,7 +192,7 @@ namespace FenraDex.Tests
                 Local("A-101");
                 host.OnUi(() => ci.tree.SelectedNode = ci.node.Parent);
                 // Each window lists the folder's drawings; nothing ticked is refused; the ticked drawing's frames are read
-                // (a drawing without a frame: the frames' columns are hidden keys, CadUtility.4.cs:162, so no frame is read).
+                // (a drawing without a frame: the frames' columns are hidden keys, CadUtility.ExtractDrawingBlocks.cs:162, so no frame is read).
                 foreach (var job in new[] { new[] { "发送图纸名称", "UpdateDrawingName", "_treeView", "_btnDownloadCsv", "请选择至少一个图纸文件！", "没有发现名称需要修改的图纸！" },
                     new[] { "更新图号", "UpdateDrawingNo", "treeView1", "showNextPageBtn", "没有选择设计专业，请选择！", "没有图框可更新！" } })
                 {
@@ -230,7 +230,7 @@ namespace FenraDex.Tests
                 ci.Call("UpdateFileInfo", new JObject { ["@fileid"] = ci.fileID, ["@locker"] = "10001" });
                 // On the drawing, then on its catalog with the drawing ticked in the picker; the warning answered OK. The server's
                 // frame properties (getDwgUpdateFrameProperties, asked by the file row's filedataname) name the drawing, which is
-                // opened; its frames are read by hidden column keys (CadUtility.4.cs:162), so none is found and none is written.
+                // opened; its frames are read by hidden column keys (CadUtility.ExtractDrawingBlocks.cs:162), so none is found and none is written.
                 foreach (TreeNode on in new[] { ci.node, ci.node.Parent })
                 {
                     host.OnUi(() => ci.tree.SelectedNode = on);

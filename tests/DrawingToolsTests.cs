@@ -113,7 +113,7 @@ namespace FenraDex.Tests
         /// 插入图框 on a locked drawing of the tree: the title-block templates and their attribute rows with the server's default
         /// values and its serial number (GetDrawingCustomPropertyValues), one picked from its dictionary; an empty scale is refused; with scale and rotation given
         /// the template file is downloaded and imported, where the session's first product check reads the host's registry key
-        /// under a name cut at a hidden separator (CadUtility.12.cs:403): no key, the insert stops with the exception's message
+        /// under a name cut at a hidden separator (CadUtility.Seals.cs:403): no key, the insert stops with the exception's message
         /// (README). The check's answer is kept, so the next insert goes on: the block placed at the picked point, its texts
         /// the window's values (one of them edited) and the serial.
         /// </summary>
@@ -190,7 +190,7 @@ namespace FenraDex.Tests
 
         /// <summary>
         /// 拆图框 on a drawing of the tree only opens it. 拆图 on it: with no frame, the code asks for one; with a frame of the block library inserted
-        /// in it, reading the frames stops where their columns are named by hidden strings (CadUtility.4.cs:162, logged), so the
+        /// in it, reading the frames stops where their columns are named by hidden strings (CadUtility.ExtractDrawingBlocks.cs:162, logged), so the
         /// code finds no frame and asks again (README).
         /// </summary>
         [Fact]
@@ -254,7 +254,7 @@ namespace FenraDex.Tests
         /// <summary>
         /// 图纸目录 on a catalog: the directory templates from the server; 重新加载 with no drawing chosen is refused; with the
         /// catalog's drawing (a frame added to its local copy) chosen, the server's rows come back and reading its frames stops
-        /// at their hidden column names (CadUtility.4.cs:162, logged, README): no frame is found.
+        /// at their hidden column names (CadUtility.ExtractDrawingBlocks.cs:162, logged, README): no frame is found.
         /// </summary>
         [Fact]
         public void TheDrawingDirectoryListsTemplatesAndStopsAtTheFramesHiddenColumnNames()
@@ -319,7 +319,7 @@ namespace FenraDex.Tests
 
         /// <summary>
         /// 批量更新图块 on a catalog: its window opens on the list of the catalog's drawings; with the drawing (a frame added to its
-        /// local copy) ticked, 下一步 opens it and reads its frames, which stops at their hidden column names (CadUtility.4.cs:162,
+        /// local copy) ticked, 下一步 opens it and reads its frames, which stops at their hidden column names (CadUtility.ExtractDrawingBlocks.cs:162,
         /// logged): no frame's attributes are read; it shows the info panel, whose grid stays empty, and the request of its template
         /// properties, whose parameter names are blank strings (FrmBatchUpdateDwg.cs:125, README), ends in the catch's blank message;
         /// 确定 writes nothing.

@@ -93,7 +93,7 @@ namespace FenraDex.Tests
                 Assert.Equal("校核点已删除！", Message());
 
                 // 发起校审 on it once its designer 张伟 holds it: a rectangle and the text point picked, the review layer made; the job stops where the CAD version is cut
-                // at a hidden separator (the font folders' registry key, CadUtility.12.cs:403).
+                // at a hidden separator (the font folders' registry key, CadUtility.Seals.cs:403).
                 host.OnUi(() => PlugIn("DataUtility").GetMethod("UpdateToLock", Any, null, new[] { typeof(int), typeof(string) }, null).Invoke(null, new object[] { fileID, "10002" }));
                 Run("发起校审", "AddECheckPoint", node);
                 Answer("0,0");

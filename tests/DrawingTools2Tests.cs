@@ -21,7 +21,7 @@ using FrmExportEndProduct = plugin::SYNEVAN.FenraDex.Forms.FrmExportEndProduct;
 namespace FenraDex.Tests
 {
     /// <summary>
-    /// Drawing tools (jobs F7–F12): run as their menu rows run them, on a drawing that CheckInTests' set-up puts on the
+    /// Drawing tools: run as their menu rows run them, on a drawing that CheckInTests' set-up puts on the
     /// server and in the tree.
     /// </summary>
     [Collection("host")]

@@ -13,7 +13,7 @@ using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 namespace FenraDex.Tests
 {
     /// <summary>
-    /// Drawing tools (jobs-003.md §4 F1–F6) started as their menu rows start them, through ProjectMenu.ExecuteCmd.
+    /// Drawing tools started as their menu rows start them, through ProjectMenu.ExecuteCmd.
     /// </summary>
     [Collection("host")]
     public class DrawingToolsTests

@@ -13,7 +13,7 @@ using FrmExportEndProduct = plugin::SYNEVAN.FenraDex.Forms.FrmExportEndProduct;
 namespace FenraDex.Tests
 {
     /// <summary>
-    /// End products (job F12): 提交成果 (SubmitEndProduct) and 导出成果 (ExportEndProduct), run as their menu rows run them on
+    /// End products: 提交成果 (SubmitEndProduct) and 导出成果 (ExportEndProduct), run as their menu rows run them on
     /// a drawing that CheckInTests' set-up puts on the server and in the tree.
     /// </summary>
     [Collection("host")]

@@ -20,7 +20,7 @@ using FrmUserSelectFiles = plugin::SYNEVAN.FenraDex.Forms.FrmUserSelectFiles;
 namespace FenraDex.Tests
 {
     /// <summary>
-    /// File jobs of the design tree (jobs D1–D14): run as their menu rows run them, on a drawing that CheckInTests' set-up
+    /// File jobs of the design tree: run as their menu rows run them, on a drawing that CheckInTests' set-up
     /// puts on the server and in the tree.
     /// </summary>
     [Collection("host")]

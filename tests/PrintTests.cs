@@ -24,7 +24,7 @@ using EZSopGridView = plugin::SYNEVAN.FenraDex.Forms.EZSopGridView;
 namespace FenraDex.Tests
 {
     /// <summary>
-    /// The printing and plot-area jobs (issue #22, jobs G1–G7), each run as its menu row runs it through ProjectMenu.ExecuteCmd
+    /// The printing and plot-area jobs, each run as its menu row runs it through ProjectMenu.ExecuteCmd
     /// on the design tree's node, against files that the test puts on the server.
     /// </summary>
     [Collection("host")]

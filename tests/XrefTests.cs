@@ -18,7 +18,7 @@ using FrmInsertExternalRef = plugin::SYNEVAN.FenraDex.Forms.FrmInsertExternalRef
 namespace FenraDex.Tests
 {
     /// <summary>
-    /// Xref jobs (E1–E4): run as their menu rows run them, on a drawing that CheckInTests' set-up puts on the server and
+    /// Xref jobs: run as their menu rows run them, on a drawing that CheckInTests' set-up puts on the server and
     /// in the tree, and a reference drawing on the server in 设计参考区.
     /// </summary>
     [Collection("host")]

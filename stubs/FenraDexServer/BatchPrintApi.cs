@@ -1,4 +1,4 @@
-// Small working replacement of the product's document server: batch print and batch archive (issue #22, G2): the archive
+// Small working replacement of the product's document server: batch print and batch archive: the archive
 // workflow's settings (table flowsettings, kind Arc), a file's disabled mark and the drawings handed to a workflow's data entity (table wfprocessfiles).
 using System.Linq;
 using Newtonsoft.Json.Linq;

@@ -1,4 +1,4 @@
-// Small working replacement of the product's document server: the plot-area methods of printing (issue #22): the names of
+// Small working replacement of the product's document server: the plot-area methods of printing: the names of
 // a drawing's modified, upgraded and voided copies, free in the drawing's folder of the project; the files that printing
 // hands to workflows (table wfprocessfiles); the print workflow's settings; the title blocks' plot statuses (table plotstatus);
 // the plot files matched to drawings (table matchplotfiles), the work item's plan path and the SOP entries' predecessors.

@@ -273,7 +273,7 @@ namespace SYNEVAN.FenraDex.Forms
 		#endregion;
 
 		#region 打开文件操作
-#if false // built once, in BIMDesignPanel.6.cs
+#if false // built once, in BIMDesignPanel.DragDropAndShortcuts.cs
 		//判断node节点的父节点的Parent节点是否为此Catalog_Guid，确定打开的是作业文件还是图纸文件
 		private void ShowWfDesignFile(TreeNode waNode, TreeNode wfFileNode, bool isOpenFileWhileNoESubmits)
 		{

@@ -329,7 +329,7 @@ namespace SYNEVAN.FenraDex.CADExt.Forms
         {
             Close();
         }
-#if false // 与 FrmPrint.6.cs 的 ShowSelectFiles() 重复，保留 .6 的公开版本
+#if false // 与 FrmPrint.PlotSettings.cs 的 ShowSelectFiles() 重复，保留那里的公开版本
         /// <summary>
         /// 显示选择文件界面
         /// </summary>

@@ -274,27 +274,27 @@ namespace FenraDex.Tests
                 // The whole tree; then the "···" menu opened.
                 Func<string> roots = () => host.OnUi(() => string.Join(",", tree.Nodes.Cast<TreeNode>().Select(n => n.Text)));
                 LoadTree();
-                Action open = () => host.OnUi(() => typeof(BIMDesignPanel).GetMethod("djn", Any).Invoke(projects.DesignPanel, new object[] { null, null }));
+                Action open = () => host.OnUi(() => typeof(BIMDesignPanel).GetMethod("FilterMenu_Opening", Any).Invoke(projects.DesignPanel, new object[] { null, null }));
                 open();
                 Assert.Equal("设计工作区,校审区,设计参考区,图纸发布,竣工图,快捷区", roots());
-                Assert.Equal("校审 校审区,完成图 设计参考区", item("dfe").Text + "," + item("dfd").Text);
-                foreach (string f in new[] { "dfe", "dfd" }) host.OnUi(() => { item(f).PerformClick(); return 0; });
+                Assert.Equal("校审 校审区,完成图 设计参考区", item("HideCheckRootsMenuItem").Text + "," + item("HideXrefRootMenuItem").Text);
+                foreach (string f in new[] { "HideCheckRootsMenuItem", "HideXrefRootMenuItem" }) host.OnUi(() => { item(f).PerformClick(); return 0; });
                 Assert.Equal("设计工作区,快捷区", roots());
                 // The menu opened again (twice) with the roots hidden: unticking brings each back.
                 open();
                 open();
-                foreach (string f in new[] { "dfe", "dfd" }) host.OnUi(() => { item(f).PerformClick(); return 0; });
+                foreach (string f in new[] { "HideCheckRootsMenuItem", "HideXrefRootMenuItem" }) host.OnUi(() => { item(f).PerformClick(); return 0; });
                 Assert.Equal("校审区,设计参考区,设计工作区,图纸发布,竣工图,快捷区", roots());
                 // 只显示协同: the tree reloaded for the collaboration catalogs, then for all again.
-                host.OnUi(() => { item("dfc").PerformClick(); return 0; });
-                Assert.Equal("2", Field<string>(projects.DesignPanel, "ddt"));
-                host.OnUi(() => { item("dfc").PerformClick(); return 0; });
-                Assert.Null(Field<string>(projects.DesignPanel, "ddt"));
+                host.OnUi(() => { item("CollabOnlyMenuItem").PerformClick(); return 0; });
+                Assert.Equal("2", Field<string>(projects.DesignPanel, "m_ReflashType"));
+                host.OnUi(() => { item("CollabOnlyMenuItem").PerformClick(); return 0; });
+                Assert.Null(Field<string>(projects.DesignPanel, "m_ReflashType"));
                 Assert.Equal("设计工作区,校审区,设计参考区,图纸发布,竣工图,快捷区", roots());
             }
             finally
             {
-                foreach (string f in new[] { "dfc", "dfd", "dfe" }) host.OnUi(() => item(f).Checked = false);
+                foreach (string f in new[] { "CollabOnlyMenuItem", "HideXrefRootMenuItem", "HideCheckRootsMenuItem" }) host.OnUi(() => item(f).Checked = false);
                 foreach (string id in added) host.Server.Post("DataModelHandler.ashx", new NameValueCollection(call("DeleteCatalog")) { { "catalogID", id } });
                 TearDown();
             }
@@ -307,14 +307,14 @@ namespace FenraDex.Tests
             try
             {
                 LoadTree();
-                var dea = Field<ContextMenuStrip>(projects.DesignPanel, "dea");
+                var catalogMenu = Field<ContextMenuStrip>(projects.DesignPanel, "CatalogNodeContextMenu");
                 // The catalog menu's local items, as built for the selected node; one of them clicked.
                 Action<TreeNode, string> click = (node, text) => host.Post(() =>
                 {
                     tree.SelectedNode = node;
-                    dea.Items.Clear();
+                    catalogMenu.Items.Clear();
                     typeof(BIMDesignPanel).GetMethod("AppendCatalogExtraMenuItems", Any).Invoke(projects.DesignPanel, new object[] { node });
-                    dea.Items.Cast<ToolStripItem>().First(i => i.Text == text).PerformClick();
+                    catalogMenu.Items.Cast<ToolStripItem>().First(i => i.Text == text).PerformClick();
                 });
                 TreeNode shortcuts = Field<TreeNode>(projects.DesignPanel, "m_ShortcutNode");
                 TreeNode work = host.OnUi(() => tree.Nodes.Cast<TreeNode>().First(n => n.Text == "设计工作区"));

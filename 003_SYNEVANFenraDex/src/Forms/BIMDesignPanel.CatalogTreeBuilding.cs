@@ -15,12 +15,12 @@ namespace SYNEVAN.FenraDex.Forms
             {
                 // An empty or missing WFSubject setting falls back to the CPName column for task
                 // node text.
-                ddr = BIMConfig.GetBIMValue("WFSubject");
-                if (string.IsNullOrEmpty(ddr))
+                s_WfTaskNodeField = BIMConfig.GetBIMValue("WFSubject");
+                if (string.IsNullOrEmpty(s_WfTaskNodeField))
                 {
-                    ddr = "CPName";
+                    s_WfTaskNodeField = "CPName";
                 }
-                return ddr;
+                return s_WfTaskNodeField;
             }
         }
 
@@ -156,7 +156,7 @@ namespace SYNEVAN.FenraDex.Forms
                             }
                             else
                             {
-                                ds = DataUtility.GetDwgChildrenCatalog(projectGuid, userID, ddt, BizGuid, iCatlogID, tab, ref errorMsg);
+                                ds = DataUtility.GetDwgChildrenCatalog(projectGuid, userID, m_ReflashType, BizGuid, iCatlogID, tab, ref errorMsg);
                             }
                             if (ds == null)
                             {
@@ -223,7 +223,7 @@ namespace SYNEVAN.FenraDex.Forms
                                 DataSet dsFile = null;
                                 // With the "ownfile" filter, files are queried for the current
                                 // user; any other filter loads every file in the catalog.
-                                if (ddt == "ownfile")
+                                if (m_ReflashType == "ownfile")
                                 {
                                     dsFile = DataUtility.GetFileData2(projectGuid, userID, iCatlogID, userID, BizGuid, ref errorMsg);
                                 }
@@ -347,9 +347,9 @@ namespace SYNEVAN.FenraDex.Forms
         /// </summary>
         private void CheckPrjMenuPermision()
         {
-            dfc.Enabled = m_bFlag1;
-            dfd.Enabled = m_bFlag2;
-            dfe.Enabled = m_bFlag3;
+            CollabOnlyMenuItem.Enabled = m_bFlag1;
+            HideXrefRootMenuItem.Enabled = m_bFlag2;
+            HideCheckRootsMenuItem.Enabled = m_bFlag3;
         }
 
         /// <summary>
@@ -474,7 +474,7 @@ namespace SYNEVAN.FenraDex.Forms
                     // The catalog menu is attached only in the main catalog tree.
                     if (parentNode.TreeView == CatalogTreeView)
                     {
-                        catalogNode.ContextMenuStrip = dea;
+                        catalogNode.ContextMenuStrip = CatalogNodeContextMenu;
                     }
                     if (tag != null)
                     {
@@ -520,14 +520,14 @@ namespace SYNEVAN.FenraDex.Forms
             entityNode.ImageKey = imageKey;
             entityNode.SelectedImageKey = imageKey;
             string attachFileID = dr["ArcAttachFileID"].ToString();
-            // Entities with an attached archive file get the dec menu; all others get dek.
+            // Entities with an attached archive file get the ArchiveEntityContextMenu menu; all others get EntityContextMenu.
             if (!string.IsNullOrEmpty(attachFileID))
             {
-                entityNode.ContextMenuStrip = dec;
+                entityNode.ContextMenuStrip = ArchiveEntityContextMenu;
             }
             else
             {
-                entityNode.ContextMenuStrip = dek;
+                entityNode.ContextMenuStrip = EntityContextMenu;
             }
             DesignNodeTag tag = new DesignNodeTag(entityNode);
             tag.PageDataRow = dr;
@@ -545,14 +545,14 @@ namespace SYNEVAN.FenraDex.Forms
             // file counts as the user's own when CreatedBy equals the logged-in user ID.
             if (tag.GetCatalogType() == 2 || tag.GetCatalogType() == 8)
             {
-                if (string.Equals(ddt, "ownfile", StringComparison.OrdinalIgnoreCase))
+                if (string.Equals(m_ReflashType, "ownfile", StringComparison.OrdinalIgnoreCase))
                 {
                     if (type != WebService.s_UserID)
                     {
                         return;
                     }
                 }
-                else if (string.Equals(ddt, "othersfile", StringComparison.OrdinalIgnoreCase))
+                else if (string.Equals(m_ReflashType, "othersfile", StringComparison.OrdinalIgnoreCase))
                 {
                     if (type == WebService.s_UserID)
                     {

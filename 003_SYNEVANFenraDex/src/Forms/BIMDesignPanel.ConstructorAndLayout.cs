@@ -25,34 +25,34 @@ namespace SYNEVAN.FenraDex.Forms
     public partial class BIMDesignPanel : System.Windows.Forms.UserControl
     {
         #region 控件与字段（设计器部分使用的名称）
-        private System.Windows.Forms.ImageList deb;
-        private System.Windows.Forms.ImageList den;
-        private System.Windows.Forms.ImageList dep;
-        private System.Windows.Forms.ContextMenuStrip dea;
-        private System.Windows.Forms.ContextMenuStrip dec;
-        private System.Windows.Forms.ContextMenuStrip dek;
-        private System.Windows.Forms.ContextMenuStrip dem;
-        private System.Windows.Forms.ToolStripMenuItem dee;
-        private System.Windows.Forms.ToolStripMenuItem def;
-        private System.Windows.Forms.ToolStripMenuItem deg;
-        private System.Windows.Forms.ToolStripMenuItem deh;
-        private System.Windows.Forms.ToolStripMenuItem dei;
-        private System.Windows.Forms.ToolStripMenuItem del;
-        private System.Windows.Forms.ToolStripMenuItem dex;
-        private System.Windows.Forms.ToolStripMenuItem det;
-        private System.Windows.Forms.ToolStripMenuItem deq;
-        private System.Windows.Forms.ToolStripMenuItem dew;
+        private System.Windows.Forms.ImageList TreeImageList;
+        private System.Windows.Forms.ImageList FileStateImageList;
+        private System.Windows.Forms.ImageList CheckBoxImageList;
+        private System.Windows.Forms.ContextMenuStrip CatalogNodeContextMenu;
+        private System.Windows.Forms.ContextMenuStrip ArchiveEntityContextMenu;
+        private System.Windows.Forms.ContextMenuStrip EntityContextMenu;
+        private System.Windows.Forms.ContextMenuStrip WfFileContextMenu;
+        private System.Windows.Forms.ToolStripMenuItem AddDataMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem RefreshMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem ModifyDataMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem DeleteDataMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem OpenDataMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem ViewPageMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem ShowWorkflowFileMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem DesignLockMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem RevCheckMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem SubmitCheckItemsMenuItem;
         private System.Windows.Forms.ToolStripMenuItem des;
-        private System.Windows.Forms.ToolStripMenuItem dfc;
-        private System.Windows.Forms.ToolStripMenuItem dfd;
-        private System.Windows.Forms.ToolStripMenuItem dfe;
+        private System.Windows.Forms.ToolStripMenuItem CollabOnlyMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem HideXrefRootMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem HideCheckRootsMenuItem;
         private System.Windows.Forms.ToolStripSeparator der;
         private System.Windows.Forms.ToolStripSeparator dej;
         private System.Windows.Forms.ToolTip deo;
-        private System.Windows.Forms.ToolTip deu;
-        private System.Windows.Forms.ToolTip dfi;
-        private System.Windows.Forms.Panel dfh;
-        private System.Windows.Forms.LinkLabel dfa;
+        private System.Windows.Forms.ToolTip PrjNameToolTip;
+        private System.Windows.Forms.ToolTip QueueToolTip;
+        private System.Windows.Forms.Panel QueuePanel;
+        private System.Windows.Forms.LinkLabel MoreLink;
         /// <summary>
         /// 目录树是否已初始化
         /// </summary>
@@ -60,27 +60,27 @@ namespace SYNEVAN.FenraDex.Forms
         /// <summary>
         /// 隐藏时移出目录树的校审、出图、竣工和作业根节点
         /// </summary>
-        private TreeNode dda, ddb, ddc, ddd;
+        private TreeNode m_HiddenCheckRoot, m_HiddenPlotRoot, m_HiddenBuiltRoot, m_HiddenXrefRoot;
         /// <summary>
         /// 目录右键菜单中“删除所有图纸”“保留所有最新图纸”项
         /// </summary>
-        private ToolStripMenuItem ddg, ddh;
+        private ToolStripMenuItem mmiDeleteAll, mmiKeepLatest;
         /// <summary>
         /// 流程标题字段名（缓存）
         /// </summary>
-        private static string ddr;
+        private static string s_WfTaskNodeField;
         /// <summary>
         /// 数据页窗口
         /// </summary>
-        private BaseForm dds;
+        private BaseForm m_PageForm;
         /// <summary>
         /// 目录刷新类型（ownfile/othersfile）
         /// </summary>
-        private string ddt;
+        private string m_ReflashType;
         /// <summary>
         /// 触发点击事件的节点
         /// </summary>
-        private TreeNode ddu;
+        private TreeNode m_CommandClickTreeNode;
         #endregion
 
         static BIMDesignPanel()
@@ -88,33 +88,33 @@ namespace SYNEVAN.FenraDex.Forms
             s_Instance = null;
             m_dtFiles_Lock = new object();
             m_dtNewFiles_lock = new object();
-            ddr = null;
+            s_WfTaskNodeField = null;
         }
 
         #region 菜单项（设计器部分中的处理程序）
         //上传队列进度：点击打开上传队列
-        private void djt(object sender, EventArgs e)
+        private void QueueProgress_Click(object sender, EventArgs e)
         {
             FrmUploadQueue.ShowQueueForm();
         }
 
-        private void djr(object sender, LinkLabelLinkClickedEventArgs e)
+        private void QueueLink_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
             FrmUploadQueue.ShowQueueForm();
         }
 
-        private void djv(object sender, EventArgs e)
+        private void QueueLink_MouseEnter(object sender, EventArgs e)
         {
-            dfi.SetToolTip(linkLabel3, linkLabel1.Text);
+            QueueToolTip.SetToolTip(linkLabel3, linkLabel1.Text);
         }
 
         //“···”：显示区域菜单
-        private void djm(object sender, LinkLabelLinkClickedEventArgs e)
+        private void MoreLink_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
         {
-            contextMenuStrip2.Show(dfa, 0, dfa.Height);
+            contextMenuStrip2.Show(MoreLink, 0, MoreLink.Height);
         }
 
-        private void djn(object sender, System.ComponentModel.CancelEventArgs e)
+        private void FilterMenu_Opening(object sender, System.ComponentModel.CancelEventArgs e)
         {
             CheckPrjMenuPermision();
         }
@@ -126,10 +126,10 @@ namespace SYNEVAN.FenraDex.Forms
         }
         private void _vbForm_FormClosed(object sender, FormClosedEventArgs e)
         {
-            dds.Dispose();
+            m_PageForm.Dispose();
             // Cleared after disposal so the disposed object is not reached through this field
             // again.
-            dds = null;
+            m_PageForm = null;
         }
 #if false // built once, in BIMDesignPanel.cs
         /// <summary>
@@ -174,53 +174,53 @@ namespace SYNEVAN.FenraDex.Forms
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(BIMDesignPanel));
             this.CatalogTreeView = new System.Windows.Forms.TreeView();
-            this.deb = new System.Windows.Forms.ImageList(this.components);
-            this.den = new System.Windows.Forms.ImageList(this.components);
-            this.dea = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.TreeImageList = new System.Windows.Forms.ImageList(this.components);
+            this.FileStateImageList = new System.Windows.Forms.ImageList(this.components);
+            this.CatalogNodeContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.FileContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
-            this.dec = new System.Windows.Forms.ContextMenuStrip(this.components);
-            this.dee = new System.Windows.Forms.ToolStripMenuItem();
+            this.ArchiveEntityContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.AddDataMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.der = new System.Windows.Forms.ToolStripSeparator();
-            this.def = new System.Windows.Forms.ToolStripMenuItem();
+            this.RefreshMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.contextMenuStrip1 = new System.Windows.Forms.ContextMenuStrip(this.components);
-            this.deg = new System.Windows.Forms.ToolStripMenuItem();
-            this.deh = new System.Windows.Forms.ToolStripMenuItem();
+            this.ModifyDataMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.DeleteDataMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.dej = new System.Windows.Forms.ToolStripSeparator();
-            this.dei = new System.Windows.Forms.ToolStripMenuItem();
-            this.dek = new System.Windows.Forms.ContextMenuStrip(this.components);
-            this.del = new System.Windows.Forms.ToolStripMenuItem();
-            this.dem = new System.Windows.Forms.ContextMenuStrip(this.components);
-            this.dex = new System.Windows.Forms.ToolStripMenuItem();
-            this.det = new System.Windows.Forms.ToolStripMenuItem();
+            this.OpenDataMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.EntityContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.ViewPageMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.WfFileContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
+            this.ShowWorkflowFileMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.DesignLockMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
-            this.deq = new System.Windows.Forms.ToolStripMenuItem();
-            this.dew = new System.Windows.Forms.ToolStripMenuItem();
+            this.RevCheckMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.SubmitCheckItemsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripSeparator2 = new System.Windows.Forms.ToolStripSeparator();
             this.des = new System.Windows.Forms.ToolStripMenuItem();
             this.deo = new System.Windows.Forms.ToolTip(this.components);
-            this.dep = new System.Windows.Forms.ImageList(this.components);
-            this.deu = new System.Windows.Forms.ToolTip(this.components);
+            this.CheckBoxImageList = new System.Windows.Forms.ImageList(this.components);
+            this.PrjNameToolTip = new System.Windows.Forms.ToolTip(this.components);
             this.PrjName = new DevExpress.XtraEditors.ButtonEdit();
             this.panel1 = new System.Windows.Forms.Panel();
             this.panel3 = new System.Windows.Forms.Panel();
-            this.dfh = new System.Windows.Forms.Panel();
+            this.QueuePanel = new System.Windows.Forms.Panel();
             this.linkLabel1 = new System.Windows.Forms.LinkLabel();
             this.progressBar1 = new System.Windows.Forms.ProgressBar();
             this.linkLabel3 = new System.Windows.Forms.LinkLabel();
-            this.dfa = new System.Windows.Forms.LinkLabel();
+            this.MoreLink = new System.Windows.Forms.LinkLabel();
             this.contextMenuStrip2 = new System.Windows.Forms.ContextMenuStrip(this.components);
-            this.dfc = new System.Windows.Forms.ToolStripMenuItem();
-            this.dfd = new System.Windows.Forms.ToolStripMenuItem();
-            this.dfe = new System.Windows.Forms.ToolStripMenuItem();
-            this.dfi = new System.Windows.Forms.ToolTip(this.components);
-            this.dec.SuspendLayout();
+            this.CollabOnlyMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.HideXrefRootMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.HideCheckRootsMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.QueueToolTip = new System.Windows.Forms.ToolTip(this.components);
+            this.ArchiveEntityContextMenu.SuspendLayout();
             this.contextMenuStrip1.SuspendLayout();
-            this.dek.SuspendLayout();
-            this.dem.SuspendLayout();
+            this.EntityContextMenu.SuspendLayout();
+            this.WfFileContextMenu.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.PrjName.Properties)).BeginInit();
             this.panel1.SuspendLayout();
             this.panel3.SuspendLayout();
-            this.dfh.SuspendLayout();
+            this.QueuePanel.SuspendLayout();
             this.contextMenuStrip2.SuspendLayout();
             this.SuspendLayout();
             // 
@@ -228,14 +228,14 @@ namespace SYNEVAN.FenraDex.Forms
             // 
             this.CatalogTreeView.Dock = System.Windows.Forms.DockStyle.Fill;
             this.CatalogTreeView.ImageKey = "Closed.ico";
-            this.CatalogTreeView.ImageList = this.deb;
+            this.CatalogTreeView.ImageList = this.TreeImageList;
             this.CatalogTreeView.Location = new System.Drawing.Point(0, 31);
             this.CatalogTreeView.Margin = new System.Windows.Forms.Padding(4);
             this.CatalogTreeView.Name = "CatalogTreeView";
             this.CatalogTreeView.SelectedImageIndex = 0;
             this.CatalogTreeView.ShowNodeToolTips = true;
             this.CatalogTreeView.Size = new System.Drawing.Size(450, 448);
-            this.CatalogTreeView.StateImageList = this.den;
+            this.CatalogTreeView.StateImageList = this.FileStateImageList;
             this.CatalogTreeView.TabIndex = 0;
             this.CatalogTreeView.AfterSelect += new System.Windows.Forms.TreeViewEventHandler(this.CatalogTreeView_AfterSelect);
             this.CatalogTreeView.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.CatalogTreeView_NodeMouseClick);
@@ -244,22 +244,22 @@ namespace SYNEVAN.FenraDex.Forms
             this.CatalogTreeView.DragEnter += new System.Windows.Forms.DragEventHandler(this.CatalogTreeView_DragEnter);
             this.CatalogTreeView.DragDrop += new System.Windows.Forms.DragEventHandler(this.CatalogTreeView_QueryContinueDrag);
             // 
-            // deb
+            // TreeImageList
             // 
-            this.deb.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("ImageList.ImageStream")));
-            this.deb.TransparentColor = System.Drawing.Color.Empty;
+            this.TreeImageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("ImageList.ImageStream")));
+            this.TreeImageList.TransparentColor = System.Drawing.Color.Empty;
             // 
-            // den
+            // FileStateImageList
             // 
-            this.den.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("FileStateImageList.ImageStream")));
-            this.den.TransparentColor = System.Drawing.Color.Transparent;
+            this.FileStateImageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("FileStateImageList.ImageStream")));
+            this.FileStateImageList.TransparentColor = System.Drawing.Color.Transparent;
             // 
-            // dea
+            // CatalogNodeContextMenu
             // 
-            this.dea.ImageScalingSize = new System.Drawing.Size(24, 24);
-            this.dea.Name = "CreateTreeContextMenu";
-            this.dea.Size = new System.Drawing.Size(61, 4);
-            this.dea.Opening += new System.ComponentModel.CancelEventHandler(this.WorkAreaContextMenu_Opening);
+            this.CatalogNodeContextMenu.ImageScalingSize = new System.Drawing.Size(24, 24);
+            this.CatalogNodeContextMenu.Name = "CreateTreeContextMenu";
+            this.CatalogNodeContextMenu.Size = new System.Drawing.Size(61, 4);
+            this.CatalogNodeContextMenu.Opening += new System.ComponentModel.CancelEventHandler(this.WorkAreaContextMenu_Opening);
             // 
             // FileContextMenu
             // 
@@ -271,139 +271,139 @@ namespace SYNEVAN.FenraDex.Forms
             this.FileContextMenu.Size = new System.Drawing.Size(61, 4);
             this.FileContextMenu.Opening += new System.ComponentModel.CancelEventHandler(this.TreeViewMenu_Opening);
             // 
-            // dec
+            // ArchiveEntityContextMenu
             // 
-            this.dec.ImageScalingSize = new System.Drawing.Size(24, 24);
-            this.dec.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.dee,
+            this.ArchiveEntityContextMenu.ImageScalingSize = new System.Drawing.Size(24, 24);
+            this.ArchiveEntityContextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.AddDataMenuItem,
             this.der,
-            this.def});
-            this.dec.Name = "DirectoryContextMenuStrip";
-            this.dec.ShowItemToolTips = false;
-            this.dec.Size = new System.Drawing.Size(117, 70);
+            this.RefreshMenuItem});
+            this.ArchiveEntityContextMenu.Name = "DirectoryContextMenuStrip";
+            this.ArchiveEntityContextMenu.ShowItemToolTips = false;
+            this.ArchiveEntityContextMenu.Size = new System.Drawing.Size(117, 70);
             // 
-            // dee
+            // AddDataMenuItem
             // 
-            this.dee.Name = "RefreshDirectoryMenuItem";
-            this.dee.Size = new System.Drawing.Size(116, 30);
-            this.dee.Text = "新增";
-            this.dee.Click += new System.EventHandler(this.AddDataMenuItem_Click);
+            this.AddDataMenuItem.Name = "RefreshDirectoryMenuItem";
+            this.AddDataMenuItem.Size = new System.Drawing.Size(116, 30);
+            this.AddDataMenuItem.Text = "新增";
+            this.AddDataMenuItem.Click += new System.EventHandler(this.AddDataMenuItem_Click);
             // 
             // der
             // 
             this.der.Name = "s1";
             this.der.Size = new System.Drawing.Size(113, 6);
             // 
-            // def
+            // RefreshMenuItem
             // 
-            this.def.Name = "DeleteDirectoryMenuItem";
-            this.def.Size = new System.Drawing.Size(116, 30);
-            this.def.Text = "刷新";
-            this.def.Click += new System.EventHandler(this.RefreshMenuItem_Click);
+            this.RefreshMenuItem.Name = "DeleteDirectoryMenuItem";
+            this.RefreshMenuItem.Size = new System.Drawing.Size(116, 30);
+            this.RefreshMenuItem.Text = "刷新";
+            this.RefreshMenuItem.Click += new System.EventHandler(this.RefreshMenuItem_Click);
             // 
             // contextMenuStrip1
             // 
             this.contextMenuStrip1.ImageScalingSize = new System.Drawing.Size(24, 24);
             this.contextMenuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.deg,
-            this.deh,
+            this.ModifyDataMenuItem,
+            this.DeleteDataMenuItem,
             this.dej,
-            this.dei});
+            this.OpenDataMenuItem});
             this.contextMenuStrip1.Name = "contextMenuStrip1";
             this.contextMenuStrip1.ShowCheckMargin = true;
             this.contextMenuStrip1.ShowImageMargin = false;
             this.contextMenuStrip1.ShowItemToolTips = false;
             this.contextMenuStrip1.Size = new System.Drawing.Size(117, 100);
             // 
-            // deg
+            // ModifyDataMenuItem
             // 
-            this.deg.Name = "NewDirectoryMenuItem";
-            this.deg.Size = new System.Drawing.Size(116, 30);
-            this.deg.Text = "修改";
-            this.deg.Click += new System.EventHandler(this.ModifyDataMenuItem_Click);
+            this.ModifyDataMenuItem.Name = "NewDirectoryMenuItem";
+            this.ModifyDataMenuItem.Size = new System.Drawing.Size(116, 30);
+            this.ModifyDataMenuItem.Text = "修改";
+            this.ModifyDataMenuItem.Click += new System.EventHandler(this.ModifyDataMenuItem_Click);
             // 
-            // deh
+            // DeleteDataMenuItem
             // 
-            this.deh.Name = "RenameDirectoryMenuItem";
-            this.deh.Size = new System.Drawing.Size(116, 30);
-            this.deh.Text = "删除";
-            this.deh.Click += new System.EventHandler(this.DeleteDataMenuItem_Click);
+            this.DeleteDataMenuItem.Name = "RenameDirectoryMenuItem";
+            this.DeleteDataMenuItem.Size = new System.Drawing.Size(116, 30);
+            this.DeleteDataMenuItem.Text = "删除";
+            this.DeleteDataMenuItem.Click += new System.EventHandler(this.DeleteDataMenuItem_Click);
             // 
             // dej
             // 
             this.dej.Name = "toolStripSeparator5";
             this.dej.Size = new System.Drawing.Size(113, 6);
             // 
-            // dei
+            // OpenDataMenuItem
             // 
-            this.dei.Name = "DirectoryPropertyMenuItem";
-            this.dei.Size = new System.Drawing.Size(116, 30);
-            this.dei.Text = "打开";
-            this.dei.Click += new System.EventHandler(this.OpenDataMenuItem_Click);
+            this.OpenDataMenuItem.Name = "DirectoryPropertyMenuItem";
+            this.OpenDataMenuItem.Size = new System.Drawing.Size(116, 30);
+            this.OpenDataMenuItem.Text = "打开";
+            this.OpenDataMenuItem.Click += new System.EventHandler(this.OpenDataMenuItem_Click);
             // 
-            // dek
+            // EntityContextMenu
             // 
-            this.dek.ImageScalingSize = new System.Drawing.Size(24, 24);
-            this.dek.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.del});
-            this.dek.Name = "FileContextMenu";
-            this.dek.ShowItemToolTips = false;
-            this.dek.Size = new System.Drawing.Size(117, 34);
+            this.EntityContextMenu.ImageScalingSize = new System.Drawing.Size(24, 24);
+            this.EntityContextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.ViewPageMenuItem});
+            this.EntityContextMenu.Name = "FileContextMenu";
+            this.EntityContextMenu.ShowItemToolTips = false;
+            this.EntityContextMenu.Size = new System.Drawing.Size(117, 34);
             // 
-            // del
+            // ViewPageMenuItem
             // 
-            this.del.Name = "DelteFileMenuItem";
-            this.del.Size = new System.Drawing.Size(116, 30);
-            this.del.Text = "查看";
-            this.del.Click += new System.EventHandler(this.ViewPageMenuItem_Click);
+            this.ViewPageMenuItem.Name = "DelteFileMenuItem";
+            this.ViewPageMenuItem.Size = new System.Drawing.Size(116, 30);
+            this.ViewPageMenuItem.Text = "查看";
+            this.ViewPageMenuItem.Click += new System.EventHandler(this.ViewPageMenuItem_Click);
             // 
-            // dem
+            // WfFileContextMenu
             // 
-            this.dem.ImageScalingSize = new System.Drawing.Size(24, 24);
-            this.dem.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.dex,
-            this.det,
+            this.WfFileContextMenu.ImageScalingSize = new System.Drawing.Size(24, 24);
+            this.WfFileContextMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.ShowWorkflowFileMenuItem,
+            this.DesignLockMenuItem,
             this.toolStripSeparator1,
-            this.deq,
-            this.dew,
+            this.RevCheckMenuItem,
+            this.SubmitCheckItemsMenuItem,
             this.toolStripSeparator2,
             this.des});
-            this.dem.Name = "contextMenuStrip1";
-            this.dem.Size = new System.Drawing.Size(207, 166);
-            this.dem.Opening += new System.ComponentModel.CancelEventHandler(this.WfFileMenu_Opening);
+            this.WfFileContextMenu.Name = "contextMenuStrip1";
+            this.WfFileContextMenu.Size = new System.Drawing.Size(207, 166);
+            this.WfFileContextMenu.Opening += new System.ComponentModel.CancelEventHandler(this.WfFileMenu_Opening);
             // 
-            // dex
+            // ShowWorkflowFileMenuItem
             // 
-            this.dex.Name = "ExportFileMenuItem";
-            this.dex.Size = new System.Drawing.Size(206, 30);
-            this.dex.Text = "导出所选";
-            this.dex.Click += new System.EventHandler(this.ShowWorkflowFileMenuItem_Click);
+            this.ShowWorkflowFileMenuItem.Name = "ExportFileMenuItem";
+            this.ShowWorkflowFileMenuItem.Size = new System.Drawing.Size(206, 30);
+            this.ShowWorkflowFileMenuItem.Text = "导出所选";
+            this.ShowWorkflowFileMenuItem.Click += new System.EventHandler(this.ShowWorkflowFileMenuItem_Click);
             // 
-            // det
+            // DesignLockMenuItem
             // 
-            this.det.Name = "DeleteSelectionsMenuItem";
-            this.det.Size = new System.Drawing.Size(206, 30);
-            this.det.Text = "删除所选";
-            this.det.Click += new System.EventHandler(this.WfFileNode_SetNode_Click);
+            this.DesignLockMenuItem.Name = "DeleteSelectionsMenuItem";
+            this.DesignLockMenuItem.Size = new System.Drawing.Size(206, 30);
+            this.DesignLockMenuItem.Text = "删除所选";
+            this.DesignLockMenuItem.Click += new System.EventHandler(this.WfFileNode_SetNode_Click);
             // 
             // toolStripSeparator1
             // 
             this.toolStripSeparator1.Name = "toolStripSeparator1";
             this.toolStripSeparator1.Size = new System.Drawing.Size(203, 6);
             // 
-            // deq
+            // RevCheckMenuItem
             // 
-            this.deq.Name = "PasteDirectoryMenuItem";
-            this.deq.Size = new System.Drawing.Size(206, 30);
-            this.deq.Text = "粘贴";
-            this.deq.Click += new System.EventHandler(this.WfFileNode_RevCheck_Click);
+            this.RevCheckMenuItem.Name = "PasteDirectoryMenuItem";
+            this.RevCheckMenuItem.Size = new System.Drawing.Size(206, 30);
+            this.RevCheckMenuItem.Text = "粘贴";
+            this.RevCheckMenuItem.Click += new System.EventHandler(this.WfFileNode_RevCheck_Click);
             // 
-            // dew
+            // SubmitCheckItemsMenuItem
             // 
-            this.dew.Name = "MergeFileMenuItem";
-            this.dew.Size = new System.Drawing.Size(206, 30);
-            this.dew.Text = "合并文件";
-            this.dew.Click += new System.EventHandler(this.SubmitCheckItemsMenuItem_Click);
+            this.SubmitCheckItemsMenuItem.Name = "MergeFileMenuItem";
+            this.SubmitCheckItemsMenuItem.Size = new System.Drawing.Size(206, 30);
+            this.SubmitCheckItemsMenuItem.Text = "合并文件";
+            this.SubmitCheckItemsMenuItem.Click += new System.EventHandler(this.SubmitCheckItemsMenuItem_Click);
             // 
             // toolStripSeparator2
             // 
@@ -422,10 +422,10 @@ namespace SYNEVAN.FenraDex.Forms
             this.deo.UseAnimation = false;
             this.deo.UseFading = false;
             // 
-            // dep
+            // CheckBoxImageList
             // 
-            this.dep.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("CheckBoxImageList.ImageStream")));
-            this.dep.TransparentColor = System.Drawing.Color.Transparent;
+            this.CheckBoxImageList.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("CheckBoxImageList.ImageStream")));
+            this.CheckBoxImageList.TransparentColor = System.Drawing.Color.Transparent;
             // 
             // PrjName
             // 
@@ -457,7 +457,7 @@ namespace SYNEVAN.FenraDex.Forms
             // panel1
             // 
             this.panel1.Controls.Add(this.panel3);
-            this.panel1.Controls.Add(this.dfa);
+            this.panel1.Controls.Add(this.MoreLink);
             this.panel1.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.panel1.Location = new System.Drawing.Point(0, 479);
             this.panel1.Margin = new System.Windows.Forms.Padding(4);
@@ -468,7 +468,7 @@ namespace SYNEVAN.FenraDex.Forms
             // 
             // panel3
             // 
-            this.panel3.Controls.Add(this.dfh);
+            this.panel3.Controls.Add(this.QueuePanel);
             this.panel3.Controls.Add(this.linkLabel3);
             this.panel3.Dock = System.Windows.Forms.DockStyle.Left;
             this.panel3.Location = new System.Drawing.Point(2, 2);
@@ -478,18 +478,18 @@ namespace SYNEVAN.FenraDex.Forms
             this.panel3.Size = new System.Drawing.Size(195, 41);
             this.panel3.TabIndex = 4;
             // 
-            // dfh
+            // QueuePanel
             // 
-            this.dfh.Controls.Add(this.linkLabel1);
-            this.dfh.Controls.Add(this.progressBar1);
-            this.dfh.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.dfh.Location = new System.Drawing.Point(86, 2);
-            this.dfh.Margin = new System.Windows.Forms.Padding(4);
-            this.dfh.Name = "panel4";
-            this.dfh.Padding = new System.Windows.Forms.Padding(0, 3, 0, 0);
-            this.dfh.Size = new System.Drawing.Size(107, 37);
-            this.dfh.TabIndex = 3;
-            this.dfh.Visible = false;
+            this.QueuePanel.Controls.Add(this.linkLabel1);
+            this.QueuePanel.Controls.Add(this.progressBar1);
+            this.QueuePanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.QueuePanel.Location = new System.Drawing.Point(86, 2);
+            this.QueuePanel.Margin = new System.Windows.Forms.Padding(4);
+            this.QueuePanel.Name = "panel4";
+            this.QueuePanel.Padding = new System.Windows.Forms.Padding(0, 3, 0, 0);
+            this.QueuePanel.Size = new System.Drawing.Size(107, 37);
+            this.QueuePanel.TabIndex = 3;
+            this.QueuePanel.Visible = false;
             // 
             // linkLabel1
             // 
@@ -520,7 +520,7 @@ namespace SYNEVAN.FenraDex.Forms
             this.progressBar1.Size = new System.Drawing.Size(107, 9);
             this.progressBar1.Style = System.Windows.Forms.ProgressBarStyle.Marquee;
             this.progressBar1.TabIndex = 0;
-            this.progressBar1.Click += new System.EventHandler(this.djt);
+            this.progressBar1.Click += new System.EventHandler(this.QueueProgress_Click);
             // 
             // linkLabel3
             // 
@@ -535,58 +535,58 @@ namespace SYNEVAN.FenraDex.Forms
             this.linkLabel3.TabStop = true;
             this.linkLabel3.Text = "进度条";
             this.linkLabel3.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-            this.linkLabel3.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.djr);
-            this.linkLabel3.MouseEnter += new System.EventHandler(this.djv);
+            this.linkLabel3.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.QueueLink_LinkClicked);
+            this.linkLabel3.MouseEnter += new System.EventHandler(this.QueueLink_MouseEnter);
             // 
-            // dfa
+            // MoreLink
             // 
-            this.dfa.ContextMenuStrip = this.contextMenuStrip2;
-            this.dfa.Dock = System.Windows.Forms.DockStyle.Right;
-            this.dfa.LinkBehavior = System.Windows.Forms.LinkBehavior.NeverUnderline;
-            this.dfa.LinkColor = System.Drawing.Color.Blue;
-            this.dfa.Location = new System.Drawing.Point(404, 2);
-            this.dfa.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
-            this.dfa.Name = "linkLabel4";
-            this.dfa.Size = new System.Drawing.Size(44, 41);
-            this.dfa.TabIndex = 3;
-            this.dfa.TabStop = true;
-            this.dfa.Text = "···";
-            this.dfa.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
-            this.dfa.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.djm);
+            this.MoreLink.ContextMenuStrip = this.contextMenuStrip2;
+            this.MoreLink.Dock = System.Windows.Forms.DockStyle.Right;
+            this.MoreLink.LinkBehavior = System.Windows.Forms.LinkBehavior.NeverUnderline;
+            this.MoreLink.LinkColor = System.Drawing.Color.Blue;
+            this.MoreLink.Location = new System.Drawing.Point(404, 2);
+            this.MoreLink.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
+            this.MoreLink.Name = "linkLabel4";
+            this.MoreLink.Size = new System.Drawing.Size(44, 41);
+            this.MoreLink.TabIndex = 3;
+            this.MoreLink.TabStop = true;
+            this.MoreLink.Text = "···";
+            this.MoreLink.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.MoreLink.LinkClicked += new System.Windows.Forms.LinkLabelLinkClickedEventHandler(this.MoreLink_LinkClicked);
             // 
             // contextMenuStrip2
             // 
             this.contextMenuStrip2.ImageScalingSize = new System.Drawing.Size(24, 24);
             this.contextMenuStrip2.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
-            this.dfc,
-            this.dfd,
-            this.dfe});
+            this.CollabOnlyMenuItem,
+            this.HideXrefRootMenuItem,
+            this.HideCheckRootsMenuItem});
             this.contextMenuStrip2.Name = "contextMenuStrip2";
             this.contextMenuStrip2.ShowCheckMargin = true;
             this.contextMenuStrip2.ShowImageMargin = false;
             this.contextMenuStrip2.Size = new System.Drawing.Size(171, 94);
-            this.contextMenuStrip2.Opening += new System.ComponentModel.CancelEventHandler(this.djn);
+            this.contextMenuStrip2.Opening += new System.ComponentModel.CancelEventHandler(this.FilterMenu_Opening);
             // 
-            // dfc
+            // CollabOnlyMenuItem
             // 
-            this.dfc.Name = "RefreshCatalogMenuItem";
-            this.dfc.Size = new System.Drawing.Size(170, 30);
-            this.dfc.Text = "刷新";
-            this.dfc.CheckOnClick = true;
+            this.CollabOnlyMenuItem.Name = "RefreshCatalogMenuItem";
+            this.CollabOnlyMenuItem.Size = new System.Drawing.Size(170, 30);
+            this.CollabOnlyMenuItem.Text = "刷新";
+            this.CollabOnlyMenuItem.CheckOnClick = true;
             // 
-            // dfd
+            // HideXrefRootMenuItem
             // 
-            this.dfd.Name = "NewDirMenuItem";
-            this.dfd.Size = new System.Drawing.Size(170, 30);
-            this.dfd.Text = "新建文件夹";
-            this.dfd.CheckOnClick = true;
+            this.HideXrefRootMenuItem.Name = "NewDirMenuItem";
+            this.HideXrefRootMenuItem.Size = new System.Drawing.Size(170, 30);
+            this.HideXrefRootMenuItem.Text = "新建文件夹";
+            this.HideXrefRootMenuItem.CheckOnClick = true;
             // 
-            // dfe
+            // HideCheckRootsMenuItem
             // 
-            this.dfe.Name = "NewFileMenuItem";
-            this.dfe.Size = new System.Drawing.Size(170, 30);
-            this.dfe.Text = "新建图纸";
-            this.dfe.CheckOnClick = true;
+            this.HideCheckRootsMenuItem.Name = "NewFileMenuItem";
+            this.HideCheckRootsMenuItem.Size = new System.Drawing.Size(170, 30);
+            this.HideCheckRootsMenuItem.Text = "新建图纸";
+            this.HideCheckRootsMenuItem.CheckOnClick = true;
             // 
             // BIMDesignPanel
             // 
@@ -599,14 +599,14 @@ namespace SYNEVAN.FenraDex.Forms
             this.Name = "BIMDesignPanel";
             this.Size = new System.Drawing.Size(450, 524);
             this.ParentChanged += new System.EventHandler(this.BIMDesignPanel_ParentChanged);
-            this.dec.ResumeLayout(false);
+            this.ArchiveEntityContextMenu.ResumeLayout(false);
             this.contextMenuStrip1.ResumeLayout(false);
-            this.dek.ResumeLayout(false);
-            this.dem.ResumeLayout(false);
+            this.EntityContextMenu.ResumeLayout(false);
+            this.WfFileContextMenu.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.PrjName.Properties)).EndInit();
             this.panel1.ResumeLayout(false);
             this.panel3.ResumeLayout(false);
-            this.dfh.ResumeLayout(false);
+            this.QueuePanel.ResumeLayout(false);
             this.contextMenuStrip2.ResumeLayout(false);
             this.ResumeLayout(false);
             this.PerformLayout();

@@ -143,7 +143,7 @@ namespace SYNEVAN.FenraDex.Forms
         /// </summary>
         public TreeNode CommandClickTreeNode
         {
-            get { return ddu; }
+            get { return m_CommandClickTreeNode; }
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace SYNEVAN.FenraDex.Forms
         /// </summary>
         internal void SetCommandClickTreeNode(TreeNode tn)
         {
-            ddu = tn;
+            m_CommandClickTreeNode = tn;
         }
 
         /// <summary>
@@ -169,7 +169,7 @@ namespace SYNEVAN.FenraDex.Forms
         internal void SetCommandClickTreeNode(string tnPath)
         {
             TreeNode tnode = GetTreeNode(tnPath);
-            if (tnode != null) ddu = tnode;
+            if (tnode != null) m_CommandClickTreeNode = tnode;
         }
 
         /// <summary>
@@ -395,10 +395,10 @@ namespace SYNEVAN.FenraDex.Forms
         private void ReflashTreeNodeImageKey()
         {
             SetTreeViewMenus();
-            foreach (string key in dep.Images.Keys)
+            foreach (string key in CheckBoxImageList.Images.Keys)
             {
-                Image image = dep.Images[key];
-                BIMHelper.AddImage(deb, key, image);
+                Image image = CheckBoxImageList.Images[key];
+                BIMHelper.AddImage(TreeImageList, key, image);
             }
         }
 
@@ -576,7 +576,7 @@ namespace SYNEVAN.FenraDex.Forms
             TreeNode node = CatalogTreeView.SelectedNode;
             FrmInput fmNew = new FrmInput();
             fmNew.TopMost = true;
-            fmNew.Text = ddg.Text;
+            fmNew.Text = mmiDeleteAll.Text;
             fmNew.Input.Text = BIMHelper.GetText(node);
             fmNew.IsRequired = true;
             // The shortcut is created only when the user closes the input form; closings for any
@@ -930,7 +930,7 @@ namespace SYNEVAN.FenraDex.Forms
         /// <param name="tn"></param>
         private void CheckDelShortcutMenuVisible(TreeNode tn)
         {
-            foreach (ToolStripItem item in dea.Items)
+            foreach (ToolStripItem item in CatalogNodeContextMenu.Items)
             {
                 if (item.Tag != null && item.Tag.ToString() == CommandItems.Tag.DeleteShortcut)
                 {
@@ -946,7 +946,7 @@ namespace SYNEVAN.FenraDex.Forms
         {
             if (WebService.s_NotFreshUtilTimerTicked) return;
             ContextMenuStrip contextMenuStrip = sender as ContextMenuStrip;
-            TreeNode selectedNode = GetSourceTreeView(dea).SelectedNode;
+            TreeNode selectedNode = GetSourceTreeView(CatalogNodeContextMenu).SelectedNode;
             if (selectedNode != null)
             {
                 CheckDelShortcutMenuVisible(selectedNode);

@@ -75,7 +75,7 @@ namespace SYNEVAN.FenraDex.Forms
 			treeNode2.Text = text;
 			treeNode2.ImageKey = fileImageKey;
 			treeNode2.SelectedImageKey = treeNode2.ImageKey;
-			treeNode2.ContextMenuStrip = dem;
+			treeNode2.ContextMenuStrip = WfFileContextMenu;
 			var designNodeTag2 = new DesignNodeTag(treeNode2);
 			designNodeTag2.WFFileDataRow = wfFileRow;
 			treeNode2.Tag = designNodeTag2;
@@ -103,9 +103,9 @@ namespace SYNEVAN.FenraDex.Forms
 				FileContextMenu.Hide();
 			}
 
-			if (dea != null && dea.Visible)
+			if (CatalogNodeContextMenu != null && CatalogNodeContextMenu.Visible)
 			{
-				dea.Hide();
+				CatalogNodeContextMenu.Hide();
 			}
 		}
 
@@ -121,19 +121,19 @@ namespace SYNEVAN.FenraDex.Forms
 			if (rootNode == m_ShortcutNode || GetWfShortcutNode1(catalogNode) != null)
 			{
 				const string key = "KeepLatestVersion";
-				// dea is shared across nodes, so the item is keyed by name and added only once;
+				// CatalogNodeContextMenu is shared across nodes, so the item is keyed by name and added only once;
 				// its text and Enabled state come from the first node that triggered it.
-				if (!dea.Items.ContainsKey(key))
+				if (!CatalogNodeContextMenu.Items.ContainsKey(key))
 				{
-					dea.Items.Add(new ToolStripSeparator());
-					ddh = new ToolStripMenuItem();
-					ddh.Name = key;
-					ddh.Text = rootNode == m_ShortcutNode ? "保留所有最新版本图纸(&K)" : "保留所有更新的图纸(&K)";
-					ddh.Click += die;
-					dea.Items.Add(ddh);
-					dea.Items.Add("删除快捷方式", null, mmiDeleteShortcut_Click).Tag = CommandItems.Tag.DeleteShortcut;
+					CatalogNodeContextMenu.Items.Add(new ToolStripSeparator());
+					mmiKeepLatest = new ToolStripMenuItem();
+					mmiKeepLatest.Name = key;
+					mmiKeepLatest.Text = rootNode == m_ShortcutNode ? "保留所有最新版本图纸(&K)" : "保留所有更新的图纸(&K)";
+					mmiKeepLatest.Click += mmiKeepLatest_Click;
+					CatalogNodeContextMenu.Items.Add(mmiKeepLatest);
+					CatalogNodeContextMenu.Items.Add("删除快捷方式", null, mmiDeleteShortcut_Click).Tag = CommandItems.Tag.DeleteShortcut;
 					// A root catalog (no parent) gets the item disabled.
-					ddh.Enabled = catalogNode.Parent != null;
+					mmiKeepLatest.Enabled = catalogNode.Parent != null;
 				}
 			}
 			else
@@ -141,23 +141,23 @@ namespace SYNEVAN.FenraDex.Forms
 				if (catalogNode.Parent != null)
 				{
 					const string key2 = "AllDelete";
-					if (!dea.Items.ContainsKey(key2))
+					if (!CatalogNodeContextMenu.Items.ContainsKey(key2))
 					{
 						// A separator is added before the delete item unless the menu is empty or
 						// already ends with an item whose text contains "AllDelete".
-						int num = dea.Items.Count - 1;
-						if (dea.Items.Count != 0 && !dea.Items[num].Text.Contains("AllDelete"))
+						int num = CatalogNodeContextMenu.Items.Count - 1;
+						if (CatalogNodeContextMenu.Items.Count != 0 && !CatalogNodeContextMenu.Items[num].Text.Contains("AllDelete"))
 						{
-							dea.Items.Add(new ToolStripSeparator());
+							CatalogNodeContextMenu.Items.Add(new ToolStripSeparator());
 						}
 
-						ddg = new ToolStripMenuItem();
-						ddg.Name = key2;
-						ddg.Text = "删除所有图纸(&A)";
-						ddg.Click += did;
-						dea.Items.Add(ddg);
-						dea.Items.Add("添加快捷方式", null, mmiAddShortcut_Click);
-						ddg.Enabled = catalogNode.Parent != null && !(rootNode == m_ShortcutNode);
+						mmiDeleteAll = new ToolStripMenuItem();
+						mmiDeleteAll.Name = key2;
+						mmiDeleteAll.Text = "删除所有图纸(&A)";
+						mmiDeleteAll.Click += mmiDeleteAll_Click;
+						CatalogNodeContextMenu.Items.Add(mmiDeleteAll);
+						CatalogNodeContextMenu.Items.Add("添加快捷方式", null, mmiAddShortcut_Click);
+						mmiDeleteAll.Enabled = catalogNode.Parent != null && !(rootNode == m_ShortcutNode);
 					}
 				}
 			}
@@ -379,30 +379,30 @@ namespace SYNEVAN.FenraDex.Forms
 				}
 			}
 
-			// dda, ddb and ddc are included only while dfe is checked, and ddd only while dfd is
+			// m_HiddenCheckRoot, m_HiddenPlotRoot and m_HiddenBuiltRoot are included only while HideCheckRootsMenuItem is checked, and m_HiddenXrefRoot only while HideXrefRootMenuItem is
 			// checked. The Contains checks keep any of them from being listed twice if they are
 			// already in the tree.
-			if (dfe.Checked)
+			if (HideCheckRootsMenuItem.Checked)
 			{
-				if (dda != null && !list.Contains(dda))
+				if (m_HiddenCheckRoot != null && !list.Contains(m_HiddenCheckRoot))
 				{
-					list.Add(dda);
+					list.Add(m_HiddenCheckRoot);
 				}
 
-				if (ddb != null && !list.Contains(ddb))
+				if (m_HiddenPlotRoot != null && !list.Contains(m_HiddenPlotRoot))
 				{
-					list.Add(ddb);
+					list.Add(m_HiddenPlotRoot);
 				}
 
-				if (ddc != null && !list.Contains(ddc))
+				if (m_HiddenBuiltRoot != null && !list.Contains(m_HiddenBuiltRoot))
 				{
-					list.Add(ddc);
+					list.Add(m_HiddenBuiltRoot);
 				}
 			}
 
-			if (dfd.Checked && ddd != null && !list.Contains(ddd))
+			if (HideXrefRootMenuItem.Checked && m_HiddenXrefRoot != null && !list.Contains(m_HiddenXrefRoot))
 			{
-				list.Add(ddd);
+				list.Add(m_HiddenXrefRoot);
 			}
 
 			return list;
@@ -716,16 +716,16 @@ namespace SYNEVAN.FenraDex.Forms
 							designNodeTag.GetCatalogID(), designNodeTag.GetFileID(), ref wizardID);
 					}
 				}
-				else if (selectedNode.ContextMenuStrip == dea)
+				else if (selectedNode.ContextMenuStrip == CatalogNodeContextMenu)
 				{
 					if (CheckIsMultiTabNode(selectedNode))
 					{
-						ProjectMenu.CreateMultiTabCatalogMenus(selectedNode, dea, prjGuid,
+						ProjectMenu.CreateMultiTabCatalogMenus(selectedNode, CatalogNodeContextMenu, prjGuid,
 							designNodeTag.GetCatalogID(), ref wizardID);
 					}
 					else
 					{
-						ProjectMenu.CreateProjectCatalogMenus(selectedNode, dea, prjGuid,
+						ProjectMenu.CreateProjectCatalogMenus(selectedNode, CatalogNodeContextMenu, prjGuid,
 							designNodeTag.GetCatalogID(), ref wizardID);
 						// Extra catalog items are appended only for single-tab catalogs, after the
 						// permission menu is built.
@@ -860,15 +860,15 @@ namespace SYNEVAN.FenraDex.Forms
 			}
 
 			ContextMenuStrip contextMenuStrip = selectedNode.ContextMenuStrip;
-			// Only the dec menu is refreshed. Every item is reset to visible and enabled first, so
-			// no state left from a previous node carries over, and then only dee is restricted, by
+			// Only the ArchiveEntityContextMenu menu is refreshed. Every item is reset to visible and enabled first, so
+			// no state left from a previous node carries over, and then only AddDataMenuItem is restricted, by
 			// add permission.
-			if (contextMenuStrip != dec)
+			if (contextMenuStrip != ArchiveEntityContextMenu)
 			{
 				return;
 			}
 
-			foreach (ToolStripItem item in dec.Items)
+			foreach (ToolStripItem item in ArchiveEntityContextMenu.Items)
 			{
 				item.Visible = true;
 				item.Enabled = true;
@@ -876,15 +876,15 @@ namespace SYNEVAN.FenraDex.Forms
 
 			var designNodeTag = selectedNode.Tag as DesignNodeTag;
 			PermissionInfo viewPermission = designNodeTag.ViewPermission;
-			dee.Enabled = viewPermission.AddEnabled;
+			AddDataMenuItem.Enabled = viewPermission.AddEnabled;
 		}
 			//“保留所有最新图纸”“删除所有图纸”
-		private void die(object sender, EventArgs e)
+		private void mmiKeepLatest_Click(object sender, EventArgs e)
 		{
 			ProjectMenu.ExecuteCmd(sender as ToolStripItem, "CatalogGetLatest", GetSourceTreeView(sender).SelectedNode);
 		}
 
-		private void did(object sender, EventArgs e)
+		private void mmiDeleteAll_Click(object sender, EventArgs e)
 		{
 			ProjectMenu.ExecuteCmd(sender as ToolStripItem, "BatchDeleteFile", GetSourceTreeView(sender).SelectedNode);
 		}

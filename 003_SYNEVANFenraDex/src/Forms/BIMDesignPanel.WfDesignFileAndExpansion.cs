@@ -586,7 +586,7 @@ namespace SYNEVAN.FenraDex.Forms
 
         private void PrjName_MouseEnter(object sender, EventArgs e)
         {
-            deu.SetToolTip(PrjName, PrjName.Text);
+            PrjNameToolTip.SetToolTip(PrjName, PrjName.Text);
         }
 
         /// <summary>
@@ -792,9 +792,9 @@ namespace SYNEVAN.FenraDex.Forms
             progressBar1.Height = 10;
             // Handlers are detached first, so the re-attachment below never registers them twice
             // when this method runs again.
-            this.dfd.CheckedChanged -= new EventHandler(tsm_ShareDisk_CheckedChanged);
-            this.dfe.CheckedChanged -= new EventHandler(tsm_ECheckCatalog_CheckedChanged);
-            this.dfc.CheckedChanged -= new EventHandler(tsm_Collab_CheckedChanged);
+            this.HideXrefRootMenuItem.CheckedChanged -= new EventHandler(tsm_ShareDisk_CheckedChanged);
+            this.HideCheckRootsMenuItem.CheckedChanged -= new EventHandler(tsm_ECheckCatalog_CheckedChanged);
+            this.CollabOnlyMenuItem.CheckedChanged -= new EventHandler(tsm_Collab_CheckedChanged);
 
             BIMProjectPanel bp = BIMProjectPanel.Instance;
 
@@ -808,21 +808,21 @@ namespace SYNEVAN.FenraDex.Forms
                     if (tag.GetCatalogType() == 1)
                     {
                         m_bFlag2 = true;
-                        dfd.Text = "完成图 " + node.Text;
-                        dfd.CheckedChanged += new EventHandler(tsm_ShareDisk_CheckedChanged);
+                        HideXrefRootMenuItem.Text = "完成图 " + node.Text;
+                        HideXrefRootMenuItem.CheckedChanged += new EventHandler(tsm_ShareDisk_CheckedChanged);
                     }
                     else if (tag.GetCatalogType() == 4)
                     {
                         m_bFlag3 = true;
-                        dfe.Text = "校审 " + node.Text;
-                        dfe.CheckedChanged += new EventHandler(tsm_ECheckCatalog_CheckedChanged);
+                        HideCheckRootsMenuItem.Text = "校审 " + node.Text;
+                        HideCheckRootsMenuItem.CheckedChanged += new EventHandler(tsm_ECheckCatalog_CheckedChanged);
                     }
                     else if (tag.GetCatalogType() == 2)
                     {
                         if (bp != null && !bp.MyFilesBtnVisible)
                         {
                             m_bFlag1 = true;
-                            dfc.CheckedChanged += new EventHandler(tsm_Collab_CheckedChanged);
+                            CollabOnlyMenuItem.CheckedChanged += new EventHandler(tsm_Collab_CheckedChanged);
                         }
                     }
                 }
@@ -833,7 +833,7 @@ namespace SYNEVAN.FenraDex.Forms
 
         private void tsm_Collab_CheckedChanged(object sender, EventArgs e)
         {
-            if (dfc.Checked)
+            if (CollabOnlyMenuItem.Checked)
             {
                 // Checking this item refreshes the tree limited to the collaboration catalog type.
                 // Unchecking it refreshes the tree with no filter.
@@ -851,54 +851,54 @@ namespace SYNEVAN.FenraDex.Forms
             {
                 TreeNode treeNode_CheckCatalog = GetCheckAreaRootNode();
 
-                if (dfe.Checked)
+                if (HideCheckRootsMenuItem.Checked)
                 {
                     // The removed root nodes are kept in fields so they can be reinserted when the
                     // item is unchecked.
-                    dda = treeNode_CheckCatalog;
-                    if (dda != null)
+                    m_HiddenCheckRoot = treeNode_CheckCatalog;
+                    if (m_HiddenCheckRoot != null)
                     {
-                        dda.Remove();
+                        m_HiddenCheckRoot.Remove();
                     }
 
-                    ddb = GetPlotRootNode();
-                    if (ddb != null)
+                    m_HiddenPlotRoot = GetPlotRootNode();
+                    if (m_HiddenPlotRoot != null)
                     {
-                        ddb.Remove();
+                        m_HiddenPlotRoot.Remove();
                     }
 
-                    ddc = GetBuiltRootNode();
-                    if (ddc != null)
+                    m_HiddenBuiltRoot = GetBuiltRootNode();
+                    if (m_HiddenBuiltRoot != null)
                     {
-                        ddc.Remove();
+                        m_HiddenBuiltRoot.Remove();
                     }
                 }
                 else
                 {
                     // The nodes are reinserted only if they were removed earlier and the check
                     // area root is not already back. Otherwise the nodes would be duplicated.
-                    if (dda != null && treeNode_CheckCatalog == null)
+                    if (m_HiddenCheckRoot != null && treeNode_CheckCatalog == null)
                     {
                         TreeNode firstCatalogNode = GetWorkAreaRootNode();
 
                         // The order is restored before the work area root: the check root first,
                         // then the plot root, then the built root after the plot root.
-                        this.CatalogTreeView.Nodes.Insert(firstCatalogNode.Index, dda);
+                        this.CatalogTreeView.Nodes.Insert(firstCatalogNode.Index, m_HiddenCheckRoot);
 
-                        if (ddb != null)
+                        if (m_HiddenPlotRoot != null)
                         {
-                            this.CatalogTreeView.Nodes.Insert(firstCatalogNode.Index + 1, ddb);
+                            this.CatalogTreeView.Nodes.Insert(firstCatalogNode.Index + 1, m_HiddenPlotRoot);
                         }
 
-                        if (ddc != null)
+                        if (m_HiddenBuiltRoot != null)
                         {
-                            if (ddb != null)
+                            if (m_HiddenPlotRoot != null)
                             {
-                                this.CatalogTreeView.Nodes.Insert(ddb.Index + 1, ddc);
+                                this.CatalogTreeView.Nodes.Insert(m_HiddenPlotRoot.Index + 1, m_HiddenBuiltRoot);
                             }
                             else
                             {
-                                this.CatalogTreeView.Nodes.Insert(firstCatalogNode.Index + 1, ddc);
+                                this.CatalogTreeView.Nodes.Insert(firstCatalogNode.Index + 1, m_HiddenBuiltRoot);
                             }
                         }
                     }
@@ -917,19 +917,19 @@ namespace SYNEVAN.FenraDex.Forms
             {
                 TreeNode treeNode_BuiltCatalog = GetXRefRootNode();
 
-                if (dfd.Checked)
+                if (HideXrefRootMenuItem.Checked)
                 {
-                    ddd = treeNode_BuiltCatalog;
-                    if (ddd != null) ddd.Remove();
+                    m_HiddenXrefRoot = treeNode_BuiltCatalog;
+                    if (m_HiddenXrefRoot != null) m_HiddenXrefRoot.Remove();
                 }
                 else
                 {
                     // The node is reinserted only when it was removed earlier and is not currently
                     // in the tree.
-                    if (ddd != null && treeNode_BuiltCatalog == null)
+                    if (m_HiddenXrefRoot != null && treeNode_BuiltCatalog == null)
                     {
                         TreeNode firstCatalogNode = GetWorkAreaRootNode();
-                        this.CatalogTreeView.Nodes.Insert(firstCatalogNode.Index, ddd);
+                        this.CatalogTreeView.Nodes.Insert(firstCatalogNode.Index, m_HiddenXrefRoot);
                     }
                 }
             }
@@ -1010,7 +1010,7 @@ namespace SYNEVAN.FenraDex.Forms
 
         private void withScheduledFlowToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            TreeNode selectedNode = GetSourceTreeView(dem).SelectedNode;
+            TreeNode selectedNode = GetSourceTreeView(WfFileContextMenu).SelectedNode;
 
             ShowWfDesignFile(selectedNode, false, false);
         }

@@ -128,8 +128,8 @@ namespace SYNEVAN.FenraDex.Forms
         private void WfFileNode_SetNode_Click(object sender, EventArgs e)
         {
             TreeNode fileNode = this.GetSourceTreeView(sender).SelectedNode;
-            BIMFile currentBimFile = new BIMFile(det.Text);
-            BIMHelper.UpdateWfTaskFiles(currentBimFile, det.Text, fileNode);
+            BIMFile currentBimFile = new BIMFile(DesignLockMenuItem.Text);
+            BIMHelper.UpdateWfTaskFiles(currentBimFile, DesignLockMenuItem.Text, fileNode);
         }
 
         /// <summary>
@@ -796,7 +796,7 @@ namespace SYNEVAN.FenraDex.Forms
 
         public void ReflashProjectTree(string reflashType)
         {
-            ddt = reflashType;
+            m_ReflashType = reflashType;
             ReflashProjectTree();
         }
         public void ReflashProjectTree()

@@ -33,16 +33,16 @@ namespace SYNEVAN.FenraDex.Forms
             // from the parent's tag.
             DesignNodeTag pageTag = selectedNode.Parent.Tag as DesignNodeTag;
             string tableName = pageTag.PageDataRow["TableName"].ToString();
-            deg.Enabled = pageTag.ViewPermission.ModifyEnabled;
-            deh.Enabled = pageTag.ViewPermission.DeleteEnabled;
+            ModifyDataMenuItem.Enabled = pageTag.ViewPermission.ModifyEnabled;
+            DeleteDataMenuItem.Enabled = pageTag.ViewPermission.DeleteEnabled;
             // Row permission is checked after the page permissions and can only switch items off,
             // never back on. A row without permission keeps its workflow entries visible but
             // disabled.
             bool hasRowPermission = Permission.CheckRowPermission(dataTag.PrjDataViewRow);
             if (!hasRowPermission)
             {
-                deh.Enabled = false;
-                deg.Enabled = false;
+                DeleteDataMenuItem.Enabled = false;
+                ModifyDataMenuItem.Enabled = false;
             }
             DataSet workflows = DataService.GetDataWorkflow(tableName);
             AddWorkflowMenuItems(workflows, hasRowPermission);
@@ -345,23 +345,23 @@ namespace SYNEVAN.FenraDex.Forms
             {
                 // The existing page form is reused unless it was never created or has been
                 // disposed. Its title is set only when it is first created.
-                if (dds == null || dds.IsDisposed)
+                if (m_PageForm == null || m_PageForm.IsDisposed)
                 {
-                    dds = new BaseForm();
-                    dds.Text = pageNode.Text;
-                    dds.FormClosed += new FormClosedEventHandler(_vbForm_FormClosed);
+                    m_PageForm = new BaseForm();
+                    m_PageForm.Text = pageNode.Text;
+                    m_PageForm.FormClosed += new FormClosedEventHandler(_vbForm_FormClosed);
                 }
             }
-            if (dds == null)
+            if (m_PageForm == null)
             {
                 return;
             }
             // Assigning the same node again would do nothing, so it returns early.
-            if (dds.Tag == pageNode)
+            if (m_PageForm.Tag == pageNode)
             {
                 return;
             }
-            dds.Tag = pageNode;
+            m_PageForm.Tag = pageNode;
         }
 
         private void CatalogTreeView_AfterSelect(object sender, TreeViewEventArgs e)
@@ -642,7 +642,7 @@ namespace SYNEVAN.FenraDex.Forms
                 taskNode = BIMHelper.GetWfTaskNode(fileNode);
                 wfFilePath = GetWfTaskFilePath(fileNode);
             }
-            SubmitWfCheckItems(dew.Text, taskNode, fileNode, (s, args) => OnFileCheckItemsSubmitted(s, wfFilePath, saveAfterSubmit));
+            SubmitWfCheckItems(SubmitCheckItemsMenuItem.Text, taskNode, fileNode, (s, args) => OnFileCheckItemsSubmitted(s, wfFilePath, saveAfterSubmit));
         }
 
         private void ShowWorkflowFileMenuItem_Click(object sender, EventArgs e)
@@ -745,15 +745,15 @@ namespace SYNEVAN.FenraDex.Forms
                 // current user, and only when a FileID is present.
                 designLockVisible = DataUtility.CheckIsFileLockedByCurrentUser(Convert.ToInt32(fileTag.WFFileDataRow["FileID"]));
             }
-            dex.Visible = designVisible;
-            det.Visible = designLockVisible;
+            ShowWorkflowFileMenuItem.Visible = designVisible;
+            DesignLockMenuItem.Visible = designLockVisible;
             // toolStripSeparator1 is hidden when neither design item shows. It is never made visible again here.
             if (!designVisible && !designLockVisible)
             {
                 toolStripSeparator1.Visible = false;
             }
-            deq.Visible = checkVisible;
-            dew.Visible = submitVisible;
+            RevCheckMenuItem.Visible = checkVisible;
+            SubmitCheckItemsMenuItem.Visible = submitVisible;
             // toolStripSeparator2 is hidden when neither check nor submit shows, following the same one-way rule.
             if (!checkVisible && !submitVisible)
             {

@@ -943,7 +943,7 @@ namespace SYNEVAN.FenraDex.Forms
             treeNode.Text = text;
             treeNode.ImageKey = "subdir";
             treeNode.SelectedImageKey = treeNode.ImageKey;
-            treeNode.ContextMenuStrip = dea;
+            treeNode.ContextMenuStrip = CatalogNodeContextMenu;
             DesignNodeTag tag = new DesignNodeTag(treeNode);
             tag.CatalogDataRow = row;
             treeNode.Tag = tag;
@@ -1113,7 +1113,7 @@ namespace SYNEVAN.FenraDex.Forms
         #region 上传队列进度（面板底部）
         public Panel GetQueuePanel2()
         {
-            return dfh;
+            return QueuePanel;
         }
 
         public LinkLabel GetQueueLabel2()

@@ -193,7 +193,7 @@ namespace SYNEVAN.FenraDex.CADExt
                                     if (drawingBlockRows.Count > 0)
                                     {
                                         DwgHelper.GetEntityRecords(drawingFilePath, drawingDataBase, transactionManager, OpenMode.ForRead,
-                                            allSpaceNames, false, new DwgHelper.AfterGetEntityRecord(textCollector.hwn));
+                                            allSpaceNames, false, new DwgHelper.AfterGetEntityRecord(textCollector.CollectText));
                                     }
 
                                     foreach (DataRow blockRow in drawingBlockRows)

@@ -266,21 +266,21 @@ namespace SYNEVAN.FenraDex.CADExt
                     if (usePrintForm)
                     {
                         jq pData = new jq();
-                        pData.hwv = data;
+                        pData.printData = data;
                         pData.blockRefHandles = null;
                         pData.printParams = myPrintParams;
                         pData.currentNode = pData.printParams["currentNode"] as TreeNode;
 
                         //如果都没有值则不进行打印
-                        if (string.IsNullOrEmpty(pData.hwv.dwgFilePath) && (pData.currentNode == null)) return;
-                        pData.do_show_print_form_multifiles = new MethodInvoker(pData.hww);
+                        if (string.IsNullOrEmpty(pData.printData.dwgFilePath) && (pData.currentNode == null)) return;
+                        pData.do_show_print_form_multifiles = new MethodInvoker(pData.ShowPrintForm);
 
 
                         //如果是多图批量打印，则不需要进行弹窗提示
                         if (BIMHelper.ShowDwgPrintDialog)
                         {
-                            MethodInvoker mi = new MethodInvoker(pData.hwx);
-                            if (string.IsNullOrEmpty(pData.hwv.dwgFilePath))
+                            MethodInvoker mi = new MethodInvoker(pData.ShowPrintFormByMsgFlag);
+                            if (string.IsNullOrEmpty(pData.printData.dwgFilePath))
                             {
                                 //如果是多图纸打印，则直接开始打印
                                 pData.do_show_print_form_multifiles.Invoke();
@@ -288,7 +288,7 @@ namespace SYNEVAN.FenraDex.CADExt
                             else
                             {
                                 //如果是在CAD中打开，则判定DWGFile的存在性
-                                if (BIMHelper.IsDWGFile(pData.hwv.dwgFilePath))
+                                if (BIMHelper.IsDWGFile(pData.printData.dwgFilePath))
                                 {
                                     //提示是否继续打印？
                                     if (s_PrintMsg_Ignore)

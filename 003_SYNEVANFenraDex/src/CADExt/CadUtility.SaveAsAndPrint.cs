@@ -241,9 +241,9 @@ namespace SYNEVAN.FenraDex.CADExt
                         {
                             ThreadPool.QueueUserWorkItem(new WaitCallback((state2) =>
                             {
-                                // Polls once a second with no limit until hwi reports the path;
+                                // Polls once a second with no limit until SavedFileExists reports the path;
                                 // the callback then runs through the panel's thread.
-                                while (!hwi(saveFilePath))
+                                while (!SavedFileExists(saveFilePath))
                                 {
                                     System.Threading.Thread.Sleep(1000);
                                 }
@@ -266,7 +266,7 @@ namespace SYNEVAN.FenraDex.CADExt
         /// <summary>
         /// 另存的文件是否已写到磁盘
         /// </summary>
-        private static bool hwi(string filePath)
+        private static bool SavedFileExists(string filePath)
         {
             return File.Exists(filePath);
         }

@@ -664,7 +664,7 @@ namespace SYNEVAN.FenraDex.CADExt
 		{
 			public List<Entity> allTextEntitys;
 			public List<string> allTextSpaces;
-			internal void hwn(DwgTransaction t, BlockTable bt, BlockTableRecord br, DBObject dbObj, string spn, System.ComponentModel.CancelEventArgs args)
+			internal void CollectText(DwgTransaction t, BlockTable bt, BlockTableRecord br, DBObject dbObj, string spn, System.ComponentModel.CancelEventArgs args)
 			{
 				// Only single-line and multi-line text is collected. spn is stored at the same
 				// index as its entity.
@@ -721,13 +721,13 @@ namespace SYNEVAN.FenraDex.CADExt
 		private sealed class jn
 		{
 			public DataTable dtData;
-			public CadUtility.jm hws;
+			public CadUtility.jm checkLayer;
 		}
 		private sealed class jo
 		{
 			public DwgTransaction trans;
-			public CadUtility.jn hwt;
-			internal void hwu(DwgTransaction t, BlockTable bt, BlockTableRecord br, DBObject dbObj, string spn, System.ComponentModel.CancelEventArgs args)
+			public CadUtility.jn updateInfo;
+			internal void AddCheckTextRow(DwgTransaction t, BlockTable bt, BlockTableRecord br, DBObject dbObj, string spn, System.ComponentModel.CancelEventArgs args)
 			{
 				try
 				{
@@ -748,7 +748,7 @@ namespace SYNEVAN.FenraDex.CADExt
 						return;
 					}
 					if (DwgHelper.CheckIsNFLayer(entity.Layer) || DwgHelper.CheckIsTZLayer(entity.Layer) ||
-						(!string.IsNullOrEmpty(this.hwt.hws.eCheckLayer) && this.hwt.hws.eCheckLayer.Equals(entity.Layer, StringComparison.OrdinalIgnoreCase)))
+						(!string.IsNullOrEmpty(this.updateInfo.checkLayer.eCheckLayer) && this.updateInfo.checkLayer.eCheckLayer.Equals(entity.Layer, StringComparison.OrdinalIgnoreCase)))
 					{
 						if (CadUtility.CheckIsEZPointText(entity))
 						{
@@ -760,12 +760,12 @@ namespace SYNEVAN.FenraDex.CADExt
 							textString = DwgHelper.GetTextString(entity);
 							if (!string.IsNullOrEmpty(textString))
 							{
-								CadUtility.GetRow(this.hwt.dtData, textString, text, entity, true);
+								CadUtility.GetRow(this.updateInfo.dtData, textString, text, entity, true);
 							}
 						}
 						else if (DwgHelper.CheckIsNFLayer(entity.Layer))
 						{
-							CadUtility.GetRow(this.hwt.dtData, null, text, entity, true);
+							CadUtility.GetRow(this.updateInfo.dtData, null, text, entity, true);
 						}
 						else
 						{
@@ -774,14 +774,14 @@ namespace SYNEVAN.FenraDex.CADExt
 							// Block contents are exploded. The first text found supplies the
 							// value, and the exploded entities are stored in the row's "key"
 							// column.
-							DwgHelper.ExplodeAndGetAllTextEntity(this.trans, dbObj, list2, list, this.hwt.hws.eCheckLayer);
+							DwgHelper.ExplodeAndGetAllTextEntity(this.trans, dbObj, list2, list, this.updateInfo.checkLayer.eCheckLayer);
 							if (list2.Count > 0)
 							{
 								textString = DwgHelper.GetTextString(list2[0]);
 								if (!string.IsNullOrEmpty(textString))
 								{
 									bool flag = string.Equals(entity.Layer, ECheckPoint.GetCurrentCheckLayer(), StringComparison.OrdinalIgnoreCase);
-									DataRow dataRow = CadUtility.GetRow(this.hwt.dtData, textString, text, entity, flag);
+									DataRow dataRow = CadUtility.GetRow(this.updateInfo.dtData, textString, text, entity, flag);
 									if (dataRow != null)
 									{
 										dataRow["key"] = list;
@@ -809,12 +809,12 @@ namespace SYNEVAN.FenraDex.CADExt
 			public System.Windows.Forms.TreeNode currentNode;
 			public List<long> blockRefHandles;
 			public System.Windows.Forms.MethodInvoker do_show_print_form_multifiles;
-			public CadUtility.jp hwv;
-			internal void hww()
+			public CadUtility.jp printData;
+			internal void ShowPrintForm()
 			{
 				CadUtility.jr l_65 = new CadUtility.jr();
 				l_65.frmPrint = new SYNEVAN.FenraDex.CADExt.Forms.FrmPrint();
-				l_65.frmPrint.PrjNameDir = this.hwv.prjNameDir;
+				l_65.frmPrint.PrjNameDir = this.printData.prjNameDir;
 				l_65.frmPrint.PrintParams = this.printParams;
 				l_65.frmPrint.CurrentNode = this.currentNode;
 				l_65.frmPrint.ModuleID = ProjectMenu.CurrentNavGuid;
@@ -824,17 +824,17 @@ namespace SYNEVAN.FenraDex.CADExt
 				{
 					l_65.frmPrint.CatalogSpecName = BIMHelper.GetSpecName(this.currentNode);
 				}
-				if (!string.IsNullOrEmpty(this.hwv.print_title))
+				if (!string.IsNullOrEmpty(this.printData.print_title))
 				{
-					l_65.frmPrint.Text = this.hwv.print_title;
+					l_65.frmPrint.Text = this.printData.print_title;
 				}
 				// Without a valid drawing path, the form asks for files instead of going straight
 				// to the print settings.
-				if (string.IsNullOrEmpty(this.hwv.dwgFilePath))
+				if (string.IsNullOrEmpty(this.printData.dwgFilePath))
 				{
 					l_65.frmPrint.ShowSelectFiles();
 				}
-				else if (!BIMHelper.IsDWGFile(this.hwv.dwgFilePath))
+				else if (!BIMHelper.IsDWGFile(this.printData.dwgFilePath))
 				{
 					l_65.frmPrint.ShowSelectFiles();
 				}
@@ -842,12 +842,12 @@ namespace SYNEVAN.FenraDex.CADExt
 				{
 					l_65.frmPrint.DwgFilePaths = new string[]
 					{
-						this.hwv.dwgFilePath
+						this.printData.dwgFilePath
 					};
 					l_65.frmPrint.ShowPrintSetting(false);
 				}
-				l_65.frmPrint.FormClosing += new System.Windows.Forms.FormClosingEventHandler(l_65.hwy);
-				l_65.frmPrint.AfterPrint += new System.EventHandler(l_65.hwz);
+				l_65.frmPrint.FormClosing += new System.Windows.Forms.FormClosingEventHandler(l_65.FrmPrint_FormClosing);
+				l_65.frmPrint.AfterPrint += new System.EventHandler(l_65.FrmPrint_AfterPrint);
 				// When the dialog is turned off, printing runs automatically and the handles are
 				// not passed to the form.
 				if (BIMHelper.ShowDwgPrintDialog)
@@ -860,13 +860,13 @@ namespace SYNEVAN.FenraDex.CADExt
 					l_65.frmPrint.AutoPrint();
 				}
 			}
-			internal void hwx()
+			internal void ShowPrintFormByMsgFlag()
 			{
 				// Flag 1 first asks the user to pick block references and opens the print form
 				// only if a selection is returned. Flag 2 prints without a selection.
 				if (CadUtility.s_PrintMsg_Flag == 1)
 				{
-					CadUtility.SelectBlockRefsContinuity(this.hwv.dwgFilePath, ref this.blockRefHandles);
+					CadUtility.SelectBlockRefsContinuity(this.printData.dwgFilePath, ref this.blockRefHandles);
 					if (this.blockRefHandles != null)
 					{
 						this.do_show_print_form_multifiles();
@@ -882,7 +882,7 @@ namespace SYNEVAN.FenraDex.CADExt
 		private sealed partial class jr
 		{
 			public SYNEVAN.FenraDex.CADExt.Forms.FrmPrint frmPrint;
-			internal void hwy(object sender, System.Windows.Forms.FormClosingEventArgs e)
+			internal void FrmPrint_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
 			{
 				try
 				{
@@ -900,7 +900,7 @@ namespace SYNEVAN.FenraDex.CADExt
 					Log.Write(ex);
 				}
 			}
-			internal void hwz(object sender, EventArgs e)
+			internal void FrmPrint_AfterPrint(object sender, EventArgs e)
 			{
 				try
 				{

@@ -604,7 +604,7 @@ namespace SYNEVAN.FenraDex.CADExt
             try
             {
                 jn getXrefsUpdateInfo = new jn();
-                getXrefsUpdateInfo.hws = getLayerForCheckNames;
+                getXrefsUpdateInfo.checkLayer = getLayerForCheckNames;
 
                 DataSet dsData = GetXrefFilesSet();
                 getXrefsUpdateInfo.dtData = dsData.Tables[0];
@@ -624,7 +624,7 @@ namespace SYNEVAN.FenraDex.CADExt
                         using (DwgLocker locker = new DwgLocker(dwgFilePath))
                         {
                             jo getXrefsUpdateInfoWithTrans = new jo();
-                            getXrefsUpdateInfoWithTrans.hwt = getXrefsUpdateInfo;
+                            getXrefsUpdateInfoWithTrans.updateInfo = getXrefsUpdateInfo;
                             using (getXrefsUpdateInfoWithTrans.trans = new DwgTransaction(dbWork, locker))
                             {
                                 try
@@ -632,7 +632,7 @@ namespace SYNEVAN.FenraDex.CADExt
                                     // Rows are filled through the callback while the read
                                     // transaction is open. An exception stops the scan, and
                                     // whatever rows were already added are returned.
-                                    DwgHelper.GetEntityRecords(dwgFilePath, dbWork, getXrefsUpdateInfoWithTrans.trans, OpenMode.ForRead, false, true, getXrefsUpdateInfoWithTrans.hwu);
+                                    DwgHelper.GetEntityRecords(dwgFilePath, dbWork, getXrefsUpdateInfoWithTrans.trans, OpenMode.ForRead, false, true, getXrefsUpdateInfoWithTrans.AddCheckTextRow);
                                 }
                                 finally
                                 {

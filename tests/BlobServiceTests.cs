@@ -15,7 +15,7 @@ using Xunit;
 namespace FenraDex.Tests
 {
     /// <summary>
-    /// EZBlobService (004): its start (sign-in, token refresh) against the server replacement, and the rules of
+    /// EZBlobService: its start (sign-in, token refresh) against the server replacement, and the rules of
     /// ParameterCollection, whose INPUT table is what the requests carry as eParams.
     /// </summary>
     public class BlobServiceTests : IClassFixture<ServerFixture>

@@ -30,7 +30,7 @@ using PlugInCADService = plugin::SYNEVAN.FenraDex.CADService;
 namespace FenraDex.Tests
 {
     /// <summary>
-    /// The browser program (005): a pop-up that a page opens, a download of the window's own address, the plot preview.
+    /// The browser program (ezbrowser): a pop-up that a page opens, a download of the window's own address, the plot preview.
     /// </summary>
     public class BrowserPopupTests : IClassFixture<ServerFixture>
     {

@@ -22,7 +22,7 @@ using Xunit;
 namespace FenraDex.Tests
 {
     /// <summary>
-    /// The browser program (005): its JavaScript functions called as JsCommandHandler calls them (the handler itself
+    /// The browser program (ezbrowser): its JavaScript functions called as JsCommandHandler calls them (the handler itself
     /// registers none, as it finds the command classes through hidden strings), against the server replacement.
     /// </summary>
     public class BrowserTests : IClassFixture<ServerFixture>

@@ -105,9 +105,9 @@ namespace SYNEVAN.FenraDex.Forms {
                 case "menuNotSentItem":
                     return (int)DSNotifyTypes.NotSent;
                 case "menuHandledItem":
-                    return (int)DSNotifyTypes.Approving;
-                case "menuUnHandleItem":
                     return (int)DSNotifyTypes.Approved;
+                case "menuUnHandleItem":
+                    return (int)DSNotifyTypes.Approving;
                 default:
                     return (int)DSNotifyTypes.Approving;
             }

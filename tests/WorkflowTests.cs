@@ -246,6 +246,38 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void ADispatchThatBansBackupsChecksOnlyTheSelectedRootsNotAnUnselectedStartUserRoot()
+        {
+            // The send window of a dispatch (FrmSendWorkItem) whose activity bans backups (BanBackup "0"): its tree holds the
+            // start-user root 发起人 and the root 建筑所; only 建筑所 is selected.
+            Type form = PlugIn("Forms.FrmSendWorkItem");
+            Form frm = null;
+            var start = new TreeNode("发起人") { Tag = new System.Collections.Generic.Dictionary<string, object> { { "Name", "发起人" }, { "StartUser", "1" } } };
+            var dept = new TreeNode("建筑所") { Tag = new System.Collections.Generic.Dictionary<string, object> { { "Name", "建筑所" } } };
+            object verified = null;
+            try
+            {
+                host.Post(() =>
+                {
+                    frm = (Form)Activator.CreateInstance(form, 1, (int)Enum.Parse(PlugIn("Forms.TaskType"), "Dispatch"));
+                    form.GetField("wfActivityInfoTable", Any).SetValue(frm, new System.Collections.Generic.Dictionary<string, object> { { "BanBackup", "0" } });
+                    var roots = (System.Collections.Generic.List<TreeNode>)form.GetField("rootNodes", Any).GetValue(frm);
+                    roots.Add(start);
+                    roots.Add(dept);
+                    verified = form.GetMethod("VerifyData", Any).Invoke(frm, new object[] { new System.Collections.Generic.List<TreeNode> { dept } });
+                });
+                Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
+                HostFixture.WaitFor(() => verified != null || box() != null, "the check");
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Assert.Equal(true, verified);
+            }
+            finally
+            {
+                host.OnUi(() => { frm?.Dispose(); return 0; });
+            }
+        }
+
         /// <summary>Runs the command as a menu row runs it, on the node.</summary>
         private void Run(string text, string tag, TreeNode node)
         {

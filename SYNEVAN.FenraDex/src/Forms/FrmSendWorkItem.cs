@@ -794,13 +794,13 @@ namespace SYNEVAN.FenraDex.Forms
 
             if (_direction == (int)TaskType.Dispatch)
             {
-                // With BanBackup "0", every root built from the data is checked, not only the
-                // selected ones. A start-user or schedule root fails outright. A single-check or
+                // With BanBackup "0", every selected root is checked. A selected start-user or
+                // schedule root fails outright. A single-check or
                 // user-type root that is not a launch root needs at least one checked user below
                 // it.
                 if (GetValueFromDictionary(wfActivityInfoTable, "BanBackup") == "0")
                 {//下发如果设置不允许有备办就必须选择主办，并且主办确定只能一个
-                    foreach (TreeNode root_node in rootNodes)
+                    foreach (TreeNode root_node in checked_activitys)
                     {
                         Dictionary<string, object> root_node_tag = root_node.Tag as Dictionary<string, object>;
                         if (GetValueFromDictionary(root_node_tag, "ScheduleSend") == "1" || GetValueFromDictionary(root_node_tag, "StartUser") == "1")

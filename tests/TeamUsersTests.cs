@@ -59,6 +59,26 @@ namespace FenraDex.Tests
                 Assert.Equal(new[] { "管理员", "" }, Column(grid, "人员"));
                 Assert.Equal(new[] { "专业负责人", "设计人" }, Column(grid, "角色"));
 
+                // A deny list for delete (delete.deny) keeps a user who holds one of its roles from deleting; add, with no list, stays allowed.
+                host.OnUi(() =>
+                {
+                    var roles = new DataTable();
+                    roles.Columns.Add("name");
+                    roles.Rows.Add("设计人");
+                    typeof(EZGridViewPanel).GetField("userRoleTable", Any).SetValue(panel, roles);
+                    panel.TableRoles = new System.Collections.Generic.Dictionary<string, object> { { "delete.deny", "设计人" } };
+                    return 0;
+                });
+                Assert.False(host.OnUi(() => panel.CheckTablePermission("delete")));
+                Assert.True(host.OnUi(() => panel.CheckTablePermission("add")));
+                host.OnUi(() =>
+                {
+                    panel.TableRoles = null;
+                    typeof(EZGridViewPanel).GetField("userRoleTable", Any).SetValue(panel, null);
+                    typeof(EZGridViewPanel).GetField("userRoles", Any).SetValue(panel, null);
+                    return 0;
+                });
+
                 // The 设计人's 人员 cell: a click opens its editor, whose button opens the department tree.
                 int userCol = host.OnUi(() => grid.Columns.Cast<DataGridViewColumn>().First(c => c.HeaderText == "人员").Index);
                 host.OnUi(() =>

@@ -825,8 +825,8 @@ namespace SYNEVAN.FenraDex.Forms
         /// <summary>
         /// An empty role list means no restriction. Inside a workflow item the check instead
         /// follows whether the item is the design start task, and a "deny" check flips that result.
-        /// A non-empty list passes if the user holds any one of its comma-separated roles. Note
-        /// that the caller passes the deny-role text as "check", not the word "deny".
+        /// A non-empty list passes if the user holds any one of its comma-separated roles. The
+        /// callers pass "allow" for the allow list and "deny" for a configured deny list.
         /// </summary>
         public bool CheckRolesPermission(string roles, string check)
         {
@@ -867,7 +867,7 @@ namespace SYNEVAN.FenraDex.Forms
                 String checkKey = fieldname + ".Check";
                 String allowRoles = (this.columnRoles.ContainsKey(fieldname) && this.columnRoles[fieldname] != null) ? this.columnRoles[fieldname].ToString() : null;
                 String notAllowRoles = (this.columnRoles.ContainsKey(checkKey) && this.columnRoles[checkKey] != null) ? this.columnRoles[checkKey].ToString() : null;
-                ret = CheckRolesPermission(allowRoles, notAllowRoles);
+                ret = CheckRolesPermission(allowRoles, "allow") && (notAllowRoles == null || !CheckRolesPermission(notAllowRoles, "deny"));
             }
             return ret;
         }
@@ -885,7 +885,7 @@ namespace SYNEVAN.FenraDex.Forms
                 String notAllowAction = action + ".deny";
                 String allowRoles = (this.tableRoles.ContainsKey(allowAction) && this.tableRoles[allowAction] != null) ? this.tableRoles[allowAction].ToString() : null;
                 String notAllowRoles = (this.tableRoles.ContainsKey(notAllowAction) && this.tableRoles[notAllowAction] != null) ? this.tableRoles[notAllowAction].ToString() : null;
-                ret = CheckRolesPermission(allowRoles, notAllowRoles);
+                ret = CheckRolesPermission(allowRoles, "allow") && (notAllowRoles == null || !CheckRolesPermission(notAllowRoles, "deny"));
             }
             return ret;
         }
@@ -1632,7 +1632,7 @@ namespace SYNEVAN.FenraDex.Forms
                 item.Click += (Object s, EventArgs e) =>
                 {
                     this.bandedGridView.RefreshData();
-                    toolStripButtonDelete_Click(null, null);
+                    btnDownload_Click(null, null);
                 };
                 editor = item;
             }

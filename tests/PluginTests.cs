@@ -46,6 +46,25 @@ namespace FenraDex.Tests
         }
 
         [Fact]
+        public void TheConnectionsSetUpLeaveSsl3Off()
+        {
+            var was = System.Net.ServicePointManager.SecurityProtocol;
+            try
+            {
+                PlugIn("FileService").GetMethod("InitServerCertificateValidation", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+                var now = System.Net.ServicePointManager.SecurityProtocol;
+#pragma warning disable CS0618
+                Assert.Equal((System.Net.SecurityProtocolType)0, now & System.Net.SecurityProtocolType.Ssl3);
+#pragma warning restore CS0618
+                Assert.Equal(System.Net.SecurityProtocolType.Tls12, now & System.Net.SecurityProtocolType.Tls12);
+            }
+            finally
+            {
+                System.Net.ServicePointManager.SecurityProtocol = was;
+            }
+        }
+
+        [Fact]
         public void APageOpensInTheBrowserProgramWithItsAddress()
         {
             var p = (System.Diagnostics.Process)host.OnUi(() => BIMHelper.ShowWebBrowser("项目主页", host.Server.BaseUrl + "/page.html"));

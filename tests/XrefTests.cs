@@ -14,6 +14,7 @@ using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
 using BIMProjectPanel = plugin::SYNEVAN.FenraDex.Forms.BIMProjectPanel;
 using PrjInitInfo = plugin::SYNEVAN.FenraDex.PrjInitInfo;
 using FrmInsertExternalRef = plugin::SYNEVAN.FenraDex.Forms.FrmInsertExternalRef;
+using BIMHelper = plugin::SYNEVAN.FenraDex.BIMHelper;
 
 namespace FenraDex.Tests
 {
@@ -170,6 +171,16 @@ namespace FenraDex.Tests
                 host.OnUi(() => { HostFixture.OpenForm(f => f.GetType().Name == "FrmSelectXrefs")?.Close(); HostFixture.OpenForm(f => f.GetType().Name == "FrmEditFileXrefs")?.Close(); CloseDocuments(); return 0; });
                 ci.TearDown();
             }
+        }
+
+        [Fact]
+        public void AReferencePathIsMadeRelativeToTheDrawingsFolderThroughTheProjectFolder()
+        {
+            // The drawing's folder lies beneath the project folder: the way up to it has no name after "../".
+            Assert.Equal("../", BIMHelper.GetRelativePath(@"C:\P\A\x.dwg", @"C:\P"));
+            Assert.Equal("../../C/d.dwg", BIMHelper.GetRelativePath(@"C:\P", @"C:\P\A\B\x.dwg", @"C:\P\C\d.dwg"));
+            // Two sibling folders under the project folder.
+            Assert.Equal("../C/d.dwg", BIMHelper.GetRelativePath(@"C:\P\A", @"C:\P\A\x.dwg", @"C:\P\C\d.dwg"));
         }
 
         [Fact]

@@ -734,9 +734,10 @@ namespace SYNEVAN.FenraDex
         public static string GetRelativePath(string root_dir, string src_path, string rel_path)
         {
             // Result is the path from the source file's folder to root_dir, followed by the path
-            // from root_dir to rel_path, joined by plain concatenation.
-            string pss0 = GetRelativePath(Path.GetDirectoryName(src_path), root_dir);
-            string pss1 = GetRelativePath(root_dir, rel_path);
+            // from root_dir to rel_path, joined by plain concatenation. The two-argument overload
+            // reads its source as a file, so root_dir goes in with a trailing separator.
+            string pss0 = GetRelativePath(src_path, root_dir);
+            string pss1 = GetRelativePath(root_dir.TrimEnd('\\', '/') + "\\", rel_path);
             string relpath_new = pss0 + pss1;
             return relpath_new;
         }
@@ -801,9 +802,9 @@ namespace SYNEVAN.FenraDex
                 // 处理相对于目录的offset
                 for (int i = 0; i < src_arr.Length; i++)
                 {
-                    // Emits one "../" for every source segment past the last shared one. Example:
-                    // src "C:/p/a/b", rel "C:/p/c/d.dwg" share index 1, so segments 2 and 3 give
-                    // "../../".
+                    // Emits one "../" for every source folder past the last shared segment; the
+                    // last source segment is the source file's name. Example: src "C:/p/a/b/x.dwg",
+                    // rel "C:/p/c/d.dwg" share index 1, so folders a and b give "../../".
                     if (i > psd_index + 1)
                     {
                         prs = prs + pss;
@@ -818,8 +819,9 @@ namespace SYNEVAN.FenraDex
                     rhs = rhs + "/" + rel_arr[i];
                 }
                 // Substring(1) drops the leading "/" added by the loop; if rel has no segment past
-                // the shared prefix, rhs is empty and Substring(1) throws.
-                rhs = rhs.Substring(1);
+                // the shared prefix, rhs stays empty.
+                if (rhs.Length > 0)
+                    rhs = rhs.Substring(1);
                 string rel_path_new = prs + rhs;
                 return rel_path_new;
             }

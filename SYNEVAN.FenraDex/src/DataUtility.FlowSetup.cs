@@ -327,7 +327,7 @@ namespace SYNEVAN.FenraDex
                     DataRow dr = ds.Tables[0].Rows[0];
                     if (dr.Table.Columns.Contains(LastVersionField.DATAID))
                     {
-                        dataid = s_CachedValue13 = dr[LastVersionField.DATAID].ToString();
+                        dataid = dr[LastVersionField.DATAID].ToString();
                     }
                     if (dr.Table.Columns.Contains(LastVersionField.FLOW_ID))
                     {
@@ -336,10 +336,10 @@ namespace SYNEVAN.FenraDex
                     if (string.IsNullOrEmpty(flowid) && !String.IsNullOrEmpty(dataid) && !dataid.Contains(","))
                     {
                         // This fallback is also unguarded, so an exception from GetWorkFlowID
-                        // propagates after s_CachedValue13 has already been cached. Later calls will then
-                        // return that dataid without a flow ID.
+                        // propagates before s_CachedValue13 is cached, and a later call asks again.
                         flowid = s_CachedValue14 = DataService.GetWorkFlowID(dataid, out s_CachedValue15);
                     }
+                    s_CachedValue13 = dataid;
                 }
             }
         }

@@ -231,12 +231,6 @@ namespace SYNEVAN.FenraDex.CADExt
                         try
                         {
                             BlockReference bref = GetBlockReference(db, trans, handle);
-                            // The database is disposed before the extents are read from the
-                            // reference, and again in finally when it was opened from file.
-                            if (is_outer_db && db != null)
-                            {
-                                db.Dispose();
-                            }
                             return DwgHelper.GetExtents3d(bref);
                         }
                         finally
@@ -1177,10 +1171,6 @@ namespace SYNEVAN.FenraDex.CADExt
                         try
                         {
                             BlockTableRecord tableRecord = GetBlockTableRecord(db, trans, btrId);
-                            if (is_outer_db && db != null)
-                            {
-                                db.Dispose();
-                            }
                             return tableRecord;
                         }
                         finally

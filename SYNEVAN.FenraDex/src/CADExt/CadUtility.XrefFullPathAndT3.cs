@@ -393,6 +393,12 @@ namespace SYNEVAN.FenraDex.CADExt
 						CadUtility.s_stateFlag = string.Equals(CadUtility.s_stateText, CadUtility.s_LastProductFirstKey, StringComparison.OrdinalIgnoreCase);
 					}
 				}
+				// With no match the cache goes back to unchecked, so the profile check below reads
+				// the registry once.
+				if (CadUtility.s_stateCount < 1)
+				{
+					CadUtility.s_stateCount = -1;
+				}
 			}
 			// When the last-product value gives no match, the profile name check is tried next.
 			if (CadUtility.s_stateCount < 1)

@@ -515,9 +515,9 @@ namespace SYNEVAN.FenraDex.CADExt
         /// <param name="delete_list">要删除的对象列表</param>
         public static void DeleteEntities(Database db, DwgTransaction trans, List<long> delete_list)
         {
-            // This is the reverse of the guard in the main CreateMText: deletion happens only when
-            // Register() returns true.
-            if (Prohibition.Register())
+            // Like the guard in the main CreateMText: nothing is deleted when Register() returns
+            // true.
+            if (!Prohibition.Register())
             {
                 object locker = DwgLocker.GetGlobalLocker(db);
                 Monitor.Enter(locker);

@@ -303,10 +303,9 @@ namespace SYNEVAN.FenraDex.CADExt
                                 DataSet metaInfo = DataUtility.GetXrefReferences(fileID, dwgFilePath, prjNameDirectory);
                                 foreach (DataRow refInfo in metaInfo.Tables[0].Rows)
                                 {
-                                    // Server state is matched by xref_guid. Guids here are
-                                    // generated fresh per row, so only rows whose guid the server
-                                    // already returns get side and state values.
-                                    DataRow[] rows = DataUtility.SelectTable(xrefDataSet, xrefTableFields.xref_guid.ToString(), refInfo[xrefTableFields.xref_guid.ToString()].ToString());
+                                    // Server state is matched by full path, case-insensitive:
+                                    // guids are generated fresh per row on both sides.
+                                    DataRow[] rows = DataUtility.SelectTable(xrefDataSet, xrefTableFields.fullpath.ToString(), refInfo[xrefTableFields.fullpath.ToString()].ToString());
                                     if (rows.Length > 0)
                                     {
                                         rows[0][xrefTableFields.side_id.ToString()] = refInfo[xrefTableFields.side_id.ToString()];

@@ -1,5 +1,6 @@
 extern alias plugin;
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -7,6 +8,9 @@ using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.Geometry;
 using Xunit;
 using DwgHelper = plugin::SYNEVAN.FenraDex.CADExt.DwgHelper;
+using BlockHelper = plugin::SYNEVAN.FenraDex.CADExt.BlockHelper;
+using CadUtility = plugin::SYNEVAN.FenraDex.CADExt.CadUtility;
+using DwgTransaction = plugin::SYNEVAN.FenraDex.CADExt.DwgTransaction;
 
 namespace FenraDex.Tests
 {
@@ -70,6 +74,110 @@ namespace FenraDex.Tests
             Assert.Contains("图号\n说明|TK", rows);
             Assert.Equal(new[] { "GL1", "KZ1", "TB-7", "图号\n说明" }, texts.Rows.Cast<DataRow>().Select(r => (string)r["words"]).Distinct().OrderBy(w => w));
             Directory.Delete(Path.GetDirectoryName(file), true);
+        }
+
+        /// <summary>
+        /// BlockHelper.GetBlockExtents of a drawing that is not open reads the file and measures the block reference
+        /// by its block's contents, before that database is let go.
+        /// </summary>
+        [Fact]
+        public void GetBlockExtentsMeasuresABlockOfADrawingThatIsNotOpen()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "E-202.dwg");
+
+            Extents3d ext = host.OnUi(() =>
+            {
+                long handle;
+                using (var db = new Database(true, true))
+                {
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite);
+                        var tk = new BlockTableRecord { Name = "TK-A4" };
+                        ObjectId tkId = blocks.Add(tk);
+                        tr.AddNewlyCreatedDBObject(tk, true);
+                        tk.AppendEntity(new Line(new Point3d(0, 0, 0), new Point3d(10, 5, 0)));
+                        var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
+                        var br = new BlockReference(new Point3d(100, 100, 0), tkId);
+                        model.AppendEntity(br);
+                        handle = br.Handle.Value;
+                        tr.Commit();
+                    }
+                    db.SaveAs(file, DwgVersion.Current);
+                }
+                return BlockHelper.GetBlockExtents(file, handle);
+            });
+
+            Assert.Equal(new Point3d(100, 100, 0), ext.MinPoint);
+            Assert.Equal(new Point3d(110, 105, 0), ext.MaxPoint);
+            Directory.Delete(Path.GetDirectoryName(file), true);
+        }
+
+        /// <summary>
+        /// DwgHelper.DeleteEntities, which the title-block text writer (CreateMText) calls for the texts it replaces,
+        /// erases them when the setting Prohibition is not 1 (the only case in which CreateMText writes at all).
+        /// </summary>
+        [Fact]
+        public void DeleteEntitiesErasesTheReplacedTexts()
+        {
+            bool erased = host.OnUi(() =>
+            {
+                using (var db = new Database(true, true))
+                {
+                    DBText text = new DBText { TextString = "KZ1" };
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
+                        var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
+                        model.AppendEntity(text);
+                        tr.Commit();
+                    }
+                    using (var trans = new DwgTransaction(db))
+                    {
+                        DwgHelper.DeleteEntities(db, trans, new List<long> { DwgHelper.GetObjectId(text.ObjectId) });
+                        trans.Commit();
+                    }
+                    return text.IsErased;
+                }
+            });
+
+            Assert.True(erased);
+        }
+
+        /// <summary>
+        /// CadUtility.CheckIsInTangent: when the profile's last product names no xTangent product, the name of the
+        /// current profile is checked next (an xFit profile counts).
+        /// </summary>
+        [Fact]
+        public void CheckIsInTangentFallsBackToTheProfileName()
+        {
+            var state = typeof(CadUtility).GetField("s_stateCount", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            object before = state.GetValue(null);
+            bool hadAutodesk;
+            using (var autodesk = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Autodesk")) hadAutodesk = autodesk != null;
+            string versionKey = @"Software\Autodesk\" + host.OnUi(() => CadUtility.GetCadVersion());
+            try
+            {
+                using (var version = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(versionKey))
+                {
+                    version.SetValue("CurVer", "R1");
+                    using (var profiles = version.CreateSubKey(@"R1\Profiles"))
+                    {
+                        profiles.SetValue("", "xFit-Current-G");
+                        using (var general = profiles.CreateSubKey(@"xFit-Current-G\General"))
+                            general.SetValue("LastProduct", "CAD Host 2017");
+                    }
+                }
+                state.SetValue(null, -1);
+                Assert.True(host.OnUi(() => CadUtility.CheckIsInTangent()));
+                // The result is kept: the registry is read once.
+                Assert.True(host.OnUi(() => CadUtility.CheckIsInTangent()));
+            }
+            finally
+            {
+                Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(hadAutodesk ? versionKey : @"Software\Autodesk", false);
+                state.SetValue(null, before);
+            }
         }
     }
 }

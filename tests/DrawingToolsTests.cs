@@ -151,6 +151,16 @@ namespace FenraDex.Tests
                     return list.SelectedIndex = list.Items.Cast<System.Data.DataRowView>().ToList().FindIndex(v => (string)v["cfg_spec"] == "结构");
                 });
                 Assert.Equal("结构", host.OnUi(() => row(1)["PropertyValue"]));
+                // The project picker (cboProjNames) as ShowProjectEditor lays it over a project-name cell, for a drawing outside the
+                // current project: the edit's end writes the picked project to the row, before the grid's editors are cleared.
+                host.OnUi(() =>
+                {
+                    grid.CurrentCell = grid.Rows[0].Cells[1];
+                    grid.BeginEdit(false);
+                    grid.Controls.Add(new ComboBox { Name = "cboProjNames", Text = "二层平面图" });
+                    return grid.EndEdit();
+                });
+                Assert.Equal("二层平面图", host.OnUi(() => row(0)["PropertyValue"]));
                 Click(frm, "btnPickPoint", post: true);
                 Assert.Equal("比例必须为数字！", host.CloseMessageBox());
                 host.OnUi(() => { Field<Control>(frm, "cboScaleDenominator").Text = "100"; return Field<Control>(frm, "cboRotation").Text = "0"; });

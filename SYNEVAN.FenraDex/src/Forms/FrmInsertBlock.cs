@@ -645,11 +645,15 @@ namespace SYNEVAN.FenraDex.Forms
                 dgvProperty.Parent.Tag = new object[] { blockinfopath, dsPropertys, dsDefaultValue, templateRow, loadTemplate,cad };
                 dgvProperty.DataSource = dsPropertys.Tables[0].DefaultView;
                 // The handlers are removed before being added, so repeated template loads attach
-                // each one exactly once.
+                // each one exactly once. dgv_CellEndEdit, attached by InitNewEditBlockGrid, is put
+                // back after dgvProperty_CellEndEdit, so the project combobox is still on the grid
+                // when dgvProperty_CellEndEdit reads it.
                 dgvProperty.CellBeginEdit -= new DataGridViewCellCancelEventHandler(dgvProperty_CellBeginEdit);
                 dgvProperty.CellEndEdit -= new DataGridViewCellEventHandler(dgvProperty_CellEndEdit);
+                dgvProperty.CellEndEdit -= new DataGridViewCellEventHandler(dgv_CellEndEdit);
                 dgvProperty.CellBeginEdit += new DataGridViewCellCancelEventHandler(dgvProperty_CellBeginEdit);
                 dgvProperty.CellEndEdit += new DataGridViewCellEventHandler(dgvProperty_CellEndEdit);
+                dgvProperty.CellEndEdit += new DataGridViewCellEventHandler(dgv_CellEndEdit);
             }
             catch (Exception ex)
             {

@@ -636,6 +636,14 @@ namespace SYNEVAN.FenraDex.Forms
                 {
                     try
                     {
+                        if (locateToHandle > 0)
+                        {
+                            CadUtility.ZoomHandle(checkfile, locateToHandle);
+                        }
+                        if (callback != null)
+                        {
+                            callback();
+                        }
                     }
                     catch (System.Exception ex)
                     {

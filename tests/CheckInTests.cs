@@ -124,6 +124,33 @@ namespace FenraDex.Tests
             }
         }
 
+        [Fact]
+        public void ALockWhoseDownloadFailsLeavesTheDrawingUnlockedAndAsksNothingMore()
+        {
+            SetUp();
+            Func<Form> box = () => HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm");
+            try
+            {
+                Assert.NotNull(node);
+                string local = host.OnUi(() => projects.DesignPanel.GetFilePath(node));
+                // No local copy, and the server has lost the drawing's bytes: the download fails.
+                File.Delete(Path.Combine(host.Server.DataDir, "files", Row(fileID)["AffixID"].ToString()));
+                Run("锁定", "LockFile", node);
+                Answer(box, "锁定");
+                Assert.StartsWith("无法获取文件[" + name + "]", host.CloseMessageBox());
+                // The failure is told once; no second download or question follows, and the row is not locked.
+                System.Threading.Thread.Sleep(1000);
+                Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
+                Assert.False(File.Exists(local));
+                Assert.Equal("", Row(fileID)["LockUser"].ToString());
+            }
+            finally
+            {
+                while (HostFixture.OpenForm(f => f.GetType().Name == "MessageBoxForm") != null) host.CloseMessageBox();
+                TearDown();
+            }
+        }
+
         /// <summary>Signed in as FrmLogin does, a drawing on the server and the palette's design tree as ShowBimPanel joins them.</summary>
         internal void SetUp()
         {

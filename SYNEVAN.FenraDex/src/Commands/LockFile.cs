@@ -104,9 +104,11 @@ namespace SYNEVAN.FenraDex.Commands
 					//获得当前版本
 					versionNoInDB = DataUtility.GetLatestVersionNo(fileID, false);
 					// A missing local file is downloaded before the row is locked. A failed
-					// download unlocks the row again inside DownloadServerFile.
+					// download unlocks the row again inside DownloadServerFile, and the lock stops here.
 					DownloadFileFromServer(fileID, versionNoInDB, node, filePath, abkFile, false, getLastestOnly, showMsgBox, ref remark);
 					isLatestVersion = File.Exists(filePath);
+					if (!isLatestVersion)
+						return false;
 				}
 
 				//只获取最新，不锁定

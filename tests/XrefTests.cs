@@ -165,6 +165,9 @@ namespace FenraDex.Tests
                     else Assert.Equal(step[1] + "完成", host.CloseMessageBox());
                     Assert.Equal(step[2] == null ? new string[0] : new[] { step[2] }, XrefStates());
                 }
+                // The last reference detached, the tree is empty and its buttons are off (they act on the selected node).
+                Assert.Equal(new[] { 0, 0, 0, 0, 0 }, host.OnUi(() => new[] { "treeView1", "btnUnloadFile", "btnReloadFile", "btnEditPath", "btnDetachFile" }
+                    .Select(n => frm.GetType().GetField(n, Any).GetValue(frm)).Select(c => c is TreeView t ? t.Nodes.Count : ((Button)c).Enabled ? 1 : 0).ToArray()));
             }
             finally
             {

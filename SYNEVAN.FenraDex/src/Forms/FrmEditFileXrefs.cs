@@ -235,6 +235,11 @@ namespace SYNEVAN.FenraDex.Forms
                 // 主动开始加载当前显示的图元
                 this.treeView1_AfterSelect(this.treeView1, new TreeViewEventArgs(node));
             }
+            else
+            {
+                // With no reference left there is nothing for the buttons to act on.
+                this.btnEditPath.Enabled = this.btnReloadFile.Enabled = this.btnUnloadFile.Enabled = this.btnDetachFile.Enabled = false;
+            }
             // A single root is expanded so its nested references are visible without a click.
             if (this.treeView1.Nodes.Count == 1)
             {

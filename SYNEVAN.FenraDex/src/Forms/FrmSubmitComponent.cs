@@ -612,7 +612,7 @@ namespace SYNEVAN.FenraDex.Forms
                 {
                     // A changed reference with no xref copy has nothing to re-enable, so it is
                     // skipped.
-                    if (dr["RefFileID"] == DBNull.Value)
+                    if (dr["RefFileID"] == DBNull.Value || dr["RefFileID"].ToString() == "无")
                     { continue; }
                     int disableFileID = Convert.ToInt32(dr["RefFileID"]);
                     if (!doPub)

@@ -107,8 +107,9 @@ namespace FenraDexServer
             if (t.About != null) o.AddFirst(new JProperty("about", t.About));
             string path = TablePath(t.Name), tmp = path + ".tmp";
             File.WriteAllText(tmp, o.ToString(Formatting.Indented), new UTF8Encoding(false));
-            if (File.Exists(path)) File.Delete(path);
-            File.Move(tmp, path);
+            // Replaced in one step (a rename), so a reader never finds the table's file missing.
+            if (File.Exists(path)) File.Replace(tmp, path, null);
+            else File.Move(tmp, path);
         }
 
         static string TablePath(string name) { return Path.Combine(Dir, Safe(name) + ".json"); }

@@ -601,8 +601,8 @@ namespace SYNEVAN.FenraDex.Forms
                     // 如果图纸没有变更,则直接提交
                     SubmitFile(false,
                         dr["LocalFilePath"].ToString(),
-                        Convert.ToInt32(dr["LockFileID"]),
-                        dr["OwnerText"].ToString(),
+                        Convert.ToInt32(dr["CheckFileID"]),
+                        dr["LockFileID"].ToString(),
                         dr["RefDwgFullPath"].ToString(),
                         useIsFlow,
                         disabledFileIds, disabledVersions, submitFiles, WorkNode, RefNode,

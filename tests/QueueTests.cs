@@ -4,6 +4,7 @@ using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using BIMDesignPanel = plugin::SYNEVAN.FenraDex.Forms.BIMDesignPanel;
@@ -74,6 +75,14 @@ namespace FenraDex.Tests
                 Assert.All(posted, p => Assert.Equal("dataid-1 fkField 7", p["dataId"] + " " + p["fkField"] + " " + p["fkValue"]));
                 Assert.False(File.Exists(queued));
                 Assert.Empty(host.OnUi(() => FrmUploadQueue.GetFileSet().Select("state <> '成功'")));
+
+                // An upload by the web client's asynchronous call (CallWebClientAsync) to where nothing listens ends with its error.
+                object direct = Activator.CreateInstance(PlugIn("BIMFile"), "正在上传文件");
+                direct.GetType().GetProperty("CallWebClientAsync").SetValue(direct, true);
+                MethodInfo uploadFile = PlugIn("FileService").GetMethod("UploadFile", Any, null, new[] { typeof(string), typeof(bool), PlugIn("EZWebClient"), typeof(string) }, null);
+                Task failed = Task.Run(() => uploadFile.Invoke(direct, new object[] { "http://127.0.0.1:1/FileService.asmx", false, Activator.CreateInstance(PlugIn("EZWebClient")), src }));
+                Assert.True(((IAsyncResult)failed).AsyncWaitHandle.WaitOne(60000), "the failed upload's end");
+                Assert.IsType<System.Net.WebException>(failed.Exception.InnerException.InnerException);
             }
             finally
             {

@@ -999,8 +999,11 @@ namespace SYNEVAN.FenraDex
 
 								webClient.UploadFileCompleted += delegate (object s, UploadFileCompletedEventArgs e)
 								{
-									retbyte = e.Result;
 									error = e.Error;
+									if (error == null)
+									{
+										retbyte = e.Result;
+									}
 									autoResetEvent.Set();
 								};
 

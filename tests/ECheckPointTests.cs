@@ -195,6 +195,9 @@ namespace FenraDex.Tests
                     ["oper_state"] = 1, ["colprops"] = 2, ["colvalues"] = "尺寸标注缺失", ["colprops_new"] = "", ["colvalues_new"] = "", ["datarowstate"] = 4 };
                 Records("UpdateDataView", new NameValueCollection { { "updateXML", new JObject { ["Table"] = new JArray(point) }.ToString() } });
 
+                // 提交校审点 (SubmitECheckPoints) on their own drawing (no real-time check, no task): nothing to submit and no message (the next step sees none).
+                Run("提交校审点", "SubmitECheckPoints", ci.node);
+
                 // 修改校审点 (EditECheckPoint): the marker picked, the designer's window on its point; saved without an answer, the code's own message.
                 Run("修改校审点", "EditECheckPoint", ci.node);
                 Answer(handle);

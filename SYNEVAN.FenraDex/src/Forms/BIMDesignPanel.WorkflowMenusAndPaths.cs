@@ -548,7 +548,8 @@ namespace SYNEVAN.FenraDex.Forms
                 bool isRealTimeCheck = false;
                 OnlineCheck onlineCheck = new OnlineCheck(taskNode, fileNode);
                 // Without a task node, the file path alone decides whether this is a real-time
-                // check. With a task node, isRealTimeCheck stays false.
+                // check, and a file that is not one has nothing to submit. With a task node,
+                // isRealTimeCheck stays false.
                 if (taskNode == null)
                 {
                     string filePath = GetFilePath(fileNode);
@@ -561,7 +562,7 @@ namespace SYNEVAN.FenraDex.Forms
                 {
                     onlineCheck.SaveOnlineCheckInfo();
                 }
-                else
+                else if (taskNode != null)
                 {
                     DesignNodeTag taskTag = taskNode.Tag as DesignNodeTag;
                     bool isDesignTask = BIMHelper.IsDeignWfTask(taskTag.WFTaskDataRow);

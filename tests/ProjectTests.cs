@@ -220,6 +220,9 @@ namespace FenraDex.Tests
                 // 显示已处理 lists the approved notifications.
                 host.OnUi(() => { Field<ToolStripMenuItem>(notes.Parent, "menuHandledItem").PerformClick(); return 0; });
                 Assert.Equal("结构平面图已审批", host.OnUi(() => ((DataRowView)notes.Rows[0].DataBoundItem)["DataMessage"]));
+                // 显示已发送: the user has sent none, so the list is empty.
+                host.OnUi(() => { Field<ToolStripMenuItem>(notes.Parent, "menuSentItem").PerformClick(); return 0; });
+                Assert.Equal(0, host.OnUi(() => ((DataView)notes.DataSource).Count));
                 Assert.Equal(new[] { "设计变更单", "打开窗口", "设计事务", "" }, host.OnUi(() => All(pick("事务提醒")).OfType<LinkLabel>().Select(l => l.Text).ToArray()));
                 Assert.NotEmpty(host.OnUi(() => All(pick("项目任务")).Where(c => c.GetType().Name == "EZProjTaskBox").ToArray()));
 

@@ -120,9 +120,9 @@ namespace SYNEVAN.FenraDex.Forms {
                 // keyword is read fresh from the box on every load.
                 int state = GetType(_ModelType);
                 DataTable table = DataUtility.GetDSNotifyData(state, GetKeyword());
-                // The grid is rebound only when rows come back; a null or empty table leaves the
-                // current DataSource in place.
-                if (table != null && table.Rows.Count > 0) {
+                // The grid is rebound whenever a table comes back, so a query with no rows
+                // empties it; a null table leaves the current DataSource in place.
+                if (table != null) {
                     this.dgMain.DataSource = table.DefaultView;
                 }
             }

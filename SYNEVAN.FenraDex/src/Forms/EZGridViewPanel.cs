@@ -1511,6 +1511,7 @@ namespace SYNEVAN.FenraDex.Forms
                             DataRow selectRow = GetSelectedRow();
                             foreach (DataRow row in this.DataSource.Tables[0].Rows)
                             {
+                                if (row.RowState == DataRowState.Deleted) continue;
                                 if (row != selectRow)
                                 {
                                     row["checkcolumn"] = DBNull.Value;
@@ -2062,6 +2063,7 @@ namespace SYNEVAN.FenraDex.Forms
                 this.bandedGridView.BeginUpdate();
                 foreach (DataRow dr in this.DataSource.Tables[0].Rows)
                 {
+                    if (dr.RowState == DataRowState.Deleted) continue;
                     dr["checkcolumn"] = "true";
                 }
                 this.bandedGridView.EndUpdate();
@@ -2075,6 +2077,7 @@ namespace SYNEVAN.FenraDex.Forms
                 this.bandedGridView.BeginUpdate();
                 foreach (DataRow dr in this.DataSource.Tables[0].Rows)
                 {
+                    if (dr.RowState == DataRowState.Deleted) continue;
                     if (dr["checkcolumn"].ToString() == "true")
                     {
                         dr["checkcolumn"] = DBNull.Value;

@@ -548,8 +548,7 @@ namespace SYNEVAN.FenraDex.Forms
                 bool isRealTimeCheck = false;
                 OnlineCheck onlineCheck = new OnlineCheck(taskNode, fileNode);
                 // Without a task node, the file path alone decides whether this is a real-time
-                // check, and a file that is not one has nothing to submit. With a task node,
-                // isRealTimeCheck stays false.
+                // check. With a task node, isRealTimeCheck stays false.
                 if (taskNode == null)
                 {
                     string filePath = GetFilePath(fileNode);
@@ -562,16 +561,17 @@ namespace SYNEVAN.FenraDex.Forms
                 {
                     onlineCheck.SaveOnlineCheckInfo();
                 }
-                else if (taskNode != null)
+                else
                 {
-                    DesignNodeTag taskTag = taskNode.Tag as DesignNodeTag;
-                    bool isDesignTask = BIMHelper.IsDeignWfTask(taskTag.WFTaskDataRow);
+                    DesignNodeTag taskTag = taskNode == null ? null : taskNode.Tag as DesignNodeTag;
+                    bool isDesignTask = taskNode == null || BIMHelper.IsDeignWfTask(taskTag.WFTaskDataRow);
                     if (isDesignTask)
                     {
                         if (callback != null)
                         {
-                            // Design tasks skip saving check items and go straight to the
-                            // callback, passing the OnlineCheck as sender.
+                            // Design tasks, and a file with no task that is no real-time check,
+                            // skip saving check items and go straight to the callback, passing
+                            // the OnlineCheck as sender.
                             callback(onlineCheck, EventArgs.Empty);
                         }
                     }

@@ -126,7 +126,13 @@ namespace FenraDex.Tests
                 string xref = Path.Combine(Path.GetDirectoryName(local), "XR-" + ci.name);
                 host.OnUi(() =>
                 {
-                    using (var db = new Database(true, true)) { CheckInTests.AddText(db, "XREF"); db.SaveAs(xref, DwgVersion.Current); }
+                    using (var db = new Database(true, true))
+                    {
+                        CheckInTests.AddText(db, "XREF");
+                        // A layer besides 0, which the layer lists leave out.
+                        using (Transaction tr = db.TransactionManager.StartTransaction()) { ((LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForWrite)).Add(new LayerTableRecord { Name = "WALL" }); tr.Commit(); }
+                        db.SaveAs(xref, DwgVersion.Current);
+                    }
                     Document doc = CadApplication.DocumentManager.MdiActiveDocument;
                     using (doc.LockDocument())
                     using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
@@ -143,6 +149,12 @@ namespace FenraDex.Tests
                 Form frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmEditFileXrefs"), "the xref editor");
                 Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
                 Assert.Equal("XR-" + Path.GetFileNameWithoutExtension(ci.name), host.OnUi(() => ((TreeView)frm.GetType().GetField("treeView1", Any).GetValue(frm)).Nodes[0].Text));
+                // 按图层设置颜色 reads the selected reference's own layers, tagged by name, and closes the editor; it is opened again.
+                host.Post(((Button)frm.GetType().GetField("btnSetLayerColorByLayer", Any).GetValue(frm)).PerformClick);
+                Assert.Equal("修改颜色完成", host.CloseMessageBox());
+                Form first = frm;
+                ci.Run("编辑参照", "EditFileXrefs", ci.node);
+                frm = HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f.GetType().Name == "FrmEditFileXrefs" && f != first), "the xref editor");
                 foreach (var step in new[] { new[] { "btnUnloadFile", "卸载", "XR|Unloaded" }, new[] { "btnReloadFile", "重载", "XR|Resolved" }, new[] { "btnEditPath", null, Path.GetFileNameWithoutExtension(refName) + "|Resolved" }, new[] { "btnDetachFile", "拆离", null } })
                 {
                     host.Post(((Button)frm.GetType().GetField(step[0], Any).GetValue(frm)).PerformClick);

@@ -517,6 +517,11 @@ namespace SYNEVAN.FenraDex.Forms
             TreeNode selectedNode = this.treeView1.SelectedNode;
             DataRow row = selectedNode.Tag as DataRow;
             var tempDs = m_CadKit.GetLayers(row["fullpath"].ToString());
+            // GetLayers gives no FILENAME column; it is created before the tags are written.
+            if (!tempDs.Tables[0].Columns.Contains("FILENAME"))
+            {
+                tempDs.Tables[0].Columns.Add("FILENAME");
+            }
             foreach (DataRow layerRow in tempDs.Tables[0].Rows)
             {
                 layerRow["FILENAME"] = selectedNode.Text + "_" + layerRow["NAME"].ToString();

@@ -329,9 +329,9 @@ namespace SYNEVAN.FenraDex.Forms
             this.FilterOrSlectedEntitiesByNode(treeNode, slectedHandles);
             if (slectedHandles.Count > 0)
             {
-                // Builds a filter such as "handle in(h1,h2)". When no handle was found the filter
+                // Builds a filter such as "handle in('h1','h2')". When no handle was found the filter
                 // is cleared, so every layer shows rather than none.
-                dataView.RowFilter = "handle in(" + DataUtility.Join(slectedHandles, ",") + ")";
+                dataView.RowFilter = "handle in('" + DataUtility.Join(slectedHandles, "','") + "')";
             }
             else
             {

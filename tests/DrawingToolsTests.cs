@@ -138,6 +138,8 @@ namespace FenraDex.Tests
                 frm = HostFixture.WaitFor(() => HostFixture.OpenForm(f => f.GetType().Name == "FrmInsertBlock" || f.GetType().Name == "MessageBoxForm"), "the insert-block window");
                 dir = host.OnUi(() => (string)frm.GetType().GetProperty("BlocksParentDir", Any).GetValue(frm));
                 TreeView tv = Field<TreeView>(frm, "tvCadTemplate");
+                // A template without a design phase is listed under its category, by its title and number.
+                Assert.Equal("B//其它图框12", host.OnUi(() => tv.Nodes[1].Text + "/" + tv.Nodes[1].Nodes[0].Text + "/" + tv.Nodes[1].Nodes[0].Nodes[0].Text));
                 host.OnUi(() => tv.SelectedNode = tv.Nodes[0].Nodes[0].Nodes[0]);
                 DataGridView grid = Field<DataGridView>(frm, "dgvProperty");
                 Func<int, System.Data.DataRow> row = i => host.OnUi(() => ((System.Data.DataRowView)grid.Rows[i].DataBoundItem).Row);

@@ -214,10 +214,11 @@ namespace SYNEVAN.FenraDex.Forms
                                             mSRej = "其它模板";
                                         }
 
-                                        // Phase 6 and 7 templates are left out of the tree. The
-                                        // phase value must parse as an integer here or the whole
-                                        // load fails into the catch below.
-                                        int phaseno = Convert.ToInt32(mSRej);
+                                        // Phase 6 and 7 templates are left out of the tree. A
+                                        // phase that is not a number, such as "其它模板", counts as
+                                        // phase 0.
+                                        int phaseno;
+                                        int.TryParse(mSRej, out phaseno);
                                         if (phaseno == 6 || phaseno == 7)
                                         {
                                             continue;

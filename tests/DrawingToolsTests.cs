@@ -153,6 +153,17 @@ namespace FenraDex.Tests
                     return list.SelectedIndex = list.Items.Cast<System.Data.DataRowView>().ToList().FindIndex(v => (string)v["cfg_spec"] == "结构");
                 });
                 Assert.Equal("结构", host.OnUi(() => row(1)["PropertyValue"]));
+                // A project picked from a dictionary fills a linked user row as a direct pick does: the name shown, the code its sign.
+                var rows = new System.Data.DataTable();
+                var pick = new System.Data.DataTable();
+                foreach (string c in new[] { "PropertyEN", "IsUser", "PropertyValue", "Sign1" }) rows.Columns.Add(c);
+                foreach (string c in new[] { "Prj_Name", "designer", "designer_code" }) pick.Columns.Add(c);
+                rows.Rows.Add("Prj_Name", "0", "", "");
+                rows.Rows.Add("designer", "1", "", "");
+                pick.Rows.Add("P1", "张三", "U01");
+                host.OnUi(() => frm.GetType().GetMethod("ApplyDicSelection", Any).Invoke(null, new object[] { new DataGridView(), pick.Rows[0], "Prj_Name", "0",
+                    "PropertyValue", "Sign1", "Sign2", "Prj_Name", "Prj_Name", rows.DefaultView[0], new DataGridViewCellCancelEventArgs(0, 0), null }));
+                Assert.Equal("张三|U01", rows.Rows[1]["PropertyValue"] + "|" + rows.Rows[1]["Sign1"]);
                 // The project picker (cboProjNames) as ShowProjectEditor lays it over a project-name cell, for a drawing outside the
                 // current project: the edit's end writes the picked project to the row, before the grid's editors are cleared.
                 host.OnUi(() =>

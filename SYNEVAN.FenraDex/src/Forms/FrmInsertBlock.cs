@@ -2223,7 +2223,7 @@ namespace SYNEVAN.FenraDex.Forms
                             if (selectedRow.Table.Columns.Contains(rowPropertyEN) && selectedRow.Table.Columns.Contains(codeColumn))
                             {
                                 SetPropertyValue(rowPropertyEN, "1", valueField, signField1, signField2, row,
-                                    selectedRow[codeColumn].ToString(), selectedRow[rowPropertyEN].ToString());
+                                    selectedRow[rowPropertyEN].ToString(), selectedRow[codeColumn].ToString());
                             }
                         }
                         else

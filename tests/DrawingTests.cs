@@ -78,13 +78,14 @@ namespace FenraDex.Tests
 
         /// <summary>
         /// BlockHelper.GetBlockExtents of a drawing that is not open reads the file and measures the block reference
-        /// by its block's contents, before that database is let go.
+        /// by its block's contents, before that database is let go; so does GetBlockByHandle, with the block's name.
         /// </summary>
         [Fact]
         public void GetBlockExtentsMeasuresABlockOfADrawingThatIsNotOpen()
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "E-202.dwg");
 
+            DataTable byHandle = null;
             Extents3d ext = host.OnUi(() =>
             {
                 long handle;
@@ -105,11 +106,14 @@ namespace FenraDex.Tests
                     }
                     db.SaveAs(file, DwgVersion.Current);
                 }
+                byHandle = BlockHelper.GetBlockByHandle(file, new List<long> { handle });
                 return BlockHelper.GetBlockExtents(file, handle);
             });
 
             Assert.Equal(new Point3d(100, 100, 0), ext.MinPoint);
             Assert.Equal(new Point3d(110, 105, 0), ext.MaxPoint);
+            Assert.Equal("TK-A4", byHandle.Rows[0]["BlockName"]);
+            Assert.Equal(new[] { 110.0, 105.0, 0.0 }, (double[])byHandle.Rows[0]["MaxPoint"]);
             Directory.Delete(Path.GetDirectoryName(file), true);
         }
 

@@ -178,29 +178,61 @@ namespace SYNEVAN.FenraDex.CADExt
             dt.Columns.Add("MinPoint", typeof(double[]));
             dt.Columns.Add("MaxPoint", typeof(double[]));
 
-            DataTable dt2 = GetBlockReference(dwgFilePath, handles, false);
-            foreach (DataRow row in dt2.Rows)
+            // The database and its transaction stay open while the references are read.
+            bool is_outer_db = false;
+            Database db = null;
+            try
             {
-                BlockReference br = row["BlockReference"] as BlockReference;
+                using (DwgLocker dwgLocker = new DwgLocker(dwgFilePath))
+                {
+                    db = DwgHelper.GetDatabase(dwgFilePath, out is_outer_db, false);
+                    if (db == null)
+                    {
+                        return dt;
+                    }
 
-                DataRow dr = dt.NewRow();
-                dr["BlockName"] = GetBlockName(br);
-                // OldId and the handle are stored as plain numbers so that the table can be used
-                // without the database.
-                dr["ObjectId"] = br.ObjectId.OldId;
-                dr["Handle"] = br.Handle.Value;
-                dr["Insertpoint"] = row["Position"];
+                    using (DwgTransaction trans = new DwgTransaction(db, dwgLocker))
+                    {
+                        try
+                        {
+                            DataTable dt2 = GetBlockReference(dwgFilePath, db, trans, handles, new List<Polyline>(), false);
+                            foreach (DataRow row in dt2.Rows)
+                            {
+                                BlockReference br = row["BlockReference"] as BlockReference;
 
-                //尺寸
-                object minPoint = null;
-                object maxPoint = null;
-                // GetExtents3d fills the two corner arrays through out parameters.
-                DwgHelper.GetExtents3d(br, out minPoint, out maxPoint);
+                                DataRow dr = dt.NewRow();
+                                dr["BlockName"] = GetBlockName(br);
+                                // OldId and the handle are stored as plain numbers so that the table can be used
+                                // without the database.
+                                dr["ObjectId"] = br.ObjectId.OldId;
+                                dr["Handle"] = br.Handle.Value;
+                                dr["Insertpoint"] = row["Position"];
 
-                dr["MinPoint"] = minPoint;
-                dr["MaxPoint"] = maxPoint;
+                                //尺寸
+                                object minPoint = null;
+                                object maxPoint = null;
+                                // GetExtents3d fills the two corner arrays through out parameters.
+                                DwgHelper.GetExtents3d(br, out minPoint, out maxPoint);
 
-                dt.Rows.Add(dr);
+                                dr["MinPoint"] = minPoint;
+                                dr["MaxPoint"] = maxPoint;
+
+                                dt.Rows.Add(dr);
+                            }
+                        }
+                        finally
+                        {
+                            trans.Commit();
+                        }
+                    }
+                }
+            }
+            finally
+            {
+                if (is_outer_db && db != null)
+                {
+                    db.Dispose();
+                }
             }
 
             return dt;

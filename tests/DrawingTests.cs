@@ -118,6 +118,63 @@ namespace FenraDex.Tests
         }
 
         /// <summary>
+        /// BlockHelper.InsertBlocks (the element count's placing of element drawings into the counted drawing's copy)
+        /// writes the references into a drawing that is not open.
+        /// </summary>
+        [Fact]
+        public void InsertBlocksKeepsTheReferencesInADrawingThatIsNotOpen()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string file = Path.Combine(dir, "E-203.dwg"), element = Path.Combine(dir, "KM1.dwg");
+            // The save reads the host's profile (its default save format) from the registry, as the host has it.
+            bool hadAutodesk;
+            using (var autodesk = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Autodesk")) hadAutodesk = autodesk != null;
+            string versionKey = @"Software\Autodesk\" + host.OnUi(() => CadUtility.GetCadVersion());
+            using (var version = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(versionKey))
+            {
+                version.SetValue("CurVer", "R1");
+                using (var profiles = version.CreateSubKey(@"R1\Profiles"))
+                {
+                    profiles.SetValue("", "P1");
+                    profiles.CreateSubKey(@"P1\General").Dispose();
+                }
+            }
+
+            int refs = host.OnUi(() =>
+            {
+                foreach (string f in new[] { file, element })
+                {
+                    using (var db = new Database(true, true))
+                    {
+                        using (Transaction tr = db.TransactionManager.StartTransaction())
+                        {
+                            var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
+                            var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
+                            model.AppendEntity(new Line(new Point3d(0, 0, 0), new Point3d(10, 5, 0)));
+                            tr.Commit();
+                        }
+                        db.SaveAs(f, DwgVersion.Current);
+                    }
+                }
+                BlockHelper.InsertBlocks(file, new List<string> { element }, new List<double[]> { new double[] { 50, 0, 0 } }, new List<double[]> { new double[] { 1, 1, 1 } });
+                using (var db = new Database(false, true))
+                {
+                    db.ReadDwgFile(file, FileShare.Read, true, null);
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
+                        var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForRead);
+                        return model.Cast<ObjectId>().Count(id => tr.GetObject(id, OpenMode.ForRead) is BlockReference);
+                    }
+                }
+            });
+            Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(hadAutodesk ? versionKey : @"Software\Autodesk", false);
+
+            Assert.Equal(1, refs);
+            Directory.Delete(dir, true);
+        }
+
+        /// <summary>
         /// DwgHelper.DeleteEntities, which the title-block text writer (CreateMText) calls for the texts it replaces,
         /// erases them when the setting Prohibition is not 1 (the only case in which CreateMText writes at all).
         /// </summary>

@@ -1134,9 +1134,11 @@ namespace SYNEVAN.FenraDex.CADExt
                         }
                     }
 
-                    // A database that was opened from file is disposed without being saved here.
+                    // A database that was opened from file is saved back to the same path before it
+                    // is disposed, because otherwise the new references would be lost.
                     if (is_outer && db != null)
                     {
+                        DwgHelper.SaveAs(db, dwgFilePath);
                         db.Dispose();
                     }
                 }

@@ -206,6 +206,51 @@ namespace FenraDex.Tests
         }
 
         /// <summary>
+        /// DwgHelper.DeleteLayer (the print jobs' removal of the sign layer) and DeleteLayers erase the named layers with
+        /// their entities and leave the drawing's other layers, used or not.
+        /// </summary>
+        [Fact]
+        public void DeleteLayerLeavesTheOtherLayers()
+        {
+            // The host's profile is taken as read already (no xTangent), as the stand-in has no CAD registry keys.
+            var state = typeof(CadUtility).GetField("s_stateCount", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            object before = state.GetValue(null);
+            state.SetValue(null, 0);
+            string[] left = host.OnUi(() =>
+            {
+                using (var db = new Database(true, true))
+                {
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        var layers = (LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForWrite);
+                        foreach (string name in new[] { "SIGN", "DECO", "A-EMPTY" }) layers.Add(new LayerTableRecord { Name = name });
+                        var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
+                        var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
+                        model.AppendEntity(new DBText { TextString = "签名", Layer = "SIGN" });
+                        model.AppendEntity(new Line(new Point3d(0, 0, 0), new Point3d(10, 0, 0)) { Layer = "DECO" });
+                        tr.Commit();
+                    }
+                    using (var trans = new DwgTransaction(db))
+                    {
+                        Assert.True(DwgHelper.DeleteLayer(db, trans, "SIGN"));
+                        Assert.True(DwgHelper.DeleteLayers(db, trans, new List<string> { "DECO" }));
+                        trans.Commit();
+                    }
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        var layers = (LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForRead);
+                        return layers.Cast<ObjectId>().Select(id => ((LayerTableRecord)tr.GetObject(id, OpenMode.ForRead)).Name).ToArray();
+                    }
+                }
+            });
+            state.SetValue(null, before);
+
+            Assert.Contains("A-EMPTY", left);
+            Assert.DoesNotContain("SIGN", left);
+            Assert.DoesNotContain("DECO", left);
+        }
+
+        /// <summary>
         /// CadUtility.CheckIsInTangent: when the profile's last product names no xTangent product, the name of the
         /// current profile is checked next (an xFit profile counts).
         /// </summary>

@@ -957,11 +957,15 @@ namespace SYNEVAN.FenraDex.CADExt
                         }
                     }
 
-                    // The purge runs only when some entity was erased. It skips xref layers, so
-                    // the target layer is left for the explicit erase below.
+                    // The purge runs only when some entity was erased, and only on the requested
+                    // layer; the other layers of the drawing are left alone.
                     if (deleted)
                     {
-                        PurgeDwgData(db, trans, true);
+                        LayerTable purgeTable = (LayerTable)trans.GetObject(db.LayerTableId, OpenMode.ForRead);
+                        if (purgeTable.Has(layerName))
+                        {
+                            PurgeDwgData(db, new ObjectIdCollection(new ObjectId[] { purgeTable[layerName] }), trans);
+                        }
                     }
 
                     //删除 图层

@@ -197,12 +197,13 @@ namespace SYNEVAN.FenraDex.CADExt
                         }
                     }
                 }
-                // Purging only runs once at least one entity was erased. Block definitions that
-                // are still referenced are not purged here.
+                // Purging only runs once at least one entity was erased, and only on the layers
+                // to delete; the other layers of the drawing are left alone.
                 if (has_deleted)
                 {
                     //清理冗余的图块定义
-                    DwgHelper.PurgeDwgData(db, trans, true);
+                    LayerTable purgeTable = (LayerTable)trans.GetObject(db.LayerTableId, OpenMode.ForRead);
+                    DwgHelper.PurgeDwgData(db, new ObjectIdCollection(deleteLayers.Where(purgeTable.Has).Select(n => purgeTable[n]).Distinct().ToArray()), trans);
                 }
                 //删除掉指定的图层
                 foreach (var layerName in deleteLayers)

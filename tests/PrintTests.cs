@@ -451,6 +451,34 @@ namespace FenraDex.Tests
                     && ((DataGridView)Field(frm, "dgvPlotStatus")).DataSource != null), "the drawing open in the host and its list");
                 Click(frm, "btnOK_Click");
                 Assert.Equal("没有选中的图框！", host.CloseMessageBox());
+                // A title block set to be removed is crossed out; set back, the next run (empty delete list) takes the cross off (CadUtility.CheckAndSetPlotStatus).
+                long frame = host.OnUi(() =>
+                {
+                    Database db = CadApplication.DocumentManager.Cast<Document>().First(d => d.Name == local).Database;
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        var def = new BlockTableRecord { Name = "TK-" + tag };
+                        ObjectId id = ((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForWrite)).Add(def);
+                        def.AppendEntity(new Line(new Point3d(0, 0, 0), new Point3d(420, 297, 0)));
+                        var br = new BlockReference(new Point3d(0, 0, 0), id);
+                        ((BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForWrite)).AppendEntity(br);
+                        tr.Commit();
+                        return br.Handle.Value;
+                    }
+                });
+                MethodInfo plot = PlugIn("CADExt.CadUtility").GetMethod("CheckAndSetPlotStatus");
+                Func<List<long>, bool> run = delete => host.OnUi(() => (bool)plot.Invoke(null, new object[] { local, new List<long>(), delete, false }));
+                Func<int> crosses = () => host.OnUi(() =>
+                {
+                    Database db = CadApplication.DocumentManager.Cast<Document>().First(d => d.Name == local).Database;
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                        return ((BlockTableRecord)tr.GetObject(((BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead))[BlockTableRecord.ModelSpace], OpenMode.ForRead)).Cast<ObjectId>()
+                            .Select(id => (Entity)tr.GetObject(id, OpenMode.ForRead)).Count(e => !e.IsErased && e.Layer == "_Col_PLOT_REMOVE");
+                });
+                Assert.True(run(new List<long> { frame }));
+                Assert.Equal(2, crosses());
+                Assert.True(run(new List<long>()));
+                Assert.Equal(0, crosses());
             }
             finally
             {

@@ -527,13 +527,7 @@ namespace SYNEVAN.FenraDex.CADExt
         {
             Boolean modify = false;
 
-            // The call returns early when nothing needs crossing out. Nothing is opened or changed
-            // in that case.
-            if (blockHandles_delete.Count == 0)
-            {
-                return false;
-            }
-
+            // An empty delete list still runs, so that crosses from earlier runs are taken off.
             Document thisDrawing = DwgHelper.GetArxDocument(dwgFilePath);
             if (thisDrawing == null)
             {
@@ -560,7 +554,7 @@ namespace SYNEVAN.FenraDex.CADExt
                                 // Marks from earlier runs are removed first, so that only the
                                 // items in the current delete list end up crossed out. Changing
                                 // the order of these calls would leave stale crosses behind.
-                                DwgHelper.RemoveEntities(database, trans, tagLayerName_);
+                                modify = DwgHelper.RemoveEntities(database, trans, tagLayerName_);
 
                                 #endregion
 
@@ -617,7 +611,7 @@ namespace SYNEVAN.FenraDex.CADExt
                     }
                 }
                 // Saving happens only after the lock, the document lock and the transaction have
-                // all been released, and only if at least one block was crossed out.
+                // all been released, and only if an old cross was removed or a block crossed out.
                 if (autoSave && modify)
                 {
                     DwgHelper.Save(thisDrawing);

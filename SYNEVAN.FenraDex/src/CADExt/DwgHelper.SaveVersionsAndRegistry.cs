@@ -147,8 +147,9 @@ namespace SYNEVAN.FenraDex.CADExt
                 trans.AddNewlyCreatedDBObject(entity, true);
             }
         }
-        public static void RemoveEntities(DwgTransaction trans, BlockTableRecord btr, string entitylayer)
+        public static bool RemoveEntities(DwgTransaction trans, BlockTableRecord btr, string entitylayer)
         {
+            bool removed = false;
             foreach (ObjectId id in btr)
             {
                 // Every record is opened for write, including ones on other layers, because the
@@ -164,12 +165,14 @@ namespace SYNEVAN.FenraDex.CADExt
                     continue;
                 }
                 entity.Erase();
+                removed = true;
             }
+            return removed;
         }
-        public static void RemoveEntities(Database db, DwgTransaction trans, string layer)
+        public static bool RemoveEntities(Database db, DwgTransaction trans, string layer)
         {
             BlockTableRecord currModel = BlockHelper.GetCurrModelSpaceBlock(trans, db, OpenMode.ForWrite);
-            RemoveEntities(trans, currModel, layer);
+            return RemoveEntities(trans, currModel, layer);
         }
         public static Extents3d GetExtents3d(string dwgFilePath)
         {

@@ -349,6 +349,33 @@ namespace FenraDex.Tests
                 });
                 HostFixture.WaitFor(() => locks().All(l => l), "the layers locked; " + string.Join(",", locks()));
                 Assert.Equal(2, locks().Length);
+                // A server review row not yet a block in the drawing gets its marker (ECheckPoint.CheckAndAppendCurrUserEChecks): the user's name before its text.
+                var points = new System.Data.DataSet();
+                points.Tables.Add();
+                foreach (string c in new[] { "BlockName", "TextContents", "PlacePointsStr", "TextPointStr", "file_id", "check_file_id" }) points.Tables[0].Columns.Add(c);
+                string mark = "EC-" + Guid.NewGuid().ToString("N").Substring(0, 8), user = (string)PlugIn("WebService").GetField("s_UserName", Any).GetValue(null);
+                points.Tables[0].Rows.Add(mark, "尺寸标注缺失", "10,10,0;60,40,0", "80,50,0", "", "");
+                // Its review layer made first, as the job's layer import does (CheckAndCreateWfCheckLayers).
+                host.OnUi(() =>
+                {
+                    Database db = CadApplication.DocumentManager.MdiActiveDocument.Database;
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        ((LayerTable)tr.GetObject(db.LayerTableId, OpenMode.ForWrite)).Add(new LayerTableRecord { Name = user + "_ECheck" });
+                        tr.Commit();
+                    }
+                    return PlugIn("CADExt.ECheckPoint").GetMethod("CheckAndAppendCurrUserEChecks").Invoke(null, new object[] { points, null, file, user, true });
+                });
+                string contents = host.OnUi(() =>
+                {
+                    Database db = CadApplication.DocumentManager.MdiActiveDocument.Database;
+                    using (Transaction tr = db.TransactionManager.StartTransaction())
+                    {
+                        var bt = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
+                        return bt.Has(mark) ? ((BlockTableRecord)tr.GetObject(bt[mark], OpenMode.ForRead)).Cast<ObjectId>().Select(id => tr.GetObject(id, OpenMode.ForRead)).OfType<MText>().Single().Contents : null;
+                    }
+                });
+                Assert.Equal(user + "：尺寸标注缺失", contents);
             }
             finally
             {

@@ -2727,8 +2727,8 @@ namespace SYNEVAN.FenraDex.CADExt
                                             layerName = dt_checker[0]["Check_UserName"].ToString();
                                         }
                                     }
-                                    Add(contents, to_dwgfile, blockName, layerName, row["PlacePointsStr"].ToString(),
-                                        row["TextPointStr"].ToString(), row);
+                                    Add(WebService.s_UserName, to_dwgfile, blockName, layerName, contents, JsonUtil.SerializeObject(new Dictionary<string, object>
+                                        { { "placePoints_str", row["PlacePointsStr"].ToString() }, { "textPoint_str", row["TextPointStr"].ToString() } }), row);
                                 }
                             }
                             #endregion

@@ -2723,11 +2723,12 @@ namespace SYNEVAN.FenraDex.CADExt
                                         if (dt_checker.Length > 0)
                                         {
                                             // When the checker is known, the mark is placed on
-                                            // that checker's layer instead of srcLayerName.
+                                            // that checker's layer, under that checker's name,
+                                            // instead of srcLayerName.
                                             layerName = dt_checker[0]["Check_UserName"].ToString();
                                         }
                                     }
-                                    Add(WebService.s_UserName, to_dwgfile, blockName, layerName, contents, JsonUtil.SerializeObject(new Dictionary<string, object>
+                                    Add(layerName, to_dwgfile, blockName, layerName, contents, JsonUtil.SerializeObject(new Dictionary<string, object>
                                         { { "placePoints_str", row["PlacePointsStr"].ToString() }, { "textPoint_str", row["TextPointStr"].ToString() } }), row);
                                 }
                             }

@@ -140,7 +140,10 @@ namespace FenraDex.Tests
                 TreeView tv = Field<TreeView>(frm, "tvCadTemplate");
                 // A template without a design phase is listed under its category, by its title and number.
                 Assert.Equal("B//其它图框12", host.OnUi(() => tv.Nodes[1].Text + "/" + tv.Nodes[1].Nodes[0].Text + "/" + tv.Nodes[1].Nodes[0].Nodes[0].Text));
-                host.OnUi(() => tv.SelectedNode = tv.Nodes[0].Nodes[0].Nodes[0]);
+                // Picked in the base version (as sign-in may set it), with no signature picture folder beside the host: no signature is taken.
+                FieldInfo baseVersion = PlugIn("WebService").GetField("s_isBaseVersion", Any);
+                baseVersion.SetValue(null, true);
+                try { host.OnUi(() => tv.SelectedNode = tv.Nodes[0].Nodes[0].Nodes[0]); } finally { baseVersion.SetValue(null, false); }
                 DataGridView grid = Field<DataGridView>(frm, "dgvProperty");
                 Func<int, System.Data.DataRow> row = i => host.OnUi(() => ((System.Data.DataRowView)grid.Rows[i].DataBoundItem).Row);
                 Assert.Equal("图名=一层平面图;专业=;图号=JS-001", host.OnUi(() => string.Join(";", Enumerable.Range(0, grid.Rows.Count).Select(row)

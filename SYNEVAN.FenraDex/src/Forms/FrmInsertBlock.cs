@@ -359,7 +359,7 @@ namespace SYNEVAN.FenraDex.Forms
             DataView view = dgvProperty.DataSource as DataView;
             DataRow[] signRows = view.Table.Select("EditType='sign'");
             string signDir = Path.Combine(CadApp.CadPath, SYNEVAN.FenraDex.Consts.ConfigKey.SignPicturePath);
-            string[] files = Directory.GetFiles(signDir, "*.png");
+            string[] files = Directory.Exists(signDir) ? Directory.GetFiles(signDir, "*.png") : new string[0];
             if (files.Length == 0)
             {
                 return;

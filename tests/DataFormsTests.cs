@@ -71,6 +71,15 @@ namespace FenraDex.Tests
                 HostFixture.WaitFor(() => box() != null || host.OnUi(() => page.Nodes.Count > 0 && page.Nodes[0].Text != ""), "the page's rows");
                 Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
                 Assert.Equal(new[] { "12J609-防火门窗.pdf", "16J607-建筑节能门窗.pdf" }, host.OnUi(() => page.Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray()));
+                // 查看 (the menu item of a page node without an archive file) shows the page's window, titled by the page.
+                Form view = host.OnUi(() =>
+                {
+                    page.TreeView.SelectedNode = page;
+                    ((ToolStripItem)typeof(BIMDesignPanel).GetField("ViewPageMenuItem", Any).GetValue(BIMDesignPanel.Instance)).PerformClick();
+                    return HostFixture.OpenForm(f => f.Visible && f.Text == "门窗图集");
+                });
+                Assert.NotNull(view);
+                host.OnUi(() => { view.Close(); return 0; });
 
                 // Its menu's 新增 opens the detail model's add form in the browser program, linked to the master row (GetForeignKey);
                 // the form stores a row (CreateDataViewRow) and closes: the page node is loaded again with it.

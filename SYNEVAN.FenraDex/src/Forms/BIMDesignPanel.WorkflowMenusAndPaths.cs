@@ -362,6 +362,7 @@ namespace SYNEVAN.FenraDex.Forms
                 return;
             }
             m_PageForm.Tag = pageNode;
+            m_PageForm.Show();
         }
 
         private void CatalogTreeView_AfterSelect(object sender, TreeViewEventArgs e)

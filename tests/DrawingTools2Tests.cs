@@ -346,6 +346,9 @@ namespace FenraDex.Tests
                 if (HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmSubmitComponent), "the component submit window") == box()) Assert.Equal(refs, host.CloseMessageBox());
                 var frm = (FrmSubmitComponent)HostFixture.WaitFor(() => HostFixture.OpenForm(f => f is FrmSubmitComponent), "the component submit window");
                 Func<string, object> field = n => typeof(FrmSubmitComponent).GetField(n, Any).GetValue(frm);
+                // No component flow is set (no data id): no flow can be made, so the create-flow box is hidden.
+                HostFixture.WaitFor(() => host.OnUi(() => frm.Visible), "the window shown");
+                Assert.False(host.OnUi(() => ((CheckBox)field("chkCreateFlow")).Visible));
                 // Nothing ticked is refused; the ticked drawing is submitted (ticking it lists its references: the message again).
                 foreach (string tick in new[] { null, ci.name })
                 {

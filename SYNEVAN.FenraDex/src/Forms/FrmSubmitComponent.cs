@@ -66,9 +66,9 @@ namespace SYNEVAN.FenraDex.Forms
                 return false;
             }
             // Without a data id there is no data entity to attach a flow to. The flow option is
-            // then forced to "sopNeedUpload" so the create-flow checkbox still shows.
+            // then forced to "sopNoUpload" so the create-flow checkbox is hidden.
             if (string.IsNullOrEmpty(_dataid))
-            { _isCreateFlow = "sopNeedUpload"; }
+            { _isCreateFlow = "sopNoUpload"; }
             // "sopNoUpload" drops the data id. The block below then hides the classification
             // panel, just as it does when no data id exists.
             if (_isCreateFlow == "sopNoUpload")

@@ -29,7 +29,7 @@ namespace SYNEVAN.FenraDex.Forms
         public string _dataid, _flowid, _flowname, _isCreateFlow, _canEditCreateFlowOption, _createFlowChecked, _sopChecked;
         private string sopCategory; private string sopDataEntity; private string flowArgument1; private string flowArgument2; private string flowArgument3;
         private TreeNode selectedNode; private List<TreeNode> checkedNodes;
-        private const string ReferrerText = "引用人"; private Dictionary<string, string> sopDataEntities; private DataSet processFiles;
+        private const string ReferrerText = "引用人"; private Dictionary<string, string> sopDataEntities = new Dictionary<string, string>(); private DataSet processFiles;
         private System.ComponentModel.IContainer components = null;
         #region// 设计器生成代码
         private Panel gbBottomPanel; private Panel gbSheetInfo; private GroupBox gbSubFiles; private GroupBox gbCheckModel;

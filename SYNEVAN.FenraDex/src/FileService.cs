@@ -395,7 +395,7 @@ namespace SYNEVAN.FenraDex
 		/// <param name="destFilepath"></param>
 		public static void ReadTo(Stream srcStream, String destFilepath)
 		{
-			using (Stream destStream = File.Open(destFilepath, FileMode.OpenOrCreate, FileAccess.ReadWrite))
+			using (Stream destStream = File.Open(destFilepath, FileMode.Create, FileAccess.ReadWrite))
 			{
 				ReadTo(srcStream, destStream);
 			}

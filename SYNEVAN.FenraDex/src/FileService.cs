@@ -416,7 +416,7 @@ namespace SYNEVAN.FenraDex
 				{
 					destStream.Write(buffer, 0, length);
 				}
-			} while (length == buffer.Length);
+			} while (length > 0);
 		}
 		#endregion
 

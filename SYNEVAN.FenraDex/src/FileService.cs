@@ -1377,7 +1377,7 @@ namespace SYNEVAN.FenraDex
 								{
 									ps2["FILES"] = GetFilesString(affixid, DirFileMD5, fileserver, fi, basefullpath_dir, false);
 
-									AddPostedFileInfo(sys_filepath, ps2, out ErrorString);
+									ok = AddPostedFileInfo(sys_filepath, ps2, out ErrorString);
 									RemoveFileListKey(ps2);
 								}
 								else

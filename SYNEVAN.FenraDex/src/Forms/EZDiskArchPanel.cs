@@ -1418,14 +1418,14 @@ namespace SYNEVAN.FenraDex.Forms
                 infoRow["catalog_type"] = 3;
             }
 
-            DataService.UpdateDataView("bim_model_file", infoRow, out info);
+            bool saved = DataService.UpdateDataView("bim_model_file", infoRow, out info);
 
             // In silent (bulk) mode the count refresh and message are left to the caller, so they
             // run once instead of per file.
             if (!silent)
             {
                 RefreshBorrowFile();
-                BIMHelper.ShowMessage("借用成功.");
+                BIMHelper.ShowMessage(saved ? "借用成功." : info);
             }
         }
         //刷新借用文件

@@ -2580,7 +2580,12 @@ namespace SYNEVAN.FenraDex
 					string fileName = ArchNodeTag.GetFileName(dr);
 					string destPath = Path.Combine(saveDir, fileName);
 
-					downloadNew |= Download(null, affixId, destPath, ref msg);
+					string err = null;
+					downloadNew |= Download(null, affixId, destPath, ref err);
+					if (!string.IsNullOrEmpty(err))
+					{
+						msg += "\r\n" + fileName + "：" + err;
+					}
 				}
 			}
 			BIMHelper.ShowMessage("文件下载完成" + (string.IsNullOrEmpty(msg) ? "" : "\r\n下载失败：" + msg));

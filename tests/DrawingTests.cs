@@ -175,6 +175,50 @@ namespace FenraDex.Tests
         }
 
         /// <summary>
+        /// BlockHelper.InsertBlock of a symbol drawing into an open drawing with reverse: the symbol is imported as the
+        /// definition name_mirror, and the reference takes it.
+        /// </summary>
+        [Fact]
+        public void InsertBlockWithReverseTakesTheMirroredDefinition()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string file = Path.Combine(dir, "E-204.dwg"), symbol = Path.Combine(dir, "SYM.dwg");
+            var state = typeof(CadUtility).GetField("s_stateCount", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+            object before = state.GetValue(null);
+            state.SetValue(null, 0);
+            try
+            {
+                string name = host.OnUi(() =>
+                {
+                    foreach (string f in new[] { file, symbol })
+                    {
+                        using (var db = new Database(true, true))
+                        {
+                            using (Transaction tr = db.TransactionManager.StartTransaction())
+                            {
+                                var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
+                                var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
+                                model.AppendEntity(new Line(new Point3d(0, 0, 0), new Point3d(10, 5, 0)));
+                                tr.Commit();
+                            }
+                            db.SaveAs(f, DwgVersion.Current);
+                        }
+                    }
+                    CadUtility.OpenDocument(file);
+                    return BlockHelper.InsertBlock(DwgHelper.GetArxDocument(file), symbol, new double[] { 100, 100, 0 }, "SYM", 1, 0, true).Name;
+                });
+
+                Assert.Equal("SYM_mirror", name);
+            }
+            finally
+            {
+                host.OnUi(() => { CadUtility.Close(file); return 0; });
+                state.SetValue(null, before);
+                Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>
         /// DwgHelper.DeleteEntities, which the title-block text writer (CreateMText) calls for the texts it replaces,
         /// erases them when the setting Prohibition is not 1 (the only case in which CreateMText writes at all).
         /// </summary>

@@ -1292,13 +1292,14 @@ namespace SYNEVAN.FenraDex.CADExt
                             }
 
                             // When the source file has no definition with this name, the whole
-                            // file is inserted as a definition under that name. The method returns
-                            // false, with a message, only if that insert throws.
+                            // file is inserted as a definition under that name (name_mirror when
+                            // mirrored). The method returns false, with a message, only if that
+                            // insert throws.
                             if (objIds.Count == 0)
                             {
                                 try
                                 {
-                                    destDb.Insert(blockName, tmpSourceDb, false);
+                                    destDb.Insert(reverse ? blockName + "_mirror" : blockName, tmpSourceDb, false);
                                 }
                                 catch
                                 {
@@ -2739,8 +2740,15 @@ namespace SYNEVAN.FenraDex.CADExt
                         bool ret = ImportBlock(currDoc.Database, blockFile, blockName, reverse, out errorMessage);
                         if (ret)
                         {
-                            // The import and the new reference share this one transaction.
-                            return InsertBlock(currDoc.Database, trans, blockName, scale, rotate, position);
+                            // The import and the new reference share this one transaction. A
+                            // mirrored import is looked up by its name_mirror name and the
+                            // reference is mirrored through its insertion point, as the jig does.
+                            BlockReference bref = InsertBlock(currDoc.Database, trans, reverse ? blockName + "_mirror" : blockName, scale, rotate, position);
+                            if (reverse)
+                            {
+                                ReverseBlock(bref, bref.Position);
+                            }
+                            return bref;
                         }
                         return null;
                     }

@@ -175,8 +175,9 @@ namespace FenraDex.Tests
         }
 
         /// <summary>
-        /// BlockHelper.InsertBlock of a symbol drawing into an open drawing with reverse: the symbol is imported as the
-        /// definition name_mirror, and the reference takes it.
+        /// BlockHelper.InsertBlock of a symbol drawing into an open drawing, and ImportAndInsertBlockWithJig at a picked point,
+        /// with reverse: the symbol is imported as the definition name_mirror, and the reference takes it; the jig places the
+        /// reference at the given scale and rotation.
         /// </summary>
         [Fact]
         public void InsertBlockWithReverseTakesTheMirroredDefinition()
@@ -186,9 +187,10 @@ namespace FenraDex.Tests
             var state = typeof(CadUtility).GetField("s_stateCount", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
             object before = state.GetValue(null);
             state.SetValue(null, 0);
+            var prompt = Autodesk.AutoCAD.Internal.HostServices.Prompt;
             try
             {
-                string name = host.OnUi(() =>
+                string[] refs = host.OnUi(() =>
                 {
                     foreach (string f in new[] { file, symbol })
                     {
@@ -205,14 +207,21 @@ namespace FenraDex.Tests
                         }
                     }
                     CadUtility.OpenDocument(file);
-                    return BlockHelper.InsertBlock(DwgHelper.GetArxDocument(file), symbol, new double[] { 100, 100, 0 }, "SYM", 1, 0, true).Name;
+                    BlockReference br = BlockHelper.InsertBlock(DwgHelper.GetArxDocument(file), symbol, new double[] { 100, 100, 0 }, "SYM", 1, 0, true);
+                    Autodesk.AutoCAD.Internal.HostServices.Prompt = m => "200,100";
+                    string msg = null;
+                    BlockReference jig = BlockHelper.ImportAndInsertBlockWithJig(file, symbol, "SYM", 2, 0.5, false, ref msg);
+                    BlockReference mirrored = BlockHelper.ImportAndInsertBlockWithJig(file, symbol, "SYM", 1, 0, true, ref msg);
+                    return new[] { br.Name, jig.Name + "@" + jig.Position + "x" + jig.ScaleFactors.X + "r" + jig.Rotation, mirrored.Name };
                 });
 
-                Assert.Equal("SYM_mirror", name);
+                Assert.Equal("SYM_mirror", refs[0]);
+                Assert.Equal("SYM@(200,100,0)x2r0.5", refs[1]);
+                Assert.Equal("SYM_mirror", refs[2]);
             }
             finally
             {
-                host.OnUi(() => { CadUtility.Close(file); return 0; });
+                host.OnUi(() => { Autodesk.AutoCAD.Internal.HostServices.Prompt = prompt; CadUtility.Close(file); return 0; });
                 state.SetValue(null, before);
                 Directory.Delete(dir, true);
             }

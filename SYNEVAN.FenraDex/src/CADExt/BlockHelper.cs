@@ -1376,10 +1376,9 @@ namespace SYNEVAN.FenraDex.CADExt
                             }
                             if (ImportBlockRet)
                             {
-                                // The jig is called with scale 1 and rotation 0, and the reverse
-                                // flag is passed as continuousSelPointInsert. The scale and rotate
-                                // arguments of this method are not forwarded.
-                                bref = BlockHelper.InsertBlockWithJig(currDoc, insertBlockName, 1, 0, reverse);
+                                // The jig gets this method's scale, rotation and reverse flag, so a
+                                // mirrored import is found by its name_mirror name.
+                                bref = BlockHelper.InsertBlockWithJig(currDoc, insertBlockName, scale, rotate, reverse, false);
                             }
                         }
                         // When the import fails, the method falls back to inserting the whole file

@@ -228,6 +228,54 @@ namespace FenraDex.Tests
         }
 
         /// <summary>
+        /// BlockHelper.GetReplaceInsertPoints (插入图框's 替换图框): of the picked entities, one inside another (here a line in
+        /// the frame) is removed with the frame, and the frame gives the new title block's insert point.
+        /// </summary>
+        [Fact]
+        public void GetReplaceInsertPointsTakesAFrameWithALineInIt()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string file = Path.Combine(dir, "E-205.dwg");
+            var prompt = Autodesk.AutoCAD.Internal.HostServices.Prompt;
+            try
+            {
+                List<long> removed = null;
+                List<double[]> points = host.OnUi(() =>
+                {
+                    var picks = new Queue<string>();
+                    using (var db = new Database(true, true))
+                    {
+                        using (Transaction tr = db.TransactionManager.StartTransaction())
+                        {
+                            var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
+                            var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
+                            var frame = new Polyline { Closed = true };
+                            var c = new[] { new Point2d(0, 0), new Point2d(420, 0), new Point2d(420, 297), new Point2d(0, 297) };
+                            for (int i = 0; i < 4; i++) frame.AddVertexAt(i, c[i], 0, 0, 0);
+                            model.AppendEntity(frame);
+                            model.AppendEntity(new Line(new Point3d(300, 10, 0), new Point3d(410, 10, 0)));
+                            foreach (ObjectId id in model) picks.Enqueue(id.Handle.ToString());
+                            tr.Commit();
+                        }
+                        db.SaveAs(file, DwgVersion.Current);
+                    }
+                    CadUtility.OpenDocument(file);
+                    picks.Enqueue("");
+                    Autodesk.AutoCAD.Internal.HostServices.Prompt = m => picks.Dequeue();
+                    return BlockHelper.GetReplaceInsertPoints(file, ref removed);
+                });
+
+                Assert.Equal(new[] { 420.0, 0, 0, 0, 420, 297 }, points.Single());
+                Assert.Equal(2, removed.Distinct().Count());
+            }
+            finally
+            {
+                host.OnUi(() => { Autodesk.AutoCAD.Internal.HostServices.Prompt = prompt; CadUtility.Close(file); return 0; });
+                Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>
         /// DwgHelper.DeleteEntities, which the title-block text writer (CreateMText) calls for the texts it replaces,
         /// erases them when the setting Prohibition is not 1 (the only case in which CreateMText writes at all).
         /// </summary>

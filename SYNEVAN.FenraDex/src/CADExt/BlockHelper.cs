@@ -2582,7 +2582,7 @@ namespace SYNEVAN.FenraDex.CADExt
                                         ids_remove.AddRange(selectionRes.Value.GetObjectIds());
 
                                         //框内被包含的实体区域不删除
-                                        foreach (Polyline includeLine in GetEntityIncludeEntities(selEntities, entity))
+                                        foreach (Polyline includeLine in GetEntityIncludeEntities(selEntities, entity).OfType<Polyline>())
                                         {
                                             Point3dCollection pcl = GetPoint3dCollection(includeLine);
                                             PromptSelectionResult selectionRes2 = doc.Editor.SelectCrossingPolygon(pcl);

@@ -2363,29 +2363,41 @@ namespace SYNEVAN.FenraDex.CADExt
             object dwg_locker = DwgLocker.GetGlobalLocker(dwgfilepath);
             lock (dwg_locker)
             {
-                bool is_outer;
+                bool is_outer = false;
                 List<ObjectId> ret = new List<ObjectId>();
-                using (DwgLocker dwgLocker = new DwgLocker(dwgfilepath))
+                Database destDb = null;
+                try
                 {
-                    Database destDb = DwgHelper.GetDatabase(dwgfilepath, out is_outer, true);
-                    using (DwgTransaction trans = new DwgTransaction(destDb, dwgLocker))
+                    using (DwgLocker dwgLocker = new DwgLocker(dwgfilepath))
                     {
-                        try
+                        destDb = DwgHelper.GetDatabase(dwgfilepath, out is_outer, true);
+                        using (DwgTransaction trans = new DwgTransaction(destDb, dwgLocker))
                         {
-                            ret = AttachExternalReferences(destDb, trans, reffilepaths, insertPoints, insertScales, insertLayer);
+                            try
+                            {
+                                ret = AttachExternalReferences(destDb, trans, reffilepaths, insertPoints, insertScales, insertLayer);
+                            }
+                            finally
+                            {
+                                trans.Commit();
+                            }
                         }
-                        finally
+                        // A database opened from file is saved back to the same path, because
+                        // otherwise the new references would be lost; it is disposed in finally, also
+                        // after an error.
+                        if (is_outer && destDb != null)
                         {
-                            trans.Commit();
+                            DwgHelper.SaveAs(destDb, dwgfilepath);
                         }
+                        return ret;
                     }
-                    // A database opened from file is saved back to the same path, because
-                    // otherwise the new references would be lost.
+                }
+                finally
+                {
                     if (is_outer && destDb != null)
                     {
-                        DwgHelper.SaveAs(destDb, dwgfilepath);
+                        destDb.Dispose();
                     }
-                    return ret;
                 }
             }
         }

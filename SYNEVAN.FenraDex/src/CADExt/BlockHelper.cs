@@ -1097,48 +1097,58 @@ namespace SYNEVAN.FenraDex.CADExt
             {
                 bool is_outer = false;
                 Database db = null;
-                using (DwgLocker dwgLocker = new DwgLocker(dwgFilePath))
+                try
                 {
-                    db = DwgHelper.GetDatabase(dwgFilePath, out is_outer, true);
-                    using (DwgTransaction dwgTrans = new DwgTransaction(db, dwgLocker))
+                    using (DwgLocker dwgLocker = new DwgLocker(dwgFilePath))
                     {
-                        try
+                        db = DwgHelper.GetDatabase(dwgFilePath, out is_outer, true);
+                        using (DwgTransaction dwgTrans = new DwgTransaction(db, dwgLocker))
                         {
-                            // The space is looked up once and every reference goes into it.
-                            BlockTableRecord curSpace = GetCurrModelSpaceBlock(dwgTrans, db, OpenMode.ForWrite);
-                            // The lists of files, points and scales must line up index by index.
-                            // The scale array is passed to Scale3d unchanged.
-                            for (int i = 0; i < blockFiles.Count; i++)
+                            try
                             {
-                                using (Database wblockDb = new Database(false, true))
+                                // The space is looked up once and every reference goes into it.
+                                BlockTableRecord curSpace = GetCurrModelSpaceBlock(dwgTrans, db, OpenMode.ForWrite);
+                                // The lists of files, points and scales must line up index by index.
+                                // The scale array is passed to Scale3d unchanged.
+                                for (int i = 0; i < blockFiles.Count; i++)
                                 {
-                                    // Each file gets its own GUID-named definition, even when the
-                                    // same file appears more than once in the list.
-                                    string blockName = Guid.NewGuid().ToString();
-                                    wblockDb.ReadDwgFile(blockFiles[i], FileShare.ReadWrite, true, null);
-                                    wblockDb.CloseInput(true);
+                                    using (Database wblockDb = new Database(false, true))
+                                    {
+                                        // Each file gets its own GUID-named definition, even when the
+                                        // same file appears more than once in the list.
+                                        string blockName = Guid.NewGuid().ToString();
+                                        wblockDb.ReadDwgFile(blockFiles[i], FileShare.ReadWrite, true, null);
+                                        wblockDb.CloseInput(true);
 
-                                    ObjectId btrId = db.Insert(blockName, wblockDb, false);
-                                    BlockReference bRef = new BlockReference(Point3d.Origin, btrId);
-                                    bRef.Position = new Point3d(insertPoints[i]);
-                                    bRef.ScaleFactors = new Scale3d(insertscales[i]);
+                                        ObjectId btrId = db.Insert(blockName, wblockDb, false);
+                                        BlockReference bRef = new BlockReference(Point3d.Origin, btrId);
+                                        bRef.Position = new Point3d(insertPoints[i]);
+                                        bRef.ScaleFactors = new Scale3d(insertscales[i]);
 
-                                    curSpace.AppendEntity(bRef);
-                                    dwgTrans.AddNewlyCreatedDBObject(bRef, true);
+                                        curSpace.AppendEntity(bRef);
+                                        dwgTrans.AddNewlyCreatedDBObject(bRef, true);
+                                    }
                                 }
                             }
+                            finally
+                            {
+                                dwgTrans.Commit();
+                            }
                         }
-                        finally
+
+                        // A database that was opened from file is saved back to the same path, because
+                        // otherwise the new references would be lost; it is disposed in finally, also
+                        // after an error.
+                        if (is_outer && db != null)
                         {
-                            dwgTrans.Commit();
+                            DwgHelper.SaveAs(db, dwgFilePath);
                         }
                     }
-
-                    // A database that was opened from file is saved back to the same path before it
-                    // is disposed, because otherwise the new references would be lost.
+                }
+                finally
+                {
                     if (is_outer && db != null)
                     {
-                        DwgHelper.SaveAs(db, dwgFilePath);
                         db.Dispose();
                     }
                 }

@@ -92,6 +92,12 @@ namespace FenraDex.Tests
                 HostFixture.WaitFor(() => box() != null || (browser = Process.GetProcesses().FirstOrDefault(p => CommandLine(p).Contains("token=" + token))) != null, "the browser program");
                 Assert.True(box() == null, box() == null ? null : host.CloseMessageBox());
                 Assert.Contains("EzBrowser.exe url=" + host.Server.BaseUrl + "/bimsystem/dataform.aspx?dataid=" + StandardsDataID + "&userid=10001&mode=edit&keyval=2&", CommandLine(browser));
+
+                // A load that the server refuses is told, and the grid shows the next load's rows.
+                host.Post(() => { grid.DataFilter = "nosuchcolumn = 1"; grid.LoadData(); });
+                Assert.Contains("条件无法执行", host.CloseMessageBox());
+                host.Post(() => { grid.DataFilter = "id = 1"; grid.LoadData(); });
+                HostFixture.WaitFor(() => host.OnUi(() => view.RowCount == 1), "the one row in the grid");
             }
             finally
             {

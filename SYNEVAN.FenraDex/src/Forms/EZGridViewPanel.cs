@@ -741,6 +741,7 @@ namespace SYNEVAN.FenraDex.Forms
             catch (Exception ex)
             {
                 Log.Write(ex);
+                this.bandedGridView.EndUpdate();
                 BIMHelper.ShowMessage(ex.Message);
                 if (this.FindForm() is BaseForm)
                 {

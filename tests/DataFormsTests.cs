@@ -170,6 +170,12 @@ namespace FenraDex.Tests
                 // The row holds both values (its 保存 is the team job's, TeamUsersTests).
                 Assert.Equal(new[] { "校对人", "结构所" }, host.OnUi(() => new[] { grid.DevGridView.GetDataRow(0)["User_Role"].ToString(), grid.DevGridView.GetDataRow(0)["User_dept"].ToString() }));
 
+                // 工作量 given a formula over two columns, one name ending the other: an edit of the row's 说明 computes it (102 - 101).
+                host.OnUi(() => grid.DataModel.Columns.First(c => c.ColumnName == "User_Workload").DataFormula = "Nextworkitem_id-Workitem_id");
+                Click(view, 0, host.OnUi(() => view.Columns.Cast<DataGridViewColumn>().First(c => c.Visible && c.HeaderText == "说明").Index));
+                host.OnUi(() => view.Controls.OfType<TextEdit>().First(e => e.Visible).Text = "按公式");
+                Assert.Equal("1", host.OnUi(() => grid.DevGridView.GetDataRow(0)["User_Workload"].ToString()));
+
                 // 角色 again, 清空: the role is cleared.
                 Button(view, "角色");
                 list = (FrmDicGridView)HostFixture.WaitFor(() => box() ?? HostFixture.OpenForm(f => f is FrmDicGridView), "the role list");

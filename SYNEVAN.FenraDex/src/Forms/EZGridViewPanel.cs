@@ -1228,8 +1228,8 @@ namespace SYNEVAN.FenraDex.Forms
         }
 
         /// <summary>
-        /// Sorts in descending order. The placeholder and formula replacement loops depend on this,
-        /// so a longer key sharing a prefix with a shorter one is always replaced first.
+        /// Sorts in descending order. The placeholder replacement loops depend on this, so a longer
+        /// key sharing a prefix with a shorter one is always replaced first.
         /// </summary>
         private int compareString(String x, String y)
         {
@@ -1835,14 +1835,14 @@ namespace SYNEVAN.FenraDex.Forms
             }
 
             // The formula is split on operator and parenthesis characters, and each token that
-            // names a column of the row is replaced by that row's value. Tokens are sorted in
-            // descending ordinal-culture order first, so a longer name such as "qty2" is replaced
-            // before its prefix "qty" and is not half-replaced. Empty tokens from adjacent
-            // operators never match a column and are skipped.
+            // names a column of the row is replaced by that row's value. Tokens are sorted longest
+            // first, so a longer name such as "qty2" or "aqty" is replaced before the "qty" it
+            // contains and is not half-replaced. Empty tokens from adjacent operators never match
+            // a column and are skipped.
             formulaStrs = dataFormula.Split('+', '-', '*', '/', '(', ')');
             formulaList = new List<String>();
             formulaList.AddRange(formulaStrs);
-            formulaList.Sort(new Comparison<string>(compareString));
+            formulaList.Sort(new Comparison<string>((x, y) => y.Length - x.Length));
 
             foreach (String formulaStr in formulaList)
             {

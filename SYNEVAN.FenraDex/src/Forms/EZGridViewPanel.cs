@@ -1054,7 +1054,7 @@ namespace SYNEVAN.FenraDex.Forms
                 gc.Width = (dcm.IsCheckColumn() || colWidth >= ColumnMinWidth) ? colWidth : ColumnMinWidth;
                 gc.OptionsColumn.AllowFocus = Editable;
                 gc.OptionsColumn.AllowEdit = Editable;
-                gc.OptionsColumn.AllowMerge = (dcm.MergeDetailGridCell == "false") ? DefaultBoolean.True : DefaultBoolean.False;
+                gc.OptionsColumn.AllowMerge = (dcm.MergeDetailGridCell == "true") ? DefaultBoolean.True : DefaultBoolean.False;
                 gc.AppearanceHeader.TextOptions.HAlignment = GetHAlignment(dcm.TitleAlign, HorzAlignment.Center);
                 gc.AppearanceHeader.Options.UseTextOptions = true;
                 gc.AppearanceCell.TextOptions.HAlignment = GetHAlignment(dcm.ContentAlign, HorzAlignment.Near);

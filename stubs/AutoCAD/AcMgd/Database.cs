@@ -330,9 +330,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
 
         public void WblockCloneObjects(ObjectIdCollection identifiers, ObjectId id, IdMapping mapping, DuplicateRecordCloning cloning, bool deferTranslation)
         {
+            // Called on the source drawing, as the host does (or on the destination): the clones go to the owner's drawing.
             var owner = id.Target;
-            if (owner == null || owner.m_db != this) throw new Runtime.Exception(ErrorStatus.InvalidInput, "owner is not in this drawing");
-            var cloner = new Cloner(this);
+            if (owner == null || owner.m_db == null) throw new Runtime.Exception(ErrorStatus.InvalidInput, "owner is not in a drawing");
+            var cloner = new Cloner(owner.m_db);
             var links = new List<Action>();
             foreach (ObjectId sid in identifiers)
             {
@@ -364,7 +365,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             }
             cloner.Finish();
             foreach (var l in links) l();
-            OnModified();
+            owner.m_db.OnModified();
         }
 
         /// <summary>A new drawing holding copies of the given entities, with Insbase at basePoint.</summary>

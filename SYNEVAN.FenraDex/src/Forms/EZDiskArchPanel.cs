@@ -1808,9 +1808,13 @@ namespace SYNEVAN.FenraDex.Forms
                 {
                     string info = null;
                     // The new name is written into the folder row's "noavailable" column and the
-                    // row saved. The node text is then updated locally.
+                    // row saved. The node text is then updated locally, or the save's error shown.
                     tag.FolderRow["noavailable"] = frm.Input.Text.Trim();
-                    DataService.UpdateDataView("bim_arch_node", tag.FolderRow, out info);
+                    if (!DataService.UpdateDataView("bim_arch_node", tag.FolderRow, out info))
+                    {
+                        BIMHelper.ShowMessage(info);
+                        return;
+                    }
 
                     node.Text = frm.Input.Text.Trim();
                 }

@@ -142,20 +142,7 @@ namespace FenraDex.Tests
 
             int refs = host.OnUi(() =>
             {
-                foreach (string f in new[] { file, element })
-                {
-                    using (var db = new Database(true, true))
-                    {
-                        using (Transaction tr = db.TransactionManager.StartTransaction())
-                        {
-                            var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
-                            var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
-                            model.AppendEntity(new Line(new Point3d(0, 0, 0), new Point3d(10, 5, 0)));
-                            tr.Commit();
-                        }
-                        db.SaveAs(f, DwgVersion.Current);
-                    }
-                }
+                foreach (string f in new[] { file, element }) SaveDrawingWithALine(f);
                 BlockHelper.InsertBlocks(file, new List<string> { element }, new List<double[]> { new double[] { 50, 0, 0 } }, new List<double[]> { new double[] { 1, 1, 1 } });
                 using (var db = new Database(false, true))
                 {
@@ -172,6 +159,21 @@ namespace FenraDex.Tests
 
             Assert.Equal(1, refs);
             Directory.Delete(dir, true);
+        }
+
+        private static void SaveDrawingWithALine(string file)
+        {
+            using (var db = new Database(true, true))
+            {
+                using (Transaction tr = db.TransactionManager.StartTransaction())
+                {
+                    var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
+                    var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
+                    model.AppendEntity(new Line(new Point3d(0, 0, 0), new Point3d(10, 5, 0)));
+                    tr.Commit();
+                }
+                db.SaveAs(file, DwgVersion.Current);
+            }
         }
 
         /// <summary>
@@ -192,20 +194,7 @@ namespace FenraDex.Tests
             {
                 string[] refs = host.OnUi(() =>
                 {
-                    foreach (string f in new[] { file, symbol })
-                    {
-                        using (var db = new Database(true, true))
-                        {
-                            using (Transaction tr = db.TransactionManager.StartTransaction())
-                            {
-                                var blocks = (BlockTable)tr.GetObject(db.BlockTableId, OpenMode.ForRead);
-                                var model = (BlockTableRecord)tr.GetObject(blocks[BlockTableRecord.ModelSpace], OpenMode.ForWrite);
-                                model.AppendEntity(new Line(new Point3d(0, 0, 0), new Point3d(10, 5, 0)));
-                                tr.Commit();
-                            }
-                            db.SaveAs(f, DwgVersion.Current);
-                        }
-                    }
+                    foreach (string f in new[] { file, symbol }) SaveDrawingWithALine(f);
                     CadUtility.OpenDocument(file);
                     BlockReference br = BlockHelper.InsertBlock(DwgHelper.GetArxDocument(file), symbol, new double[] { 100, 100, 0 }, "SYM", 1, 0, true);
                     Autodesk.AutoCAD.Internal.HostServices.Prompt = m => "200,100";
